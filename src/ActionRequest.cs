@@ -1,0 +1,11 @@
+using Mineria.Network;
+
+/// <summary>
+/// Command 509, named "GetOfferAccounts", using the battle payload types.
+/// </summary>
+public sealed class ActionRequest : CommandBase<BattleRequestPayload, BattleResponsePayload>
+{
+	public ActionRequest() : base(509, "GetOfferAccounts")
+	{
+	}
+}

@@ -1,0 +1,7 @@
+public sealed class BuildingTable : CommandBase<vq, aoe>
+{
+    /// <summary>
+    /// Supplies only command number 304 and its name to CommandBase.
+    /// </summary>
+    public BuildingTable() : base(304, MessageFactory.LookupString(1648956739)) {}
+}

@@ -1,0 +1,65 @@
+using UnityEngine;
+
+public sealed class CityStatusWidget : ActionControlBase
+{
+    public CityStatusWidget(GameObject uiObject, DialogContext context) : base(MessageFactory.LookupString(1648888533), uiObject, context)
+    {
+    }
+
+    /// <summary>
+    /// Kinds 2/59 and 1/58 show one of two icon sprites, and kinds 0/61 show the portrait instead.
+    /// Any other kind leaves visibility as it was.
+    /// </summary>
+    protected override bool RefreshIconState()
+    {
+        UISprite iconSprite = MineriaExtensions.FindChildComponentByName<UISprite>(UIObject, MessageFactory.LookupString(1648887588));
+        UI2DSprite portraitSprite = MineriaExtensions.GetChild<UI2DSprite>(UIObject, MessageFactory.LookupString(1648915679));
+        if (GetBuilding() != null)
+        {
+            switch (GetBuilding().Kind)
+            {
+                case 2L:
+                case 59L:
+                    iconSprite.gameObject.SetActive(true);
+                    portraitSprite.gameObject.SetActive(false);
+                    iconSprite.spriteName = MessageFactory.LookupString(1648888562);
+                    break;
+                case 1L:
+                case 58L:
+                    iconSprite.gameObject.SetActive(true);
+                    portraitSprite.gameObject.SetActive(false);
+                    iconSprite.spriteName = MessageFactory.LookupString(1648888548);
+                    break;
+                case 0L:
+                case 61L:
+                    iconSprite.gameObject.SetActive(false);
+                    portraitSprite.gameObject.SetActive(true);
+                    break;
+            }
+        }
+        bool isActive = false;
+        // Active requires a building, a Normal or Boosted slot, State 1, and one of the six kinds
+        // handled above.
+        if (GetBuilding() != null && (GetSlot().Mode == SlotInfo.None2.Normal || GetSlot().Mode == SlotInfo.None2.Boosted) && GetBuilding().State == 1L)
+        {
+            isActive = GetBuilding().Kind == 1L || GetBuilding().Kind == 2L || GetBuilding().Kind == 58L || GetBuilding().Kind == 59L || GetBuilding().Kind == 61L || GetBuilding().Kind == 0L;
+        }
+        if (isActive)
+        {
+            // Grayed out while less than one unit has accumulated.
+            MineriaExtensions.Grayscale(UIObject, GetBuilding().AccumulatedResource < 1f);
+        }
+        return isActive;
+    }
+
+    protected override void RefreshStatus()
+    {
+        // Collect runs first. The IsDisposed check then skips refreshing a widget that was
+        // disposed during collection.
+        GetSlot().Collect(GetBuilding());
+        if (!IsDisposed)
+        {
+            RefreshIconState();
+        }
+    }
+}

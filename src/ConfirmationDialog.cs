@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public sealed class ConfirmationDialog : ActionControlBase
+{
+    public ConfirmationDialog(GameObject a, DialogContext b) : base(MessageFactory.LookupString(1648888498), a, b)
+    {
+    }
+
+    /// <summary>
+    /// Opens an info dialog for this control's target on the light-dismiss layer.
+    /// </summary>
+    protected override void ShowDialog()
+    {
+        DialogManager.Show(BuildingDialog.CreateInfoDialog(this.GetTarget(), this.GetTargetInfo(), DialogManager.LightDismissLayer));
+    }
+}

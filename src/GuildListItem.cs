@@ -1,0 +1,204 @@
+using System.ComponentModel;
+using Mineria.Data;
+using Mineria.GUI;
+using UnityEngine;
+
+/// <summary>
+/// An entry in a virtualized list. Data, Index and Total are reassigned whenever the row is reused
+/// for another item.
+/// </summary>
+public sealed class GuildListItem : UIControl, IVirtualizedListItem
+{
+	private UIWidget itemWidget;
+	private UIButton _btn;
+	private object _data;
+	private int _index;
+	private int _total;
+	private UILabel _labelToSetRank;
+	private UISprite _bgLabelRank;
+	private EmblemPreview _rankTexture;
+	private UILabel _labelToSetGuildInfo;
+	private UILabel _labelToSetLeaderInfo;
+	private UILabel _labelToSetGuildJoinRequirement;
+	private GameObject _entryConditionObject;
+
+	public UIWidget Item => itemWidget;
+	public object Data
+	{
+		get
+		{
+			return _data;
+		}
+		set
+		{
+			// Unsubscribing before replacing the data stops the old entity from refreshing this
+			// row. Disposal sets Data to null for the same reason.
+			if (_data != value)
+			{
+				_UnregisterForPropertyChanges();
+				_data = value;
+				_RegisterForPropertyChanges();
+				_RefreshVisibleState();
+			}
+		}
+	}
+	public int Index
+	{
+		get
+		{
+			return _index;
+		}
+		set
+		{
+			// A changed Index or Total only resets the button sprites. Content refreshes when Data
+			// changes.
+			if (_index != value)
+			{
+				_index = value;
+				ChangeBtn();
+			}
+		}
+	}
+	public int Total
+	{
+		get
+		{
+			return _total;
+		}
+		set
+		{
+			if (_total != value)
+			{
+				_total = value;
+				ChangeBtn();
+			}
+		}
+	}
+	protected override void _DisposeInternal()
+	{
+		Data = null;
+		base._DisposeInternal();
+	}
+	private void _RegisterForPropertyChanges()
+	{
+		if (_data is ObservableEntity observableEntity)
+		{
+			observableEntity.PropertyChanged += _RefreshVisibleState;
+		}
+	}
+	private void _UnregisterForPropertyChanges()
+	{
+		if (_data is ObservableEntity observableEntity)
+		{
+			observableEntity.PropertyChanged -= _RefreshVisibleState;
+		}
+	}
+	private void _RefreshVisibleState(object sender, PropertyChangedEventArgs e)
+	{
+		_RefreshVisibleState();
+	}
+	/// <summary>
+	/// Sets the unselected frame sprites on all four button states.
+	/// </summary>
+	private void ChangeBtn()
+	{
+		_btn.normalSprite = (_btn.hoverSprite = "ListFrame_Selected");
+		_btn.pressedSprite = (_btn.disabledSprite = "ListFrame_SelectedHover");
+	}
+	private void _RefreshVisibleState()
+	{
+		// Only ContinentData drives the display. Any other data leaves the row as it is.
+		if (!(_data is ContinentData norestGuildInfo))
+		{
+			return;
+		}
+		bool flag = norestGuildInfo.IsSelected;
+		// Values 1 and 2 hide the rank and member widgets, show a single popup label and force the
+		// unselected look. Any value besides 0, 1 and 2 changes no widgets.
+		switch (norestGuildInfo.gcw)
+		{
+		case 2:
+			UIObject.GetComponent<UISprite>().enabled = false;
+			MineriaExtensions.GetChild(UIObject, "Widget_RankBadge").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "LabelRank").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Panel_StandMemberBg").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Label_Member").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)).SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Label_PopupBattle").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Label_PopupDestroy").SetActive(value: true);
+			flag = false;
+			break;
+		case 1:
+			UIObject.GetComponent<UISprite>().enabled = false;
+			MineriaExtensions.GetChild(UIObject, "Widget_RankBadge").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "LabelRank").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Panel_StandMemberBg").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Label_Member").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)).SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Label_PopupBattle").SetActive(value: true);
+			MineriaExtensions.GetChild(UIObject, "Label_PopupDestroy").SetActive(value: false);
+			flag = false;
+			break;
+		case 0:
+			UIObject.GetComponent<UISprite>().enabled = true;
+			MineriaExtensions.GetChild(UIObject, "Widget_RankBadge").SetActive(value: true);
+			MineriaExtensions.GetChild(UIObject, "LabelRank").SetActive(value: true);
+			MineriaExtensions.GetChild(UIObject, "Panel_StandMemberBg").SetActive(value: true);
+			MineriaExtensions.GetChild(UIObject, "Label_Member").SetActive(value: true);
+			MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)).SetActive(value: true);
+			MineriaExtensions.GetChild(UIObject, "Label_PopupBattle").SetActive(value: false);
+			MineriaExtensions.GetChild(UIObject, "Label_PopupDestroy").SetActive(value: false);
+			// The rank is one-based, so Index 0 shows "#1".
+			_labelToSetRank.text = $"#{Index + 1}";
+			// The rank background appears only for #1 through #99, that is Index 0 to 98.
+			_bgLabelRank.enabled = Index < 99;
+			_labelToSetGuildJoinRequirement.text = norestGuildInfo.GuildStatsValue.ToString("F0");
+			_rankTexture.dvh(CoatOfArms.Unpack(norestGuildInfo.CoA));
+			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), norestGuildInfo.Name, norestGuildInfo.ShortCode);
+			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { norestGuildInfo.Leader, norestGuildInfo.MemberCount, norestGuildInfo.Continent.GuildMaxSize, norestGuildInfo.GiftLevel });
+			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
+			MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
+			// A reference comparison. Guilds on another continent get its cch as a prefix.
+			if ((object)norestGuildInfo.Continent != (object)PlayerState.Current.Continent)
+			{
+				_labelToSetGuildInfo.text = $"[{norestGuildInfo.Continent.cch}] {_labelToSetGuildInfo.text}";
+			}
+			// Both entry markers are hidden above, then at most one is shown according to gcx.
+			string entryCondition = norestGuildInfo.gcx;
+			if (entryCondition == "Label_Password")
+			{
+				MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: true);
+				MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
+			}
+			else if (entryCondition == "LabelRankSetBg")
+			{
+				MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
+				MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: true);
+				MineriaExtensions.GetChild<UISprite>(_entryConditionObject, "LabelRankSetBg").spriteName = MessageFactory.LookupString(1648901567);
+			}
+			else if (entryCondition == "LabelRank" || entryCondition == "Label_Badge")
+			{
+				// These two conditions replace the plain "F0" number with TimeFormatter output.
+				_labelToSetGuildJoinRequirement.text = TimeFormatter.fxj((float)norestGuildInfo.GuildStatsValue);
+			}
+			else if (entryCondition == "Label_Badge_Icon")
+			{
+				MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
+				MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: true);
+				MineriaExtensions.GetChild<UISprite>(_entryConditionObject, "LabelRankSetBg").spriteName = ConfigData.Current.ShopKey;
+			}
+			DepthSorter.gko(MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)));
+			break;
+		}
+		if (flag)
+		{
+			// A selected row copies its pressed sprite into normal and hover so it stays
+			// highlighted.
+			_btn.normalSprite = (_btn.hoverSprite = _btn.pressedSprite);
+		}
+		else
+		{
+			ChangeBtn();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Notify can be given either the sending object or a PropertyChange value.
+/// </summary>
+public interface IChangeNotifier {
+    void Notify(object sender);
+    void Notify(PropertyChange change);
+}

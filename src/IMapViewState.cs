@@ -1,0 +1,10 @@
+/// <summary>
+/// This state describes what the map shows: the faction, the coat of arms and the visible
+/// rectangle.
+/// </summary>
+public interface IMapViewState
+{
+    int Faction { get; set; }
+    CoatOfArms CoA { get; set; }
+    Ocous.Data.Rectangle ViewRect { get; set; }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Looks up unit info by an integer unit type, the same kind of value as IBattleUnit.UnitType.
+/// </summary>
+public interface IUnitInfoProvider {
+    UnitInfo GetUnitInfo(int unitType);
+}

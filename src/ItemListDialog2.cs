@@ -1,0 +1,186 @@
+/// <summary>
+/// Displays a list of valid items for a specific slot
+/// </summary>
+public sealed class ItemListDialog2 : aol
+{
+	// The arguments this dialog was opened with
+	private ItemListDialog2.ItemListArgs _args;
+
+	// The master feed of data for this dialog
+	private Mineria.Data.ObservableList<ItemData2> _items;
+
+	// Cached comparison used for sorting
+	private static System.Comparison<ItemData2> s_comparison;
+
+	// Constructor
+	public ItemListDialog2()
+	{
+	}
+
+	// Gets the action used to go back to the most derived dialog
+	public override Mineria.GUI.IHostedDialogBackAction BackAction 
+	{ 
+		get
+		{
+			// Going back rebuilds the dialog from the same _args, so the filters and view are
+			// kept.
+			return new Mineria.GUI.SimpleGoBackAction((a, b) => _createDialog(a, b), base.GetType());
+		}
+	}
+
+	// Initializes this dialog
+	protected override void InitializeView(UnityEngine.GameObject prefab, object args)
+	{
+		// Any other argument type leaves _args null, and the next line throws.
+		_args = args as ItemListDialog2.ItemListArgs;
+		iwf(ItemAttribute.kzz(_args.ItemType));
+		iwe.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
+		iwe.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
+		iwd = true;
+		iwc = true;
+		_items = new Mineria.Data.ObservableList<ItemData2>();
+		foreach (ItemData2 entry in PlayerStats.Current.Info)
+		{
+			if (entry.AttributeType == _args.ItemType)
+			{
+				// A negative SubType turns the sub-type filter off. Otherwise attribute 19 must be
+				// present and equal to it.
+				if (_args.SubType >= 0 && (!entry.HasAttribute(19) || entry.GetAttributeValue(19) != _args.SubType))
+				{
+					continue;
+				}
+				// && binds tighter than ||: shop items are always listed, and other items only
+				// when the view is not Default and the player owns at least one.
+				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.omg(entry.ItemId) > 0)
+				{
+					_items.Add(entry);
+				}
+			}
+		}
+
+		// SORTING
+		_items.Sort(s_comparison ?? (s_comparison = (m, n) =>
+		{
+			return (m.MaxStack == n.MaxStack ? m.ItemId.CompareTo(n.ItemId) : m.MaxStack.CompareTo(n.MaxStack));
+		}));
+
+		// Populate the control's view
+		iwe.Factory = new anc(rm.rn.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
+		iwe.Data = _items;
+	}
+
+	// Handles the on-click event on a button within the user interface
+	private void _openCostsDialog(uk button)
+	{
+		// Fallback when no UI camera is active: center the popup on the screen.
+		var centerPos = ScreenInfo.GetSize() / 2.0f;
+		if (UICamera.current != null)
+		{
+			// Converts the button's world position to screen pixels and divides by pdo() to get UI
+			// units.
+			centerPos = (UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.UIObject.transform.position) / ScreenInfo.pdo());
+		}
+		// A 200×200 rect centered on the button: a center of (500, 300) gives (400, 200, 200,
+		// 200).
+		_openCostsDialog(button, new UnityEngine.Rect(centerPos.x - 100.0f, centerPos.y - 100.0f, 200.0f, 200.0f));
+	}
+
+	// Handles the on-click event on a button within the user interface
+	private void _openCostsDialog(uk button, UnityEngine.Rect source)
+	{
+		var dialog = DialogType.kby(source, button.pjb(), _args.Lord, _args.View);
+		dialog.OnDialogClosed += _dialog_OnDialogClosed;
+	}
+
+	// Filters owned entries from the inventory
+	private void _filterOwnedItems()
+	{
+		var expired = false;
+		// The index advances only when nothing is removed, so the item that shifts into slot i is
+		// still checked.
+		for (var i = 0; i < _items.Count;)
+		{
+			if (!_items[i].IsShopItem && PlayerState.Current.omg(_items[i].ItemId) == 0)
+			{
+				_items.RemoveAt(i);
+				expired = true;
+			}
+			else
+			{
+				i++;
+			}
+		}
+		// Redraws only when something was removed.
+		if (expired)
+		{
+			iwe.UpdateView();
+		}
+	}
+
+	// Releases instance resources
+	protected override void _DestroyDialog()
+	{
+		switch (_args.ItemType)
+		{
+			// Types 2 and 6 are keyed by item type, type 9 by sub-type.
+			case 2:
+				if (GameContext.Current.epi(2) > 0)
+				{
+					GameContext.Current.orq(2);
+				}
+				break;
+			case 6:
+				if (GameContext.Current.epi(6) > 0)
+				{
+					GameContext.Current.orq(6);
+				}
+				break;
+			case 9:
+				if (GameContext.Current.epg(_args.SubType) > 0)
+				{
+					GameContext.Current.oro(_args.SubType);
+				}
+				break;
+		}
+		// The base teardown runs before the item list is released.
+		base._DestroyDialog();
+		PrefabUtils.ReleaseObject(ref _items);
+	}
+
+	// Opens the item list dialog
+	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog queen, int itemType, int itemSubType, ServiceHub.Model.LordInfo king, DialogType.avu initialView)
+	{
+		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
+		{
+			ItemType = itemType,
+			Lord = king,
+			SubType = itemSubType,
+			View = initialView
+		});
+		// The caller's host takes the new dialog in before it is returned.
+		queen.HostDialog(dialog);
+		return dialog;
+	}
+
+	// Recreates this dialog with the same arguments
+	private Mineria.GUI.IHostedDialog _createDialog(Mineria.GUI.IHostingDialog queen, Mineria.GUI.IHostedDialog child)
+	{
+		return Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", _args);
+	}
+
+	// Handles the on-close event
+	private void _dialog_OnDialogClosed(Mineria.GUI.UIDialog which)
+	{
+		_filterOwnedItems();
+	}
+
+	// Arguments used to open this dialog
+	private sealed class ItemListArgs
+	{
+		public int ItemType;
+		public int SubType;
+		public DialogType.avu View;
+		public ServiceHub.Model.LordInfo Lord;
+	}
+
+}

@@ -1,0 +1,675 @@
+using Mineria.Data;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Mineria.Network;
+using UnityEngine;
+
+/// <summary>
+/// Runs the login chain: session, then continent setup, then game data, then login, account
+/// creation or tutorial. Session handlers receive true for an existing player's login and false for
+/// new-account or tutorial entry.
+/// </summary>
+public sealed class LoginManager : DisposableObject
+{
+	public delegate void ProgressHandler(float x, float y);
+
+	private bool createAccount;
+
+	private DisposableEvent progressEvent = new DisposableEvent();
+
+	private DisposableEvent sessionEvent = new DisposableEvent();
+
+	public LoginManager()
+	{
+	}
+
+	public void AddProgressHandler(ProgressHandler handler)
+	{
+		this.progressEvent.Register(handler);
+	}
+
+	public void RemoveProgressHandler(ProgressHandler handler)
+	{
+		this.progressEvent.Unregister(handler);
+	}
+
+	public void AddSessionHandler(Callback<bool> handler)
+	{
+		this.sessionEvent.Register(handler);
+	}
+
+	public void RemoveSessionHandler(Callback<bool> handler)
+	{
+		this.sessionEvent.Unregister(handler);
+	}
+
+	protected override void _DisposeInternal()
+	{
+		this.sessionEvent.Dispose();
+		this.progressEvent.Dispose();
+	}
+
+	public void BeginLogin(bool createNewAccount)
+	{
+		// Every step rechecks IsDisposed because the steps resume from network callbacks that can
+		// arrive after disposal.
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.createAccount = createNewAccount;
+		// The two candidates are registered with the last successful one first, then selected
+		// before the session request goes out.
+		PropertyChange.kky(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
+		{
+			ur.fmp(),
+			ur.fmq()
+		}));
+		PropertyChange.pgx(MessageFactory.LookupString(1648953147));
+		this.RequestSession();
+	}
+
+	/// <summary>
+	/// The prefix must match the one OrderByPreference reads, or saved choices are never found.
+	/// </summary>
+	private void SaveLastUsed(string key, string value)
+	{
+		PlayerPrefs.SetString(MessageFactory.LookupString(1648953133) + key, value);
+	}
+
+	private string[] OrderByPreference(string key, string first, string[] others)
+	{
+		List<string> list = new List<string>();
+		list.Add(first);
+		list.AddRange(others);
+		return this.OrderByPreference(key, list.ToArray());
+	}
+
+	/// <summary>
+	/// Moves the saved value to the front and keeps the rest in order. For example, [a,b,c] with
+	/// "c" saved gives [c,a,b]. If nothing is saved, the same array is returned. A saved value that
+	/// is not in the list leaves the order unchanged. With duplicates, only the first occurrence is
+	/// moved.
+	/// </summary>
+	private string[] OrderByPreference(string key, string[] options)
+	{
+		string[] array = options;
+		string @string = PlayerPrefs.GetString(MessageFactory.LookupString(1648953133) + key);
+		if (!string.IsNullOrEmpty(@string))
+		{
+			List<string> list = new List<string>();
+			list.AddRange(options);
+			if (list.IndexOf(@string) >= 0)
+			{
+				list.Remove(@string);
+				list.Insert(0, @string);
+			}
+			array = list.ToArray();
+		}
+		return array;
+	}
+
+	private void RequestSession()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		// Progress advances through the chain: 0.2–0.4 session, 0.4–0.5 setup, 0.5–0.7 game data,
+		// 0.7–1 final request, 1 done.
+		this.progressEvent.Invoke(0.2f, 0.4f);
+		ya command = new ya();
+		BulkDataRequest request = new BulkDataRequest();
+		request.DataPartA = vn.Platform;
+		request.DataPartX = SystemInfo.operatingSystem;
+		request.DataPartY = hd.dbm<DeviceInfo>(DeviceInfo.Capture(), MessageFactory.LookupString(1648953105));
+		request.DataPartB = vn.BuildVersion;
+		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
+		request.DataPartAE = Application.identifier;
+		// A tutorial player's coy is not sent.
+		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
+		// Cached versions are sent only when vn.IsVersionValid is true and the table exists;
+		// otherwise null.
+		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
+		request.DataPartO = (vn.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
+		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
+	}
+
+	private void ApplyContinentPreferences()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		if (BundleOffer.Current != null && BundleOffer.Current.Continents != null)
+		{
+			foreach (Continent continent in BundleOffer.Current.Continents)
+			{
+				if (continent != null && !continent.IsSystem)
+				{
+					PropertyChange.kky(continent.cce, this.OrderByPreference(continent.cce, continent.ccg, continent.ccf));
+				}
+			}
+		}
+		if (PlayerState.Current != null && PlayerState.Current.Continent != null && !PlayerState.Current.Continent.IsTutorial)
+		{
+			PropertyChange.pgx(PlayerState.Current.Continent.cce);
+		}
+		else
+		{
+			// BundleOffer.Current.Default must be non-null here. SelectDefaultContinent assigns it
+			// only when PlayerState.Current is null.
+			PropertyChange.pgx(BundleOffer.Current.Default.cce);
+		}
+	}
+
+	private void SelectDefaultContinent()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		if (PlayerState.Current == null)
+		{
+			// Only a client with no player state picks the default continent, using vn.fqs.
+			BundleOffer.Current.Default = BundleOffer.Current.kyt(vn.fqs);
+		}
+		this.InitializeSession();
+	}
+
+	public static void ShowMaintenanceNotice(Continent continent)
+	{
+		// The notice sits 20 units below the MOTD label's bottom edge, or at y=200 without the
+		// label. For example, a label at y=100 with height 40 puts it at y=40.
+		Vector3 position = new Vector3(0f, 200f, 0f);
+		UIWidget label = MineriaExtensions.GetChild<UIWidget>(DialogHelper.GetRootObject(), "LabelMOTD");
+		if (label != null)
+		{
+			position = label.transform.localPosition + new Vector3(0f, (float)(-20 - label.height), 0f);
+		}
+		yj.gfg(continent, position, false);
+	}
+
+	private void InitializeSession()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		// Continent preferences are applied before the notification handlers are registered, and
+		// both happen before game data is requested.
+		PropertyChange.kla(true);
+		this.ApplyContinentPreferences();
+		PropertyChange.pgp().kky(-4, CreateBattleSceneNotifier);
+		PropertyChange.pgp().kky(-3, CreatePanelSyncHandler);
+		PropertyChange.pgp().kky(-1, CreateSplashRedirect);
+		PropertyChange.pgp().kky(700, CreateHandler700);
+		PropertyChange.pgp().kky(701, CreateHandler701);
+		PropertyChange.pgp().kky(702, CreateHandler702);
+		PropertyChange.pgp().kky(703, CreateHandler703);
+		PropertyChange.pgp().kky(704, CreateHandler704);
+		PropertyChange.pgp().kky(705, CreateHandler705);
+		PropertyChange.pgp().kky(706, CreateHandler706);
+		this.progressEvent.Invoke(0.4f, 0.5f);
+		// The game data request is deferred twice, through av.bwh and then ke.dpq.
+		av.bwh(new Action(this.ScheduleGameDataRequest));
+	}
+
+	private void RequestTutorialSession()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(0.7f, 1f);
+		new bah().fob(new MoveRequest
+		{
+			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
+			mpf = ScreenInfo.pdx(),
+			mpq = ScreenInfo.pdw(),
+			mpo = DeviceInfo.Capture()
+		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
+	}
+
+	private void RequestNewAccount()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(0.7f, 1f);
+		new fv().fob(new MoveRequest
+		{
+			mpg = vn.fqs,
+			mpf = ScreenInfo.pdx(),
+			mpq = ScreenInfo.pdw(),
+			mpm = vn.fqt,
+			mpo = DeviceInfo.Capture(),
+			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
+			mpr = ScreenInfo.pdt()
+		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
+	}
+
+	private void RequestLogin()
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(0.7f, 1f);
+		new ze().fob(new MoveRequest
+		{
+			mpd = PlayerState.Current.coy,
+			mpf = ScreenInfo.pdx(),
+			mpq = ScreenInfo.pdw(),
+			mpo = DeviceInfo.Capture(),
+			mpr = ScreenInfo.pdt()
+		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
+	}
+
+	/// <summary>
+	/// Pings the continent URL with coy in the User-Agent header. The response is never read. An
+	/// empty URL just yields once.
+	/// </summary>
+	private IEnumerator RequestContinentUrl(string url)
+	{
+		if (!string.IsNullOrEmpty(url))
+		{
+			Dictionary<string, string> headers = new Dictionary<string, string>();
+			headers.Add("User-Agent", hd.dbm<string>(PlayerState.Current.coy, MessageFactory.LookupString(1648953105)));
+			WWW request = new WWW(url, null, headers);
+			yield return request;
+		}
+		else
+		{
+			yield return null;
+		}
+	}
+
+	private void OnSessionReceived(SessionResponse response, PropertyChange connection)
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(0.4f, 0.4f);
+		// Success needs both no Error and a non-null Account. Only then is the connection
+		// remembered as last used.
+		if (response != null && response.Error == null && response.Account != null)
+		{
+			this.SaveLastUsed(connection.klb(), connection.kky());
+			AccountInfo.Current = response.Account;
+			AchievementList.Current = response.Achievements;
+			// vn.fqs and vn.fqt are filled only from the first session response that arrives while
+			// fqs is still empty.
+			if (string.IsNullOrEmpty(vn.fqs))
+			{
+				vn.fqs = response.ServerMessage;
+				vn.fqt = response.Revision;
+			}
+			if (response.Shop != null)
+			{
+				BundleOffer.Current = response.Bundles;
+				BundleOffer.Current.kyt();
+				this.SelectDefaultContinent();
+			}
+			else
+			{
+				// Without Shop data the chain stops here. The dialog button calls
+				// OpenDownloadPage.
+				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ast.jnc(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
+				content.dfl(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
+			}
+		}
+		else if (connection.pgj() != WebSocketSharp.WebSocketState.Open)
+		{
+			// A closed socket shows the splash message instead of an error box.
+			SplashRedirect.ShowSplashMessage();
+		}
+		else
+		{
+			string text = Localization.Get("common.dlg.tvsgbe");
+			string message;
+			if (response != null && response.Error != null)
+			{
+				message = ast.jnc(response.Error);
+			}
+			else
+			{
+				message = ast.jnc(ServerErrorCode.ERROR_UNKNOWN);
+			}
+			MessageBox.mzn(text, message, false, true);
+		}
+	}
+
+	private static IChangeNotifier CreateBattleSceneNotifier()
+	{
+		return new BattleSceneNotifier();
+	}
+
+	private static IChangeNotifier CreatePanelSyncHandler()
+	{
+		return new PanelSyncHandler();
+	}
+
+	private static IChangeNotifier CreateSplashRedirect()
+	{
+		return new SplashRedirect();
+	}
+
+	private static IChangeNotifier CreateHandler700()
+	{
+		return new nl();
+	}
+
+	private static IChangeNotifier CreateHandler701()
+	{
+		return new bhk();
+	}
+
+	private static IChangeNotifier CreateHandler702()
+	{
+		return new fw();
+	}
+
+	private static IChangeNotifier CreateHandler703()
+	{
+		return new ayw();
+	}
+
+	private static IChangeNotifier CreateHandler704()
+	{
+		return new wv();
+	}
+
+	private static IChangeNotifier CreateHandler705()
+	{
+		return new apg();
+	}
+
+	private static IChangeNotifier CreateHandler706()
+	{
+		return new afz();
+	}
+
+	private void ScheduleGameDataRequest()
+	{
+		ke.dpq(new Action(this.RequestGameData));
+	}
+
+	private void OnTutorialSession(MoveResponse response, PropertyChange connection)
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(1f, 1f);
+		if (BaseResponse.SUCCESS(response))
+		{
+			// A tutorial reply marks the PlayerPrefs flag, sets a local faction and name, and
+			// resets every building's harvest time to now. A non-tutorial reply means an account
+			// exists, so the device key is stored and the splash scene takes over.
+			if (response.ddc.Continent.IsTutorial)
+			{
+				if (PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0) == 0)
+				{
+					PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
+				}
+				PlayerState.Current = response.ddc;
+				PlayerState.Current.Faction = vn.fqt;
+				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
+				aeb.oxu();
+				foreach (Building building in PlayerState.Current.MainCity.ijh)
+				{
+					building.LastHarvest = ServerClock.osi();
+				}
+				this.sessionEvent.Invoke(false);
+			}
+			else
+			{
+				PlayerState.Current = response.ddc;
+				vn.DeviceKey = response.ddi;
+				PropertyChange.pgp().kkz(response.ddi);
+				ServiceHub.Scene.SplashScene.pon();
+			}
+		}
+		else
+		{
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+		}
+	}
+
+	private void OnAccountCreated(MoveResponse response, PropertyChange connection)
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(1f, 1f);
+		if (BaseResponse.SUCCESS(response))
+		{
+			if (response.ddc != null)
+			{
+				// Any previous player's data is flushed before the new account replaces it.
+				if (PlayerState.Current != null)
+				{
+					bbm.pif();
+					ajq.ozw();
+					MessageMarks.SaveNew();
+				}
+				PlayerState.Current = response.ddc;
+				ass.Current = response.ddm;
+				aeb.hee(0);
+				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
+				vn.DeviceKey = response.ddi;
+				PropertyChange.pgp().kkz(response.ddi);
+				// The refresh runs 0.1 s later rather than inside this callback.
+				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
+				AnalyticsTracker.GetInstance().TrackSessionDuration();
+				Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
+				Dictionary<string, string> dictionary = new Dictionary<string, string>();
+				// The tutorial-completion event always reports the platform as "ios".
+				dictionary.Add("platform", "ios");
+				AppsFlyer.trackRichEvent("af_tutorial_completion", dictionary);
+				com.adjust.sdk.AdjustEvent adjustEvent = new com.adjust.sdk.AdjustEvent("YOUR_ADJUST_EVENT_TOKEN");
+				com.adjust.sdk.Adjust.trackEvent(adjustEvent);
+				this.sessionEvent.Invoke(false);
+			}
+			else
+			{
+				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
+			}
+		}
+		else
+		{
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+		}
+	}
+
+	private void OnLoggedIn(MoveResponse response, PropertyChange connection)
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(1f, 1f);
+		if (BaseResponse.SUCCESS(response))
+		{
+			if (response.ddc != null)
+			{
+				PlayerState.Current = response.ddc;
+				ass.Current = response.ddm;
+				// For a tombstoned player, coy is replaced by cpp. Reassigning Current to itself
+				// runs its setter with the new value, then the splash scene restarts the flow.
+				if (!PlayerState.Current.IsTombstone)
+				{
+					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
+					PlayerState.Current.Report.ldf();
+					PropertyChange.pgp().kkz(vn.DeviceKey);
+					HelpSystem.ibm();
+					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
+					this.sessionEvent.Invoke(true);
+				}
+				else
+				{
+					PlayerState.Current.coy = PlayerState.Current.cpp;
+					PlayerState.Current = PlayerState.Current;
+					ServiceHub.Scene.SplashScene.pon();
+				}
+			}
+			else
+			{
+				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
+			}
+		}
+		else if (response.Error.Id == 132)
+		{
+			ayq.kov();
+			Mineria.GUI.UIDialog.ClearLightDismissDialogs();
+		}
+		else
+		{
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+		}
+	}
+
+	/// <summary>
+	/// The button index is ignored. Without an account, this does nothing.
+	/// </summary>
+	private static void OpenDownloadPage(int button)
+	{
+		if (AccountInfo.Current != null)
+		{
+			Application.OpenURL(AccountInfo.Current.fmg);
+		}
+	}
+
+	/// <summary>
+	/// Sends the cached version of every table. Continent.Current must already be set by
+	/// ApplyContinentPreferences.
+	/// </summary>
+	private void RequestGameData()
+	{
+		this.progressEvent.Invoke(0.5f, 0.7f);
+		aph command = new aph();
+		BulkDataRequest request = new BulkDataRequest();
+		request.DataPartA = vn.Platform;
+		request.DataPartB = vn.BuildVersion;
+		request.DataPartAE = Application.identifier;
+		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
+		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
+		request.DataPartE = Continent.Current.cce;
+		bool versionValid = vn.IsVersionValid;
+		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.ljt : null;
+		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;
+		request.DataPartH = (versionValid && SeasonPass.Current != null) ? SeasonPass.Current.fgd : null;
+		request.DataPartI = (versionValid && CurrencyList.Current != null) ? CurrencyList.Current.eeu : null;
+		request.DataPartJ = (versionValid && EventSchedule.Current != null) ? EventSchedule.Current.mfn : null;
+		request.DataPartK = (versionValid && RewardTable.Current != null) ? RewardTable.Current.lhf : null;
+		request.DataPartL = (versionValid && PlayerStats.Current != null) ? PlayerStats.Current.dcv : null;
+		request.DataPartM = (versionValid && MatchHistory.Current != null) ? MatchHistory.Current.itc : null;
+		request.DataPartP = (versionValid && FriendList.Current != null) ? FriendList.Current.jck : null;
+		request.DataPartQ = (versionValid && NotificationList.Current != null) ? NotificationList.Current.chq : null;
+		request.DataPartR = (versionValid && GuildData.Current != null) ? GuildData.Current.gml : null;
+		request.DataPartS = (versionValid && Leaderboard.Current != null) ? Leaderboard.Current.knk : null;
+		request.DataPartT = (versionValid && ConfigData.Current != null) ? ConfigData.Current.ServerUrl : null;
+		request.DataPartU = (versionValid && Promotions.Current != null) ? Promotions.Current.dfs : null;
+		request.DataPartV = (versionValid && DailyDeals.Current != null) ? DailyDeals.Current.ket : null;
+		request.DataPartW = (versionValid && WeeklyDeals.Current != null) ? WeeklyDeals.Current.kfd : null;
+		request.DataPartZ = (versionValid && TournamentData.Current != null) ? TournamentData.Current.iyk : null;
+		request.DataPartAA = (versionValid && Banners.Current != null) ? Banners.Current.fcy : null;
+		request.DataPartAB = (versionValid && Maintenance.Current != null) ? Maintenance.Current.ghh : null;
+		request.DataPartAC = (versionValid && Rankings.Current != null) ? Rankings.Current.kxo : null;
+		request.DataPartAF = (versionValid && SeasonData.Current != null) ? SeasonData.Current.goz : null;
+		request.DataPartAG = (versionValid && Mailbox.Current != null) ? Mailbox.Current.hzt : null;
+		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnGameDataReceived));
+	}
+
+	private static void RefreshPlayerData()
+	{
+		PlayerState.Current.crp(0, (Action<bool>)null);
+		MatchHistory.Current.itl((Action)null);
+	}
+
+	private void OnGameDataReceived(SessionResponse response, PropertyChange connection)
+	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
+		this.progressEvent.Invoke(0.7f, 0.7f);
+		if (response.Error == null)
+		{
+			// Every table is replaced, including Maintenance.Current, which Hero's level and
+			// energy values read.
+			this.SaveLastUsed(connection.klb(), connection.kky());
+			GiftTable.Current = response.Gifts;
+			ChestList.Current = response.Chests;
+			SeasonPass.Current = response.Season;
+			CurrencyList.Current = response.Currencies;
+			EventSchedule.Current = response.Events;
+			RewardTable.Current = response.Rewards;
+			PlayerStats.Current = response.Stats;
+			MatchHistory.Current = response.Matches;
+			FriendList.Current = response.Friends;
+			NotificationList.Current = response.Notices;
+			GuildData.Current = response.GuildInfo;
+			Leaderboard.Current = response.Ranking;
+			ConfigData.Current = response.Config;
+			Promotions.Current = response.Promos;
+			DailyDeals.Current = response.Daily;
+			WeeklyDeals.Current = response.Weekly;
+			TournamentData.Current = response.Tournament;
+			Banners.Current = response.Banner;
+			Maintenance.Current = response.Downtime;
+			Rankings.Current = response.Standings;
+			vn.fqu = response.ErrorCode;
+			SeasonData.Current = response.SeasonList;
+			Mailbox.Current = response.Mail;
+			// Recorded only after all tables are stored, so a failed response leaves the old local
+			// version.
+			vn.LocalVersion = vn.BuildVersion;
+			if (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial)
+			{
+				// Active maintenance shows the notice and stops the chain. Upcoming maintenance
+				// only warns and continues.
+				if (PlayerState.Current.ContinentUnderMaintenance != null)
+				{
+					ShowMaintenanceNotice(PlayerState.Current.ContinentUnderMaintenance);
+					return;
+				}
+				if (PlayerState.Current.ContinentNearMaintenance != null)
+				{
+					ShowMaintenanceNotice(PlayerState.Current.ContinentNearMaintenance);
+				}
+				this.RequestLogin();
+			}
+			else
+			{
+				if (Continent.Current.IsUnderMaintenance)
+				{
+					ShowMaintenanceNotice(Continent.Current);
+					return;
+				}
+				if (Continent.Current.IsNearMaintenance)
+				{
+					ShowMaintenanceNotice(Continent.Current);
+				}
+				// The flag comes from BeginLogin and chooses account creation over the tutorial.
+				if (this.createAccount)
+				{
+					this.RequestNewAccount();
+				}
+				else
+				{
+					this.RequestTutorialSession();
+				}
+			}
+		}
+		else
+		{
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+		}
+	}
+}

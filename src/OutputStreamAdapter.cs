@@ -1,0 +1,9 @@
+/// <summary>
+/// Adds no members of its own.
+/// </summary>
+public sealed class OutputStreamAdapter : Hash
+{
+    public OutputStreamAdapter()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+public sealed class SecondaryCounter : CommandBase<GammaRecord, DeltaRecord>
+{
+    /// <summary>
+    /// Same message types as PrimaryCounter; only id 408 differs.
+    /// </summary>
+    public SecondaryCounter() : base(408, MessageFactory.fjm(1648954171))
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Mineria.Network;
+
+/// <summary>
+/// Command 228, named "AddSkillPoints", that returns a plain BaseResponse.
+/// </summary>
+public sealed class SyncRequest : CommandBase<ArmyRequestPayload, BaseResponse>
+{
+	public SyncRequest() : base(228, "AddSkillPoints")
+	{
+	}
+}

@@ -1,0 +1,7 @@
+public sealed class ThirdRecordType : CommandBase<BuildRequest, BuildResponse> {
+    /// <summary>
+    /// Fixed code 135 pairs a BuildRequest with a BuildResponse.
+    /// </summary>
+    public ThirdRecordType() : base(135, MessageFactory.Decode(1648956186)) {
+    }
+}
