@@ -4,5 +4,5 @@ public sealed class BalanceRequest : CommandBase<AlphaRecord, BetaRecord>
     /// This shares the record types with CatalogRequest and differs only in command number and
     /// decoded name.
     /// </summary>
-    public BalanceRequest() : base(916, MessageFactory.fjm(1648952523)){ }
+    public BalanceRequest() : base(916, MessageFactory.LookupString(1648952523)){ }
 }

@@ -4,5 +4,5 @@ public sealed class CatalogRequest : CommandBase<AlphaRecord, BetaRecord>
     /// The number passed to base and the decoded name identify this command on the wire, so both
     /// must stay matched with the server.
     /// </summary>
-    public CatalogRequest() : base(908, MessageFactory.fjm(1648952707)){}
+    public CatalogRequest() : base(908, MessageFactory.LookupString(1648952707)){}
 }

@@ -70,13 +70,13 @@ public sealed class CompressionStream : System.IO.Stream
 	//public
 	public long GetBytesRead()
 	{
-		return Codec.codec.totalBytesIn;
+		return Codec.codec.totalBytesRead;
 	}
 	
 	//public
 	public long GetBytesWritten()
 	{
-		return Codec.codec.totalBytesOut;
+		return Codec.codec.totalBytesWritten;
 	}
 	
 	//inherited
@@ -154,11 +154,11 @@ public sealed class CompressionStream : System.IO.Stream
 			// reading. The value is 0 in any other mode.
 			if (Codec.streamMode == Deflater2.StreamMode.Writer)
 			{
-				return Codec.codec.totalBytesOut;
+				return Codec.codec.totalBytesWritten;
 			}
 			if (Codec.streamMode == Deflater2.StreamMode.Reader)
 			{
-				return Codec.codec.totalBytesIn;
+				return Codec.codec.totalBytesRead;
 			}
 			return 0;
 		}

@@ -32,13 +32,13 @@ public sealed class CompressionStream2 : System.IO.Stream
 	{
 		// Compression or decompression is set once here, by mode, and cannot change later.
 		InnerStream = baseStream;
-		Core = new Deflater2(baseStream, mode, level, ayi.Deflate, leaveOpen);
+		Core = new Deflater2(baseStream, mode, level, StreamFlavor.Deflate, leaveOpen);
 	}
 
 	// Gets the options used by this stream
 	public DataSource GetOptions()
 	{
-		return Core.cic;
+		return Core.settings;
 	}
 
 	// Sets the options used by this stream
@@ -49,13 +49,13 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			throw new System.ObjectDisposedException("DeflateStream");
 		}
-		Core.cic = value;
+		Core.settings = value;
 	}
 
 	// Gets the size of the working buffer for this stream
 	public int GetBufferSize()
 	{
-		return Core.cii;
+		return Core.bufferSize;
 	}
 
 	// Sets the size of the working buffer for this stream
@@ -65,8 +65,8 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			throw new System.ObjectDisposedException("DeflateStream");
 		}
-		// A non-null cih marks that reading or writing has begun; from then on the size is fixed.
-		if (Core.cih != null)
+		// A non-null workingBuffer marks that reading or writing has begun; from then on the size is fixed.
+		if (Core.workingBuffer != null)
 		{
 			throw new ZlibException("The working buffer cannot be modified after calling any read/write method on the stream.");
 		}
@@ -75,7 +75,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			throw new ZlibException(System.String.Format("The working buffer must not be less than {0} bytes.", value, 1024));
 		}
-		Core.cii = value;
+		Core.bufferSize = value;
 	}
 
 	// Gets the flush mode used by this stream
@@ -97,13 +97,13 @@ public sealed class CompressionStream2 : System.IO.Stream
 	// Gets the number of bytes read
 	public long GetInputBytes()
 	{
-		return Core.cia.ebs;
+		return Core.codec.totalBytesRead;
 	}
 
 	// Gets the number of bytes written
 	public long GetOutputBytes()
 	{
-		return Core.cia.ebw;
+		return Core.codec.totalBytesWritten;
 	}
 
 	// Releases unmanaged resources
@@ -138,7 +138,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 			{
 				throw new System.ObjectDisposedException("DeflateStream");
 			}
-			return Core.cik.CanRead;
+			return Core.baseStream.CanRead;
 		}
 	}
 
@@ -162,7 +162,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 			{
 				throw new System.ObjectDisposedException("DeflateStream");
 			}
-			return Core.cik.CanWrite;
+			return Core.baseStream.CanWrite;
 		}
 	}
 
@@ -192,10 +192,10 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			// Reports bytes written in writer mode and bytes read in reader mode. It is 0 before
 			// either mode is set.
-			if (Core.cib == Deflater2.dt.Writer)
-				return Core.cia.ebw;
-			if (Core.cib == Deflater2.dt.Reader)
-				return Core.cia.ebs;
+			if (Core.streamMode == Deflater2.StreamMode.Writer)
+				return Core.codec.totalBytesWritten;
+			if (Core.streamMode == Deflater2.StreamMode.Reader)
+				return Core.codec.totalBytesRead;
 			return 0;
 		}
 
@@ -246,7 +246,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			// BestCompression trades speed for size.
 			var compressor = new CompressionStream2(ms, CompressionMode.Compress, CompressionLevel.BestCompression);
-			Deflater2.cis(s, compressor);
+			Deflater2.Compress(s, compressor);
 			// The array is taken before the MemoryStream is disposed in finally.
 			return ms.ToArray();
 		}
@@ -264,7 +264,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 		try
 		{
 			var compressor = new CompressionStream2(ms, CompressionMode.Compress, CompressionLevel.BestCompression);
-			Deflater2.cis(b, compressor);
+			Deflater2.Compress(b, compressor);
 			return ms.ToArray();
 		}
 		finally
@@ -282,7 +282,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			// Uses the default level and closes the inner stream on dispose.
 			var compressor = new CompressionStream2(ms, CompressionMode.Decompress);
-			return Deflater2.olc(b, compressor);
+			return Deflater2.UncompressString(b, compressor);
 		}
 		finally
 		{
@@ -298,7 +298,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 		try
 		{
 			var compressor = new CompressionStream2(ms, CompressionMode.Decompress);
-			return Deflater2.old(b, compressor);
+			return Deflater2.UncompressBuffer(b, compressor);
 		}
 		finally
 		{

@@ -1,8 +1,7 @@
 /// <summary>
-/// Count is overloaded as getter and setter; Adjust takes a time, an amount and a limit.
+/// Count can be read and set; Adjust takes a time, an amount and a limit.
 /// </summary>
 public interface ICountable {
-    int Count();
-    void Count(int value);
+    int Count { get; set; }
     void Adjust(long time, int amount, int limit);
 }

@@ -1,5 +1,5 @@
 public interface IOrderedCollection<T> {
-    int Count();
+    int Count { get; }
     /// <summary>
     /// Other .NET languages see this indexer under the name Element instead of the default Item.
     /// </summary>

@@ -14,6 +14,6 @@ public interface IUnitTextSource {
 public delegate object LookupHandler(string key);
 internal struct ResourceEntry {
     public string Key;
-    public ResourceDescriptor Descriptor;
+    public ReflectionCache.ResourceDescriptor Descriptor;
     public System.Type ValueType;
 }

@@ -1,7 +1,7 @@
 public interface IUpdatable {
     void OnUpdate();
 }
-public delegate string ItemNameResolver(SH.Model.Item item);
+public delegate string ItemNameResolver(ServiceHub.Model.Item item);
 /// <summary>
 /// Holds four 32-bit words, 128 bits in all, as separate fields.
 /// </summary>

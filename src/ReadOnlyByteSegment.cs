@@ -5,7 +5,7 @@ public sealed class ReadOnlyByteSegment : BinaryBlobBase {
     {
         if (bytes == null)
         {
-            throw new System.ArgumentNullException(MessageFactory.Decode(1648910213));
+            throw new System.ArgumentNullException(MessageFactory.LookupString(1648910213));
         }
 
         // Cloning means later writes to the caller's array never reach this segment.
@@ -16,19 +16,19 @@ public sealed class ReadOnlyByteSegment : BinaryBlobBase {
     {
         if (bytes == null)
         {
-            throw new System.ArgumentNullException(MessageFactory.Decode(1648910222));
+            throw new System.ArgumentNullException(MessageFactory.LookupString(1648910222));
         }
 
         // An offset equal to Length is accepted and gives an empty segment when count is zero.
         if (offset < 0 || offset > bytes.Length)
         {
-            throw new System.ArgumentOutOfRangeException(MessageFactory.Decode(1648910267));
+            throw new System.ArgumentOutOfRangeException(MessageFactory.LookupString(1648910267));
         }
 
         if (count < 0
             || offset + count > bytes.Length)
         {
-            throw new System.ArgumentOutOfRangeException(MessageFactory.Decode(1648910244));
+            throw new System.ArgumentOutOfRangeException(MessageFactory.LookupString(1648910244));
         }
 
         // With a 10-byte source, offset 4 and count 3, bytes 4 to 6 are copied.

@@ -3,7 +3,7 @@
 /// </summary>
 public sealed class ResearchCommand : CommandBase<BattleRequestPayload, BattleResponsePayload>
 {
-	public ResearchCommand() : base(508, MessageFactory.DecodeString(1648957110))
+	public ResearchCommand() : base(508, MessageFactory.LookupString(1648957110))
 	{
 	}
 }

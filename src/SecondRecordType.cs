@@ -2,6 +2,6 @@ public sealed class SecondRecordType : CommandBase<GammaRecord, DeltaRecord> {
     /// <summary>
     /// Fixed code 416 pairs a GammaRecord request with a DeltaRecord response.
     /// </summary>
-    public SecondRecordType() : base(416, MessageFactory.Decode(1648953378)) {
+    public SecondRecordType() : base(416, MessageFactory.LookupString(1648953378)) {
     }
 }

@@ -3,7 +3,7 @@ public sealed class TertiaryRecord : CommandBase<BuildRequest, BuildResponse>
     /// <summary>
     /// Command id 127 pairs a BuildRequest with a BuildResponse.
     /// </summary>
-    public TertiaryRecord() : base(127, MessageFactory.fjm(1648956103))
+    public TertiaryRecord() : base(127, MessageFactory.LookupString(1648956103))
     {
     }
 }

@@ -74,7 +74,7 @@ public abstract class UnitMarchBase : MobileUnit {
     case UnitAction.Walk:
       if ( targetObject != null && !HasValidTarget() ) {
         ClearTarget();
-      } else if ( ArrivalTime <= ServerClock.Now() ) {
+      } else if ( ArrivalTime <= ServerClock.osh() ) {
         FinishWalk();
       }
       break;

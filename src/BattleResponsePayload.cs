@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the march, battle and task commands.
+/// </summary>
+public sealed class BattleResponsePayload : BaseResponse
+{
+}

@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the build, lord and reward commands.
+/// </summary>
+public sealed class BuildResponse : BaseResponse
+{
+}

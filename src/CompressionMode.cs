@@ -1,0 +1,5 @@
+public enum CompressionMode
+{
+    Compress,
+    Decompress
+}

@@ -1,0 +1,10 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the city, map cell and inventory commands.
+/// </summary>
+public sealed class DeltaRecord : BaseResponse
+{
+    [Column("A")]
+    public long dxd;
+}

@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the event commands.
+/// </summary>
+public sealed class EventsResponse : BaseResponse
+{
+}

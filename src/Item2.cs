@@ -1,0 +1,10 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the building status query: retval 0 is success.
+/// </summary>
+public sealed class Item2 : BaseResponse
+{
+    [Column("A")]
+    public int retval;
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Mineria.Data
+{
+    public interface INotifyCollectionChanged
+    {
+        event EventHandler<CollectionChangedEventArgs> CollectionChanged;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Mineria.Data
+{
+    public enum NotifyCollectionChangedAction
+    {
+        Add,
+        Remove,
+        Replace
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ocous.Data
+{
+    /// <summary>
+    /// Mineria.Data.ObservableList under the name some callers use.
+    /// </summary>
+    public class ObservableList<T> : Mineria.Data.ObservableList<T>
+    {
+    }
+}

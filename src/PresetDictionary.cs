@@ -1,0 +1,7 @@
+/// <summary>
+/// The deflate strategy, by the values of System.IO.Compression.ZLibCompressionStrategy.
+/// </summary>
+public enum PresetDictionary
+{
+    Default
+}

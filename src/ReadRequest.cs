@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The request of the continent read commands.
+/// </summary>
+public sealed class ReadRequest : BaseRequest
+{
+}

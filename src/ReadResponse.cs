@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the continent read command.
+/// </summary>
+public sealed class ReadResponse : BaseResponse
+{
+}

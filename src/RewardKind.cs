@@ -1,0 +1,6 @@
+/// <summary>
+/// A kind of reward that the game's tables hand out.
+/// </summary>
+public sealed class RewardKind
+{
+}

@@ -1,0 +1,24 @@
+/// <summary>
+/// The reward and item table of the game data, kept in Current.
+/// </summary>
+public sealed class RewardTable
+{
+    public static RewardTable Current;
+
+    /// <summary>The version of this table, sent back when asking for newer data.</summary>
+    public string lhf;
+    public ItemDefinition[] items;
+    public Range[] ranges;
+
+    public ItemDefinition lhi(int id)
+    {
+        return items == null ? null : System.Array.Find(items, item => item.id == id);
+    }
+
+    public sealed class Range
+    {
+        public int minLevel;
+        public int maxLevel;
+        public RewardKind reward;
+    }
+}

@@ -1,0 +1,9 @@
+namespace ServiceHub.Model
+{
+    /// <summary>
+    /// An item the player holds.
+    /// </summary>
+    public class Item
+    {
+    }
+}

@@ -1,0 +1,7 @@
+public sealed class ZlibException : System.Exception
+{
+    public ZlibException(string message)
+        : base(message)
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the building table command.
+/// </summary>
+public sealed class aoe : BaseResponse
+{
+}

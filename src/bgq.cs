@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The reply of the continent sync command.
+/// </summary>
+public sealed class bgq : BaseResponse
+{
+}

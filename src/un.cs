@@ -1,0 +1,10 @@
+/// <summary>
+/// One colour of the coat of arms table: alpha, red, green, blue.
+/// </summary>
+public sealed class un
+{
+    public int fmb;
+    public int fmc;
+    public int fmd;
+    public int fme;
+}

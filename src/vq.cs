@@ -1,0 +1,8 @@
+using Mineria.Network;
+
+/// <summary>
+/// The request of the building table command.
+/// </summary>
+public sealed class vq : BaseRequest
+{
+}

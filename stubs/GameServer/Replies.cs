@@ -1,0 +1,171 @@
+// Stand-in for the game's server: the reply to each command, computed from its request and the world.
+using System;
+using System.Linq;
+using Mineria.Network;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        /// <summary>
+        /// Fills the reply and changes the world as the command asks; returns the push ids whose state
+        /// changed.
+        /// </summary>
+        private int[] Reply(int id, object request, object response)
+        {
+            City city = world.City;
+            switch (request)
+            {
+                case MoveRequest move:
+                    MoveResponse account = (MoveResponse)response;
+                    if (id == 103)
+                    {
+                        world.Account.Faction = move.mpm;
+                        world.Account.DeviceKey = Guid.NewGuid().ToString("N");
+                    }
+                    else if (id == 102 || id == 150)
+                    {
+                        if (move.mpd != world.Account.PlayerId)
+                        {
+                            return Fail(response, ServerErrorCode.ERROR_USER_CANNOT_LOGIN);
+                        }
+                    }
+                    else if (id == 162)
+                    {
+                        world.Account.Email = move.Address;
+                        world.Account.LastSync = DateTime.UtcNow;
+                    }
+                    account.ddi = world.Account.DeviceKey;
+                    account.CooldownTime = world.Account.LastSync;
+                    return None;
+                case BattleRequestPayload march:
+                    if (march.lao == null)
+                    {
+                        return None;
+                    }
+                    if (march.lao != world.Continent.Name || march.laj < 0 || march.lak < 0 || march.laj >= world.Continent.Width || march.lak >= world.Continent.Height)
+                    {
+                        return Fail(response, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
+                    }
+                    Army army = world.Armies.Find(moving => moving.Id == march.lan);
+                    if (army == null)
+                    {
+                        world.Armies.Add(army = new Army { Id = ++lastArmyId, X = city.X, Y = city.Y });
+                    }
+                    double cells = Math.Sqrt(Math.Pow(march.laj - army.X, 2) + Math.Pow(march.lak - army.Y, 2));
+                    army.X = march.laj;
+                    army.Y = march.lak;
+                    army.Arrives = DateTime.UtcNow.AddSeconds(cells * world.Tables["MarchSecondsPerCell"]);
+                    return new[] { 701 };
+                case BuildRequest build:
+                    if (id != 116 && id != 154)
+                    {
+                        return None;
+                    }
+                    Building building = city.Buildings.Find(each => each.Id == build.Value);
+                    long cost = world.Tables["UpgradeGold"] * (building == null ? 1 : building.Level);
+                    if (building == null)
+                    {
+                        return Fail(response, ServerErrorCode.ERROR_BUILDING_NOT_EXISTS);
+                    }
+                    if (building.UpgradeEnds != null)
+                    {
+                        return Fail(response, ServerErrorCode.ERROR_BUILDING_QUEUE_FULL);
+                    }
+                    if (city.Gold < cost)
+                    {
+                        return Fail(response, ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    }
+                    city.Gold -= cost;
+                    building.UpgradeEnds = DateTime.UtcNow.AddSeconds(world.Tables["UpgradeSeconds"] * building.Level);
+                    return new[] { 700 };
+                case GammaRecord place:
+                    DeltaRecord found = (DeltaRecord)response;
+                    if (id == 412)
+                    {
+                        Cell cell = place.cem == world.Continent.Name ? world.GetCell(place.cen, place.ceo) : null;
+                        found.dxd = cell == null ? 0 : cell.Troops;
+                    }
+                    else if (id == 410)
+                    {
+                        found.dxd = world.Mail.Count(mail => !mail.Read);
+                    }
+                    else if (id == 406)
+                    {
+                        found.dxd = city.Items.Sum(item => item.Amount);
+                    }
+                    else if (place.Amount > 0)
+                    {
+                        city.Gold += place.Amount;
+                        return new[] { 700 };
+                    }
+                    else
+                    {
+                        Cell cell = world.GetCell(place.X, place.Y);
+                        found.dxd = cell == null ? 0 : cell.Level;
+                    }
+                    return None;
+                case AlphaRecord guild:
+                    if (id == 938)
+                    {
+                        world.Guild.Points += guild.Ids == null ? 0 : guild.Ids.Length;
+                        return new[] { 703 };
+                    }
+                    if (!string.IsNullOrEmpty(guild.kiy) && id != 920 && guild.kiy != world.Guild.Id.ToString())
+                    {
+                        return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
+                    }
+                    return None;
+                case StatusRequest status:
+                    Item2 used = (Item2)response;
+                    Item stone = city.Items.Find(item => item.Id == 257);
+                    if (stone == null || stone.Amount <= 0)
+                    {
+                        used.retval = (int)ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT;
+                        return None;
+                    }
+                    stone.Amount--;
+                    return new[] { 706 };
+                case ArmyRequestPayload hero:
+                    if (id == 228)
+                    {
+                        city.Hero.SkillPoints++;
+                        return new[] { 700 };
+                    }
+                    return None;
+                case EventsRequest events:
+                    if (!string.IsNullOrEmpty(events.Category) && !world.Events.Any(each => each.Category == events.Category))
+                    {
+                        return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
+                    }
+                    return None;
+            }
+            return None;
+        }
+
+        private static readonly int[] None = new int[0];
+
+        private static int[] Fail(object response, ServerErrorCode code)
+        {
+            ((BaseResponse)response).Error = new ResponseError { Id = (int)code };
+            return None;
+        }
+
+        /// <summary>
+        /// Runs twice a second: finishes the upgrades and marches whose time has come.
+        /// </summary>
+        private int[] Advance()
+        {
+            DateTime now = DateTime.UtcNow;
+            bool built = false;
+            foreach (Building building in world.City.Buildings.Where(each => each.UpgradeEnds <= now))
+            {
+                building.Level++;
+                building.UpgradeEnds = null;
+                built = true;
+            }
+            int arrived = world.Armies.RemoveAll(army => army.Arrives <= now);
+            return (built ? new[] { 700 } : None).Concat(arrived > 0 ? new[] { 701 } : None).ToArray();
+        }
+    }
+}
