@@ -34,4 +34,10 @@ public sealed class MoveRequest : BaseRequest
 
     [Column("J")]
     public string Password;
+
+    [Column("K")]
+    public DeviceInfo mpo;
+
+    [Column("L")]
+    public DeviceInfo Device;
 }

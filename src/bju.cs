@@ -1,0 +1,9 @@
+/// <summary>
+/// Claims a referral reward.
+/// </summary>
+public sealed class bju : CommandBase<BuildRequest, BuildResponse>
+{
+    public bju() : base(145, "bju")
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Claims the continent's reward.
+/// </summary>
+public sealed class bkh : CommandBase<BuildRequest, BuildResponse>
+{
+    public bkh() : base(146, "bkh")
+    {
+    }
+}
