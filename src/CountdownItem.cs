@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Ocous.Audio;
-using Ocous.Data;
-using Ocous.GUI;
-using Ocous.Network;
+using Mineria.Audio;
+using Mineria.Data;
+using Mineria.GUI;
+using Mineria.Network;
 using ServiceHub.Model;
 using UnityEngine;
 

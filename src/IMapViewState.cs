@@ -6,5 +6,5 @@ public interface IMapViewState
 {
     int Faction { get; set; }
     CoatOfArms CoA { get; set; }
-    Ocous.Data.Rectangle ViewRect { get; set; }
+    Mineria.Data.Rectangle ViewRect { get; set; }
 }

@@ -9,7 +9,6 @@ public abstract class UIRect : MonoBehaviour
         public float relative;
         public int absolute;
 
-        public AnchorPoint() { }
         public AnchorPoint(float relative) { this.relative = relative; }
 
         public void Set(float relative, float absolute)
@@ -50,10 +49,9 @@ public abstract class UIRect : MonoBehaviour
     protected Vector4 TargetSides(Transform target)
     {
         UIRect rect = target.GetComponent<UIRect>();
-        Vector3[] corners = rect != null ? rect.worldCorners : new[] { target.position, target.position, target.position, target.position };
+        Vector3 min = rect != null ? rect.worldCorners[0] : target.position, max = rect != null ? rect.worldCorners[2] : target.position;
         Transform parent = transform.parent;
-        Vector3 min = parent != null ? parent.InverseTransformPoint(corners[0]) : corners[0];
-        Vector3 max = parent != null ? parent.InverseTransformPoint(corners[2]) : corners[2];
+        if (parent != null) { min = parent.InverseTransformPoint(min); max = parent.InverseTransformPoint(max); }
         return new Vector4(min.x, min.y, max.x, max.y);
     }
 }

@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using Mineria.Data;
+using Mineria.Utils;
+using UnityEngine;
+using Xunit;
+
+// The engine's frame loop is one global state: these tests tick it alone, never beside another collection.
+[CollectionDefinition("Engine frame loop", DisableParallelization = true)]
+public class EngineFrameLoop
+{
+}
+
+[Collection("Engine frame loop")]
+public class CoreTests
+{
+    // Shaped like the first commit's model classes (TalentNode.Level): a setter through _SetProperty.
+    private sealed class Node : ObservableEntity
+    {
+        private int level;
+
+        public int Level
+        {
+            get { return level; }
+            set { _SetProperty("Level", ref level, value); }
+        }
+    }
+
+    private sealed class FrameCounter : IUpdatable
+    {
+        public int Count;
+
+        public void OnUpdate()
+        {
+            Count++;
+        }
+    }
+
+    [Fact]
+    public void PropertyChangeIsRaisedOnceAndNotForTheSameValue()
+    {
+        var node = new Node();
+        var names = new List<string>();
+        node.PropertyChanged += (sender, e) => names.Add(e.PropertyName);
+        node.Level = 2;
+        node.Level = 2;
+        Assert.Equal(new[] { "Level" }, names);
+    }
+
+    [Fact]
+    public void ListChangeReachesCollectionChangedWithTheItem()
+    {
+        var list = new ObservableList<string>();
+        var changes = new List<CollectionChangedEventArgs>();
+        list.CollectionChanged += (sender, e) => changes.Add(e);
+        list.Add("a");
+        list.RemoveAt(0);
+        Assert.Equal(NotifyCollectionChangedAction.Add, changes[0].Action);
+        Assert.Equal(new[] { "a" }, changes[0].NewItems);
+        Assert.Equal(NotifyCollectionChangedAction.Remove, changes[1].Action);
+        Assert.Equal(new[] { "a" }, changes[1].OldItems);
+    }
+
+    [Fact]
+    public void UpdateCallbackRunsEachFrameUntilUnregistered()
+    {
+        var counter = new FrameCounter();
+        UpdateManager.RegisterCallback(counter, UpdateManager.UpdateGroup.Default);
+        Engine.Tick(0.03f);
+        Engine.Tick(0.03f);
+        Assert.Equal(2, counter.Count);
+        UpdateManager.UnregisterCallback(counter, UpdateManager.UpdateGroup.Default);
+        Engine.Tick(0.03f);
+        Assert.Equal(2, counter.Count);
+    }
+
+    [Fact]
+    public void BeginInvokeRunsOnceAfterItsDelay()
+    {
+        int runs = 0;
+        UpdateManager.BeginInvoke(() => runs++, 1f);
+        Engine.Tick(0.5f);
+        Assert.Equal(0, runs);
+        Engine.Tick(0.6f);
+        Assert.Equal(1, runs);
+        Engine.Tick(1f);
+        Assert.Equal(1, runs);
+    }
+}
