@@ -1,4 +1,4 @@
-using SH.Model;
+using ServiceHub.Model;
 
 public sealed class ArmyState {
     [Column("A")]

@@ -201,7 +201,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
             }
             if (StatHelper.IsBuilding(this))
             {
-                name += string.Format(MessageFactory.LookupString(1648974811), map.Query(UnitType, UnitLevel, UnitTag).Name, UnitLevel);
+                name += string.Format(MessageFactory.LookupString(1648974811), map.QueryBuilding(UnitType, UnitLevel, UnitTag).Name, UnitLevel);
             }
             else
             {
@@ -590,7 +590,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
                 }
                 else if (UnitTag == 2)
                 {
-                    BuildingDefinition definition = map.Query(UnitType, UnitLevel, UnitTag);
+                    BuildingDefinition definition = map.QueryBuilding(UnitType, UnitLevel, UnitTag);
                     if (definition != null)
                     {
                         if (definition.IsDefense)
@@ -1007,7 +1007,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
             }
             else
             {
-                BuildingDefinition info = map.Query(UnitType, UnitLevel, UnitTag);
+                BuildingDefinition info = map.QueryBuilding(UnitType, UnitLevel, UnitTag);
                 if (info.IsDefense)
                 {
                     honor = info.DefenseHonor * map.AttackerPowerToHonorRatio;
@@ -1284,7 +1284,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
     {
         bool deployed = false;
 
-        if (members != null && members.Length > 0 && stationedUnitsCount > 0 && map.CountUnits(UnitTag) < map.MaxUnitsOnBattleField)
+        if (members != null && members.Length > 0 && stationedUnitsCount > 0 && map.Find(UnitTag) < map.MaxUnitsOnBattleField)
         {
             int startIndex = map.Engine.NextRandom() % this.members.Length;
             for (int i = 0; i < this.members.Length; i++)
@@ -1338,12 +1338,12 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
         List<IBattleUnit> candidateList = null;
         if (_IsAttackerArmyCamp)
         {
-            candidateList = map.FindTargets(MirrorSide(ownerTag), ArmyAttackInfo.TargetType, Position, (Fix64)(-1));
+            candidateList = map.Find(MirrorSide(ownerTag), ArmyAttackInfo.TargetType, Position, (Fix64)(-1));
         }
         else
         {
             candidateList = new List<IBattleUnit>();
-            List<IBattleUnit> unsortedList = map.FindTargets(MirrorSide(ownerTag), ArmyAttackInfo.TargetType, Position, (Fix64)ArmyAttackInfo.Range);
+            List<IBattleUnit> unsortedList = map.Find(MirrorSide(ownerTag), ArmyAttackInfo.TargetType, Position, (Fix64)ArmyAttackInfo.Range);
             foreach (IBattleUnit entity in unsortedList)
             {
                 if (CanAttackUnit(entity) && entity.Health > Fix64.Zero && !entity.IsInvincible)
@@ -1376,7 +1376,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
     /// </summary>
     protected bool IsCellOpen(Fix64Point point)
     {
-        return map.DefenderGrid.IsOpen((int)point.X + map.ViewOffsetX, (int)point.Y + map.ViewOffsetY);
+        return map.DefenderGrid.GetCell((int)point.X + map.ViewOffsetX, (int)point.Y + map.ViewOffsetY);
     }
 
     /// <summary>
@@ -1413,7 +1413,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
         {
             case TargetStrategy.Global:
             {
-                candidates = map.FindTargets(MirrorSide(ownerTag), ArmyAttackInfo.TargetType, Position, (Fix64)(-1));
+                candidates = map.Find(MirrorSide(ownerTag), ArmyAttackInfo.TargetType, Position, (Fix64)(-1));
             }
             break;
             case TargetStrategy.Zone:
@@ -1519,7 +1519,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
                 break;
             }
 
-            if (map.DefenderGrid.IsOpen(randomX, randomY))
+            if (map.DefenderGrid.GetCell(randomX, randomY))
             {
                 MoveToGridCell(randomX - map.ViewOffsetX, randomY - map.ViewOffsetY, time);
                 moving = true;

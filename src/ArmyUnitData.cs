@@ -1,6 +1,21 @@
+using Mineria.Data;
+
 /// <summary>
-/// Game data type; its members come with the jobs that use them.
+/// The battle stats of a unit kind: health per unit, movement, footprint and its attacks.
 /// </summary>
 public sealed class ArmyUnitData
 {
+    public Fix64 UnitHealth;
+    /// <summary>Cells per second; 0 keeps the unit in place.</summary>
+    public int MoveSpeed;
+    public int StepTile = 1;
+    public int TileSize = 1;
+    public AttackData DefaultAttackInfo;
+    public AttackData[] AttackInfos;
+    public bool IsArmyStation;
+    public bool IsSuicide;
+    public bool IsTrap;
+    /// <summary>Chance in 1000 that a dead shield saves the last unit, held for ShieldDuration milliseconds.</summary>
+    public int ShieldChance;
+    public int ShieldDuration;
 }

@@ -1,6 +1,7 @@
 /// <summary>
-/// Game data type; its members come with the jobs that use them.
+/// How a unit kind is shown; ProjectileLevel picks the projectile when an attack names none.
 /// </summary>
 public sealed class ArmyView
 {
+    public int ProjectileLevel;
 }

@@ -1,6 +1,18 @@
+using Mineria.Data;
+
 /// <summary>
-/// Game data type; its members come with the jobs that use them.
+/// One attack of a unit: damage per unit, reach in cells, cooldown in milliseconds, the target
+/// kinds it may hit (bit 1 troops, bit 2 buildings) and its weight among the unit's attacks.
 /// </summary>
 public sealed class AttackData
 {
+    public Fix64 Power;
+    public int Range;
+    public int Cooldown;
+    public int TargetType;
+    public int AttackType;
+    public int BulletInfoIndex;
+    public int Prob;
+    public bool IsSequential;
+    public bool HasSecondaryAttack;
 }

@@ -1,4 +1,4 @@
-using SH.Model;
+using ServiceHub.Model;
 
 /// <summary>
 /// Each field binds to a lettered column A to K through its attribute, so adding a field needs a

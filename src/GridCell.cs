@@ -1,6 +1,11 @@
 /// <summary>
-/// Game data type; its members come with the jobs that use them.
+/// A troop kind at one level: its name, power, the space one unit takes, and its battle data.
 /// </summary>
 public sealed class GridCell
 {
+    public string Name;
+    public int Power;
+    public int UnitSpace = 1;
+    public ArmyUnitData Stats;
+    public ArmyView ArmyViewInfo;
 }

@@ -2,6 +2,6 @@
 /// Notify can be given either the sending object or a PropertyChange value.
 /// </summary>
 public interface IChangeNotifier {
-    void Notify(object sender);
+    void Notify(object sender) { Notify((PropertyChange)sender); }
     void Notify(PropertyChange change);
 }

@@ -1,7 +1,8 @@
 /// <summary>
-/// Exposes only width and height; this contract gives no access to cells.
+/// Width, height, and whether the cell at x, y is open.
 /// </summary>
 public interface IGrid {
     int GetWidth();
     int GetHeight();
+    bool GetCell(int x, int y);
 }

@@ -11,4 +11,14 @@ public sealed class MoveResponse : BaseResponse
 
     [Column("B")]
     public DateTime CooldownTime;
+
+    /// <summary>The player's state, armies (ddj) and other data (ddm) for a login.</summary>
+    [Column("C")]
+    public PlayerState ddc;
+
+    [Column("D")]
+    public ServiceHub.Model.Army[] ddj;
+
+    [Column("E")]
+    public ass ddm;
 }

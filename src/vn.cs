@@ -1,11 +1,43 @@
+using System;
+using UnityEngine;
+
 /// <summary>
 /// The client's own settings and facts about this build.
 /// </summary>
 public static class vn
 {
+    /// <summary>The continent code (fqs) and faction (fqt) that the first session reply suggested.</summary>
+    public static string fqs;
+    public static int fqt;
+
+    /// <summary>The code that the last game data reply came with.</summary>
+    public static int fqu;
+
+    /// <summary>The build whose game data tables the client holds.</summary>
+    public static string LocalVersion;
+
     /// <summary>The version of this build of the client.</summary>
     public static string BuildVersion
     {
         get { return typeof(vn).Assembly.GetName().Version.ToString(3); }
+    }
+
+    /// <summary>The platform the client runs on.</summary>
+    public static long Platform
+    {
+        get { return (long)Environment.OSVersion.Platform; }
+    }
+
+    /// <summary>Whether the tables held were loaded by this build, so their versions may be sent.</summary>
+    public static bool IsVersionValid
+    {
+        get { return LocalVersion == BuildVersion; }
+    }
+
+    /// <summary>The key the server gave this device's account, kept in PlayerPrefs.</summary>
+    public static string DeviceKey
+    {
+        get { return PlayerPrefs.GetString("DeviceKey"); }
+        set { PlayerPrefs.SetString("DeviceKey", value); }
     }
 }

@@ -22,12 +22,28 @@ namespace GameServer
                     {
                         world.Account.Faction = move.mpm;
                         world.Account.DeviceKey = Guid.NewGuid().ToString("N");
+                        world.Account.Device = move.mpf;
+                        Player(account);
                     }
                     else if (id == 102 || id == 150)
                     {
                         if (move.mpd != world.Account.PlayerId)
                         {
                             return Fail(response, ServerErrorCode.ERROR_USER_CANNOT_LOGIN);
+                        }
+                        Player(account);
+                    }
+                    else if (id == 104)
+                    {
+                        // The device that made the account resumes it; any other starts the tutorial.
+                        if (move.mpf != null && move.mpf == world.Account.Device)
+                        {
+                            Player(account);
+                        }
+                        else
+                        {
+                            account.ddc = new PlayerState { Continent = new global::Continent { cce = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
+                            return None;
                         }
                     }
                     else if (id == 162)
@@ -144,6 +160,25 @@ namespace GameServer
         }
 
         private static readonly int[] None = new int[0];
+
+        /// <summary>
+        /// Puts the account's player, with its armies, into a reply.
+        /// </summary>
+        private void Player(MoveResponse reply)
+        {
+            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = new SlotInfo() };
+            reply.ddj = world.Armies.Select(army => new ServiceHub.Model.Army()).ToArray();
+        }
+
+        /// <summary>
+        /// The world's continent as the client knows it: its code, this server's address, whether its
+        /// maintenance is under way or near.
+        /// </summary>
+        private global::Continent Listed()
+        {
+            DateTime now = DateTime.UtcNow;
+            return new global::Continent { cce = world.Continent.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = world.IsUnderMaintenance(now), IsNearMaintenance = world.IsNearMaintenance(now) };
+        }
 
         private static int[] Fail(object response, ServerErrorCode code)
         {

@@ -13,6 +13,7 @@ namespace GameServer
     public sealed partial class Server
     {
         private readonly World world;
+        private readonly string address;
         private readonly WebSocketServer listener;
         private readonly Dictionary<int, Type[]> commands = new Dictionary<int, Type[]>();
         private readonly List<Session> sessions = new List<Session>();
@@ -26,6 +27,7 @@ namespace GameServer
         public Server(World world, int port)
         {
             this.world = world;
+            address = "ws://127.0.0.1:" + port + "/";
             foreach (Type type in typeof(CommandBase<,>).Assembly.GetTypes())
             {
                 for (Type step = type; step != null && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null; step = step.BaseType)

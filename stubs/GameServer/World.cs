@@ -16,7 +16,9 @@ namespace GameServer
         public List<Mail> Mail;
         public List<Event> Events;
         public Dictionary<string, int> Tables;
+        public string TableVersion;
         public List<Army> Armies = new List<Army>();
+        public DateTime Started = DateTime.UtcNow;
 
         public static World Load(string path)
         {
@@ -27,12 +29,32 @@ namespace GameServer
         {
             return Continent.Cells.Find(cell => cell.X == x && cell.Y == y);
         }
+
+        /// <summary>
+        /// When the continent's maintenance starts, counted from the server's start; null without one.
+        /// </summary>
+        public DateTime? MaintenanceStart
+        {
+            get { return Continent.MaintenanceInSeconds == null ? null : Started.AddSeconds(Continent.MaintenanceInSeconds.Value); }
+        }
+
+        public bool IsUnderMaintenance(DateTime now)
+        {
+            return MaintenanceStart <= now && now < MaintenanceStart.Value.AddSeconds(Continent.MaintenanceSeconds);
+        }
+
+        public bool IsNearMaintenance(DateTime now)
+        {
+            return now < MaintenanceStart && (MaintenanceStart.Value - now).TotalSeconds <= Tables["MaintenanceNoticeSeconds"];
+        }
     }
 
     public sealed class Account
     {
         public string PlayerId;
         public string DeviceKey;
+        /// <summary>The id of the device that made the account; null until one did.</summary>
+        public string Device;
         public string Name;
         public int Faction;
         public string Email;
@@ -45,6 +67,9 @@ namespace GameServer
         public int Id;
         public int Width;
         public int Height;
+        /// <summary>Seconds from the server's start to the continent's maintenance (negative: begun); null: none.</summary>
+        public int? MaintenanceInSeconds;
+        public int MaintenanceSeconds;
         public List<Cell> Cells;
     }
 

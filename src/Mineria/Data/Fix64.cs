@@ -28,6 +28,11 @@ namespace Mineria.Data
             return a._raw <= b._raw ? a : b;
         }
 
+        public int CompareTo(Fix64 other)
+        {
+            return _raw.CompareTo(other._raw);
+        }
+
         public static Fix64 Ceiling(Fix64 value)
         {
             long fraction = value._raw & (OneRaw - 1);

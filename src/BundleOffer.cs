@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The world's continents, from the session reply, kept in Current; its other members come with the jobs
+/// that use them.
+/// </summary>
+public sealed class BundleOffer
+{
+    public static BundleOffer Current;
+
+    /// <summary>The version of this table, sent back when asking for newer data.</summary>
+    [Column("A")]
+    public string kxt;
+
+    [Column("B")]
+    public Continent[] Continents;
+
+    /// <summary>The continent a client without a player goes to.</summary>
+    public Continent Default;
+
+    private Dictionary<string, Continent> byCode;
+
+    /// <summary>
+    /// Indexes the continents by their code.
+    /// </summary>
+    public void kyt()
+    {
+        byCode = new Dictionary<string, Continent>();
+        foreach (Continent continent in Continents)
+        {
+            byCode[continent.cce] = continent;
+        }
+    }
+
+    /// <summary>
+    /// The continent of that code, or null.
+    /// </summary>
+    public Continent kyt(string code)
+    {
+        if (byCode == null)
+        {
+            kyt();
+        }
+        Continent continent;
+        return byCode.TryGetValue(code, out continent) ? continent : null;
+    }
+}

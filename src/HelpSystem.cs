@@ -1,0 +1,15 @@
+/// <summary>
+/// The guild's help requests for the logged-in player; its other members come with the jobs that use them.
+/// </summary>
+public static class HelpSystem
+{
+    private static int helpCount;
+
+    /// <summary>
+    /// Starts over for a player just logged in: no help counted yet.
+    /// </summary>
+    public static void ibm()
+    {
+        helpCount = 0;
+    }
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Handles push 706 (the player's items changed): asks the server for the player's state again.
+/// </summary>
+public sealed class afz : IChangeNotifier
+{
+    public void Notify(PropertyChange change)
+    {
+        if (PlayerState.Current != null)
+        {
+            PlayerState.Current.crp(706, null);
+        }
+    }
+}

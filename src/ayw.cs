@@ -1,0 +1,13 @@
+/// <summary>
+/// Handles push 703 (the player's guild changed): asks the server for the player's state again.
+/// </summary>
+public sealed class ayw : IChangeNotifier
+{
+    public void Notify(PropertyChange change)
+    {
+        if (PlayerState.Current != null)
+        {
+            PlayerState.Current.crp(703, null);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Writes the saved settings out at once, before another player's data replaces them.
+/// </summary>
+public static class bbm
+{
+    public static void pif()
+    {
+        PlayerPrefs.Save();
+    }
+}

@@ -1,0 +1,13 @@
+/// <summary>
+/// Handles push 701 (the player's armies changed): asks the server for the player's state again.
+/// </summary>
+public sealed class bhk : IChangeNotifier
+{
+    public void Notify(PropertyChange change)
+    {
+        if (PlayerState.Current != null)
+        {
+            PlayerState.Current.crp(701, null);
+        }
+    }
+}

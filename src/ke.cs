@@ -1,0 +1,13 @@
+using System;
+using Mineria.Utils;
+
+/// <summary>
+/// Runs an action after the network's waiting replies of this frame have been handled: on the next frame.
+/// </summary>
+public static class ke
+{
+    public static void dpq(Action action)
+    {
+        UpdateManager.BeginInvoke(action);
+    }
+}

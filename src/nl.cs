@@ -1,0 +1,13 @@
+/// <summary>
+/// Handles push 700 (the player's city changed): asks the server for the player's state again.
+/// </summary>
+public sealed class nl : IChangeNotifier
+{
+    public void Notify(PropertyChange change)
+    {
+        if (PlayerState.Current != null)
+        {
+            PlayerState.Current.crp(700, null);
+        }
+    }
+}

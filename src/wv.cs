@@ -1,0 +1,13 @@
+/// <summary>
+/// Handles push 704 (a part of the player's state changed): asks the server for the player's state again.
+/// </summary>
+public sealed class wv : IChangeNotifier
+{
+    public void Notify(PropertyChange change)
+    {
+        if (PlayerState.Current != null)
+        {
+            PlayerState.Current.crp(704, null);
+        }
+    }
+}
