@@ -31,7 +31,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 	{
 		// The method group resolves to the int overload by signature: the button calls the
 		// parameterless one, and the confirmation calls back with the chosen index.
-		ConfirmDialog2.dfm(Localization.Get("Army_Disband_Confirmation"), Localization.Get("Disband_Troops_Warning")).dfl(_disbandTroops);
+		ConfirmDialog2.dfl(Localization.Get("Army_Disband_Confirmation"), Localization.Get("Disband_Troops_Warning")).dfl(_disbandTroops);
 	}
 
 	// Factory method for building the dialog
@@ -56,7 +56,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 				mpo = DeviceInfo.Capture()
 			});
 			// The callback is combined with those already registered rather than replacing them.
-			handler.foa(handler.fnz() + new CommandBase<MoveRequest, MoveResponse>.Callback((response) =>
+			handler.foa(handler.fnz() + new CommandBase<MoveRequest, MoveResponse>.Callback((response, connection) =>
 			{
 				_onDisbandResponse(account, response);
 			}));

@@ -67,6 +67,12 @@ namespace GameServer
             int[] changed;
             lock (world)
             {
+                // A session is listed at its first message, not in OnOpen: the package hands a message that
+                // arrives while OnOpen runs to delegate BeginInvoke, which .NET lacks.
+                if (!sessions.Contains(session))
+                {
+                    sessions.Add(session);
+                }
                 session.Key = message.Key;
                 changed = Reply(message.Id, request, response);
             }
@@ -113,14 +119,6 @@ namespace GameServer
             public void Deliver(string text)
             {
                 Send(text);
-            }
-
-            protected override void OnOpen()
-            {
-                lock (server.world)
-                {
-                    server.sessions.Add(this);
-                }
             }
 
             protected override void OnClose(CloseEventArgs e)

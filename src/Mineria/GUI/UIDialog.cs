@@ -33,6 +33,7 @@ namespace Mineria.GUI
         private static int nextDepth = 10;
 
         protected BackgroundMode _backgroundMode = BackgroundMode.Blocked;
+        // How the screen behind is drawn and how the dialog appears: kept, as nothing is drawn here.
         protected FullScreenEffect _fullScreenEffect = FullScreenEffect.Blur;
         protected AnimationType _animation = AnimationType.None;
         protected DefaultPosition _position = DefaultPosition.Center;
