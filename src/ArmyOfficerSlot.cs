@@ -72,22 +72,22 @@ public sealed class ResearchCostButton : ActionControlBase
 		uILabel2.color = color;
 	}
 
-	protected override bool IsActionAvailable()
+	protected override bool __n7140236648578439ca8302fe()
 	{
 		// Available only when the hero's researching tech id is 10, the hero is not upgrading, the
 		// dialog is of Default type and a research is running.
-		if (GetPlayerHero() != null && GetPlayerHero().ResearchingTechID == 10L && !GetPlayerHero().IsUpgrading)
+		if (oxn() != null && oxn().BuildingTypeId == 10L && !oxn().IsUpgrading)
 		{
-			return GetDialogBox().Type == DialogBoxType.Default && PlayerState.Current.TechnologyInResearch != null;
+			return gzy().ijo == SlotInfo.None2.Own && PlayerState.Current.TechnologyInResearch != null;
 		}
 		return false;
 	}
 
-	protected override void ExecuteAction()
+	protected override void __n089e137d8473cf24c73e4bb5()
 	{
 		if (PlayerState.Current.TechnologyInResearch != null)
 		{
-			GetDialogBox().Research(PlayerState.Current, GetPlayerHero(), PlayerState.Current.TechnologyInResearch.CategoryID);
+			gzy().ilf(PlayerState.Current, oxn(), PlayerState.Current.TechnologyInResearch.CategoryID);
 		}
 	}
 }

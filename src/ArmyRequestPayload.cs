@@ -5,4 +5,6 @@ using Mineria.Network;
 /// </summary>
 public sealed class ArmyRequestPayload : BaseRequest
 {
+    /// <summary>The talent that AddSkillPoints raises a level.</summary>
+    public int SkillIndex;
 }

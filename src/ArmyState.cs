@@ -26,4 +26,7 @@ public sealed class ArmyState {
     public bool IsReady = false;
     [Column("K")]
     public int Priority = 0;
+
+    /// <summary>The states of an army on the map (Army.State).</summary>
+    public const int Idle = 0, Marching = 1, Returning = 2, Arrived = 3, Gathering = 4, Reinforcing = 5, Scouting = 6;
 }

@@ -18,4 +18,5 @@ public sealed class ArmyUnitData
     /// <summary>Chance in 1000 that a dead shield saves the last unit, held for ShieldDuration milliseconds.</summary>
     public int ShieldChance;
     public int ShieldDuration;
+    public float Health { get { return (float)UnitHealth; } }
 }

@@ -4,4 +4,6 @@
 public sealed class ArmyView
 {
     public int ProjectileLevel;
+    public string PrefabName;
+    public float Scale;
 }

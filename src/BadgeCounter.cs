@@ -40,7 +40,7 @@ public sealed class BadgeCounter : DisposableObject
 
         if (this.view.activeSelf)
         {
-            DepthSorter.ForceUpdateUI(this.view);
+            DepthSorter.gko(this.view);
         }
     }
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Mineria.Diagnostics;
 using Mineria.GUI;
 using Mineria.Network;
 using Mineria.Data;

@@ -5,4 +5,6 @@ using Mineria.Network;
 /// </summary>
 public sealed class BuildResponse : BaseResponse
 {
+    public PlayerStats2 SelfStats;
+    public OpponentStats TargetStats;
 }

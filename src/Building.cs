@@ -4,7 +4,6 @@ using Mineria.Data;
 using Mineria.Utils;
 using UnityEngine;
 using ServiceHub.Model;
-using ServiceHub.Protocol;
 
 /// <summary>
 /// One building in a city. It derives timers, energy, production and training from its stored
@@ -346,10 +345,10 @@ public sealed class Building : ObservableEntity
 		{
 			return new Rectangle
 			{
-				X = X - Info.Model.SizeLength / 2,
-				Y = Y - Info.Model.SizeLength / 2,
-				Width = Info.Model.SizeLength,
-				Height = Info.Model.SizeLength
+				X = X - Info.Model.TileSize / 2,
+				Y = Y - Info.Model.TileSize / 2,
+				Width = Info.Model.TileSize,
+				Height = Info.Model.TileSize
 			};
 		}
 	}
@@ -360,7 +359,7 @@ public sealed class Building : ObservableEntity
 		get
 		{
 			// The drag area is at least 8 wide even for smaller buildings, centred on X, Y.
-			var width = Math.Max(8, Info.Model.SizeLength);
+			var width = Math.Max(8, Info.Model.TileSize);
 			return new Rectangle
 			{
 				X = X - width / 2,
@@ -731,7 +730,7 @@ public sealed class Building : ObservableEntity
 		var item = upgradeData.Cost.costItem;
 		if (item != null)
 		{
-			var amount = PlayerState.Current.GetItemAmount(item.Type);
+			var amount = PlayerState.Current.omg(item.Type);
 			haveItems = amount < item.Amount;
 		}
 		return haveItems;
@@ -815,7 +814,7 @@ public sealed class Building : ObservableEntity
 				{
 					UserBatchCommand.Execute(202, new BattleReport
 					{
-						Name = Parent.ID,
+						Name = Parent.ID.ToString(),
 						StartTicks = BuildingId
 					}, now);
 					RequestBatcher.GetInstance().FlushBatch();
@@ -828,7 +827,7 @@ public sealed class Building : ObservableEntity
 					EndUpdate();
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+					MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 			}
 		}
 	}
@@ -843,7 +842,7 @@ public sealed class Building : ObservableEntity
 			{
 				UserBatchCommand.Execute(224, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId
 				}, now);
 				RequestBatcher.GetInstance().FlushBatch();
@@ -858,7 +857,7 @@ public sealed class Building : ObservableEntity
 				StartHealing(now);
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+				MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 		}
 	}
 
@@ -888,7 +887,7 @@ public sealed class Building : ObservableEntity
 					{
 						UserBatchCommand.Execute(215, new BattleReport
 						{
-							Name = Parent.ID,
+							Name = Parent.ID.ToString(),
 							StartTicks = BuildingId
 						}, now);
 						RequestBatcher.GetInstance().FlushBatch();
@@ -897,7 +896,7 @@ public sealed class Building : ObservableEntity
 						Parent.Mithril -= Math.Min(nextLevel.Cost.costMineral, Parent.MithrilAvailable);
 						Parent.Gold -= Math.Min(nextLevel.Cost.costEnergy, Parent.GoldAvailable);
 						if (nextLevel.Cost.costItem != null)
-							PlayerState.Current.ConsumeItem(nextLevel.Cost.costItem.Type, nextLevel.Cost.costItem.Amount);
+							PlayerState.Current.UseItem(nextLevel.Cost.costItem.Type, nextLevel.Cost.costItem.Amount);
 						Parent.EndUpdate();
 						user.Gem -= gemCost;
 						if (BuildingTypeId == 0)
@@ -911,13 +910,13 @@ public sealed class Building : ObservableEntity
 						EndUpdate();
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+						MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+					MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
 			}
 			else
-				MessageBox2.ShowWarning(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
+				MessageBox2.cfz(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
 		}
 		return checkResourceFailed;
 	}
@@ -944,7 +943,7 @@ public sealed class Building : ObservableEntity
 			{
 				UserBatchCommand.Execute(222, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId
 				}, now);
 				// Without showMessage the command is not flushed here and stays in the batch.
@@ -962,7 +961,7 @@ public sealed class Building : ObservableEntity
 				UpgradeReady = now.AddSeconds(item.costTime);
 				UpdateBuildingTime(now);
 				EndUpdate();
-				MessageBox2.Show(string.Format(Localization.Get("ON_PROMPT_START_HEALING"), Info.Name));
+				MessageBox2.cfz(string.Format(Localization.Get("ON_PROMPT_START_HEALING"), Info.Name));
 			}
 			else if (showMessage)
 				GoldPurchaseDialog.Show((long)Math.Ceiling(item.GetShortfallGemCost(Parent))).OnConfirm(delegate { TryRepairDefense(user, now, true); });
@@ -1004,13 +1003,13 @@ public sealed class Building : ObservableEntity
 								if (Level > 0)
 									UserBatchCommand.Execute(205, new BattleReport
 									{
-										Name = Parent.ID,
+										Name = Parent.ID.ToString(),
 										StartTicks = BuildingId
 									}, now);
 								else
 									UserBatchCommand.Execute(201, new BattleReport
 									{
-										Name = Parent.ID,
+										Name = Parent.ID.ToString(),
 										StartTicks = BuildingId,
 										EndTicks = BuildingTypeId,
 										ElapsedTicks = X,
@@ -1023,7 +1022,7 @@ public sealed class Building : ObservableEntity
 								Parent.Mithril -= nextLevel.Cost.costMineral;
 								Parent.Gold -= nextLevel.Cost.costEnergy;
 								if (nextLevel.Cost.costItem != null)
-									PlayerState.Current.ConsumeItem(nextLevel.Cost.costItem.Type, nextLevel.Cost.costItem.Amount);
+									PlayerState.Current.UseItem(nextLevel.Cost.costItem.Type, nextLevel.Cost.costItem.Amount);
 								Parent.EndUpdate();
 								if (BuildingTypeId == 0)
 									AnalyticsTracker.GetInstance().TrackDurationWithCount(Level + 1, ServerClock.GetNow() - PlayerState.Current.RoleCreateTime);
@@ -1044,7 +1043,7 @@ public sealed class Building : ObservableEntity
 								EndUpdate();
 								// Records the placed position for RestorePosition.
 								SavePosition(X, Y);
-								MessageBox2.Show(String.Format(Localization.Get("BC_PROMPT_UPGRADING"), Info.Name));
+								MessageBox2.cfz(String.Format(Localization.Get("BC_PROMPT_UPGRADING"), Info.Name));
 							}
 							else
 								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Cost.GetShortfallGemCost(Parent))).OnConfirm(delegate { TryBuildOrUpgrade(user, now, true); });
@@ -1053,13 +1052,13 @@ public sealed class Building : ObservableEntity
 							checkResourceFailed = true;
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+						MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+					MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
 			}
 			else
-				MessageBox2.ShowWarning(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
+				MessageBox2.cfz(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
 		}
 		return checkResourceFailed;
 	}
@@ -1072,7 +1071,7 @@ public sealed class Building : ObservableEntity
 			{
 				UserBatchCommand.Execute(230, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId,
 					Distance = 87
 				}, now);
@@ -1091,7 +1090,7 @@ public sealed class Building : ObservableEntity
 				flag = true;
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
+				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
 		return flag;
 	}
 
@@ -1103,7 +1102,7 @@ public sealed class Building : ObservableEntity
 			{
 				UserBatchCommand.Execute(206, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId
 				}, now);
 				RequestBatcher.GetInstance().FlushBatch();
@@ -1118,7 +1117,7 @@ public sealed class Building : ObservableEntity
 				flag = true;
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
+				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
 		return flag;
 	}
 
@@ -1139,7 +1138,7 @@ public sealed class Building : ObservableEntity
 						{
 							UserBatchCommand.Execute(214, new BattleReport
 							{
-								Name = Parent.ID,
+								Name = Parent.ID.ToString(),
 								StartTicks = BuildingId,
 								TroopCount = id
 							}, now);
@@ -1157,19 +1156,19 @@ public sealed class Building : ObservableEntity
 							UpdateState(now);
 						}
 						else
-							MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+							MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
+						MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
+					MessageBox2.cfz(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_TECH_NOT_READY);
+				MessageBox2.cfz(ServerErrorCode.ERROR_TECH_NOT_READY);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void ReduceUpgradeTime(PlayerState user, int id, int count, DateTime now)
@@ -1188,7 +1187,7 @@ public sealed class Building : ObservableEntity
 						count = Math.Max(count, 1);
 						UserBatchCommand.Execute(216, new BattleReport
 						{
-							Name = Parent.ID,
+							Name = Parent.ID.ToString(),
 							StartTicks = BuildingId,
 							Distance = id,
 							Casualties = count
@@ -1197,13 +1196,13 @@ public sealed class Building : ObservableEntity
 						user.UseItem(id, count);
 						UpgradeReady = UpgradeReady.AddSeconds(bci.Seconds * -1 * count);
 						UpdateState(now);
-						MessageBox2.Show(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Seconds * count, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Seconds * count, TimeFormatter.FormatKind.Hour)));
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_UNKNOWN);
+						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_UNKNOWN);
+					MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
 			}
 		}
 	}
@@ -1214,13 +1213,13 @@ public sealed class Building : ObservableEntity
 		{
 			UserBatchCommand.Execute(223, new BattleReport
 			{
-				Name = Parent.ID,
+				Name = Parent.ID.ToString(),
 				StartTicks = BuildingId
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
 			State = 1;
 			Health = Inventory;
-			MessageBox2.Show(Localization.Get("ON_PROMPT_HEALTH_FULL"));
+			MessageBox2.cfz(Localization.Get("ON_PROMPT_HEALTH_FULL"));
 		}
 	}
 
@@ -1243,7 +1242,7 @@ public sealed class Building : ObservableEntity
 							{
 								UserBatchCommand.Execute(211, new BattleReport
 								{
-									Name = Parent.ID,
+									Name = Parent.ID.ToString(),
 									StartTicks = BuildingId,
 									TroopCount = id
 								}, now);
@@ -1259,25 +1258,25 @@ public sealed class Building : ObservableEntity
 								t.UpdateResearchTime(now);
 								t.EndUpdate();
 								Parent.TechnologyStateUpdated(t, 0, 1);
-								MessageBox2.Show(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADING"), t.Info.Name));
+								MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADING"), t.Info.Name));
 							}
 							else
 								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Requirements.GetShortfallGemCost(Parent))).OnConfirm(delegate() { StartTechnology(user, id, now); });
 						}
 						else
-							MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
+							MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
+						MessageBox2.cfz(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_TECH_NOT_READY);
+					MessageBox2.cfz(ServerErrorCode.ERROR_TECH_NOT_READY);
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_TECH_QUEUE_FULL);
+				MessageBox2.cfz(ServerErrorCode.ERROR_TECH_QUEUE_FULL);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void RequestTechnologyHelp(PlayerState user, int id, DateTime now)
@@ -1289,7 +1288,7 @@ public sealed class Building : ObservableEntity
 			{
 				UserBatchCommand.Execute(212, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId,
 					TroopCount = id
 				}, now);
@@ -1297,11 +1296,11 @@ public sealed class Building : ObservableEntity
 				t.State = 0;
 				t.HelpRequest = t.Level;
 				Parent.TechnologyStateUpdated(t, 1, -1);
-				MessageBox2.Show(Localization.Get("ON_PROMPT_HEALTH_FULL"));
+				MessageBox2.cfz(Localization.Get("ON_PROMPT_HEALTH_FULL"));
 			}
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void FinishTechnologyWithGems(PlayerState user, int id, DateTime now)
@@ -1316,7 +1315,7 @@ public sealed class Building : ObservableEntity
 				{
 					UserBatchCommand.Execute(213, new BattleReport
 					{
-						Name = Parent.ID,
+						Name = Parent.ID.ToString(),
 						StartTicks = BuildingId,
 						TroopCount = id
 					}, now);
@@ -1326,11 +1325,11 @@ public sealed class Building : ObservableEntity
 					UpdateState(now);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+					MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 			}
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void ReduceTechnologyTime(PlayerState user, int techId, int itemId, int amount, DateTime now)
@@ -1349,7 +1348,7 @@ public sealed class Building : ObservableEntity
 						amount = Math.Max(amount, 1);
 						UserBatchCommand.Execute(218, new BattleReport
 						{
-							Name = Parent.ID,
+							Name = Parent.ID.ToString(),
 							StartTicks = BuildingId,
 							TroopCount = techId,
 							Distance = itemId,
@@ -1363,17 +1362,17 @@ public sealed class Building : ObservableEntity
 						// to UpdateState.
 						if (t.UpgradeReady > ServerClock.GetNow())
 							Parent.TechnologyStateUpdated(t, 1, 1);
-						MessageBox2.Show(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Seconds * amount, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Seconds * amount, TimeFormatter.FormatKind.Hour)));
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_UNKNOWN);
+						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_UNKNOWN);
+					MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
 			}
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	/// <summary>
@@ -1396,7 +1395,7 @@ public sealed class Building : ObservableEntity
 						{
 							if (Parent.SelectedBuilding != null && Parent.SelectedBuilding.BuildingId == BuildingId)
 								Parent.SelectedBuilding = null;
-							MessageBox2.Show(String.Format(Localization.Get("BUILD_DEMOLISH_SUCCESS"), Info.Name));
+							MessageBox2.cfz(String.Format(Localization.Get("BUILD_DEMOLISH_SUCCESS"), Info.Name));
 							Parent.Buildings.Remove(this);
 							PlayerState.Current.UpdateBuildingCount();
 						});
@@ -1407,7 +1406,7 @@ public sealed class Building : ObservableEntity
 					// for the current Level. The building gets the new level's full health.
 					Level = Level + 1;
 					Health = Info.Model.Health;
-					MessageBox2.Show(String.Format(Localization.Get("BC_PROMPT_UPGRADE_FINISH"), Info.Name, Level));
+					MessageBox2.cfz(String.Format(Localization.Get("BC_PROMPT_UPGRADE_FINISH"), Info.Name, Level));
 					if (BuildingTypeId == 0)
 					{
 						if (Level > ConfigData.Current.ContinentMaxLevel)
@@ -1481,7 +1480,7 @@ public sealed class Building : ObservableEntity
 							bds[i].State = 0;
 							bds[i].Level++;
 							bds[i].EndUpdate();
-							MessageBox2.Show(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), bds[i].Info.Name, bds[i].Level));
+							MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), bds[i].Info.Name, bds[i].Level));
 							Parent.TechnologyStateUpdated(bds[i], 1, 0);
 						}
 						else
@@ -1650,14 +1649,14 @@ public sealed class Building : ObservableEntity
 				case SlotInfo.None2.Local:
 					UserBatchCommand.Execute(203, new BattleReport
 					{
-						Name = Parent.ID,
+						Name = Parent.ID.ToString(),
 						StartTicks = BuildingId
 					}, now);
 					break;
 				case SlotInfo.None2.War:
-					new ProduceResourcesQuery().Send(new GammaRecord
+					new ProduceResourcesQuery().fob(new GammaRecord
 					{
-						StageId = Parent.Continent.ID,
+						StageId = Parent.Continent.cch,
 						X = (int)Parent.WorldX,
 						Y = (int)Parent.WorldY,
 						Amount = (int)amount
@@ -1667,7 +1666,7 @@ public sealed class Building : ObservableEntity
 			UpdateAccumulatedResource(now);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_HARVEST_UNDER_ATTACK);
+			MessageBox2.cfz(ServerErrorCode.ERROR_HARVEST_UNDER_ATTACK);
 	}
 
 	public bool QueueHealingTroops(Troop troop, DateTime now)
@@ -1696,7 +1695,7 @@ public sealed class Building : ObservableEntity
 							{
 								UserBatchCommand.Execute(220, new BattleReport
 								{
-									Name = Parent.ID,
+									Name = Parent.ID.ToString(),
 									StartTicks = BuildingId,
 									LeadTroop = new Troop
 									{
@@ -1714,7 +1713,7 @@ public sealed class Building : ObservableEntity
 							{
 								UserBatchCommand.Execute(220, new BattleReport
 								{
-									Name = Parent.ID,
+									Name = Parent.ID.ToString(),
 									StartTicks = BuildingId,
 									LeadTroop = new Troop
 									{
@@ -1726,7 +1725,7 @@ public sealed class Building : ObservableEntity
 								succeeded = true;
 							}
 							else
-								MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SLOT);
+								MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SLOT);
 						}
 						if (succeeded)
 						{
@@ -1747,20 +1746,20 @@ public sealed class Building : ObservableEntity
 						}
 					}
 					else if (Parent.CrystalAvailable < cCost)
-						MessageBox2.Show(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
+						MessageBox2.cfz(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
 					else if (Parent.MithrilAvailable < mCost)
-						MessageBox2.Show(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
+						MessageBox2.cfz(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
 					else if (Parent.GoldAvailable < gCost)
-						MessageBox2.Show(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
+						MessageBox2.cfz(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
 				}
 				else
-					MessageBox2.Show(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
+					MessageBox2.cfz(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SPACE);
+				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SPACE);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 		return succeeded;
 	}
 
@@ -1779,7 +1778,7 @@ public sealed class Building : ObservableEntity
 				}
 				UserBatchCommand.Execute(221, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId,
 					LeadTroop = new Troop
 					{
@@ -1828,7 +1827,7 @@ public sealed class Building : ObservableEntity
 									{
 										UserBatchCommand.Execute(208, new BattleReport
 										{
-											Name = Parent.ID,
+											Name = Parent.ID.ToString(),
 											StartTicks = BuildingId,
 											LeadTroop = new Troop
 											{
@@ -1850,7 +1849,7 @@ public sealed class Building : ObservableEntity
 									{
 										UserBatchCommand.Execute(208, new BattleReport
 										{
-											Name = Parent.ID,
+											Name = Parent.ID.ToString(),
 											StartTicks = BuildingId,
 											LeadTroop = new Troop
 											{
@@ -1862,7 +1861,7 @@ public sealed class Building : ObservableEntity
 										succeeded = true;
 									}
 									else
-										MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SLOT);
+										MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SLOT);
 								}
 								if (succeeded)
 								{
@@ -1883,26 +1882,26 @@ public sealed class Building : ObservableEntity
 								}
 							}
 							else if (Parent.CrystalAvailable < cCost)
-								MessageBox2.Show(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
+								MessageBox2.cfz(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
 							else if (Parent.MithrilAvailable < mCost)
-								MessageBox2.Show(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
+								MessageBox2.cfz(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
 							else if (Parent.GoldAvailable < gCost)
-								MessageBox2.Show(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
+								MessageBox2.cfz(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
 						}
 						else
-							MessageBox2.Show(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
+							MessageBox2.cfz(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SPACE);
+						MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SPACE);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
+					MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NO_TROOP_CAPACITY);
+				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_TROOP_CAPACITY);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 		return succeeded;
 	}
 
@@ -1925,7 +1924,7 @@ public sealed class Building : ObservableEntity
 				}
 				UserBatchCommand.Execute(209, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId,
 					LeadTroop = new Troop
 					{
@@ -1953,7 +1952,7 @@ public sealed class Building : ObservableEntity
 		{
 			UserBatchCommand.Execute(210, new BattleReport
 			{
-				Name = Parent.ID,
+				Name = Parent.ID.ToString(),
 				StartTicks = BuildingId
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
@@ -1965,7 +1964,7 @@ public sealed class Building : ObservableEntity
 			UpdateTrainings(now);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+			MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 	}
 
 	public void ActivateTroopBoost(PlayerState user, DateTime now)
@@ -1976,7 +1975,7 @@ public sealed class Building : ObservableEntity
 			{
 				UserBatchCommand.Execute(235, new BattleReport
 				{
-					Name = Parent.ID,
+					Name = Parent.ID.ToString(),
 					StartTicks = BuildingId
 				}, now);
 				RequestBatcher.GetInstance().FlushBatch();
@@ -1985,10 +1984,10 @@ public sealed class Building : ObservableEntity
 				TroopBoostEnd = now.AddSeconds(ConfigData.Current.HelpBackoffSeconds);
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+				MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void ReduceTroopTrainingTime(PlayerState user, int id, int count, DateTime now)
@@ -2006,7 +2005,7 @@ public sealed class Building : ObservableEntity
 						count = Math.Max(count, 1);
 						UserBatchCommand.Execute(217, new BattleReport
 						{
-							Name = Parent.ID,
+							Name = Parent.ID.ToString(),
 							StartTicks = BuildingId,
 							Distance = id,
 							Casualties = count
@@ -2031,17 +2030,17 @@ public sealed class Building : ObservableEntity
 						StartTime = StartTime.AddSeconds(bci.Seconds * -1 * count);
 						UpdateState(now);
 						Parent.BuildingTroopUpgraded(this);
-						MessageBox2.Show(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Seconds * count, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Seconds * count, TimeFormatter.FormatKind.Hour)));
 					}
 					else
-						MessageBox2.Show(ServerErrorCode.ERROR_UNKNOWN);
+						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_UNKNOWN);
+					MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
 			}
 		}
 		else
-			MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public Cost GetTroopsCost(IList<Troop> troops)
@@ -2089,7 +2088,7 @@ public sealed class Building : ObservableEntity
 		// too, the spawn falls back to the building's own position.
 		if (!Parent.IsValid(result))
 		{
-			for (var i = 0; i < Info.Model.SizeLength; i++)
+			for (var i = 0; i < Info.Model.TileSize; i++)
 			{
 				result = new Mineria.Data.Point(box.Left, box.Bottom + i);
 				if (Parent.IsValid(result))
@@ -2206,9 +2205,9 @@ public sealed class Building : ObservableEntity
 				if (!IsAlmightyCappedByBuildingDependency)
 				{
 					var costAmount = SeasonData.Current.GetAlmightyCostAmount(BuildingTypeId, AlmightyLevel);
-					if (PlayerState.Current.GetItemAmount(257) >= costAmount)
+					if (PlayerState.Current.omg(257) >= costAmount)
 					{
-						var command = new StatusQuery().Send(new StatusRequest
+						var command = new StatusQuery().fob(new StatusRequest
 						{
 							BuildingId = BuildingId,
 							CurrentLevel = AlmightyLevel
@@ -2216,7 +2215,7 @@ public sealed class Building : ObservableEntity
 						// Appends to the existing callback. Item amounts from the reply are
 						// applied even on failure, the level rises only on retval 0, and errors
 						// show only when arg2 is set.
-						command.SetCallback(command.GetCallback() + new CommandBase<StatusRequest, Item2>.Callback(delegate(Item2 sc, bool arg2)
+						command.foa(command.fnz() + new CommandBase<StatusRequest, Item2>.Callback(delegate(Item2 sc, PropertyChange arg2)
 						{
 							if (sc.amount != null)
 								for (var i = 0; i < sc.amount.Length; ++i)
@@ -2225,9 +2224,9 @@ public sealed class Building : ObservableEntity
 							{
 								AlmightyLevel = AlmightyLevel + 1;
 								if (next != null)
-									next(sc.amount, arg2);
+									next(sc.amount, arg2 != null);
 							}
-							else if (arg2)
+							else if (arg2 != null)
 							{
 								WarManager.Net_PlayErrorSE.Invoke(sc.retval);
 							}
@@ -2235,8 +2234,8 @@ public sealed class Building : ObservableEntity
 					}
 					else
 					{
-						var prompt = ConfirmDialog2.Show(Localization.Get("LB_PROMPT_NOT_ENOUGH_ITEM"), string.Format(Localization.Get("LB_PROMPT_ITEM_NOT_ENOUGH"), PlayerStats.Current.GetItem(257).Name));
-						prompt.OnAccepted(delegate
+						var prompt = ConfirmDialog2.dfl(Localization.Get("LB_PROMPT_NOT_ENOUGH_ITEM"), string.Format(Localization.Get("LB_PROMPT_ITEM_NOT_ENOUGH"), PlayerStats.Current.GetItem(257).Name));
+						prompt.dfl(delegate
 						{
 							// After buying in the shop, the upgrade is retried.
 							BuildingSystemView.instance.onEnterShopBuy(257, 0, delegate() { TryUpgradeAlmighty(next); });
@@ -2244,10 +2243,10 @@ public sealed class Building : ObservableEntity
 					}
 				}
 				else
-					MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_DEPENDENCY_REQUIRED);
+					MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_DEPENDENCY_REQUIRED);
 			}
 			else
-				MessageBox2.Show(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_LEVEL_MAXOUT);
+				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_LEVEL_MAXOUT);
 		}
 	}
 	#endregion
@@ -2258,7 +2257,7 @@ public sealed class Building : ObservableEntity
 		{
 			UserBatchCommand.Execute(236, new BattleReport
 			{
-				Name = Parent.ID,
+				Name = Parent.ID.ToString(),
 				StartTicks = BuildingId
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
@@ -2275,12 +2274,12 @@ public sealed class Building : ObservableEntity
 		{
 			UserBatchCommand.Execute(226, new BattleReport
 			{
-				Name = Parent.ID,
+				Name = Parent.ID.ToString(),
 				StartTicks = BuildingId
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
 			HelpRequest = Level + 1;
-			MessageBox2.Show(Localization.Get("BC_PROMPT_UPGRADE_NOTIFY"));
+			MessageBox2.cfz(Localization.Get("BC_PROMPT_UPGRADE_NOTIFY"));
 		}
 	}
 
@@ -2290,13 +2289,13 @@ public sealed class Building : ObservableEntity
 		{
 			UserBatchCommand.Execute(227, new BattleReport
 			{
-				Name = Parent.ID,
+				Name = Parent.ID.ToString(),
 				StartTicks = BuildingId,
 				TroopCount = t.TypeId
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
 			t.HelpRequest = t.Level + 1;
-			MessageBox2.Show(Localization.Get("BC_PROMPT_TECH_NOTIFY"));
+			MessageBox2.cfz(Localization.Get("BC_PROMPT_TECH_NOTIFY"));
 		}
 	}
 

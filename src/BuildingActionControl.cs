@@ -21,43 +21,43 @@ public sealed class BuildingActionControl : ActionControlBase
     /// Only Complete or Upgrading structures offer the action, and only while the controller is in
     /// Normal mode.
     /// </summary>
-    protected override bool IsAvailable()
+    protected override bool __n7140236648578439ca8302fe()
     {
-        return base.GetStructure() != null && (base.GetStructure().State == Structure.StructureState.Complete || base.GetStructure().State == Structure.StructureState.Upgrading) && base.GetController().Mode == SlotInfo.None2.Normal;
+        return base.oxn() != null && (base.oxn().State == Structure.StructureState.Complete || base.oxn().State == Structure.StructureState.Upgrading) && base.gzy().ijo == SlotInfo.None2.Own;
     }
 
-    protected override void Perform()
+    protected override void __n089e137d8473cf24c73e4bb5()
     {
         // Other states show no dialog.
-        switch (base.GetStructure().State)
+        switch (base.oxn().State)
         {
             case Structure.StructureState.Complete:
                 {
-                    String message = base.GetStructure().IsDestroying ?
+                    String message = base.oxn().IsDestroying ?
                         "destroy-obj-message" :
                         "upgrade-obj-message";
 
-                    String levelMessage = base.GetStructure().IsDestroying ?
+                    String levelMessage = base.oxn().IsDestroying ?
                         "destroy-obj-level-message" :
                         "upgrade-obj-message-level";
 
                     // A level-0 structure that is not destroyed gets the build text. This
                     // overrides the level text even when IsDestroying is set, but the title stays
                     // as chosen above.
-                    if (base.GetStructure().Level == 0 && !base.GetStructure().IsDestroyed)
+                    if (base.oxn().Level == 0 && !base.oxn().IsDestroyed)
                     {
                         levelMessage = "build-obj-message-level";
                     }
 
                     // A demolition shows the current Level. An upgrade or build shows NextLevel.
-                    ConfirmDialog2.Show(Localization.Get(message), String.Format(Localization.Get(levelMessage), base.GetStructure().Info.Name, base.GetStructure().IsDestroying ? base.GetStructure().Level : base.GetStructure().NextLevel)).SetCallback(new ConfirmDialog2.ButtonCallback(this.OnUpgradeConfirmed));
+                    ConfirmDialog2.dfl(Localization.Get(message), String.Format(Localization.Get(levelMessage), base.oxn().Info.Name, base.oxn().IsDestroying ? base.oxn().Level : base.oxn().NextLevel)).dfl(new ConfirmDialog2.ButtonCallback(this.OnUpgradeConfirmed));
                     break;
                 }
             case Structure.StructureState.Upgrading:
                 {
-                    ConfirmDialog2.Show(
+                    ConfirmDialog2.dfl(
                         Localization.Get("cancel-upgrade-title"),
-                        Localization.Get("cancel-upgrade-message")).SetCallback(new ConfirmDialog2.ButtonCallback(this.OnCancelConfirmed));
+                        Localization.Get("cancel-upgrade-message")).dfl(new ConfirmDialog2.ButtonCallback(this.OnCancelConfirmed));
                     break;
                 }
         }
@@ -70,7 +70,7 @@ public sealed class BuildingActionControl : ActionControlBase
         // Only button index 0 counts as confirming. Any other index does nothing.
         if (a == 0)
         {
-            base.GetController().StartUpgrade(base.GetStructure());
+            base.gzy().UpgradeBuilding(PlayerState.Current, base.oxn());
         }
     }
 
@@ -78,7 +78,7 @@ public sealed class BuildingActionControl : ActionControlBase
     {
         if (a == 0)
         {
-            base.GetController().CancelUpgrade(base.GetStructure());
+            base.gzy().CancelUpgrade(base.oxn());
         }
     }
 

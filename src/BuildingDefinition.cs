@@ -7,4 +7,17 @@ public sealed class BuildingDefinition
     public bool IsDefense;
     public float DefenseHonor;
     public int Kind;
+    public long TypeId;
+    /// <summary>1 produces a resource, 2 trains troops.</summary>
+    public int Category;
+    public int Group;
+    /// <summary>Resource made an hour, and the most it holds before a harvest.</summary>
+    public long Output;
+    public long Capacity;
+    public long EnergyPoint;
+    /// <summary>The room one troop of this kind takes.</summary>
+    public long UnitSpace = 1;
+    /// <summary>The price of reaching this level.</summary>
+    public Cost Cost = new Cost();
+    public ArmyUnitData Model = new ArmyUnitData();
 }

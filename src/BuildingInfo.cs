@@ -5,6 +5,9 @@ public sealed class BuildingInfo
 {
     public int MaxHealth;
     public ResourceLoot ResourceCarry;
+    /// <summary>What a battle took from the building: health and resources.</summary>
+    public float HealthDamage;
+    public ResourceLoot ResourceLoss;
 
     public int Hash
     {

@@ -114,7 +114,7 @@ public sealed class BuildingState : ObservableEntity
                 {
                     // With a duration of 1000 seconds and 250 seconds left, progress is 1 - 0.25 =
                     // 0.75. When not researching, or when there is no next level, progress is 1.
-                    progress = 1f - (float)((UpgradeReady - ServerClock.GetTime()).TotalSeconds / next.Requirements.Duration);
+                    progress = 1f - (float)((UpgradeReady - ServerClock.GetTime()).TotalSeconds / next.Requirements.costTime);
                 }
             }
             return progress;
@@ -149,7 +149,7 @@ public sealed class BuildingState : ObservableEntity
             if (!IsNextLevelLocked)
             {
                 Technology next = NextLevelInfo;
-                if (next != null && PlayerState.Current.MainCity.HasBuildingLevel(next.Requirements.BuildingType, next.Requirements.BuildingLevel))
+                if (next != null && PlayerState.Current.MainCity.MeetsRequirement(next.Requirements.unlockType, next.Requirements.unlockLevel))
                 {
                     upgradable = true;
                 }
@@ -168,7 +168,7 @@ public sealed class BuildingState : ObservableEntity
             {
                 Technology next = NextLevelInfo;
                 // Gold, Mithril and Crystal must each cover the next level's requirement.
-                if (next != null && PlayerState.Current.MainCity.CrystalAvailable >= next.Requirements.Crystal && PlayerState.Current.MainCity.MithrilAvailable >= next.Requirements.Mithril && PlayerState.Current.MainCity.GoldAvailable >= next.Requirements.Gold)
+                if (next != null && PlayerState.Current.MainCity.CrystalAvailable >= next.Requirements.costMetal && PlayerState.Current.MainCity.MithrilAvailable >= next.Requirements.costMineral && PlayerState.Current.MainCity.GoldAvailable >= next.Requirements.costEnergy)
                 {
                     ready = true;
                 }
@@ -182,7 +182,7 @@ public sealed class BuildingState : ObservableEntity
         // No max-level check is made here, so callers must ensure a next level exists. The cost
         // rounds up and a negative cost becomes 0; for example, 12.2 gives 13.
         Technology next = NotificationList.Current.GetTechnology(TypeId, Level + 1);
-        return (long)Math.Ceiling(Math.Max(0d, next.Requirements.GetCost(slot)));
+        return (long)Math.Ceiling(Math.Max(0d, next.Requirements.GetGemCost(slot)));
     }
 
     public long GetHelpSpeedup(DateTime now)

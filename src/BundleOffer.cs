@@ -44,4 +44,27 @@ public sealed class BundleOffer
         Continent continent;
         return byCode.TryGetValue(code, out continent) ? continent : null;
     }
+
+    /// <summary>The size in cells of the world's grid places, one a continent.</summary>
+    [Column("C")]
+    public int LoadingSectionWidth;
+
+    [Column("D")]
+    public int LoadingSectionHeight;
+
+    public Continent GetContinentBy(string code)
+    {
+        return code == null ? null : kyt(code);
+    }
+
+    /// <summary>The continent whose cells hold the world position, or null.</summary>
+    public Continent GetContinentAt(int x, int y)
+    {
+        foreach (Continent continent in Continents)
+        {
+            if (continent.ContinentWidth > 0 && continent.BoundingBox.Contains(x, y))
+                return continent;
+        }
+        return null;
+    }
 }

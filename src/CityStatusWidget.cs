@@ -10,13 +10,13 @@ public sealed class CityStatusWidget : ActionControlBase
     /// Kinds 2/59 and 1/58 show one of two icon sprites, and kinds 0/61 show the portrait instead.
     /// Any other kind leaves visibility as it was.
     /// </summary>
-    protected override bool RefreshIconState()
+    protected override bool __n7140236648578439ca8302fe()
     {
         UISprite iconSprite = MineriaExtensions.FindChildComponentByName<UISprite>(UIObject, MessageFactory.LookupString(1648887588));
         UI2DSprite portraitSprite = MineriaExtensions.GetChild<UI2DSprite>(UIObject, MessageFactory.LookupString(1648915679));
-        if (GetBuilding() != null)
+        if (oxn() != null)
         {
-            switch (GetBuilding().Kind)
+            switch (oxn().BuildingTypeId)
             {
                 case 2L:
                 case 59L:
@@ -40,26 +40,26 @@ public sealed class CityStatusWidget : ActionControlBase
         bool isActive = false;
         // Active requires a building, a Normal or Boosted slot, State 1, and one of the six kinds
         // handled above.
-        if (GetBuilding() != null && (GetSlot().Mode == SlotInfo.None2.Normal || GetSlot().Mode == SlotInfo.None2.Boosted) && GetBuilding().State == 1L)
+        if (oxn() != null && (gzy().ijo == SlotInfo.None2.Own) && oxn().State == 1L)
         {
-            isActive = GetBuilding().Kind == 1L || GetBuilding().Kind == 2L || GetBuilding().Kind == 58L || GetBuilding().Kind == 59L || GetBuilding().Kind == 61L || GetBuilding().Kind == 0L;
+            isActive = oxn().BuildingTypeId == 1L || oxn().BuildingTypeId == 2L || oxn().BuildingTypeId == 58L || oxn().BuildingTypeId == 59L || oxn().BuildingTypeId == 61L || oxn().BuildingTypeId == 0L;
         }
         if (isActive)
         {
             // Grayed out while less than one unit has accumulated.
-            MineriaExtensions.Grayscale(UIObject, GetBuilding().AccumulatedResource < 1f);
+            MineriaExtensions.Grayscale(UIObject, oxn().AccumulatedResource < 1f);
         }
         return isActive;
     }
 
-    protected override void RefreshStatus()
+    protected override void __n089e137d8473cf24c73e4bb5()
     {
         // Collect runs first. The IsDisposed check then skips refreshing a widget that was
         // disposed during collection.
-        GetSlot().Collect(GetBuilding());
+        gzy().ilk(oxn());
         if (!IsDisposed)
         {
-            RefreshIconState();
+            __n7140236648578439ca8302fe();
         }
     }
 }

@@ -1048,7 +1048,7 @@ public sealed class GuildRequestHandler : CommandBase<Mineria.Network.BaseReques
 	public GuildRequestHandler() : base(0, MessageFactory.LookupString(1648956513))
 	{
 		this.fnx(false);
-		this.fny(true);
+		this.SetBlocking(true);
 	}
 }
 

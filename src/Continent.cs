@@ -9,6 +9,9 @@ public sealed class Continent
     [Column("A")]
     public string cce;
 
+    /// <summary>The continent's name as players see it.</summary>
+    public string Name;
+
     /// <summary>The address of the continent's server, tried first; ccf holds the others.</summary>
     [Column("B")]
     public string ccg;
@@ -19,6 +22,8 @@ public sealed class Continent
     /// <summary>The address the client pings once the player is in.</summary>
     [Column("D")]
     public string ccu;
+
+    public ContinentRules cco;
 
     [Column("E")]
     public bool IsSystem;
@@ -38,5 +43,113 @@ public sealed class Continent
     public static Continent Current
     {
         get { return BundleOffer.Current == null || PropertyChange.pgp() == null ? null : BundleOffer.Current.kyt(PropertyChange.pgp().klb()); }
+    }
+
+    /// <summary>The continent's size in cells, its regions' size, and its place in the world (in loading sections).</summary>
+    [Column("I")]
+    public int ContinentWidth;
+    [Column("J")]
+    public int ContinentHeight;
+    [Column("K")]
+    public int SectionWidth;
+    [Column("L")]
+    public int SectionHeight;
+    [Column("M")]
+    public int StartSectionX;
+    [Column("N")]
+    public int StartSectionY;
+
+    /// <summary>The continent's number, as players name it.</summary>
+    [Column("P")]
+    public int cch;
+
+    public SectionMap BorderMap;
+    public GuildArea GuildArea;
+    public bool IsUnderGuildWar;
+    public bool ShowFactionBorder;
+    public bool ShowRegionBorder;
+    public bool IsCityHidden;
+    public bool IsShown;
+    public readonly Mineria.Data.ObservableItemSet<ServiceHub.Model.Army> MarchingArmies = new Mineria.Data.ObservableItemSet<ServiceHub.Model.Army>(army => army.ArmyID);
+
+    public string ID
+    {
+        get { return cce; }
+    }
+
+    public int Id
+    {
+        get { return cch; }
+    }
+
+    public Mineria.Data.Point MapOffset
+    {
+        get { return new Mineria.Data.Point((long)StartSectionX * BundleOffer.Current.LoadingSectionWidth, (long)StartSectionY * BundleOffer.Current.LoadingSectionHeight); }
+    }
+
+    /// <summary>The continent's cells in world coordinates.</summary>
+    public Mineria.Data.Rectangle BoundingBox
+    {
+        get { return new Mineria.Data.Rectangle(MapOffset.X, MapOffset.Y, ContinentWidth, ContinentHeight); }
+    }
+
+    public UnityEngine.Vector2 GetMapPosition(UnityEngine.Vector2 world)
+    {
+        return new UnityEngine.Vector2(world.x - MapOffset.X, world.y - MapOffset.Y);
+    }
+
+    public UnityEngine.Vector2 ojw(UnityEngine.Vector2 world)
+    {
+        return GetMapPosition(world);
+    }
+
+    public UnityEngine.Vector2 GetWorldPosition(UnityEngine.Vector2 map)
+    {
+        return new UnityEngine.Vector2(map.x + MapOffset.X, map.y + MapOffset.Y);
+    }
+
+    /// <summary>The region (in map cells) that holds the map position.</summary>
+    public Mineria.Data.Rectangle GetBlockRectangle(int x, int y)
+    {
+        return new Mineria.Data.Rectangle(x / SectionWidth * SectionWidth, y / SectionHeight * SectionHeight, SectionWidth, SectionHeight);
+    }
+
+    /// <summary>The regions that can be viewed, in regions.</summary>
+    public Mineria.Data.Rectangle GetViewSectionRectangle()
+    {
+        return new Mineria.Data.Rectangle(0, 0, ContinentWidth / SectionWidth, ContinentHeight / SectionHeight);
+    }
+
+    /// <summary>Whether a faction wall runs through the map position (the edges that the map draws as walls).</summary>
+    public bool IsWallBlock(int x, int y)
+    {
+        if (BorderMap == null || BorderMap.FactionBorders == null)
+            return false;
+        foreach (Mineria.Data.Rectangle border in BorderMap.FactionBorders)
+        {
+            long wallX = border.Left == 0 ? border.Right : border.Left, wallY = border.Top == 0 ? border.Bottom : border.Top;
+            if ((x == wallX && border.Top <= y && y < border.Bottom) || (y == wallY && border.Left <= x && x < border.Right))
+                return true;
+        }
+        return false;
+    }
+
+    public void ShowContinentInfo(bool force = false)
+    {
+        IsShown = true;
+    }
+
+    public void HideContinentInfo()
+    {
+        IsShown = false;
+    }
+
+    /// <summary>The continent's own counts of map objects, by type and then tier (from 1); null where it has none.</summary>
+    [Column("O")]
+    public CounterSet[][] Counters;
+
+    public CounterSet GetCounters(int typeId, int tier)
+    {
+        return Counters != null && typeId < Counters.Length && Counters[typeId] != null && 0 < tier && tier <= Counters[typeId].Length ? Counters[typeId][tier - 1] : null;
     }
 }

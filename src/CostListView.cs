@@ -43,17 +43,17 @@ private void BuildRows(){
 // previous height.
 this.ClearRows();
 if(entry!=null){
-BuildingDefinition building=ChestList.Current.__ncde9d3b3859ab7f61cc6d68a(entry.Requirements.fqi,entry.Requirements.fqj);
+BuildingDefinition building=ChestList.Current.GetBuilding(entry.Requirements.unlockType,entry.Requirements.unlockLevel);
 CostRow d=new CostRow(container.gameObject);
-d.glt(string.Format(Localization.Get("Plant.exptext_1"),building.Name,entry.Requirements.fqj));
-d.glu(PlayerState.Current.MainCity.ild(entry.Requirements.fqi,entry.Requirements.fqj));
+d.glt(string.Format(Localization.Get("Plant.exptext_1"),building.Name,entry.Requirements.unlockLevel));
+d.glu(PlayerState.Current.MainCity.MeetsRequirement(entry.Requirements.unlockType,entry.Requirements.unlockLevel));
 d.owl().spriteName="mapicon091";
 d.owl().width=88;
 d.owl().height=84;
 rows.Add(d);
 {int i;if(entry.Prerequisites!=null){
-for(i=0;i<=entry.Prerequisites.Length-1;i++){Technology tech=NotificationList.Current.chx(entry.Prerequisites[i].isy,entry.Prerequisites[i].isz);d=new CostRow(container.gameObject);
-d.glt(string.Format(Localization.Get("Plant.exptext_1"),tech.Name,entry.Prerequisites[i].isz));
+for(i=0;i<=entry.Prerequisites.Length-1;i++){Technology tech=NotificationList.Current.GetTechnology(entry.Prerequisites[i].PrimaryColumn,entry.Prerequisites[i].SecondaryColumn);d=new CostRow(container.gameObject);
+d.glt(string.Format(Localization.Get("Plant.exptext_1"),tech.Name,entry.Prerequisites[i].SecondaryColumn));
 d.glu(BuildingState.IsRequirementMet(PlayerState.Current.Technologies,entry.Prerequisites[i]));
 d.owl().spriteName="mapicon090";
 d.owl().width=64;
@@ -63,25 +63,25 @@ rows.Add(d);
 }
 }
 // Zero costs get no row.
-if(entry.Requirements.fqf>0L){d=new CostRow(container.gameObject);
-d.glt(entry.Requirements.fqf.ToString("N0"));
-d.glu(PlayerState.Current.MainCity.CrystalAvailable>=entry.Requirements.fqf);
+if(entry.Requirements.costMetal>0L){d=new CostRow(container.gameObject);
+d.glt(entry.Requirements.costMetal.ToString("N0"));
+d.glu(PlayerState.Current.MainCity.CrystalAvailable>=entry.Requirements.costMetal);
 d.owl().spriteName="icon766";
 d.owl().width=88;
 d.owl().height=84;
 rows.Add(d);
 }
-if(entry.Requirements.fqg>0L){d=new CostRow(container.gameObject);
-d.glt(entry.Requirements.fqg.ToString("N0"));
-d.glu(PlayerState.Current.MainCity.MithrilAvailable>=entry.Requirements.fqg);
+if(entry.Requirements.costMineral>0L){d=new CostRow(container.gameObject);
+d.glt(entry.Requirements.costMineral.ToString("N0"));
+d.glu(PlayerState.Current.MainCity.MithrilAvailable>=entry.Requirements.costMineral);
 d.owl().spriteName="icon365";
 d.owl().width=88;
 d.owl().height=84;
 rows.Add(d);
 }
-if(entry.Requirements.fqk>0L){d=new CostRow(container.gameObject);
-d.glt(entry.Requirements.fqk.ToString("N0"));
-d.glu(PlayerState.Current.MainCity.GoldAvailable>=entry.Requirements.fqk);
+if(entry.Requirements.costEnergy>0L){d=new CostRow(container.gameObject);
+d.glt(entry.Requirements.costEnergy.ToString("N0"));
+d.glu(PlayerState.Current.MainCity.GoldAvailable>=entry.Requirements.costEnergy);
 d.owl().spriteName="icon532";
 d.owl().width=88;
 d.owl().height=84;

@@ -15,6 +15,6 @@ public sealed class DailyDeals
     public sealed class Symbol
     {
         public string iqo;
-        public int iqp;
+        public byte iqp;
     }
 }

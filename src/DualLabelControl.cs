@@ -3,11 +3,7 @@ using UnityEngine;
 using Mineria.GUI;
 using Mineria.Network;
 using Mineria.Data;
-using Mineria.Internal;
 using ServiceHub.GUI.Dialog;
-using ServiceHub.GUI.Overlay;
-using ServiceHub.GUI.Desktop;
-using ServiceHub.GUI.Alert;
 
 #region UIControl Untility Extensions
 /// <summary>

@@ -306,7 +306,7 @@ public sealed class EventStatCache {
         // Skipped during loading or battle, and when the stat's event is not cached.
         if (!(DialogHelper.IsLoadingOrBattle()) && events.ContainsKey(stat.hpq)) {
             TimedEventInfo timedEvent = events[stat.hpq];
-            if (timedEvent != null && timedEvent.Timing.hnn.kpb(stat.hpr) >= 0) {
+            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.hnn, stat.hpr) >= 0) {
                 StatActivator.jma(timedEvent, stat.hpr);
             }
         }

@@ -5,4 +5,13 @@ using Mineria.Network;
 /// </summary>
 public sealed class EventsResponse : BaseResponse
 {
+    [Column("A")]
+    public TimedEventInfo[] gpi;
+
+    [Column("B")]
+    public StatEntry[] gpj;
+
+    /// <summary>The entries of the group asked for (EventsCommand).</summary>
+    [Column("C")]
+    public ListEntry[] Entries;
 }

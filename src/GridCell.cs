@@ -8,4 +8,7 @@ public sealed class GridCell
     public int UnitSpace = 1;
     public ArmyUnitData Stats;
     public ArmyView ArmyViewInfo;
+    /// <summary>The troop type, and the technology type whose level sets the troop's level.</summary>
+    public int iyw;
+    public int ize;
 }

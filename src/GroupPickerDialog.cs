@@ -80,12 +80,12 @@ public sealed partial class GroupPickerDialog : UIDialog
 		// No request goes out when there is no id to look up.
 		if (!string.IsNullOrEmpty(lookupId))
 		{
-			new EventsCommand().Send(new EventsRequest()
+			new EventsCommand().fob(new EventsRequest()
 			{
 				TargetId = lookupId,
 				Category = category,
 				Mode = state.sendMode,
-			}).Then(new CommandBase<EventsRequest, EventsResponse>.Callback(state.OnResponse));
+			}).foa(new CommandBase<EventsRequest, EventsResponse>.Callback(state.OnResponse));
 		}
 	}
 

@@ -7,4 +7,7 @@ public sealed class GuildData
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string gml;
+
+    /// <summary>The bonus kinds.</summary>
+    public System.Collections.Generic.List<BonusCalculator> gmm;
 }

@@ -3,4 +3,15 @@
 /// </summary>
 public sealed class GuildInfo
 {
+    public long gid;
+
+    public string GuildID
+    {
+        get { return gid.ToString(); }
+    }
+
+    public string Name;
+    public string ShortCode;
+    /// <summary>The sprite of the guild's badge beside its members' names.</summary>
+    public string GuildRankIcon;
 }

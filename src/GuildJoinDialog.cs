@@ -24,7 +24,7 @@ public sealed class GuildJoinDialog : ButtonDialog
         this.CloseDialog();
         if (PlayerState.Current.GuildInfo != null)
         {
-            MessageBox2.ShowError(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
+            MessageBox2.cfz(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
         }
         else
         {
@@ -38,7 +38,7 @@ public sealed class GuildJoinDialog : ButtonDialog
         this.CloseDialog();
         if (PlayerState.Current.GuildInfo != null)
         {
-            MessageBox2.ShowError(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
+            MessageBox2.cfz(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
         }
         else
         {
@@ -64,33 +64,33 @@ public sealed class GuildJoinDialog : ButtonDialog
         base._fullScreenEffect = UIDialog.FullScreenEffect.Disabled;
         this.hostDialog = c;
         this.guildData = b;
-        this.SetSubject(Localization.Get("GuildDialogInvitePageSubjectText"));
+        this.lpb(Localization.Get("GuildDialogInvitePageSubjectText"));
         List<ButtonEntry> list = new List<ButtonEntry>();
         // JoinType 0 adds Join and 1 adds Apply. Any other value leaves only Inspect.
         switch (b.JoinType)
         {
             case 0:
                 list.Add(new ButtonEntry { 
-                    TextKey = "GuildDialogInvitePageJoinButtonText",
-                    ClickAction = new System.Action(this.OnJoinClicked),
-                    SetupAction = new Callback<GameObject>(this.SetupJoinButton)
+                    lpi = "GuildDialogInvitePageJoinButtonText",
+                    lpk = new System.Action(this.OnJoinClicked),
+                    lpl = new Callback<GameObject>(this.SetupJoinButton)
                 });
                 break;
 
             case 1:
                 list.Add(new ButtonEntry { 
-                    TextKey = "GuildDialogInvitePageApplyButtonText",
-                    ClickAction = new System.Action(this.OnApplyClicked),
-                    SetupAction = new Callback<GameObject>(this.SetupApplyButton)
+                    lpi = "GuildDialogInvitePageApplyButtonText",
+                    lpk = new System.Action(this.OnApplyClicked),
+                    lpl = new Callback<GameObject>(this.SetupApplyButton)
                 });
                 break;
         }
         // Inspect is always added, and always last.
         list.AddRange(new ButtonEntry[] { new ButtonEntry { 
-            TextKey = "SG_Inspect",
-            ClickAction = new System.Action(this.OnInspectClicked)
+            lpi = "SG_Inspect",
+            lpk = new System.Action(this.OnInspectClicked)
         } });
-        this.ArrangeButtons(a, ButtonDialog.CreateButtons(base.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonLayout.Vertical);
+        this.lpb(a, ButtonDialog.lpb(base.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonLayout.Vertical);
     }
 
     public static GuildJoinDialog Open(Rect a, ContinentData b, UIDialog c)

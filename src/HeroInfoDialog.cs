@@ -77,7 +77,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
                 // passes both ewf checks.
                 if (item != null && !item.IsExpired && (item.Amount > 0 && item.Info.ewf(2)) && item.Info.ewf(19, 4))
                     equips.Add(new ItemOffer() {
-                        eqh = item
+                        Item = item
                     });
             }
             if (equips.Count > 0) {
@@ -126,7 +126,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         bottom_ui = MineriaExtensions.GetChild<UIWidget>(((Mineria.GUI.UIDialog) this).DialogObject, new object[2]{MessageFactory.LookupString(1648925596), MessageFactory.LookupString(1648945608)});
         ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912409)})).text = Localization.Get(MessageFactory.LookupString(1648924736));
         ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912454)})).text = TimeFormatter.fxj(MessageFactory.LookupString(1648943427), new object[1]{(object) this.hero.Level});
-        MineriaExtensions.GetChild<Mineria.GUI.UIPrefabLoader>((UnityEngine.MonoBehaviour) bottom_ui, new object[1]{MessageFactory.LookupString(1648925580)}).Prefab = this.hero.HeroTroopInfo.izb.hut;
+        MineriaExtensions.GetChild<Mineria.GUI.UIPrefabLoader>((UnityEngine.MonoBehaviour) bottom_ui, new object[1]{MessageFactory.LookupString(1648925580)}).Prefab = this.hero.HeroTroopInfo.ArmyViewInfo.PrefabName;
         // Grays the experience button under the same level test that ShowExperienceItems uses.
         MineriaExtensions.Grayscale(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)}), PlayerState.Current.MainHero.Level >= Maintenance.Current.ghi.Length);
         this.RefreshBonuses(PlayerState.Current.MainHero.HeroBonus);

@@ -7,4 +7,7 @@ public sealed class Item2 : BaseResponse
 {
     [Column("A")]
     public int retval;
+    /// <summary>The player's item counts after the reply.</summary>
+    [Column("B")]
+    public ServiceHub.Model.Item[] amount;
 }

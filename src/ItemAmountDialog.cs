@@ -42,20 +42,20 @@ public sealed partial class ItemAmountDialog : ButtonDialog
         // The primary button's text depends on whether the item amount is zero.
         if (_item.Amount == 0)
         {
-            entry.Text = MessageFactory.LookupString(1648921082);
+            entry.lpi = MessageFactory.LookupString(1648921082);
         }
         else
         {
-            entry.Text = MessageFactory.LookupString(1648920991);
+            entry.lpi = MessageFactory.LookupString(1648920991);
         }
-        entry.OnPress = new Action(context.OnPrimaryOption);
-        entry.OnClick = new Callback<GameObject>(context.OnPrimaryOption);
+        entry.lpk = new Action(context.OnPrimaryOption);
+        entry.lpl = new Callback<GameObject>(context.OnPrimaryOption);
         entries.Add(entry);
         // A second amount option is only offered when the offer has an expiry time and the item
         // info carries attribute 17.
         if (offer.ExpireTime.HasValue)
         {
-            ItemAttribute attribute = offer.Item.Info.GetAttribute(17);
+            ItemAttribute attribute = offer.Item.Info.FindAttribute(17);
             if (attribute != null)
             {
                 AmountOptionContext option = new AmountOptionContext();
@@ -63,21 +63,21 @@ public sealed partial class ItemAmountDialog : ButtonDialog
                 // The amount is capped by both stock and whole seconds left divided by the
                 // attribute value. With 10 in stock, 600 seconds left and a value of 120: min(10,
                 // 5) = 5. An expiry already in the past gives a negative count.
-                option.amount = Math.Min(offer.Item.Amount, (int)((offer.ExpireTime.Value - ServerClock.GetTime()).TotalSeconds / attribute.Value));
+                option.amount = Math.Min(offer.Item.Amount, (int)((offer.ExpireTime.Value - ServerClock.GetTime()).TotalSeconds / attribute.kzx));
                 // The option is only added when it covers more than one item.
                 if (option.amount > 1)
                 {
                     entry = new ButtonEntry();
-                    entry.Text = MessageFactory.LookupString(1648920991);
-                    entry.OnPress = new Action(option.OnAmountOption);
-                    entry.OnClick = new Callback<GameObject>(option.OnAmountOption);
+                    entry.lpi = MessageFactory.LookupString(1648920991);
+                    entry.lpk = new Action(option.OnAmountOption);
+                    entry.lpl = new Callback<GameObject>(option.OnAmountOption);
                     entries.Add(entry);
                 }
             }
         }
-        UIWidget[] buttons = ButtonDialog.CreateButtons(DialogObject, entries.ToArray());
-        SetTitle(Localization.Get(MessageFactory.LookupString(1648921020)));
-        context.optionsPanel = LayoutButtons(anchor, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Default);
+        UIWidget[] buttons = ButtonDialog.lpb(DialogObject, entries.ToArray());
+        lpb(Localization.Get(MessageFactory.LookupString(1648921020)));
+        context.optionsPanel = lpb(anchor, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Default);
         UpdateManager.BeginInvoke(new Action(context.Execute));
     }
 

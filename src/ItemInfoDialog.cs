@@ -20,14 +20,14 @@ public sealed class ItemInfoDialog : ItemDialogBase
         // entries, so there is none before the first or after the last.
         for (int i = 0; i < info.Effects.Length; i++)
         {
-            string effectText = info.Effects[i].GetBuffValue(info);
+            string effectText = info.Effects[i].kzz(info);
             if (!string.IsNullOrEmpty(effectText))
             {
                 if (!string.IsNullOrEmpty(content))
                 {
                     content += MessageFactory.LookupString(1648896326);
                 }
-                switch (info.Effects[i].BuffType)
+                switch (info.Effects[i].kzw)
                 {
                     // Buff types 13 and 14 are wrapped in an extra format string; all other types
                     // are shown as returned.
@@ -39,7 +39,7 @@ public sealed class ItemInfoDialog : ItemDialogBase
                 content += effectText;
             }
         }
-        createDialog(area, info.NameForInfoDialog, content);
+        fly(area, info.NameForInfoDialog, content);
         // Looked up after createDialog, which builds the objects it searches.
         nameLabel = MineriaExtensions.GetChild<UILabel>(DialogObject, new object[]{
             MessageFactory.LookupString(1648945580),

@@ -63,6 +63,7 @@ public abstract class ItemListDialog : UIDialog
         this.items = new ObservableList<Item>();
         UIScrollView child2 = DialogObject.GetChild<UIScrollView>(MessageFactory.LookupString(1648886767));
         this.listView = child2.GetChild<VirtualizedListView>(MessageFactory.LookupString(1648918057));
+        this.listView.ScrollView = child2;
         // The list starts 128 units below the top edge, e.g. y = 360 - 128 = 232 on a 720-high
         // screen.
         this.listView.transform.localPosition = new Vector3(0f, vector.y / 2f - 128f, 0f);
@@ -74,10 +75,10 @@ public abstract class ItemListDialog : UIDialog
         // zeroes the horizontal.
         UpdateManager.BeginInvoke(delegate
         {
-            float spacing = this.listView.Scroll.panel.clipSoftness.y - 0.1f;
-            this.listView.Scroll.panel.clipSoftness = new Vector2(0f, spacing);
-            this.listView.Scroll.movement = UIScrollView.Movement.Vertical;
-            this.listView.Scroll.scale = new Vector3(0f, 1f, 0f);
+            float spacing = this.listView.ScrollView.panel.clipSoftness.y - 0.1f;
+            this.listView.ScrollView.panel.clipSoftness = new Vector2(0f, spacing);
+            this.listView.ScrollView.movement = UIScrollView.Movement.Vertical;
+            this.listView.ScrollView.scale = new Vector3(0f, 1f, 0f);
         });
         // Set last so OnModelChanged sees a fully built list.
         this.SetModel(model);

@@ -39,7 +39,7 @@ public sealed partial class ItemListDialog3 : ItemListDialog
 		}
 	}
 
-	protected override void HookingUp()
+	protected override void __n9feacd464f7fa25f2cef3240()
 	{
 		DialogObject.GetChild( new object[] { MessageFactory.LookupString( 1648887588 ), MessageFactory.LookupString( 1648886657 ) } ).GetEventListener().onClick = OnBannerClick;
 	}
@@ -67,7 +67,7 @@ public sealed partial class ItemListDialog3 : ItemListDialog
 				// The account current at confirm time is kept in the context that handles the
 				// response.
 				context.selection = Account.GetCurrent();
-				new ServerRequestA().WithRequest( new BuildRequest() ).Send( new CommandBase<BuildRequest, BuildResponse>.Callback( context.OnBuildResponse ) );
+				new ServerRequestA().fob( new BuildRequest() ).foa( new CommandBase<BuildRequest, BuildResponse>.Callback( context.OnBuildResponse ) );
 			}
 			else
 			{

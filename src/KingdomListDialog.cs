@@ -172,8 +172,8 @@ public sealed class EventsDialog
         // Fetches fresh data even when cached data was passed in. _OnResponse merges the reply
         // into this dialog.
         new RequestBuilder()
-            .SetRequest(new EventsRequest())
-            .Send(_OnResponse);
+            .fob(new EventsRequest())
+            .foa(_OnResponse);
         // Fills the countdowns now instead of waiting for the first update tick.
         OnUpdate();
 
@@ -202,11 +202,11 @@ public sealed class EventsDialog
             foreach (var item in stats)
             {
                 if (item == null) continue;
-                _stats[item.EventId] = item;
+                _stats[item.hpq] = item;
                 // Only the stat of the currently selected event is pushed into the open detail
                 // panel.
                 if (_kingdomTotem.GetActive() != null
-                    && _kingdomTotem.GetActive().GetData().ItemId == item.EventId
+                    && _kingdomTotem.GetActive().GetData().ItemId == item.hpq
                     && _peerStatsPanel != null)
                 {
                     _peerStatsPanel.Update(item.RankingUploadCost);
@@ -245,7 +245,7 @@ public sealed class EventsDialog
         // itself selected.
         if (data.ItemId == "TK_DIALOG_KINGDOM_LIST_DIALOG_SUMMARY")
         {
-            MessageBox2.Show(Localization.Get(
+            MessageBox2.cfz(Localization.Get(
                 "Summaries of all VisibleKingdoms"));
 
             item.SetSelected(data.ItemId);
@@ -267,8 +267,8 @@ public sealed class EventsDialog
                 _guildEditDialog = new GuildWarningPanel(_parentPanel,
                     _OnGuildEditReturn,
                     _OnGuildEditContinue);
-                DepthSorter.OffsetPanelDepth(_guildEditDialog.UIObject);
-                MessageBox2.Show(
+                DepthSorter.gko(_guildEditDialog.UIObject);
+                MessageBox2.cfz(
                     Localization.Get(
                         "You must have a Guild to view Guild Power details!"));
                 return;
@@ -305,7 +305,7 @@ public sealed class EventsDialog
             }
 
             _host.Dialog.AdjustPanelDepth(_peerStatsPanel.UIObject);
-            DepthSorter.OffsetPanelWithChildrenDepth(_peerStatsPanel.UIObject);
+            DepthSorter.gko(_peerStatsPanel.UIObject);
         }
     }
 
@@ -336,8 +336,8 @@ public sealed class EventsDialog
         {
             var user = Account.Create();
             new RequestBuilder()
-                .SetRequest(new EventsRequest())
-                .Send((response, change) =>
+                .fob(new EventsRequest())
+                .foa((response, change) =>
                     CreateInHost(host,
                         EventStatCache.Instance.Events,
                         EventStatCache.Instance.Stats,
@@ -382,7 +382,7 @@ public sealed class EventsDialog
         // On failure the data already shown stays on screen.
         if (!BaseResponse.SUCCESS(response))
         {
-            MessageBox2.Show(Localization.Get(MessageFactory.LookupString(1648921896)));
+            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648921896)));
             return;
         }
 
@@ -393,7 +393,7 @@ public sealed class EventsDialog
         if(IsDisposed == true)
             return;
 
-        _ReInititializeData(response.Events, response.Stats);
+        _ReInititializeData(response.gpi, response.gpj);
     }
 
     private void _OnGuildEditContinue()
@@ -432,7 +432,7 @@ public sealed class SplashRedirect : IChangeNotifier
 
     public bool IsDirty { get { return false; } }
 
-    public void OnPropertyChanged(PropertyChange change)
+    public void Notify(PropertyChange change)
     {
         // BeginInvoke defers the message box until after the change notification.
         UpdateManager.BeginInvoke(() => ShowSplashMessage());

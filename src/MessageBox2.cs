@@ -1,3 +1,4 @@
+using System.Linq;
 using Mineria.GUI;
 using Mineria.Utils;
 
@@ -21,6 +22,17 @@ public sealed class MessageBox2 : UIDialog
     public static MessageBox2 cga(string message)
     {
         return CreateDialog<MessageBox2>(DialogHelper.GetRootObject(), "MessageBox2", message, true);
+    }
+
+    /// <summary>
+    /// Puts the open message back above every panel, as a notice opened after it would cover it.
+    /// </summary>
+    public static void Refresh()
+    {
+        MessageBox2 box = GetFirstDialogOfType(typeof(MessageBox2)) as MessageBox2;
+        UIPanel panel = box == null ? null : box.DialogObject.GetComponent<UIPanel>();
+        if (panel != null)
+            panel.depth = DialogHelper.GetRootObject().GetComponentsInChildren<UIPanel>().Max(p => p.depth) + 1;
     }
 
     private void _InitializeDialog(string message, bool untilTapped)

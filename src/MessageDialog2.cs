@@ -1,11 +1,7 @@
-using mobapi;
 using UnityEngine;
-using ServiceHub.IO;
-using ServiceHub.Manager;
 using Mineria.Network;
 using Mineria.GUI;
 using Mineria.Utils;
-using ServiceHub.Network;
 
 public sealed partial class MessageDialog2 : UIDialog
 {

@@ -36,7 +36,7 @@ public sealed class MessageMarks : ObservableEntity
     /// </summary>
     public static MessageMarks Load()
     {
-        var marks = ScreenInfo.LoadJson<MessageMarks>(MessageFactory.LookupString(1648982006));
+        var marks = ScreenInfo.jim<MessageMarks>(MessageFactory.LookupString(1648982006));
         if (marks == null)
             marks = new MessageMarks();
         return marks;
@@ -44,7 +44,7 @@ public sealed class MessageMarks : ObservableEntity
 
     public void Save()
     {
-        ScreenInfo.SaveJson<MessageMarks>(this, MessageFactory.LookupString(1648982006));
+        ScreenInfo.jij<MessageMarks>(this, MessageFactory.LookupString(1648982006));
     }
 
     public static void SaveNew()

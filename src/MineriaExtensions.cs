@@ -167,6 +167,14 @@ public static class MineriaExtensions
         return text == null || text.Length <= length ? text : text.Substring(0, length - 3) + "...";
     }
 
+    /// <summary>
+    /// The text of a localization key.
+    /// </summary>
+    public static string Localize(this string key)
+    {
+        return Localization.Get(key);
+    }
+
     public static string RemoveWhitespace(string text)
     {
         return new string(text.Where(c => !char.IsWhiteSpace(c)).ToArray());

@@ -44,6 +44,15 @@ public sealed class ModeInfo
 	public int Tier;
 	[Column("AQ")]
 	public int ExtendedFlags;
+	/// <summary>The stages at which a stat of the event is shown to the player.</summary>
+	[Column("AR")]
+	public int[] hnn;
+	/// <summary>The cities that a kingdom event covers.</summary>
+	[Column("AS")]
+	public string[] hno;
+	/// <summary>The city the event is fought over.</summary>
+	[Column("AT")]
+	public string hnw;
 
 	//constructor
 	public ModeInfo()
@@ -187,6 +196,22 @@ public sealed class ModeInfo
 			matches = !MatchesTeamPair(first, second);
 		}
 		return matches;
+	}
+
+	/// <summary>
+	/// True when the event covers the city and is fought over the zone given.
+	/// </summary>
+	public bool hod(string city, string zone)
+	{
+		return Array.IndexOf(hno, city) >= 0 && zone == hnw;
+	}
+
+	/// <summary>
+	/// True when the event covers the city and is fought over another zone than the one given.
+	/// </summary>
+	public bool hoc(string city, string zone)
+	{
+		return Array.IndexOf(hno, city) >= 0 && zone != hnw;
 	}
 
 	//public

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Mineria.Data;
-using Mineria.Diagnostics;
 
 
 /// <summary>

@@ -21,10 +21,10 @@ public sealed partial class NotificationDialog : UIDialog, ServiceHub.GUI.IPersi
         _backgroundMode = BackgroundMode.Touchable;
 		_fullScreenEffect = FullScreenEffect.Disabled;
 		
-		UILabel label = this.GetChildComponent<UILabel>(MessageFactory.LookupString(1648886201));
+		UILabel label = DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648886201));
 		label.text = message;
 
-        UISprite sprite = this.GetChildComponent<UISprite>(MessageFactory.LookupString(1648891477));
+        UISprite sprite = DialogObject.GetChild<UISprite>(MessageFactory.LookupString(1648891477));
         if (sprite != null)
         {
             sprite.spriteName = icon;

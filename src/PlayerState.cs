@@ -31,6 +31,53 @@ public sealed class PlayerState
     [Column("H")]
     public ReportData Report = new ReportData();
 
+    public Hero MainHero;
+
+    /// <summary>The player's bonuses in thousandths, by bonus id.</summary>
+    public int[] Bonus;
+
+    public bool IsGuildHelpAvailable
+    {
+        get { return GuildInfo != null; }
+    }
+
+    /// <summary>The player's number, as lords and guild members name them.</summary>
+    public long lid;
+
+    /// <summary>The player's guild; null outside one.</summary>
+    public GuildInfo GuildInfo;
+
+    /// <summary>The player's coat of arms, packed (CoatOfArms.Pack).</summary>
+    public int CoA;
+
+    /// <summary>The items the player holds.</summary>
+    public System.Collections.Generic.List<ServiceHub.Model.Item> cpm = new System.Collections.Generic.List<ServiceHub.Model.Item>();
+
+    /// <summary>The marks, starred reports and starred mails bought beyond the free ones (bookmark prices double with them).</summary>
+    public int TotalExtraMarks, TotalExtraStarredReports, TotalExtraStarredMails;
+
+    /// <summary>Whether the player pays outside the app store, at the game's own prices.</summary>
+    public bool IsPayPalEnabled;
+
+    public ServiceHub.Model.Item GetItemInfoById(int type) { return cpm.Find(item => item.Type == type); }
+
+    /// <summary>How many items of the type the player holds.</summary>
+    public int omg(int type) { ServiceHub.Model.Item item = GetItemInfoById(type); return item == null ? 0 : item.Amount; }
+
+    /// <summary>Takes count items of the type from the player's (the server has taken them already).</summary>
+    public void UseItem(int type, int count) { ServiceHub.Model.Item item = GetItemInfoById(type); if (item != null) item.Amount -= count; }
+
+    [Column("Q")]
+    public QuestList Quests;
+
+    public Mail Mail = new Mail();
+
+    /// <summary>The ids of the players the player keeps as favourites.</summary>
+    public System.Collections.Generic.List<string> Friends = new System.Collections.Generic.List<string>();
+
+    /// <summary>Whether the player has a city to open.</summary>
+    public bool create;
+
     public static PlayerState Current { get; set; }
 
     /// <summary>
@@ -49,6 +96,30 @@ public sealed class PlayerState
     private Continent ListedContinent()
     {
         return BundleOffer.Current == null ? null : BundleOffer.Current.kyt(Continent.cce);
+    }
+
+    /// <summary>Whether the player with that id is a favourite.</summary>
+    public bool omv(string id)
+    {
+        return Friends.Contains(id);
+    }
+
+    public bool IsFavourite(long id)
+    {
+        return omv(id.ToString());
+    }
+
+    /// <summary>Adds the player (name, id) to the favourites.</summary>
+    public void crp(string name, string id)
+    {
+        if (!omv(id))
+            Friends.Add(id);
+    }
+
+    /// <summary>Takes the player (name, id) off the favourites.</summary>
+    public void crq(string name, string id)
+    {
+        Friends.Remove(id);
     }
 
     /// <summary>
@@ -74,4 +145,28 @@ public sealed class PlayerState
             }
         });
     }
+
+    public MapMarks Marks = new MapMarks();
+
+    /// <summary>The player's gems, the level of the player's spying and when the player began.</summary>
+    [Column("GM")]
+    public long Gem;
+    [Column("SL")]
+    public int SpyLevel;
+    [Column("RC")]
+    public DateTime RoleCreateTime;
+
+    /// <summary>Sets the held count of the item's type to the item's amount.</summary>
+    public void SetItemAmount(ServiceHub.Model.Item item)
+    {
+        ServiceHub.Model.Item held = GetItemInfoById(item.Type);
+        if (held == null)
+            cpm.Add(item);
+        else
+            held.Amount = item.Amount;
+    }
+
+    /// <summary>How many cells the player may mark.</summary>
+    [Column("MM")]
+    public int MaxMarks;
 }

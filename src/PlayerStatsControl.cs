@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using mobapi;
 using UnityEngine;
 using ServiceHub.Model;
 using Mineria.Data;
@@ -45,12 +44,12 @@ public sealed class PlayerStatsControl : UIControl
 
     void RequestLordInfo()
     {
-        new BuildingTable2().Request(
+        new BuildingTable2().fob(
             new BuildRequest()
             {
                 UserId = m_dialog.GetOwner().UserID
             })
-            .Response(OnLordInfoResponse);
+            .foa(OnLordInfoResponse);
     }
 
     #region Attributes
@@ -145,7 +144,7 @@ public sealed class PlayerStatsControl : UIControl
             MineriaExtensions_UIPanel.Pattern_Label).text = Localization.Get(Desc_ID.Dialog_Friend);
 
         // Layout is redone after both the rows and the title have changed.
-        DepthSorter.RepositionChildrenDelayed(UIObject);
+        DepthSorter.gko(UIObject);
     }
 
     void OnLordInfoResponse(BuildResponse response, PropertyChange change)

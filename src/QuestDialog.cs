@@ -50,19 +50,19 @@ public sealed class QuestDialog : ButtonDialog
 		{
 			buttons = new ButtonEntry[]
 			{
-				new ButtonEntry { text = MessageFactory.LookupString(1648932494), action = fix }
+				new ButtonEntry { lpi = MessageFactory.LookupString(1648932494), lpk = fix }
 			};
 		}
 		else
 		{
 			buttons = new ButtonEntry[]
 			{
-				new ButtonEntry { text = MessageFactory.LookupString(1648932526), action = cancel, highlight = QuestButtonDialogHighlightBehavior }
+				new ButtonEntry { lpi = MessageFactory.LookupString(1648932526), lpk = cancel, lpl = QuestButtonDialogHighlightBehavior }
 			};
 		}
 
-		AddDialogContent(Localization.Get(MessageFactory.LookupString(1648886014)));
-		AddDialogContent(rect, CreateDialogButtonsArea(DialogObject, buttons), 16f, 12f, 20f, 6f, ButtonLayout.Default);
+		lpb(Localization.Get(MessageFactory.LookupString(1648886014)));
+		lpb(rect, lpb(DialogObject, buttons), 16f, 12f, 20f, 6f, ButtonLayout.Default);
 	}
 
 	private Quest GetQuest(int index)

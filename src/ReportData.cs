@@ -17,4 +17,25 @@ public sealed class ReportData
         Armies.Clear();
         Armies.AddRange(OwnedArmiesArray);
     }
+
+    /// <summary>The player's armies out of the city.</summary>
+    public System.Collections.Generic.IEnumerable<Army> ArmiesInDeployed
+    {
+        get { return Armies.ToArray(); }
+    }
+
+    public void UpdateArmyReport()
+    {
+        ldf();
+    }
+
+    /// <summary>Takes out the armies whose way home has ended.</summary>
+    public void UpdateReportEvent()
+    {
+        foreach (Army army in Armies.ToArray())
+        {
+            if (army.State == ArmyState.Returning && army.ArrivalTime <= ServerClock.Now())
+                Armies.Remove(army);
+        }
+    }
 }

@@ -15,6 +15,14 @@ public sealed class RewardTable
         return items == null ? null : System.Array.Find(items, item => item.id == id);
     }
 
+    /// <summary>
+    /// How many reward ranges the stat's points have reached (a range is reached at its minLevel); 0 for none.
+    /// </summary>
+    public int GetScore(StatEntry stat)
+    {
+        return stat == null || ranges == null ? 0 : System.Array.FindAll(ranges, range => range.minLevel <= stat.RankingUploadCost).Length;
+    }
+
     public sealed class Range
     {
         public int minLevel;

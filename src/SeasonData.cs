@@ -7,4 +7,20 @@ public sealed class SeasonData
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string goz;
+
+    /// <summary>The almighty upgrade prices by building type, each by almighty level (0 unused).</summary>
+    public Cost[][] AlmightyCosts = new Cost[0][];
+
+    public bool HasAlmightyLevel(long type) { return type >= 0 && type < AlmightyCosts.Length && AlmightyCosts[type] != null && AlmightyCosts[type].Length > 1; }
+
+    public int GetAlmightyMaxLevel(long type) { return AlmightyCosts[type].Length - 1; }
+
+    public Cost GetAlmightyCost(long type, long level) { return HasAlmightyLevel(type) && level < AlmightyCosts[type].Length ? AlmightyCosts[type][level] : null; }
+
+    /// <summary>The items the next almighty level takes.</summary>
+    public long GetAlmightyCostAmount(long type, long level)
+    {
+        Cost cost = GetAlmightyCost(type, level + 1);
+        return cost == null || cost.costItem == null ? 0 : cost.costItem.Amount;
+    }
 }

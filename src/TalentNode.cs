@@ -60,7 +60,7 @@ public sealed class TalentNode : ObservableEntity
             bau nextLevelInfo = NextLevelInfo;
             if (nextLevelInfo != null)
             {
-                locked = !AreAllRequirementsMet(PlayerState.Current.MainHero.eqx, nextLevelInfo.lag);
+                locked = !AreAllRequirementsMet(PlayerState.Current.MainHero.Units, nextLevelInfo.lag);
             }
             return locked;
         }

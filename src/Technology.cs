@@ -40,7 +40,7 @@ public sealed class Technology {
     /// Determines if this technology is missing all the tech requirements.
     /// </summary>
     [Exposed]
-    public bool IsHidden { get { return (NotificationList.Current != null && NotificationList.Current.okv(GroupId) == 0); } }
+    public bool IsHidden { get { return (NotificationList.Current != null && NotificationList.Current.GetMaxLevel(GroupId) == 0); } }
     /// <summary>
     /// Determines if the technology is not available for upgrade.
     /// </summary>
@@ -126,7 +126,7 @@ public sealed class Technology {
             // name, BonusValue, gain.
             float gain = BonusValue;
             if (CurrentLevel > 1) {
-                gain -= NotificationList.Current.chx(GroupId, CurrentLevel - 1).BonusValue;
+                gain -= NotificationList.Current.GetTechnology(GroupId, CurrentLevel - 1).BonusValue;
             }
             return String.Format(Localization.Get(DescriptionKey),
             BonusCalculator.peh(TypeId).Name, BonusValue, gain);

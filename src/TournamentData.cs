@@ -7,4 +7,11 @@ public sealed class TournamentData
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string iyk;
+
+    /// <summary>Forgets the table's version, so the next game-data request brings it anew.</summary>
+    public static void RequestUpdate(int kind)
+    {
+        if (Current != null)
+            Current.iyk = null;
+    }
 }

@@ -20,7 +20,7 @@ protected void _InitializeDialog(PlayerState p0){
 MarkListDialog.MarkListDialogContext context=new MarkListDialog.MarkListDialogContext();
 context.owner=this;
 player=p0;
-player.Marks.ioz.PropertyChanged+=this.OnMarksChanged;
+player.Marks.Marks.PropertyChanged+=this.OnMarksChanged;
 this._backgroundMode=Mineria.GUI.UIDialog.BackgroundMode.LightDismiss;
 this._fullScreenEffect=Mineria.GUI.UIDialog.FullScreenEffect.Disabled;
 context.dialogSize=ScreenInfo.GetSize();
@@ -41,7 +41,7 @@ this.DialogObject.GetEventListener("Button Far/Button Close").onClick=context.On
 Mineria.Utils.UpdateManager.BeginInvoke(new System.Action(context.OnNearButton));
 }
 protected override void _DestroyDialog(){
-player.Marks.ioz.PropertyChanged-=this.OnMarksChanged;
+player.Marks.Marks.PropertyChanged-=this.OnMarksChanged;
 ReleaseItems(items);
 base._DestroyDialog();
 }
@@ -61,7 +61,7 @@ private void RefreshMarks(){
 // leftovers are released at the end.
 MarkListDialog.MarkRowContext row=default(MarkListDialog.MarkRowContext);List<MarkItem> temp=new List<MarkItem>(items);
 items.Clear();
-{for(int i=0;i<=player.Marks.ioz.Count-1;i++){row=new MarkListDialog.MarkRowContext();
+{for(int i=0;i<=player.Marks.Marks.Count-1;i++){row=new MarkListDialog.MarkRowContext();
 row.owner=this;
 row.markItem=null;
 if(temp.Count>0){
@@ -77,7 +77,7 @@ drag.scrollView=scrollView;
 }
 }
 
-row.markItem.lwb(player.Marks.ioz[i]);
+row.markItem.lwb(player.Marks.Marks[i]);
 items.Add(row.markItem);
 }
 }

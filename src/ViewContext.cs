@@ -5,4 +5,9 @@ using Mineria.GUI;
 /// </summary>
 public abstract class ViewContext : UIDialog
 {
+    public void caz(string page)
+    {
+        foreach (UnityEngine.Transform child in DialogObject.transform)
+            child.gameObject.SetActive(child.name == page);
+    }
 }

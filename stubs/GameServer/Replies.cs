@@ -46,6 +46,10 @@ namespace GameServer
                             return None;
                         }
                     }
+                    else if (id == 118)
+                    {
+                        return ClaimQuest(move.mpl, response);
+                    }
                     else if (id == 162)
                     {
                         world.Account.Email = move.Address;
@@ -74,6 +78,10 @@ namespace GameServer
                     army.Arrives = DateTime.UtcNow.AddSeconds(cells * world.Tables["MarchSecondsPerCell"]);
                     return new[] { 701 };
                 case BuildRequest build:
+                    if (id == 121)
+                    {
+                        return Stats(build, (BuildResponse)response);
+                    }
                     if (id != 116 && id != 154)
                     {
                         return None;
@@ -106,6 +114,10 @@ namespace GameServer
                     {
                         found.dxd = world.Mail.Count(mail => !mail.Read);
                     }
+                    else if (id == 406 && place.Amount > 0)
+                    {
+                        return UseItem(place.cen, place.Amount, found);
+                    }
                     else if (id == 406)
                     {
                         found.dxd = city.Items.Sum(item => item.Amount);
@@ -122,6 +134,15 @@ namespace GameServer
                     }
                     return None;
                 case AlphaRecord guild:
+                    if (id == 919)
+                    {
+                        ((BetaRecord)response).Message = world.Notice;
+                        return None;
+                    }
+                    if (id == 927)
+                    {
+                        return Join(guild, (BetaRecord)response);
+                    }
                     if (id == 938)
                     {
                         world.Guild.Points += guild.Ids == null ? 0 : guild.Ids.Length;
@@ -145,16 +166,16 @@ namespace GameServer
                 case ArmyRequestPayload hero:
                     if (id == 228)
                     {
-                        city.Hero.SkillPoints++;
+                        city.Hero.Talents[hero.SkillIndex]++;
                         return new[] { 700 };
                     }
                     return None;
+                case MessageRequest message:
+                    return Message(message, (MailResponse)response);
+                case TranslationRequest translation:
+                    return Translate(translation, (MailResponse)response);
                 case EventsRequest events:
-                    if (!string.IsNullOrEmpty(events.Category) && !world.Events.Any(each => each.Category == events.Category))
-                    {
-                        return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
-                    }
-                    return None;
+                    return Events(id, events, (EventsResponse)response);
             }
             return None;
         }
@@ -166,8 +187,19 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = new SlotInfo() };
+            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = new SlotInfo { X = world.City.X, Y = world.City.Y, ContinentID = world.Continent.Name }, MainHero = MainHero(), MaxMarks = world.Tables["MaxMarks"] };
+            reply.ddc.cpm = Items();
+            Profile(reply.ddc);
+            reply.ddc.MainCity.ID = reply.ddc.lid;
+            reply.ddc.Mail.Inbox = world.Mail.Where(mail => mail.To == world.Account.PlayerId || mail.From == world.Account.PlayerId).Select(Entry).ToArray();
+            reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
             reply.ddj = world.Armies.Select(army => new ServiceHub.Model.Army()).ToArray();
+        }
+
+        private global::Hero MainHero()
+        {
+            Hero hero = world.City.Hero;
+            return new global::Hero { Id = "h1", Name = hero.Name, HeroId = hero.Type, Experience = hero.Experience, BaseEnergy = hero.Energy, LastUpdate = DateTime.UtcNow, Units = hero.Talents.Select((level, index) => new TalentNode { TalentIndex = index, Level = level }).ToArray() };
         }
 
         /// <summary>
@@ -177,7 +209,7 @@ namespace GameServer
         private global::Continent Listed()
         {
             DateTime now = DateTime.UtcNow;
-            return new global::Continent { cce = world.Continent.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = world.IsUnderMaintenance(now), IsNearMaintenance = world.IsNearMaintenance(now) };
+            return new global::Continent { cce = world.Continent.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = world.IsUnderMaintenance(now), IsNearMaintenance = world.IsNearMaintenance(now), cch = world.Continent.Id, ContinentWidth = world.Continent.Width, ContinentHeight = world.Continent.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
         }
 
         private static int[] Fail(object response, ServerErrorCode code)

@@ -13,9 +13,21 @@ namespace GameServer
         public Continent Continent;
         public City City;
         public Guild Guild;
+        /// <summary>The other guilds of the continent.</summary>
+        public List<Guild> Guilds = new List<Guild>();
+        /// <summary>The players' public profiles (the account's too), by PlayerId.</summary>
+        public List<Lord> Lords = new List<Lord>();
         public List<Mail> Mail;
         public List<Event> Events;
+        public List<Quest> Quests = new List<Quest>();
+        /// <summary>The server's notice to the players (NoticeFetchRequest).</summary>
+        public string Notice;
         public Dictionary<string, int> Tables;
+        /// <summary>The coat of arms tables (shapes, symbols, colours), as the game-data reply carries them.</summary>
+        public global::DailyDeals CoatOfArms;
+        public List<ItemRow> ItemTable;
+        /// <summary>The hero's level and talent tables, as the game-data reply carries them.</summary>
+        public global::Maintenance HeroTables;
         public string TableVersion;
         public List<Army> Armies = new List<Army>();
         public DateTime Started = DateTime.UtcNow;
@@ -95,6 +107,7 @@ namespace GameServer
         public List<Troop> Troops;
         public Hero Hero;
         public List<Item> Items;
+        public List<Boost> Boosts = new List<Boost>();
     }
 
     public sealed class Building
@@ -114,8 +127,12 @@ namespace GameServer
 
     public sealed class Hero
     {
-        public int Level;
-        public int SkillPoints;
+        public string Name;
+        public int Type;
+        public long Experience;
+        public int Energy;
+        /// <summary>Each talent's level, by talent index.</summary>
+        public int[] Talents;
     }
 
     public sealed class Item
@@ -124,12 +141,45 @@ namespace GameServer
         public int Amount;
     }
 
+    /// <summary>
+    /// A row of the item table: the item's attributes by id (0 its type, 8 the boost, 9 its seconds,
+    /// 15 its value, 17 the seconds a speed-up saves, 18 and 19 the resource amount and kind, 11 and
+    /// 23 the shop price and listing).
+    /// </summary>
+    public sealed class ItemRow
+    {
+        public int Id;
+        public Dictionary<int, int> Attributes;
+    }
+
+    public sealed class Boost
+    {
+        public int Id;
+        public int Value;
+        public DateTime Ends;
+    }
+
     public sealed class Guild
     {
         public long Id;
         public string Name;
         public long Points;
         public List<Member> Members;
+        public string ShortCode;
+        /// <summary>0: a player joins at once; 1: a player applies.</summary>
+        public int JoinType;
+        public int Faction;
+        public List<string> Applicants = new List<string>();
+    }
+
+    public sealed class Lord
+    {
+        public string PlayerId;
+        public long Lid;
+        public string Name;
+        public int Faction;
+        /// <summary>Lord level, VIP level, rank, icons and three more, in the profile's order.</summary>
+        public long[] Stats;
     }
 
     public sealed class Member
@@ -143,6 +193,11 @@ namespace GameServer
         public long Id;
         public string From;
         public bool Read;
+        public string To;
+        public string Title;
+        public string Text;
+        public DateTime Sent;
+        public bool Starred;
     }
 
     public sealed class Event
@@ -150,6 +205,35 @@ namespace GameServer
         public string Id;
         public string Category;
         public long EndsInSeconds;
+        public string Name;
+        public string Symbol;
+        public int Priority;
+        public long StartsInSeconds;
+        /// <summary>The event's kind, as ModeInfo reads it (2: a guild event).</summary>
+        public int ModeFlags;
+        /// <summary>The points at which each reward is reached.</summary>
+        public int[] RewardPoints;
+        /// <summary>The account's points in the event.</summary>
+        public long Points;
+        /// <summary>Who joined the event's group, with their scores.</summary>
+        public List<Standing> Standings = new List<Standing>();
+    }
+
+    public sealed class Standing
+    {
+        public string Id;
+        public string Name;
+        public long Score;
+        public bool IsGuild;
+    }
+
+    public sealed class Quest
+    {
+        public string Title;
+        public int Count;
+        public int Target;
+        public int RewardItem;
+        public int Amount;
     }
 
     public sealed class Army

@@ -30,12 +30,15 @@ public class UIEventListener : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);
     public delegate void BoolDelegate(GameObject go, bool state);
+    public delegate void VectorDelegate(GameObject go, Vector2 delta);
 
     public VoidDelegate onClick;
     public BoolDelegate onPress;
+    public VectorDelegate onDrag;
 
     void OnClick() => onClick?.Invoke(gameObject);
     void OnPress(bool isPressed) => onPress?.Invoke(gameObject, isPressed);
+    void OnDrag(Vector2 delta) => onDrag?.Invoke(gameObject, delta);
 
     public static UIEventListener Get(GameObject go)
     {

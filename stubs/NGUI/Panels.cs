@@ -61,6 +61,9 @@ public class UIScrollView : MonoBehaviour
 
     public Movement movement = Movement.Horizontal;
 
+    /// <summary>The legacy drag scale: how much of a drag moves the view on each axis.</summary>
+    public Vector3 scale = new Vector3(1f, 0f, 0f);
+
     public UIPanel panel => GetComponent<UIPanel>();
 
     bool canMoveHorizontally => movement != Movement.Vertical;

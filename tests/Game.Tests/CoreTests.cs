@@ -13,18 +13,6 @@ public class EngineFrameLoop
 [Collection("Engine frame loop")]
 public class CoreTests
 {
-    // Shaped like the first commit's model classes (TalentNode.Level): a setter through _SetProperty.
-    private sealed class Node : ObservableEntity
-    {
-        private int level;
-
-        public int Level
-        {
-            get { return level; }
-            set { _SetProperty("Level", ref level, value); }
-        }
-    }
-
     private sealed class FrameCounter : IUpdatable
     {
         public int Count;
@@ -38,7 +26,7 @@ public class CoreTests
     [Fact]
     public void PropertyChangeIsRaisedOnceAndNotForTheSameValue()
     {
-        var node = new Node();
+        var node = new TalentNode();
         var names = new List<string>();
         node.PropertyChanged += (sender, e) => names.Add(e.PropertyName);
         node.Level = 2;

@@ -165,5 +165,16 @@ namespace Mineria.Data
             CollectionChanged?.Invoke(this, new CollectionChangedEventArgs { Action = action, NewItems = newItems, OldItems = oldItems });
             _NotifyPropertyChanged("Values");
         }
-    }
+
+        /// <summary>
+        /// Adds the source's pairs, replacing the values of keys already held.
+        /// </summary>
+        public void AddRange(IDictionary<TKey, TValue> source)
+        {
+            Dictionary<TKey, TValue> merged = new Dictionary<TKey, TValue>(_items);
+            foreach (KeyValuePair<TKey, TValue> pair in source)
+                merged[pair.Key] = pair.Value;
+            Assign(merged);
+        }
+}
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ServiceHub.Model
 {
     /// <summary>
@@ -5,5 +7,39 @@ namespace ServiceHub.Model
     /// </summary>
     public sealed class Army
     {
+        [Column("A")]
+        public string ArmyID;
+        [Column("B")]
+        public LordInfo Lord;
+        [Column("C")]
+        public int State;
+        /// <summary>When the current leg began and when it ends (from Source to Target, or back when Returning).</summary>
+        [Column("F")]
+        public DateTime StartTime;
+        [Column("G")]
+        public DateTime ArrivalTime;
+        [Column("H")]
+        public bool IsSpy;
+        [Column("I")]
+        public DateTime LastUpdate;
+        [Column("J")]
+        public Troop[] Troops;
+
+        public bool IsSelected;
+
+        public bool IsMarching
+        {
+            get { return State == ArmyState.Marching || State == ArmyState.Returning || State == ArmyState.Gathering || State == ArmyState.Reinforcing || State == ArmyState.Scouting; }
+        }
+
+        public bool IsOwnedBy(PlayerState player)
+        {
+            return Lord != null && player != null && Lord.UserID == player.lid;
+        }
+
+        public bool IsOwnedBy(LordInfo lord)
+        {
+            return Lord != null && lord != null && Lord.UserID == lord.UserID;
+        }
     }
 }

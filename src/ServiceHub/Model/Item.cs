@@ -1,9 +1,50 @@
+using System;
+using Mineria.Network;
+
 namespace ServiceHub.Model
 {
     /// <summary>
-    /// An item the player holds.
+    /// An item the player holds: Amount of the item Type, whose row in the game data is Info.
     /// </summary>
     public class Item
     {
+        [Column("A")]
+        public int Type;
+
+        [Column("B")]
+        public int Amount;
+
+        [Column("C")]
+        public int Index;
+
+        [Column("D")]
+        public int Rarity;
+
+        [Column("E")]
+        public DateTime? ExpireTime;
+
+        [Exposed]
+        public bool IsExpired
+        {
+            get { return ExpireTime.HasValue && ExpireTime.Value < ServerClock.UtcNow(); }
+        }
+
+        /// <summary>
+        /// Asks the server to use count items of the type; on its answer the player's count is lowered
+        /// and the player's state read again for the item's effect.
+        /// </summary>
+        public static void UseItem(PlayerState state, int type, int count)
+        {
+            new InventoryRequest().fob(new GammaRecord { cen = type, Amount = count }).foa((reply, connection) =>
+            {
+                if (!BaseResponse.SUCCESS(reply))
+                {
+                    MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+                    return;
+                }
+                state.UseItem(type, count);
+                state.crp(0, null);
+            });
+        }
     }
 }

@@ -10,15 +10,85 @@ namespace ServiceHub.Scene
     {
         private GameObject hud;
 
+        /// <summary>The world point at the centre of the map view.</summary>
+        private static Vector2 s_worldPoint;
+
+        public static Vector2 nwd()
+        {
+            return s_worldPoint;
+        }
+
+        /// <summary>Centres the map view on the continent's map position.</summary>
+        public static void nwd(Continent continent, Vector2 mapPosition)
+        {
+            s_worldPoint = continent.GetWorldPosition(mapPosition);
+        }
+
+        public static void JumpTo(Continent continent, Vector2 mapPosition)
+        {
+            nwd(continent, mapPosition);
+        }
+
+        public static void FocusToMapPoint(Continent continent, Vector2 mapPosition)
+        {
+            nwd(continent, mapPosition);
+        }
+
+        /// <summary>Centres the map view on the region that holds the map position.</summary>
+        public static void FocusToRegion(Continent continent, Vector2 mapPosition)
+        {
+            nwd(continent, continent.GetBlockRectangle((int)mapPosition.x, (int)mapPosition.y).Center);
+        }
+
         protected internal override void _Load()
         {
             hud = PrefabUtils.AddPrefabChild("Scene/MainHUD", DialogHelper.GetRootObject());
             hud.GetChild<UILabel>("PlayerName").text = PlayerState.Current.Name;
+            hud.GetEventListener("Quests").onClick = _OnQuests;
+            hud.GetEventListener("Notices").onClick = _OnNotices;
+            new ExternalLinksControl(hud);
+            // The coat of arms tables come with the game data.
+            if (DailyDeals.Current != null)
+            {
+                EmblemPreview emblem = new EmblemPreview(hud.GetChild("Emblem"));
+                emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
+                UIEventListener.Get(hud.GetChild("Emblem")).onClick = sender => EmblemPickerDialog.Open(PlayerState.Current.CoA).OnDialogClosed += dialog =>
+                {
+                    PlayerState.Current.CoA = ((EmblemPickerDialog)dialog).GetConfirmedEmblem().Pack();
+                    emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
+                };
+            }
         }
 
         protected override void _DisposeInternal()
         {
             Object.Destroy(hud);
+        }
+
+        /// <summary>
+        /// Shows the first quest; its action claims the reward (RewardClaim), and the server's push 704
+        /// then brings the player's state again.
+        /// </summary>
+        private static void _OnQuests(GameObject button)
+        {
+            QuestList quests = PlayerState.Current.Quests;
+            if (quests == null || quests.Quests == null || quests.Quests.Length == 0)
+                return;
+            QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0).OnConfirm = index =>
+                new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
+                {
+                    if (!BaseResponse.SUCCESS(reply))
+                        MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+                });
+        }
+
+        private static void _OnNotices(GameObject button)
+        {
+            new NoticeFetchRequest().fob(new AlphaRecord()).foa((reply, change) =>
+            {
+                if (BaseResponse.SUCCESS(reply) && !string.IsNullOrEmpty(reply.Message))
+                    NotificationDialog.Show(reply.Message);
+            });
         }
     }
 }

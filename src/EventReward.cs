@@ -1,0 +1,6 @@
+/// <summary>
+/// A row of an event's Reward table; the client reads none of its columns.
+/// </summary>
+public sealed class EventReward
+{
+}

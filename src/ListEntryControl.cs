@@ -1,0 +1,40 @@
+using System;
+using Mineria.GUI;
+using UnityEngine;
+
+/// <summary>
+/// A row of a standings list: the entry's place, name and score; a tap, when selectable, goes to the
+/// handler given.
+/// </summary>
+public sealed class ListEntryControl : UIControl, IVirtualizedListItem
+{
+    private ListEntry _data;
+
+    public ListEntryControl(GameObject container, bool isSelectable, Action<ListEntry> onSelected) : base("List/RankingItem", container)
+    {
+        if (isSelectable && onSelected != null)
+            UIEventListener.Get(UIObject).onClick = go => onSelected(_data);
+    }
+
+    public UIWidget Item
+    {
+        get { return UIObject.GetComponent<UIWidget>(); }
+    }
+
+    public object Data
+    {
+        get { return _data; }
+        set
+        {
+            _data = (ListEntry)value;
+            UIObject.name = _data.GroupId;
+            UIObject.GetChild<UILabel>("Rank").text = (Index + 1).ToString();
+            UIObject.GetChild<UILabel>("Name").text = _data.Name;
+            UIObject.GetChild<UILabel>("Score").text = _data.StatsValue.ToString();
+        }
+    }
+
+    public int Index { get; set; }
+
+    public int Total { get; set; }
+}

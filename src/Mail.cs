@@ -1,0 +1,60 @@
+using System.ComponentModel;
+using System.Linq;
+using Mineria.Data;
+using ServiceHub.Model;
+
+/// <summary>
+/// The player's mail, received and sent. A message read or starred here is marked so on the server.
+/// </summary>
+public sealed class Mail : ObservableEntity
+{
+    public const string _MemberProperty_Inboxunreadcount = "InboxUnreadCount";
+    private MessageEntry[] inbox = new MessageEntry[0];
+
+    public MessageEntry[] Inbox
+    {
+        get { return inbox; }
+        set
+        {
+            foreach (MessageEntry message in inbox)
+                message.PropertyChanged -= OnMessageChanged;
+            inbox = value ?? new MessageEntry[0];
+            foreach (MessageEntry message in inbox)
+                message.PropertyChanged += OnMessageChanged;
+            _NotifyPropertyChanged(_MemberProperty_Inboxunreadcount);
+        }
+    }
+
+    public int InboxUnreadCount
+    {
+        get { return inbox.Count(message => !message.IsRead && !message.IsSent); }
+    }
+
+    /// <summary>
+    /// Sends a message to that player; the reply's message joins the mail as sent.
+    /// </summary>
+    public void Send(LordInfo to, string title, string text)
+    {
+        new MessageCommand().fob(new MessageRequest { Type = MessageRequest.SendType, Id = to.UserID, Title = title, Text = text }).foa((reply, connection) =>
+        {
+            if (!BaseResponse.SUCCESS(reply))
+                MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+            else
+                Inbox = inbox.Concat(new[] { reply.Message }).ToArray();
+        });
+    }
+
+    private void OnMessageChanged(object sender, PropertyChangedEventArgs e)
+    {
+        MessageEntry message = (MessageEntry)sender;
+        if (e.PropertyName == "IsRead" && message.IsRead)
+        {
+            new MessageCommand().fob(new MessageRequest { Type = MessageRequest.ReadType, Id = message.id });
+            _NotifyPropertyChanged(_MemberProperty_Inboxunreadcount);
+        }
+        else if (e.PropertyName == "IsStarred")
+        {
+            new MessageCommand().fob(new MessageRequest { Type = MessageRequest.StarType, Id = message.id, Starred = message.IsStarred });
+        }
+    }
+}

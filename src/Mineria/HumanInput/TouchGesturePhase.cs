@@ -1,0 +1,4 @@
+namespace Mineria.HumanInput
+{
+    public enum TouchGesturePhase { Start, Progress, Stop }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// One level of a talent: its name and description keys, its bonus, the talent points it costs and
+/// the talent levels it needs (lag: talent index, minimum level).
+/// </summary>
+public sealed class bau
+{
+    public string Name;
+    public string Description;
+    public float BonusValue;
+    public int Points;
+    public ColumnPair[] lag;
+}

@@ -1,0 +1,58 @@
+// Stand-in for the game's server: the player's items, used and bought.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        /// <summary>
+        /// Uses count items of the kind: takes them from the city and applies their effect (resources,
+        /// a boost, a speed-up of the building under way); refused when the city holds fewer.
+        /// </summary>
+        private int[] UseItem(int type, int count, DeltaRecord reply)
+        {
+            City city = world.City;
+            Item held = city.Items.Find(item => item.Id == type);
+            ItemRow row = world.ItemTable.Find(each => each.Id == type);
+            if (held == null || row == null || held.Amount < count)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+            }
+            held.Amount -= count;
+            reply.dxd = held.Amount;
+            int value;
+            if (row.Attributes.TryGetValue(19, out value))
+            {
+                long gain = (long)row.Attributes[18] * count;
+                switch (value)
+                {
+                    case 0: city.Gold += gain; break;
+                    case 1: city.Crystal += gain; break;
+                    default: city.Mithril += gain; break;
+                }
+            }
+            if (row.Attributes.TryGetValue(8, out value))
+            {
+                city.Boosts.Add(new Boost { Id = value, Value = row.Attributes[15], Ends = DateTime.UtcNow.AddSeconds((double)row.Attributes[9] * count) });
+            }
+            if (row.Attributes.TryGetValue(17, out value))
+            {
+                foreach (Building building in city.Buildings.Where(each => each.UpgradeEnds != null))
+                {
+                    building.UpgradeEnds = building.UpgradeEnds.Value.AddSeconds(-(double)value * count);
+                }
+            }
+            return new[] { 700 };
+        }
+
+        /// <summary>
+        /// The items the city holds, as the player's state carries them.
+        /// </summary>
+        private List<ServiceHub.Model.Item> Items()
+        {
+            return world.City.Items.Select((item, index) => new ServiceHub.Model.Item { Type = item.Id, Amount = item.Amount, Index = index }).ToList();
+        }
+    }
+}

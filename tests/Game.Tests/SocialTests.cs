@@ -1,0 +1,91 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Mineria.Network;
+using Mineria.Utils;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Guilds, mail and other players, through the first commit's dialogs against the server stand-in.
+/// </summary>
+[Collection("Engine frame loop")]
+public class SocialTests
+{
+    [Fact]
+    public void JoinButtonOfAnOpenGuildMakesThePlayerItsMember()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("social-join", port);
+            PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
+            // The stand-in's guild 7 lets players in at once (join type 0).
+            GuildJoinDialog dialog = GuildJoinDialog.Open(new Rect(0f, 0f, 100f, 40f), new ContinentData { gid = 7, JoinType = 0, Faction = 1 }, null);
+            Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+            Assert.True(dialog.IsDisposed);
+            Assert.Equal(7L, PlayerState.Current.GuildInfo.gid);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void StatsOfAnotherPlayerShowBesideThePlayersOwn()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("social-stats", port);
+            PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
+            ArenaMessageBuilder dialog = ArenaMessageBuilder.jbq(null, new PlayerState { lid = 2, Name = "Neighbour" });
+            Func<UILabel[]> labels = () => dialog.DialogObject.GetComponentsInChildren<UILabel>();
+            RunFramesUntil(() => Array.Exists(labels(), label => label.name == "CompareValue" && label.text.Length > 0));
+            // The first row pairs the lord levels: 3 for the player, 5 for player 2 in the stand-in's world.
+            Assert.Contains(labels(), label => label.name == "Value" && label.text == "3");
+            Assert.Contains(labels(), label => label.name == "CompareValue" && label.text == "5");
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static void Click(GameObject go)
+    {
+        UICamera.Notify(go, "OnClick", null);
+    }
+
+    private static void Connect(string name, int port)
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
+        PropertyChange.pgx(name);
+        UpdateManager.BeginInvoke(() => { });
+    }
+
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private static void RunFramesUntil(Func<bool> done)
+    {
+        for (int frame = 0; frame < 500 && !done(); frame++)
+        {
+            Engine.Tick(1f / 30f);
+            Thread.Sleep(10);
+        }
+    }
+}
