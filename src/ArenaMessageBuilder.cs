@@ -2,10 +2,11 @@ using Mineria.GUI;
 using ServiceHub.Model;
 
 /// <summary>
-/// Another player's profile: their stats beside the player's own (PlayerStatsControl).
+/// A lord's profile: their row (LordEntryView) and their stats beside the player's own (PlayerStatsControl).
 /// </summary>
 public sealed class ArenaMessageBuilder : UIDialog
 {
+    public const string Prefab = "Dialog/PlayerProfile";
     private LordInfo owner;
     private PlayerStatsControl stats;
 
@@ -14,10 +15,11 @@ public sealed class ArenaMessageBuilder : UIDialog
         return owner;
     }
 
-    protected void _InitializeDialog(PlayerState player)
+    protected void _InitializeDialog(LordInfo lord)
     {
         _backgroundMode = BackgroundMode.BlockedAndTapToDismiss;
-        owner = LordInfo.FromUser(player);
+        owner = lord;
+        new LordEntryView(DialogObject.GetChild("Lord")).SetLord(lord);
         stats = new PlayerStatsControl(DialogObject, this);
     }
 
@@ -31,6 +33,6 @@ public sealed class ArenaMessageBuilder : UIDialog
     /// </summary>
     public static ArenaMessageBuilder jbq(IHostingDialog host, PlayerState player)
     {
-        return CreateDialog<ArenaMessageBuilder>(host == null ? DialogHelper.GetRootObject() : host.Dialog.DialogObject, "Dialog/PlayerProfile", player);
+        return CreateDialog<ArenaMessageBuilder>(host == null ? DialogHelper.GetRootObject() : host.Dialog.DialogObject, Prefab, LordInfo.FromUser(player));
     }
 }

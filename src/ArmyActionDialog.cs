@@ -78,13 +78,13 @@ public sealed partial class ArmyActionDialog : ButtonDialog
     {
         if (!MapViewManager.Instance.IsArmyUnderAttack(army))
         {
-            CommandBase<BattleRequestPayload, BattleResponsePayload> command = new AttackRequestBuilder().Send(new BattleRequestPayload(){ChannelId = PlayerState.Current.MainCity.Continent.ChannelID, PlayerX = (int)PlayerState.Current.MainCity.X, PlayerY = (int)PlayerState.Current.MainCity.Y, ArmyId = army.ArmyID});
+            CommandBase<BattleRequestPayload, BattleResponsePayload> command = new AttackRequestBuilder().fob(new BattleRequestPayload(){ChannelId = PlayerState.Current.MainCity.Continent.cch, PlayerX = (int)PlayerState.Current.MainCity.X, PlayerY = (int)PlayerState.Current.MainCity.Y, ArmyId = long.Parse(army.ArmyID)});
             // The delegate is combined with any callback already set, rather than replacing it.
-            command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(this.OnAttackResponse));
+            command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(this.OnAttackResponse));
         }
         else
         {
-            MessageBox2.ShowMessage(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
+            MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
         }
     }
     /// <summary>
@@ -129,8 +129,8 @@ public sealed partial class ArmyActionDialog : ButtonDialog
             buttons[1] = this.CreateActionButton(DialogObject, army, ArmyActionDialog.ArmyAction.ForceAssist).GetComponent<UIWidget>();
             buttons[2] = this.CreateActionButton(DialogObject, army, ArmyActionDialog.ArmyAction.Locate).GetComponent<UIWidget>();
         }
-        this._AddDialogHeader(Localization.Get(MessageFactory.LookupString(1648944804)));
-        this._AddDialogContent(area, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        this.lpb(Localization.Get(MessageFactory.LookupString(1648944804)));
+        this.lpb(area, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
     }
     public static ArmyActionDialog OpenForArmy(UnityEngine.Rect area, ServiceHub.Model.Army army)
     {
@@ -142,9 +142,9 @@ public sealed partial class ArmyActionDialog : ButtonDialog
         // closes. On error this handler does nothing, so the dialog stays open.
         if (response.Error == null)
         {
-            MessageBox2.ShowMessage(Localization.Get(MessageFactory.LookupString(1648890270)));
+            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648890270)));
             MapViewManager.Instance.RefreshArmyContinent(response.Army);
-            PlayerState.Current.Report.ClearError(response.Army);
+            PlayerState.Current.Report.lde(response.Army);
             CloseDialog();
         }
     }

@@ -51,7 +51,7 @@ public sealed class ResearchCostButton : ActionControlBase
 		long num;
 		if (PlayerState.Current.TechnologyInResearch != null)
 		{
-			num = PlayerState.Current.TechnologyInResearch.CountSecondsToRemain(ServerClock.UtcNow());
+			num = Math.Max(0L, (long)(PlayerState.Current.TechnologyInResearch.UpgradeReady - ServerClock.UtcNow()).TotalSeconds);
 		}
 		else
 		{
@@ -87,7 +87,7 @@ public sealed class ResearchCostButton : ActionControlBase
 	{
 		if (PlayerState.Current.TechnologyInResearch != null)
 		{
-			gzy().ilf(PlayerState.Current, oxn(), PlayerState.Current.TechnologyInResearch.CategoryID);
+			gzy().ilf(PlayerState.Current, oxn(), PlayerState.Current.TechnologyInResearch.TypeId);
 		}
 	}
 }

@@ -23,6 +23,9 @@ public sealed class BattleRequestPayload : BaseRequest
     [Column("F")]
     public int lap;
 
+    /// <summary>The troops saved at training-station tier lap.</summary>
+    public ServiceHub.Model.Troop[] lal;
+
     [Column("G")]
     public int laq;
 

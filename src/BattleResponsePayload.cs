@@ -5,4 +5,7 @@ using Mineria.Network;
 /// </summary>
 public sealed class BattleResponsePayload : BaseResponse
 {
+    /// <summary>The army that the command sent or changed.</summary>
+    [Column("A")]
+    public ServiceHub.Model.Army Army;
 }

@@ -7,4 +7,8 @@ public sealed class BuildResponse : BaseResponse
 {
     public PlayerStats2 SelfStats;
     public OpponentStats TargetStats;
+    /// <summary>The players the player referred (aao).</summary>
+    public PlayerState[] dde;
+    /// <summary>The reward a claim gave.</summary>
+    public RewardKind Reward;
 }

@@ -20,4 +20,11 @@ public sealed class BuildingDefinition
     /// <summary>The price of reaching this level.</summary>
     public Cost Cost = new Cost();
     public ArmyUnitData Model = new ArmyUnitData();
+    /// <summary>How the city view shows it: its scale and its prefab, sound and weapon animation.</summary>
+    public float ViewScale = 1f;
+    public BuildingDisplay Display = new BuildingDisplay();
+    public string Description;
+    /// <summary>The experience the level gives; at a city hall level, the buildings a city may hold.</summary>
+    public long Experience;
+    public BuildingLimit[] Limits = new BuildingLimit[0];
 }

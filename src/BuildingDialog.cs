@@ -194,7 +194,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			break;
 			case DialogMode.Repair:
 				MineriaExtensions.GetChild<UILabel>((MonoBehaviour)background_sprite, new object[] { MessageFactory.LookupString(1648935345) }).text = string.Format(Localization.Get(MessageFactory.LookupString(1648948216)), bld_data.Info.Name, bld_data.Level);
-				widget_holder.Add(generateHp(MessageFactory.LookupString(1648948122), bld_data.Health, bld_data.Info.Defense.Health));
+				widget_holder.Add(generateHp(MessageFactory.LookupString(1648948122), bld_data.Health, bld_data.Info.Model.Health));
 				widget_holder.Add(generateCostTime(bld_data.GetHealCost()));
 			break;
 			case DialogMode.RepairAll:
@@ -207,14 +207,14 @@ public sealed partial class BuildingDialog : UIDialog {
 					// Only defences in state 1 with health below their maximum are counted. Two
 					// damaged defences of one type at 30/100 and 50/100 give 80/200 and a count of
 					// 2 for that type.
-					if (b.State == 1L && b.Info.IsDefense && b.Health < b.Info.Defense.Health) {
+					if (b.State == 1L && b.Info.IsDefense && b.Health < b.Info.Model.Health) {
 						tHp += b.Health;
-						tMaxHp += b.Info.Defense.Health;
+						tMaxHp += b.Info.Model.Health;
 						Cost cost = b.GetHealCost();
-						tCost.Crystal += cost.Crystal;
-						tCost.Mithril += cost.Mithril;
-						tCost.Gold += cost.Gold;
-						tCost.Time += cost.Time;
+						tCost.costMetal += cost.costMetal;
+						tCost.costMineral += cost.costMineral;
+						tCost.costEnergy += cost.costEnergy;
+						tCost.costTime += cost.costTime;
 						if (damagedBuildings.ContainsKey(b.BuildingTypeId)) {
 							damagedBuildings[b.BuildingTypeId]++;
 						}
@@ -323,7 +323,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				MineriaExtensions.GetChild<UIWidget>(bonus_list, MessageFactory.LookupString(1648947935)).topAnchor.Set(1f, -89f);
 				listWidget.height = 69 * bonus_rows.Count + 51 + 69;
 			}
-			DepthSorter.Sort(bonus_list);
+			DepthSorter.gko(bonus_list);
 		}
 
 		if (almighty_upgrade != null) {
@@ -345,18 +345,18 @@ public sealed partial class BuildingDialog : UIDialog {
 					statusLabel.color = DialogHelper.GetLightGrayColor();
 				}
 				else if (isAlmightyMaxByBuildingDependency()) {
-					Cost requirementCost = SeasonData.Current.GetAlmightyRequirement(bld_data.BuildingTypeId, bld_data.AlmightyLevel + 1);
+					Cost requirementCost = SeasonData.Current.GetAlmightyCost(bld_data.BuildingTypeId, bld_data.AlmightyLevel + 1);
 					// When no requirement is found the status keeps its earlier text; only the
 					// colour is set.
 					if (requirementCost != null) {
 						// -1 marks a requirement with no building, so only the level goes into the
 						// text.
-						if (requirementCost.RequiredBuildingType == -1L) {
-							statusLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648947750)), requirementCost.RequiredLevel);
+						if (requirementCost.unlockType == -1L) {
+							statusLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648947750)), requirementCost.unlockLevel);
 						}
 						else {
-							BuildingDefinition requiredBuilding = ChestList.Current.GetBuildingDefinition(requirementCost.RequiredBuildingType, 0L);
-							statusLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648948708)), requiredBuilding.Name, requirementCost.RequiredLevel);
+							BuildingDefinition requiredBuilding = ChestList.Current.GetBuilding(requirementCost.unlockType, 0L);
+							statusLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648948708)), requiredBuilding.Name, requirementCost.unlockLevel);
 						}
 					}
 					statusLabel.color = DialogHelper.GetOrangeColor();
@@ -376,7 +376,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				rowWidget.height = 420;
 				button.spriteName = isMPSufficient ? MessageFactory.LookupString(1648887025) : MessageFactory.LookupString(1648886043);
 			}
-			DepthSorter.Sort(rowWidget.gameObject);
+			DepthSorter.gko(rowWidget.gameObject);
 			// Re-stacks because this row's height may just have changed; RefreshData stacks once
 			// more after this returns.
 			normalizeWidgetPosition();
@@ -409,7 +409,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		// Stays null with no building, no bonus data for its type, or no bonuses; callers check
 		// for null.
 		List<UnitEntry> entries = null;
-		if (bld_data != null && SeasonData.Current.HasAlmightyData(bld_data.BuildingTypeId)) {
+		if (bld_data != null && SeasonData.Current.HasAlmightyLevel(bld_data.BuildingTypeId)) {
 			BonusCalculator[] bonuses = SeasonData.Current.GetBonuses(bld_data.BuildingTypeId);
 			if (bonuses != null) {
 				BonusLevel[] currentLevels = SeasonData.Current.GetBonusLevels(bld_data.BuildingTypeId, bld_data.AlmightyLevel);
@@ -475,7 +475,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		bool result = true;
 
 		if (bld_data != null) {
-			int maxAUhc = SeasonData.Current.GetMaxAlmightyLevel(bld_data.BuildingTypeId);
+			int maxAUhc = SeasonData.Current.GetAlmightyMaxLevel(bld_data.BuildingTypeId);
 			if (maxAUhc > 0 && bld_data.AlmightyLevel < maxAUhc) {
 				result = false;
 			}
@@ -503,7 +503,7 @@ public sealed partial class BuildingDialog : UIDialog {
 	/// </summary>
 	/// <returns>The user city center level.</returns>
 	private int getUserCityCenterLevel() {
-		return PlayerState.Current.GetAmount(257);
+		return PlayerState.Current.omg(257);
 	}
 
 	/// <summary>
@@ -515,7 +515,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		string result = string.Empty;
 
 		int Cc_curLvl = getUserCityCenterLevel();
-		int Cc_ReqLVl = SeasonData.Current.GetRequiredCityLevel(bld_data.BuildingTypeId, bld_data.AlmightyLevel);
+		int Cc_ReqLVl = (int)SeasonData.Current.GetAlmightyCostAmount(bld_data.BuildingTypeId, bld_data.AlmightyLevel);
 
 		// The requirement is met when the current level is at least the required one, so equal
 		// levels pass.
@@ -564,7 +564,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		GameObject timeButton = MineriaExtensions.GetChild(pf_Upgrade_AT, MessageFactory.LookupString(1648947449));
 		GameObject gemButton = MineriaExtensions.GetChild(pf_Upgrade_AT, MessageFactory.LookupString(1648890445));
 
-		MineriaExtensions.GetChild<UILabel>(timeButton, MessageFactory.LookupString(1648890882)).text = TimeFormatter.FormatDuration((float)addValue.Time);
+		MineriaExtensions.GetChild<UILabel>(timeButton, MessageFactory.LookupString(1648890882)).text = TimeFormatter.FormatDuration((float)addValue.costTime);
 		MineriaExtensions.GetEventListener(timeButton).onClick = context.OnTimeClicked;
 		// Rounded up so a fractional gem price never shows lower: 12.2 shows 13. The rounded value
 		// is kept in the context so the click handler uses the figure on the button.
@@ -583,20 +583,20 @@ public sealed partial class BuildingDialog : UIDialog {
 		// Getting cost
 		bool canAfford = true;
 		UILabel costLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { MessageFactory.LookupString(1648915769), MessageFactory.LookupString(1648890882) });
-		costLabel.text = addValue.Crystal.ToString(numberFormat);
-		if (addValue.Crystal > al_data.CrystalAvailable) {
+		costLabel.text = addValue.costMetal.ToString(numberFormat);
+		if (addValue.costMetal > al_data.CrystalAvailable) {
 			costLabel.color = DialogHelper.GetOrangeColor();
 			canAfford = false;
 		}
 		costLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { MessageFactory.LookupString(1648915665), MessageFactory.LookupString(1648890882) });
-		costLabel.text = addValue.Mithril.ToString(numberFormat);
-		if (addValue.Mithril > al_data.MithrilAvailable) {
+		costLabel.text = addValue.costMineral.ToString(numberFormat);
+		if (addValue.costMineral > al_data.MithrilAvailable) {
 			costLabel.color = DialogHelper.GetOrangeColor();
 			canAfford = false;
 		}
 		costLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { MessageFactory.LookupString(1648915679), MessageFactory.LookupString(1648890882) });
-		costLabel.text = addValue.Gold.ToString(numberFormat);
-		if (addValue.Gold > al_data.GoldAvailable) {
+		costLabel.text = addValue.costEnergy.ToString(numberFormat);
+		if (addValue.costEnergy > al_data.GoldAvailable) {
 			costLabel.color = DialogHelper.GetOrangeColor();
 			canAfford = false;
 		}
@@ -612,7 +612,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			GameObject ResourceIcon_MIN = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648948310), grid.gameObject);
 			// Icons come from each type's level-1 definition; the label is how many damaged
 			// buildings share that type.
-			BuildingDefinition asset = al_data.GetBuildingDefinition(item.Key, 1L);
+			BuildingDefinition asset = al_data.GetBuilding(item.Key, 1L);
 			ResourceIcon_MIN.GetComponent<UIPrefabLoader>().Prefab = asset.Display.IconPrefab;
 			MineriaExtensions.GetChild<UILabel>(ResourceIcon_MIN, MessageFactory.LookupString(1648886832)).text = string.Format(MessageFactory.LookupString(1648935681), item.Value);
 			MineriaExtensions.GetChild(ResourceIcon_MIN, MessageFactory.LookupString(1648948340)).SetActive(false);
@@ -650,7 +650,7 @@ public sealed partial class BuildingDialog : UIDialog {
 					MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(ResourceIcon_MIN, MessageFactory.LookupString(1648890905))).onClick = capMithrilInfo;
 					break;
 				default:
-					BuildingDefinition temp = al_data.GetBuildingDefinition((long)np.Limits[i].Type, 1L);
+					BuildingDefinition temp = al_data.GetBuilding((long)np.Limits[i].Type, 1L);
 					ResourceIcon_MIN.GetComponent<UIPrefabLoader>().Prefab = temp.Display.IconPrefab;
 					MineriaExtensions.GetChild<UILabel>(ResourceIcon_MIN, MessageFactory.LookupString(1648886832)).text = string.Format(MessageFactory.LookupString(1648948235), np.Limits[i].Count - asset.Limits[i].Count);
 					MineriaExtensions.GetChild(ResourceIcon_MIN, MessageFactory.LookupString(1648948340)).SetActive(false);
@@ -675,18 +675,18 @@ public sealed partial class BuildingDialog : UIDialog {
 
 	private void capCrystalInfo(GameObject obje) {
 		string information = Localization.Get(MessageFactory.LookupString(1648949194));
-		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949141)), bld_data.Info.GetStorageCapacity(11)));
+		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949141)), bld_data.Info.Capacity));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949175)), al_data.GetStoredAmount(2)));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949078)), al_data.DefenseBuildingSpace));
-		MessageBox2.Show(information);
+		MessageBox2.cfz(information);
 	}
 
 	private void capMithrilInfo(GameObject obje) {
 		string information = Localization.Get(MessageFactory.LookupString(1648949116));
-		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949141)), bld_data.Info.GetStorageCapacity(1)));
+		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949141)), bld_data.Info.Capacity));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949175)), al_data.GetStoredAmount(1)));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949078)), al_data.ResourceBuildingSpace));
-		MessageBox2.Show(information);
+		MessageBox2.cfz(information);
 	}
 
 	private UIWidget generateLootInfo() {
@@ -718,7 +718,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		// With the cap enabled, a type-0 building at level RankingTierCount shows a notice first.
 		// The upgrade then starts only from BuildingDialogReq_Clicked.
 		if (ConfigData.Current.EnableCityLevelAsReferralCodeCap && bld_data.BuildingTypeId == 0L && bld_data.Level == ConfigData.Current.RankingTierCount) {
-			ConfirmDialog2.ShowNotice(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).SetCallback(BuildingDialogReq_Clicked);
+			ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).dfl(BuildingDialogReq_Clicked);
 		}
 		else {
 			startUpgrade();
@@ -733,8 +733,8 @@ public sealed partial class BuildingDialog : UIDialog {
 			CloseDialog();
 		} else {
 			ExecuteConfirmContext context = new ExecuteConfirmContext();
-			context.ConfirmDialog = ConfirmDialog2.ShowQuestion(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetDefinition(258).Name, bld_data.Info.Name));
-			context.ConfirmDialog.SetCallback(context.OnButtonClicked);
+			context.ConfirmDialog = ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetItem(258).Name, bld_data.Info.Name));
+			context.ConfirmDialog.dfl(context.OnButtonClicked);
 		}
 	}
 
@@ -745,7 +745,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		context.BuildingType = gemCost;
 		context.Owner = this;
 		if (ConfigData.Current.EnableCityLevelAsReferralCodeCap && bld_data.BuildingTypeId == 0L && bld_data.Level == ConfigData.Current.RankingTierCount) {
-			ConfirmDialog2.ShowNotice(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).SetCallback(context.OnNoticeClosed);
+			ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).dfl(context.OnNoticeClosed);
 		}
 		else {
 			instantUpgrade(context.BuildingType);
@@ -760,8 +760,8 @@ public sealed partial class BuildingDialog : UIDialog {
 		}
 		else {
 			UpgradeConfirmContext context = new UpgradeConfirmContext();
-			context.ConfirmDialog = ConfirmDialog2.ShowQuestion(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetDefinition(258).Name, bld_data.Info.Name));
-			context.ConfirmDialog.SetCallback(context.OnButtonClicked);
+			context.ConfirmDialog = ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetItem(258).Name, bld_data.Info.Name));
+			context.ConfirmDialog.dfl(context.OnButtonClicked);
 		}
 	}
 
@@ -770,13 +770,13 @@ public sealed partial class BuildingDialog : UIDialog {
 		context.Owner = this;
 		string numberFormat = MessageFactory.LookupString(1648886847);
 		BuildingDefinition next = bld_data.NextLevelInfo;
-		Cost upgradeCost = next.UpgradeCost;
+		Cost upgradeCost = next.Cost;
 		GameObject container = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648948822), background_sprite.gameObject);
 		GameObject resources = MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648948354));
 		GameObject timeButton = MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648947449));
 		GameObject gemButton = MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648890445));
 
-		MineriaExtensions.GetChild<UILabel>(timeButton, MessageFactory.LookupString(1648890882)).text = TimeFormatter.FormatDuration((float)upgradeCost.Time);
+		MineriaExtensions.GetChild<UILabel>(timeButton, MessageFactory.LookupString(1648890882)).text = TimeFormatter.FormatDuration((float)upgradeCost.costTime);
 		MineriaExtensions.GetEventListener(timeButton).onClick = context.OnUpgradeClicked;
 		// Kept in the context so the instant-upgrade handler uses the figure shown on the button.
 		context.UpgradeCost = bld_data.GetNextLevelGemCost();
@@ -786,22 +786,22 @@ public sealed partial class BuildingDialog : UIDialog {
 		bool canUpgrade = true;
 		bool canInstantUpgrade = true;
 		// An unmet building requirement hides the resources and blocks both buttons.
-		if (al_data.MeetsRequirement(upgradeCost.RequiredBuildingType, upgradeCost.RequiredLevel)) {
+		if (al_data.HasResource(upgradeCost.unlockType, upgradeCost.unlockLevel)) {
 			UILabel costLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { MessageFactory.LookupString(1648915769), MessageFactory.LookupString(1648890882) });
-			costLabel.text = upgradeCost.Crystal.ToString(numberFormat);
-			if (upgradeCost.Crystal > al_data.CrystalAvailable) {
+			costLabel.text = upgradeCost.costMetal.ToString(numberFormat);
+			if (upgradeCost.costMetal > al_data.CrystalAvailable) {
 				costLabel.color = DialogHelper.GetOrangeColor();
 				canUpgrade = false;
 			}
 			costLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { MessageFactory.LookupString(1648915665), MessageFactory.LookupString(1648890882) });
-			costLabel.text = upgradeCost.Mithril.ToString(numberFormat);
-			if (upgradeCost.Mithril > al_data.MithrilAvailable) {
+			costLabel.text = upgradeCost.costMineral.ToString(numberFormat);
+			if (upgradeCost.costMineral > al_data.MithrilAvailable) {
 				costLabel.color = DialogHelper.GetOrangeColor();
 				canUpgrade = false;
 			}
 			costLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { MessageFactory.LookupString(1648915679), MessageFactory.LookupString(1648890882) });
-			costLabel.text = upgradeCost.Gold.ToString(numberFormat);
-			if (upgradeCost.Gold > al_data.GoldAvailable) {
+			costLabel.text = upgradeCost.costEnergy.ToString(numberFormat);
+			if (upgradeCost.costEnergy > al_data.GoldAvailable) {
 				costLabel.color = DialogHelper.GetOrangeColor();
 				canUpgrade = false;
 			}
@@ -809,30 +809,30 @@ public sealed partial class BuildingDialog : UIDialog {
 			// A required item takes the first slot whose resource cost is zero, checked in the
 			// order gold, mithril, crystal. If all three cost something, the item is neither shown
 			// nor checked.
-			if (upgradeCost.RequiredItem != null && upgradeCost.RequiredItem.Amount > 0) {
+			if (upgradeCost.costItem != null && upgradeCost.costItem.Amount > 0) {
 				string slotName = null;
-				if (upgradeCost.Gold == 0L) {
+				if (upgradeCost.costEnergy == 0L) {
 					slotName = MessageFactory.LookupString(1648915679);
 				}
-				else if (upgradeCost.Mithril == 0L) {
+				else if (upgradeCost.costMineral == 0L) {
 					slotName = MessageFactory.LookupString(1648915665);
 				}
-				else if (upgradeCost.Crystal == 0L) {
+				else if (upgradeCost.costMetal == 0L) {
 					slotName = MessageFactory.LookupString(1648915769);
 				}
 				if (!string.IsNullOrEmpty(slotName)) {
-					ItemData2 item = upgradeCost.RequiredItem.Info;
+					ItemData2 item = upgradeCost.costItem.Info;
 					if (item != null) {
 						UIPrefabLoader prefabLoader = MineriaExtensions.GetChild<UIPrefabLoader>(resources, new object[] { slotName, MessageFactory.LookupString(1648891477) });
 						prefabLoader.Prefab = item.DescriptionKey;
 						UISprite icon = MineriaExtensions.GetChild<UISprite>(resources, new object[] { slotName, MessageFactory.LookupString(1648891477) });
 						icon.enabled = false;
 						UILabel amountLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { slotName, MessageFactory.LookupString(1648890882) });
-						amountLabel.text = upgradeCost.RequiredItem.Amount.ToString(numberFormat);
-						int curQuantity = PlayerState.Current.GetAmount(upgradeCost.RequiredItem.Type);
+						amountLabel.text = upgradeCost.costItem.Amount.ToString(numberFormat);
+						int curQuantity = PlayerState.Current.omg(upgradeCost.costItem.Type);
 						// Lacking the item blocks both buttons, while a short resource above only
 						// blocks the time button.
-						if (upgradeCost.RequiredItem.Amount > curQuantity) {
+						if (upgradeCost.costItem.Amount > curQuantity) {
 							amountLabel.color = DialogHelper.GetOrangeColor();
 							canUpgrade = false;
 							canInstantUpgrade = false;
@@ -847,15 +847,15 @@ public sealed partial class BuildingDialog : UIDialog {
 			resources.SetActive(false);
 			UILabel requirementLabel = MineriaExtensions.GetChild<UILabel>(requirement, MessageFactory.LookupString(1648891560));
 			requirementLabel.gameObject.SetActive(true);
-			requirementLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648948842)), al_data.GetBuildingDefinition(upgradeCost.RequiredBuildingType, upgradeCost.RequiredLevel).Name, upgradeCost.RequiredLevel);
+			requirementLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648948842)), al_data.GetBuilding(upgradeCost.unlockType, upgradeCost.unlockLevel).Name, upgradeCost.unlockLevel);
 			// -1 replaces the text set just above with a generic one, plus a city-level row and
 			// its info button.
-			if (upgradeCost.RequiredBuildingType == -1L) {
+			if (upgradeCost.unlockType == -1L) {
 				requirementLabel.text = Localization.Get(MessageFactory.LookupString(1648948786));
 				GameObject levelInfo = MineriaExtensions.GetChild(requirement, MessageFactory.LookupString(1648896012));
 				levelInfo.SetActive(true);
-				MineriaExtensions.GetChild<UILabel>(levelInfo, MessageFactory.LookupString(1648890882)).text = TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648937241), new object[] { upgradeCost.RequiredLevel });
-				MineriaExtensions.GetChild<UILabel>(levelInfo, new object[] { MessageFactory.LookupString(1648912454), MessageFactory.LookupString(1648886201) }).text = upgradeCost.RequiredLevel.ToString();
+				MineriaExtensions.GetChild<UILabel>(levelInfo, MessageFactory.LookupString(1648890882)).text = TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648937241), new object[] { upgradeCost.unlockLevel });
+				MineriaExtensions.GetChild<UILabel>(levelInfo, new object[] { MessageFactory.LookupString(1648912454), MessageFactory.LookupString(1648886201) }).text = upgradeCost.unlockLevel.ToString();
 				UIEventListener listener = MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(levelInfo, MessageFactory.LookupString(1648890905)));
 				listener.onClick = showCityLevelInfo;
 				levelInfo.transform.localPosition = new Vector3(0f, -30f, 0f);
@@ -880,19 +880,19 @@ public sealed partial class BuildingDialog : UIDialog {
 		BuildingDefinition next = bld_data.NextLevelInfo;
 		// Same rule as generateInfo: in Upgrade mode the health row appears only when the next
 		// level raises health, so this never reveals a row generateInfo left hidden.
-		if (d_type != DialogMode.Upgrade || next.Defense.Health > current.Defense.Health) {
+		if (d_type != DialogMode.Upgrade || next.Model.Health > current.Model.Health) {
 			GameObject container = MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648947209));
 			string healthString;
 			if (d_type == DialogMode.Upgrade) {
-				healthString = current.Defense.Health.ToString(numberFormat);
+				healthString = current.Model.Health.ToString(numberFormat);
 			} else {
-				healthString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), bld_data.Health.ToString(numberFormat), bld_data.Info.Defense.Health.ToString(numberFormat));
+				healthString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), bld_data.Health.ToString(numberFormat), bld_data.Info.Model.Health.ToString(numberFormat));
 			}
 			generateValue(
 				container,
 				healthString,
-				(float)(next.Defense.Health - current.Defense.Health),
-				bld_data.Health / current.Defense.Health,
+				(float)(next.Model.Health - current.Model.Health),
+				bld_data.Health / current.Model.Health,
 				null,
 				null);
 		}
@@ -1016,15 +1016,15 @@ public sealed partial class BuildingDialog : UIDialog {
 					if (d_type == DialogMode.Upgrade) {
 						// Energy figures are shown divided by TimeToEnergyRatio. The slider uses
 						// the raw values, where the ratio cancels out.
-						energyString = (current.EnergyCapacity / EnergySettings.TimeToEnergyRatio).ToString(numberFormat);
+						energyString = (current.EnergyPoint / GameConstants.TimeToEnergyRatio).ToString(numberFormat);
 					} else {
-						energyString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), (int)(bld_data.Energy / EnergySettings.TimeToEnergyRatio), current.EnergyCapacity / EnergySettings.TimeToEnergyRatio);
+						energyString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), (int)(bld_data.Energy / GameConstants.TimeToEnergyRatio), current.EnergyPoint / GameConstants.TimeToEnergyRatio);
 					}
 					generateValue(
 						container,
 						energyString,
-						(float)((next.EnergyCapacity - current.EnergyCapacity) / EnergySettings.TimeToEnergyRatio),
-						(float)bld_data.Energy / (float)current.EnergyCapacity,
+						(float)((next.EnergyPoint - current.EnergyPoint) / GameConstants.TimeToEnergyRatio),
+						(float)bld_data.Energy / (float)current.EnergyPoint,
 						null,
 						null);
 				}
@@ -1033,7 +1033,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				if (d_type == DialogMode.Info) {
 					// Only the owner sees available over total troops with a fill; other views
 					// show the capacity number alone.
-					if (al_data.ViewMode == SlotInfo.None2.Own) {
+					if (al_data.ijo == SlotInfo.None2.Own) {
 						GameObject container = MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648949716));
 						string troopString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), PlayerState.Current.AvailableTroopCount, al_data.TotalTroopCapacity);
 						float ratio = (float)PlayerState.Current.AvailableTroopCount / (float)al_data.TotalTroopCapacity;
@@ -1051,7 +1051,7 @@ public sealed partial class BuildingDialog : UIDialog {
 					}
 					// Visitors see a formatted space figure and a fixed text instead of the
 					// counts.
-					if (al_data.ViewMode != SlotInfo.None2.Visit) {
+					if (al_data.ijo != SlotInfo.None2.Visit) {
 						MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949705), MessageFactory.LookupString(1648890882) }).text = string.Format(MessageFactory.LookupString(1648949752), al_data.TotalTroopSpace, Localization.Format(MessageFactory.LookupString(1648949654), new object[] { al_data.TotalTroopCount }));
 						UILabel woundedLabel = MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949685), MessageFactory.LookupString(1648890882) });
 						string woundedCount;
@@ -1069,8 +1069,8 @@ public sealed partial class BuildingDialog : UIDialog {
 				}
 			break;
 			default:
-				if (bld_data.Info.Defense.IsArmyStation) {
-					if (al_data.ViewMode == SlotInfo.None2.Visit) {
+				if (bld_data.Info.Model.IsArmyStation) {
+					if (al_data.ijo == SlotInfo.None2.Visit) {
 						generateValue(MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648949599)), PlayerState.Current.FormatCount(al_data.TotalTroopCount), 0f, 0f, null, null);
 					}
 					else {
@@ -1086,7 +1086,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		string numberFormat = MessageFactory.LookupString(1648886847);
 		GameObject container = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648949528), background_sprite.gameObject);
 		UIWidget returnValue = container.GetComponent<UIWidget>();
-		if (al_data.ViewMode == SlotInfo.None2.Own) {
+		if (al_data.ijo == SlotInfo.None2.Own) {
 			GameObject capacity = MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949716));
 			string troopString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), PlayerState.Current.AvailableTroopSpace, al_data.TotalTroopCapacity);
 			float ratio = (float)PlayerState.Current.AvailableTroopSpace / (float)al_data.TotalTroopCapacity;
@@ -1103,7 +1103,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			generateValue(MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949716)), Localization.Get(MessageFactory.LookupString(1648942065)), 0f, 0f, null, null);
 			MineriaExtensions.GetChild<UILabel>(container, new object[] { MessageFactory.LookupString(1648949539), MessageFactory.LookupString(1648890882) }).text = Localization.Get(MessageFactory.LookupString(1648942065));
 		}
-		if (al_data.ViewMode != SlotInfo.None2.Visit) {
+		if (al_data.ijo != SlotInfo.None2.Visit) {
 			MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949705), MessageFactory.LookupString(1648890882) }).text = string.Format(MessageFactory.LookupString(1648949752), al_data.TotalTroopSpace, Localization.Format(MessageFactory.LookupString(1648949654), new object[] { al_data.TotalTroopCount }));
 			UILabel woundedLabel = MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949685), MessageFactory.LookupString(1648890882) });
 			string woundedCount;
@@ -1131,18 +1131,18 @@ public sealed partial class BuildingDialog : UIDialog {
 
 		// In Upgrade mode a row appears only when the next level improves it; the other modes
 		// always show it.
-		if (d_type != DialogMode.Upgrade || next_asset.Defense.Health > cur_asset.Defense.Health) {
+		if (d_type != DialogMode.Upgrade || next_asset.Model.Health > cur_asset.Model.Health) {
 			string healthString;
 			if (d_type == DialogMode.Upgrade) {
-				healthString = cur_asset.Defense.Health.ToString(numberFormat);
+				healthString = cur_asset.Model.Health.ToString(numberFormat);
 			} else {
-				healthString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), bld_data.Health.ToString(numberFormat), bld_data.Info.Defense.Health.ToString(numberFormat));
+				healthString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), bld_data.Health.ToString(numberFormat), bld_data.Info.Model.Health.ToString(numberFormat));
 			}
 			todos.Add(generateValue(
 				MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648947209)),
 				healthString,
-				(float)(next_asset.Defense.Health - cur_asset.Defense.Health),
-				bld_data.Health / cur_asset.Defense.Health,
+				(float)(next_asset.Model.Health - cur_asset.Model.Health),
+				bld_data.Health / cur_asset.Model.Health,
 				null,
 				null));
 		}
@@ -1168,8 +1168,8 @@ public sealed partial class BuildingDialog : UIDialog {
 					sliderName));
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949494)),
-					string.Format(Localization.Get(MessageFactory.LookupString(1648949484)), cur_asset.Rate),
-					(float)(next_asset.Rate - cur_asset.Rate),
+					string.Format(Localization.Get(MessageFactory.LookupString(1648949484)), cur_asset.Output),
+					(float)(next_asset.Output - cur_asset.Output),
 					0f,
 					spriteName,
 					null));
@@ -1261,8 +1261,8 @@ public sealed partial class BuildingDialog : UIDialog {
 					MessageFactory.LookupString(1648941911)));
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949494)),
-					string.Format(Localization.Get(MessageFactory.LookupString(1648949484)), cur_asset.Rate),
-					(float)(next_asset.Rate - cur_asset.Rate),
+					string.Format(Localization.Get(MessageFactory.LookupString(1648949484)), cur_asset.Output),
+					(float)(next_asset.Output - cur_asset.Output),
 					0f,
 					MessageFactory.LookupString(1648942897),
 					null));
@@ -1270,27 +1270,27 @@ public sealed partial class BuildingDialog : UIDialog {
 				if (d_type == DialogMode.Info) {
 					string storageString;
 					if (d_type == DialogMode.Upgrade) {
-						storageString = cur_asset.GetStorageCapacity(11).ToString(numberFormat);
+						storageString = cur_asset.Capacity.ToString(numberFormat);
 					} else {
-						storageString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), al_data.GetStoredAmount(2), cur_asset.GetStorageCapacity(11));
+						storageString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), al_data.GetStoredAmount(2), cur_asset.Capacity);
 					}
 					todos.Add(generateValue(
 						MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949322)),
 						storageString,
-						(float)(next_asset.GetStorageCapacity(11) - cur_asset.GetStorageCapacity(11)),
-						(float)al_data.GetStoredAmount(2) / (float)cur_asset.GetStorageCapacity(11),
+						(float)(next_asset.Capacity - cur_asset.Capacity),
+						(float)al_data.GetStoredAmount(2) / (float)cur_asset.Capacity,
 						null,
 						null));
 					if (d_type == DialogMode.Upgrade) {
-						storageString = cur_asset.GetStorageCapacity(1).ToString(numberFormat);
+						storageString = cur_asset.Capacity.ToString(numberFormat);
 					} else {
-						storageString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), al_data.GetStoredAmount(1), cur_asset.GetStorageCapacity(1));
+						storageString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), al_data.GetStoredAmount(1), cur_asset.Capacity);
 					}
 					todos.Add(generateValue(
 						MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949347)),
 						storageString,
-						(float)(next_asset.GetStorageCapacity(1) - cur_asset.GetStorageCapacity(1)),
-						(float)al_data.GetStoredAmount(1) / (float)cur_asset.GetStorageCapacity(1),
+						(float)(next_asset.Capacity - cur_asset.Capacity),
+						(float)al_data.GetStoredAmount(1) / (float)cur_asset.Capacity,
 						null,
 						null));
 					MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(container, new object[] { MessageFactory.LookupString(1648949322), MessageFactory.LookupString(1648890905) })).onClick = capCrystalInfo;
@@ -1300,27 +1300,27 @@ public sealed partial class BuildingDialog : UIDialog {
 			break;
 		case 9:
 			// Range is shown as half the stored value, and the increase is halved the same way.
-			if (d_type != DialogMode.Upgrade || next_asset.Defense.DefaultAttackInfo.Range > cur_asset.Defense.DefaultAttackInfo.Range) {
+			if (d_type != DialogMode.Upgrade || next_asset.Model.DefaultAttackInfo.Range > cur_asset.Model.DefaultAttackInfo.Range) {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949275)),
-					string.Format(Localization.Get(MessageFactory.LookupString(1648949260)), (cur_asset.Defense.DefaultAttackInfo.Range / 2).ToString(numberFormat)),
-					(float)((next_asset.Defense.DefaultAttackInfo.Range - cur_asset.Defense.DefaultAttackInfo.Range) / 2),
+					string.Format(Localization.Get(MessageFactory.LookupString(1648949260)), (cur_asset.Model.DefaultAttackInfo.Range / 2).ToString(numberFormat)),
+					(float)((next_asset.Model.DefaultAttackInfo.Range - cur_asset.Model.DefaultAttackInfo.Range) / 2),
 					0f,
 					null,
 					null));
 				MineriaExtensions.GetChild<UILocalize>(container, new object[] { MessageFactory.LookupString(1648949275), MessageFactory.LookupString(1648935345) }).key = MessageFactory.LookupString(1648949290);
 			}
-			if (d_type != DialogMode.Upgrade || next_asset.Rate > cur_asset.Rate) {
-				string rateString = TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648950259), new object[] { cur_asset.Rate });
+			if (d_type != DialogMode.Upgrade || next_asset.Output > cur_asset.Output) {
+				string rateString = TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648950259), new object[] { cur_asset.Output });
 				// Info mode scans later levels up to MaxLevel inclusive for the first whose rate
 				// beats the current one, and appends it. With rate 2 at level 3 and the first 3 at
 				// level 5, it appends rate 3 at level 5. Missing definitions are skipped.
 				if (d_type == DialogMode.Info) {
 					long maxLevel = bld_data.MaxLevel;
 					for (long level = bld_data.Level + 1L; level <= maxLevel; level++) {
-						BuildingDefinition levelInfo = al_data.GetBuildingDefinition(bld_data.BuildingTypeId, level);
-						if (levelInfo != null && levelInfo.Rate > cur_asset.Rate) {
-							rateString += string.Format(MessageFactory.LookupString(1648950171), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648950195), new object[] { levelInfo.Rate, level }));
+						BuildingDefinition levelInfo = al_data.GetBuilding(bld_data.BuildingTypeId, level);
+						if (levelInfo != null && levelInfo.Output > cur_asset.Output) {
+							rateString += string.Format(MessageFactory.LookupString(1648950171), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648950195), new object[] { levelInfo.Output, level }));
 							break;
 						}
 					}
@@ -1328,7 +1328,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949599)),
 					rateString,
-					(float)(next_asset.Rate - cur_asset.Rate),
+					(float)(next_asset.Output - cur_asset.Output),
 					0f,
 					null,
 					null));
@@ -1350,15 +1350,15 @@ public sealed partial class BuildingDialog : UIDialog {
 			if (bld_data.HasEnergyCap) {
 				string energyString;
 				if (d_type == DialogMode.Upgrade) {
-					energyString = (cur_asset.EnergyCapacity / EnergySettings.TimeToEnergyRatio).ToString(numberFormat);
+					energyString = (cur_asset.EnergyPoint / GameConstants.TimeToEnergyRatio).ToString(numberFormat);
 				} else {
-					energyString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), (int)(bld_data.Energy / EnergySettings.TimeToEnergyRatio), cur_asset.EnergyCapacity / EnergySettings.TimeToEnergyRatio);
+					energyString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), (int)(bld_data.Energy / GameConstants.TimeToEnergyRatio), cur_asset.EnergyPoint / GameConstants.TimeToEnergyRatio);
 				}
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648947252)),
 					energyString,
-					(float)((next_asset.EnergyCapacity - cur_asset.EnergyCapacity) / EnergySettings.TimeToEnergyRatio),
-					(float)bld_data.Energy / (float)cur_asset.EnergyCapacity,
+					(float)((next_asset.EnergyPoint - cur_asset.EnergyPoint) / GameConstants.TimeToEnergyRatio),
+					(float)bld_data.Energy / (float)cur_asset.EnergyPoint,
 					null,
 					null));
 			}
@@ -1372,7 +1372,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			if (bld_data.BuildingTypeId == 7L) {
 				MineriaExtensions.GetChild<UILocalize>(container, new object[] { MessageFactory.LookupString(1648949599), MessageFactory.LookupString(1648935345) }).key = MessageFactory.LookupString(1648949953);
 				MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(container, new object[] { MessageFactory.LookupString(1648947252), MessageFactory.LookupString(1648890905) })).onClick += showRechargeInfo;
-				if (al_data.ViewMode == SlotInfo.None2.Own && d_type == DialogMode.Info) {
+				if (al_data.ijo == SlotInfo.None2.Own && d_type == DialogMode.Info) {
 					todos.Add(generateValue(
 						MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648950143)),
 						string.Format(MessageFactory.LookupString(1648949993), cur_asset.Output, TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648949141), new object[] { al_data.TotalTroopCapacity })),
@@ -1408,30 +1408,30 @@ public sealed partial class BuildingDialog : UIDialog {
 		case 28:
 			todos.Add(generateValue(
 				MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949791)),
-				cur_asset.Defense.DPS.ToString(MessageFactory.LookupString(1648949769)),
-				next_asset.Defense.DPS - cur_asset.Defense.DPS,
+				cur_asset.Model.DPS.ToString(MessageFactory.LookupString(1648949769)),
+				next_asset.Model.DPS - cur_asset.Model.DPS,
 				0f,
 				null,
 				null));
 			todos.Add(generateValue(
 				MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949808)),
-				cur_asset.Defense.AttackType_String,
+				cur_asset.Model.AttackType_String,
 				0f,
 				0f,
 				null,
 				null));
 			todos.Add(generateValue(
 				MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949275)),
-				string.Format(Localization.Get(MessageFactory.LookupString(1648949794)), cur_asset.Defense.AttackTarget_String, (cur_asset.Defense.DefaultAttackInfo.Range / 2).ToString(numberFormat)),
-				(float)((next_asset.Defense.DefaultAttackInfo.Range - cur_asset.Defense.DefaultAttackInfo.Range) / 2),
+				string.Format(Localization.Get(MessageFactory.LookupString(1648949794)), cur_asset.Model.AttackTarget_String, (cur_asset.Model.DefaultAttackInfo.Range / 2).ToString(numberFormat)),
+				(float)((next_asset.Model.DefaultAttackInfo.Range - cur_asset.Model.DefaultAttackInfo.Range) / 2),
 				0f,
 				null,
 				null));
 			// A preference of 0 adds no row.
-			if (cur_asset.Defense.DefaultAttackInfo.Preference != 0) {
+			if (cur_asset.Model.DefaultAttackInfo.Preference != 0) {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648950769)),
-					cur_asset.Defense.AttackPreference_String,
+					cur_asset.Model.AttackPreference_String,
 					0f,
 					0f,
 					null,
@@ -1439,8 +1439,8 @@ public sealed partial class BuildingDialog : UIDialog {
 			}
 			break;
 		default:
-			if (bld_data.Info.Defense.IsArmyStation) {
-				if (al_data.ViewMode == SlotInfo.None2.Visit) {
+			if (bld_data.Info.Model.IsArmyStation) {
+				if (al_data.ijo == SlotInfo.None2.Visit) {
 					todos.Add(generateValue(MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949599)), PlayerState.Current.FormatCount(al_data.TotalTroopCount), 0f, 0f, null, null));
 				} else {
 					todos.Add(generateValue(MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949599)), al_data.TotalTroopCount.ToString(numberFormat), 0f, 0f, null, null));
@@ -1456,30 +1456,30 @@ public sealed partial class BuildingDialog : UIDialog {
 			if (cur_asset.IsDefense) {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949791)),
-					cur_asset.Defense.DPS.ToString(MessageFactory.LookupString(1648949769)),
-					next_asset.Defense.DPS - cur_asset.Defense.DPS,
+					cur_asset.Model.DPS.ToString(MessageFactory.LookupString(1648949769)),
+					next_asset.Model.DPS - cur_asset.Model.DPS,
 					0f,
 					null,
 					null));
 				if (d_type == DialogMode.Info) {
 					todos.Add(generateValue(
 						MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949808)),
-						cur_asset.Defense.AttackType_String,
+						cur_asset.Model.AttackType_String,
 						0f,
 						0f,
 						null,
 						null));
 					todos.Add(generateValue(
 						MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949275)),
-						string.Format(Localization.Get(MessageFactory.LookupString(1648949794)), cur_asset.Defense.AttackTarget_String, (cur_asset.Defense.DefaultAttackInfo.Range / 2).ToString(numberFormat)),
-						(float)((next_asset.Defense.DefaultAttackInfo.Range - cur_asset.Defense.DefaultAttackInfo.Range) / 2),
+						string.Format(Localization.Get(MessageFactory.LookupString(1648949794)), cur_asset.Model.AttackTarget_String, (cur_asset.Model.DefaultAttackInfo.Range / 2).ToString(numberFormat)),
+						(float)((next_asset.Model.DefaultAttackInfo.Range - cur_asset.Model.DefaultAttackInfo.Range) / 2),
 						0f,
 						null,
 						null));
-					if (cur_asset.Defense.DefaultAttackInfo.Preference != 0) {
+					if (cur_asset.Model.DefaultAttackInfo.Preference != 0) {
 						todos.Add(generateValue(
 							MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648950769)),
-							cur_asset.Defense.AttackPreference_String,
+							cur_asset.Model.AttackPreference_String,
 							0f,
 							0f,
 							null,
@@ -1490,8 +1490,8 @@ public sealed partial class BuildingDialog : UIDialog {
 			if (d_type == DialogMode.Info) {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648950754)),
-					cur_asset.UpgradeCost.Points.ToString(numberFormat),
-					(float)(next_asset.UpgradeCost.Points - cur_asset.UpgradeCost.Points),
+					cur_asset.Cost.Points.ToString(numberFormat),
+					(float)(next_asset.Cost.Points - cur_asset.Cost.Points),
 					0f,
 					MessageFactory.LookupString(1648942940),
 					MessageFactory.LookupString(1648941911)));
@@ -1501,8 +1501,8 @@ public sealed partial class BuildingDialog : UIDialog {
 			if (d_type == DialogMode.Info) {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648950754)),
-					cur_asset.UpgradeCost.Points.ToString(numberFormat),
-					(float)(next_asset.UpgradeCost.Points - cur_asset.UpgradeCost.Points),
+					cur_asset.Cost.Points.ToString(numberFormat),
+					(float)(next_asset.Cost.Points - cur_asset.Cost.Points),
 					0f,
 					MessageFactory.LookupString(1648949208),
 					MessageFactory.LookupString(1648891669)));

@@ -149,7 +149,7 @@ public sealed class BuildingState : ObservableEntity
             if (!IsNextLevelLocked)
             {
                 Technology next = NextLevelInfo;
-                if (next != null && PlayerState.Current.MainCity.MeetsRequirement(next.Requirements.unlockType, next.Requirements.unlockLevel))
+                if (next != null && PlayerState.Current.MainCity.HasResource(next.Requirements.unlockType, next.Requirements.unlockLevel))
                 {
                     upgradable = true;
                 }
@@ -189,7 +189,7 @@ public sealed class BuildingState : ObservableEntity
     {
         // Remaining seconds are truncated toward zero, and are negative once the ready time has
         // passed.
-        return PlayerStats.Current.GetHelpReduction((long)(UpgradeReady - now).TotalSeconds);
+        return PlayerStats.Current.GetTimeGemCost((long)(UpgradeReady - now).TotalSeconds);
     }
 
     public static bool AreRequirementsMet(BuildingState[] states, ColumnPair[] requirements)

@@ -87,7 +87,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         UnityEngine.GameObject gameObject = null;
         bool flag = false;
-        switch (info.buu)
+        switch (info.Category)
         {
             case 0:
             case 1:
@@ -96,7 +96,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                 flag = true;
                 break;
             case 6:
-                switch (info.bum)
+                switch (info.TypeId)
                 {
                     case 0:
                     case 9:
@@ -107,7 +107,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         if (flag)
         {
-            switch (info.bum)
+            switch (info.TypeId)
             {
                 case 56:
                 case 57:
@@ -131,7 +131,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         {
             if (gameObject == null)
             {
-                switch (info.buw.kpk)
+                switch (info.Model.TileSize)
                 {
                     case 4:
                         gameObject = PrefabUtils.LoadInstance(MessageFactory.LookupString(1648959051));
@@ -198,7 +198,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         if (value && troopGroup == null)
         {
-            troopGroup = TroopGroup.gge(building.Info.buw.kpk, view.transform.parent);
+            troopGroup = TroopGroup.gge(building.Info.Model.TileSize, view.transform.parent);
             troopGroup.gge(slotInfo.pbj(building));
             troopGroup.ggf(building.IsMoving);
             TroopGroup group = troopGroup;
@@ -207,7 +207,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // gets 0.
             if (building.BuildingTypeId != 60L)
             {
-                range = building.Info.buw.DefaultAttackInfo.hpw / 2;
+                range = building.Info.Model.DefaultAttackInfo.hpw / 2;
             }
             else
             {
@@ -219,7 +219,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // 0, 8).
             troopGroup.gge().transform.localPosition = new UnityEngine.Vector3(view.transform.localPosition.x - viewOffset.x, 0f, view.transform.localPosition.z - viewOffset.z);
             BumpSelection.Bump(view, 0.3f);
-            Mineria.Audio.AudioManager.PlaySound(building.Info.but.huv);
+            Mineria.Audio.AudioManager.PlaySound(building.Info.Display.huv);
             // Status widgets are refreshed only when a real model view exists.
             if (!IsRepairNeeded())
             {
@@ -246,7 +246,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         {
             return MessageFactory.LookupString(1648958684);
         }
-        return building.Info.but.hus;
+        return building.Info.Display.hus;
     }
     public bool IsRepairNeeded()
     {
@@ -400,7 +400,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // A scaffold exists only in state 0 or 2, and only for kpk 2, 4, 6, 8 or 10.
             if (building.State == 0L || building.State == 2L)
             {
-                switch (building.Info.buw.kpk)
+                switch (building.Info.Model.TileSize)
                 {
                     case 2:
                     case 4:
@@ -457,7 +457,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // This is the repair-needed path. CreateTypeMarker returns null for kpk other than 4,
             // 6, 8 and 10, and UpdatePositions accepts a null view. Positions are set directly
             // because the update chain above does not run.
-            view = CreateTypeMarker(container, building.Info.buw.kpk);
+            view = CreateTypeMarker(container, building.Info.Model.TileSize);
             UpdatePositions(false);
         }
     }
@@ -509,7 +509,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         if (animator != null && animator.gameObject.activeInHierarchy)
         {
-            switch (building.Info.but.huw)
+            switch (building.Info.Display.huw)
             {
                 case -1:
                     {
@@ -604,7 +604,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // This centres the preview on a footprint of kpk + 1 cells. For example, with kpk 4
             // and iac 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
             // along its own forward axis.
-            placementPreview.lwg().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.buw.kpk + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.buw.kpk + 1) * CoordinateHelper.iac / 2f);
+            placementPreview.lwg().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
             this.placementPreview.lwg().transform.localPosition -= placementPreview.lwg().transform.forward * 5f;
             if (autoMove)
             {
@@ -616,7 +616,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             vector = progressWidget.bwo().transform.localPosition;
             // Progress widget offset is (kpk + 0.5) * iac / 2. For example, kpk 4 and iac 1 gives
             // 2.25 on x and z.
-            progressWidget.bwo().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.buw.kpk + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.buw.kpk + 0.5f) * CoordinateHelper.iac / 2f);
+            progressWidget.bwo().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
             this.progressWidget.bwo().transform.localPosition -= progressWidget.bwo().transform.forward * 5f;
             // This uses the same level 12 threshold as the level label choice for bum 10.
             if (building.BuildingTypeId == 10L && building.Level < 12L)
@@ -647,9 +647,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         // The bar is updated in place only while it exists and the building is damaged. Otherwise
         // UpdateStatusWidgets decides whether to create or drop it.
-        if (healthBar != null && building.Health < building.Info.buw.Health)
+        if (healthBar != null && building.Health < building.Info.Model.Health)
         {
-            healthBar.pmp().Value = (building.Health / building.Info.buw.Health);
+            healthBar.pmp().Value = (building.Health / building.Info.Model.Health);
             return;
         }
         UpdateStatusWidgets();
@@ -673,7 +673,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         }
                         else
                         {
-                            total = this.building.NextLevelInfo.bus.fqh;
+                            total = this.building.NextLevelInfo.Cost.costTime;
                         }
                         this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / total), 1f, (float)this.building.BuildingTime.TotalSeconds);
                         this.progressWidget.bwo(TimeFormatter.fxj(this.building.BuildingTime));
@@ -721,9 +721,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (healthBar == null)
         {
             // The new bar is assigned first so ReleaseExcept keeps it and drops the others.
-            this.ReleaseExcept(this.healthBar = new HealthBar(view, (int)building.Info.buw.kpk));
+            this.ReleaseExcept(this.healthBar = new HealthBar(view, (int)building.Info.Model.TileSize));
         }
-        healthBar.pmp().Value = building.Health / building.Info.buw.Health;
+        healthBar.pmp().Value = building.Health / building.Info.Model.Health;
     }
     
     private void UpdateStatusWidgets()
@@ -757,7 +757,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         progressWidget = new ProgressWidget(text, container);
                         this.ReleaseExcept(progressWidget);
                     }
-                    this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / this.building.NextLevelInfo.bus.fqh), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                    this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / this.building.NextLevelInfo.Cost.costTime), 1f, (float)this.building.BuildingTime.TotalSeconds);
                     this.UpdateProgress();
                     break;
                 }
@@ -766,9 +766,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     // No health bar for buu 3. In a qal slot the bar needs IsHealthAvailableToSpy,
                     // and in other slots it is limited to non-defense buildings. While damaged,
                     // the type-specific widgets below are skipped.
-                    if (building.Health < building.Info.buw.Health)
+                    if (building.Health < building.Info.Model.Health)
                     {
-                        if (building.Info.buu != 3)
+                        if (building.Info.Category != 3)
                         {
                             if (slotInfo.ijo == SlotInfo.None2.qal)
                             {
@@ -794,10 +794,10 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                         if (floatingLabel == null)
                                         {
                                             floatingLabel = new FloatingLabel(view.transform);
-                                            floatingLabel.Text(Localization.Get(MessageFactory.LookupString(1648950944)));
-                                            this.floatingLabel.RootObject().transform.localPosition = new UnityEngine.Vector3(0f, 3.3f, -0.1f);
-                                            this.floatingLabel.RootObject().transform.localRotation = UnityEngine.Quaternion.identity;
-                                            this.floatingLabel.RootObject().transform.localScale = UnityEngine.Vector3.one * 0.08f;
+                                            floatingLabel.Text = Localization.Get(MessageFactory.LookupString(1648950944));
+                                            this.floatingLabel.RootObject.transform.localPosition = new UnityEngine.Vector3(0f, 3.3f, -0.1f);
+                                            this.floatingLabel.RootObject.transform.localRotation = UnityEngine.Quaternion.identity;
+                                            this.floatingLabel.RootObject.transform.localScale = UnityEngine.Vector3.one * 0.08f;
                                             this.ReleaseExcept(floatingLabel);
                                         }
                                     }
@@ -826,7 +826,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                         if (floatingLabel == null)
                                         {
                                             floatingLabel = new FloatingLabel(view.transform);
-                                            floatingLabel.Text(Localization.Get(MessageFactory.LookupString(1648968032)));
+                                            floatingLabel.Text = Localization.Get(MessageFactory.LookupString(1648968032));
                                             // Label height by level: up to 10 gives 3.2, 11 to 20
                                             // gives 3.5, and above 20 gives 4.
                                             float num = (building.Level > 10L) ? 3.5f : 3.2f;
@@ -834,9 +834,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                             {
                                                 num = 4f;
                                             }
-                                            this.floatingLabel.RootObject().transform.localPosition = new UnityEngine.Vector3(0f, num, -0.1f);
-                                            this.floatingLabel.RootObject().transform.localRotation = UnityEngine.Quaternion.identity;
-                                            this.floatingLabel.RootObject().transform.localScale = UnityEngine.Vector3.one * 0.08f;
+                                            this.floatingLabel.RootObject.transform.localPosition = new UnityEngine.Vector3(0f, num, -0.1f);
+                                            this.floatingLabel.RootObject.transform.localRotation = UnityEngine.Quaternion.identity;
+                                            this.floatingLabel.RootObject.transform.localScale = UnityEngine.Vector3.one * 0.08f;
                                             this.ReleaseExcept(floatingLabel);
                                         }
                                     }
@@ -900,7 +900,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     if (this.spriteArray != null)
                     {
                         // Type 31 shows sprite 1 while damaged and 0 at full health.
-                        this.spriteArray.Index = ((building.Health < building.Info.buw.Health) ? 1 : 0);
+                        this.spriteArray.Index = ((building.Health < building.Info.Model.Health) ? 1 : 0);
                     }
                     break;
                 }
@@ -916,7 +916,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.None2.Own && prefabLoader != null)
         {
             string prefab;
-            if (building.State == 1L && building.Health < building.Info.buw.Health)
+            if (building.State == 1L && building.Health < building.Info.Model.Health)
             {
                 prefab = MessageFactory.LookupString(1648959595);
                 // Comparing the prefab name skips rebuilding the button when it is already shown.
@@ -1119,13 +1119,13 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             case 4:
             case 18:
                 {
-                    if (this.building.Info.buo > 0L && spriteArray != null)
+                    if (this.building.Info.Capacity > 0L && spriteArray != null)
                     {
                         // Fill ratio to sprite: below 0.12 gives index -1, below 0.45 gives 0,
                         // below 0.78 gives 1, below 1 gives 2, and 1 or more gives 3. For example,
                         // 500 of buo 1000 is 0.5, which gives index 1. The buo > 0 check keeps
                         // this division from dividing by zero.
-                        float num = (float)this.building.Inventory / (float)this.building.Info.buo;
+                        float num = (float)this.building.Inventory / (float)this.building.Info.Capacity;
                         if (num < 0.12f)
                         {
                             this.spriteArray.Index = -1;
@@ -1500,7 +1500,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         string text = MessageFactory.LookupString(1648960042);
         // Kpk 2, 4, 8 and 10 pick their own effect. Kpk 6 and all other values use the default.
-        switch (building.Info.buw.kpk)
+        switch (building.Info.Model.TileSize)
         {
             case 2:
             case 4:

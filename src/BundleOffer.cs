@@ -47,10 +47,10 @@ public sealed class BundleOffer
 
     /// <summary>The size in cells of the world's grid places, one a continent.</summary>
     [Column("C")]
-    public int LoadingSectionWidth;
+    public int LoadingSectionWidth = 512;
 
     [Column("D")]
-    public int LoadingSectionHeight;
+    public int LoadingSectionHeight = 512;
 
     public Continent GetContinentBy(string code)
     {

@@ -31,6 +31,11 @@ public class ButtonDialog : UIDialog
         DialogObject.GetChild<UILabel>("Title").text = title;
     }
 
+    protected string GetTitle()
+    {
+        return DialogObject.GetChild<UILabel>("Title").text;
+    }
+
     /// <summary>
     /// Makes one button per entry under the dialog's "Buttons" object.
     /// </summary>

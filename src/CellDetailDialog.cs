@@ -81,7 +81,7 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 
 		// Only in this branch are _menuBar, _quads, _subscriptions and _quadsTitle set. Elsewhere
 		// they stay null, so the tab handlers may be reached only through the menu bar.
-		if (cell.Continent.name == PlayerState.Current.Continent.name)
+		if (cell.Continent.Name == PlayerState.Current.Continent.Name)
 		{
 			_area = new AreaForObserver (
 				MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648926668)),
@@ -127,7 +127,7 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 			MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767)).SetActive(false);
 			var widget = MineriaExtensions.GetChild<UIWidget>(DialogObject, MessageFactory.LookupString(1648894722));
 			widget.leftAnchor.Set(0, 0);
-			DepthSorter.Sort(widget.gameObject);
+			DepthSorter.gko(widget.gameObject);
 			_area = new AreaForObserver (
 				MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648926668)),
 				new Rect(0, _host.ViewRect.y, _host.ViewRect.width, _host.ViewRect.height), cell);
@@ -193,8 +193,8 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 		if (_items == null)
 		{
 			new BuildCommand()
-			.SetRequest(new BuildRequest())
-			.Post(_LoadListFromServerCallback);
+			.fob(new BuildRequest())
+			.foa(_LoadListFromServerCallback);
 		}
 	}
 

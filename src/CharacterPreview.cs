@@ -28,7 +28,7 @@ public sealed class CharacterPreview : DisposableObject {
             // The camera renders only this preview's layer, so previews never draw each other.
             this._cam.cullingMask = 1 << LayerMask.NameToLayer(this._layer);
             // Sizes other than 8, 6 and 4 keep the prefab camera's orthographic size.
-            switch (definition.def.p_size) {
+            switch (definition.Model.TileSize) {
                 case 8:
                     this._cam.orthographicSize = 0.8f;
                     break;
@@ -40,7 +40,7 @@ public sealed class CharacterPreview : DisposableObject {
                     break;
             }
 
-            this._agentOrTarget = PrefabUtils.LoadInstance(definition.characterDef.agentOrTargetPrefab);
+            this._agentOrTarget = PrefabUtils.LoadInstance(definition.Display.hus);
             this._agentOrTarget.transform.parent = this._rig.transform;
             this._agentOrTarget.transform.localPosition -= new Vector3(0f, CoordinateHelper.CHAR_GROUND_Y, 0f);
             // Runs after parenting so every child of the model gets the layer too.

@@ -12,6 +12,12 @@ public sealed class Continent
     /// <summary>The continent's name as players see it.</summary>
     public string Name;
 
+    /// <summary>How many guild donations the donation clock allows at most, and the seconds each moves it on.</summary>
+    public int GuildDonateMaxCount;
+    public int GuildDonateCooldown;
+    /// <summary>How many members a guild may have.</summary>
+    public int GuildMaxSize;
+
     /// <summary>The address of the continent's server, tried first; ccf holds the others.</summary>
     [Column("B")]
     public string ccg;

@@ -13,6 +13,31 @@ public sealed class ContinentData : ObservableEntity
     /// <summary>How a player gets in: 0 joins at once, 1 applies and waits for the guild's answer.</summary>
     public int JoinType;
     public int Faction;
+    public Continent Continent;
+    /// <summary>The guild's coat of arms, packed (CoatOfArms.Pack).</summary>
+    public int CoA;
+    public int GiftLevel;
+    /// <summary>The guild's score in the list it is shown in.</summary>
+    public double GuildStatsValue;
+    /// <summary>How a list row shows it: 0 the guild, 1 and 2 a notice in its place.</summary>
+    public int gcw;
+    /// <summary>The marker of what joining asks for, named as the row's child that shows it; null for none.</summary>
+    public string gcx;
+    private bool isSelected;
+
+    public bool IsSelected
+    {
+        get { return isSelected; }
+        set { _SetProperty(ref isSelected, value); }
+    }
+
+    /// <summary>
+    /// Shows that player's main city on the map.
+    /// </summary>
+    public static void gdb(PlayerState user)
+    {
+        ServiceHub.Scene.MainScene.JumpTo(user.Continent, new UnityEngine.Vector2(user.MainCity.X, user.MainCity.Y));
+    }
 
     /// <summary>
     /// Applies to the guild.

@@ -7,4 +7,7 @@ public sealed class ContinentRules
 
     /// <summary>How faction-war technology levels are checked there (Server.Continent's constants).</summary>
     public int eyl;
+
+    /// <summary>The continent's reward for referred players, claimed with bkh.</summary>
+    public long eyt;
 }

@@ -22,6 +22,9 @@ public sealed class Cost
     public long unlockType = -1;
     [Column("H")]
     public long unlockLevel;
+    /// <summary>The power the level adds.</summary>
+    [Column("I")]
+    public long Points;
 
     /// <summary>
     /// A copy with the resources and the time scaled, each rounded up.

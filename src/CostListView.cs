@@ -46,7 +46,7 @@ if(entry!=null){
 BuildingDefinition building=ChestList.Current.GetBuilding(entry.Requirements.unlockType,entry.Requirements.unlockLevel);
 CostRow d=new CostRow(container.gameObject);
 d.glt(string.Format(Localization.Get("Plant.exptext_1"),building.Name,entry.Requirements.unlockLevel));
-d.glu(PlayerState.Current.MainCity.MeetsRequirement(entry.Requirements.unlockType,entry.Requirements.unlockLevel));
+d.glu(PlayerState.Current.MainCity.HasResource(entry.Requirements.unlockType,entry.Requirements.unlockLevel));
 d.owl().spriteName="mapicon091";
 d.owl().width=88;
 d.owl().height=84;

@@ -1,6 +1,8 @@
 /// <summary>
-/// A row of an event's Milestone table; the client reads none of its columns.
+/// A step of an event's points bar: the points that reach it.
 /// </summary>
 public sealed class EventMilestone
 {
+    [Column("A")]
+    public long Score;
 }

@@ -1,6 +1,11 @@
 /// <summary>
-/// A row of an event's Reward table; the client reads none of its columns.
+/// A reward of an event: its name key and the points that earn it.
 /// </summary>
 public sealed class EventReward
 {
+    [Column("A")]
+    public string Name;
+
+    [Column("B")]
+    public long Score;
 }

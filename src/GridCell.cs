@@ -9,6 +9,6 @@ public sealed class GridCell
     public ArmyUnitData Stats;
     public ArmyView ArmyViewInfo;
     /// <summary>The troop type, and the technology type whose level sets the troop's level.</summary>
-    public int iyw;
+    public int TypeId;
     public int ize;
 }

@@ -41,22 +41,22 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
             // add the gem button below the switch. Any other value gets no button.
             switch (context.item.Beta) {
             case 0:
-                entries.Add(new ButtonDialog.ButtonEntry(){LabelKey = MessageFactory.LookupString(1648898947), Setup = new Callback<UnityEngine.GameObject>(context.OnCrystal), OnClick = new System.Action(context.OnCrystal)});
+                entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898947), lpl = new Callback<UnityEngine.GameObject>(context.OnCrystal), lpk = new System.Action(context.OnCrystal)});
                 continue;
             case 1:
-                entries.Add(new ButtonDialog.ButtonEntry(){LabelKey = MessageFactory.LookupString(1648898991), Setup = new Callback<UnityEngine.GameObject>(context.OnMithril), OnClick = new System.Action(context.OnMithril)});
+                entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898991), lpl = new Callback<UnityEngine.GameObject>(context.OnMithril), lpk = new System.Action(context.OnMithril)});
                 continue;
             case 2:
-                entries.Add(new ButtonDialog.ButtonEntry(){LabelKey = MessageFactory.LookupString(1648898939), Setup = new Callback<UnityEngine.GameObject>(context.OnGold), OnClick = new System.Action(context.OnGold)});
+                entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898939), lpl = new Callback<UnityEngine.GameObject>(context.OnGold), lpk = new System.Action(context.OnGold)});
                 continue;
             case 3:
                 break;
             default:
                 continue;
             }
-            entries.Add(new ButtonDialog.ButtonEntry(){LabelKey = MessageFactory.LookupString(1648898818), Setup = new Callback<UnityEngine.GameObject>(context.OnGem), OnClick = new System.Action(context.OnGem)});
+            entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898818), lpl = new Callback<UnityEngine.GameObject>(context.OnGem), lpk = new System.Action(context.OnGem)});
         }
-        this.ArrangeButtons(rect, CreateButtons(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        this.lpb(rect, lpb(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
         this.UpdateTitle();
     }
     /// <summary>
@@ -71,7 +71,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.MainCity.Crystal -= donation.Gamma;
                     crystalDonated += donation.Gamma;
                 } else {
-                    MessageBox2.ShowMessage(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                     return;
                 }
                 break;
@@ -80,7 +80,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.MainCity.Mithril -= donation.Gamma;
                     mithrilDonated += donation.Gamma;
                 } else {
-                    MessageBox2.ShowMessage(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                     return;
                 }
                 break;
@@ -89,7 +89,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.MainCity.Gold -= donation.Gamma;
                     goldDonated += donation.Gamma;
                 } else {
-                    MessageBox2.ShowMessage(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                     return;
                 }
                 break;
@@ -98,7 +98,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.Gem -= donation.Gamma;
                     gemDonated += donation.Gamma;
                 } else {
-                    MessageBox2.ShowMessage(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
                     return;
                 }
                 break;
@@ -111,7 +111,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
             donatedIds.Add(donation.Alpha);
             this.UpdateTitle();
         } else {
-            MessageBox2.ShowMessage(ServerErrorCode.ERROR_GUILD_DONATION_IN_COOLDOWN);
+            MessageBox2.cfz(ServerErrorCode.ERROR_GUILD_DONATION_IN_COOLDOWN);
         }
     }
     private void SetupButton(UnityEngine.GameObject button, ResourceAmounts donation) {
@@ -123,7 +123,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
         pressAndHold.Interval = 0.1f;
     }
     private void UpdateTitle() {
-        this.SetTitle(string.Format(MessageFactory.LookupString(1648892893), remainingDonations, continentData.Continent.GuildDonateMaxCount));
+        this.lpb(string.Format(MessageFactory.LookupString(1648892893), remainingDonations, continentData.Continent.GuildDonateMaxCount));
         guildProfile.SetDonationText(this.GetTitle());
     }
     /// <summary>
@@ -158,13 +158,13 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
         // Zero parts shows nothing. Only one to three parts produce a message.
         switch (parts.Count) {
         case 1:
-            MessageBox2.ShowMessage(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{parts[0]}));
+            MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{parts[0]}));
             break;
         case 2:
-            MessageBox2.ShowMessage(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898682))), parts[0], parts[1])}));
+            MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898682))), parts[0], parts[1])}));
             break;
         case 3:
-            MessageBox2.ShowMessage(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898586))), parts[0], parts[1], parts[2])}));
+            MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898586))), parts[0], parts[1], parts[2])}));
             break;
         }
     }
@@ -189,7 +189,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                 nextDonation = earliest;
             }
             PlayerState.Current.LastGuildDonation = nextDonation;
-            new PrimaryRecord().Send(new AlphaRecord(){Type = 0, Ids = donatedIds.ToArray()}).OnResponse(new CommandBase<AlphaRecord, BetaRecord>.Callback(this.OnDonateResponse));
+            new PrimaryRecord().fob(new AlphaRecord(){Type = 0, Ids = donatedIds.ToArray()}).foa(new CommandBase<AlphaRecord, BetaRecord>.Callback(this.OnDonateResponse));
         }
         // Clears the title mirrored onto the profile even when nothing was donated.
         guildProfile.SetDonationText(null);

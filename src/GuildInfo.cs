@@ -12,6 +12,10 @@ public sealed class GuildInfo
 
     public string Name;
     public string ShortCode;
+    public System.Collections.Generic.List<ListEntry> Members = new System.Collections.Generic.List<ListEntry>();
+    public bool IsGuildFrozen;
+    /// <summary>By rank (0 to 5), the bits of what members of that rank may do.</summary>
+    public int[] RankPermissions = new int[0];
     /// <summary>The sprite of the guild's badge beside its members' names.</summary>
     public string GuildRankIcon;
 }

@@ -22,6 +22,18 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 	private UILabel _labelToSetGuildJoinRequirement;
 	private GameObject _entryConditionObject;
 
+	public GuildListItem(GameObject container) : base("List/GuildItem", container)
+	{
+		itemWidget = UIObject.GetComponent<UIWidget>();
+		_btn = UIObject.GetComponent<UIButton>();
+		_labelToSetRank = UIObject.GetChild<UILabel>("LabelRank");
+		_bgLabelRank = UIObject.GetChild<UISprite>("Widget_RankBadge");
+		_rankTexture = new EmblemPreview(UIObject.GetChild("Emblem"));
+		_labelToSetGuildInfo = UIObject.GetChild<UILabel>("Label_GuildInfo");
+		_labelToSetLeaderInfo = UIObject.GetChild<UILabel>("Label_Member");
+		_labelToSetGuildJoinRequirement = UIObject.GetChild<UILabel>("Label_JoinRequirement");
+		_entryConditionObject = UIObject.GetChild("EntryCondition");
+	}
 	public UIWidget Item => itemWidget;
 	public object Data
 	{

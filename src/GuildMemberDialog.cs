@@ -57,18 +57,18 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
         .OnDialogClosed += ( d, o, cr ) => _OnRankSelectorClosed( ranks, d, o, cr );
     } else {
       CloseDialog();
-      MessageBox2.Alert( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
+      MessageBox2.cfz( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
     }
   }
 
   void _ChangeRank( int newRank ) {
     // Computed before sending and handed to the reply handler.
     bool isPromotion = newRank > _GuildMemberData.GuildRank;
-    new GuildMemberChangeRankRequest().Send( new AlphaRecord() {
+    new GuildMemberChangeRankRequest().fob( new AlphaRecord() {
       gid = _PrevDialog.Data.gid,
       lordId = _GuildMemberData.lord,
       gRank = newRank
-    } ).Subscribe( ( res_, f ) => _OnChangeRankReply( newRank, isPromotion, res_, f ) );
+    } ).foa( ( res_, f ) => _OnChangeRankReply( newRank, isPromotion, res_, f ) );
   }
 
   void _OnKickMember() {
@@ -77,10 +77,10 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( _LocalGuildMemberData != null
       && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionKickMember )
       && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
-      ConfirmDialog2.ConfirmYesNo( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
-        .SetCallback( _ConfirmKickMember );
+      ConfirmDialog2.dfl( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
+        .dfl( _ConfirmKickMember );
     } else {
-      MessageBox2.Alert( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
+      MessageBox2.cfz( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
     }
   }
   void _ConfirmKickMember( int res ) {
@@ -88,8 +88,8 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( res == 0 ) {
       // A frozen guild asks for a second confirmation before the kick request is sent.
       if ( _PrevDialog.Data.IsGuildFrozen ) {
-        ConfirmDialog2.ConfirmYesNo( Localization.Get( MessageFactory.LookupString( 1648888176 ) ), Localization.Get( MessageFactory.LookupString( 1648924421 ) ) )
-          .SetCallback( _ConfirmCancelJoin );
+        ConfirmDialog2.dfl( Localization.Get( MessageFactory.LookupString( 1648888176 ) ), Localization.Get( MessageFactory.LookupString( 1648924421 ) ) )
+          .dfl( _ConfirmCancelJoin );
       } else {
         OnCancelJoinReply2();
       }
@@ -107,27 +107,27 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( PlayerState.Current.IsGiftPassEnabled ) {
       // The account is captured at send time and passed to the reply handler.
       Account giftPass = Account.GetCurrent();
-      new GiftPassSendRequest().Send( new BuildRequest() {
+      new GiftPassRequest().fob( new BuildRequest() {
         lordId = _GuildMemberData.lord
-      } ).Subscribe( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
+      } ).foa( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
     } else {
-      MessageBox2.Alert( ServerErrorCode.ERROR_USER_GIFT_PASS_DISABLED );
+      MessageBox2.cfz( ServerErrorCode.ERROR_USER_GIFT_PASS_DISABLED );
     }
   }
 
   void _OnKickMemberReply( BetaRecord response, PropertyChange change ) {
     if ( BaseResponse.SUCCESS( response ) ) {
-      MessageBox2.Alert( string.Format( Localization.Get( "GUI_GUILD_ALERT_REMOVE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
+      MessageBox2.cfz( string.Format( Localization.Get( "GUI_GUILD_ALERT_REMOVE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
     }
   }
   #endregion
 
 
   void OnCancelJoinReply2() {
-    new GuildMemberKickRequest().Send( new AlphaRecord() {
+    new GuildMemberKickRequest().fob( new AlphaRecord() {
       gid = _PrevDialog.Data.gid,
       lordId = _GuildMemberData.lord
-    } ).Subscribe( _OnKickMemberReply );
+    } ).foa( _OnKickMemberReply );
   }
   protected void _InitializeDialog( UnityEngine.Rect position, ListEntry data, GuildDialog prevdialog ) {
     _backgroundMode = BackgroundMode.LightDismiss;
@@ -144,16 +144,16 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
       }
     }
 
-    SetTitle( _GuildMemberData.Name );
+    lpb( _GuildMemberData.Name );
 
     var buttons = new List<ButtonEntry>();
     if ( _LocalGuildMemberData != null && !ConfigData.Current.GuildGiftDisabled ) {
       buttons.AddRange( new ButtonEntry[] {
-        new ButtonEntry { Title = MessageFactory.LookupString( 1648924602 ), OnClick = _OnClickGiftPass }
+        new ButtonEntry { lpi = MessageFactory.LookupString( 1648924602 ), lpk = _OnClickGiftPass }
       } );
     }
-    buttons.AddRange( new ButtonEntry[] {        new ButtonEntry { Title = "GUI_BTN_VIEW_LORD", OnClick = _OnClickVisit },new ButtonEntry { 
-        Title = "GUI_BTN_SEND_MESSAGE", OnClick = _OnClickMessage
+    buttons.AddRange( new ButtonEntry[] {        new ButtonEntry { lpi = "GUI_BTN_VIEW_LORD", lpk = _OnClickVisit },new ButtonEntry { 
+        lpi = "GUI_BTN_SEND_MESSAGE", lpk = _OnClickMessage
       }
     } );
 
@@ -162,22 +162,22 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
         && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionManageMember )
         && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
         buttons.Add( new ButtonEntry {
-          Title = "GUI_BTN_CHANGE_RANK",
-          OnClick = _OnClickChangeRank
+          lpi = "GUI_BTN_CHANGE_RANK",
+          lpk = _OnClickChangeRank
         } );
       }
       if ( _LocalGuildMemberData != null
         && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionKickMember )
         && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
         buttons.Add( new ButtonEntry {
-          Title = "GUI_BTN_KICK_MEMBER", OnClick = _OnKickMember
+          lpi = "GUI_BTN_KICK_MEMBER", lpk = _OnKickMember
         } );
       }
     }
 
     // Resulting button order is gift, view, message, change rank, kick; each appears only when its
     // condition holds.
-    _Init( position, Add( DialogObject, buttons.ToArray() ), 18f, 12f, 20f, 6f, ButtonLayout.Vertical );
+    lpb( position, lpb( DialogObject, buttons.ToArray() ), 18f, 12f, 20f, 6f, ButtonLayout.Vertical );
   }
 
   public static GuildMemberDialog Create( UnityEngine.Rect position, ListEntry data, GuildDialog prevdialog ) {

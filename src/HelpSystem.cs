@@ -8,6 +8,11 @@ public static class HelpSystem
     /// <summary>
     /// Starts over for a player just logged in: no help counted yet.
     /// </summary>
+    public static int GetHelpCount()
+    {
+        return helpCount;
+    }
+
     public static void ibm()
     {
         helpCount = 0;

@@ -42,7 +42,7 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
         // item-count errors.
         if (GetTarget().IsUnderAttack)
         {
-            MessageBox2.ShowError(ServerErrorCode.ERROR_ATTACK_TARGET_UNDER_ATTACK);
+            MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_TARGET_UNDER_ATTACK);
         }
         else
         {
@@ -61,22 +61,22 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
                     ItemOffer[] itemsArr = new ItemOffer[foodBagData.Count];
                     for (int i = 0; i < itemsArr.Length; i++)
                     {
-                        itemsArr[i] = new ItemOffer { Info = foodBagData[i] };
+                        itemsArr[i] = new ItemOffer { Item = foodBagData[i] };
                     }
-                    context.itemDialog = ItemPickerDialog.Open(ItemPickerDialog.PickerMode.Default, itemsArr, RootDialog.LightDismissLayer, default(Rect));
-                    context.itemDialog.SetSelectedCallback(new Callback<Item>(context.OnItemSelected));
+                    context.itemDialog = gh.cxe(gh.gk.ItemList, itemsArr, RootDialog.LightDismissLayer, default(Rect));
+                    context.itemDialog.cxe(new Callback<Item>(context.OnItemSelected));
                     // Registering the picker as the root's secondary dialog ties it to the root's
                     // light-dismiss layer.
                     RootDialog.SecondaryDialog = context.itemDialog;
                 }
                 else
                 {
-                    MessageBox2.ShowError(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+                    MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
                 }
             }
             else
             {
-                MessageBox2.ShowError(ServerErrorCode.ERROR_NO_PERMISSION);
+                MessageBox2.cfz(ServerErrorCode.ERROR_NO_PERMISSION);
             }
         }
     }
@@ -84,7 +84,7 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
 
     private sealed partial class ItemSelectionContext
     {
-        internal ItemPickerDialog itemDialog;
+        internal gh itemDialog;
         internal ItemApplyDialog owner;
 
         private sealed class ItemSelectionState

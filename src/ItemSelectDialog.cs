@@ -34,32 +34,32 @@ public sealed partial class ItemSelectDialog : ButtonDialog
         ButtonEntry[] buttons = new ButtonEntry[] {
             new ButtonEntry
             {
-                Sprite = "IconTabClass",
-                Command = _showChestContent,
-                SpriteUpdater = obj =>
+                lpi = "IconTabClass",
+                lpk = _showChestContent,
+                lpl = obj =>
                 {
                     // With none of item 49 the chest tab shows the disabled sprite. The click
                     // still reaches _showChestContent, which then shows a notice.
-                    if (PlayerState.Current.GetItemCount(49) == 0)
+                    if (PlayerState.Current.omg(49) == 0)
                     {
                         obj.GetComponent<UISprite>().spriteName = "BtnAlter-X";
                     }
                 }
             }, new ButtonEntry
             {
-                Sprite = "IconTabHonor",
-                Command = _showTrophyContent
+                lpi = "IconTabHonor",
+                lpk = _showTrophyContent
             }
         };
 
-        this._fillRemainingScreenSpace(Localization.Get("_REWARDCHEST_TITLE"));
+        this.lpb(Localization.Get("_REWARDCHEST_TITLE"));
 
         // The content area is the screen space left after the vertical button bar and margins.
         // Both item lists open inside it.
         _contentRect =
-            this._fillRemainingScreenSpace(
+            this.lpb(
                 rect,
-                ButtonDialog.CreateButtonBar(DialogObject, buttons),
+                ButtonDialog.lpb(DialogObject, buttons),
                 16f,
                 12f,
                 20f,
@@ -69,27 +69,27 @@ public sealed partial class ItemSelectDialog : ButtonDialog
 
     void _showChestContent()
     {
-        if (PlayerState.Current.GetItemCount(49) > 0)
+        if (PlayerState.Current.omg(49) > 0)
         {
             ItemOffer[] offers = new ItemOffer[]
             {
                 new ItemOffer
                 {
-                    Entry = PlayerState.Current.GetItemEntry(49)
+                    Item = PlayerState.Current.GetItemInfoById(49)
                 }
             };
-            ItemListDialog itemDialog =
-                ItemListDialog.Create(
-                    ItemListDialog.ListMode.Items,
+            gh itemDialog =
+                gh.cxe(
+                    gh.gk.ItemList,
                     offers,
                     LightDismissLayer,
                     _contentRect);
-            itemDialog.SetSelectionHandler(item => _chestItemSelected(itemDialog, item));
+            itemDialog.cxe(item => _chestItemSelected(itemDialog, item));
             SetActiveDialog(itemDialog);
         }
         else
         {
-            MessageBox2.ShowNotice(Localization.Get("_REWARDCHEST_EXCEPTION_NOITEM"));
+            MessageBox2.cfz(Localization.Get("_REWARDCHEST_EXCEPTION_NOITEM"));
         }
     }
 
@@ -100,16 +100,16 @@ public sealed partial class ItemSelectDialog : ButtonDialog
         {
             new ItemOffer
             {
-                Entry = PlayerState.Current.GetItemEntry(50)
+                Item = PlayerState.Current.GetItemInfoById(50)
             }
         };
-        ItemListDialog dialog =
-            ItemListDialog.Create(
-                ItemListDialog.ListMode.Items,
+        gh dialog =
+            gh.cxe(
+                gh.gk.ItemList,
                 offers,
                 LightDismissLayer,
                 _contentRect);
-        dialog.SetSelectionHandler(item => _trophyItemSelected(dialog, item));
+        dialog.cxe(item => _trophyItemSelected(dialog, item));
 
         SetActiveDialog(dialog);
     }

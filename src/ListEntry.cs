@@ -12,8 +12,10 @@ public sealed class ListEntry
     public long StatsValue;
     [Column("D")]
     public bool IsGuildGroup;
+    /// <summary>The lord's number (PlayerState.lid).</summary>
     [Column("E")]
-    public string lord;
+    public long lord;
+    public ServiceHub.Model.LordInfo Lord;
     [Column("F")]
     public int GuildRank;
 }

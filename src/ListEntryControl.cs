@@ -3,16 +3,17 @@ using Mineria.GUI;
 using UnityEngine;
 
 /// <summary>
-/// A row of a standings list: the entry's place, name and score; a tap, when selectable, goes to the
-/// handler given.
+/// A row of a standings list: the entry's place and name, and its score when details show; a tap goes to
+/// the handler given, if any.
 /// </summary>
 public sealed class ListEntryControl : UIControl, IVirtualizedListItem
 {
     private ListEntry _data;
 
-    public ListEntryControl(GameObject container, bool isSelectable, Action<ListEntry> onSelected) : base("List/RankingItem", container)
+    public ListEntryControl(GameObject container, bool showDetails, Action<ListEntry> onSelected) : base("List/RankingItem", container)
     {
-        if (isSelectable && onSelected != null)
+        UIObject.GetChild("Score").SetActive(showDetails);
+        if (onSelected != null)
             UIEventListener.Get(UIObject).onClick = go => onSelected(_data);
     }
 

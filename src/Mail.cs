@@ -4,7 +4,8 @@ using Mineria.Data;
 using ServiceHub.Model;
 
 /// <summary>
-/// The player's mail, received and sent. A message read or starred here is marked so on the server.
+/// The player's mail, received and sent. A message read or starred here is marked so on the server; the
+/// read marks are kept on the device too (MessageMarks).
 /// </summary>
 public sealed class Mail : ObservableEntity
 {
@@ -21,6 +22,12 @@ public sealed class Mail : ObservableEntity
             inbox = value ?? new MessageEntry[0];
             foreach (MessageEntry message in inbox)
                 message.PropertyChanged += OnMessageChanged;
+            // The read marks kept on this device outlast the server's.
+            MessageMarks marks = MessageMarks.Load();
+            foreach (MessageEntry message in inbox)
+                if (marks.items.Any(mark => mark.Id == message.id.ToString() && mark.IsRead))
+                    message.IsRead = true;
+            marks.Dispose();
             _NotifyPropertyChanged(_MemberProperty_Inboxunreadcount);
         }
     }
@@ -50,6 +57,13 @@ public sealed class Mail : ObservableEntity
         if (e.PropertyName == "IsRead" && message.IsRead)
         {
             new MessageCommand().fob(new MessageRequest { Type = MessageRequest.ReadType, Id = message.id });
+            MessageMarks marks = MessageMarks.Load();
+            if (!marks.items.Any(mark => mark.Id == message.id.ToString()))
+            {
+                marks.items.Add(new MapLocationLink { Id = message.id.ToString(), IsRead = true });
+                marks.Save();
+            }
+            marks.Dispose();
             _NotifyPropertyChanged(_MemberProperty_Inboxunreadcount);
         }
         else if (e.PropertyName == "IsStarred")

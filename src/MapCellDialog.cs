@@ -337,14 +337,14 @@ public sealed partial class MapCellDialog : Mineria.GUI.UIDialog, IUpdatable {
         // the capital faction, with a guild and a king name.
         if (continent.Ruler != null && continent.Ruler.Faction != -1 && continent.Ruler.Faction == continent.Ruler.CapitalFaction && continent.Ruler.Guild != null && !string.IsNullOrEmpty(continent.Ruler.KingName)) {
             MineriaExtensions.GetChild(row, MessageFactory.LookupString(1648901819)).SetActive(false);
-            MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648929365), MessageFactory.LookupString(1648894841), MessageFactory.LookupString(1648912409)}).text = string.Format(MessageFactory.LookupString(1648936846), continent.Ruler.Guild.GuildShortCode, continent.Ruler.KingName);
+            MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648929365), MessageFactory.LookupString(1648894841), MessageFactory.LookupString(1648912409)}).text = string.Format(MessageFactory.LookupString(1648936846), continent.Ruler.Guild.ShortCode, continent.Ruler.KingName);
             MineriaExtensions.GetChild<UISprite>(row, MessageFactory.LookupString(1648899812)).spriteName = PlayerState.GetFactionSymbol(continent.Ruler.Faction);
             MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648899812), MessageFactory.LookupString(1648890905)}).text = PlayerState.GetFactionName(continent.Ruler.Faction);
             UILabel guildLabel = MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648896598), MessageFactory.LookupString(1648890905)});
-            guildLabel.text = continent.Ruler.Guild.GuildName;
+            guildLabel.text = continent.Ruler.Guild.Name;
             guildLabel.color = UnityEngine.Color.white;
             EmblemPreview emblem = new EmblemPreview(MineriaExtensions.GetChild(row, MessageFactory.LookupString(1648896598)));
-            emblem.SetCoatOfArms(CoatOfArms.Unpack(continent.Ruler.Guild.CoA));
+            emblem.dvh(CoatOfArms.Unpack(continent.Ruler.Guild.CoA));
             MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648935721), MessageFactory.LookupString(1648890905)}).text = TimeFormatter.Format(ServerClock.Now() - continent.Season.StartTime);
             // One block of the prefab stays unused, so the row is 64 shorter.
             widget.height -= 64;
@@ -644,7 +644,7 @@ public sealed partial class MapCellDialog : Mineria.GUI.UIDialog, IUpdatable {
             // This background child is activated before the request is sent. state.OnLordLoaded
             // receives the reply.
             MineriaExtensions.GetChild((UnityEngine.MonoBehaviour)_background, new object[]{MessageFactory.LookupString(1648886668)}).SetActive(true);
-            new LordRequestSender().SetRequest(new GammaRecord(){ContinentId = _cell.Continent.Id, X = _cell.X, Y = _cell.Y, Lord = _cell.Lord}).Execute(new CommandBase<GammaRecord, DeltaRecord>.Callback(state.OnLordLoaded));
+            new LordRequestSender().fob(new GammaRecord(){ContinentId = _cell.Continent.Id, X = _cell.X, Y = _cell.Y, Lord = _cell.Lord.UserID}).foa(new CommandBase<GammaRecord, DeltaRecord>.Callback(state.OnLordLoaded));
         }
         if (_cell.Type == 22 || _cell.IsThrone) {
             if (_cell.Continent.Season != null) {
@@ -716,10 +716,10 @@ public sealed partial class MapCellDialog : Mineria.GUI.UIDialog, IUpdatable {
         }
         if (data.Lord.GuildInfo != null) {
             UILabel guildLabel = MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648896598), MessageFactory.LookupString(1648890905)});
-            guildLabel.text = data.Lord.GuildInfo.GuildName;
+            guildLabel.text = data.Lord.GuildInfo.Name;
             guildLabel.color = UnityEngine.Color.white;
             EmblemPreview emblem = new EmblemPreview(MineriaExtensions.GetChild(row, MessageFactory.LookupString(1648896598)));
-            emblem.SetCoatOfArms(CoatOfArms.Unpack(data.Lord.GuildInfo.CoA));
+            emblem.dvh(CoatOfArms.Unpack(data.Lord.GuildInfo.CoA));
         } else {
             UILabel noGuildLabel = MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648896598), MessageFactory.LookupString(1648890905)});
             noGuildLabel.text = Localization.Get(MessageFactory.LookupString(1648937342));

@@ -162,7 +162,7 @@ public static class MineriaExtensions
     /// <summary>
     /// The text cut to at most length characters, ending in "..." when cut.
     /// </summary>
-    public static string LimitLengthTo(string text, int length)
+    public static string LimitLengthTo(this string text, int length)
     {
         return text == null || text.Length <= length ? text : text.Substring(0, length - 3) + "...";
     }

@@ -53,6 +53,14 @@ public sealed class ModeInfo
 	/// <summary>The city the event is fought over.</summary>
 	[Column("AT")]
 	public string hnw;
+	[Column("AU")]
+	public EventRewardTable RewardInfo;
+	[Column("AV")]
+	public string TitleKey;
+	[Column("AW")]
+	public string SubtitleKey;
+	[Column("AX")]
+	public string IconPrefab;
 
 	//constructor
 	public ModeInfo()

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Mineria.Data;
-using Mineria.Diagnostics;
 using Mineria.GUI;
 
 
@@ -68,7 +67,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
 
         m_mapPanel = MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648894722));
         m_tabs = new ScrollList(MineriaExtensions.GetChild(DialogObject, new object[] { MessageFactory.LookupString(1648894796), MessageFactory.LookupString(1648938401) }));
-        m_tabs.lrc(new ScrollList.SelectionHandler(_TabSelectionChanged));
+        m_tabs.AddItemClickCallback(new ScrollList.SelectionHandler(_TabSelectionChanged));
         m_tabs.lrc(new EventHandler(_CenterPanel));
 
         // Tab 0 shows the button control and tab 1 the popup control. The saved preference below
@@ -76,31 +75,31 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
         ListItem[] tabs = new ListItem[2];
 
         TabOption option = new TabOption();
-        option.kbj = MessageFactory.LookupString(1648968405);
-        option.kbk = Localization.Get(MessageFactory.LookupString(1648968391));
-        option.kbl = MessageFactory.LookupString(1648933614);
-        option.kbm = new Vector2(58f, 76f);
+        option.ItemId = MessageFactory.LookupString(1648968405);
+        option.Title = Localization.Get(MessageFactory.LookupString(1648968391));
+        option.Symbol = MessageFactory.LookupString(1648933614);
+        option.Position = new Vector2(58f, 76f);
         option.onInvoke = () => ShowButtonControl();
         tabs[0] = option;
 
         option = new TabOption();
-        option.kbj = MessageFactory.LookupString(1648968443);
-        option.kbk = Localization.Get(MessageFactory.LookupString(1648919793));
-        option.kbl = MessageFactory.LookupString(1648919783);
-        option.kbm = new Vector2(104f, 66f);
+        option.ItemId = MessageFactory.LookupString(1648968443);
+        option.Title = Localization.Get(MessageFactory.LookupString(1648919793));
+        option.Symbol = MessageFactory.LookupString(1648919783);
+        option.Position = new Vector2(104f, 66f);
         option.onInvoke = () => ShowPopupControl();
         tabs[1] = option;
 
-        m_tabs.lrc((string)null, tabs);
+        m_tabs.SetListItem((string)null, tabs);
         UpdateTabPosition();
 
         // Stored value 0 or 1 selects that tab. Any other value leaves lre uncalled.
         switch (PlayerPrefs.GetInt(MessageFactory.LookupString(1648968428), 0))
         {
-            case 0: m_tabs.lre(MessageFactory.LookupString(1648968405));
+            case 0: m_tabs.SetActive(MessageFactory.LookupString(1648968405));
                 break;
 
-            case 1: m_tabs.lre(MessageFactory.LookupString(1648968443));
+            case 1: m_tabs.SetActive(MessageFactory.LookupString(1648968443));
                 break;
         }
     }
@@ -123,7 +122,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
     private void ShowPopupControl()
     {
         PopupControl popupControl = new PopupControl(m_mapPanel, true, false);
-        popupControl.kzh(new Callback<DataCell>(OnCellSelected));
+        popupControl.kzh(new Callback<GuildListItem>(OnCellSelected));
         ShowControl(popupControl);
     }
 
@@ -161,7 +160,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
     private void UpdateTabPosition()
     {
         // Places the tabs 58 below the top of the view. A view height of 720 gives y = 302.
-        m_tabs.pkg().transform.localPosition = new Vector3(0f, _host.ViewRect.height / 2f - 58f, 0f);
+        m_tabs.GetUIObject().transform.localPosition = new Vector3(0f, _host.ViewRect.height / 2f - 58f, 0f);
     }
 
     private void _TabSelectionChanged(ScrollList tabList, ListItem tab, bool firstTime)
@@ -196,7 +195,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
         CityActionDialog.Show(new Rect(screenPoint.x - item.Item.width / 2, screenPoint.y - item.Item.height / 2, (float)item.Item.width, (float)item.Item.height), item.Data as PlayerState, this);
     }
 
-    private void OnCellSelected(DataCell cell)
+    private void OnCellSelected(GuildListItem cell)
     {
         Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(cell.UIObject.transform.position) / ScreenInfo.pdo();
         GuildJoinDialog.Open(new Rect(screenPoint.x - cell.Item.width / 2, screenPoint.y - cell.Item.height / 2, (float)cell.Item.width, (float)cell.Item.height), cell.Data as ContinentData, this);

@@ -269,9 +269,9 @@ public sealed class NotificationBadgeModel :
         var names = new PropertyNameCollection(e);
 
         // Any of these three report members changes ReportCount.
-        if (names.Contains(Report._MemberProperty_Reportoutput,
-                Report._MemberProperty_Reportselected,
-                Report._MemberProperty_Reportunreadcount))
+        if (names.Contains(ReportData._MemberProperty_Reportoutput,
+                ReportData._MemberProperty_Reportselected,
+                ReportData._MemberProperty_Reportunreadcount))
         {
             _NotifyPropertyChanged(nameof(ReportCount));
         }

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The logged-in player, kept in Current; its other members come with the jobs that use them.
 /// </summary>
-public sealed class PlayerState
+public sealed class PlayerState : Mineria.Data.ObservableEntity
 {
     /// <summary>The player's id on the server.</summary>
     [Column("A")]
@@ -32,6 +32,14 @@ public sealed class PlayerState
     public ReportData Report = new ReportData();
 
     public Hero MainHero;
+
+    /// <summary>The troops saved at each training-station tier; null where none are.</summary>
+    public ServiceHub.Model.Troop[][] TierTroops = new ServiceHub.Model.Troop[3][];
+
+    public ServiceHub.Model.Troop[] omd(int tier)
+    {
+        return TierTroops[tier];
+    }
 
     /// <summary>The player's bonuses in thousandths, by bonus id.</summary>
     public int[] Bonus;
@@ -70,10 +78,58 @@ public sealed class PlayerState
     [Column("Q")]
     public QuestList Quests;
 
+    public const string _MemberProperty_Propertylisttotal = "PropertyListTotal";
+    public const string _MemberProperty_Springquest = "SpringQuest";
+
+    /// <summary>The player's referral rewards.</summary>
+    [Column("R")]
+    public ReferralGifts Gifts = new ReferralGifts();
+
+    /// <summary>How many players the player referred today.</summary>
+    [Column("S")]
+    public int ReferredUserCount;
+
+    /// <summary>When this player (as one the player referred) was referred.</summary>
+    [Column("T")]
+    public DateTime cqg;
+
+    /// <summary>The referral gifts waiting to be claimed.</summary>
+    [Column("U")]
+    public int ReferralGiftCount;
+
+    /// <summary>The quests whose reward waits to be claimed.</summary>
+    [Column("V")]
+    public int QuestNotifyCount;
+
+    /// <summary>The news the player has not read.</summary>
+    [Column("W")]
+    public int UnreadBlogs;
+
+    /// <summary>Whether the player is the one chosen in a list of players.</summary>
+    public bool IsSelected;
+
     public Mail Mail = new Mail();
 
     /// <summary>The ids of the players the player keeps as favourites.</summary>
     public System.Collections.Generic.List<string> Friends = new System.Collections.Generic.List<string>();
+
+    /// <summary>
+    /// The donation clock: each guild donation moves it one cooldown on, and a cooldown of time passed
+    /// frees a donation, up to the continent's GuildDonateMaxCount.
+    /// </summary>
+    public DateTime LastGuildDonation;
+
+    public int GuildDonationCap
+    {
+        get
+        {
+            double seconds = (ServerClock.GetNow() - LastGuildDonation).TotalSeconds;
+            return Continent.GuildDonateCooldown <= 0 ? Continent.GuildDonateMaxCount : (int)Math.Max(0, Math.Min(Continent.GuildDonateMaxCount, seconds / Continent.GuildDonateCooldown));
+        }
+    }
+
+    /// <summary>Whether the player may send gift passes to guild members.</summary>
+    public bool IsGiftPassEnabled;
 
     /// <summary>Whether the player has a city to open.</summary>
     public bool create;
@@ -96,6 +152,13 @@ public sealed class PlayerState
     private Continent ListedContinent()
     {
         return BundleOffer.Current == null ? null : BundleOffer.Current.kyt(Continent.cce);
+    }
+
+    /// <summary>Whether the player's rank in that guild allows the action (a bit of its RankPermissions).</summary>
+    public bool HasPermission(GuildInfo guild, int permission)
+    {
+        ListEntry self = guild.Members.Find(member => member.lord == lid);
+        return self != null && self.GuildRank < guild.RankPermissions.Length && (guild.RankPermissions[self.GuildRank] & permission) != 0;
     }
 
     /// <summary>Whether the player with that id is a favourite.</summary>
@@ -151,6 +214,9 @@ public sealed class PlayerState
     /// <summary>The player's gems, the level of the player's spying and when the player began.</summary>
     [Column("GM")]
     public long Gem;
+
+    /// <summary>The event currency and the arena tickets the player holds.</summary>
+    public long Currency, PvpTickets;
     [Column("SL")]
     public int SpyLevel;
     [Column("RC")]

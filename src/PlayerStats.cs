@@ -8,15 +8,6 @@ public sealed class PlayerStats
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string dcv;
 
-    /// <summary>What one guild help takes off a timer: HelpPercent of the time left, at least HelpSeconds, never more than is left.</summary>
-    public int HelpSeconds;
-    public int HelpPercent;
-
-    public long GetHelpReduction(long remaining)
-    {
-        return System.Math.Min(remaining, System.Math.Max(HelpSeconds, remaining * HelpPercent / 100));
-    }
-
     /// <summary>The gem price of one missing resource unit, and of one second of waiting.</summary>
     public double GemsPerResource = 0.01;
     public double GemsPerSecond = 0.01;

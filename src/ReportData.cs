@@ -5,8 +5,16 @@ using ServiceHub.Model;
 /// The player's armies: OwnedArmiesArray as the server last sent them, Armies as the views watch them
 /// (ldf brings them in line); its other members come with the jobs that use them.
 /// </summary>
-public sealed class ReportData
+public sealed class ReportData : ObservableEntity
 {
+    public const string _MemberProperty_Reportoutput = "ReportOutput";
+    public const string _MemberProperty_Reportselected = "ReportSelected";
+    public const string _MemberProperty_Reportunreadcount = "ReportUnreadCount";
+
+    /// <summary>The battle reports the player has not read.</summary>
+    [Column("B")]
+    public int ReportUnreadCount;
+
     [Column("A")]
     public Army[] OwnedArmiesArray;
 
@@ -22,6 +30,20 @@ public sealed class ReportData
     public System.Collections.Generic.IEnumerable<Army> ArmiesInDeployed
     {
         get { return Armies.ToArray(); }
+    }
+
+    /// <summary>Puts the army into the list, in place of the one with its id.</summary>
+    public void lde(Army army)
+    {
+        for (int i = 0; i < Armies.Count; i++)
+        {
+            if (Armies[i].ArmyID == army.ArmyID)
+            {
+                Armies[i] = army;
+                return;
+            }
+        }
+        Armies.Add(army);
     }
 
     public void UpdateArmyReport()

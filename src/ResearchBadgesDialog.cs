@@ -52,7 +52,7 @@ public sealed partial class ResearchBadgesDialog : ScrollableGridDialog {
 
     SetTitle( Localization.Get( MessageFactory.LookupString( 1648968032 ) ) );
 
-    Layout = LayoutMode.Grid;
+    Layout = LayoutMode.Both;
     FixedCellSpacing = true;
     IsCompact = false;
     ShowResourceHeader = false;
@@ -210,7 +210,7 @@ public sealed partial class ResearchBadgesDialog : ScrollableGridDialog {
     if ( NotificationList.Current.EnableEliteUnit ) {
       TechnologyTreeDialog.Open( Host, NotificationList.Current.EliteTechTree, _Building );
     } else {
-      MessageBox2.Alert( Localization.Get( MessageFactory.LookupString( 1648918748 ) ) );
+      MessageBox2.cga( Localization.Get( MessageFactory.LookupString( 1648918748 ) ) );
     }
   }
   #endregion

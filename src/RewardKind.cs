@@ -3,4 +3,6 @@
 /// </summary>
 public sealed class RewardKind
 {
+    /// <summary>The items it gives.</summary>
+    public ServiceHub.Model.Item[] Items;
 }

@@ -10,6 +10,10 @@ public sealed class SeasonData
 
     /// <summary>The almighty upgrade prices by building type, each by almighty level (0 unused).</summary>
     public Cost[][] AlmightyCosts = new Cost[0][];
+    /// <summary>The bonuses each building type's almighty levels raise.</summary>
+    public BonusCalculator[][] AlmightyBonuses = new BonusCalculator[0][];
+
+    public BonusCalculator[] GetBonuses(long type) { return type >= 0 && type < AlmightyBonuses.Length ? AlmightyBonuses[type] : null; }
 
     public bool HasAlmightyLevel(long type) { return type >= 0 && type < AlmightyCosts.Length && AlmightyCosts[type] != null && AlmightyCosts[type].Length > 1; }
 

@@ -1,4 +1,3 @@
-using mobapi;
 using UnityEngine;
 using ServiceHub.Model;
 using Mineria.GUI;
@@ -27,25 +26,25 @@ public sealed class ShopDialog2 : ScrollableGridDialog
 
         SetTitle(Localization.Get(Desc_ID.Dialog_販售出售物品提示視窗));
 
-        Layout = LayoutMode.Left;
+        Layout = LayoutMode.Horizontal;
         FixedCellSpacing = true;
         IsCompact = true;
         ShowResourceHeader = false;
         {
             ShopButton view = new ShopButton(parent);
-            view.SetTitle(Localization.Get(Desc_ID.Text_Equip));
-            view.SetIconFromName(MineriaExtensions_IconTexture.Pattern_Texture_用具圖示170x);
+            view.fbf(Localization.Get(Desc_ID.Text_Equip));
+            view.fbg(MineriaExtensions_IconTexture.Pattern_Texture_用具圖示170x);
             // Badge category 2 matches the category OnButtonEquipClick opens; keep them in step.
-            view.Badge.Bind(GameContext.Current.GetItemBadge(2));
+            view.mza.SetCount(GameContext.Current.epi(2));
             MineriaExtensions.GetEventListener(view.UIObject).onClick = OnButtonEquipClick;
 
             Controls.Add(view);
 
             view = new ShopButton(parent);
-            view.SetTitle(Localization.Get(Desc_ID.Quest_Treasuere));
-            view.SetIconFromName(MineriaExtensions_IconTexture.Pattern_Texture_物件圖示170x);
+            view.fbf(Localization.Get(Desc_ID.Quest_Treasuere));
+            view.fbg(MineriaExtensions_IconTexture.Pattern_Texture_物件圖示170x);
             // Category 6 matches OnButtonTreasuereClick.
-            view.Badge.Bind(GameContext.Current.GetItemBadge(6));
+            view.mza.SetCount(GameContext.Current.epi(6));
             MineriaExtensions.GetEventListener(view.UIObject).onClick = OnButtonTreasuereClick;
 
             Controls.Add(view);
@@ -73,12 +72,12 @@ public sealed class ShopDialog2 : ScrollableGridDialog
 
     void OnButtonEquipClick(GameObject sender)
     {
-        ItemListDialog2.Open(_host, 2, -1, _lord, DialogType.Mode.Shop);
+        ItemListDialog2.Open(_host, 2, -1, _lord, DialogType.avu.Shop);
     }
 
     void OnButtonTreasuereClick(GameObject sender)
     {
-        ItemListDialog2.Open(_host, 6, -1, _lord, DialogType.Mode.Shop);
+        ItemListDialog2.Open(_host, 6, -1, _lord, DialogType.avu.Shop);
     }
 
     #endregion

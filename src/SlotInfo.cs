@@ -14,6 +14,9 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public string ContinentID;
     [Column("MT")]
     public bool HasThrone;
+    /// <summary>How many armies the city may have out at once.</summary>
+    [Column("MQM")]
+    public int MaxMarchQueue;
     public System.DateTime LastSpy;
     public System.DateTime AttackLock;
     public ResourceLoot Loot;
@@ -52,7 +55,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     [Column("MR")]
     public ServiceHub.Model.Troop[] Troops = new ServiceHub.Model.Troop[0];
     [Column("MN")]
-    public long TroopCapacity;
+    public long TotalTroopCapacity;
     public long TroopsInHealing;
     public long NextBuilderCost, NextSageCost;
     /// <summary>The ores of a war city (types 58, 59, 61 harvest them); null elsewhere.</summary>
@@ -80,14 +83,53 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public long CrystalStorageAvailable { get { return System.Math.Max(0, CrystalStorage - Crystal); } }
     public long MithrilStorageAvailable { get { return System.Math.Max(0, MithrilStorage - Mithril); } }
     public long GoldStorageAvailable { get { return System.Math.Max(0, GoldStorage - Gold); } }
+    /// <summary>How much of each resource an attacker cannot take.</summary>
+    [Column("P1")]
+    public long CrystalStorageProtected;
+    [Column("P2")]
+    public long MithrilStorageProtected;
+    [Column("P3")]
+    public long GoldStorageProtected;
+    public bool IsCrystalStorageFull { get { return Crystal >= CrystalStorage; } }
+    public bool IsMithrilStorageFull { get { return Mithril >= MithrilStorage; } }
+    public bool IsGoldStorageFull { get { return Gold >= GoldStorage; } }
+    /// <summary>Wounded troops waiting to be healed.</summary>
+    [Column("MW")]
+    public long TotalWoundedTroop;
+    [Column("MX2")]
+    public long TotalWoundedTroopSpace;
+    /// <summary>How many more resource and defence buildings the city may place.</summary>
+    [Column("MRB")]
+    public long ResourceBuildingSpace;
+    [Column("MDB")]
+    public long DefenseBuildingSpace;
+    /// <summary>Whether an enemy scout is on its way to the city.</summary>
+    [Column("MSP")]
+    public bool IsUnderSpy;
     public long WorldX { get { return X; } }
     public long WorldY { get { return Y; } }
+
+    public long TotalTroopCount
+    {
+        get
+        {
+            long count = 0;
+            foreach (ServiceHub.Model.Troop troop in Troops)
+                count += troop.Amount;
+            return count;
+        }
+    }
+
+    public long TotalTroopSpace { get { return ServiceHub.Model.Troop.CalculateUnitSpace(Troops, this); } }
+
+    /// <summary>The stored amount of a resource: 1 crystal, 2 mithril, 3 gold.</summary>
+    public long GetStoredAmount(int resource) { return resource == 1 ? Crystal : resource == 2 ? Mithril : Gold; }
 
     public long AvailableTroopCapacity
     {
         get
         {
-            long count = TroopCapacity;
+            long count = TotalTroopCapacity;
             foreach (ServiceHub.Model.Troop troop in Troops)
                 count -= troop.Amount;
             return count;

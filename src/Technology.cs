@@ -152,7 +152,7 @@ public sealed class Technology {
                 for (int b = 0; b < CurrencyList.Current.eev.Length; b++) {
                     GridCell cell = CurrencyList.Current.eex(b, 1);
                     if (cell != null && cell.ize == TypeId) {
-                        troop = CurrencyList.Current.eex(cell.iyw, (Level.dwv / 1000));
+                        troop = CurrencyList.Current.eex(cell.TypeId, (Level.dwv / 1000));
                         break;
                     }
                 }

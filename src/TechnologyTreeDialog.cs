@@ -475,7 +475,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					mainPanel.GetChild( MessageFactory.LookupString( 1648890445 ) ).SetActive( true );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).SetActive( true );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648967692 ) ).SetActive( false );
-					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.fxj( next.Requirements.fqh );
+					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.fxj( next.Requirements.costTime );
 
 					costList.GetContainer().gameObject.SetActive( true );
 					costList.SetEntry( next );
@@ -599,7 +599,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					if( selectedNode.pir().IsUpgradable )
 					{
 						long cost = selectedNode.pir().GetUpgradeCost( building.Parent );
-						ConfirmDialog.got( Localization.Get( MessageFactory.LookupString( 1648947431 ) ), Localization.Get( MessageFactory.LookupString( 1648947328 ) ), MessageFactory.LookupString( 1648947386 ), cost ).got( new Action( OnPayConfirmed ) );
+						ConfirmDialog.Show( Localization.Get( MessageFactory.LookupString( 1648947431 ) ), Localization.Get( MessageFactory.LookupString( 1648947328 ) ), MessageFactory.LookupString( 1648947386 ), cost ).OnConfirm( new Action( OnPayConfirmed ) );
 					}
 					else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
 				}
@@ -622,7 +622,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				{
 					if( !next.IsUsableIn( PlayerState.Current.Continent ) )
 					{
-						if( building.Parent.ild( next.Requirements.fqi, next.Requirements.fqj ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.Parent.ild( PlayerState.Current, building, selectedNode.pir().TypeId ); }
+						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
 						else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
 					}
 					else { MessageBox2.cfz( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
@@ -635,7 +635,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	private void OnFinishClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.pir() != null ) { building.Parent.ilf( PlayerState.Current, building, selectedNode.pir().TypeId ); }
+		if( selectedNode != null && selectedNode.pir() != null ) { building.FinishTechnologyWithGems( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
 	}
 
 	private void OnCancelClick( GameObject sender )
@@ -714,13 +714,13 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	private void OnPayConfirmed()
 	{
 		// Acts on whichever node is selected at the moment of confirmation.
-		building.Parent.ilg( PlayerState.Current, building, selectedNode.pir().TypeId );
+		building.StartTechnologyUpgrade( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() );
 	}
 
 	private void OnCancelConfirmed( int button )
 	{
 		// Only button 0 cancels, and it acts on the node selected at that moment.
-		if( button == 0 ) { building.Parent.ile( PlayerState.Current, building, selectedNode.pir().TypeId ); }
+		if( button == 0 ) { building.RequestTechnologyHelp( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
 	}
 
 	private sealed partial class UpgradePopupContext

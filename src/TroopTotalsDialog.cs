@@ -9,7 +9,7 @@ public sealed class TroopTotalsDialog : ActionControlBase
 
 		long attkCount = 0;
 		// Adds up units across every army in the report.
-		foreach (ServiceHub.Model.Army group in PlayerState.Current.Report.lcx)
+		foreach (ServiceHub.Model.Army group in PlayerState.Current.Report.Armies)
 		{
 			attkCount += ServiceHub.Model.Troop.CalculateUnitCount(group.Troops);
 		}
@@ -22,13 +22,13 @@ public sealed class TroopTotalsDialog : ActionControlBase
 	protected override bool CanShow()
 	{
 		// Shown only for building type 9 while its slot is idle.
-		return oxn() != null && oxn().BuildingTypeId == 9 && gzy().ijo == SlotInfo.None2.Idle;
+		return oxn() != null && oxn().BuildingTypeId == 9 && gzy().ijo == SlotInfo.None2.Own;
 	}
 
 	protected override void ShowReport()
 	{
 		// An empty report shows a message instead of the queue.
-		if (PlayerState.Current.Report.lcx.Count > 0)
+		if (PlayerState.Current.Report.Armies.Count > 0)
 		{
 			MarchQueueDialog.Open(PlayerState.Current);
 		}

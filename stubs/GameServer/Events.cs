@@ -48,8 +48,86 @@ namespace GameServer
                 ModeFlags = each.ModeFlags,
                 Rewards = new RewardTable { ranges = (each.RewardPoints ?? new int[0]).Select(points => new RewardTable.Range { minLevel = points, maxLevel = int.MaxValue }).ToArray() },
                 RankGroups = new[] { new[] { each.Id }.Concat(each.Standings.Select(standing => standing.Id)).ToArray() },
+                RewardInfo = new EventRewardTable
+                {
+                    Entries = (each.RewardPoints ?? new int[0]).Select((points, index) => new EventReward { Name = each.Name + ".reward" + index, Score = points }).ToArray(),
+                    Milestones = (each.RewardPoints ?? new int[0]).Select(points => new EventMilestone { Score = points }).ToArray(),
+                },
+                TitleKey = each.Name,
+                SubtitleKey = each.Category,
+                IconPrefab = each.Symbol,
             };
             return new TimedEventInfo { Id = each.Id, Name = each.Name, BaseStartTime = world.Started.AddSeconds(each.StartsInSeconds), BaseEndTime = world.Started.AddSeconds(each.EndsInSeconds), Rules = new EventRules { Name = each.Name, Symbol = each.Symbol, PriorityId = each.Priority }, Timing = timing };
+        }
+
+        /// <summary>
+        /// The standings (RequestSender): the players and guilds of the account's faction, then those of the
+        /// other factions; guilds by points, best first.
+        /// </summary>
+        private int[] Lists(ListsResponse reply)
+        {
+            int faction = world.Account.Faction;
+            Func<Guild, ContinentData> guild = each => new ContinentData { gid = each.Id, Name = each.Name, ShortCode = each.ShortCode, Faction = each.Faction, MemberCount = each.Members.Count };
+            reply.Players = world.Lords.Where(lord => lord.Faction == faction).Select(AsPlayer).ToArray();
+            reply.OtherPlayers = world.Lords.Where(lord => lord.Faction != faction).Select(AsPlayer).ToArray();
+            reply.Items = AllGuilds.Where(each => each.Faction == faction).OrderByDescending(each => each.Points).Select(guild).ToArray();
+            reply.OtherItems = AllGuilds.Where(each => each.Faction != faction).OrderByDescending(each => each.Points).Select(guild).ToArray();
+            return None;
+        }
+
+        /// <summary>
+        /// 141 lists the players the account referred; 146 claims the continent's referral reward once,
+        /// its items going to the city.
+        /// </summary>
+        private int[] Referral(int id, BuildRequest request, BuildResponse reply)
+        {
+            Referral referral = world.Referral;
+            if (id == 141)
+            {
+                reply.dde = referral.Referred.Select(AsPlayer).ToArray();
+                return None;
+            }
+            if (request.Value != referral.RewardId || referral.Claimed)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+            }
+            referral.Claimed = true;
+            foreach (Item gift in referral.Reward)
+            {
+                Give(gift.Id, gift.Amount);
+            }
+            reply.Reward = new RewardKind { Items = referral.Reward.Select(gift => new ServiceHub.Model.Item { Type = gift.Id, Amount = gift.Amount }).ToArray() };
+            return new[] { 704 };
+        }
+
+        private void Give(int itemId, int amount)
+        {
+            Item item = world.City.Items.Find(each => each.Id == itemId);
+            if (item == null)
+            {
+                world.City.Items.Add(item = new Item { Id = itemId });
+            }
+            item.Amount += amount;
+        }
+
+        /// <summary>
+        /// The members (966) or the applicants (967) of the guild kiy names, as players.
+        /// </summary>
+        private int[] GuildPlayers(int id, AlphaRecord request, BetaRecord reply)
+        {
+            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.kiy);
+            if (guild == null)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+            }
+            System.Collections.Generic.IEnumerable<string> ids = id == 966 ? guild.Members.Select(member => member.PlayerId) : guild.Applicants;
+            reply.Players = ids.Select(playerId => world.Lords.Find(lord => lord.PlayerId == playerId)).Where(lord => lord != null).Select(AsPlayer).ToArray();
+            return None;
+        }
+
+        private static PlayerState AsPlayer(Lord lord)
+        {
+            return new PlayerState { coy = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction };
         }
 
         /// <summary>
@@ -62,12 +140,7 @@ namespace GameServer
             {
                 return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
             }
-            Item item = world.City.Items.Find(each => each.Id == quest.RewardItem);
-            if (item == null)
-            {
-                world.City.Items.Add(item = new Item { Id = quest.RewardItem });
-            }
-            item.Amount += quest.Amount;
+            Give(quest.RewardItem, quest.Amount);
             world.Quests.RemoveAt(index);
             return new[] { 704 };
         }

@@ -1,4 +1,5 @@
 // Stand-in for the game's server: the guilds (join, apply) and the players' profiles and stats.
+using System;
 using System.Linq;
 using Mineria.Network;
 
@@ -19,6 +20,105 @@ namespace GameServer
         private static GuildInfo Info(Guild guild)
         {
             return guild == null ? null : new GuildInfo { gid = guild.Id, Name = guild.Name, ShortCode = guild.ShortCode };
+        }
+
+        /// <summary>
+        /// The guild with its members and what each rank may do.
+        /// </summary>
+        private GuildInfo Full(Guild guild)
+        {
+            GuildInfo info = Info(guild);
+            info.RankPermissions = guild.RankPermissions;
+            info.Members = guild.Members.Select(member => new ListEntry { lord = Lid(member.PlayerId), Name = LordInfo(member.PlayerId).Name, GuildRank = member.Rank, Lord = LordInfo(member.PlayerId) }).ToList();
+            return info;
+        }
+
+        /// <summary>
+        /// The guild as lists show it.
+        /// </summary>
+        private ContinentData Listed(Guild guild)
+        {
+            Member leader = guild.Members.Find(member => member.Rank == 5);
+            return new ContinentData { gid = guild.Id, Name = guild.Name, ShortCode = guild.ShortCode, Leader = leader == null ? null : LordInfo(leader.PlayerId).Name, MemberCount = guild.Members.Count, JoinType = guild.JoinType, Faction = guild.Faction, Continent = Listed(), GuildStatsValue = guild.Points };
+        }
+
+        /// <summary>
+        /// The players of the continent (the account's own left out), as another player's city shows them.
+        /// </summary>
+        private int[] Players(BetaRecord reply)
+        {
+            reply.Players = world.Lords.Where(lord => lord.PlayerId != world.Account.PlayerId).Select(lord =>
+            {
+                Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner == lord.PlayerId);
+                return new PlayerState { coy = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction, Continent = Listed(), GuildInfo = Info(GuildOf(lord.PlayerId)), create = city != null, MainCity = new SlotInfo { X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y, ContinentID = world.Continent.Name } };
+            }).ToArray();
+            return None;
+        }
+
+        private long Lid(string playerId)
+        {
+            Lord lord = world.Lords.Find(each => each.PlayerId == playerId);
+            return lord == null ? 0 : lord.Lid;
+        }
+
+        /// <summary>
+        /// The guild commands on guild kiy or gid: join or apply (927), the guild itself (923), a member's new
+        /// rank (964), a member's removal (965). Ranks and removals need the permission of the account's rank
+        /// and a higher rank than the member's.
+        /// </summary>
+        private int[] GuildCommand(int id, AlphaRecord request, BetaRecord reply)
+        {
+            if (id == 927)
+            {
+                return Join(request, reply);
+            }
+            if (id == 923 && string.IsNullOrEmpty(request.kiy))
+            {
+                reply.Targets = AllGuilds.Select(Listed).ToArray();
+                return None;
+            }
+            long gid = string.IsNullOrEmpty(request.kiy) ? request.gid : long.Parse(request.kiy);
+            Guild guild = AllGuilds.FirstOrDefault(each => each.Id == gid);
+            if (guild == null)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+            }
+            if (id == 923)
+            {
+                reply.PrimaryTarget = Listed(guild);
+                reply.Guild = Full(guild);
+                return None;
+            }
+            Member self = guild.Members.Find(member => member.PlayerId == world.Account.PlayerId);
+            Member target = guild.Members.Find(member => Lid(member.PlayerId) == request.lordId);
+            int permission = id == 964 ? 8 : 4;
+            if (self == null || target == null || (guild.RankPermissions[self.Rank] & permission) == 0 || self.Rank <= target.Rank || request.gRank > self.Rank)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_GUILD_NO_PERMISSION);
+            }
+            if (id == 964)
+            {
+                target.Rank = request.gRank;
+            }
+            else
+            {
+                guild.Members.Remove(target);
+            }
+            return new[] { 703 };
+        }
+
+        /// <summary>
+        /// A gift pass to the player numbered lordId.
+        /// </summary>
+        private int[] GiftPass(BuildRequest request, BuildResponse reply)
+        {
+            Lord lord = world.Lords.Find(each => each.Lid == request.lordId);
+            if (lord == null)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+            }
+            lord.Gifts++;
+            return None;
         }
 
         /// <summary>
@@ -43,7 +143,7 @@ namespace GameServer
                     return Fail(reply, ServerErrorCode.ERROR_GUILD_JOIN_CLOSED);
                 }
                 guild.Applicants.Remove(player);
-                guild.Members.Add(new Member { PlayerId = player, Rank = 1 });
+                guild.Members.Add(new Member { PlayerId = player, Rank = guild.JoinRank });
                 reply.Guild = Info(guild);
                 return new[] { 703 };
             }
@@ -81,6 +181,15 @@ namespace GameServer
             Lord self = world.Lords.Find(lord => lord.PlayerId == player.coy);
             player.lid = self == null ? 0 : self.Lid;
             player.GuildInfo = Info(GuildOf(player.coy));
+            player.IsGiftPassEnabled = true;
+            player.LastGuildDonation = self == null ? default(DateTime) : self.LastDonation;
+            player.Continent.GuildDonateMaxCount = world.Tables["GuildDonateMaxCount"];
+            player.Continent.GuildDonateCooldown = world.Tables["GuildDonateCooldown"];
+            // What a donation spends.
+            player.Gem = world.City.Gems;
+            player.MainCity.Crystal = world.City.Crystal;
+            player.MainCity.Mithril = world.City.Mithril;
+            player.MainCity.Gold = world.City.Gold;
         }
     }
 }

@@ -59,6 +59,11 @@ namespace GameServer
                     account.CooldownTime = world.Account.LastSync;
                     return None;
                 case BattleRequestPayload march:
+                    if (id == 519)
+                    {
+                        city.TierTroops[march.lap] = march.lal;
+                        return None;
+                    }
                     if (march.lao == null)
                     {
                         return None;
@@ -78,9 +83,17 @@ namespace GameServer
                     army.Arrives = DateTime.UtcNow.AddSeconds(cells * world.Tables["MarchSecondsPerCell"]);
                     return new[] { 701 };
                 case BuildRequest build:
+                    if (id == 141 || id == 146)
+                    {
+                        return Referral(id, build, (BuildResponse)response);
+                    }
                     if (id == 121)
                     {
                         return Stats(build, (BuildResponse)response);
+                    }
+                    if (id == 129)
+                    {
+                        return GiftPass(build, (BuildResponse)response);
                     }
                     if (id != 116 && id != 154)
                     {
@@ -134,14 +147,22 @@ namespace GameServer
                     }
                     return None;
                 case AlphaRecord guild:
+                    if (id == 966 || id == 967)
+                    {
+                        return GuildPlayers(id, guild, (BetaRecord)response);
+                    }
                     if (id == 919)
                     {
                         ((BetaRecord)response).Message = world.Notice;
                         return None;
                     }
-                    if (id == 927)
+                    if (id == 930)
                     {
-                        return Join(guild, (BetaRecord)response);
+                        return Players((BetaRecord)response);
+                    }
+                    if (id == 927 || id == 923 || id == 964 || id == 965)
+                    {
+                        return GuildCommand(id, guild, (BetaRecord)response);
                     }
                     if (id == 938)
                     {
@@ -176,6 +197,8 @@ namespace GameServer
                     return Translate(translation, (MailResponse)response);
                 case EventsRequest events:
                     return Events(id, events, (EventsResponse)response);
+                case BaseRequest when id == 1303:
+                    return Lists((ListsResponse)response);
             }
             return None;
         }
@@ -187,11 +210,14 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = new SlotInfo { X = world.City.X, Y = world.City.Y, ContinentID = world.Continent.Name }, MainHero = MainHero(), MaxMarks = world.Tables["MaxMarks"] };
+            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = new SlotInfo { X = world.City.X, Y = world.City.Y, ContinentID = world.Continent.Name }, MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"] };
             reply.ddc.cpm = Items();
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;
             reply.ddc.Mail.Inbox = world.Mail.Where(mail => mail.To == world.Account.PlayerId || mail.From == world.Account.PlayerId).Select(Entry).ToArray();
+            reply.ddc.Gifts.ReferralPoints = world.Referral.Points;
+            (reply.ddc.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;
+            reply.ddc.ReferredUserCount = world.Referral.Referred.Count;
             reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
             reply.ddj = world.Armies.Select(army => new ServiceHub.Model.Army()).ToArray();
         }

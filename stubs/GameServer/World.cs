@@ -22,13 +22,20 @@ namespace GameServer
         public List<Quest> Quests = new List<Quest>();
         /// <summary>The server's notice to the players (NoticeFetchRequest).</summary>
         public string Notice;
+        public Referral Referral = new Referral();
         public Dictionary<string, int> Tables;
         /// <summary>The coat of arms tables (shapes, symbols, colours), as the game-data reply carries them.</summary>
         public global::DailyDeals CoatOfArms;
         public List<ItemRow> ItemTable;
         /// <summary>The hero's level and talent tables, as the game-data reply carries them.</summary>
         public global::Maintenance HeroTables;
+        /// <summary>The technologies and the research building's trees; the bonus kinds.</summary>
+        public global::NotificationList Research;
+        public global::GuildData BonusKinds;
         public string TableVersion;
+        /// <summary>The building kinds by type and level, and the gem prices, as the game-data reply carries them.</summary>
+        public global::ChestList Chests;
+        public global::PlayerStats Stats;
         public List<Army> Armies = new List<Army>();
         public DateTime Started = DateTime.UtcNow;
 
@@ -103,9 +110,18 @@ namespace GameServer
         public long Crystal;
         public long Mithril;
         public long Gems;
+        /// <summary>How many upgrades may run at once, and how much of each resource the city stores.</summary>
+        public int Builders;
+        public long Storage;
         public List<Building> Buildings;
         public List<Troop> Troops;
         public Hero Hero;
+        /// <summary>Each technology's level, by id; the one being researched (-1: none) and when it ends.</summary>
+        public int[] Technologies;
+        public int ResearchId = -1;
+        public DateTime ResearchEnds;
+        /// <summary>The troops saved at each training-station tier; null where none are.</summary>
+        public ServiceHub.Model.Troop[][] TierTroops = new ServiceHub.Model.Troop[3][];
         public List<Item> Items;
         public List<Boost> Boosts = new List<Boost>();
     }
@@ -116,6 +132,9 @@ namespace GameServer
         public int Type;
         public int Level;
         public DateTime? UpgradeEnds;
+        public long X;
+        public long Y;
+        public DateTime LastHarvest = DateTime.UtcNow;
     }
 
     public sealed class Troop
@@ -170,6 +189,10 @@ namespace GameServer
         public int JoinType;
         public int Faction;
         public List<string> Applicants = new List<string>();
+        /// <summary>The rank a joining player gets.</summary>
+        public int JoinRank;
+        /// <summary>By rank (0 to 5), the bits of what its members may do: 8 change ranks, 4 remove members.</summary>
+        public int[] RankPermissions = new int[6];
     }
 
     public sealed class Lord
@@ -178,6 +201,10 @@ namespace GameServer
         public long Lid;
         public string Name;
         public int Faction;
+        /// <summary>The gift passes received.</summary>
+        public int Gifts;
+        /// <summary>The donation clock: each guild donation moves it one cooldown on.</summary>
+        public DateTime LastDonation;
         /// <summary>Lord level, VIP level, rank, icons and three more, in the profile's order.</summary>
         public long[] Stats;
     }
@@ -225,6 +252,18 @@ namespace GameServer
         public string Name;
         public long Score;
         public bool IsGuild;
+    }
+
+    /// <summary>
+    /// The account's referrals: its points, the players it referred, and the continent's reward for them.
+    /// </summary>
+    public sealed class Referral
+    {
+        public long Points;
+        public List<Lord> Referred = new List<Lord>();
+        public long RewardId;
+        public List<Item> Reward = new List<Item>();
+        public bool Claimed;
     }
 
     public sealed class Quest

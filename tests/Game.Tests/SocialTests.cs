@@ -57,6 +57,54 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void MailReadStaysReadAfterARestartOfClientAndServer()
+    {
+        MessageMarks.SaveNew();
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        long id;
+        try
+        {
+            Connect("social-mail", port);
+            Login();
+            MessageEntry received = Array.Find(PlayerState.Current.Mail.Inbox, message => !message.IsSent);
+            Assert.False(received.IsRead);
+            id = received.id;
+            received.IsRead = true;
+            PlayerState.Current.Mail.Send(received.sender, "Re", "Thanks");
+            RunFramesUntil(() => PlayerState.Current.Mail.Inbox.Length == 2);
+            Assert.Contains(PlayerState.Current.Mail.Inbox, message => message.IsSent && message.text == "Thanks" && message.sender.UserID == 2);
+        }
+        finally
+        {
+            server.Stop();
+        }
+        // A new server starts from its world file, where the message is unread.
+        port = FreePort();
+        server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("social-mail-again", port);
+            Login();
+            Assert.True(Array.Find(PlayerState.Current.Mail.Inbox, message => message.id == id).IsRead);
+            Assert.Equal(0, PlayerState.Current.Mail.InboxUnreadCount);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static void Login()
+    {
+        bool? done = null;
+        PlayerState.Current = new PlayerState { coy = "p1" };
+        PlayerState.Current.crp(0, (Action<bool>)(received => done = received));
+        RunFramesUntil(() => done != null);
+        Assert.True(done);
+    }
+
     private static void Click(GameObject go)
     {
         UICamera.Notify(go, "OnClick", null);

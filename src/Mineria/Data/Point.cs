@@ -13,5 +13,10 @@ namespace Mineria.Data
             X = x;
             Y = y;
         }
+
+        public static explicit operator UnityEngine.Vector2(Point point)
+        {
+            return new UnityEngine.Vector2(point.X, point.Y);
+        }
     }
 }

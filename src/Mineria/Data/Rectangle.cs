@@ -39,9 +39,10 @@ namespace Mineria.Data
         public long yMin { get { return Y; } }
         public long yMax { get { return Y + Height; } }
 
-        public Vector2 Center
+        /// <summary>The cell at the middle (whole cells); CenterF is the exact middle.</summary>
+        public Point Center
         {
-            get { return new Vector2(X + Width / 2f, Y + Height / 2f); }
+            get { return new Point(X + Width / 2, Y + Height / 2); }
         }
 
         public PointF CenterF

@@ -188,7 +188,7 @@ namespace Mineria.Network
                     }
                     foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
                     {
-                        if (!field.IsDefined(typeof(ExposedAttribute), false))
+                        if (!field.IsInitOnly && !field.IsDefined(typeof(ExposedAttribute), false))
                         {
                             members[GetKey(field)] = new KeyValuePair<Type, ReflectionCache.ValueSetter>(field.FieldType, ReflectionCache.CreateFieldSetter(type, field));
                         }

@@ -32,6 +32,32 @@ namespace ServiceHub.Model
             get { return State == ArmyState.Marching || State == ArmyState.Returning || State == ArmyState.Gathering || State == ArmyState.Reinforcing || State == ArmyState.Scouting; }
         }
 
+        /// <summary>The resources the army carries.</summary>
+        [Column("K")]
+        public long Crystal;
+        [Column("L")]
+        public long Mithril;
+        [Column("M")]
+        public long Gold;
+        [Column("N")]
+        public long Gem;
+
+        /// <summary>The current leg's length, and the seconds of it gone and left.</summary>
+        public float TotalTime
+        {
+            get { return (float)(ArrivalTime - StartTime).TotalSeconds; }
+        }
+
+        public float ElapsedTime
+        {
+            get { return UnityEngine.Mathf.Clamp((float)(ServerClock.Now() - StartTime).TotalSeconds, 0f, TotalTime); }
+        }
+
+        public float RemainingTime
+        {
+            get { return TotalTime - ElapsedTime; }
+        }
+
         public bool IsOwnedBy(PlayerState player)
         {
             return Lord != null && player != null && Lord.UserID == player.lid;

@@ -29,6 +29,10 @@ namespace ServiceHub.Model
         [Column("H")]
         public string PortraitPrefab;
 
+        /// <summary>The lord's city cell.</summary>
+        public int X;
+        public int Y;
+
         public string FactionSymbol
         {
             get { return "FactionSymbol" + Faction; }

@@ -37,13 +37,22 @@ namespace ServiceHub.Scene
         /// <summary>Centres the map view on the region that holds the map position.</summary>
         public static void FocusToRegion(Continent continent, Vector2 mapPosition)
         {
-            nwd(continent, continent.GetBlockRectangle((int)mapPosition.x, (int)mapPosition.y).Center);
+            nwd(continent, (Vector2)continent.GetBlockRectangle((int)mapPosition.x, (int)mapPosition.y).CenterF);
         }
 
         protected internal override void _Load()
         {
             hud = PrefabUtils.AddPrefabChild("Scene/MainHUD", DialogHelper.GetRootObject());
             hud.GetChild<UILabel>("PlayerName").text = PlayerState.Current.Name;
+            UIEventListener.Get(hud.GetChild("Items")).onClick = sender => ItemListDialog3.Open(new RewardKind { Items = PlayerState.Current.cpm.ToArray() });
+            // The bonuses are listed from the guild's table of the game data.
+            UIEventListener.Get(hud.GetChild("Bonuses")).onClick = sender =>
+            {
+                if (GuildData.Current == null)
+                    return;
+                ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
+                new BonusPanel(host.DialogObject, host);
+            };
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Notices").onClick = _OnNotices;
             new ExternalLinksControl(hud);

@@ -1,0 +1,10 @@
+public sealed partial class GroupPickerDialog
+{
+    private sealed partial class InitState
+    {
+        internal void OnItemSelected(ListEntry entry)
+        {
+            dialog.DispatchRequest(entry, isJoined, targetId, category);
+        }
+    }
+}

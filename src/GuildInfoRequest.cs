@@ -1,0 +1,9 @@
+/// <summary>
+/// Fetches the members of the guild kiy names, as players.
+/// </summary>
+public sealed class GuildInfoRequest : CommandBase<AlphaRecord, BetaRecord>
+{
+    public GuildInfoRequest() : base(966, nameof(GuildInfoRequest))
+    {
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Fetches the players applying to the guild kiy names.
+/// </summary>
+public sealed class GuildMemberRequest2 : CommandBase<AlphaRecord, BetaRecord>
+{
+    public GuildMemberRequest2() : base(967, nameof(GuildMemberRequest2))
+    {
+    }
+}

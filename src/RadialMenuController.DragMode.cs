@@ -1,0 +1,4 @@
+public sealed partial class RadialMenuController
+{
+    private enum DragMode { None, Rotate, Zoom }
+}

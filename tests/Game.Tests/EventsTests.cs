@@ -1,0 +1,91 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Mineria.Network;
+using Mineria.Utils;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Events, quests and notifications, through the first commit's dialogs against the server stand-in.
+/// </summary>
+[Collection("Engine frame loop")]
+public class EventsTests
+{
+    [Fact]
+    public void ClaimingACompletedQuestGivesItsRewardToThePlayer()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("events-quest", port);
+            // The stand-in's first quest is done (3 of 3) and gives 2 of item 300, of which the city holds 2.
+            PlayerState.Current = new PlayerState { coy = "p1", Quests = new QuestList { Quests = new[] { new Quest { definition = new RawRecord(), currentCount = 3, targetCount = 3 } } } };
+            QuestDialog dialog = QuestDialog.Create(new Rect(0f, 0f, 100f, 40f), 0);
+            dialog.OnConfirm = index => new Request118Handler().fob(new MoveRequest { mpd = "p1", mpl = index }).foa((reply, change) => PlayerState.Current.crp(0, null));
+            Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            RunFramesUntil(() => PlayerState.Current.omg(300) == 4);
+            Assert.True(dialog.IsDisposed);
+            Assert.Equal(4, PlayerState.Current.omg(300));
+            Assert.Empty(PlayerState.Current.Quests.Quests);
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void OpeningAnEventsGroupJoinsThePlayerToIt()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("events-group", port);
+            PlayerState.Current = new PlayerState { coy = "p1" };
+            // The player is not in event e1's group yet, so the dialog asks to join it (mode 0).
+            GroupPickerDialog.Open("p1", "e1");
+            RunFramesUntil(() => EventStatCache.Instance.GetEvent("e1") != null && EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
+            Assert.True(EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static void Click(GameObject go)
+    {
+        UICamera.Notify(go, "OnClick", null);
+    }
+
+    private static void Connect(string name, int port)
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
+        PropertyChange.pgx(name);
+        UpdateManager.BeginInvoke(() => { });
+    }
+
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private static void RunFramesUntil(Func<bool> done)
+    {
+        for (int frame = 0; frame < 500 && !done(); frame++)
+        {
+            Engine.Tick(1f / 30f);
+            Thread.Sleep(10);
+        }
+    }
+}
