@@ -8,12 +8,12 @@ public sealed class CurrencyList
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string eeu;
 
-    /// <summary>The troop kinds, by type, each by level from level 1 on.</summary>
+    /// <summary>The troop kinds, by type, each by level from level 0 on.</summary>
     public GridCell[][] eev;
 
     /// <summary>A troop kind at a level; null past the table.</summary>
     public GridCell eex(int type, int level)
     {
-        return eev != null && type >= 0 && type < eev.Length && level >= 1 && level <= eev[type].Length ? eev[type][level - 1] : null;
+        return eev != null && type >= 0 && type < eev.Length && level >= 0 && level < eev[type].Length ? eev[type][level] : null;
     }
 }

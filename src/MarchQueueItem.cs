@@ -11,6 +11,18 @@ public sealed class MarchQueueItem : UIControl
 
     public MarchQueueItem(GameObject parent) : base("MarchQueueItem", parent)
     {
+        UIObject.GetEventListener("Recall").onClick = OnRecall;
+    }
+
+    /// <summary>Turns the army home (the recall command); the report takes the army as the server sends it back.</summary>
+    private void OnRecall(GameObject button)
+    {
+        SlotInfo city = PlayerState.Current.MainCity;
+        new Request514Handler().fob(new BattleRequestPayload { lan = long.Parse(_army.ArmyID), lao = city.ContinentID, laj = city.X, lak = city.Y }).foa((reply, connection) =>
+        {
+            if (BaseResponse.SUCCESS(reply) && reply.Army != null)
+                PlayerState.Current.Report.lde(reply.Army);
+        });
     }
 
     public Army GetArmy()

@@ -1,5 +1,8 @@
+using System;
+
 /// <summary>
-/// A table of the game data, kept in Current; its other members come with the jobs that use them.
+/// A table of the game data, kept in Current: the store's products; its other members come with the jobs
+/// that use them.
 /// </summary>
 public sealed class MatchHistory
 {
@@ -7,4 +10,21 @@ public sealed class MatchHistory
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string itc;
+
+    public StoreProduct[] itd;
+
+    /// <summary>
+    /// Asks the store for the price of each product, then runs done, if given.
+    /// </summary>
+    public void itl(Action done)
+    {
+        foreach (StoreProduct product in itd)
+        {
+            PurchaseService.GetInstance().GetPriceInfo(product.ProductId);
+        }
+        if (done != null)
+        {
+            done();
+        }
+    }
 }

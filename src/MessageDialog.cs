@@ -116,7 +116,7 @@ public sealed partial class MessageDialog : UIDialog
 			{
 				var context = new TranslationContext();
 				context.Owner = this;
-				context.TranslationDialog = Account.Show();
+				context.TranslationDialog = Account.GetCurrent();
 				// The label key of the shown dialog is replaced before the request is posted.
 				MineriaExtensions.GetChild<UILocalize>(context.TranslationDialog.DialogObject, MessageFactory.LookupString(1648886201)).key = MessageFactory.LookupString(1648972489);
 				new TranslationCommand()

@@ -3,7 +3,7 @@ using System;
 /// <summary>
 /// The logged-in player, kept in Current; its other members come with the jobs that use them.
 /// </summary>
-public sealed class PlayerState : Mineria.Data.ObservableEntity
+public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 {
     /// <summary>The player's id on the server.</summary>
     [Column("A")]
@@ -35,6 +35,12 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity
 
     /// <summary>The troops saved at each training-station tier; null where none are.</summary>
     public ServiceHub.Model.Troop[][] TierTroops = new ServiceHub.Model.Troop[3][];
+
+    /// <summary>A troop kind at a level, from the troop table.</summary>
+    public GridCell GetCell(int type, int level)
+    {
+        return CurrencyList.Current.eex(type, level);
+    }
 
     public ServiceHub.Model.Troop[] omd(int tier)
     {

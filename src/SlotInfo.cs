@@ -56,6 +56,8 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public ServiceHub.Model.Troop[] Troops = new ServiceHub.Model.Troop[0];
     [Column("MN")]
     public long TotalTroopCapacity;
+    /// <summary>The most room one march's troops may take.</summary>
+    public long MaxArmySize;
     public long TroopsInHealing;
     public long NextBuilderCost, NextSageCost;
     /// <summary>The ores of a war city (types 58, 59, 61 harvest them); null elsewhere.</summary>

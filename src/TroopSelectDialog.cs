@@ -74,7 +74,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
         if (slider == null || slider.GetTroopType() != context.button.GetTroop().Type) {
             PrefabUtils.ReleaseObject<SliderDialog>(ref slider);
             GridCell troopInfo;
-            troopInfo = PlayerState.Current.GetTroopInfo(context.button.GetTroop().Type, 0);
+            troopInfo = PlayerState.Current.GetCell(context.button.GetTroop().Type, 0);
             long maxAmount;
             // Free space in whole units plus what is already chosen. Example: MaxArmySize 100,
             // used 40, UnitSpace 3, 5 already selected gives 60/3 + 5 = 25. Integer division drops
@@ -93,7 +93,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
             UnityEngine.Vector3 screenPosition;
             // Screen point divided by the UI scale, so the slider rect is centred on the card's
             // background.
-            screenPosition = UICamera.currentCamera.WorldToScreenPoint(context.button.UIObject.transform.position) / ScreenInfo.GetScale();
+            screenPosition = UICamera.currentCamera.WorldToScreenPoint(context.button.UIObject.transform.position) / ScreenInfo.pdo();
             slider = SliderDialog.Create(new UnityEngine.Rect(screenPosition.x - ((UIWidget)context.button.GetBackground()).width / 2, screenPosition.y - ((UIWidget)context.button.GetBackground()).height / 2, (float)((UIWidget)context.button.GetBackground()).width, (float)((UIWidget)context.button.GetBackground()).height), SliderDialog.SliderPosition.SLIDER_TOP, context.button.GetTroop().Type, maxAmount, selectedTroops);
             slider.AddValueChangedHandler(new SliderDialog.ValueChangedHandler(context.OnSliderUpdate));
             slider.OnDialogClosed += new Mineria.GUI.UIDialog.OnDialogClosedHandler(context.OnSliderUpdate);
@@ -111,7 +111,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
         long amount;
         if (card != null && card.GetTroop() != null && card.GetTroop().Amount > 0L) {
             GridCell troopInfo;
-            troopInfo = PlayerState.Current.GetTroopInfo(card.GetTroop().Type, 0);
+            troopInfo = PlayerState.Current.GetCell(card.GetTroop().Type, 0);
             long usedSpace;
             usedSpace = ServiceHub.Model.Troop.CalculateUnitSpace(selectedTroops, PlayerState.Current);
             amount = System.Math.Min(1L, card.GetTroop().Amount);
@@ -128,7 +128,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
             }
             if (usedSpace + troopInfo.UnitSpace * amount <= slot.MaxArmySize) {
                 if (GetCapacityProvider() != null && ServiceHub.Model.Troop.CalculateUnitCount((System.Collections.Generic.IList<ServiceHub.Model.Troop>)selectedTroops) + amount > GetCapacityProvider().GetValue()) {
-                    MessageBox2.ShowNotice(Localization.Get(MessageFactory.LookupString(1648928479)));
+                    MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648928479)));
                     pressAndHold.Reset();
                 } else if (CanAddTroopType(card.GetTroop().Type)) {
                     ServiceHub.Model.Troop troop;
@@ -140,7 +140,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
                     pressAndHold.Reset();
                 }
             } else {
-                MessageBox2.ShowNotice(TimeFormatter.Format(MessageFactory.LookupString(1648928509), new object[]{slot.MaxArmySize}));
+                MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648928509), new object[]{slot.MaxArmySize}));
                 // Reset stops the hold from repeating after a rejection.
                 pressAndHold.Reset();
             }

@@ -99,7 +99,7 @@ public sealed class TroopSelectionDialog : UIDialog
         DialogObject.transform.localPosition = new Vector3(0f, ScreenInfo.GetSize().y / -2f + 220f + _uiInfoAssignDialog.height + nOffsetY, DialogObject.transform.localPosition.z);
 
         // Depth is sorted only after every child widget exists.
-        DepthSorter.SortDepth(DialogObject);
+        DepthSorter.gko(DialogObject);
     }
 
     protected override void _DestroyDialog()
@@ -129,7 +129,7 @@ public sealed class TroopSelectionDialog : UIDialog
             cell.SetDisabled(false);
             cell.GetWidget().width = 160;
             cell.GetWidget().height = 160;
-            cell.Initialize(arrUnits[i]);
+            cell.SetTroop(arrUnits[i]);
 
             // There are five columns 180 apart from x=-360, with rows 180 apart starting at
             // y=-110. For example, i=6 gives x=-180, y=-290.

@@ -113,7 +113,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
         _availableTroops =
             new ObservableList<ServiceHub.Model.Troop>("TroopsAvailable", false, true);
         _availableTroops.AddRange(
-            ServiceHub.Model.Troop.CopyTroops(_gameCore.CurrentSoldiers));
+            ServiceHub.Model.Troop.CopyTroops(_gameCore.Troops));
 
         _smoothSlider =
             DialogObject.GetChild<UISmoothSlider>("Progress");
@@ -190,7 +190,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                     {
                         toggle.GetComponent<UISprite>().spriteName = "BtnAlter-X";
                         toggle.GetEventListener().onClick
-                            = _ => MessageBox2.ShowError(Localization.Get("CreateTrain_NoTroop_Error"));
+                            = _ => MessageBox2.cfz(Localization.Get("CreateTrain_NoTroop_Error"));
                     }
                     else
                     {
@@ -284,10 +284,10 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             Cost cost = _building.GetTroopsCost(_selectedTroops);
             // With zero time cost nothing happens. _updateProgress shows "∞" and the disabled
             // sprite for this case.
-            if (cost.Energy > 0)
+            if (cost.costTime > 0)
             {
                 long gemCost =
-                    PlayerStats.Current.CalculateGemCost(cost.Energy);
+                    PlayerStats.Current.GetTimeGemCost(cost.costTime);
                 ConfirmDialog.Show(
                     Localization.Get("_TROOPRECRUITMENT_MAGIC_INITIATE_TITLE"),
                     Localization.Get("_TROOPRECRUITMENT_MAGIC_INITIATE_MESSAGE"),
@@ -306,16 +306,16 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             // half the screen width.
             Vector3 screenPosition =
                 UICamera.current.GetComponent<Camera>().WorldToScreenPoint(obj.transform.position) /
-                ScreenInfo.GetScale();
+                ScreenInfo.pdo();
             Vector2 screenSize = ScreenInfo.GetSize();
 
-            ItemListDialog dialog =
-                ItemListDialog.Create(
-                    ItemListDialog.ListMode.SpeedUp,
+            gh dialog =
+                gh.cxe(
+                    gh.gk.ItemList,
                     LightDismissLayer + 1,
                     new Rect(screenPosition.x - screenSize.x / 2f, screenPosition.y - 10f, screenSize.x, 120f),
                     _building.TotalTrainingReady);
-            dialog.SetSelectionHandler(item => _speedUpItemSelected(dialog, obj, item));
+            dialog.cxe(item => _speedUpItemSelected(dialog, obj, item));
             // Assigning through the property closes any popup already open.
             BackgroundDismissDialog = dialog;
         }
@@ -330,31 +330,31 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
 
             PressAndHold p =
                 selector.ChildGO.GetComponent<PressAndHold>();
-            if (selector.HeldTroopInfo != null)
+            if (selector.SelectedTroopInfo != null)
             {
                 // A tap removes one troop and a hold longer than one second removes up to ten,
                 // both capped at the held amount. For example, holding a slot of 4 for 2 s removes
                 // 4. An empty slot gives 0 and removes nothing.
-                long amount = Math.Min(1, selector.HeldTroopInfo.Amount);
+                long amount = Math.Min(1, selector.SelectedTroopInfo.Amount);
                 if (p.TimeElapsed > 1.0f)
-                    amount = Math.Min(10, selector.HeldTroopInfo.Amount);
+                    amount = Math.Min(10, selector.SelectedTroopInfo.Amount);
                 // While the slot is held, the matching picker screen disables that troop type.
                 if (p.IsHolding)
                 {
                     if (_building.BuildingTypeId == 17)
                     {
                         if (_armyScreen != null)
-                            _armyScreen.DisableDialog(selector.HeldTroopInfo.Type);
+                            _armyScreen.DisableDialog(selector.SelectedTroopInfo.Type);
                     }
                     else if (_trainingScreen != null)
                     {
                         _trainingScreen.DisableDialog(
-                            selector.HeldTroopInfo.Type);
+                            selector.SelectedTroopInfo.Type);
                     }
                 }
                 if (amount > 0)
                 {
-                    int currentIndex = selector.HeldTroopInfo.Type;
+                    int currentIndex = selector.SelectedTroopInfo.Type;
                     ServiceHub.Model.Troop.RemoveTroop(
                         _selectedTroops,
                         new ServiceHub.Model.Troop
@@ -385,9 +385,9 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
         {
             Cost cost = _building.GetTroopsCost(_selectedTroops);
 
-            _costInCrystal.text = cost.Crystal.ToString("#,##0");
-            _costInMithril.text = cost.Mithril.ToString("#,##0");
-            _costInGold.text = cost.Gold.ToString("#,##0");
+            _costInCrystal.text = cost.costMetal.ToString("#,##0");
+            _costInMithril.text = cost.costMineral.ToString("#,##0");
+            _costInGold.text = cost.costEnergy.ToString("#,##0");
 
             long spaceUsed =
                 ServiceHub.Model.Troop.CalculateUnitSpace(
@@ -398,15 +398,15 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 string.Format(
                     Localization.Get("CreateTrain_Capacity_Slider_Label"),
                     spaceUsed,
-                    _building.Info.TroopCapacity);
+                    _building.Info.Capacity);
 
             // The fraction of capacity used, e.g. 45 of 60 gives 0.75. The bar turns red only when
             // exactly full.
             _troopSlotsSlider.value =
-                (float)spaceUsed / _building.Info.TroopCapacity;
+                (float)spaceUsed / _building.Info.Capacity;
 
             _troopSlotsProgressSprite.spriteName =
-                spaceUsed == _building.Info.TroopCapacity ?
+                spaceUsed == _building.Info.Capacity ?
                     "BarRedLine" : "BarBlueLine";
 
             if (_building.TotalTroopsInTraining == 0)
@@ -426,7 +426,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                     _supplyGO.SetActive(true);
                     // The supply shown is the building's energy cost divided by TimeToEnergyRatio.
                     _supplyLabel.text =
-                        (_building.GetEnergyCost(cost.Energy) /
+                        (_building.GetEnergyCost(cost.costTime) /
                         GameConstants.TimeToEnergyRatio).ToString("#,##0");
                 }
                 else
@@ -437,24 +437,23 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 _trainingTimeRemaining.text =
                     TimeFormatter.FormatTime(0f);
 
-                // Here cost.Energy is formatted as a number of seconds.
+                // Here cost.costTime is formatted as a number of seconds.
                 _recruitTimeLabel.text =
-                    TimeFormatter.FormatTime((float)cost.Energy);
+                    TimeFormatter.FormatTime((float)cost.costTime);
 
                 _recruitBtn.spriteName =
                     spaceUsed > 0 ? "BtnAlter" : "BtnAlter-X";
 
                 _instantCostLabel.text =
-                    cost.Energy > 0 ?
-                        PlayerStats.Current
-                            .CalculateGemCost(cost.Energy)
+                    cost.costTime > 0 ?
+                        PlayerStats.Current.GetTimeGemCost(cost.costTime)
                             .ToString("#,##0") : "∞";
 
                 _instantTrainBtn.spriteName =
-                    cost.Energy > 0 ? "CTButton" : "BtnAlter-X";
+                    cost.costTime > 0 ? "CTButton" : "BtnAlter-X";
 
-                DepthSorter.Sort(_recruitBtn.gameObject);
-                DepthSorter.Sort(_instantTrainBtn.gameObject);
+                DepthSorter.gko(_recruitBtn.gameObject);
+                DepthSorter.gko(_instantTrainBtn.gameObject);
             }
             else
             {
@@ -471,7 +470,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 _smoothSlider.Value =
                     1 -
                     (float)(_building.CurrentUnitTrainingTime.TotalSeconds /
-                    (_gameCore.GetTroopDefinition(_building.Troops[0].Type, 0).TrainingCost.Energy
+                    (_gameCore.GetTroop(_building.Troops[0].Type, 0).Cost.costTime
                     * _building.TroopTimeCostRatio));
 
                 _smoothSlider.Target = 1f;
@@ -488,7 +487,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 _recruitTimeLabel.text =
                     TimeFormatter.FormatTime(_building.TotalTrainingTime);
 
-                DepthSorter.Sort(_speedUpBtn.gameObject);
+                DepthSorter.gko(_speedUpBtn.gameObject);
             }
         }
     }
@@ -501,7 +500,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             for (int i = 0; i < _troopSelectors.Length; i++)
             {
                 // For example, MaxTroopTypes 3 locks slots 3 and 4.
-                _troopSelectors[i].IsLocked = i >= building.MaxTroopTypes;
+                _troopSelectors[i].IsLocked = i >= building.Output;
             }
 
             var troopsBox = DialogObject.GetChild<UILabel>("TroopsBoxName");
@@ -572,14 +571,14 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             // A shortfall in any one resource opens a gold purchase prompt for the credits needed,
             // rounded up, instead of starting. On confirm, the same cost and button go to
             // _missingResourcesBought.
-            if (_gameCore.CrystalAvailable < cost.Crystal ||
-                 _gameCore.MithrilAvailable < cost.Mithril ||
-                 _gameCore.GoldAvailable < cost.Gold)
+            if (_gameCore.CrystalAvailable < cost.costMetal ||
+                 _gameCore.MithrilAvailable < cost.costMineral ||
+                 _gameCore.GoldAvailable < cost.costEnergy)
             {
                 GoldPurchaseDialog prompt =
                     GoldPurchaseDialog.Show(
                         (long)Math.Ceiling(
-                            cost.CalculateCreditsForMissingCommandPoints(_gameCore)));
+                            cost.GetShortfallGemCost(_gameCore)));
                 prompt.OnConfirm(() => _missingResourcesBought(cost, obj));
             }
             else
@@ -627,7 +626,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
         }
         uniqueTroops.Add(holdingTroop.Type);
 
-        return uniqueTroops.Count <= _building.Info.MaxTroopTypes;
+        return uniqueTroops.Count <= _building.Info.Output;
     }
 
     /// <summary>
@@ -647,7 +646,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             var troopInfo =
                 _availableTroops[i].Amount > 0 &&
                 _fitsTroopTypeLimit(transferTroops, _availableTroops[i]) ?
-                    _gameCore.GetTroopDefinition(_availableTroops[i].Type, 0) :
+                    _gameCore.GetTroop(_availableTroops[i].Type, 0) :
                     null;
 
             if (troopInfo == null)
@@ -667,7 +666,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             transferAmount =
                 Math.Min(
                     transferAmount,
-                    (_building.Info.TroopCapacity - takenSpaced) /
+                    (_building.Info.Capacity - takenSpaced) /
                     troopInfo.UnitSpace);
 
             if (transferAmount == 0)
@@ -681,20 +680,20 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             var transferCost =
                 _building.GetTroopsCost(transferTroops);
             var singleUnitCost =
-                troopInfo.TrainingCost.ApplyRatios(
+                troopInfo.Cost.ScaleBy(
                     _building.TroopResourceCostRatio,
                     _building.TroopTimeCostRatio);
 
             // Only resources with a nonzero base cost limit the amount. Once the amount reaches 0,
             // the later checks are skipped, so that entry's error names the first limit reached.
-            if (troopInfo.TrainingCost.Gold > 0 && transferAmount > 0)
+            if (troopInfo.Cost.costEnergy > 0 && transferAmount > 0)
             {
                 transferAmount =
                     Math.Min(
                         transferAmount,
                         (_gameCore.GoldAvailable -
-                        availableCost.Gold -
-                        transferCost.Gold) / singleUnitCost.Gold);
+                        availableCost.costEnergy -
+                        transferCost.costEnergy) / singleUnitCost.costEnergy);
 
                 if (transferAmount == 0)
                 {
@@ -702,14 +701,14 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 }
             }
 
-            if (troopInfo.TrainingCost.Crystal > 0 && transferAmount > 0)
+            if (troopInfo.Cost.costMetal > 0 && transferAmount > 0)
             {
                 transferAmount =
                     Math.Min(
                         transferAmount,
                         (_gameCore.CrystalAvailable -
-                        availableCost.Crystal -
-                        transferCost.Crystal) / singleUnitCost.Crystal);
+                        availableCost.costMetal -
+                        transferCost.costMetal) / singleUnitCost.costMetal);
 
                 if (transferAmount == 0)
                 {
@@ -717,14 +716,14 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 }
             }
 
-            if (troopInfo.TrainingCost.Mithril > 0 && transferAmount > 0)
+            if (troopInfo.Cost.costMineral > 0 && transferAmount > 0)
             {
                 transferAmount =
                     Math.Min(
                         transferAmount,
                         (_gameCore.MithrilAvailable -
-                        availableCost.Mithril -
-                        transferCost.Mithril) / singleUnitCost.Mithril);
+                        availableCost.costMineral -
+                        transferCost.costMineral) / singleUnitCost.costMineral);
 
                 if (transferAmount == 0)
                 {
@@ -732,7 +731,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 }
             }
 
-            if (troopInfo.TrainingCost.Energy > 0 &&
+            if (troopInfo.Cost.costTime > 0 &&
                 transferAmount > 0 &&
                 _building.HasEnergyCap)
             {
@@ -741,9 +740,9 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                     (long)Math.Min(
                         (float)transferAmount,
                         (_building.Energy -
-                        _building.GetEnergyCost(availableCost.Energy) -
-                        _building.GetEnergyCost(transferCost.Energy)) /
-                        _building.GetEnergyCost(singleUnitCost.Energy));
+                        _building.GetEnergyCost(availableCost.costTime) -
+                        _building.GetEnergyCost(transferCost.costTime)) /
+                        _building.GetEnergyCost(singleUnitCost.costTime));
 
                 if (transferAmount == 0)
                 {
@@ -813,7 +812,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 else if (ServiceHub.Model.Troop.CalculateUnitCount(_selectedTroops) == 0)
                 {
                     CreatePreset = false;
-                    MessageBox2.ShowError(error);
+                    MessageBox2.cfz(error);
                 }
             }
         }
@@ -826,15 +825,15 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             switch (_building.BuildingTypeId)
             {
                 case 17:
-                    ConfirmDialog2.Show(
+                    ConfirmDialog2.dfl(
                         Localization.Get("_TROOPRECRUITMENT_TERMINATE_TITLE"),
-                        Localization.Get("_ARMY_TRAINING_TERMINATE_MESSAGE")).SetCallback(_cancelArmyTrainingConfirmed);
+                        Localization.Get("_ARMY_TRAINING_TERMINATE_MESSAGE")).dfl(_cancelArmyTrainingConfirmed);
                     break;
 
                 default:
-                    ConfirmDialog2.Show(
+                    ConfirmDialog2.dfl(
                         Localization.Get("_TROOPRECRUITMENT_TERMINATE_TITLE"),
-                        Localization.Get("_TROOPRECRUITMENT_TERMINATE_MESSAGE")).SetCallback(_cancelRecruitmentConfirmed);
+                        Localization.Get("_TROOPRECRUITMENT_TERMINATE_MESSAGE")).dfl(_cancelRecruitmentConfirmed);
                     break;
             }
         }
@@ -886,7 +885,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             {
                 if (ServiceHub.Model.Troop.CalculateUnitCount(_availableTroops) == 0)
                 {
-                    MessageBox2.ShowError(Localization.Get("CreateTrain_NoTroop_Error"));
+                    MessageBox2.cfz(Localization.Get("CreateTrain_NoTroop_Error"));
                 }
 
                 _armyScreen =
@@ -923,8 +922,8 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             else
             {
                 DialogContext
-                    .Open(_gameCore, _building, false)
-                    .AttachDialog(Show(_gameCore, _building));
+                    .cng(_gameCore, _building, false)
+                    .cng(Show(_gameCore, _building));
             }
         }
     }

@@ -11,9 +11,9 @@ public sealed class gh : UIDialog
 
     private Callback<ServiceHub.Model.Item> picked;
 
-    public static gh cxe(gk side, ItemOffer[] offers, int selected, Rect rect)
+    public static gh cxe(gk side, ItemOffer[] offers, int layer, Rect rect)
     {
-        return CreateDialog<gh>(DialogHelper.GetRootObject(), "Dialog/ItemPicker", offers, rect);
+        return CreateDialog<gh>(DialogHelper.GetRootObject(), "Dialog/ItemPicker", offers, layer, rect);
     }
 
     public void cxe(Callback<ServiceHub.Model.Item> handler)
@@ -21,9 +21,10 @@ public sealed class gh : UIDialog
         picked = handler;
     }
 
-    private void _InitializeDialog(ItemOffer[] offers, Rect rect)
+    private void _InitializeDialog(ItemOffer[] offers, int layer, Rect rect)
     {
         _backgroundMode = BackgroundMode.LightDismiss;
+        _lightDismissLayer = layer;
         _fullScreenEffect = FullScreenEffect.Disabled;
         DialogObject.transform.localPosition = new Vector3(rect.x, rect.y, 0f);
         for (int i = 0; i < offers.Length; i++)

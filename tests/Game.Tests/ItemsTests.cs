@@ -52,6 +52,18 @@ public class ItemsTests
         }
     }
 
+    [Fact]
+    public void AStoreProductShowsTheStoresPriceUnlessThePlayerPaysOutsideTheStore()
+    {
+        PlayerState.Current = new PlayerState();
+        StoreProduct product = new StoreProduct { ProductId = "test.gems", DisplayPriceKey = "price_key" };
+        Assert.Equal("price_key", product.IAPPrice);
+        AppStore.Store.Products["test.gems"] = "{\"productId\":\"test.gems\",\"currency\":\"EUR\",\"price\":\"4.99\",\"formattedPrice\":\"4,99 EUR\"}";
+        Assert.Equal("4,99 EUR", product.IAPPrice);
+        PlayerState.Current.IsPayPalEnabled = true;
+        Assert.Equal("price_key", product.IAPPrice);
+    }
+
     private static void RunFramesUntil(Func<bool> done)
     {
         for (int frame = 0; frame < 500 && !done(); frame++)

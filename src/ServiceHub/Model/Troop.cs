@@ -75,6 +75,15 @@ namespace ServiceHub.Model
             return copies;
         }
 
+        /// <summary>The room the troops take, each troop the room of its kind in the grid's table.</summary>
+        public static long CalculateUnitSpace(System.Collections.Generic.IEnumerable<Troop> troops, IGridSource grid)
+        {
+            long space = 0;
+            foreach (Troop troop in troops)
+                space += troop.Amount * grid.GetCell(troop.Type, troop.Level).UnitSpace;
+            return space;
+        }
+
         /// <summary>The room the troops take in the city: each troop the room of its kind.</summary>
         public static long CalculateUnitSpace(System.Collections.Generic.IEnumerable<Troop> troops, SlotInfo city)
         {

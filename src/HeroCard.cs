@@ -1,0 +1,78 @@
+using System;
+using Mineria.GUI;
+using ServiceHub.Model;
+using UnityEngine;
+
+/// <summary>
+/// A card of one troop kind: its name and power from the grid source's table and the amount held, on a
+/// background that can be highlighted, grayed, locked or hidden. Taps, repeated while held
+/// (PressAndHold), go to the click handlers while the card is interactive.
+/// </summary>
+public sealed class HeroCard : UIControl
+{
+    private readonly IGridSource source;
+    private Troop troop;
+    private EventHandler clicked;
+    private bool interactive = true;
+
+    public HeroCard(GameObject parent, IGridSource source) : base("Card/HeroCard", parent)
+    {
+        this.source = source;
+        UIObject.AddComponent<PressAndHold>();
+        UIEventListener.Get(UIObject).onClick = sender =>
+        {
+            if (interactive)
+                clicked?.Invoke(this, EventArgs.Empty);
+        };
+    }
+
+    public void AddClickHandler(EventHandler handler)
+    {
+        clicked += handler;
+    }
+
+    public Troop GetTroop()
+    {
+        return troop;
+    }
+
+    /// <summary>Shows the troop, or an empty card for null.</summary>
+    public void SetTroop(Troop troop)
+    {
+        this.troop = troop;
+        GridCell kind = troop == null ? null : source.GetCell(troop.Type, troop.Level);
+        UIObject.GetChild<UILabel>("Name").text = kind == null ? string.Empty : kind.Name;
+        UIObject.GetChild<UILabel>("Stats").text = kind == null ? string.Empty : kind.Power.ToString();
+        UIObject.GetChild<UILabel>("Amount").text = troop == null ? string.Empty : troop.Amount.ToString();
+    }
+
+    public UIWidget GetWidget()
+    {
+        return UIObject.GetComponent<UIWidget>();
+    }
+
+    public UISprite GetBackground()
+    {
+        return UIObject.GetChild<UISprite>("Background");
+    }
+
+    public void SetHighlighted(bool highlighted)
+    {
+        UIObject.GetChild("Highlight").SetActive(highlighted);
+    }
+
+    public void SetDisabled(bool disabled)
+    {
+        UIObject.Grayscale(disabled);
+    }
+
+    public void SetLocked(bool locked)
+    {
+        UIObject.GetChild("Lock").SetActive(locked);
+    }
+
+    public void SetVisible(bool visible)
+    {
+        UIObject.SetActive(visible);
+    }
+}

@@ -1,0 +1,14 @@
+using Mineria.Network;
+
+/// <summary>
+/// Handles a login refused because this device no longer holds the account: the saved player is forgotten
+/// and a message box says so; its OK starts the game over.
+/// </summary>
+public static class ayq
+{
+    public static void kov()
+    {
+        PlayerState.Current = null;
+        MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_DEVICE_NOT_FOUND), ServiceHub.Scene.SplashScene.GetRebootAction(), true);
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows the notice of a continent's maintenance at a place of the UI root, one at a time: the continent
+/// and the time left until its maintenance starts. A notice that may be dismissed goes away when tapped.
+/// </summary>
+public static class yj
+{
+    private const string NoticeName = "MaintenanceNotice";
+
+    public static void gfg(Continent continent, Vector3 position, bool dismissable)
+    {
+        GameObject root = DialogHelper.GetRootObject();
+        GameObject notice = MineriaExtensions.GetChild(root, NoticeName);
+        PrefabUtils.ReleaseObject(ref notice);
+        notice = PrefabUtils.AddPrefabChild("Dialog/" + NoticeName, root);
+        notice.name = NoticeName;
+        notice.transform.localPosition = position;
+        MaintenanceInfo maintenance = GiftTable.ljw(continent.cce);
+        MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.cce;
+        MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.fxj(maintenance.nal - ServerClock.osi());
+        if (dismissable)
+        {
+            MineriaExtensions.GetEventListener(notice).onClick = tapped => PrefabUtils.ReleaseObject(ref tapped);
+        }
+    }
+}
