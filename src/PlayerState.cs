@@ -84,6 +84,9 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     [Column("Q")]
     public QuestList Quests;
 
+    public const string _MemberProperty_Currentguild = "CurrentGuild";
+    public const string _MemberProperty_Invitelist = "InviteList";
+    public const string _MemberProperty_Giftlist = "GiftList";
     public const string _MemberProperty_Propertylisttotal = "PropertyListTotal";
     public const string _MemberProperty_Springquest = "SpringQuest";
 
@@ -113,6 +116,17 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>Whether the player is the one chosen in a list of players.</summary>
     public bool IsSelected;
+
+    /// <summary>The player's guild as the guild list shows it; null outside one.</summary>
+    public ContinentData CurrentGuild;
+
+    /// <summary>The guild gifts waiting for the player.</summary>
+    [Column("X")]
+    public int GiftCount;
+
+    /// <summary>The guild invitations waiting for the player.</summary>
+    [Column("Y")]
+    public int InviteCount;
 
     public Mail Mail = new Mail();
 

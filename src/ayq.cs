@@ -1,7 +1,7 @@
 using Mineria.Network;
 
 /// <summary>
-/// Handles a login refused because this device no longer holds the account: the saved player is forgotten
+/// Handles a login refused because this device no longer holds the account: the player is let go
 /// and a message box says so; its OK starts the game over.
 /// </summary>
 public static class ayq

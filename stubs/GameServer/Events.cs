@@ -32,7 +32,7 @@ namespace GameServer
                     found.Standings.Add(new Standing { Id = request.TargetId, Name = guild != null ? guild.Name : lord != null ? lord.Name : world.Account.Name, IsGuild = guild != null });
                 }
                 reply.gpi = new[] { Info(found) };
-                reply.Entries = found.Standings.OrderByDescending(standing => standing.Score).Select(standing => new ListEntry { GroupId = standing.Id, Name = standing.Name, StatsValue = standing.Score, IsGuildGroup = standing.IsGuild }).ToArray();
+                reply.Entries = found.Standings.OrderByDescending(standing => standing.Score).Select(Entry).ToArray();
             }
             return None;
         }
@@ -108,6 +108,25 @@ namespace GameServer
                 world.City.Items.Add(item = new Item { Id = itemId });
             }
             item.Amount += amount;
+        }
+
+        /// <summary>
+        /// The ranking of the event kiy names (awr): who joined its group, with their points.
+        /// </summary>
+        private int[] Ranking(AlphaRecord request, BetaRecord reply)
+        {
+            Event found = world.Events.Find(each => each.Id == request.kiy);
+            if (found == null)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+            }
+            reply.PrimaryTarget = new ContinentData { Name = found.Name, MembersArray = found.Standings.Select(Entry).ToArray() };
+            return None;
+        }
+
+        private static ListEntry Entry(Standing standing)
+        {
+            return new ListEntry { GroupId = standing.Id, Name = standing.Name, StatsValue = standing.Score, IsGuildGroup = standing.IsGuild };
         }
 
         /// <summary>

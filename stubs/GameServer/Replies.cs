@@ -147,6 +147,10 @@ namespace GameServer
                     }
                     return None;
                 case AlphaRecord guild:
+                    if (id == 1304)
+                    {
+                        return Ranking(guild, (BetaRecord)response);
+                    }
                     if (id == 966 || id == 967)
                     {
                         return GuildPlayers(id, guild, (BetaRecord)response);

@@ -57,6 +57,20 @@ public class EventsTests
         }
     }
 
+    [Fact]
+    public void MailBadgeFollowsTheUnreadMailCount()
+    {
+        PlayerState player = new PlayerState { coy = "p1" };
+        NotificationBadgeModel model = new NotificationBadgeModel(player);
+        BadgeCounter badge = new BadgeCounter(PrefabUtils.LoadInstance("Badge"));
+        model.PropertyChanged += (sender, e) => badge.SetCount(model.MailCount);
+        player.Mail.Inbox = new[] { new MessageEntry(), new MessageEntry { IsSent = true } };
+        Assert.Equal(1, badge.GetCount());
+        player.Mail.Inbox = new MessageEntry[0];
+        Assert.Equal(0, badge.GetCount());
+        model.Dispose();
+    }
+
     private static void Click(GameObject go)
     {
         UICamera.Notify(go, "OnClick", null);

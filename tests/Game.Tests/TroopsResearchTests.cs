@@ -29,12 +29,14 @@ public class TroopsResearchTests
             Assert.True(hero.Units[2].IsNextLevelLocked);
             if (DialogHelper.GetRootObject() == null)
                 DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-            awj tree = awj.keb(ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed(), Maintenance.Current.ghk, hero, 1);
+            ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
+            awj tree = awj.keb(host, Maintenance.Current.ghk, hero, 1);
             UICamera.Notify(tree.DialogObject.GetChild("Row0", "Talent0"), "OnClick", null);
             RunFramesUntil(() => hero.Units[0].Level == 1);
             Assert.Equal(free - 1, hero.PvPPoints);
             Assert.False(hero.Units[2].IsNextLevelLocked);
             Assert.Equal(1, LogIn().Units[0].Level);
+            host.CloseDialog();
         }
         finally
         {

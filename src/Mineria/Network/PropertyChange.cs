@@ -166,17 +166,29 @@ namespace Mineria.Network
             Task.Run(() => created.Connect());
         }
 
+        /// <summary>
+        /// The waiting commands go out on the next frame, not inside the package's open event: the package
+        /// hands a message that comes in while it still opens a socket (at either end) to delegate
+        /// BeginInvoke, which .NET lacks, and drops the socket.
+        /// </summary>
         private void OnOpen(WebSocket created)
         {
-            lock (pending)
+            UpdateManager.BeginInvoke(() =>
             {
-                opened = true;
-                failedAddresses = 0;
-                foreach (KeyValuePair<int, IPendingCommand> entry in pending)
+                lock (pending)
                 {
-                    created.Send(Write(entry.Key, entry.Value));
+                    if (created != socket)
+                    {
+                        return;
+                    }
+                    opened = true;
+                    failedAddresses = 0;
+                    foreach (KeyValuePair<int, IPendingCommand> entry in pending)
+                    {
+                        created.Send(Write(entry.Key, entry.Value));
+                    }
                 }
-            }
+            });
         }
 
         private void OnMessage(string text)

@@ -1,4 +1,5 @@
 using Mineria.GUI;
+using Mineria.Utils;
 using UnityEngine;
 
 namespace ServiceHub.Scene
@@ -9,6 +10,7 @@ namespace ServiceHub.Scene
     public sealed class MainScene : GameScene
     {
         private GameObject hud;
+        private Badges badges;
 
         /// <summary>The world point at the centre of the map view.</summary>
         private static Vector2 s_worldPoint;
@@ -56,6 +58,8 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Notices").onClick = _OnNotices;
             new ExternalLinksControl(hud);
+            badges = new Badges(hud);
+            UpdateManager.RegisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
             // The coat of arms tables come with the game data.
             if (DailyDeals.Current != null)
             {
@@ -71,6 +75,7 @@ namespace ServiceHub.Scene
 
         protected override void _DisposeInternal()
         {
+            UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);
         }
 
@@ -98,6 +103,41 @@ namespace ServiceHub.Scene
                 if (BaseResponse.SUCCESS(reply) && !string.IsNullOrEmpty(reply.Message))
                     NotificationDialog.Show(reply.Message);
             });
+        }
+
+        /// <summary>
+        /// The HUD's badges, each following its count in the player's NotificationBadgeModel; the model is
+        /// made again when the player's state is replaced.
+        /// </summary>
+        private sealed class Badges : IUpdatable
+        {
+            private readonly BadgeCounter mail, events;
+            private PlayerState player;
+            private NotificationBadgeModel model;
+
+            public Badges(GameObject hud)
+            {
+                mail = new BadgeCounter(hud.GetChild("Mail", "Badge"));
+                events = new BadgeCounter(hud.GetChild("Events", "Badge"));
+            }
+
+            public void OnUpdate()
+            {
+                if (player == PlayerState.Current)
+                    return;
+                if (model != null)
+                    model.Dispose();
+                player = PlayerState.Current;
+                model = new NotificationBadgeModel(player);
+                model.PropertyChanged += (sender, e) => Show();
+                Show();
+            }
+
+            private void Show()
+            {
+                mail.SetCount(model.MailCount);
+                events.SetCount(model.EventCount);
+            }
         }
     }
 }
