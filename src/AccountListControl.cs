@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Mineria.Data;
-using Mineria.Diagnostics;
 using Mineria.GUI;
 using Mineria.Network;
 

@@ -19,4 +19,9 @@ public sealed class ArmyUnitData
     public int ShieldChance;
     public int ShieldDuration;
     public float Health { get { return (float)UnitHealth; } }
+    /// <summary>The damage of the default attack per second.</summary>
+    public float DPS { get { return DefaultAttackInfo.Cooldown <= 0 ? 0f : (float)DefaultAttackInfo.Power * 1000f / DefaultAttackInfo.Cooldown; } }
+    public string AttackType_String { get { return Localization.Get("AttackType" + DefaultAttackInfo.AttackType); } }
+    public string AttackTarget_String { get { return Localization.Get("AttackTarget" + DefaultAttackInfo.TargetType); } }
+    public string AttackPreference_String { get { return Localization.Get("AttackPreference" + DefaultAttackInfo.Preference); } }
 }

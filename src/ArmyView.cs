@@ -6,4 +6,6 @@ public sealed class ArmyView
     public int ProjectileLevel;
     public string PrefabName;
     public float Scale;
+    /// <summary>The sound the unit makes as it appears; empty for none.</summary>
+    public string Sound;
 }

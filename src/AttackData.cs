@@ -15,4 +15,6 @@ public sealed class AttackData
     public int Prob;
     public bool IsSequential;
     public bool HasSecondaryAttack;
+    /// <summary>The target kind the unit goes for first; 0 for none.</summary>
+    public int Preference;
 }

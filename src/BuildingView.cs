@@ -207,7 +207,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // gets 0.
             if (building.BuildingTypeId != 60L)
             {
-                range = building.Info.Model.DefaultAttackInfo.hpw / 2;
+                range = building.Info.Model.DefaultAttackInfo.Range / 2;
             }
             else
             {

@@ -48,7 +48,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 		{
 			// Read before sending so the response is handled with the account that was active when
 			// the request went out.
-			var account = Account.hpk();
+			var account = Account.GetCurrent();
 			var handler = new ProfileQuery().fob(new MoveRequest
 			{
 				mpd = _data.coy,

@@ -40,6 +40,15 @@ public sealed class Continent
     [Column("G")]
     public bool IsUnderMaintenance;
 
+    /// <summary>Whether the continent takes new accounts.</summary>
+    [Column("Q")]
+    public bool IsReady;
+
+    /// <summary>A kingdom players hold: neither a system nor a tutorial continent.</summary>
+    public bool IsKingdom { get { return !IsSystem && !IsTutorial; } }
+
+    public string KingdomNameWithID { get { return Name + " #" + cch; } }
+
     [Column("H")]
     public bool IsNearMaintenance;
 

@@ -54,8 +54,8 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
 
         // The sync cooldown comes back later in OnCooldownResponse; until then requestSyncTime is
         // zero and sync stays enabled.
-        CommandBase<MoveRequest, MoveResponse> command = new CooldownQueryCommand().Send(new MoveRequest { UserId = ScreenInfo.GetUserId() });
-        command.Completed += OnCooldownResponse;
+        CommandBase<MoveRequest, MoveResponse> command = new CooldownQueryCommand().fob(new MoveRequest { UserId = PlayerState.Current.lid });
+        command.foa(OnCooldownResponse);
 
         // Fills the labels at once, before any per-second tick.
         OnUpdate();
@@ -66,7 +66,7 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
         // Read lazily from PlayerPrefs so the cooldown outlives a restart; with nothing stored the
         // default is now, i.e. no cooldown.
         if (!_generateTime.HasValue)
-            SetCooldownEnd(DataSerializer.FromJson<DateTime>(PlayerPrefs.GetString(MessageFactory.LookupString(1648886094), MineriaExtensions.ToJson(DateTime.UtcNow))));
+            SetCooldownEnd(DataSerializer.Deserialize<DateTime>(PlayerPrefs.GetString(MessageFactory.LookupString(1648886094), MineriaExtensions.ToJson(DateTime.UtcNow))));
         return _generateTime.Value;
     }
 
@@ -149,17 +149,17 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             // the cleaned value.
             input.GetInput().value = MineriaExtensions.RemoveWhitespace(input.GetInput().value);
             // The player's own current address is refused, ignoring case.
-            if (string.Equals(PlayerState.Current.Address, input.GetInput().value, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(PlayerState.Current.cpn, input.GetInput().value, StringComparison.OrdinalIgnoreCase))
             {
                 input.SetState(UIConfirmInput.InputState.Invalid);
-                MessageBox2.ShowWarning(Localization.Get(MessageFactory.LookupString(1648887010)));
+                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887010)));
             }
             else if (TimeFormatter.IsValidAddress(input.GetInput().value.Trim().ToLower()))
                 input.SetState(UIConfirmInput.InputState.Valid);
             else
             {
                 input.SetState(UIConfirmInput.InputState.Invalid);
-                MessageBox2.ShowWarning(Localization.Get(MessageFactory.LookupString(1648887257)));
+                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
             }
         }
         else
@@ -170,21 +170,21 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
     {
         // Needs a non-empty value that the validator marked Valid.
         if (!string.IsNullOrEmpty(confirmInput.GetInput().value) && confirmInput.GetState() == UIConfirmInput.InputState.Valid)
-            ConfirmDialog2.CreateYesNo(Localization.Get(MessageFactory.LookupString(1648918252)),
+            ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648918252)),
                 string.Format(Localization.Get(MessageFactory.LookupString(1648918152)), confirmInput.GetInput().value))
-                .SetCallback(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
+                .dfl(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
         else
-            MessageBox2.ShowWarning(Localization.Get(MessageFactory.LookupString(1648887257)));
+            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
 
     void OnSyncClick(GameObject go)
     {
         if (!string.IsNullOrEmpty(confirmInput.GetInput().value) && confirmInput.GetState() == UIConfirmInput.InputState.Valid)
-            ConfirmDialog2.Create(Localization.Get(MessageFactory.LookupString(1648886914)),
+            ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648886914)),
                 string.Format(Localization.Get(MessageFactory.LookupString(1648886974)), confirmInput.GetInput().value))
-                .SetCallback(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
+                .dfl(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
         else
-            MessageBox2.ShowWarning(Localization.Get(MessageFactory.LookupString(1648887257)));
+            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
 
     /// <summary>
@@ -209,15 +209,15 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
         // Only response 0 goes on; any other value drops the request.
         if (response == 0)
         {
-            CommandBase<MoveRequest, MoveResponse> command = new IssueCodeCommand().Send(new MoveRequest
+            CommandBase<MoveRequest, MoveResponse> command = new IssueCodeCommand().fob(new MoveRequest
             {
                 Address = confirmInput.GetInput().value.Trim().ToLower()
             });
-            command.Completed += OnIssueResponse;
+            command.foa(OnIssueResponse);
             // A 120000 ms (2 minute) cooldown starts as the request is sent, before the server
             // answers; OnIssueResponse lifts it on failure.
             SetCooldownEnd(DateTime.UtcNow.AddMilliseconds(120000));
-            MessageBox2.ShowMessage(string.Format(Localization.Get(MessageFactory.LookupString(1648918114)), confirmInput.GetInput().value));
+            MessageBox2.cfz(string.Format(Localization.Get(MessageFactory.LookupString(1648918114)), confirmInput.GetInput().value));
         }
     }
 
@@ -228,14 +228,14 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             // The state object holds the account current at send time for the response handler.
             RequestState state = new RequestState();
             state.session = Account.GetCurrent();
-            CommandBase<MoveRequest, MoveResponse> command = new SyncCommand().Send(new MoveRequest
+            CommandBase<MoveRequest, MoveResponse> command = new SyncCommand().fob(new MoveRequest
             {
-                UserId = ScreenInfo.GetUserId(),
+                UserId = PlayerState.Current.lid,
                 Address = confirmInput.GetInput().value.Trim().ToLower(),
                 Password = passwordInput.value,
                 Device = DeviceInfo.Capture()
             });
-            command.Completed += state.OnSyncResponse;
+            command.foa(state.OnSyncResponse);
         }
     }
 

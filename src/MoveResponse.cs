@@ -21,4 +21,8 @@ public sealed class MoveResponse : BaseResponse
 
     [Column("E")]
     public ass ddm;
+
+    /// <summary>The players of the bound address.</summary>
+    [Column("F")]
+    public PlayerState[] dde;
 }

@@ -156,6 +156,16 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     public static PlayerState Current { get; set; }
 
+    /// <summary>The address the account is bound to; null while it is bound to none.</summary>
+    [Column("I")]
+    public string cpn;
+
+    /// <summary>The units in the main city, and the room they take.</summary>
+    public long AvailableTroopCount { get { return ServiceHub.Model.Troop.CalculateUnitCount(MainCity.Troops); } }
+    public long AvailableTroopSpace { get { return MainCity.TotalTroopSpace; } }
+
+    public string FormatCount(long count) { return count.ToString("N0"); }
+
     /// <summary>
     /// The player's continent as the last session reply lists it, when it is under maintenance; else null.
     /// </summary>

@@ -20,6 +20,10 @@ public sealed class ReportData : ObservableEntity
 
     public ObservableList<Army> Armies { get; } = new ObservableList<Army>();
 
+    /// <summary>The units out in the player's armies, and the room they take in the city.</summary>
+    public long OwnedArmyUnitCount { get { long count = 0; foreach (Army army in Armies) count += Troop.CalculateUnitCount(army.Troops); return count; } }
+    public long OwnedArmyUnitSpace { get { long space = 0; foreach (Army army in Armies) space += Troop.CalculateUnitSpace(army.Troops, PlayerState.Current.MainCity); return space; } }
+
     public void ldf()
     {
         Armies.Clear();

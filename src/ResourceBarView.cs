@@ -84,7 +84,7 @@ if(p2.Contains("Gold")){
 this.del(status.Gold);
 }
 if(p2.Contains("Honor")){
-this.SetHonor(status.Honor);
+this.SetHonor((long)status.Honor);
 }
 }
 protected override void _DisposeInternal(){

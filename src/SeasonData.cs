@@ -12,6 +12,10 @@ public sealed class SeasonData
     public Cost[][] AlmightyCosts = new Cost[0][];
     /// <summary>The bonuses each building type's almighty levels raise.</summary>
     public BonusCalculator[][] AlmightyBonuses = new BonusCalculator[0][];
+    /// <summary>The values of those bonuses by building type and almighty level.</summary>
+    public BonusLevel[][][] AlmightyBonusLevels = new BonusLevel[0][][];
+
+    public BonusLevel[] GetBonusLevels(long type, long level) { return type >= 0 && type < AlmightyBonusLevels.Length && AlmightyBonusLevels[type] != null && level < AlmightyBonusLevels[type].Length ? AlmightyBonusLevels[type][level] : null; }
 
     public BonusCalculator[] GetBonuses(long type) { return type >= 0 && type < AlmightyBonuses.Length ? AlmightyBonuses[type] : null; }
 

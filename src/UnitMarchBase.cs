@@ -14,7 +14,7 @@ public abstract class UnitMarchBase : MobileUnit {
   /// </summary>
   public UnitMarchBase( SlotInfo slot, Building source, Building target, int level, bool startAtSource ) : base( slot, 9 ) {
     GridCell cell = slot.GetCell( 9, level );
-    appearance = cell.Appearance;
+    ArmyViewInfo = cell.ArmyViewInfo;
     stats = cell.Stats;
 
     Point start;
@@ -23,13 +23,13 @@ public abstract class UnitMarchBase : MobileUnit {
     } else {
       start = target.FindSpawnPoint();
     }
-    position.X = (Fix64)start.X;
-    position.Y = (Fix64)start.Y;
+    ffx.X = (Fix64)start.X;
+    ffx.Y = (Fix64)start.Y;
 
     sourceObject = source;
     sourceObject.IsWorking = true;
     // Removed again in _DisposeInternal.
-    map.AddChangedHandler( _OnMapChanged );
+    ffp.AddChangedHandler( _OnMapChanged );
     SetTarget( target );
   }
 
@@ -37,29 +37,29 @@ public abstract class UnitMarchBase : MobileUnit {
     targetObject = target;
     // MinValue lets the first attack fire on the first Attack tick.
     lastAttackTime = DateTime.MinValue;
-    WalkTo( targetObject );
+    fga( targetObject );
   }
 
   public void ClearTarget() {
     targetObject = null;
-    WalkTo( sourceObject );
+    fga( sourceObject );
   }
 
-  public override bool Tick() {
+  public override bool UpdateState() {
     switch ( Action ) {
     case UnitAction.Idle:
       if ( targetObject != null ) {
         if ( HasValidTarget() ) {
           Fix64Point targetPosition = new Fix64Point( targetObject.X, targetObject.Y );
           // Attack range is 1.5 times the footprint radius; for example, radius 4 means within 6.
-          if ( Fix64Point.Distance( position, targetPosition ) < (Fix64)( targetObject.Info.Footprint.Radius * 1.5 ) ) {
+          if ( Fix64Point.Distance( ffx, targetPosition ) < (Fix64)( targetObject.Info.Model.TileSize / 2.0 * 1.5 ) ) {
             // Groups the action and destination changes into one update.
             BeginUpdate();
             _SetProperty<UnitAction>( MessageFactory.LookupString( 1648895502 ), ref action, UnitAction.Attack );
             _SetProperty<IPositioned>( MessageFactory.LookupString( 1648973414 ), ref destination, new MapPositionNode( targetPosition ) );
             EndUpdate();
           } else {
-            WalkTo( targetObject );
+            fga( targetObject );
           }
         } else {
           ClearTarget();
@@ -75,19 +75,19 @@ public abstract class UnitMarchBase : MobileUnit {
       if ( targetObject != null && !HasValidTarget() ) {
         ClearTarget();
       } else if ( ArrivalTime <= ServerClock.osh() ) {
-        FinishWalk();
+        fga();
       }
       break;
     case UnitAction.Attack:
       if ( targetObject != null ) {
         if ( !HasValidTarget() ) {
           ClearTarget();
-        } else if ( lastAttackTime.AddMilliseconds( stats.DefaultAttackInfo.CooldownMs ) < DateTime.UtcNow ) {
+        } else if ( lastAttackTime.AddMilliseconds( stats.DefaultAttackInfo.Cooldown ) < DateTime.UtcNow ) {
           lastAttackTime = DateTime.UtcNow;
           attackPerformed.Invoke( this, null );
           // Range(0, 10) yields 0–9, so about one attack in ten re-issues WalkTo.
           if ( UnityEngine.Random.Range( 0, 10 ) == 5 ) {
-            WalkTo( targetObject );
+            fga( targetObject );
           }
         }
       } else {
@@ -105,8 +105,8 @@ public abstract class UnitMarchBase : MobileUnit {
   }
 
   protected override void _DisposeInternal() {
-    if ( map != null ) {
-      map.RemoveChangedHandler( _OnMapChanged );
+    if ( ffp != null ) {
+      ffp.RemoveChangedHandler( _OnMapChanged );
     }
     base._DisposeInternal();
   }
@@ -114,7 +114,7 @@ public abstract class UnitMarchBase : MobileUnit {
   void _OnMapChanged( object sender, EventArgs e ) {
     // Any map change re-paths toward a still-valid target or sends the unit back to its source.
     if ( targetObject != null && HasValidTarget() ) {
-      WalkTo( targetObject );
+      fga( targetObject );
     } else {
       ClearTarget();
     }

@@ -16,7 +16,7 @@ public sealed class WanderingMover : MobileUnit
 		_building = building;
 		// Re-registers on every building update so a new destination is picked each time;
 		// _DisposeInternal removes it.
-		ffp.ild(_onBuildingUpdated);
+		ffp.AddChangedHandler(_onBuildingUpdated);
 		// Picks a first destination straight away instead of waiting for the first update.
 		_onBuildingUpdated();
 	}
@@ -45,7 +45,7 @@ public sealed class WanderingMover : MobileUnit
 	{
 		if (ffp != null)
 		{
-			ffp.ile(_onBuildingUpdated);
+			ffp.RemoveChangedHandler(_onBuildingUpdated);
 		}
 		base._DisposeInternal();
 	}
@@ -72,13 +72,13 @@ public sealed class WanderingMover : MobileUnit
 						var point = new Mineria.Data.Point()
 						{
 							X = _building.X,
-							Y = _building.Y - _building.Info.buw.kpk / 2
+							Y = _building.Y - _building.Info.Model.TileSize / 2
 						};
 						// The waypoint is added only when fga accepts the point on ffp.Grid;
 						// otherwise the unit keeps its current path.
 						if (fga(point, ffp.Grid))
 						{
-							ffy.Add(new Mineria.Data.Fix64Point(_building.X, _building.Y - _building.Info.buw.kpk / 2 + 0.2f));
+							ffy.Add(new Mineria.Data.Fix64Point(_building.X, _building.Y - _building.Info.Model.TileSize / 2 + 0.2f));
 							fga();
 						}
 					}
@@ -89,12 +89,12 @@ public sealed class WanderingMover : MobileUnit
 						// (8, 10) and waypoint (8.2, 10).
 						var point = new Mineria.Data.Point()
 						{
-							X = _building.X - _building.Info.buw.kpk / 2,
+							X = _building.X - _building.Info.Model.TileSize / 2,
 							Y = _building.Y
 						};
 						if (fga(point, ffp.Grid))
 						{
-							ffy.Add(new Mineria.Data.Fix64Point(_building.X - _building.Info.buw.kpk / 2 + 0.2f, _building.Y));
+							ffy.Add(new Mineria.Data.Fix64Point(_building.X - _building.Info.Model.TileSize / 2 + 0.2f, _building.Y));
 							fga();
 						}
 					}

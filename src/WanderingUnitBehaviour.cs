@@ -22,7 +22,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
     /// and waits 3 to 5 seconds. After a wait longer than zero it may instead head home, and then
     /// returns false from every later idle tick. Walk: fga() runs once the arrival time is reached.
     /// </summary>
-    public override bool Think()
+    public override bool UpdateState()
     {
         switch (Action)
         {

@@ -380,11 +380,11 @@ public sealed class ArmyDispatcher : DisposableObject, IUpdatable
 
     private void SpawnWanderer()
     {
-        if (_instance.Prefabs.Count > 0)
+        if (_instance.Troops.Length > 0)
         {
             // The wanderer count only rises when prefabs exist to spawn from.
             _trumpetCount += 1;
-            int type = _instance.Prefabs[UnityEngine.Random.Range(0, _instance.Prefabs.Count)].Type;
+            int type = _instance.Troops[UnityEngine.Random.Range(0, _instance.Troops.Length)].Type;
             _ProcessDataInsert(new WanderingUnitBehaviour(_instance, type, GetOutpost(9)));
         }
     }
@@ -451,7 +451,7 @@ public sealed class ArmyDispatcher : DisposableObject, IUpdatable
                 {
                     if (left)
                     {
-                        newPosition = new Point() { X = owner.X, Y = owner.Y - owner.Info.Size.Y / 2 };
+                        newPosition = new Point() { X = owner.X, Y = owner.Y - owner.Info.Model.TileSize / 2 };
                     }
                     else
                     {

@@ -40,4 +40,22 @@ public static class vn
         get { return PlayerPrefs.GetString("DeviceKey"); }
         set { PlayerPrefs.SetString("DeviceKey", value); }
     }
+
+    /// <summary>The language the texts show in.</summary>
+    public static string TranslationLanguage
+    {
+        get { return Mineria.GUI.LocalizationLanguage.CurrentLanguage; }
+    }
+
+    /// <summary>The battery saving option chosen (0 off, 1, 2), kept in PlayerPrefs.</summary>
+    public static int BatteryOption
+    {
+        get { return PlayerPrefs.GetInt("BatteryOption"); }
+    }
+
+    /// <summary>Writes the settings just stored (the game's settings among them) to the device.</summary>
+    public static void fqy()
+    {
+        PlayerPrefs.Save();
+    }
 }

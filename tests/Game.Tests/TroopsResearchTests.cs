@@ -44,6 +44,31 @@ public class TroopsResearchTests
         }
     }
 
+    [Fact]
+    public void TroopsSavedAtATrainingStationTierAreKeptByTheServer()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("tier-test", port);
+            LogIn();
+            if (DialogHelper.GetRootObject() == null)
+                DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+            TroopDeployDialog dialog = TroopDeployDialog.Open(new Rect(0f, 0f, 220f, 100f), new[] { new ServiceHub.Model.Troop { Type = 1, Amount = 30 } });
+            UICamera.Notify(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject, "OnClick", null);
+            Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
+            Assert.Null(PlayerState.Current.omd(0));
+            RunFramesUntil(() => { LogIn(); return PlayerState.Current.omd(1) != null; });
+            Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
+            ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).CloseDialog();
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
     private static Hero LogIn()
     {
         PlayerState.Current = new PlayerState { coy = "p1" };
