@@ -59,7 +59,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         this.definition = buildingDefinition;
         this.countdownLabel = this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648912409));
         this.countdownLabel.gameObject.SetActive(true);
-        switch (this.definition.bum) {
+        switch (this.definition.TypeId) {
             case 56:
                 this.UIObject.GetComponent<UIPrefabLoader>().Prefab =
                     MessageFactory.LookupString(1648893390);
@@ -229,12 +229,12 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         else if (this.definition != null) {
             // The format gets the available count first and the total second, both taken from the
             // main city. These tiles ignore isShown.
-            switch (this.definition.bum) {
+            switch (this.definition.TypeId) {
                 case 56:
                     this.countdownLabel.text = string.Format(
                         Localization.Get(MessageFactory.LookupString(1648893324)),
                         PlayerState.Current.MainCity.AvailableBuilderCount,
-                        PlayerState.Current.MainCity.BuilderCount);
+                        PlayerState.Current.MainCity.Builders);
                     refreshed = true;
                     break;
                 case 57:
@@ -270,6 +270,11 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
     /// 옵션 설정 컨트롤
     /// </summary>
     public sealed class SettingsControl : UIControl {
+        public SettingsControl(GameObject parent) : base("Settings", parent) {
+            UpdateLanguageLabel();
+            UpdateBatteryLabel();
+        }
+
         /// <summary>
         /// 언어 레이블 갱신 함수
         /// </summary>
@@ -345,7 +350,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             var command = new bai(); 
             
             var request = new BuildRequest(); 
-            request.mpw(PlayerState.Current.NotificationSetting); 
+            request.mpv(PlayerState.Current.NotificationSetting); 
             command.fob(request); 
         }
 
@@ -543,7 +548,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                 // items.
                 this.items.Clear();
                 if (this.model != null) {
-                    this.items.AddRange(this.model.gkg);
+                    this.items.AddRange(this.model.Items);
                     this.items.Sort(CompareItems);
                     // This is the default title. It is replaced below only when gki names a deal
                     // that WeeklyDeals can find.
@@ -641,7 +646,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     }
 
                     // The account is captured at tap time for use in the callback.
-                    context.source = Account.hpk();
+                    context.source = Account.GetCurrent();
                     var command = new bju();
                     // 패킷에 보낼 객체
                     var request = new BuildRequest();

@@ -166,6 +166,14 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     public string FormatCount(long count) { return count.ToString("N0"); }
 
+    /// <summary>The notifications the player takes, a bit for each kind.</summary>
+    [Column("J")]
+    public long NotificationSetting;
+
+    public bool ome(int kind) { return (NotificationSetting >> kind & 1) != 0; }
+
+    public void crp(int kind, bool on) { NotificationSetting = on ? NotificationSetting | 1L << kind : NotificationSetting & ~(1L << kind); }
+
     /// <summary>
     /// The player's continent as the last session reply lists it, when it is under maintenance; else null.
     /// </summary>

@@ -7,4 +7,9 @@ public sealed class WeeklyDeals
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string kfd;
+
+    public bfg[] Deals = new bfg[0];
+
+    /// <summary>The deal of the id; null if there is none.</summary>
+    public bfg kfk(string id) { return System.Array.Find(Deals, deal => deal.Id == id); }
 }

@@ -99,7 +99,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    public class BoxCollider : Collider { }
+    public class BoxCollider : Collider { public Vector3 center, size; }
 
     public class Animator : Behaviour
     {
