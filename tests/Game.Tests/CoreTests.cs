@@ -37,15 +37,21 @@ public class CoreTests
     [Fact]
     public void ListChangeReachesCollectionChangedWithTheItem()
     {
-        var list = new ObservableList<string>();
+        var marks = new MessageMarks();
         var changes = new List<CollectionChangedEventArgs>();
-        list.CollectionChanged += (sender, e) => changes.Add(e);
-        list.Add("a");
-        list.RemoveAt(0);
+        marks.items.CollectionChanged += (sender, e) => changes.Add(e);
+        var first = new MapLocationLink { Id = "m1" };
+        marks.MarksArray = new[] { first };
+        first.IsRead = true;
+        // Refilling the list takes the old entry out and puts the new one in, keeping its read flag.
+        var second = new MapLocationLink { Id = "m1" };
+        marks.MarksArray = new[] { second };
         Assert.Equal(NotifyCollectionChangedAction.Add, changes[0].Action);
-        Assert.Equal(new[] { "a" }, changes[0].NewItems);
+        Assert.Equal(new[] { first }, changes[0].NewItems);
         Assert.Equal(NotifyCollectionChangedAction.Remove, changes[1].Action);
-        Assert.Equal(new[] { "a" }, changes[1].OldItems);
+        Assert.Equal(new[] { first }, changes[1].OldItems);
+        Assert.Equal(new[] { second }, changes[2].NewItems);
+        Assert.True(second.IsRead);
     }
 
     [Fact]
