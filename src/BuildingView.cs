@@ -1586,7 +1586,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     }
     private void OnHealClicked(object sender, EventArgs e)
     {
-        TroopTrainingDialog.hrr(slotInfo, building);
+        TroopTrainingDialog.Show(slotInfo, building);
     }
     
     /// <summary>

@@ -1062,7 +1062,7 @@ public sealed class RepairDefenseTask : ActionControlBase
 	{
 		// The prompt is offered only for an existing defence building in state 1, while gzy().ijo
 		// is 0, and with health below its maximum.
-		return (this.oxn() != null && this.oxn().State == 1L && this.oxn().Info.IsDefense && (int)this.gzy().ijo == 0 && this.oxn().Health < this.oxn().Info.buw.Health);
+		return (this.oxn() != null && this.oxn().State == 1L && this.oxn().Info.IsDefense && (int)this.gzy().ijo == 0 && this.oxn().Health < this.oxn().Info.Model.Health);
 	}
 
 	protected override void __n089e137d8473cf24c73e4bb5()

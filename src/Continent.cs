@@ -167,4 +167,7 @@ public sealed class Continent
     {
         return Counters != null && typeId < Counters.Length && Counters[typeId] != null && 0 < tier && tier <= Counters[typeId].Length ? Counters[typeId][tier - 1] : null;
     }
+
+    /// <summary>The war rules of the continent; null outside a war.</summary>
+    public ClientVersion War;
 }

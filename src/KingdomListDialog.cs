@@ -334,7 +334,7 @@ public sealed class EventsDialog
         // and its status and reads the cache as it stands when the callback runs.
         if (EventStatCache.Instance.Events == null)
         {
-            var user = Account.Create();
+            var user = Account.GetCurrent();
             new RequestBuilder()
                 .fob(new EventsRequest())
                 .foa((response, change) =>

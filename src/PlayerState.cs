@@ -273,4 +273,23 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>How many cells the player may mark.</summary>
     [Column("MM")]
     public int MaxMarks;
+
+    /// <summary>The player's technologies by type; null where none is known.</summary>
+    public BuildingState[] Technologies = new BuildingState[0];
+
+    /// <summary>The technology being researched, if any.</summary>
+    public BuildingState TechnologyInResearch
+    {
+        get { return System.Array.Find(Technologies, technology => technology != null && technology.IsResearching); }
+    }
+
+    /// <summary>How many buildings the main city holds.</summary>
+    public int BuildingCount;
+
+    public void UpdateBuildingCount() { BuildingCount = MainCity.Buildings.Count; }
+
+    /// <summary>Stat points the player has yet to spend: one for each city hall level above the continent's cap.</summary>
+    public int LeftStatProperty;
+
+    public void AllocateLeftStatProperty() { LeftStatProperty++; }
 }

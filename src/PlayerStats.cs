@@ -13,4 +13,9 @@ public sealed class PlayerStats
     public double GemsPerSecond = 0.01;
 
     public long GetTimeGemCost(long seconds) { return (long)System.Math.Ceiling(System.Math.Max(0, seconds) * GemsPerSecond); }
+
+    /// <summary>The item rows.</summary>
+    public System.Collections.Generic.List<ItemData2> Info = new System.Collections.Generic.List<ItemData2>();
+
+    public ItemData2 GetItem(int id) { return Info.Find(item => item.ItemId == id); }
 }

@@ -3,6 +3,9 @@
 /// </summary>
 public sealed class SlotInfo : Mineria.Data.ObservableEntity
 {
+    /// <summary>The city's buildings.</summary>
+    public System.Collections.Generic.List<Building> ijh = new System.Collections.Generic.List<Building>();
+
     /// <summary>The city's number and its cell on the map.</summary>
     [Column("MI")]
     public long ID;
@@ -147,4 +150,238 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
 
     /// <summary>Counts wounded troops sent to heal as healing.</summary>
     public void ReserveTroops(ServiceHub.Model.Troop troop) { TroopsInHealing += troop.Amount; }
+
+    public delegate void CityEventHandler(BuildingState technology, int kind, int change);
+    public delegate void StateHandler(Building building, long previous, long state);
+    public delegate void TroopsHandler(ServiceHub.Model.Troop[] troops, Building owner);
+
+    [Exposed]
+    public readonly Mineria.Data.ObservableList<Building> Buildings = new Mineria.Data.ObservableList<Building>();
+    public Building SelectedBuilding;
+    event CityEventHandler cityEvent;
+    event StateHandler stateEvent;
+    event TroopsHandler troopsEvent;
+
+    [Column("ML")]
+    public Building[] BuildingArray
+    {
+        get { return Buildings.ToArray(); }
+        set
+        {
+            Buildings.Clear();
+            foreach (Building building in value)
+                building.Parent = this;
+            Buildings.AddRange(value);
+        }
+    }
+
+    /// <summary>The builders not busy with an upgrade or a demolition.</summary>
+    public int AvailableBuilderCount
+    {
+        get { return Builders - System.Linq.Enumerable.Count(Buildings, building => building.IsUpgrading); }
+    }
+
+    public Building CityHall { get { return System.Linq.Enumerable.FirstOrDefault(Buildings, building => building.BuildingTypeId == 0); } }
+
+    /// <summary>Whether a building of the type stands at the level or above; type -1 needs none.</summary>
+    public bool HasResource(long type, long level)
+    {
+        return type < 0 || System.Linq.Enumerable.Any(Buildings, building => building.BuildingTypeId == type && building.Level >= level);
+    }
+
+    public const int CitySize = 40;
+
+    /// <summary>The city's sages, and those not busy with a research.</summary>
+    public int SageCount = 1;
+    public int AvailableSageCount { get { return SageCount - (PlayerState.Current.TechnologyInResearch != null ? 1 : 0); } }
+
+    /// <summary>The city's ground, cell by cell: true where a unit may walk, everywhere but inside a building (its edge is walkable).</summary>
+    public bool[,] Grid
+    {
+        get
+        {
+            bool[,] grid = new bool[CitySize, CitySize];
+            for (int x = 0; x < CitySize; x++)
+                for (int y = 0; y < CitySize; y++)
+                    grid[x, y] = !System.Linq.Enumerable.Any(Buildings, building => x > building.BoundingBox.Left && x < building.BoundingBox.Right - 1 && y > building.BoundingBox.Top && y < building.BoundingBox.Bottom - 1);
+            return grid;
+        }
+    }
+
+    /// <summary>A troop kind at a level, from the troop table.</summary>
+    public GridCell GetCell(int type, int level) { return CurrencyList.Current.eex(type, level); }
+
+    /// <summary>Follows every change of the city.</summary>
+    public void AddChangedHandler(System.ComponentModel.PropertyChangedEventHandler handler) { PropertyChanged += handler; }
+    public void RemoveChangedHandler(System.ComponentModel.PropertyChangedEventHandler handler) { PropertyChanged -= handler; }
+
+    /// <summary>Whether the cell lies inside the city and under no building.</summary>
+    public bool IsValid(Mineria.Data.Point cell)
+    {
+        if (cell.X < 0 || cell.Y < 0 || cell.X >= CitySize || cell.Y >= CitySize)
+            return false;
+        foreach (Building building in Buildings)
+        {
+            Mineria.Data.Rectangle box = building.BoundingBox;
+            if (cell.X >= box.Left && cell.X < box.Right && cell.Y >= box.Top && cell.Y < box.Bottom)
+                return false;
+        }
+        return true;
+    }
+
+    public void ild(CityEventHandler handler) { cityEvent += handler; }
+    public void ile(CityEventHandler handler) { cityEvent -= handler; }
+    public void AddListener(StateHandler handler) { stateEvent += handler; }
+    public void RemoveListener(StateHandler handler) { stateEvent -= handler; }
+    public void AddListener(TroopsHandler handler) { troopsEvent += handler; }
+    public void RemoveListener(TroopsHandler handler) { troopsEvent -= handler; }
+
+    public void TechnologyStateUpdated(BuildingState technology, int kind, int change)
+    {
+        if (cityEvent != null)
+            cityEvent(technology, kind, change);
+    }
+
+    public void BuildingStateUpdated(Building building, long previous, long state)
+    {
+        if (stateEvent != null)
+            stateEvent(building, previous, state);
+    }
+
+    public void BuildingWorkingStateUpdated(Building building)
+    {
+        _NotifyPropertyChanged("Buildings");
+        if (workingEvent != null)
+            workingEvent(building);
+    }
+
+    event Callback<Building> workingEvent;
+    public void AddListener(Callback<Building> handler) { workingEvent += handler; }
+    public void RemoveListener(Callback<Building> handler) { workingEvent -= handler; }
+
+    public void BuildingTroopUpgraded(Building building) { _NotifyPropertyChanged("Troops"); }
+
+    public void ModifyTroops(ServiceHub.Model.Troop troop) { ModifyTroops(new[] { troop }, null); }
+
+    /// <summary>Adds the troops to the city's (a negative amount takes them away).</summary>
+    public void ModifyTroops(ServiceHub.Model.Troop[] troops, Building owner)
+    {
+        var list = new System.Collections.Generic.List<ServiceHub.Model.Troop>(Troops);
+        foreach (ServiceHub.Model.Troop troop in troops)
+        {
+            ServiceHub.Model.Troop same = list.Find(each => each.Type == troop.Type);
+            if (same == null)
+                list.Add(new ServiceHub.Model.Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount });
+            else
+                same.Amount += troop.Amount;
+        }
+        Troops = list.ToArray();
+        if (troopsEvent != null)
+            troopsEvent(troops, owner);
+    }
+
+    /// <summary>Builds the building on its slot, or raises it a level, from the city's resources.</summary>
+    public void UpgradeBuilding(PlayerState user, Building building) { building.TryBuildOrUpgrade(user, ServerClock.GetNow(), false); }
+
+    /// <summary>Raises the building a level at once, the lacking part paid in gems.</summary>
+    public void InstantUpgradeBuilding(PlayerState user, Building building) { building.TryUpgrade(user, ServerClock.GetNow()); }
+
+    /// <summary>Harvests what the building made.</summary>
+    public void ilk(Building building) { building.Harvest(ServerClock.GetNow()); }
+
+    /// <summary>Finishes the technology's research at once for gems.</summary>
+    public void ilf(PlayerState user, Building building, int technology) { building.FinishTechnologyWithGems(user, technology, ServerClock.GetNow()); }
+
+    /// <summary>Stops the building's upgrade; the building stays at its level.</summary>
+    public void CancelUpgrade(Building building)
+    {
+        System.DateTime now = ServerClock.GetNow();
+        UserBatchCommand.Execute(207, new BattleReport { Name = ID.ToString(), StartTicks = building.BuildingId }, now);
+        RequestBatcher.GetInstance().FlushBatch();
+        building.BeginUpdate();
+        building.State = 1;
+        building.UpgradeReady = now;
+        building.EndUpdate();
+    }
+
+    /// <summary>Whether the building may stand where it is: inside the city and over no other building.</summary>
+    public bool pbj(Building building)
+    {
+        Mineria.Data.Rectangle box = building.BoundingBox;
+        return box.Left >= 0 && box.Top >= 0 && box.Right <= CitySize && box.Bottom <= CitySize && !System.Linq.Enumerable.Any(Buildings, other => other != building
+            && other.BoundingBox.Left < box.Right && box.Left < other.BoundingBox.Right && other.BoundingBox.Top < box.Bottom && box.Top < other.BoundingBox.Bottom);
+    }
+
+    /// <summary>Ends placing a new building: cancelled, it goes; else it is built where it stands. True once placing is over.</summary>
+    public bool ild(PlayerState user, Building building, bool cancel)
+    {
+        if (cancel)
+        {
+            Buildings.Remove(building);
+            return true;
+        }
+        building.State = 1;
+        building.TryBuildOrUpgrade(user, ServerClock.GetNow(), false);
+        if (building.State != 0)
+            building.State = -1;
+        return building.State == 0;
+    }
+
+    /// <summary>What the city's producers of each resource make an hour.</summary>
+    public long CrystalProductionRate { get { return ProductionOf(1, 58); } }
+    public long MithrilProductionRate { get { return ProductionOf(2, 59); } }
+    public long GoldProductionRate { get { return ProductionOf(0, 61); } }
+
+    long ProductionOf(long type, long oreType)
+    {
+        long rate = 0;
+        foreach (Building building in Buildings)
+            if ((building.BuildingTypeId == type || building.BuildingTypeId == oreType) && building.Info.Category == 1)
+                rate += building.EffectiveProduction;
+        return rate;
+    }
+
+    /// <summary>The city's first building of the type; null without one.</summary>
+    public Building pbn(long type) { return System.Linq.Enumerable.FirstOrDefault(Buildings, building => building.BuildingTypeId == type); }
+
+    /// <summary>Queues the troops for training in the building; false if any was refused.</summary>
+    public bool BeginTroopRecruitment(Building building, ServiceHub.Model.Troop[] troops)
+    {
+        bool queued = true;
+        foreach (ServiceHub.Model.Troop troop in troops)
+            queued &= building.QueueTroopTraining(new ServiceHub.Model.Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount }, ServerClock.GetTime());
+        return queued;
+    }
+
+    /// <summary>Cancels that many queued troops of the kind; their cost comes back.</summary>
+    public void TransferArmyToTroop(Building building, ServiceHub.Model.Troop troop) { building.CancelTroopTraining(troop, ServerClock.GetTime()); }
+
+    /// <summary>Queues the city's own troops in the building (type 17), taking them from its soldiers.</summary>
+    public bool SpendResources(Building building, ServiceHub.Model.Troop[] troops)
+    {
+        bool queued = BeginTroopRecruitment(building, troops);
+        if (queued)
+            Troops = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(Troops, soldier => new ServiceHub.Model.Troop { Type = soldier.Type, Level = soldier.Level, Amount = soldier.Amount - ServiceHub.Model.Troop.GetTroopCountByType(troops, soldier.Type) }));
+        return queued;
+    }
+
+    /// <summary>Cancels queued troops of building type 17; they return to the city's soldiers.</summary>
+    public void TransferTroopToArmy(Building building, ServiceHub.Model.Troop troop)
+    {
+        TransferArmyToTroop(building, troop);
+        System.Collections.Generic.List<ServiceHub.Model.Troop> soldiers = new System.Collections.Generic.List<ServiceHub.Model.Troop>(Troops);
+        ServiceHub.Model.Troop.AddTroop(soldiers, troop);
+        Troops = soldiers.ToArray();
+    }
+
+    /// <summary>Queues the troops and finishes them at once for gems.</summary>
+    public bool ApplyArmyPreset(PlayerState user, Building building, ServiceHub.Model.Troop[] troops)
+    {
+        bool queued = BeginTroopRecruitment(building, troops);
+        if (queued)
+            building.FinishTroopTrainingWithGems(user, ServerClock.GetTime());
+        return queued;
+    }
+
+    public void DropBuilding(Building building) { if (SelectedBuilding == building) SelectedBuilding = null; }
 }

@@ -16,6 +16,16 @@ public sealed class gh : UIDialog
         return CreateDialog<gh>(DialogHelper.GetRootObject(), "Dialog/ItemPicker", offers, layer, rect);
     }
 
+    /// <summary>The player's speed-up items (attribute 17), offered against a timer that ends then.</summary>
+    public static gh cxe(gk kind, int layer, Rect rect, System.DateTime ends)
+    {
+        System.Collections.Generic.List<ItemOffer> offers = new System.Collections.Generic.List<ItemOffer>();
+        foreach (ServiceHub.Model.Item item in PlayerState.Current.cpm)
+            if (item.Amount > 0 && PlayerStats.Current.GetItem(item.Type) != null && PlayerStats.Current.GetItem(item.Type).FindAttribute(17) != null)
+                offers.Add(new ItemOffer { Item = item, ExpireTime = ends });
+        return cxe(kind, offers.ToArray(), layer, rect);
+    }
+
     public void cxe(Callback<ServiceHub.Model.Item> handler)
     {
         picked = handler;

@@ -16,6 +16,9 @@ namespace GameServer
             City city = world.City;
             switch (request)
             {
+                case BulkDataRequest session:
+                    Login(id, session, (SessionResponse)response);
+                    return None;
                 case MoveRequest move:
                     MoveResponse account = (MoveResponse)response;
                     if (id == 103)
@@ -82,6 +85,8 @@ namespace GameServer
                     army.Y = march.lak;
                     army.Arrives = DateTime.UtcNow.AddSeconds(cells * world.Tables["MarchSecondsPerCell"]);
                     return new[] { 701 };
+                case BatchPayload batch:
+                    return Batch(batch, response);
                 case BuildRequest build:
                     if (id == 141 || id == 146)
                     {
@@ -214,10 +219,11 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = new SlotInfo { X = world.City.X, Y = world.City.Y, ContinentID = world.Continent.Name }, MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"] };
+            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"] };
             reply.ddc.cpm = Items();
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;
+            reply.ddc.Gem = world.City.Gems;
             reply.ddc.Mail.Inbox = world.Mail.Where(mail => mail.To == world.Account.PlayerId || mail.From == world.Account.PlayerId).Select(Entry).ToArray();
             reply.ddc.Gifts.ReferralPoints = world.Referral.Points;
             (reply.ddc.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;

@@ -23,6 +23,12 @@ namespace ServiceHub.Model
         [Column("E")]
         public DateTime? ExpireTime;
 
+        /// <summary>The item's row in the game data.</summary>
+        public ItemData2 Info
+        {
+            get { return PlayerStats.Current.GetItem(Type); }
+        }
+
         [Exposed]
         public bool IsExpired
         {

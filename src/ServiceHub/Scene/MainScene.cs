@@ -10,6 +10,7 @@ namespace ServiceHub.Scene
     public sealed class MainScene : GameScene
     {
         private GameObject hud;
+        private BuildingSystemView city;
         private Badges badges;
 
         /// <summary>The world point at the centre of the map view.</summary>
@@ -45,6 +46,7 @@ namespace ServiceHub.Scene
         protected internal override void _Load()
         {
             hud = PrefabUtils.AddPrefabChild("Scene/MainHUD", DialogHelper.GetRootObject());
+            city = new BuildingSystemView(DialogHelper.GetRootObject());
             hud.GetChild<UILabel>("PlayerName").text = PlayerState.Current.Name;
             UIEventListener.Get(hud.GetChild("Items")).onClick = sender => ItemListDialog3.Open(new RewardKind { Items = PlayerState.Current.cpm.ToArray() });
             // The bonuses are listed from the guild's table of the game data.
@@ -55,6 +57,7 @@ namespace ServiceHub.Scene
                 ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
                 new BonusPanel(host.DialogObject, host);
             };
+            hud.GetEventListener("Events").onClick = sender => EventsDialog.OpenDefault();
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Notices").onClick = _OnNotices;
             new ExternalLinksControl(hud);
@@ -77,6 +80,7 @@ namespace ServiceHub.Scene
         {
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);
+            city.Dispose();
         }
 
         /// <summary>

@@ -1,19 +1,22 @@
 using System;
 using Mineria.GUI;
+using Mineria.Utils;
 using UnityEngine;
 
 namespace ServiceHub.Scene
 {
     /// <summary>
-    /// The first scene: the splash screen, with the language buttons.
+    /// The first scene: shows the login's progress while LoginManager runs, and the language buttons; then
+    /// goes to the main scene.
     /// </summary>
     public sealed class SplashScene : GameScene
     {
         private GameObject view;
         private LanguageSelector languageSelector;
+        private LoginManager login;
 
         /// <summary>
-        /// Starts the game over from this scene.
+        /// Starts the game over from this scene (and a new login).
         /// </summary>
         public static void Restart()
         {
@@ -40,10 +43,27 @@ namespace ServiceHub.Scene
             IsLoadingVisible = true;
             view = PrefabUtils.AddPrefabChild("Scene/Splash", DialogHelper.GetRootObject());
             languageSelector = new LanguageSelector(view);
+            login = new LoginManager();
+            login.AddProgressHandler(_OnProgress);
+            login.AddSessionHandler(_OnSession);
+            login.BeginLogin(true);
+        }
+
+        // The login reports the part of the way it has reached and the end of its current step.
+        private void _OnProgress(float reached, float stepEnd)
+        {
+            view.GetChild<UISlider>("Progress").value = reached;
+        }
+
+        // Whether an existing player logged in or a new one entered, the game goes on in the main scene.
+        private void _OnSession(bool existingPlayer)
+        {
+            UpdateManager.BeginInvoke(() => SceneManager.Load(new MainScene()));
         }
 
         protected override void _DisposeInternal()
         {
+            login.Dispose();
             languageSelector.Dispose();
             UnityEngine.Object.Destroy(view);
         }

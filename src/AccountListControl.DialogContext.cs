@@ -1,0 +1,32 @@
+using Mineria.GUI;
+
+public sealed partial class AccountListControl
+{
+    private sealed partial class DialogContext
+    {
+        // A kingdom chosen in the dialog gets a new account of the same player there, which then logs in
+        // from the splash scene; the busy mark shows until the reply.
+        internal void OnSelectionClosed(UIDialog closed)
+        {
+            if (dialog.SelectedIndex < 0)
+                return;
+            SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
+            new fv().fob(new MoveRequest
+            {
+                mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
+                mpf = ScreenInfo.pdx(),
+                mpo = DeviceInfo.Capture()
+            }).foa((response, connection) =>
+            {
+                selection.account.CloseDialog();
+                if (!BaseResponse.SUCCESS(response))
+                {
+                    MessageBox2.cfz(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
+                    return;
+                }
+                PlayerState.Current = response.ddc;
+                ServiceHub.Scene.SplashScene.Restart();
+            });
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Mineria.Network;
+
+/// <summary>
+/// A command that sends the actions RequestBatcher queued for it in one request.
+/// </summary>
+public abstract class BatchRequest : CommandBase<BatchPayload, BaseResponse>
+{
+    protected BatchRequest(int id, string name) : base(id, name)
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using Mineria.Network;
+
+public sealed partial class CooldownPanel
+{
+    private sealed partial class RequestState
+    {
+        // The reply to the sync: the busy mark taken at sending closes; on success the bound account's player
+        // becomes the current one and the game starts over from the splash scene with it.
+        internal void OnSyncResponse(MoveResponse response, PropertyChange change)
+        {
+            session.CloseDialog();
+            if (!BaseResponse.SUCCESS(response))
+            {
+                MessageBox2.cfz(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
+                return;
+            }
+            PlayerState.Current = response.ddc;
+            ServiceHub.Scene.SplashScene.Restart();
+        }
+    }
+}

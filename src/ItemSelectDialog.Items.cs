@@ -1,0 +1,28 @@
+using Mineria.Network;
+using ServiceHub.Model;
+
+public sealed partial class ItemSelectDialog
+{
+    /// <summary>Opens the picked chest (one item used); the list closes.</summary>
+    void _chestItemSelected(gh list, Item item)
+    {
+        _openItem(item);
+    }
+
+    void _trophyItemSelected(gh list, Item item)
+    {
+        _openItem(item);
+    }
+
+    void _openItem(Item item)
+    {
+        SetActiveDialog(null);
+        new UnitTrainingMessage().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = item.Type }).foa((reply, connection) =>
+        {
+            if (BaseResponse.SUCCESS(reply))
+                PlayerState.Current.UseItem(item.Type, 1);
+            else
+                MessageBox2.cfz(ast.jnc(reply.Error));
+        });
+    }
+}

@@ -1,0 +1,17 @@
+using Mineria.Network;
+
+public sealed partial class ReferralGiftDialog
+{
+    private sealed partial class ReferralCallbackContext
+    {
+        // The busy mark taken at the tap goes; the claimed gift reaches the player with the player's state read again.
+        internal void lno(BuildResponse response, PropertyChange connection)
+        {
+            source.CloseDialog();
+            if (BaseResponse.SUCCESS(response))
+                PlayerState.Current.crp(0, null);
+            else
+                MessageBox2.cfz(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Mineria.Data;
+
+/// <summary>
+/// The bonus a technology gives at its level: the bonus's name and value.
+/// </summary>
+public sealed class TechBonusPanel : DisposableObject
+{
+    private readonly UIWidget root;
+
+    public TechBonusPanel(UIWidget root)
+    {
+        this.root = root;
+    }
+
+    public UIWidget ply()
+    {
+        return root;
+    }
+
+    public void dew(BuildingState technology)
+    {
+        BonusCalculator bonus = BonusCalculator.peh(technology.Info.TypeId);
+        root.GetChild<UILabel>("Name").text = bonus == null ? string.Empty : bonus.Name;
+        root.GetChild<UILabel>("Value").text = technology.Level > 0 ? technology.Info.BonusValue.ToString("P0") : string.Empty;
+    }
+}

@@ -1,0 +1,113 @@
+// Stand-in for the game's server: the player's city as the client keeps it, and the building
+// actions the client's batches carry, each applied to the world from the building table.
+using System;
+using System.Linq;
+using Mineria.Network;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        private global::SlotInfo MainCity()
+        {
+            City city = world.City;
+            return new global::SlotInfo
+            {
+                X = city.X, Y = city.Y, ContinentID = world.Continent.Name, State = global::SlotInfo.None2.Local, Builders = city.Builders,
+                Crystal = city.Crystal, Mithril = city.Mithril, Gold = city.Gold, CrystalStorage = city.Storage, MithrilStorage = city.Storage, GoldStorage = city.Storage,
+                BuildingArray = city.Buildings.Select(each => new global::Building
+                {
+                    BuildingId = each.Id, BuildingTypeId = each.Type, Level = each.Level, X = each.X, Y = each.Y, State = each.UpgradeEnds == null ? 1 : 0,
+                    UpgradeReady = each.UpgradeEnds ?? DateTime.UtcNow, LastHarvest = each.LastHarvest, StartTime = each.LastHarvest
+                }).ToArray()
+            };
+        }
+
+        /// <summary>
+        /// Applies each action of the batch: 201 build, 205 upgrade, 215 upgrade at once for gems,
+        /// 202 finish for gems, 236 finish free, 207 cancel, 203 harvest, 230 demolish.
+        /// </summary>
+        private int[] Batch(BatchPayload batch, object response)
+        {
+            City city = world.City;
+            DateTime now = DateTime.UtcNow;
+            foreach (TimedEntry entry in batch.Entries)
+            {
+                BattleReport action = DataSerializer.Deserialize<BattleReport>(entry.Label);
+                Building building = city.Buildings.Find(each => each.Id == action.StartTicks);
+                if (building == null && entry.Priority != 201)
+                    return Fail(response, ServerErrorCode.ERROR_BUILDING_NOT_EXISTS);
+                switch (entry.Priority)
+                {
+                    case 201:
+                    case 205:
+                    case 215:
+                        if (building == null)
+                            city.Buildings.Add(building = new Building { Id = action.StartTicks, Type = (int)action.EndTicks, X = action.ElapsedTicks, Y = action.TotalTicks });
+                        global::Cost cost = world.Chests.GetBuilding(building.Type, building.Level + 1).Cost;
+                        if (building.UpgradeEnds != null)
+                            return Fail(response, ServerErrorCode.ERROR_BUILDING_QUEUE_FULL);
+                        long missing = Math.Max(0, cost.costMetal - city.Crystal) + Math.Max(0, cost.costMineral - city.Mithril) + Math.Max(0, cost.costEnergy - city.Gold);
+                        long gems = entry.Priority == 215 ? (long)Math.Ceiling(missing * world.Stats.GemsPerResource) + world.Stats.GetTimeGemCost(cost.costTime) + cost.costGem : cost.costGem;
+                        if ((entry.Priority != 215 && missing > 0) || city.Gems < gems)
+                            return Fail(response, entry.Priority == 215 ? ServerErrorCode.ERROR_NOT_ENOUGH_GEM : ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                        city.Gems -= gems;
+                        city.Crystal -= Math.Min(cost.costMetal, city.Crystal);
+                        city.Mithril -= Math.Min(cost.costMineral, city.Mithril);
+                        city.Gold -= Math.Min(cost.costEnergy, city.Gold);
+                        if (building.Level == 0)
+                            building.LastHarvest = now;
+                        if (entry.Priority == 215)
+                            building.Level++;
+                        else
+                            building.UpgradeEnds = now.AddSeconds(cost.costTime);
+                        break;
+                    case 202:
+                    case 236:
+                        if (building.UpgradeEnds != null)
+                        {
+                            if (entry.Priority == 202)
+                                city.Gems -= world.Stats.GetTimeGemCost((long)(building.UpgradeEnds.Value - now).TotalSeconds);
+                            building.UpgradeEnds = now;
+                        }
+                        break;
+                    case 207:
+                        building.UpgradeEnds = null;
+                        break;
+                    case 203:
+                        Harvest(city, building, now);
+                        break;
+                    case 230:
+                        city.Buildings.Remove(building);
+                        break;
+                }
+            }
+            return None;
+        }
+
+        /// <summary>
+        /// Pays what a producer made since its last harvest, its output an hour up to its capacity,
+        /// as far as the storage takes it.
+        /// </summary>
+        private void Harvest(City city, Building building, DateTime now)
+        {
+            global::BuildingDefinition definition = world.Chests.GetBuilding(building.Type, building.Level);
+            if (definition.Category != 1)
+                return;
+            long made = (long)Math.Min(definition.Capacity, (now - building.LastHarvest).TotalHours * definition.Output);
+            long free = city.Storage - (building.Type == 1 ? city.Crystal : building.Type == 2 ? city.Mithril : city.Gold);
+            if (free >= made)
+                building.LastHarvest = now;
+            else if (free > 0)
+                building.LastHarvest = building.LastHarvest.AddHours((double)(made = free) / definition.Output);
+            else
+                return;
+            if (building.Type == 1)
+                city.Crystal += made;
+            else if (building.Type == 2)
+                city.Mithril += made;
+            else
+                city.Gold += made;
+        }
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for the game's server: the session and game data replies of the login chain.
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        /// <summary>
+        /// 100 opens the session: the account, the suggested continent and faction, the continents;
+        /// 101 sends the game data: every table, the world's own where it keeps one, each at the world's
+        /// table version.
+        /// </summary>
+        private void Login(int id, BulkDataRequest request, SessionResponse reply)
+        {
+            string version = world.TableVersion;
+            if (id == 100)
+            {
+                reply.Account = new AccountInfo();
+                reply.Achievements = new AchievementList { languageCode = request.DataPartC, entries = new LocalizedEntry[0] };
+                reply.ServerMessage = world.Continent.Name;
+                reply.Revision = world.Account.Faction;
+                reply.Shop = new ShopState();
+                reply.Bundles = new BundleOffer { kxt = version, Continents = new[] { Listed() } };
+                return;
+            }
+            MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, nal = world.MaintenanceStart.Value } };
+            reply.Gifts = new GiftTable { ljt = version, Maintenances = maintenances };
+            (reply.Chests = world.Chests ?? new ChestList()).ljp = version;
+            reply.Season = new SeasonPass { fgd = version };
+            reply.Currencies = new CurrencyList { eeu = version };
+            reply.Events = new EventSchedule { mfn = version };
+            reply.Rewards = new RewardTable { lhf = version };
+            (reply.Stats = world.Stats ?? new PlayerStats()).dcv = version;
+            reply.Matches = new MatchHistory { itc = version, itd = new StoreProduct[0] };
+            reply.Friends = new FriendList { jck = version };
+            (reply.Notices = world.Research ?? new NotificationList()).chq = version;
+            (reply.GuildInfo = world.BonusKinds ?? new GuildData()).gml = version;
+            reply.Ranking = new Leaderboard { knk = version };
+            reply.Config = new ConfigData { ServerUrl = version };
+            reply.Promos = new Promotions { dfs = version };
+            (reply.Daily = world.CoatOfArms ?? new DailyDeals()).ket = version;
+            reply.Weekly = new WeeklyDeals { kfd = version };
+            reply.Tournament = new TournamentData { iyk = version };
+            reply.Banner = new Banners { fcy = version };
+            (reply.Downtime = world.HeroTables ?? new Maintenance()).ghh = version;
+            reply.Standings = new Rankings { kxo = version };
+            reply.SeasonList = new SeasonData { goz = version };
+            reply.Mail = new Mailbox { hzt = version };
+            reply.ErrorCode = 0;
+        }
+    }
+}

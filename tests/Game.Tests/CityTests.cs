@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Mineria.Network;
+using Mineria.Utils;
+using Xunit;
+
+public class CityTests
+{
+    [Fact]
+    public void AnUpgradeThroughBuildingSpendsItsCostAndTheServerRaisesTheLevel()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            PropertyChange.kky("city-test", new[] { "ws://127.0.0.1:" + port + "/" });
+            PropertyChange.pgx("city-test");
+            UpdateManager.BeginInvoke(() => { });
+            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+            ChestList.Current = world.Chests;
+            PlayerStats.Current = world.Stats;
+            PlayerState.Current = Login();
+            SlotInfo city = PlayerState.Current.MainCity;
+            Building mine = city.Buildings.First(each => each.BuildingId == 1);
+            long crystal = city.Crystal;
+            Cost cost = mine.NextLevelInfo.Cost;
+
+            mine.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
+            Assert.True(mine.IsUpgrading);
+            Assert.Equal(crystal - cost.costMetal, city.Crystal);
+            // The server spent the same and runs the timer; finished for gems, its level rises.
+            RunFramesUntil(() => { PlayerState state = Login(); return state.MainCity.Crystal == city.Crystal && state.MainCity.Buildings.First(each => each.BuildingId == 1).State == 0; });
+            mine.SpeedUpUpgradeWithGems(PlayerState.Current, ServerClock.GetNow());
+            Assert.Equal(4, mine.Level);
+            RunFramesUntil(() => Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level == 4);
+            Assert.Equal(4, Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    private static PlayerState Login()
+    {
+        PlayerState player = null;
+        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
+        RunFramesUntil(() => player != null);
+        return player;
+    }
+
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private static void RunFramesUntil(Func<bool> done)
+    {
+        for (int frame = 0; frame < 300 && !done(); frame++)
+        {
+            UnityEngine.Engine.Tick(1f / 30f);
+            Thread.Sleep(10);
+        }
+    }
+}

@@ -1,0 +1,204 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Mineria.Network;
+using Mineria.Utils;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// LoginManager's chain against the server stand-in.
+/// </summary>
+[Collection("Engine frame loop")]
+public class LoginTests
+{
+    /// <summary>The chains a test started: disposed when it ends, so that none goes on in the next test.</summary>
+    private static readonly List<LoginManager> Managers = new List<LoginManager>();
+
+    [Fact]
+    public void WholeLoginCreatesTheAccountAndStoresEveryTable()
+    {
+        Run(world => { }, (world, port) =>
+        {
+            Assert.Equal(false, Login(true));
+            Assert.Equal("p1", PlayerState.Current.coy);
+            Assert.Equal(world.Account.DeviceKey, vn.DeviceKey);
+            Assert.Equal("k1", Continent.Current.cce);
+            Assert.Equal("ws://127.0.0.1:" + port + "/", PlayerPrefs.GetString(MessageFactory.LookupString(1648953133) + "k1"));
+            string[] versions = { GiftTable.Current.ljt, ChestList.Current.ljp, SeasonPass.Current.fgd, CurrencyList.Current.eeu, EventSchedule.Current.mfn, RewardTable.Current.lhf, PlayerStats.Current.dcv, MatchHistory.Current.itc, FriendList.Current.jck, NotificationList.Current.chq, GuildData.Current.gml, Leaderboard.Current.knk, ConfigData.Current.ServerUrl, Promotions.Current.dfs, DailyDeals.Current.ket, WeeklyDeals.Current.kfd, TournamentData.Current.iyk, Banners.Current.fcy, Maintenance.Current.ghh, Rankings.Current.kxo, SeasonData.Current.goz, Mailbox.Current.hzt, BundleOffer.Current.kxt };
+            Assert.All(versions, version => Assert.Equal(world.TableVersion, version));
+        });
+    }
+
+    [Fact]
+    public void SecondStartLogsTheSamePlayerIn()
+    {
+        Run(world => { }, (world, port) =>
+        {
+            Assert.Equal(false, Login(true));
+            string key = world.Account.DeviceKey;
+            // A new start knows no player: the tutorial command resumes this device's account, and the
+            // splash scene starts the chain over with it.
+            PlayerState.Current = null;
+            Start(false, value => { });
+            RunFramesUntil(() => PlayerState.Current != null);
+            Assert.Equal("p1", PlayerState.Current.coy);
+            Assert.False(PlayerState.Current.Continent.IsTutorial);
+            Assert.Equal(true, Login(false));
+            Assert.Equal(key, world.Account.DeviceKey);
+        });
+    }
+
+    [Fact]
+    public void MaintenanceShowsTheNoticeAndStopsTheChain()
+    {
+        Run(world => world.Continent.MaintenanceInSeconds = -60, (world, port) =>
+        {
+            bool? result = null;
+            Start(true, value => result = value);
+            RunFramesUntil(() => Find("MaintenanceNotice") != null);
+            Assert.NotNull(Find("MaintenanceNotice"));
+            RunFramesUntil(() => result != null, 30);
+            Assert.Null(result);
+            Assert.Null(world.Account.Device);
+        });
+    }
+
+    [Fact]
+    public void WithoutAServerTheSplashMessageShows()
+    {
+        WithPrefs(() =>
+        {
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "ws://127.0.0.1:" + FreePort() + "/");
+            UpdateManager.BeginInvoke(() => { });
+            Start(false, value => { });
+            RunFramesUntil(() => Find("MessageBox") != null);
+            Assert.NotNull(Find("MessageBox"));
+        });
+    }
+
+    /// <summary>
+    /// Starts the server stand-in on a free port with world.json as changed, points the client at it and
+    /// runs the test as WithPrefs does.
+    /// </summary>
+    private static void Run(Action<GameServer.World> change, Action<GameServer.World, int> test)
+    {
+        GameServer.World world = GameServer.World.Load(Path.Combine(AppContext.BaseDirectory, "world.json"));
+        int port = FreePort();
+        world.TableVersion = "v" + port;
+        change(world);
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            WithPrefs(() =>
+            {
+                Environment.SetEnvironmentVariable("GAME_SERVER_URL", "ws://127.0.0.1:" + port + "/");
+                UpdateManager.BeginInvoke(() => { });
+                test(world, port);
+            });
+        }
+        finally
+        {
+            PropertyChange.kla(false);
+            server.Stop();
+            // The next test starts when the connections to this server are closed.
+            foreach (string name in new[] { MessageFactory.LookupString(1648953147), world.Continent.Name })
+            {
+                PropertyChange.pgx(name);
+                RunFramesUntil(() => PropertyChange.pgp().pgj() == WebSocketSharp.WebSocketState.Closed);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Runs the test with PlayerPrefs of its own and no player known; it fails on any exception that a
+    /// frame caught and logged.
+    /// </summary>
+    private static void WithPrefs(Action test)
+    {
+        string prefs = Path.Combine(Path.GetTempPath(), "login-test-" + Guid.NewGuid().ToString("N") + ".json");
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_FILE", prefs);
+        PlayerState.Current = null;
+        ClearScreen();
+        TextWriter error = Console.Error;
+        StringWriter logged = new StringWriter();
+        Console.SetError(TextWriter.Synchronized(logged));
+        try
+        {
+            test();
+            Assert.DoesNotContain("Exception:", logged.ToString());
+        }
+        finally
+        {
+            Console.SetError(error);
+            Managers.ForEach(manager => manager.Dispose());
+            Managers.Clear();
+            // The scene the chain went on to (the splash, then the main scene) goes with the test.
+            if (Mineria.GUI.SceneManager.CurrentScene != null)
+                Mineria.GUI.SceneManager.CurrentScene.Dispose();
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_FILE", null);
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+            File.Delete(prefs);
+        }
+    }
+
+    /// <summary>
+    /// Runs a whole login and returns what the session handlers got: true for a known player's login.
+    /// </summary>
+    private static bool? Login(bool createAccount)
+    {
+        bool? result = null;
+        Start(createAccount, value => result = value);
+        RunFramesUntil(() => result != null);
+        // A new account's data is asked for again 0.1 s later, on the connection in use then.
+        RunFramesUntil(() => false, 10);
+        return result;
+    }
+
+    private static void Start(bool createAccount, Callback<bool> handler)
+    {
+        LoginManager manager = new LoginManager();
+        Managers.Add(manager);
+        manager.AddSessionHandler(handler);
+        manager.BeginLogin(createAccount);
+    }
+
+    private static void ClearScreen()
+    {
+        if (DialogHelper.GetRootObject() == null)
+        {
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        }
+        foreach (Transform shown in DialogHelper.GetRootObject().transform.Cast<Transform>().ToArray())
+        {
+            UnityEngine.Object.DestroyImmediate(shown.gameObject);
+        }
+    }
+
+    private static GameObject Find(string name)
+    {
+        return DialogHelper.GetRootObject().GetComponentsInChildren<Transform>(true).Select(each => each.gameObject).FirstOrDefault(each => each.name.StartsWith(name));
+    }
+
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private static void RunFramesUntil(Func<bool> done, int frames = 500)
+    {
+        for (int frame = 0; frame < frames && !done(); frame++)
+        {
+            UnityEngine.Engine.Tick(1f / 30f);
+            Thread.Sleep(10);
+        }
+    }
+}
