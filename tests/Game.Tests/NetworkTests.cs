@@ -2,6 +2,9 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Collections.Generic;
+using WebSocketSharp;
+using WebSocketSharp.Server;
 using Mineria.Network;
 using Mineria.Utils;
 using Xunit;
@@ -30,6 +33,35 @@ public class NetworkTests
         }
     }
 
+    [Fact]
+    public void BatcherSendsTheLeadingRunOfOneRequestType()
+    {
+        int port = FreePort();
+        WebSocketServer listener = new WebSocketServer(IPAddress.Loopback, port);
+        listener.AddWebSocketService<Recorder>("/");
+        listener.Start();
+        try
+        {
+            Connect("batch-test", port);
+            RequestBatcher batcher = RequestBatcher.GetInstance();
+            DateTime now = ServerClock.GetNow();
+            batcher.Enqueue(0, "a", typeof(FirstBatch), now);
+            batcher.Enqueue(0, "b", typeof(FirstBatch), now.AddMilliseconds(1));
+            batcher.Enqueue(0, "c", typeof(SecondBatch), now.AddMilliseconds(2));
+            batcher.Enqueue(0, "d", typeof(FirstBatch), now.AddMilliseconds(3));
+            batcher.FlushBatch();
+            batcher.FlushBatch();
+            batcher.FlushBatch();
+            RunFramesUntil(() => Recorder.Count() == 3);
+            RequestBatcher.ReleaseInstance();
+            Assert.Equal(new[] { "9001:a,b", "9002:c", "9001:d" }, Recorder.Batches.ToArray());
+        }
+        finally
+        {
+            listener.Stop();
+        }
+    }
+
     private static void Connect(string name, int port)
     {
         PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
@@ -53,6 +85,44 @@ public class NetworkTests
         {
             UnityEngine.Engine.Tick(1f / 30f);
             Thread.Sleep(10);
+        }
+    }
+
+    private sealed class FirstBatch : BatchRequest
+    {
+        public FirstBatch() : base(9001, "first")
+        {
+        }
+    }
+
+    private sealed class SecondBatch : BatchRequest
+    {
+        public SecondBatch() : base(9002, "second")
+        {
+        }
+    }
+
+    private sealed class Recorder : WebSocketBehavior
+    {
+        public static readonly List<string> Batches = new List<string>();
+
+        public static int Count()
+        {
+            lock (Batches)
+            {
+                return Batches.Count;
+            }
+        }
+
+        protected override void OnMessage(MessageEventArgs e)
+        {
+            Envelope message = Envelope.Read(e.Data);
+            BatchPayload batch = (BatchPayload)DataSerializer.FromNode(message.Payload, typeof(BatchPayload));
+            lock (Batches)
+            {
+                Batches.Add(message.Id + ":" + string.Join(",", Array.ConvertAll(batch.Entries, entry => DataSerializer.Deserialize<string>(entry.Label))));
+            }
+            Send(new Envelope { Id = message.Id, Seq = message.Seq }.Write());
         }
     }
 }
