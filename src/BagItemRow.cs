@@ -3,7 +3,7 @@ using ServiceHub.Model;
 using UnityEngine;
 
 /// <summary>
-/// A row of the item list: the item's icon, name and count.
+/// A row of the item list: the item's icon, name and count; a tap offers to use it.
 /// </summary>
 public sealed class BagItemRow : UIControl, IVirtualizedListItem
 {
@@ -11,6 +11,7 @@ public sealed class BagItemRow : UIControl, IVirtualizedListItem
 
     public BagItemRow(GameObject container) : base("List/ItemRow", container)
     {
+        UIObject.GetEventListener().onClick = OnClicked;
     }
 
     public UIWidget Item
@@ -37,4 +38,15 @@ public sealed class BagItemRow : UIControl, IVirtualizedListItem
     public int Index { get; set; }
 
     public int Total { get; set; }
+
+    private void OnClicked(GameObject sender)
+    {
+        Vector2 center = ScreenInfo.GetSize() / 2f;
+        ItemAmountDialog.Show(new Rect(center.x - 100f, center.y - 100f, 200f, 200f), new ItemOffer { Item = item }).AddSelectionListener(Use);
+    }
+
+    private static void Use(Item chosen)
+    {
+        ServiceHub.Model.Item.UseItem(PlayerState.Current, chosen.Type, chosen.Amount);
+    }
 }

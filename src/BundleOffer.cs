@@ -67,4 +67,15 @@ public sealed class BundleOffer
         }
         return null;
     }
+
+    /// <summary>The continent of that number, or null.</summary>
+    public Continent GetContinent(long number)
+    {
+        foreach (Continent continent in Continents)
+        {
+            if (continent.cch == number)
+                return continent;
+        }
+        return null;
+    }
 }

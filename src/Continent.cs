@@ -170,4 +170,10 @@ public sealed class Continent
 
     /// <summary>The war rules of the continent; null outside a war.</summary>
     public ClientVersion War;
+
+    /// <summary>The continent's season (its timers and modes) and its ruler; null without one.</summary>
+    [Column("Q")]
+    public ContinentSeason Season;
+    [Column("R")]
+    public ContinentRuler Ruler;
 }

@@ -16,6 +16,12 @@ public sealed class ContinentData : ObservableEntity
     public int JoinType;
     public int Faction;
     public Continent Continent;
+    public GuildResearch[] Researches = new GuildResearch[0];
+
+    public GuildResearch GetResearch(int id)
+    {
+        return Researches[id];
+    }
     /// <summary>The guild's coat of arms, packed (CoatOfArms.Pack).</summary>
     public int CoA;
     public int GiftLevel;

@@ -27,4 +27,48 @@ public sealed class GameContext
     {
         return player.cpm.FindAll(item => item.ExpireTime != null && !item.IsExpired).Count;
     }
+
+    private readonly System.Collections.Generic.Dictionary<int, int> seenByType = new System.Collections.Generic.Dictionary<int, int>();
+    private readonly System.Collections.Generic.Dictionary<int, int> seenByKind = new System.Collections.Generic.Dictionary<int, int>();
+
+    /// <summary>
+    /// How many items of the type (or, byKind, resource items of the kind) the player holds.
+    /// </summary>
+    private static int Held(bool byKind, int key)
+    {
+        int held = 0;
+        foreach (ServiceHub.Model.Item item in PlayerState.Current.cpm)
+            if ((byKind ? item.Info.GetAttributeValue(19) : item.Info.AttributeType) == key)
+                held += item.Amount;
+        return held;
+    }
+
+    private static int Unseen(System.Collections.Generic.Dictionary<int, int> seen, bool byKind, int key)
+    {
+        int count;
+        seen.TryGetValue(key, out count);
+        return Math.Max(0, Held(byKind, key) - count);
+    }
+
+    /// <summary>Items of the type received since their list was last seen (orq).</summary>
+    public int epi(int type)
+    {
+        return Unseen(seenByType, false, type);
+    }
+
+    public void orq(int type)
+    {
+        seenByType[type] = Held(false, type);
+    }
+
+    /// <summary>Resource items of the kind received since their list was last seen (oro).</summary>
+    public int epg(int kind)
+    {
+        return Unseen(seenByKind, true, kind);
+    }
+
+    public void oro(int kind)
+    {
+        seenByKind[kind] = Held(true, kind);
+    }
 }

@@ -18,4 +18,6 @@ public sealed class GuildInfo
     public int[] RankPermissions = new int[0];
     /// <summary>The sprite of the guild's badge beside its members' names.</summary>
     public string GuildRankIcon;
+    /// <summary>The guild's coat of arms, packed (CoatOfArms.Pack).</summary>
+    public int CoA;
 }

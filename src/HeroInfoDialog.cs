@@ -74,8 +74,8 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
             for (int i = 0; i < PlayerState.Current.cpm.Count; ++i) {
                 ServiceHub.Model.Item item = PlayerState.Current.cpm[i];
                 // An item qualifies only if it is non-null, not expired, has a positive amount and
-                // passes both ewf checks.
-                if (item != null && !item.IsExpired && (item.Amount > 0 && item.Info.ewf(2)) && item.Info.ewf(19, 4))
+                // passes both attribute checks.
+                if (item != null && !item.IsExpired && (item.Amount > 0 && item.Info.IsAttributeType(2)) && item.Info.AttributeEquals(19, 4))
                     equips.Add(new ItemOffer() {
                         Item = item
                     });

@@ -4,4 +4,8 @@
 public sealed class MapCell2
 {
     public bool IsGuildHomeland;
+    /// <summary>The region's ring from the centre (guild war), its element and its temple.</summary>
+    public int Layer;
+    public int ElementId;
+    public TempleInfo TempleInfo;
 }

@@ -292,4 +292,30 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     public int LeftStatProperty;
 
     public void AllocateLeftStatProperty() { LeftStatProperty++; }
+
+    /// <summary>A faction's name, symbol, icon and zone sprite, by its number.</summary>
+    public static string GetFactionName(int faction)
+    {
+        return Localization.Get("Faction" + faction);
+    }
+
+    public static string GetFactionSymbol(int faction)
+    {
+        return "FactionSymbol" + faction;
+    }
+
+    public static string GetFactionIconPrefab(int faction)
+    {
+        return "FactionIcon" + faction;
+    }
+
+    public static string GetZoneSprite(int faction)
+    {
+        return "Zone" + faction;
+    }
+
+    public static string FormatPower(long power)
+    {
+        return power.ToString("N0");
+    }
 }

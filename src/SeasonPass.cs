@@ -7,4 +7,18 @@ public sealed class SeasonPass
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string fgd;
+
+    /// <summary>The map objects, by type and then tier.</summary>
+    [Column("B")]
+    public MapObjectData[][] ObjectTable;
+
+    /// <summary>The map object of a terrain tile value.</summary>
+    public MapObjectData fgh(byte tile)
+    {
+        foreach (MapObjectData[] tiers in ObjectTable)
+            foreach (MapObjectData data in tiers)
+                if (data.terrainKind == tile)
+                    return data;
+        return null;
+    }
 }

@@ -13,12 +13,13 @@ namespace GameServer
             City city = world.City;
             return new global::SlotInfo
             {
-                X = city.X, Y = city.Y, ContinentID = world.Continent.Name, State = global::SlotInfo.None2.Local, Builders = city.Builders,
-                Crystal = city.Crystal, Mithril = city.Mithril, Gold = city.Gold, CrystalStorage = city.Storage, MithrilStorage = city.Storage, GoldStorage = city.Storage,
+                X = city.X, Y = city.Y, ContinentID = world.Continent.Name, MaxMarchQueue = world.Tables["MaxMarchQueue"], State = global::SlotInfo.None2.Local, Builders = city.Builders,
+                Crystal = city.Crystal, Mithril = city.Mithril, Gold = city.Gold, TotalTroopCapacity = city.TroopCapacity, CrystalStorage = city.Storage, MithrilStorage = city.Storage, GoldStorage = city.Storage,
+                Troops = city.Troops.Select(each => new ServiceHub.Model.Troop { Type = each.Type, Level = each.Level, Amount = each.Amount }).ToArray(),
                 BuildingArray = city.Buildings.Select(each => new global::Building
                 {
                     BuildingId = each.Id, BuildingTypeId = each.Type, Level = each.Level, X = each.X, Y = each.Y, State = each.UpgradeEnds == null ? 1 : 0,
-                    UpgradeReady = each.UpgradeEnds ?? DateTime.UtcNow, LastHarvest = each.LastHarvest, StartTime = each.LastHarvest
+                    UpgradeReady = each.UpgradeEnds ?? DateTime.UtcNow, LastHarvest = each.Training.Count > 0 ? each.TrainingStart : each.LastHarvest, StartTime = each.Training.Count > 0 ? each.TrainingStart : each.LastHarvest, TroopsArray = ServiceHub.Model.Troop.CopyTroops(each.Training).ToArray()
                 }).ToArray()
             };
         }
@@ -73,6 +74,19 @@ namespace GameServer
                         break;
                     case 207:
                         building.UpgradeEnds = null;
+                        break;
+                    case 208:
+                    case 209:
+                    case 210:
+                        if (!Training(entry.Priority, action, building, response, now))
+                            return None;
+                        break;
+                    case 211:
+                    case 212:
+                    case 213:
+                    case 214:
+                        if (!Research(entry.Priority, action, response, now))
+                            return None;
                         break;
                     case 203:
                         Harvest(city, building, now);

@@ -39,7 +39,7 @@ namespace GameServer
         private ContinentData Listed(Guild guild)
         {
             Member leader = guild.Members.Find(member => member.Rank == 5);
-            return new ContinentData { gid = guild.Id, Name = guild.Name, ShortCode = guild.ShortCode, Leader = leader == null ? null : LordInfo(leader.PlayerId).Name, MemberCount = guild.Members.Count, JoinType = guild.JoinType, Faction = guild.Faction, Continent = Listed(), GuildStatsValue = guild.Points };
+            return new ContinentData { gid = guild.Id, Name = guild.Name, ShortCode = guild.ShortCode, Leader = leader == null ? null : LordInfo(leader.PlayerId).Name, MemberCount = guild.Members.Count, JoinType = guild.JoinType, Faction = guild.Faction, Continent = Listed(), GuildStatsValue = guild.Points, Researches = Researches(guild) };
         }
 
         /// <summary>

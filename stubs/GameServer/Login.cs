@@ -1,4 +1,5 @@
 // Stand-in for the game's server: the session and game data replies of the login chain.
+using System.Linq;
 namespace GameServer
 {
     public sealed partial class Server
@@ -24,7 +25,7 @@ namespace GameServer
             MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, nal = world.MaintenanceStart.Value } };
             reply.Gifts = new GiftTable { ljt = version, Maintenances = maintenances };
             (reply.Chests = world.Chests ?? new ChestList()).ljp = version;
-            reply.Season = new SeasonPass { fgd = version };
+            reply.Season = new SeasonPass { fgd = version, ObjectTable = Enumerable.Range(0, world.MapObjects.Max(data => data.typeId) + 1).Select(type => world.MapObjects.Where(data => data.typeId == type).OrderBy(data => data.tier).ToArray()).ToArray() };
             reply.Currencies = new CurrencyList { eeu = version };
             reply.Events = new EventSchedule { mfn = version };
             reply.Rewards = new RewardTable { lhf = version };

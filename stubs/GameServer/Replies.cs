@@ -78,12 +78,21 @@ namespace GameServer
                     Army army = world.Armies.Find(moving => moving.Id == march.lan);
                     if (army == null)
                     {
-                        world.Armies.Add(army = new Army { Id = ++lastArmyId, X = city.X, Y = city.Y });
+                        if (!Depart(id, march, (BattleResponsePayload)response))
+                        {
+                            return None;
+                        }
+                        army = world.Armies.Last();
+                    }
+                    else if (id == 514)
+                    {
+                        return Recall(army, (BattleResponsePayload)response);
                     }
                     double cells = Math.Sqrt(Math.Pow(march.laj - army.X, 2) + Math.Pow(march.lak - army.Y, 2));
                     army.X = march.laj;
                     army.Y = march.lak;
                     army.Arrives = DateTime.UtcNow.AddSeconds(cells * world.Tables["MarchSecondsPerCell"]);
+                    ((BattleResponsePayload)response).Army = ArmyOf(army);
                     return new[] { 701 };
                 case BatchPayload batch:
                     return Batch(batch, response);
@@ -175,8 +184,7 @@ namespace GameServer
                     }
                     if (id == 938)
                     {
-                        world.Guild.Points += guild.Ids == null ? 0 : guild.Ids.Length;
-                        return new[] { 703 };
+                        return Donate(guild, (BetaRecord)response);
                     }
                     if (!string.IsNullOrEmpty(guild.kiy) && id != 920 && guild.kiy != world.Guild.Id.ToString())
                     {
@@ -204,6 +212,8 @@ namespace GameServer
                     return Message(message, (MailResponse)response);
                 case TranslationRequest translation:
                     return Translate(translation, (MailResponse)response);
+                case ReadRequest read when id == 1001:
+                    return Block(read, (ReadResponse)response);
                 case EventsRequest events:
                     return Events(id, events, (EventsResponse)response);
                 case BaseRequest when id == 1303:
@@ -219,7 +229,7 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"] };
+            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"] };
             reply.ddc.cpm = Items();
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;
@@ -229,7 +239,7 @@ namespace GameServer
             (reply.ddc.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;
             reply.ddc.ReferredUserCount = world.Referral.Referred.Count;
             reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
-            reply.ddj = world.Armies.Select(army => new ServiceHub.Model.Army()).ToArray();
+            reply.ddj = world.Armies.Select(ArmyOf).ToArray();
         }
 
         private global::Hero MainHero()
@@ -261,13 +271,16 @@ namespace GameServer
         {
             DateTime now = DateTime.UtcNow;
             bool built = false;
+            foreach (Building building in world.City.Buildings)
+                built |= FinishTraining(building, now);
+            built |= FinishResearch(now);
             foreach (Building building in world.City.Buildings.Where(each => each.UpgradeEnds <= now))
             {
                 building.Level++;
                 building.UpgradeEnds = null;
                 built = true;
             }
-            int arrived = world.Armies.RemoveAll(army => army.Arrives <= now);
+            int arrived = Marches(now);
             return (built ? new[] { 700 } : None).Concat(arrived > 0 ? new[] { 701 } : None).ToArray();
         }
     }

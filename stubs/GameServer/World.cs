@@ -24,6 +24,7 @@ namespace GameServer
         public string Notice;
         public Referral Referral = new Referral();
         public Dictionary<string, int> Tables;
+        public List<global::ResourceAmounts> DonationOptions;
         /// <summary>The coat of arms tables (shapes, symbols, colours), as the game-data reply carries them.</summary>
         public global::DailyDeals CoatOfArms;
         public List<ItemRow> ItemTable;
@@ -37,6 +38,8 @@ namespace GameServer
         public global::ChestList Chests;
         public global::PlayerStats Stats;
         public List<Army> Armies = new List<Army>();
+        /// <summary>The map objects (cells' kinds) that the game-data reply carries.</summary>
+        public List<global::MapObjectData> MapObjects;
         public DateTime Started = DateTime.UtcNow;
 
         public static World Load(string path)
@@ -100,6 +103,8 @@ namespace GameServer
         public int Level;
         public string Owner;
         public long Troops;
+        /// <summary>What a resource cell has left; null until first gathered (then ResourcePerLevel a level).</summary>
+        public long? Stock;
     }
 
     public sealed class City
@@ -113,6 +118,7 @@ namespace GameServer
         /// <summary>How many upgrades may run at once, and how much of each resource the city stores.</summary>
         public int Builders;
         public long Storage;
+        public long TroopCapacity;
         public List<Building> Buildings;
         public List<Troop> Troops;
         public Hero Hero;
@@ -128,6 +134,9 @@ namespace GameServer
 
     public sealed class Building
     {
+        /// <summary>The troops in training, in order, the first one's clock running since TrainingStart.</summary>
+        public List<ServiceHub.Model.Troop> Training = new List<ServiceHub.Model.Troop>();
+        public DateTime TrainingStart;
         public long Id;
         public int Type;
         public int Level;
@@ -281,5 +290,13 @@ namespace GameServer
         public int X;
         public int Y;
         public DateTime Arrives;
+        /// <summary>Where the march set out, when, what it does there (the ArmyState it holds on the way), its troops and what it carries.</summary>
+        public int FromX;
+        public int FromY;
+        public DateTime Departs;
+        public int Kind;
+        public int State;
+        public ServiceHub.Model.Troop[] Troops = new ServiceHub.Model.Troop[0];
+        public long Carried;
     }
 }

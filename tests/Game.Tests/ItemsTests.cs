@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Mineria.GUI;
 using Mineria.Network;
 using Mineria.Utils;
 using ServiceHub.Model;
@@ -9,13 +10,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Items used against the server stand-in.
+/// Items used from the player's item list, against the server stand-in.
 /// </summary>
 [Collection("Engine frame loop")]
 public class ItemsTests
 {
     [Fact]
-    public void UsingAnItemSpendsItOnTheServerAndMoreThanHeldIsRefused()
+    public void UsingAnItemFromTheListSpendsItOnTheServerAndNoneLeftIsRefusedByTheDialog()
     {
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
@@ -26,24 +27,28 @@ public class ItemsTests
             PropertyChange.kky("items-test", new[] { "ws://127.0.0.1:" + port + "/" });
             PropertyChange.pgx("items-test");
             UpdateManager.BeginInvoke(() => { });
-            // The stand-in's city holds three speed-ups (item 1003).
+            // The stand-in's city holds three speed-ups (item 1003, 300 seconds each).
+            PlayerStats.Current = new PlayerStats();
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, NameKey = "item_1003", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 6 }, new ItemAttribute { kzw = 17, kzx = 300 } } });
             PlayerState.Current = new PlayerState { coy = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1003, Amount = 3 });
 
-            PlayerState before = PlayerState.Current;
-            Item.UseItem(before, 1003, 2);
-            RunFramesUntil(() => PlayerState.Current != before);
-            Assert.Equal(1, before.omg(1003));
+            Use();
+            Use();
             Assert.Equal(1, PlayerState.Current.omg(1003));
+            Use();
+            Assert.Equal(0, PlayerState.Current.omg(1003));
 
-            // The server refuses more than the city holds, and the count stays.
-            before = PlayerState.Current;
-            Item.UseItem(before, 1003, 2);
-            RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
-            MessageBox2 refused = (MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            // With none held the dialog refuses by itself: an error box, and nothing is sent.
+            ItemListDialog3 list = ItemListDialog3.Open(new RewardKind { Items = new[] { PlayerState.Current.GetItemInfoById(1003) } });
+            UICamera.Notify(list.DialogObject.GetComponentInChildren<VirtualizedListView>().transform.GetChild(0).gameObject, "OnClick", null);
+            ItemAmountDialog amount = (ItemAmountDialog)UIDialog.GetFirstDialogOfType(typeof(ItemAmountDialog));
+            UICamera.Notify(amount.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject, "OnClick", null);
+            MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
             Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
-            Assert.Same(before, PlayerState.Current);
-            Assert.Equal(1, PlayerState.Current.omg(1003));
+            Assert.False(amount.IsDisposed);
+            amount.CloseDialog();
+            list.CloseDialog();
             refused.CloseDialog();
         }
         finally
@@ -52,6 +57,10 @@ public class ItemsTests
         }
     }
 
+    /// <summary>
+    /// Opens the item list with the player's speed-ups, taps the row and the dialog's use button, and
+    /// waits for the player's state that the server sends back.
+    /// </summary>
     [Fact]
     public void AStoreProductShowsTheStoresPriceUnlessThePlayerPaysOutsideTheStore()
     {
@@ -64,13 +73,21 @@ public class ItemsTests
         Assert.Equal("price_key", product.IAPPrice);
     }
 
-    private static void RunFramesUntil(Func<bool> done)
+    private static void Use()
     {
-        for (int frame = 0; frame < 500 && !done(); frame++)
+        PlayerState before = PlayerState.Current;
+        ItemListDialog3 list = ItemListDialog3.Open(new RewardKind { Items = new[] { before.GetItemInfoById(1003) } });
+        UICamera.Notify(list.DialogObject.GetComponentInChildren<VirtualizedListView>().transform.GetChild(0).gameObject, "OnClick", null);
+        ItemAmountDialog amount = (ItemAmountDialog)UIDialog.GetFirstDialogOfType(typeof(ItemAmountDialog));
+        UICamera.Notify(amount.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject, "OnClick", null);
+        Assert.True(amount.IsDisposed);
+        list.CloseDialog();
+        for (int frame = 0; frame < 500 && PlayerState.Current == before; frame++)
         {
             UnityEngine.Engine.Tick(1f / 30f);
             Thread.Sleep(10);
         }
+        Assert.NotSame(before, PlayerState.Current);
     }
 
     private static int FreePort()

@@ -1,12 +1,121 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Mineria.Data;
+using Mineria.Network;
+using Mineria.Utils;
+using ServiceHub.Model;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world map and the marches, through the first commit's dialogs against the server stand-in.
+/// The world map and the marches, through the first commit's MapViewManager and dialogs against the server stand-in.
 /// </summary>
 [Collection("Engine frame loop")]
 public class MapTests
 {
+    [Fact]
+    public void MapViewManagerLoadsTheBlockInViewFromTheServer()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Continent continent = Enter(port);
+            MapViewManager.Instance.ViewRect = new Mineria.Data.Rectangle(0, 0, 16, 16);
+            RunFramesUntil(() => MapViewManager.Instance.MapCellsInView.Count(cell => cell.CityID != 0) == 3);
+            // The stand-in's continent holds three cities; the player's is at 4,5.
+            MapCell city = MapViewManager.Instance.FindCellAt(continent.GetWorldPosition(new Vector2(4f, 5f)));
+            Assert.Equal(1, city.Type);
+            Assert.True(city.IsOwnedBy(PlayerState.Current));
+            Assert.True(MapViewManager.IsMainCityCell(city));
+            Assert.Equal(3, MapViewManager.Instance.MapCellsInView.Count(cell => cell.Type == 1));
+        }
+        finally
+        {
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void DraggingTheMainSceneMapLoadsTheNextBlockAndATapOpensTheCell()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            Enter(port);
+            scene._Load();
+            GameObject map = DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "Map").gameObject;
+            RunFramesUntil(() => map.transform.childCount >= 5);
+            Assert.Null(Child(map, "Cell 40,6"));
+            // A drag to the left by 32 cells moves the view east into the block of cells 32 to 63.
+            UICamera.Notify(map, "OnDrag", new Vector2(-64f * 32f, 0f));
+            RunFramesUntil(() => Child(map, "Cell 40,6") != null);
+            GameObject resource = Child(map, "Cell 40,6");
+            Assert.NotNull(resource);
+            MapCell cell = MapViewManager.Instance.MapCellsInView.First(each => each.X == 40);
+            Assert.Equal(6, cell.Type);
+            Assert.Equal(2000, cell.Resource.Inventory);
+            UICamera.Notify(resource, "OnClick", null);
+            Mineria.GUI.UIDialog dialog = Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MapCellDialog));
+            Assert.NotNull(dialog);
+            dialog.CloseDialog();
+        }
+        finally
+        {
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AGatherMarchLeavesTheCityAndARecallTurnsItHomeWhileAFullQueueIsRefused()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Enter(port);
+            BattleResponsePayload first = Send(new GatherMarchClient(), 6, 5, 100);
+            Assert.Null(first.Error);
+            Assert.Equal(ArmyState.Marching, first.Army.State);
+            Assert.Equal(6, first.Army.Target.X);
+            Assert.Equal(100, first.Army.Troops[0].Amount);
+            BattleResponsePayload second = Send(new AttackMarchClient(), 9, 2, 50);
+            Assert.Null(second.Error);
+            // The stand-in's march queue holds two armies.
+            Assert.NotNull(Send(new GatherMarchClient(), 6, 5, 10).Error);
+            // The march queue lists both; the second's row recalls it.
+            PlayerState.Current.Report.lde(first.Army);
+            PlayerState.Current.Report.lde(second.Army);
+            MarchQueueDialog queue = MarchQueueDialog.Open(PlayerState.Current);
+            GameObject row = queue.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.text.StartsWith(second.Army.ArmyID + " ")).transform.parent.gameObject;
+            UICamera.Notify(row.GetChild("Recall"), "OnClick", null);
+            RunFramesUntil(() => PlayerState.Current.Report.Armies[1].State == ArmyState.Returning);
+            Assert.Equal(ArmyState.Returning, PlayerState.Current.Report.Armies[1].State);
+            Assert.Equal(ArmyState.Marching, PlayerState.Current.Report.Armies[0].State);
+            queue.CloseDialog();
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static BattleResponsePayload Send(CommandBase<BattleRequestPayload, BattleResponsePayload> command, int x, int y, long troops)
+    {
+        BattleResponsePayload result = null;
+        command.fob(new BattleRequestPayload { lao = "k1", laj = x, lak = y, lal = new[] { new Troop { Type = 1, Level = 1, Amount = troops } } }).foa((reply, change) => result = reply);
+        RunFramesUntil(() => result != null);
+        return result;
+    }
+
     [Fact]
     public void AJumpOutsideTheContinentShowsTeleportDialogsMessage()
     {
@@ -27,4 +136,45 @@ public class MapTests
         Assert.Equal(new Vector2(10f, 3f), ServiceHub.Scene.MainScene.nwd());
         dialog.CloseDialog();
     }
+
+    /// <summary>
+    /// Connects to the stand-in's continent k1 and sets up what the session reply gives the map.
+    /// </summary>
+    private static Continent Enter(int port)
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        PropertyChange.kky("k1", new[] { "ws://127.0.0.1:" + port + "/" });
+        PropertyChange.pgx("k1");
+        Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
+        BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
+        SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1 } }).ToArray() };
+        PlayerState.Current = new PlayerState { coy = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };
+        MapViewManager.ResetInstance();
+        return continent;
+    }
+
+    private static GameObject Child(GameObject parent, string name)
+    {
+        return Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).gameObject).FirstOrDefault(child => child.name == name);
+    }
+
+    private static int FreePort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    private static void RunFramesUntil(Func<bool> done)
+    {
+        for (int frame = 0; frame < 500 && !done(); frame++)
+        {
+            Engine.Tick(1f / 30f);
+            Thread.Sleep(10);
+        }
+    }
 }
+

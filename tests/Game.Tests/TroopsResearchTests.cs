@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -62,6 +63,122 @@ public class TroopsResearchTests
             RunFramesUntil(() => { LogIn(); return PlayerState.Current.omd(1) != null; });
             Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
             ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).CloseDialog();
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ATechnologyIsResearchedItsCostSpentAndItsLevelRaisedOnTheServer()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("research-test", port);
+            Building lab = StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            long crystal = city.Crystal;
+            TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
+            Assert.Equal(0, tree.GetSelectedTechnologyId());
+            BuildingState technology = PlayerState.Current.Technologies[0];
+            UICamera.Notify(tree.DialogObject.GetChild(Hidden(1648894722), Hidden(1648886767), Hidden(1648938401), Hidden(1648947449), Hidden(1648892845)), "OnClick", null);
+            Assert.True(technology.IsResearching);
+            Assert.Equal(crystal - technology.NextLevelInfo.Requirements.costMetal, city.Crystal);
+            RunFramesUntil(() => { lab.UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
+            Assert.Equal(1, technology.Level);
+            RunFramesUntil(() => Login().Technologies[0].Level == 1);
+            Assert.Equal(1, Login().Technologies[0].Level);
+            tree.Host.Dialog.CloseDialog();
+            while (Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) is MessageBox2 box)
+                box.CloseDialog();
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ATechnologyWhoseBuildingIsMissingIsRefusedByTheDialog()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("research-refused-test", port);
+            Building lab = StartCity();
+            long crystal = PlayerState.Current.MainCity.Crystal;
+            TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.SecondaryTechTree, lab);
+            BuildingState technology = PlayerState.Current.Technologies[2];
+            Assert.False(technology.IsUpgradable);
+            UICamera.Notify(tree.DialogObject.GetChild(Hidden(1648894722), Hidden(1648886767), Hidden(1648938401), Hidden(1648947449), Hidden(1648892845)), "OnClick", null);
+            MessageBox2 message = (MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING), message.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.False(technology.IsResearching);
+            Assert.Equal(crystal, PlayerState.Current.MainCity.Crystal);
+            tree.Host.Dialog.CloseDialog();
+            while (Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) is MessageBox2 box)
+                box.CloseDialog();
+        }
+        finally
+        {
+            server.Stop();
+        }
+    }
+
+    private static string Hidden(int number)
+    {
+        return MessageFactory.LookupString(number);
+    }
+
+    /// <summary>The game data from the world file, the player from the server, a UI root; the research building.</summary>
+    private static Building StartCity()
+    {
+        GameServer.World world = GameServer.World.Load(Path.Combine(AppContext.BaseDirectory, "world.json"));
+        ChestList.Current = world.Chests;
+        ConfigData.Current = new ConfigData();
+        PlayerStats.Current = world.Stats;
+        NotificationList.Current = world.Research;
+        GuildData.Current = world.BonusKinds;
+        PlayerState.Current = Login();
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        return PlayerState.Current.MainCity.Buildings.First(building => building.BuildingTypeId == 10);
+    }
+
+    private static PlayerState Login()
+    {
+        PlayerState player = null;
+        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
+        RunFramesUntil(() => player != null);
+        return player;
+    }
+
+    [Fact]
+    public void TroopsTrainedThroughBuildingJoinTheCitysSoldiersAndACancelledTrainingIsRefunded()
+    {
+        int port = FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("training-test", port);
+            StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            Building barracks = city.Buildings.First(building => building.BuildingTypeId == 7);
+            long crystal = city.Crystal;
+            long before = ServiceHub.Model.Troop.GetTroopCountByType(Login().MainCity.Troops, 0);
+            Assert.True(city.BeginTroopRecruitment(barracks, new[] { new ServiceHub.Model.Troop { Type = 0, Amount = 2 }, new ServiceHub.Model.Troop { Type = 1, Amount = 1 } }));
+            Assert.Equal(crystal - 2 * 10 - 20, city.Crystal);
+            city.TransferArmyToTroop(barracks, new ServiceHub.Model.Troop { Type = 1, Amount = 1 });
+            Assert.Equal(crystal - 2 * 10 - 20 + (long)(20 * ConfigData.Current.ContinentMergeRate), city.Crystal);
+            RequestBatcher.GetInstance().FlushBatch();
+            RunFramesUntil(() => ServiceHub.Model.Troop.GetTroopCountByType(Login().MainCity.Troops, 0) == before + 2);
+            PlayerState player = Login();
+            Assert.Equal(before + 2, ServiceHub.Model.Troop.GetTroopCountByType(player.MainCity.Troops, 0));
+            Assert.Equal(crystal - 2 * 10 - 20 + 10, player.MainCity.Crystal);
         }
         finally
         {

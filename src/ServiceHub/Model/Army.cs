@@ -67,5 +67,73 @@ namespace ServiceHub.Model
         {
             return Lord != null && lord != null && Lord.UserID == lord.UserID;
         }
-    }
+        [Column("D")]
+        public MapCell Source;
+        [Column("E")]
+        public MapCell Target;
+
+        public global::Continent Continent
+        {
+            get { return Source == null ? null : Source.Continent; }
+        }
+
+        public System.Collections.Generic.HashSet<global::Continent> AffectedContinents
+        {
+            get { return new System.Collections.Generic.HashSet<global::Continent> { Source.Continent, Target == null ? Source.Continent : Target.Continent }; }
+        }
+
+        /// <summary>The army's map position now: along its leg while marching, else where it stands.</summary>
+        public LocatedPointF CurrentMapPoint
+        {
+            get
+            {
+                MapCell from = State == ArmyState.Returning ? Target : Source, to = State == ArmyState.Returning ? Source : Target;
+                if (to == null)
+                    to = from;
+                float total = (float)(ArrivalTime - StartTime).TotalSeconds;
+                float done = !IsMarching || total <= 0f ? 1f : UnityEngine.Mathf.Clamp01((float)(ServerClock.Now() - StartTime).TotalSeconds / total);
+                return new LocatedPointF { Map = to.Continent, X = UnityEngine.Mathf.Lerp(from.X, to.X, done), Y = UnityEngine.Mathf.Lerp(from.Y, to.Y, done) };
+            }
+        }
+
+        public LocatedPointF SelectionMapPoint
+        {
+            get { return CurrentMapPoint; }
+        }
+
+        /// <summary>The point whose block keeps a standing army.</summary>
+        public LocatedPointF Affected
+        {
+            get { return IsMarching ? null : CurrentMapPoint; }
+        }
+
+        public UnityEngine.Vector2 CurrentLocation
+        {
+            get
+            {
+                LocatedPointF point = CurrentMapPoint;
+                return point.Map.GetWorldPosition((UnityEngine.Vector2)point);
+            }
+        }
+
+        public UnityEngine.Vector2 CurrentDisplayLocation
+        {
+            get { return CurrentLocation; }
+        }
+
+        public float GetArmyResourceLoad(PlayerState player)
+        {
+            return Troop.CalculateResourceLoad(Troops, player);
+        }
+
+        public float GetArmyGoldLoad(PlayerState player)
+        {
+            return Troop.CalculateGoldLoad(Troops, player) * ConfigData.Current.RankingDecayRate;
+        }
+
+        public float GetArmyGemLoad(PlayerState player)
+        {
+            return GetArmyGoldLoad(player);
+        }
+}
 }

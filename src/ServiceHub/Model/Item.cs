@@ -36,6 +36,16 @@ namespace ServiceHub.Model
         }
 
         /// <summary>
+        /// What the bag offers for this item: use it if usable, and use several while more than one is held.
+        /// </summary>
+        public ItemAction[] GetActionForBag()
+        {
+            if (!Info.IsUsable)
+                return new ItemAction[0];
+            return Amount > 1 ? new[] { ItemAction.Use, ItemAction.Use_Multiple } : new[] { ItemAction.Use };
+        }
+
+        /// <summary>
         /// Asks the server to use count items of the type; on its answer the player's count is lowered
         /// and the player's state read again for the item's effect.
         /// </summary>

@@ -52,5 +52,22 @@ namespace ServiceHub.Model
         {
             return new LordInfo { UserID = user.lid, Name = user.Name, Faction = user.Faction, GuildInfo = user.GuildInfo, Continent = user.Continent };
         }
-    }
+
+        [Column("I")]
+        public long Power;
+        [Column("J")]
+        public long Honor;
+        /// <summary>Whether the lord's details have come from the server.</summary>
+        public bool IsCached;
+
+        public string FactionName
+        {
+            get { return PlayerState.GetFactionName(Faction); }
+        }
+
+        public string MediumFactionIcon
+        {
+            get { return PlayerState.GetFactionIconPrefab(Faction); }
+        }
+}
 }

@@ -92,5 +92,19 @@ namespace ServiceHub.Model
                 space += troop.Amount * city.GetTroop(troop.Type, troop.Level).UnitSpace;
             return space;
         }
-    }
+
+        /// <summary>The resources the troops carry: each troop the capacity of its kind.</summary>
+        public static long CalculateResourceLoad(System.Collections.Generic.IEnumerable<Troop> troops, PlayerState player)
+        {
+            long load = 0;
+            foreach (Troop troop in troops)
+                load += troop.Amount * player.MainCity.GetTroop(troop.Type, troop.Level).Capacity;
+            return load;
+        }
+
+        public static long CalculateGoldLoad(System.Collections.Generic.IEnumerable<Troop> troops, PlayerState player)
+        {
+            return CalculateResourceLoad(troops, player);
+        }
+}
 }

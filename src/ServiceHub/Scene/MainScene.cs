@@ -10,6 +10,12 @@ namespace ServiceHub.Scene
     public sealed class MainScene : GameScene
     {
         private GameObject hud;
+
+        /// <summary>The map under the HUD: one child per cell in view, a tap opens the cell's dialog, a drag moves the view.</summary>
+        private GameObject map;
+        private static MainScene s_current;
+        private const int ViewCells = 16;
+        private const float CellPixels = 64f;
         private BuildingSystemView city;
         private Badges badges;
 
@@ -25,6 +31,8 @@ namespace ServiceHub.Scene
         public static void nwd(Continent continent, Vector2 mapPosition)
         {
             s_worldPoint = continent.GetWorldPosition(mapPosition);
+            if (s_current != null)
+                MapViewManager.Instance.ViewRect = new Mineria.Data.Rectangle((long)s_worldPoint.x - ViewCells / 2, (long)s_worldPoint.y - ViewCells / 2, ViewCells, ViewCells);
         }
 
         public static void JumpTo(Continent continent, Vector2 mapPosition)
@@ -32,9 +40,11 @@ namespace ServiceHub.Scene
             nwd(continent, mapPosition);
         }
 
+        /// <summary>Centres the map view on the map position and selects what stands there.</summary>
         public static void FocusToMapPoint(Continent continent, Vector2 mapPosition)
         {
             nwd(continent, mapPosition);
+            MapViewManager.Instance.SelectCellAt(s_worldPoint);
         }
 
         /// <summary>Centres the map view on the region that holds the map position.</summary>
@@ -48,6 +58,18 @@ namespace ServiceHub.Scene
             hud = PrefabUtils.AddPrefabChild("Scene/MainHUD", DialogHelper.GetRootObject());
             city = new BuildingSystemView(DialogHelper.GetRootObject());
             hud.GetChild<UILabel>("PlayerName").text = PlayerState.Current.Name;
+            map = hud.GetChild("Map");
+            UIEventListener.Get(map).onDrag = OnMapDrag;
+            s_current = this;
+            MapViewManager.Instance.AddMapCellsListener(OnMapCellsChanged);
+            nwd(PlayerState.Current.MainCity.Continent, new Vector2(PlayerState.Current.MainCity.X, PlayerState.Current.MainCity.Y));
+            hud.GetEventListener("Army").onClick = sender =>
+            {
+                if (PlayerState.Current.Report.Armies.Count > 0)
+                    ArmyActionDialog.OpenForArmy(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.Report.Armies[0]);
+            };
+            hud.GetEventListener("Mail").onClick = _OnMail;
+            hud.GetEventListener("Guilds").onClick = button => ModeSelectDialog.Create(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             UIEventListener.Get(hud.GetChild("Items")).onClick = sender => ItemListDialog3.Open(new RewardKind { Items = PlayerState.Current.cpm.ToArray() });
             // The bonuses are listed from the guild's table of the game data.
             UIEventListener.Get(hud.GetChild("Bonuses")).onClick = sender =>
@@ -59,6 +81,7 @@ namespace ServiceHub.Scene
             };
             hud.GetEventListener("Events").onClick = sender => EventsDialog.OpenDefault();
             hud.GetEventListener("Quests").onClick = _OnQuests;
+            hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
             hud.GetEventListener("Notices").onClick = _OnNotices;
             new ExternalLinksControl(hud);
             badges = new Badges(hud);
@@ -76,8 +99,42 @@ namespace ServiceHub.Scene
             }
         }
 
+        /// <summary>
+        /// Opens the newest unread message, or else the newest one.
+        /// </summary>
+        private static void _OnMail(GameObject button)
+        {
+            MessageEntry[] inbox = PlayerState.Current.Mail.Inbox;
+            if (inbox.Length > 0)
+                MessageDialog.Open(System.Array.FindLast(inbox, message => !message.IsRead) ?? inbox[inbox.Length - 1]);
+        }
+
+        /// <summary>Moves the view against the drag, a cell per CellPixels.</summary>
+        private void OnMapDrag(GameObject target, Vector2 delta)
+        {
+            Continent continent = BundleOffer.Current.GetContinentAt((int)s_worldPoint.x, (int)s_worldPoint.y) ?? PlayerState.Current.MainCity.Continent;
+            nwd(continent, continent.GetMapPosition(s_worldPoint - delta * (1f / CellPixels)));
+        }
+
+        private void OnMapCellsChanged(object sender, Mineria.Data.CollectionChangedEventArgs e)
+        {
+            for (int i = map.transform.childCount - 1; i >= 0; i--)
+                Object.Destroy(map.transform.GetChild(i).gameObject);
+            foreach (ServiceHub.Model.MapCell cell in MapViewManager.Instance.MapCellsInView)
+            {
+                GameObject cellObject = PrefabUtils.AddPrefabChild("Map/Cell", map);
+                ServiceHub.Model.MapCell shown = cell;
+                cellObject.name = string.Format("Cell {0},{1}", cell.X, cell.Y);
+                cellObject.transform.localPosition = new Vector3((cell.MapLocation.x - s_worldPoint.x) * CellPixels, (cell.MapLocation.y - s_worldPoint.y) * CellPixels, 0f);
+                cellObject.GetChild<UILabel>("Label").text = string.Format("{0} {1} {2}", cell.Name, cell.Level, cell.Lord == null ? string.Empty : cell.Lord.Name);
+                UIEventListener.Get(cellObject).onClick = clicked => MapCellDialog.Show(shown, 0);
+            }
+        }
+
         protected override void _DisposeInternal()
         {
+            s_current = null;
+            MapViewManager.Instance.RemoveMapCellsListener(OnMapCellsChanged);
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);
             city.Dispose();

@@ -1,13 +1,19 @@
 using Mineria.GUI;
+using UnityEngine;
 
 namespace ServiceHub.GUI.Dialog
 {
     /// <summary>
-    /// A guild's page: its name, leader and number of members.
+    /// A guild's page: its profile (name, leader, donations) and its members, as the server sends the guild
+    /// (Data). A tap on a member opens what the player may do with them; the player's own guild takes
+    /// donations.
     /// </summary>
     public sealed class GuildDialog : UIDialog
     {
         private ContinentData guild;
+        private GuildProfile profile;
+
+        public GuildInfo Data { get; private set; }
 
         protected void _InitializeDialog(ContinentData guild)
         {
@@ -16,6 +22,11 @@ namespace ServiceHub.GUI.Dialog
             DialogObject.GetChild<UILabel>("Name").text = string.Format("[{0}] {1}", guild.ShortCode, guild.Name);
             DialogObject.GetChild<UILabel>("Leader").text = guild.Leader;
             DialogObject.GetChild<UILabel>("Members").text = guild.MemberCount.ToString();
+            profile = new GuildProfile(guild, DialogObject.GetChild("Profile"));
+            GameObject donate = DialogObject.GetChild("Profile", "Donate");
+            donate.SetActive(PlayerState.Current.GuildInfo != null && PlayerState.Current.GuildInfo.gid == guild.gid);
+            UIEventListener.Get(donate).onClick = go => GuildDonationDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 200f, 60f), profile);
+            new GuildSyncMessage().fob(new AlphaRecord { kiy = guild.gid.ToString() }).foa(OnGuildReceived);
         }
 
         protected void _InitializeDialog(ContinentData guild, string messageKey)
@@ -24,6 +35,33 @@ namespace ServiceHub.GUI.Dialog
             if (guild != null)
                 _InitializeDialog(guild);
             DialogObject.GetChild<UILabel>("Message").text = Localization.Get(messageKey);
+        }
+
+        private void OnGuildReceived(BetaRecord reply, PropertyChange connection)
+        {
+            if (IsDisposed || !BaseResponse.SUCCESS(reply))
+                return;
+            Data = reply.Guild;
+            GameObject list = DialogObject.GetChild("MemberList");
+            for (int i = 0; i < Data.Members.Count; i++)
+            {
+                ListEntry member = Data.Members[i];
+                GameObject row = PrefabUtils.AddPrefabChild("Guild/MemberRow", list);
+                row.name = member.Name;
+                row.transform.localPosition = new Vector3(0f, -60f * i, 0f);
+                row.GetChild<UILabel>("Name").text = member.Name;
+                row.GetChild<UILabel>("Rank").text = member.GuildRank.ToString();
+                Vector3 at = row.transform.position;
+                UIEventListener.Get(row).onClick = go => GuildMemberDialog.Create(new Rect(Screen.width / 2f + at.x, Screen.height / 2f + at.y - 30f, 300f, 60f), member, this);
+            }
+        }
+
+        /// <summary>
+        /// The member's profile: their stats beside the player's own.
+        /// </summary>
+        public void ShowPlayerPublicProfile(ListEntry member)
+        {
+            ArenaMessageBuilder.jbq(Host, new PlayerState { lid = member.lord, Name = member.Name });
         }
 
         /// <summary>

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+public sealed partial class GuildMemberDialog
+{
+    // o is the member's rank's index in ranks, cr the one chosen; choosing another sends the change.
+    void _OnRankSelectorClosed( List<int> ranks, ChangeRankSelector selector, int o, int cr ) {
+        CloseDialog();
+        if ( cr != o ) {
+            _ChangeRank( ranks[ cr ] );
+        }
+    }
+
+    void _OnChangeRankReply( int newRank, bool isPromotion, BetaRecord response, PropertyChange change ) {
+        if ( BaseResponse.SUCCESS( response ) ) {
+            _GuildMemberData.GuildRank = newRank;
+        } else if ( response != null ) {
+            MessageBox2.cfz( (ServerErrorCode)response.Error.Id );
+        }
+    }
+
+    // The busy mark taken at the send goes with the reply.
+    void _OnGiftPassReply( Account giftPass, BuildResponse response, PropertyChange change ) {
+        giftPass.CloseDialog();
+        if ( response != null && !BaseResponse.SUCCESS( response ) ) {
+            MessageBox2.cfz( (ServerErrorCode)response.Error.Id );
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// The profile page of a guild's dialog: the guild, the points donated while the donation dialog is open,
+/// and the donation dialog's title mirrored on the page ("DonationText").
+/// </summary>
+public sealed class GuildProfile
+{
+    private readonly ContinentData guild;
+    private readonly GameObject page;
+    private long pendingDonation;
+
+    public GuildProfile(ContinentData guild, GameObject page)
+    {
+        this.guild = guild;
+        this.page = page;
+    }
+
+    public ContinentData GetContinentData()
+    {
+        return guild;
+    }
+
+    public long GetPendingDonation()
+    {
+        return pendingDonation;
+    }
+
+    public void SetPendingDonation(long points)
+    {
+        pendingDonation = points;
+    }
+
+    public void SetDonationText(string text)
+    {
+        page.GetChild<UILabel>("DonationText").text = text ?? "";
+    }
+}

@@ -1,0 +1,126 @@
+// Stand-in for the game's server: the world map (a block's cells and the armies on it) and the marches.
+using System;
+using System.Linq;
+
+namespace GameServer
+{
+    public sealed partial class Server
+    {
+        /// <summary>
+        /// The cells of the continent's block (32 by 32 cells) and the armies that stand in it.
+        /// </summary>
+        private int[] Block(ReadRequest read, ReadResponse reply)
+        {
+            bool inBlock(int x, int y) => read.ContinentID == world.Continent.Name && x >= 0 && y >= 0 && x / 32 == read.BlockX && y / 32 == read.BlockY;
+            reply.MapCells = world.Continent.Cells.Where(cell => inBlock(cell.X, cell.Y)).Select(MapCellOf).ToArray();
+            reply.Armies = world.Armies.Where(army => army.State == ArmyState.Idle && inBlock(army.X, army.Y)).Select(ArmyOf).ToArray();
+            return None;
+        }
+
+        private ServiceHub.Model.MapCell MapCellOf(Cell cell)
+        {
+            ServiceHub.Model.MapCell mapCell = ServiceHub.Model.MapCell.Create(cell.Type, cell.X, cell.Y, cell.Level, world.Continent.Name);
+            mapCell.Lord = cell.Owner == null ? null : LordInfo(cell.Owner);
+            mapCell.CityID = mapCell.Lord == null ? 0 : mapCell.Lord.UserID;
+            mapCell.LastUpdate = DateTime.UtcNow;
+            if (cell.Type == 6 || cell.Type == 7 || cell.Type == 17 || cell.Type == 19)
+                mapCell.Resource = new CellResource { Inventory = cell.Stock ?? world.Tables["ResourcePerLevel"] * cell.Level, Production = world.Tables["GatherPerHour"], HarvestCapacity = world.Tables["ResourcePerLevel"] * cell.Level, LastHarvest = DateTime.UtcNow };
+            return mapCell;
+        }
+
+        private ServiceHub.Model.MapCell MapCellAt(int x, int y)
+        {
+            Cell cell = world.GetCell(x, y);
+            return cell == null ? ServiceHub.Model.MapCell.Create(0, x, y, 1, world.Continent.Name) : MapCellOf(cell);
+        }
+
+        private ServiceHub.Model.Army ArmyOf(Army army)
+        {
+            return new ServiceHub.Model.Army { ArmyID = army.Id.ToString(), Lord = LordInfo(world.Account.PlayerId), State = army.State, Source = MapCellAt(army.FromX, army.FromY), Target = MapCellAt(army.X, army.Y), StartTime = army.Departs, ArrivalTime = army.Arrives, Troops = army.Troops, Crystal = army.Carried, LastUpdate = DateTime.UtcNow };
+        }
+
+        /// <summary>
+        /// Makes the army of a march from the city (its kind by the command): refused when the city lacks the troops
+        /// or has its march queue full; the troops leave the city.
+        /// </summary>
+        private bool Depart(int id, BattleRequestPayload march, BattleResponsePayload reply)
+        {
+            City city = world.City;
+            ServiceHub.Model.Troop[] troops = march.lal ?? new ServiceHub.Model.Troop[0];
+            if (world.Armies.Count >= world.Tables["MaxMarchQueue"])
+            {
+                Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
+                return false;
+            }
+            if (troops.Length == 0 || troops.Any(troop => troop.Amount <= 0 || city.Troops.Where(held => held.Type == troop.Type && held.Level == troop.Level).Sum(held => held.Amount) < troop.Amount))
+            {
+                Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
+                return false;
+            }
+            foreach (ServiceHub.Model.Troop troop in troops)
+                city.Troops.First(held => held.Type == troop.Type && held.Level == troop.Level).Amount -= troop.Amount;
+            int kind = id == 502 ? ArmyState.Gathering : id == 506 ? ArmyState.Reinforcing : ArmyState.Marching;
+            world.Armies.Add(new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops });
+            return true;
+        }
+
+        /// <summary>
+        /// A recall (514) turns the army home from where it is now.
+        /// </summary>
+        private int[] Recall(Army army, BattleResponsePayload reply)
+        {
+            DateTime now = DateTime.UtcNow;
+            float done = Math.Clamp((float)((now - army.Departs).TotalSeconds / Math.Max(1d, (army.Arrives - army.Departs).TotalSeconds)), 0f, 1f);
+            army.X = (int)Math.Round(army.FromX + (army.X - army.FromX) * done);
+            army.Y = (int)Math.Round(army.FromY + (army.Y - army.FromY) * done);
+            army.State = ArmyState.Returning;
+            army.Departs = now;
+            army.Arrives = now.AddSeconds(Math.Sqrt(Math.Pow(army.X - army.FromX, 2) + Math.Pow(army.Y - army.FromY, 2)) * world.Tables["MarchSecondsPerCell"]);
+            reply.Army = ArmyOf(army);
+            return new[] { 701 };
+        }
+
+        /// <summary>
+        /// Moves the marches on: an arrived attack turns home, a gathering takes what its troops carry (one unit a troop,
+        /// at most the cell's stock) and turns home, a garrison stays; an army home gives the city its troops and
+        /// resources. Returns how many changed.
+        /// </summary>
+        private int Marches(DateTime now)
+        {
+            int changed = 0;
+            foreach (Army army in world.Armies.Where(each => each.Arrives <= now && each.State != ArmyState.Idle).ToList())
+            {
+                changed++;
+                if (army.State == ArmyState.Returning)
+                {
+                    foreach (ServiceHub.Model.Troop troop in army.Troops)
+                        world.City.Troops.First(held => held.Type == troop.Type && held.Level == troop.Level).Amount += troop.Amount;
+                    world.City.Crystal += army.Carried;
+                    world.Armies.Remove(army);
+                }
+                else if (army.Kind == ArmyState.Reinforcing)
+                    army.State = ArmyState.Idle;
+                else if (army.Kind == ArmyState.Gathering && army.State == ArmyState.Marching && world.GetCell(army.X, army.Y) != null)
+                {
+                    army.State = ArmyState.Gathering;
+                    army.Departs = now;
+                    army.Arrives = now.AddSeconds(world.Tables["GatherSeconds"]);
+                }
+                else
+                {
+                    Cell cell = world.GetCell(army.X, army.Y);
+                    if (army.State == ArmyState.Gathering)
+                    {
+                        cell.Stock = cell.Stock ?? world.Tables["ResourcePerLevel"] * cell.Level;
+                        army.Carried = Math.Min(cell.Stock.Value, army.Troops.Sum(troop => troop.Amount));
+                        cell.Stock -= army.Carried;
+                    }
+                    army.State = ArmyState.Returning;
+                    army.Departs = now;
+                    army.Arrives = now.AddSeconds(Math.Sqrt(Math.Pow(army.X - army.FromX, 2) + Math.Pow(army.Y - army.FromY, 2)) * world.Tables["MarchSecondsPerCell"]);
+                }
+            }
+            return changed;
+        }
+    }
+}
