@@ -12,7 +12,7 @@ public class CityTests
     [Fact]
     public void AnUpgradeThroughBuildingSpendsItsCostAndTheServerRaisesTheLevel()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -51,15 +51,6 @@ public class CityTests
         new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
         RunFramesUntil(() => player != null);
         return player;
-    }
-
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 
     private static void RunFramesUntil(Func<bool> done)

@@ -16,7 +16,7 @@ public class EventsTests
     [Fact]
     public void ClaimingACompletedQuestGivesItsRewardToThePlayer()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -25,8 +25,8 @@ public class EventsTests
             PlayerState.Current = new PlayerState { coy = "p1", Quests = new QuestList { Quests = new[] { new Quest { definition = new RawRecord(), currentCount = 3, targetCount = 3 } } } };
             QuestDialog dialog = QuestDialog.Create(new Rect(0f, 0f, 100f, 40f), 0);
             dialog.OnConfirm = index => new Request118Handler().fob(new MoveRequest { mpd = "p1", mpl = index }).foa((reply, change) => PlayerState.Current.crp(0, null));
-            Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
-            RunFramesUntil(() => PlayerState.Current.omg(300) == 4);
+            TestHost.Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => PlayerState.Current.omg(300) == 4);
             Assert.True(dialog.IsDisposed);
             Assert.Equal(4, PlayerState.Current.omg(300));
             Assert.Empty(PlayerState.Current.Quests.Quests);
@@ -40,7 +40,7 @@ public class EventsTests
     [Fact]
     public void OpeningAnEventsGroupJoinsThePlayerToIt()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -48,7 +48,7 @@ public class EventsTests
             PlayerState.Current = new PlayerState { coy = "p1" };
             // The player is not in event e1's group yet, so the dialog asks to join it (mode 0).
             GroupPickerDialog.Open("p1", "e1");
-            RunFramesUntil(() => EventStatCache.Instance.GetEvent("e1") != null && EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
+            TestHost.RunFramesUntil(() => EventStatCache.Instance.GetEvent("e1") != null && EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
             Assert.True(EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
         }
         finally
@@ -71,11 +71,6 @@ public class EventsTests
         model.Dispose();
     }
 
-    private static void Click(GameObject go)
-    {
-        UICamera.Notify(go, "OnClick", null);
-    }
-
     private static void Connect(string name, int port)
     {
         if (DialogHelper.GetRootObject() == null)
@@ -85,21 +80,4 @@ public class EventsTests
         UpdateManager.BeginInvoke(() => { });
     }
 
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
-    private static void RunFramesUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 500 && !done(); frame++)
-        {
-            Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
-        }
-    }
 }

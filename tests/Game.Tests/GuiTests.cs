@@ -18,11 +18,6 @@ public class GuiTests
         return DialogHelper.GetRootObject();
     }
 
-    private static void Click(GameObject go)
-    {
-        UICamera.Notify(go, "OnClick", null);
-    }
-
     [Fact]
     public void ConfirmButtonRunsTheCallbackAndTheDialogLeavesTheRoot()
     {
@@ -33,7 +28,7 @@ public class GuiTests
         Assert.Same(root, dialog.DialogObject.transform.parent.gameObject);
         Assert.Equal("question", dialog.DialogObject.GetChild<UILabel>("Message").text);
 
-        Click(dialog.DialogObject.GetChild("No"));
+        TestHost.Click(dialog.DialogObject.GetChild("No"));
         Engine.Tick(0.03f);
 
         Assert.Equal(1, pressed);
@@ -47,7 +42,7 @@ public class GuiTests
         Root();
         ButtonDialog lower = LayeredDialogAt(0), upper = LayeredDialogAt(1);
 
-        Click(upper.DialogObject.GetChild("Blocker"));
+        TestHost.Click(upper.DialogObject.GetChild("Blocker"));
         Assert.True(upper.IsDisposed);
         Assert.False(lower.IsDisposed);
 
@@ -62,7 +57,7 @@ public class GuiTests
         LocalizationLanguage.CurrentLanguage = "English";
         LanguageSelector selector = new LanguageSelector(Root());
 
-        Click(selector.UIObject.GetChild("French"));
+        TestHost.Click(selector.UIObject.GetChild("French"));
 
         Assert.Equal("French", LocalizationLanguage.CurrentLanguage);
         Assert.IsType<ServiceHub.Scene.SplashScene>(SceneManager.CurrentScene);

@@ -20,7 +20,7 @@ public class ItemsTests
     {
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -90,12 +90,4 @@ public class ItemsTests
         Assert.NotSame(before, PlayerState.Current);
     }
 
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
 }

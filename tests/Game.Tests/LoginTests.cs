@@ -73,7 +73,7 @@ public class LoginTests
     {
         WithPrefs(() =>
         {
-            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "ws://127.0.0.1:" + FreePort() + "/");
+            Environment.SetEnvironmentVariable("GAME_SERVER_URL", "ws://127.0.0.1:" + TestHost.FreePort() + "/");
             UpdateManager.BeginInvoke(() => { });
             Start(false, value => { });
             RunFramesUntil(() => Find("MessageBox") != null);
@@ -88,7 +88,7 @@ public class LoginTests
     private static void Run(Action<GameServer.World> change, Action<GameServer.World, int> test)
     {
         GameServer.World world = GameServer.World.Load(Path.Combine(AppContext.BaseDirectory, "world.json"));
-        int port = FreePort();
+        int port = TestHost.FreePort();
         world.TableVersion = "v" + port;
         change(world);
         GameServer.Server server = new GameServer.Server(world, port);
@@ -182,15 +182,6 @@ public class LoginTests
     private static GameObject Find(string name)
     {
         return DialogHelper.GetRootObject().GetComponentsInChildren<Transform>(true).Select(each => each.gameObject).FirstOrDefault(each => each.name.StartsWith(name));
-    }
-
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 
     private static void RunFramesUntil(Func<bool> done, int frames = 500)

@@ -19,13 +19,13 @@ public class MapTests
     [Fact]
     public void MapViewManagerLoadsTheBlockInViewFromTheServer()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
             Continent continent = Enter(port);
             MapViewManager.Instance.ViewRect = new Mineria.Data.Rectangle(0, 0, 16, 16);
-            RunFramesUntil(() => MapViewManager.Instance.MapCellsInView.Count(cell => cell.CityID != 0) == 3);
+            TestHost.RunFramesUntil(() => MapViewManager.Instance.MapCellsInView.Count(cell => cell.CityID != 0) == 3);
             // The stand-in's continent holds three cities; the player's is at 4,5.
             MapCell city = MapViewManager.Instance.FindCellAt(continent.GetWorldPosition(new Vector2(4f, 5f)));
             Assert.Equal(1, city.Type);
@@ -43,7 +43,7 @@ public class MapTests
     [Fact]
     public void DraggingTheMainSceneMapLoadsTheNextBlockAndATapOpensTheCell()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         try
@@ -51,11 +51,11 @@ public class MapTests
             Enter(port);
             scene._Load();
             GameObject map = DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "Map").gameObject;
-            RunFramesUntil(() => map.transform.childCount >= 5);
+            TestHost.RunFramesUntil(() => map.transform.childCount >= 5);
             Assert.Null(Child(map, "Cell 40,6"));
             // A drag to the left by 32 cells moves the view east into the block of cells 32 to 63.
             UICamera.Notify(map, "OnDrag", new Vector2(-64f * 32f, 0f));
-            RunFramesUntil(() => Child(map, "Cell 40,6") != null);
+            TestHost.RunFramesUntil(() => Child(map, "Cell 40,6") != null);
             GameObject resource = Child(map, "Cell 40,6");
             Assert.NotNull(resource);
             MapCell cell = MapViewManager.Instance.MapCellsInView.First(each => each.X == 40);
@@ -77,7 +77,7 @@ public class MapTests
     [Fact]
     public void AGatherMarchLeavesTheCityAndARecallTurnsItHomeWhileAFullQueueIsRefused()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -97,7 +97,7 @@ public class MapTests
             MarchQueueDialog queue = MarchQueueDialog.Open(PlayerState.Current);
             GameObject row = queue.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.text.StartsWith(second.Army.ArmyID + " ")).transform.parent.gameObject;
             UICamera.Notify(row.GetChild("Recall"), "OnClick", null);
-            RunFramesUntil(() => PlayerState.Current.Report.Armies[1].State == ArmyState.Returning);
+            TestHost.RunFramesUntil(() => PlayerState.Current.Report.Armies[1].State == ArmyState.Returning);
             Assert.Equal(ArmyState.Returning, PlayerState.Current.Report.Armies[1].State);
             Assert.Equal(ArmyState.Marching, PlayerState.Current.Report.Armies[0].State);
             queue.CloseDialog();
@@ -112,7 +112,7 @@ public class MapTests
     {
         BattleResponsePayload result = null;
         command.fob(new BattleRequestPayload { lao = "k1", laj = x, lak = y, lal = new[] { new Troop { Type = 1, Level = 1, Amount = troops } } }).foa((reply, change) => result = reply);
-        RunFramesUntil(() => result != null);
+        TestHost.RunFramesUntil(() => result != null);
         return result;
     }
 
@@ -159,22 +159,5 @@ public class MapTests
         return Enumerable.Range(0, parent.transform.childCount).Select(i => parent.transform.GetChild(i).gameObject).FirstOrDefault(child => child.name == name);
     }
 
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
-    private static void RunFramesUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 500 && !done(); frame++)
-        {
-            Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
-        }
-    }
 }
 

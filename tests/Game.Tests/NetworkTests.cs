@@ -14,7 +14,7 @@ public class NetworkTests
     [Fact]
     public void ServerRepliesToACommandFromItsRequest()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -36,7 +36,7 @@ public class NetworkTests
     [Fact]
     public void BatcherSendsTheLeadingRunOfOneRequestType()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         WebSocketServer listener = new WebSocketServer(IPAddress.Loopback, port);
         listener.AddWebSocketService<Recorder>("/");
         listener.Start();
@@ -68,15 +68,6 @@ public class NetworkTests
         PropertyChange.pgx(name);
         // Replies are delivered through UpdateManager, whose frame hook is made here, on the test's thread.
         UpdateManager.BeginInvoke(() => { });
-    }
-
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 
     private static void RunFramesUntil(Func<bool> done)

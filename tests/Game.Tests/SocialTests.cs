@@ -16,7 +16,7 @@ public class SocialTests
     [Fact]
     public void JoinButtonOfAnOpenGuildMakesThePlayerItsMember()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -24,8 +24,8 @@ public class SocialTests
             PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
             // The stand-in's guild 7 lets players in at once (join type 0).
             GuildJoinDialog dialog = GuildJoinDialog.Open(new Rect(0f, 0f, 100f, 40f), new ContinentData { gid = 7, JoinType = 0, Faction = 1 }, null);
-            Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
-            RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+            TestHost.Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
             Assert.True(dialog.IsDisposed);
             Assert.Equal(7L, PlayerState.Current.GuildInfo.gid);
         }
@@ -38,7 +38,7 @@ public class SocialTests
     [Fact]
     public void StatsOfAnotherPlayerShowBesideThePlayersOwn()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -46,7 +46,7 @@ public class SocialTests
             PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
             ArenaMessageBuilder dialog = ArenaMessageBuilder.jbq(null, new PlayerState { lid = 2, Name = "Neighbour" });
             Func<UILabel[]> labels = () => dialog.DialogObject.GetComponentsInChildren<UILabel>();
-            RunFramesUntil(() => Array.Exists(labels(), label => label.name == "CompareValue" && label.text.Length > 0));
+            TestHost.RunFramesUntil(() => Array.Exists(labels(), label => label.name == "CompareValue" && label.text.Length > 0));
             // The first row pairs the lord levels: 3 for the player, 5 for player 2 in the stand-in's world.
             Assert.Contains(labels(), label => label.name == "Value" && label.text == "3");
             Assert.Contains(labels(), label => label.name == "CompareValue" && label.text == "5");
@@ -61,7 +61,7 @@ public class SocialTests
     public void MailReadStaysReadAfterARestartOfClientAndServer()
     {
         MessageMarks.SaveNew();
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         long id;
         try
@@ -73,7 +73,7 @@ public class SocialTests
             id = received.id;
             received.IsRead = true;
             PlayerState.Current.Mail.Send(received.sender, "Re", "Thanks");
-            RunFramesUntil(() => PlayerState.Current.Mail.Inbox.Length == 2);
+            TestHost.RunFramesUntil(() => PlayerState.Current.Mail.Inbox.Length == 2);
             Assert.Contains(PlayerState.Current.Mail.Inbox, message => message.IsSent && message.text == "Thanks" && message.sender.UserID == 2);
         }
         finally
@@ -81,7 +81,7 @@ public class SocialTests
             server.Stop();
         }
         // A new server starts from its world file, where the message is unread.
-        port = FreePort();
+        port = TestHost.FreePort();
         server = GameServer.Program.Start(port);
         try
         {
@@ -101,13 +101,8 @@ public class SocialTests
         bool? done = null;
         PlayerState.Current = new PlayerState { coy = "p1" };
         PlayerState.Current.crp(0, (Action<bool>)(received => done = received));
-        RunFramesUntil(() => done != null);
+        TestHost.RunFramesUntil(() => done != null);
         Assert.True(done);
-    }
-
-    private static void Click(GameObject go)
-    {
-        UICamera.Notify(go, "OnClick", null);
     }
 
     private static void Connect(string name, int port)
@@ -119,21 +114,4 @@ public class SocialTests
         UpdateManager.BeginInvoke(() => { });
     }
 
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
-    private static void RunFramesUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 500 && !done(); frame++)
-        {
-            Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
-        }
-    }
 }

@@ -18,7 +18,7 @@ public class TroopsResearchTests
     [Fact]
     public void TalentPointIsSpentOnTheServerAndTheHeroHasOneFreePointLess()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -33,7 +33,7 @@ public class TroopsResearchTests
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
             awj tree = awj.keb(host, Maintenance.Current.ghk, hero, 1);
             UICamera.Notify(tree.DialogObject.GetChild("Row0", "Talent0"), "OnClick", null);
-            RunFramesUntil(() => hero.Units[0].Level == 1);
+            TestHost.RunFramesUntil(() => hero.Units[0].Level == 1);
             Assert.Equal(free - 1, hero.PvPPoints);
             Assert.False(hero.Units[2].IsNextLevelLocked);
             Assert.Equal(1, LogIn().Units[0].Level);
@@ -48,7 +48,7 @@ public class TroopsResearchTests
     [Fact]
     public void TroopsSavedAtATrainingStationTierAreKeptByTheServer()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -60,7 +60,7 @@ public class TroopsResearchTests
             UICamera.Notify(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject, "OnClick", null);
             Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
             Assert.Null(PlayerState.Current.omd(0));
-            RunFramesUntil(() => { LogIn(); return PlayerState.Current.omd(1) != null; });
+            TestHost.RunFramesUntil(() => { LogIn(); return PlayerState.Current.omd(1) != null; });
             Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
             ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).CloseDialog();
         }
@@ -73,7 +73,7 @@ public class TroopsResearchTests
     [Fact]
     public void ATechnologyIsResearchedItsCostSpentAndItsLevelRaisedOnTheServer()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -87,9 +87,9 @@ public class TroopsResearchTests
             UICamera.Notify(tree.DialogObject.GetChild(Hidden(1648894722), Hidden(1648886767), Hidden(1648938401), Hidden(1648947449), Hidden(1648892845)), "OnClick", null);
             Assert.True(technology.IsResearching);
             Assert.Equal(crystal - technology.NextLevelInfo.Requirements.costMetal, city.Crystal);
-            RunFramesUntil(() => { lab.UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
+            TestHost.RunFramesUntil(() => { lab.UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
             Assert.Equal(1, technology.Level);
-            RunFramesUntil(() => Login().Technologies[0].Level == 1);
+            TestHost.RunFramesUntil(() => Login().Technologies[0].Level == 1);
             Assert.Equal(1, Login().Technologies[0].Level);
             tree.Host.Dialog.CloseDialog();
             while (Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) is MessageBox2 box)
@@ -104,7 +104,7 @@ public class TroopsResearchTests
     [Fact]
     public void ATechnologyWhoseBuildingIsMissingIsRefusedByTheDialog()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -153,14 +153,14 @@ public class TroopsResearchTests
     {
         PlayerState player = null;
         new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
-        RunFramesUntil(() => player != null);
+        TestHost.RunFramesUntil(() => player != null);
         return player;
     }
 
     [Fact]
     public void TroopsTrainedThroughBuildingJoinTheCitysSoldiersAndACancelledTrainingIsRefunded()
     {
-        int port = FreePort();
+        int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
@@ -175,7 +175,7 @@ public class TroopsResearchTests
             city.TransferArmyToTroop(barracks, new ServiceHub.Model.Troop { Type = 1, Amount = 1 });
             Assert.Equal(crystal - 2 * 10 - 20 + (long)(20 * ConfigData.Current.ContinentMergeRate), city.Crystal);
             RequestBatcher.GetInstance().FlushBatch();
-            RunFramesUntil(() => ServiceHub.Model.Troop.GetTroopCountByType(Login().MainCity.Troops, 0) == before + 2);
+            TestHost.RunFramesUntil(() => ServiceHub.Model.Troop.GetTroopCountByType(Login().MainCity.Troops, 0) == before + 2);
             PlayerState player = Login();
             Assert.Equal(before + 2, ServiceHub.Model.Troop.GetTroopCountByType(player.MainCity.Troops, 0));
             Assert.Equal(crystal - 2 * 10 - 20 + 10, player.MainCity.Crystal);
@@ -191,7 +191,7 @@ public class TroopsResearchTests
         PlayerState.Current = new PlayerState { coy = "p1" };
         bool received = false;
         PlayerState.Current.crp(0, done => received = done);
-        RunFramesUntil(() => received);
+        TestHost.RunFramesUntil(() => received);
         return PlayerState.Current.MainHero;
     }
 
@@ -202,21 +202,4 @@ public class TroopsResearchTests
         UpdateManager.BeginInvoke(() => { });
     }
 
-    private static int FreePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
-    private static void RunFramesUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 500 && !done(); frame++)
-        {
-            Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
-        }
-    }
 }
