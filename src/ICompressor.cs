@@ -25,7 +25,7 @@ public interface ITimeScaler {
     void SetTimeScale(float scale);
 }
 public interface IBattleContext {
-    IEntryList Engine {
+    BattleEngine Engine {
         get;
     }
     int CommandDelay {
@@ -63,4 +63,11 @@ public interface IBattleContext {
     int Find(int id);
     int Resolve(int id);
     object Query(int side, int filter, int fromX, int fromY, int toX, int toY, int speed, IMovementListener listener);
+    bool PollPath(object request);
+    GridCell Query(int type, int level, int side);
+    BuildingDefinition QueryBuilding(int type, int level, int side);
+    TargetStrategy QueryStrategy(int troopType, int side);
+    Mineria.Data.Fix64Rect QueryArea(int side);
+    int QueryMargin(int side);
+    UnitInfo QueryProjectile(int index);
 }

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using System.Linq;
+using Mineria.Data;
+using Xunit;
+
+public class BattleTests
+{
+    private const int Infantry = 1, Tower = 2;
+
+    // An open 20 by 20 field, 100 ms ticks; a projectile at 10 cells a second whose damage spills
+    // from unit to unit; infantry that walks 2 cells a second and a tower troop that never moves.
+    private static BattleContext NewBattle()
+    {
+        BoolGrid grid = new BoolGrid(20, 20);
+        for (int x = 0; x < 20; x++)
+            for (int y = 0; y < 20; y++)
+                grid[x, y] = true;
+        BattleContext battle = new BattleContext(grid, 7, 100, new BattleLoot(0, 0));
+        battle.Projectiles[0] = new UnitInfo { Speed = 10, DamageType = 2 };
+        battle.Troops[(Infantry, 1)] = Troop(2);
+        battle.Troops[(Tower, 1)] = Troop(0);
+        return battle;
+    }
+
+    private static GridCell Troop(int moveSpeed)
+    {
+        AttackData attack = new AttackData { Power = (Fix64)10, Range = 1, Cooldown = 1000, TargetType = 3 };
+        return new GridCell
+        {
+            Stats = new ArmyUnitData { UnitHealth = (Fix64)100, MoveSpeed = moveSpeed, DefaultAttackInfo = attack },
+            ArmyViewInfo = new ArmyView(),
+        };
+    }
+
+    private static List<ArmyUnit> Units(BattleContext battle, int side)
+    {
+        return battle.Engine.GetUnits(side).Values.Cast<ArmyUnit>().ToList();
+    }
+
+    [Fact]
+    public void TheStrongerSideWinsAndEveryLosingUnitDies()
+    {
+        BattleContext battle = NewBattle();
+        // Query(type, level, amount, x, y, side) puts troops on the field.
+        battle.Query(Infantry, 1, 12, 2, 10, 1);
+        battle.Query(Infantry, 1, 4, 17, 8, 2);
+        battle.Query(Infantry, 1, 4, 17, 12, 2);
+        List<ArmyUnit> attackers = Units(battle, 1), defenders = Units(battle, 2);
+
+        Assert.Equal(1, battle.Run(600000));
+
+        Assert.All(defenders, unit => Assert.Equal(0, unit.AliveUnitAmount));
+        Assert.Empty(battle.Engine.GetUnits(2));
+        Assert.InRange(attackers[0].AliveUnitAmount, 1, 11);
+    }
+
+    [Fact]
+    public void AUnitOutOfRangeWalksUpBeforeItAttacks()
+    {
+        BattleContext battle = NewBattle();
+        battle.Query(Infantry, 1, 1, 2, 10, 1);
+        battle.Query(Tower, 1, 1, 12, 10, 2);
+        ArmyUnit walker = Units(battle, 1)[0], tower = Units(battle, 2)[0];
+
+        battle.Engine.Step();
+        Assert.Equal(UnitAction.Walk, walker.Action);
+
+        for (int tick = 0; tick < 200 && tower.Health == (Fix64)100; tick++)
+            battle.Engine.Step();
+        Assert.True(tower.Health < (Fix64)100);
+        Assert.True(Fix64Point.Distance(walker.Position, tower.Position) < (Fix64)2);
+    }
+}
