@@ -8,4 +8,6 @@ public sealed class ArmyView
     public float Scale;
     /// <summary>The sound the unit makes as it appears; empty for none.</summary>
     public string Sound;
+    /// <summary>Which way the sprite faces as drawn: -1 any, 0 or 1 mirrored by facing.</summary>
+    public int SpriteDefaultOrientation;
 }

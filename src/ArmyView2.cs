@@ -59,7 +59,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
         // A type-0 building whose data has flag 8 set uses a different prefab from the one its
         // view info names.
         string prefabName = modelInfo.ArmyViewInfo.PrefabName;
-        if (StatHelper.IsRealBuilding(modelInfo) && modelInfo.UnitType == 0
+        if (StatHelper.IsBuilding(modelInfo) && modelInfo.UnitType == 0
             && modelInfo.BuildingData != null && (modelInfo.BuildingData.Property & 8) > 0)
         {
             prefabName = MessageFactory.LookupString(1648958684);
@@ -74,11 +74,11 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
         _upwardView.transform.localPosition = _upwardView.transform.localPosition * modelInfo.ArmyViewInfo.Scale;
 
 
-        if (StatHelper.IsRealBuilding(modelInfo))
+        if (StatHelper.IsBuilding(modelInfo))
         {
             IUnitRecord entity = modelInfo as IUnitRecord;
             if (entity != null)
-                _upwardView.name = string.Format(MessageFactory.LookupString(1648918319), ChestList.Current.GetEntry(modelInfo.UnitType, 1).Name, entity.UnitID);
+                _upwardView.name = string.Format(MessageFactory.LookupString(1648918319), ChestList.Current.GetBuilding(modelInfo.UnitType, 1).Name, entity.UnitID);
 
             // Only types 3, 4 and 18 get a resource fill view. UpdateResourcesView reads Crystal,
             // Mithril and Gold for the same three types, so both switches must stay in step.
@@ -96,7 +96,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
                 #region Upgrading View Creation
 
                 // The upgrade overlay prefab is chosen by unit size.
-                switch (modelInfo.ArmyUnitInfo.UnitSize)
+                switch (modelInfo.ArmyUnitInfo.TileSize)
                 {
                     case 8:
                     case 10:
@@ -121,14 +121,14 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
             }
 
             if (!modelInfo.ArmyUnitInfo.IsTrap)
-                BuildingView.CreateLevelLabel(_upwardView.transform, ChestList.Current.GetEntry(modelInfo.UnitType, modelInfo.UnitLevel),
+                BuildingView.CreateLevelLabel(_upwardView.transform, ChestList.Current.GetBuilding(modelInfo.UnitType, modelInfo.UnitLevel),
                                                modelInfo.UnitLevel);
         }
         else
         {
             IUnitRecord entity = modelInfo as IUnitRecord;
             if (entity != null)
-                _upwardView.name = string.Format(MessageFactory.LookupString(1648918319), PlayerState.Current.GetUnitEntry(StatHelper.GetTypeOfUnit(modelInfo.UnitType), 0).Name, entity.UnitID);
+                _upwardView.name = string.Format(MessageFactory.LookupString(1648918319), PlayerState.Current.GetCell(StatHelper.ToTroopType(modelInfo.UnitType), 0).Name, entity.UnitID);
 
         }
 
@@ -158,7 +158,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
         // Units add the given position to the prefab offset; buildings keep only the prefab
         // offset.
         _originalPos = _upwardView.transform.localPosition;
-        if (!StatHelper.IsRealBuilding(modelInfo))
+        if (!StatHelper.IsBuilding(modelInfo))
             _originalPos += originalPosition;
 
 
@@ -568,7 +568,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
         // renderer's bounds. The centroid is kept in local space so it follows the view as it
         // moves.
         _centroidPos = _upwardView.transform.InverseTransformPoint(CoordinateHelper.ToIso((Vector2)((IPositioned)_modelInfo).Position));
-        if (!StatHelper.IsRealBuilding(_modelInfo))
+        if (!StatHelper.IsBuilding(_modelInfo))
         {
             Renderer topRenderer = MineriaExtensions.GetTopLevelRenderer(_upwardView);
             if (topRenderer != null)
@@ -580,7 +580,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
     {
         // The count label appears only for units with a positive amount. It sits 1.8 cells along x
         // and z from the unit, level with the top of its bounds, and is released after 1.5 s.
-        if (!StatHelper.IsRealBuilding(_modelInfo) && _modelInfo.UnitAmount > 0)
+        if (!StatHelper.IsBuilding(_modelInfo) && _modelInfo.UnitAmount > 0)
         {
             var scale = 2;
 
@@ -639,8 +639,8 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
             if (aFoo == null)
             {
                 int ownerCoAType;
-                if (StatHelper.IsRealBuilding(_modelInfo))
-                    ownerCoAType = _modelInfo.ArmyUnitInfo.UnitSize;
+                if (StatHelper.IsBuilding(_modelInfo))
+                    ownerCoAType = _modelInfo.ArmyUnitInfo.TileSize;
                 else
                     ownerCoAType = 2;
                 _idleView = new HealthBar(_upwardView, key, ownerCoAType);
@@ -653,7 +653,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
 
         PrefabUtils.ReleaseObject(ref aFoo);
 
-        if (!StatHelper.IsRealBuilding(_modelInfo) && _idleView != null)
+        if (!StatHelper.IsBuilding(_modelInfo) && _idleView != null)
         {
             // Units show their alive count, never below 1.
             _idleView.SetText(string.Format(MessageFactory.LookupString(1648935681),
@@ -663,20 +663,20 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
 
     private void UpdateResourcesView()
     {
-        if (_resourcesView != null && StatHelper.IsRealBuilding(_modelInfo) && _modelInfo.BuildingData != null && _modelInfo.BuildingData.CurrentResource != null)
+        if (_resourcesView != null && StatHelper.IsBuilding(_modelInfo) && _modelInfo.BuildingData != null && _modelInfo.BuildingData.ResourceCarry != null)
         {
             long actualResourceValue = -1;
 
             switch (_modelInfo.UnitType)
             {
                 case 3:
-                    actualResourceValue = _modelInfo.BuildingData.CurrentResource.Crystal;
+                    actualResourceValue = _modelInfo.BuildingData.ResourceCarry.Crystal;
                     break;
                 case 4:
-                    actualResourceValue = _modelInfo.BuildingData.CurrentResource.Mithril;
+                    actualResourceValue = _modelInfo.BuildingData.ResourceCarry.Mithril;
                     break;
                 case 18:
-                    actualResourceValue = _modelInfo.BuildingData.CurrentResource.Gold;
+                    actualResourceValue = _modelInfo.BuildingData.ResourceCarry.Gold;
                     break;
             }
 
@@ -847,7 +847,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
                 }
                 // The red flash applies only while a unit's bar is visible. After 0.2 s
                 // RefreshHealthBar redraws it and turns the text white again.
-                if (propertyName.Contains(MessageFactory.LookupString(1648974844)) && _idleView != null && _idleView.GetView().activeSelf && !StatHelper.IsRealBuilding(_modelInfo))
+                if (propertyName.Contains(MessageFactory.LookupString(1648974844)) && _idleView != null && _idleView.GetView().activeSelf && !StatHelper.IsBuilding(_modelInfo))
                 {
                     _idleView.SetColor(Color.red);
                     UpdateManager.BeginInvoke(OnStringChanged, .2f);
@@ -935,12 +935,12 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
             else
                 UpdateHealthView();
 
-            _idleView.GetBar().Value = healthRatio;
+            _idleView.pmp().Value = healthRatio;
             _idleView.GetView().SetActive(true);
             // HideHealthBarIfIdle measures from this time, so each refresh keeps the bar up
             // longer.
             _healthShownTime = Time.time;
-            if (!StatHelper.IsRealBuilding(_modelInfo))
+            if (!StatHelper.IsBuilding(_modelInfo))
             {
                 _idleView.SetText(string.Format(MessageFactory.LookupString(1648935681),
                                                 Math.Max(1, _modelInfo.AliveUnitAmount).ToString()));
@@ -956,7 +956,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
         if (!_opponentExplosionShown && _modelInfo.Opponent != null)
         {
             _opponentExplosionShown = true;
-            if (StatHelper.IsRealBuilding(_modelInfo.Opponent))
+            if (StatHelper.IsBuilding(_modelInfo.Opponent))
                 ExplosionView.NotifyExplosion(CoordinateHelper.ToIso((Vector2)((IPositioned)_modelInfo.Opponent).Position), EventSchedule.Current.GetEffectName(16),
                                               AmmoEmitter.AmmoPool, _upwardView.transform.parent);
         }
@@ -965,7 +965,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
     private void ShowHitEffect(int effectIndex)
     {
         // Hit effects show only on buildings, 2.5 units above the pivot.
-        if (StatHelper.IsRealBuilding(_modelInfo))
+        if (StatHelper.IsBuilding(_modelInfo))
             ExplosionView.NotifyExplosion(_upwardView.transform.TransformPoint(new Vector3(0f, 2.5f, 0f)), EventSchedule.Current.GetEffectName(effectIndex),
                                           AmmoEmitter.AmmoPool, _upwardView.transform.parent);
     }
@@ -1200,7 +1200,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
         // facing is left unchanged.
         var q = (Vector2)((IPositioned)_modelInfo).Position - t;
         if (q != Vector2.zero)
-            ApplyFacing(DimensionHelper.GetAngle(q));
+            ApplyFacing(DimensionHelper.ToAngle(q));
     }
 
     private void OnUpwardAmountChange()

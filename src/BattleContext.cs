@@ -6,7 +6,8 @@ using Mineria.Data;
 /// The field a battle runs on: its engine with the units of each side, the grid they walk on, the
 /// troop, building and projectile definitions, and the spatial queries the units make. Side 1
 /// attacks and side 2 defends. A filter holds the kinds of units to find: bit 1 troops, bit 2
-/// buildings.
+/// buildings. A battle report's replay comes as one: its report (hzm) and the troops each side
+/// brought, which Deploy puts on an open field.
 /// </summary>
 public sealed class BattleContext : IBattleContext
 {
@@ -20,6 +21,17 @@ public sealed class BattleContext : IBattleContext
         calculator.SetGrid(grid);
         ArmyLoad = armyLoad;
     }
+
+    /// <summary>
+    /// An open 20 by 20 field with 100 ms ticks, the same seed for every replay.
+    /// </summary>
+    public BattleContext() : this(OpenField(), 7, 100, new BattleLoot(0, 0))
+    {
+    }
+
+    public BattleReport2 hzm;
+    public ServiceHub.Model.Troop[] Attackers;
+    public ServiceHub.Model.Troop[] Defenders;
 
     public readonly Dictionary<(int, int), GridCell> Troops = new Dictionary<(int, int), GridCell>();
     public readonly Dictionary<(int, int), BuildingDefinition> Buildings = new Dictionary<(int, int), BuildingDefinition>();
@@ -43,6 +55,41 @@ public sealed class BattleContext : IBattleContext
     /// The unit space a station releases at once.
     /// </summary>
     public int DeploySpace { get; set; }
+
+    private static BoolGrid OpenField()
+    {
+        BoolGrid grid = new BoolGrid(20, 20);
+        for (int x = 0; x < 20; x++)
+            for (int y = 0; y < 20; y++)
+                grid[x, y] = true;
+        return grid;
+    }
+
+    /// <summary>
+    /// Puts the attackers on the field's left and the defenders on its right, a row a troop kind.
+    /// Every kind has the same figures, scaled by its level (health 100, power 10, one cell's
+    /// range, a shot a second, 2 cells a second), as the server weighs the troops when it decides.
+    /// </summary>
+    public void Deploy()
+    {
+        Projectiles[0] = new UnitInfo { Speed = 10, DamageType = 2 };
+        for (int side = 1; side <= 2; side++)
+        {
+            ServiceHub.Model.Troop[] troops = side == 1 ? Attackers : Defenders;
+            for (int i = 0; i < troops.Length; i++)
+            {
+                int type = troops[i].Type, level = troops[i].Level;
+                Troops[(type, level)] = new GridCell
+                {
+                    TypeId = type,
+                    Power = level,
+                    Stats = new ArmyUnitData { UnitHealth = (Fix64)(100 * level), MoveSpeed = 2, DefaultAttackInfo = new AttackData { Power = (Fix64)(10 * level), Range = 1, Cooldown = 1000, TargetType = 3 } },
+                    ArmyViewInfo = new ArmyView { PrefabName = "Battle/Troop" + type, Scale = 1f },
+                };
+                Query(type, level, (int)troops[i].Amount, side == 1 ? 2 : 17, 4 + 3 * i, side);
+            }
+        }
+    }
 
     /// <summary>
     /// Steps the engine until side 1 or side 2 has no unit left, or until timeLimit milliseconds

@@ -169,8 +169,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Lord.PortraitPrefab;
 			MineriaExtensions.GetEventListener(entry, MessageFactory.LookupString(1648894827)).onClick = selection.eeh;
 		}else {
-			if (!(string.IsNullOrEmpty(selection.Cell.Info.igl))) {
-				entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Info.igl;
+			if (!(string.IsNullOrEmpty(selection.Cell.Info.npcIcon))) {
+				entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Info.npcIcon;
 				entry.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = selection.Cell.Name;
 			}else {
 				entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = MessageFactory.LookupString(1648946392);
@@ -225,12 +225,12 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 				// wrap test below.
 				if (troops[i].Amount > 0L) {
 					HeroCard card = new HeroCard(section, gridSource);
-					card.lbg(false);
-					((UIWidget)card.pia()).width = 160;
-					((UIWidget)card.pia()).height = 160;
-					card.lbf(troops[i]);
+					card.SetLocked(false);
+					card.GetWidget().width = 160;
+					card.GetWidget().height = 160;
+					card.SetTroop(troops[i]);
 					card.UIObject.transform.localPosition = new UnityEngine.Vector3((float)x, (float)y, 0f);
-					card.lbf(cardFlag);
+					card.SetHighlighted(cardFlag);
 					x += 180;
 					// Card centres start at x = 100 and step by 180. A row breaks once x passes
 					// columnWidth - 100. With columnWidth 924 the limit is 824, so x runs 100,
@@ -367,12 +367,12 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 				section.GetChild(MessageFactory.LookupString(1648899219)).SetActive(false);
 			}
 			HeroCard card = new HeroCard(section, gridSource);
-			card.lbg(false);
-			card.lbi(false);
-			card.lbh(false);
-			((UIWidget)card.pia()).width = 160;
-			((UIWidget)card.pia()).height = 160;
-			card.lbf(hero.cux);
+			card.SetLocked(false);
+			card.SetHighlighted(false);
+			card.SetDisabled(false);
+			card.GetWidget().width = 160;
+			card.GetWidget().height = 160;
+			card.SetTroop(hero.cux);
 			card.UIObject.transform.localPosition = new UnityEngine.Vector3(100f, -150f, 0f);
 			this.heroCards.Add(card);
 			UIWidget widget = section.GetComponent<UIWidget>();
@@ -393,8 +393,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		for (int i = 0; i < buildings.Length; i++) {
 			// Buildings with naj bit 4 set are left to CreateBuildingLossesSection. Among the
 			// rest, bit 2 splits the two counts.
-			if ((buildings[i].naj & 4) == 0) {
-				if ((buildings[i].naj & 2) > 0) {
+			if ((buildings[i].Property & 4) == 0) {
+				if ((buildings[i].Property & 2) > 0) {
 					flaggedCount++;
 				}else {
 					otherCount++;
@@ -422,8 +422,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		int otherCount = 0;
 		long total = 0L;
 		for (i = 0; i < buildings.Length; i++) {
-			if ((buildings[i].naj & 4) > 0) {
-				if ((buildings[i].naj & 2) > 0) {
+			if ((buildings[i].Property & 4) > 0) {
+				if ((buildings[i].Property & 2) > 0) {
 					flaggedCount++;
 				}else {
 					otherCount++;
@@ -466,7 +466,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		bool found = false;
 		if (buildings != null && buildings.Length > 0) {
 			for (int i = 0; i < buildings.Length; i++) {
-				if ((buildings[i].naj & 4) == 0) {
+				if ((buildings[i].Property & 4) == 0) {
 					found = true;
 					break;
 				}
@@ -479,7 +479,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		bool found = false;
 		if (buildings != null && buildings.Length > 0) {
 			for (int i = 0; i < buildings.Length; i++) {
-				if ((buildings[i].naj & 4) > 0) {
+				if ((buildings[i].Property & 4) > 0) {
 					found = true;
 					break;
 				}

@@ -8,6 +8,9 @@ public sealed class BuildingInfo
     /// <summary>What a battle took from the building: health and resources.</summary>
     public float HealthDamage;
     public ResourceLoot ResourceLoss;
+    /// <summary>Flags: 2 and 4 sort the buildings a report lists, 8 gives a gate its own look; nah is what it lost.</summary>
+    public int Property;
+    public long nah;
 
     public int Hash
     {

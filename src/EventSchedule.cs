@@ -7,4 +7,10 @@ public sealed class EventSchedule
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string mfn;
+
+    /// <summary>The prefab of an effect by its index.</summary>
+    public string GetEffectName(int index)
+    {
+        return "Effect/" + index;
+    }
 }

@@ -18,6 +18,10 @@ public sealed class ReportData : ObservableEntity
     [Column("A")]
     public Army[] OwnedArmiesArray;
 
+    /// <summary>The player's battle reports, newest last.</summary>
+    [Column("C")]
+    public GuildHelpService[] Reports = new GuildHelpService[0];
+
     public ObservableList<Army> Armies { get; } = new ObservableList<Army>();
 
     /// <summary>The units out in the player's armies, and the room they take in the city.</summary>

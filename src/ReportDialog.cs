@@ -14,12 +14,12 @@ public sealed partial class ReportDialog : ButtonDialog {
                 ReportDialog.ReplayRequestState state = new ReportDialog.ReplayRequestState();
                 state.owner = this;
                 state.session = Account.GetCurrent();
-                new ReplayService().Send(new UpdateRequest(){Name = report.ReportId}).OnResponse(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnReplayResponse));
+                new ReplayService().fob(new UpdateRequest(){Name = report.ReportId}).foa(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnReplayResponse));
             } else {
-                MessageBox2.ShowMessage(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
+                MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
             }
         } else {
-            MessageBox2.ShowMessage(TimeFormatter.Format(MessageFactory.LookupString(1648945712), new object[0]));
+            MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648945712), new object[0]));
         }
     }
     private void OnSendReportClick() {
@@ -29,9 +29,9 @@ public sealed partial class ReportDialog : ButtonDialog {
             ReportDialog.SendReportRequestState state = new ReportDialog.SendReportRequestState();
             state.owner = this;
             state.session = Account.GetCurrent();
-            new ReplayService().Send(new UpdateRequest(){Name = report.ReportId}).OnResponse(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnSendReportResponse));
+            new ReplayService().fob(new UpdateRequest(){Name = report.ReportId}).foa(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnSendReportResponse));
         } else {
-            MessageBox2.ShowMessage(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
+            MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
         }
     }
     /// <summary>
@@ -41,11 +41,11 @@ public sealed partial class ReportDialog : ButtonDialog {
         _backgroundMode = Mineria.GUI.UIDialog.BackgroundMode.LightDismiss;
         _fullScreenEffect = Mineria.GUI.UIDialog.FullScreenEffect.Disabled;
         helpService = service;
-        this.SetTitle(Localization.Get(MessageFactory.LookupString(1648944804)));
+        this.lpb(Localization.Get(MessageFactory.LookupString(1648944804)));
         System.Collections.Generic.List<ButtonDialog.ButtonEntry> entries;
         entries = new System.Collections.Generic.List<ButtonDialog.ButtonEntry>();
-        entries.AddRange(new ButtonDialog.ButtonEntry[]{new ButtonDialog.ButtonEntry(){LabelKey = MessageFactory.LookupString(1648945823), OnClick = new System.Action(this.OnReplayClick), Setup = new Callback<UnityEngine.GameObject>(this.SetupReplayButton)}, new ButtonDialog.ButtonEntry(){LabelKey = MessageFactory.LookupString(1648945826), OnClick = new System.Action(OnSendReportClick), Setup = new Callback<UnityEngine.GameObject>(SetupSendReportButton)}});
-        this.ArrangeButtons(rect, CreateButtons(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        entries.AddRange(new ButtonDialog.ButtonEntry[]{new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648945823), lpk = new System.Action(this.OnReplayClick), lpl = new Callback<UnityEngine.GameObject>(this.SetupReplayButton)}, new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648945826), lpk = new System.Action(OnSendReportClick), lpl = new Callback<UnityEngine.GameObject>(SetupSendReportButton)}});
+        this.lpb(rect, lpb(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
     }
     public static ReportDialog Create(UnityEngine.Rect rect, GuildHelpService service) {
         return Mineria.GUI.UIDialog.CreateDialog<ReportDialog>(DialogHelper.GetRootObject(), MessageFactory.LookupString(1648885934), rect, service);

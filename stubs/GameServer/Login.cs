@@ -26,7 +26,7 @@ namespace GameServer
             reply.Gifts = new GiftTable { ljt = version, Maintenances = maintenances };
             (reply.Chests = world.Chests ?? new ChestList()).ljp = version;
             reply.Season = new SeasonPass { fgd = version, ObjectTable = Enumerable.Range(0, world.MapObjects.Max(data => data.typeId) + 1).Select(type => world.MapObjects.Where(data => data.typeId == type).OrderBy(data => data.tier).ToArray()).ToArray() };
-            reply.Currencies = new CurrencyList { eeu = version };
+            (reply.Currencies = world.Troops ?? new CurrencyList()).eeu = version;
             reply.Events = new EventSchedule { mfn = version };
             reply.Rewards = new RewardTable { lhf = version };
             (reply.Stats = world.Stats ?? new PlayerStats()).dcv = version;

@@ -109,6 +109,8 @@ namespace GameServer
                 else
                 {
                     Cell cell = world.GetCell(army.X, army.Y);
+                    if (army.Kind == ArmyState.Marching && cell != null && cell.Owner != world.Account.PlayerId)
+                        Fight(army, cell);
                     if (army.State == ArmyState.Gathering)
                     {
                         cell.Stock = cell.Stock ?? world.Tables["ResourcePerLevel"] * cell.Level;

@@ -216,6 +216,8 @@ namespace GameServer
                     return Block(read, (ReadResponse)response);
                 case EventsRequest events:
                     return Events(id, events, (EventsResponse)response);
+                case UpdateRequest replay when id == 1310:
+                    return Replay(replay, (ArmyListResponse)response);
                 case BaseRequest when id == 1303:
                     return Lists((ListsResponse)response);
             }
@@ -240,6 +242,7 @@ namespace GameServer
             reply.ddc.ReferredUserCount = world.Referral.Referred.Count;
             reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
             reply.ddj = world.Armies.Select(ArmyOf).ToArray();
+            reply.ddc.Report.Reports = Reports();
         }
 
         private global::Hero MainHero()

@@ -36,6 +36,8 @@ namespace GameServer
         public string TableVersion;
         /// <summary>The building kinds by type and level, and the gem prices, as the game-data reply carries them.</summary>
         public global::ChestList Chests;
+        /// <summary>The troop kinds by type and level (name and power), as the game-data reply carries them.</summary>
+        public global::CurrencyList Troops;
         public global::PlayerStats Stats;
         public List<Army> Armies = new List<Army>();
         /// <summary>The map objects (cells' kinds) that the game-data reply carries.</summary>

@@ -1,6 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Mineria.Data;
+using Mineria.Network;
+using Mineria.Utils;
+using ServiceHub.Model;
+using UnityEngine;
 using Xunit;
 
 public class BattleTests
@@ -69,5 +74,48 @@ public class BattleTests
             battle.Engine.Step();
         Assert.True(tower.Health < (Fix64)100);
         Assert.True(Fix64Point.Distance(walker.Position, tower.Position) < (Fix64)2);
+    }
+
+    [Fact]
+    public void AnAttacksReportOpensWithBothSidesLossesAndTheDefenderWinsAgainstAWeakerForce()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        world.Tables["MarchSecondsPerCell"] = 0;
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            if (DialogHelper.GetRootObject() == null)
+                DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+            PropertyChange.kky("battle-test", new[] { "ws://127.0.0.1:" + port + "/" });
+            PropertyChange.pgx("battle-test");
+            UpdateManager.BeginInvoke(() => { });
+            CurrencyList.Current = world.Troops;
+            // 50 troops against the 150 of the city at 9,2.
+            new AttackMarchClient().fob(new BattleRequestPayload { lao = "k1", laj = 9, lak = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 50 } } });
+            TestHost.RunFramesUntil(() => (PlayerState.Current = Login()).Report.Reports.Length > 0);
+            ReportDialog dialog = ReportDialog.Create(new Rect(0f, 0f, 0f, 0f), PlayerState.Current.Report.Reports[0]);
+            TestHost.Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject);
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(BattleResultDialog)) != null);
+
+            ServiceHub.GUI.Dialog.FullScreenDialog host = (ServiceHub.GUI.Dialog.FullScreenDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog));
+            Assert.Equal(BattleReport2.jlh(2), host.Title);
+            // Each side's losses head its column: all 50 attackers, and 50 of the defenders.
+            string[] counts = host.DialogObject.GetComponentsInChildren<UILabel>().Where(label => label.name == "Amount").Select(label => label.text).ToArray();
+            Assert.Equal(new[] { "50", "50" }, counts);
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    private static PlayerState Login()
+    {
+        PlayerState player = null;
+        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
+        TestHost.RunFramesUntil(() => player != null);
+        return player;
     }
 }

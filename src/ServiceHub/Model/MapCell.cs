@@ -130,6 +130,13 @@ namespace ServiceHub.Model
             return new MapCell { MapCellID = CreateMapCellID(continentId, x, y), Type = type, X = x, Y = y, Tier = tier, Level = tier, ContinentID = continentId };
         }
 
+        /// <summary>A cell of that type and tier from its id (continent/x/y).</summary>
+        public static MapCell Create(int type, int tier, string mapCellId)
+        {
+            string[] parts = mapCellId.Split('/');
+            return Create(type, int.Parse(parts[1]), int.Parse(parts[2]), tier, parts[0]);
+        }
+
         public string Key
         {
             get { return MapCellID; }

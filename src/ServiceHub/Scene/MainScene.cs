@@ -69,6 +69,12 @@ namespace ServiceHub.Scene
                     ArmyActionDialog.OpenForArmy(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.Report.Armies[0]);
             };
             hud.GetEventListener("Mail").onClick = _OnMail;
+            hud.GetEventListener("Reports").onClick = sender =>
+            {
+                GuildHelpService[] reports = PlayerState.Current.Report.Reports;
+                if (reports.Length > 0)
+                    ReportDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), reports[reports.Length - 1]);
+            };
             hud.GetEventListener("Guilds").onClick = button => ModeSelectDialog.Create(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             UIEventListener.Get(hud.GetChild("Items")).onClick = sender => ItemListDialog3.Open(new RewardKind { Items = PlayerState.Current.cpm.ToArray() });
             // The bonuses are listed from the guild's table of the game data.

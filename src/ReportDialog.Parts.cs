@@ -1,0 +1,29 @@
+using Mineria.Network;
+using ServiceHub.Scene;
+
+public sealed partial class ReportDialog
+{
+    private sealed partial class ReplayRequestState
+    {
+        /// <summary>The battle comes back: the battle scene plays it out.</summary>
+        internal void OnReplayResponse(ArmyListResponse reply, PropertyChange connection)
+        {
+            if (!BaseResponse.SUCCESS(reply))
+                MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+            else
+                Mineria.GUI.SceneManager.Load(new BattleScene(reply.Armies[0], PlayerState.Current.coy));
+        }
+    }
+
+    private sealed partial class SendReportRequestState
+    {
+        /// <summary>The report comes back: its result opens.</summary>
+        internal void OnSendReportResponse(ArmyListResponse reply, PropertyChange connection)
+        {
+            if (!BaseResponse.SUCCESS(reply))
+                MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+            else
+                BattleResultDialog.ShowBattleResult(reply.Armies[0].hzm, null, PlayerState.Current.coy);
+        }
+    }
+}

@@ -1,0 +1,19 @@
+/// <summary>
+/// The troop kinds of a side in a battle report: the troop table's entries, with the side's bonuses.
+/// </summary>
+public sealed class wt : IGridSource
+{
+    private readonly CurrencyList table;
+    private readonly int[] bonuses;
+
+    public wt(CurrencyList table, int[] bonuses)
+    {
+        this.table = table;
+        this.bonuses = bonuses;
+    }
+
+    public GridCell GetCell(int type, int level)
+    {
+        return table.eex(type, level);
+    }
+}
