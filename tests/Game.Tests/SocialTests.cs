@@ -96,6 +96,55 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void DonationsSpendAndRaiseTheGuildsPointsUntilTheClocksLimit()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("social-donate", port);
+            Login();
+            ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
+            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+            ContinentData guild = Listed(7);
+            // The stand-in allows 2 donations a clock; option 1 spends 500 crystal, option 3 6000 gold of the city's 5000.
+            GuildDonationDialog dialog = GuildDonationDialog.Create(new Rect(0f, 0f, 100f, 40f), new GuildProfile(guild, PrefabUtils.LoadInstance("Guild/Profile")));
+            Func<int, GameObject> button = index => dialog.DialogObject.GetChild("Buttons").transform.GetChild(index).gameObject;
+            TestHost.Click(button(2));
+            Assert.True(Shows("ERROR_NOT_ENOUGH_RESOURCE"));
+            Assert.Equal(5000, PlayerState.Current.MainCity.Gold);
+            TestHost.Click(button(0));
+            TestHost.Click(button(0));
+            Assert.False(Shows("ERROR_GUILD_DONATION_IN_COOLDOWN"));
+            TestHost.Click(button(0));
+            Assert.True(Shows("ERROR_GUILD_DONATION_IN_COOLDOWN"));
+            Assert.Equal(2000, PlayerState.Current.MainCity.Crystal);
+            dialog.CloseDialog();
+            TestHost.RunFramesUntil(() => Listed(7).Researches[0].Points == 20);
+            Assert.Equal(20, Listed(7).Researches[0].Points);
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    /// <summary>The guild as the server lists it now.</summary>
+    private static ContinentData Listed(long gid)
+    {
+        ContinentData listed = null;
+        new GuildSyncMessage().fob(new AlphaRecord { kiy = gid.ToString() }).foa((reply, change) => listed = reply.PrimaryTarget);
+        TestHost.RunFramesUntil(() => listed != null);
+        return listed;
+    }
+
+    private static bool Shows(string text)
+    {
+        return Array.Exists(DialogHelper.GetRootObject().GetComponentsInChildren<UILabel>(), label => label.text == text);
+    }
+
     private static void Login()
     {
         bool? done = null;
