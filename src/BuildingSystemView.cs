@@ -6,8 +6,10 @@ using UnityEngine;
 
 /// <summary>
 /// The player's main city in the main scene: a BuildingView for each building, on a place a tap
-/// opens the building's action menu on. It follows the city the player state holds and runs its
-/// buildings' timers every second; it also takes the player to buy items an action lacks.
+/// opens the building's action menu on (the research building opens its research), labelled with the
+/// building's name and level. It follows the city the player state holds, runs its buildings' timers
+/// every second, shows its resources (a tap lists them in full), runs its walkers and takes the
+/// player to buy items an action lacks.
 /// </summary>
 public sealed class BuildingSystemView : DisposableObject, IUpdatable
 {
@@ -15,6 +17,10 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
 
     readonly GameObject root;
     readonly List<BuildingView> views = new List<BuildingView>();
+    readonly List<UILabel> labels = new List<UILabel>();
+    readonly GameObject counters;
+    readonly ResourceCounterPanel resources;
+    ArmyDispatcher walkers;
     SlotInfo city;
 
     public BuildingSystemView(GameObject parent)
@@ -22,6 +28,14 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
         instance = this;
         root = new GameObject("City");
         root.transform.SetParent(parent.transform, false);
+        counters = PrefabUtils.AddPrefabChild("City/Resources", root);
+        resources = new ResourceCounterPanel(counters);
+        resources.IsVisible = false;
+        UIEventListener.Get(counters).onClick = sender =>
+        {
+            ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
+            new CityResourcePanel(host.DialogObject, host);
+        };
         UpdateManager.RegisterCallback(this, UpdateManager.UpdateGroup.SECONDS);
         OnUpdate();
     }
@@ -33,6 +47,8 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
         DateTime now = ServerClock.GetNow();
         foreach (Building building in city.Buildings.ToArray())
             building.UpdateState(now);
+        for (int i = 0; i < views.Count; i++)
+            labels[i].text = views[i].GetModel().Info.Name + " " + views[i].GetModel().Level;
     }
 
     /// <summary>Offers the items for their gem price; bought runs once they are paid.</summary>
@@ -44,26 +60,75 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
     void Show(SlotInfo shown)
     {
         if (city != null)
+        {
             city.Buildings.CollectionChanged -= OnBuildingsChanged;
+            city.PropertyChanged -= OnCityChanged;
+            UpdateManager.UnregisterCallback(walkers, UpdateManager.UpdateGroup.Update);
+            walkers.Dispose();
+        }
         city = shown;
         city.Buildings.CollectionChanged += OnBuildingsChanged;
+        city.PropertyChanged += OnCityChanged;
+        OnCityChanged(null, null);
         OnBuildingsChanged(null, null);
+        walkers = new ArmyDispatcher(city);
+        UpdateManager.RegisterCallback(walkers, UpdateManager.UpdateGroup.Update);
+    }
+
+    void OnCityChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        resources.PrimaryValue = city.Crystal;
+        resources.SecondaryValue = city.Mithril;
+        resources.TertiaryValue = city.Gold;
+    }
+
+    /// <summary>
+    /// The views follow a building's level and state by being made again: the names BuildingView
+    /// listens for are hidden strings, which the building's own change names never equal.
+    /// </summary>
+    void OnBuildingChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (new PropertyNameCollection(e).Contains("Level", "State"))
+            UpdateManager.BeginInvoke(() => OnBuildingsChanged(null, null));
+    }
+
+    void ReleaseViews()
+    {
+        foreach (BuildingView view in views)
+        {
+            view.GetModel().PropertyChanged -= OnBuildingChanged;
+            view.Dispose();
+        }
+        views.Clear();
+        labels.Clear();
     }
 
     void OnBuildingsChanged(object sender, CollectionChangedEventArgs e)
     {
-        foreach (BuildingView view in views)
-            view.Dispose();
-        views.Clear();
+        if (IsDisposed)
+            return;
+        ReleaseViews();
         foreach (Transform place in root.transform)
-            UnityEngine.Object.Destroy(place.gameObject);
+            if (place.gameObject != counters)
+                UnityEngine.Object.Destroy(place.gameObject);
         foreach (Building building in city.Buildings)
         {
             GameObject place = new GameObject("Building" + building.BuildingId, typeof(UIWidget));
             place.transform.SetParent(root.transform, false);
             place.transform.localPosition = new Vector3(building.X, 0f, building.Y) * CoordinateHelper.iac;
             Building tapped = building;
-            UIEventListener.Get(place).onClick = sender => DialogContext.cng(city, tapped, true);
+            UIEventListener.Get(place).onClick = sender =>
+            {
+                if (tapped.BuildingTypeId == 10)
+                    ResearchBadgesDialog.ShowFor(tapped);
+                else
+                    DialogContext.cng(city, tapped, true);
+            };
+            GameObject label = new GameObject("Label", typeof(UILabel));
+            label.transform.SetParent(place.transform, false);
+            labels.Add(label.GetComponent<UILabel>());
+            labels[labels.Count - 1].text = building.Info.Name + " " + building.Level;
+            building.PropertyChanged += OnBuildingChanged;
             views.Add(new BuildingView(building, city, place.transform, views));
         }
     }
@@ -72,9 +137,14 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
     {
         UpdateManager.UnregisterCallback(this, UpdateManager.UpdateGroup.SECONDS);
         if (city != null)
+        {
             city.Buildings.CollectionChanged -= OnBuildingsChanged;
-        foreach (BuildingView view in views)
-            view.Dispose();
+            city.PropertyChanged -= OnCityChanged;
+            UpdateManager.UnregisterCallback(walkers, UpdateManager.UpdateGroup.Update);
+            walkers.Dispose();
+        }
+        ReleaseViews();
+        resources.Dispose();
         UnityEngine.Object.Destroy(root);
         if (instance == this)
             instance = null;

@@ -4,7 +4,8 @@
 public sealed class SlotInfo : Mineria.Data.ObservableEntity
 {
     /// <summary>The city's buildings.</summary>
-    public System.Collections.Generic.List<Building> ijh = new System.Collections.Generic.List<Building>();
+    [Exposed]
+    public Mineria.Data.ObservableList<Building> ijh { get { return Buildings; } }
 
     /// <summary>The city's number and its cell on the map.</summary>
     [Column("MI")]
