@@ -11,4 +11,7 @@ public sealed class BuildResponse : BaseResponse
     public PlayerState[] dde;
     /// <summary>The reward a claim gave.</summary>
     public RewardKind Reward;
+
+    /// <summary>The counts of a list (a map cell's items, BuildCommand).</summary>
+    public ItemData[] entries;
 }

@@ -78,4 +78,20 @@ public sealed class BundleOffer
         }
         return null;
     }
+
+    /// <summary>How many regions a continent of the default size has across and down.</summary>
+    public int DefaultContinentSectionWidth
+    {
+        get { return (Default ?? Continents[0]).ContinentSectionWidth; }
+    }
+
+    public int DefaultContinentSectionHeight
+    {
+        get { return (Default ?? Continents[0]).ContinentHeight / (Default ?? Continents[0]).SectionHeight; }
+    }
+
+    public Continent kys(int x, int y)
+    {
+        return GetContinentAt(x, y);
+    }
 }

@@ -89,25 +89,25 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 			_menuBar = new ScrollList(MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648894796), MessageFactory.LookupString(1648938401)));
 			var options = new List<ListItem>();
 			options.Add(new ListItem {
-				item = MessageFactory.LookupString(1648926717),
-				text = Localization.Get(MessageFactory.LookupString(1648926702)),
-				spriteName = MessageFactory.LookupString(1648926603),
-				spriteSize = new Vector2(64, 64)
+				ItemId = MessageFactory.LookupString(1648926717),
+				Title = Localization.Get(MessageFactory.LookupString(1648926702)),
+				Symbol = MessageFactory.LookupString(1648926603),
+				SymbolSize = new Vector2(64, 64)
 			});
 			options.Add(new ListItem {
-				item = MessageFactory.LookupString(1648926654),
-				text = Localization.Get(MessageFactory.LookupString(1648926548)),
-				spriteName = MessageFactory.LookupString(1648926543),
-				spriteSize = new Vector2(66, 92)
+				ItemId = MessageFactory.LookupString(1648926654),
+				Title = Localization.Get(MessageFactory.LookupString(1648926548)),
+				Symbol = MessageFactory.LookupString(1648926543),
+				SymbolSize = new Vector2(66, 92)
 			});
 			options.Add(new ListItem {
-				item = MessageFactory.LookupString(1648926560),
-				text = Localization.Get(MessageFactory.LookupString(1648926484)),
-				spriteName = MessageFactory.LookupString(1648923309),
-				spriteSize = new Vector2(64, 64)
+				ItemId = MessageFactory.LookupString(1648926560),
+				Title = Localization.Get(MessageFactory.LookupString(1648926484)),
+				Symbol = MessageFactory.LookupString(1648923309),
+				SymbolSize = new Vector2(64, 64)
 			});
-			_menuBar.Create(null, options.ToArray());
-			_menuBar.SetSelectionHandler(_OnSelectedMenu);
+			_menuBar.SetListItem(null, options.ToArray());
+			_menuBar.AddItemClickCallback(_OnSelectedMenu);
 			_InArrangeMenuBar();
 			_subscriptions = new ObservableList<PlayerRecord>();
 			// Subscriptions are filled once, when the dialog opens.
@@ -139,9 +139,9 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 	{
 		// Selecting the tab that is already active does nothing. _menuTag also tells the load
 		// callback which tab is showing.
-		if (obj.item != _menuTag)
+		if (obj.ItemId != _menuTag)
 		{
-			string item = obj.item;
+			string item = obj.ItemId;
 			if (item != null)
 			{
 				if (item == MessageFactory.LookupString(1648926717))
@@ -157,7 +157,7 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 					_InListItems();
 				}
 			}
-			_menuTag = obj.item;
+			_menuTag = obj.ItemId;
 		}
 	}
 	
@@ -202,7 +202,7 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 	private void _InArrangeMenuBar()
 	{
 		// Puts the menu bar 58 units below the top edge of the view.
-		_menuBar.GetRoot().transform.localPosition = new Vector3(0, _host.ViewRect.height / 2 - 58, 0);
+		_menuBar.GetUIObject().transform.localPosition = new Vector3(0, _host.ViewRect.height / 2 - 58, 0);
 	}
 
 	//inherited
@@ -230,7 +230,7 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 	{
 		if (!IsDisposed)
 		{
-			_menuBar.SelectItem(MessageFactory.LookupString(1648926717));
+			_menuBar.SetActive(MessageFactory.LookupString(1648926717));
 		}
 	}
 	

@@ -176,4 +176,105 @@ public sealed class Continent
     public ContinentSeason Season;
     [Column("R")]
     public ContinentRuler Ruler;
+
+    /// <summary>The continent's regions and borders: the terrain its region map draws (ccv and Map name it too).</summary>
+    public SectionMap ccv
+    {
+        get { return BorderMap; }
+        set { BorderMap = value; }
+    }
+
+    public SectionMap Map
+    {
+        get { return BorderMap; }
+    }
+
+    /// <summary>The regions that can be seen, in regions; null for all of them.</summary>
+    public Mineria.Data.Rectangle ccq;
+
+    /// <summary>How many regions the continent has across.</summary>
+    public int ContinentSectionWidth
+    {
+        get { return ContinentWidth / SectionWidth; }
+    }
+
+    /// <summary>The continent's place in the grid of continents.</summary>
+    public int cck
+    {
+        get { return StartSectionX; }
+    }
+
+    public int ccl
+    {
+        get { return StartSectionY; }
+    }
+
+    /// <summary>How many blocks the continent's terrain is turned by in the map source (MapTerrainData).</summary>
+    public int cci;
+
+    /// <summary>The landmarks, in regions: shrine, temple, hideout, mercenary camp, fort; empty where there is none.</summary>
+    public Mineria.Data.Rectangle[] Landmarks = { new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle() };
+
+    public Mineria.Data.Rectangle cdn() { return Landmarks[0]; }
+    public Mineria.Data.Rectangle cdo() { return Landmarks[1]; }
+    public Mineria.Data.Rectangle cdp() { return Landmarks[2]; }
+    public Mineria.Data.Rectangle cdq() { return Landmarks[3]; }
+    public Mineria.Data.Rectangle cdr() { return Landmarks[4]; }
+
+    /// <summary>The region given, in regions.</summary>
+    public Mineria.Data.Rectangle cdf(int x, int y)
+    {
+        return new Mineria.Data.Rectangle(x, y, 1, 1);
+    }
+
+    /// <summary>Whether the map position lies within that many cells of the continent's edge.</summary>
+    public bool cdf(int x, int y, int distance)
+    {
+        return x < distance || y < distance || x >= ContinentWidth - distance || y >= ContinentHeight - distance;
+    }
+
+    /// <summary>Whether a landmark stands on the map position.</summary>
+    public bool oke(int x, int y)
+    {
+        return GetAreaRect(x / SectionWidth, y / SectionHeight) != null;
+    }
+
+    /// <summary>The landmark area that holds the region given, in regions; null for none.</summary>
+    public Mineria.Data.Rectangle GetAreaRect(int x, int y)
+    {
+        return System.Array.Find(Landmarks, area => area.Contains(x, y));
+    }
+
+    /// <summary>The map object of the landmark that holds the region given; null for none.</summary>
+    public MapObjectData GetMapObjectData(int x, int y)
+    {
+        int landmark = System.Array.FindIndex(Landmarks, area => area.Contains(x, y));
+        return landmark < 0 ? null : MapObjectData.FindByTierAndLevel(8, landmark == 0 && cco != null ? cco.eyu : 3);
+    }
+
+    /// <summary>The map position of the world point.</summary>
+    public UnityEngine.Vector2 cdg(UnityEngine.Vector2 world)
+    {
+        return GetMapPosition(world);
+    }
+
+    /// <summary>Whether it is the same continent.</summary>
+    public bool cdg(Continent other)
+    {
+        return other != null && other.cce == cce;
+    }
+
+    /// <summary>The world point of the map position, as the mini map places it.</summary>
+    public UnityEngine.Vector2 ToMinimapPosition(UnityEngine.Vector2 map)
+    {
+        return GetWorldPosition(map);
+    }
+
+    public UnityEngine.Vector2 ToLocalPosition(UnityEngine.Vector2 world)
+    {
+        return GetMapPosition(world);
+    }
+
+    /// <summary>Who occupies the continent (its ruler's seat); null for nobody.</summary>
+    public ContinentRuler Occupation;
 }

@@ -85,4 +85,12 @@ public sealed class ContinentData : ObservableEntity
             }
         });
     }
+
+    /// <summary>Plots the guild registered, by their region's ComplexMapCellID: 1 for a registered plot.</summary>
+    public System.Collections.Generic.Dictionary<string, int> Plots = new System.Collections.Generic.Dictionary<string, int>();
+
+    public int ovt(string complexMapCellId)
+    {
+        return Plots.TryGetValue(complexMapCellId, out int plot) ? plot : 0;
+    }
 }

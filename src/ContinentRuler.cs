@@ -11,4 +11,7 @@ public sealed class ContinentRuler
     public int Faction = -1;
     [Column("D")]
     public int CapitalFaction = -1;
+
+    /// <summary>Where the ruler's seat stands, in map cells; null while nobody occupies the continent.</summary>
+    public Mineria.Data.PointF OccupationInfo;
 }

@@ -10,4 +10,19 @@ public sealed class ContinentRules
 
     /// <summary>The continent's reward for referred players, claimed with bkh.</summary>
     public long eyt;
+
+    /// <summary>The level of the continent's shrine.</summary>
+    public int eyu = 4;
+
+    /// <summary>When the war's preparation ends (eyw) and when the war itself ends (eyx).</summary>
+    public System.DateTime eyw, eyx;
+
+    /// <summary>The guild's homeland region and the war's area, in regions; null for none.</summary>
+    public Mineria.Data.PointF ezj;
+    public Mineria.Data.Rectangle ezt;
+
+    public bool HideTempleOnMiniMap;
+    public bool IsGuildHomelandBorderDown;
+    public bool IsElementResourceMode;
+    public bool NoLake;
 }

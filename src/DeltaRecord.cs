@@ -7,4 +7,8 @@ public sealed class DeltaRecord : BaseResponse
 {
     [Column("A")]
     public long dxd;
+
+    /// <summary>A continent's regions (the continent data command, 410).</summary>
+    [Column("B")]
+    public SectionMap Map;
 }

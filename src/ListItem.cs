@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// One tab of a ScrollList: its id, title, symbol sprite (shown on the child named IconName, moved by
-/// Position) and a badge count.
+/// Position, sized SymbolSize where given) and a badge count.
 /// </summary>
 public class ListItem
 {
@@ -12,4 +12,5 @@ public class ListItem
     public Vector2 Position;
     public int ItemCount;
     public string IconName;
+    public Vector2 SymbolSize;
 }

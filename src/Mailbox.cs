@@ -7,4 +7,7 @@ public sealed class Mailbox
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string hzt;
+
+    /// <summary>The players the player follows.</summary>
+    public System.Collections.Generic.List<PlayerRecord> subscriptions = new System.Collections.Generic.List<PlayerRecord>();
 }

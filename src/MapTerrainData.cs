@@ -46,7 +46,7 @@ public sealed class MapTerrainData
         BinaryReader reader;
         TextAsset asset = Resources.Load(MessageFactory.LookupString(1648981197)) as TextAsset;
         MemoryStream stream = new MemoryStream(asset.bytes);
-        DecompressionStream inflater = new DecompressionStream(stream, CompressionMode.Decompress);
+        CompressionStream inflater = new CompressionStream(stream, CompressionMode.Decompress);
         reader = new BinaryReader(inflater);
         data = new MapTerrainData();
         data.Width = ByteOrder.cfk(BitConverter.ToInt32(reader.ReadBytes(4), 0));

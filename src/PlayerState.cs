@@ -293,6 +293,29 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     public void AllocateLeftStatProperty() { LeftStatProperty++; }
 
+    /// <summary>The player's level: the level of the main city's city hall.</summary>
+    public int Level
+    {
+        get { return MainCity.CityHall == null ? 0 : (int)MainCity.CityHall.Level; }
+    }
+
+    public string FactionName
+    {
+        get { return GetFactionName(Faction); }
+    }
+
+    /// <summary>How a place stands to the player, as text (MapCell2.FriendFoeType; -1 unknown).</summary>
+    public static string GetRelationText(int relation)
+    {
+        return Localization.Get("Relation" + relation);
+    }
+
+    /// <summary>The colour a guild's colour index shows in on the map.</summary>
+    public static UnityEngine.Color omc(int index)
+    {
+        return new UnityEngine.Color(index * 67 % 256 / 255f, index * 137 % 256 / 255f, index * 199 % 256 / 255f);
+    }
+
     /// <summary>A faction's name, symbol, icon and zone sprite, by its number.</summary>
     public static string GetFactionName(int faction)
     {

@@ -68,4 +68,8 @@ public sealed class ReportData : ObservableEntity
                 Armies.Remove(army);
         }
     }
+
+    /// <summary>The player's armies as the mini map follows them, and those of them out scouting (spies).</summary>
+    public ObservableList<Army> ArmyStatuses { get { return Armies; } }
+    public System.Collections.Generic.List<Army> lcx { get { return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(Armies, army => army.State == ArmyState.Scouting)); } }
 }

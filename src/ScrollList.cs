@@ -99,6 +99,11 @@ public sealed class ScrollList : DisposableObject
             UISprite icon = entry.UIObject.GetChild<UISprite>(data.IconName);
             icon.spriteName = data.Symbol;
             icon.transform.localPosition = data.Position;
+            if (data.SymbolSize != Vector2.zero)
+            {
+                icon.width = (int)data.SymbolSize.x;
+                icon.height = (int)data.SymbolSize.y;
+            }
         }
         GameObject badge = entry.UIObject.GetChild("Badge");
         badge.SetActive(data.ItemCount > 0);

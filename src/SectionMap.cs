@@ -1,20 +1,43 @@
 using Mineria.Data;
 
 /// <summary>
-/// A continent's regions (MapCell2, one per region of SectionWidth by SectionHeight cells) and its
-/// faction borders (rectangles of map cells).
+/// A continent's regions (MapCell2, one per region of SectionWidth by SectionHeight cells, by column
+/// then row) and its faction borders (rectangles of map cells, with the faction of each).
 /// </summary>
 public sealed class SectionMap
 {
     public Rectangle[] FactionBorders;
-    public MapCell2[,] Sections;
+    public int[] BorderFactions;
+    public MapCell2[][] mfr;
     public int SectionWidth;
     public int SectionHeight;
+
+    public MapCell2[][] Cells
+    {
+        get { return mfr; }
+    }
 
     /// <summary>The region that holds the map position; an empty one outside the map.</summary>
     public MapCell2 GetBlock(int x, int y)
     {
-        int column = x < 0 ? -1 : x / SectionWidth, row = y < 0 ? -1 : y / SectionHeight;
-        return column >= 0 && row >= 0 && column < Sections.GetLength(0) && row < Sections.GetLength(1) ? Sections[column, row] : new MapCell2();
+        return GetCell(x < 0 ? -1 : x / SectionWidth, y < 0 ? -1 : y / SectionHeight);
+    }
+
+    /// <summary>The region at the place given in regions; an empty one outside the map.</summary>
+    public MapCell2 GetCell(int x, int y)
+    {
+        return x >= 0 && y >= 0 && x < mfr.Length && y < mfr[x].Length && mfr[x][y] != null ? mfr[x][y] : new MapCell2();
+    }
+
+    /// <summary>The faction of the faction border given.</summary>
+    public int mft(int border)
+    {
+        return BorderFactions[border];
+    }
+
+    /// <summary>Whether a guild holds the region at the place given.</summary>
+    public bool mft(int x, int y)
+    {
+        return GetCell(x, y).cov != null;
     }
 }

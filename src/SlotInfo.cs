@@ -385,4 +385,8 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     public void DropBuilding(Building building) { if (SelectedBuilding == building) SelectedBuilding = null; }
+
+    /// <summary>The city's map position.</summary>
+    public int ije { get { return X; } }
+    public int ijf { get { return Y; } }
 }

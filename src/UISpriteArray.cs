@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class UISpriteArray : MonoBehaviour
 {
-    public string[] Sprites = new string[0];
+    public Sprite[] Sprites = new Sprite[0];
     int index;
 
     public int Index
@@ -15,7 +15,7 @@ public class UISpriteArray : MonoBehaviour
         {
             index = value;
             UISprite sprite = GetComponent<UISprite>() ?? gameObject.AddComponent<UISprite>();
-            sprite.spriteName = value >= 0 && value < Sprites.Length ? Sprites[value] : null;
+            sprite.spriteName = value >= 0 && value < Sprites.Length ? Sprites[value].name : null;
         }
     }
 }

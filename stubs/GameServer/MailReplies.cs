@@ -11,7 +11,7 @@ namespace GameServer
         {
             Lord lord = world.Lords.Find(each => each.PlayerId == playerId);
             Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner == playerId);
-            return lord == null ? null : new ServiceHub.Model.LordInfo { UserID = lord.Lid, Name = lord.Name, Faction = lord.Faction, GuildInfo = Info(GuildOf(playerId)), X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y };
+            return lord == null ? null : new ServiceHub.Model.LordInfo { UserID = lord.Lid, Name = lord.Name, Faction = lord.Faction, GuildInfo = Info(GuildOf(playerId)), Continent = Listed(), X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y };
         }
 
         /// <summary>

@@ -17,6 +17,36 @@ namespace GameServer
             return None;
         }
 
+        /// <summary>
+        /// The continent's regions (410): each region's faction and guild are those of the first city standing
+        /// in it; the player's own region is the player's guild's homeland.
+        /// </summary>
+        private int[] Sections(string continent, DeltaRecord reply)
+        {
+            if (continent != world.Continent.Name)
+            {
+                return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+            }
+            int size = world.Tables["SectionSize"];
+            MapCell2[][] regions = new MapCell2[world.Continent.Width / size][];
+            for (int x = 0; x < regions.Length; x++)
+            {
+                regions[x] = new MapCell2[world.Continent.Height / size];
+                for (int y = 0; y < regions[x].Length; y++)
+                {
+                    Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner != null && cell.X / size == x && cell.Y / size == y);
+                    ServiceHub.Model.LordInfo lord = city == null ? null : LordInfo(city.Owner);
+                    regions[x][y] = MapCell2.cow(continent, x, y);
+                    regions[x][y].coh = lord == null ? -1 : lord.Faction;
+                    regions[x][y].cov = lord == null ? null : lord.GuildInfo;
+                    regions[x][y].IsGuildHomeland = city != null && city.Owner == world.Account.PlayerId;
+                    regions[x][y].FriendFoeType = lord == null ? -1 : city.Owner == world.Account.PlayerId ? 0 : 1;
+                }
+            }
+            reply.Map = new SectionMap { mfr = regions, SectionWidth = size, SectionHeight = size };
+            return None;
+        }
+
         private ServiceHub.Model.MapCell MapCellOf(Cell cell)
         {
             ServiceHub.Model.MapCell mapCell = ServiceHub.Model.MapCell.Create(cell.Type, cell.X, cell.Y, cell.Level, world.Continent.Name);

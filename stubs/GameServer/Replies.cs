@@ -109,6 +109,11 @@ namespace GameServer
                     {
                         return GiftPass(build, (BuildResponse)response);
                     }
+                    if (id == 140)
+                    {
+                        ((BuildResponse)response).entries = city.Items.Select(item => new ItemData { mti = item.Amount, mtl = "item." + item.Id }).ToArray();
+                        return None;
+                    }
                     if (id != 116 && id != 154)
                     {
                         return None;
@@ -139,7 +144,7 @@ namespace GameServer
                     }
                     else if (id == 410)
                     {
-                        found.dxd = world.Mail.Count(mail => !mail.Read);
+                        return Sections(place.cem, found);
                     }
                     else if (id == 406 && place.Amount > 0)
                     {

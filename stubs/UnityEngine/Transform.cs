@@ -86,6 +86,7 @@ namespace UnityEngine
             Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
             return parentValue == null ? v : parentValue.TransformPoint(v);
         }
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = parentValue == null ? p : parentValue.InverseTransformPoint(p);

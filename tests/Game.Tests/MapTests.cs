@@ -75,6 +75,69 @@ public class MapTests
     }
 
     [Fact]
+    public void TheMiniMapOpensTheRegionMapWithTheContinentsTerrainAndThePlayersLocation()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            Enter(port);
+            scene._Load();
+            GameObject miniMap = DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "MiniMap").gameObject;
+            TestHost.Click(miniMap.GetChild(MessageFactory.LookupString(1648936409)));
+            RegionMapDialog dialog = (RegionMapDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(RegionMapDialog));
+            TestHost.RunFramesUntil(() => PlayerState.Current.Continent.ccv != null);
+            // The stand-in's regions are 8 cells wide: the player's city (faction 1) stands in region 0,0, none in 3,3.
+            GameObject tiles = dialog.GetMapView().UIObject.GetChild("MapMask", "TileMap");
+            Assert.Equal("Tile5", tiles.GetChild<UISprite>("Tile 0,0").spriteName);
+            Assert.Equal("Tile2", tiles.GetChild<UISprite>("Tile 3,3").spriteName);
+            Assert.NotNull(dialog.GetMapView().UIObject.GetChild("MiniMapIcons", "PlayerLocation(Clone)"));
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            Engine.Tick(0f);
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ATappedCellIsMarkedAndListedUpToTheMaximum()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            Enter(port);
+            PlayerState.Current.MaxMarks = 1;
+            scene._Load();
+            GameObject hud = DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "Map").parent.gameObject;
+            TestHost.RunFramesUntil(() => Child(hud.GetChild("Map"), "Cell 9,2") != null);
+            TestHost.Click(Child(hud.GetChild("Map"), "Cell 9,2"));
+            TestHost.Click(hud.GetChild("Mark"));
+            TestHost.Click(hud.GetChild("MiniMap", MessageFactory.LookupString(1648936227)));
+            MarkListDialog marks = (MarkListDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MarkListDialog));
+            Assert.Contains(marks.DialogObject.GetComponentsInChildren<UILabel>(), label => label.text == "k1 9,2");
+            // A second mark goes beyond MaxMarks and is refused.
+            TestHost.Click(hud.GetChild("Mark"));
+            Assert.Single(PlayerState.Current.Marks.Marks);
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            Engine.Tick(0f);
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void AGatherMarchLeavesTheCityAndARecallTurnsItHomeWhileAFullQueueIsRefused()
     {
         int port = TestHost.FreePort();
@@ -148,7 +211,7 @@ public class MapTests
         PropertyChange.pgx("k1");
         Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
         BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
-        SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1 } }).ToArray() };
+        SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1, miniMapIcon = "MiniMap/Icon" + type } }).ToArray() };
         PlayerState.Current = new PlayerState { coy = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };
         MapViewManager.ResetInstance();
         return continent;

@@ -17,6 +17,10 @@ namespace ServiceHub.Scene
         private const int ViewCells = 16;
         private const float CellPixels = 64f;
         private BuildingSystemView city;
+        private MiniMapPanel miniMap;
+
+        /// <summary>The cell tapped last: the HUD's "CellDetail" shows it in full, its "Mark" marks it.</summary>
+        private ServiceHub.Model.MapCell selectedCell;
         private Badges badges;
 
         /// <summary>The world point at the centre of the map view.</summary>
@@ -32,7 +36,10 @@ namespace ServiceHub.Scene
         {
             s_worldPoint = continent.GetWorldPosition(mapPosition);
             if (s_current != null)
+            {
+                s_current.miniMap.SetSelectedCell(s_worldPoint);
                 MapViewManager.Instance.ViewRect = new Mineria.Data.Rectangle((long)s_worldPoint.x - ViewCells / 2, (long)s_worldPoint.y - ViewCells / 2, ViewCells, ViewCells);
+            }
         }
 
         public static void JumpTo(Continent continent, Vector2 mapPosition)
@@ -60,6 +67,13 @@ namespace ServiceHub.Scene
             hud.GetChild<UILabel>("PlayerName").text = PlayerState.Current.Name;
             map = hud.GetChild("Map");
             UIEventListener.Get(map).onDrag = OnMapDrag;
+            miniMap = new MiniMapPanel(hud.GetChild("MiniMap"), PlayerState.Current);
+            hud.GetEventListener("CellDetail").onClick = sender =>
+            {
+                if (selectedCell != null)
+                    CellDetailDialog.OpenForCell(selectedCell);
+            };
+            hud.GetEventListener("Mark").onClick = _OnMark;
             s_current = this;
             MapViewManager.Instance.AddMapCellsListener(OnMapCellsChanged);
             nwd(PlayerState.Current.MainCity.Continent, new Vector2(PlayerState.Current.MainCity.X, PlayerState.Current.MainCity.Y));
@@ -115,6 +129,19 @@ namespace ServiceHub.Scene
                 MessageDialog.Open(System.Array.FindLast(inbox, message => !message.IsRead) ?? inbox[inbox.Length - 1]);
         }
 
+        /// <summary>Marks the cell tapped last, up to the player's MaxMarks; MarkListDialog lists the marks.</summary>
+        private void _OnMark(GameObject button)
+        {
+            if (selectedCell == null)
+                return;
+            if (PlayerState.Current.Marks.Marks.Count >= PlayerState.Current.MaxMarks)
+            {
+                MessageBox2.cfz(ServerErrorCode.ERROR_MARK_SLOTS_MAX_OUT);
+                return;
+            }
+            PlayerState.Current.Marks.Marks.Add(new MapLocationLink { Id = selectedCell.MapCellID, ContinentCode = selectedCell.ContinentID, X = selectedCell.X, Y = selectedCell.Y, IsRead = true });
+        }
+
         /// <summary>Moves the view against the drag, a cell per CellPixels.</summary>
         private void OnMapDrag(GameObject target, Vector2 delta)
         {
@@ -133,13 +160,18 @@ namespace ServiceHub.Scene
                 cellObject.name = string.Format("Cell {0},{1}", cell.X, cell.Y);
                 cellObject.transform.localPosition = new Vector3((cell.MapLocation.x - s_worldPoint.x) * CellPixels, (cell.MapLocation.y - s_worldPoint.y) * CellPixels, 0f);
                 cellObject.GetChild<UILabel>("Label").text = string.Format("{0} {1} {2}", cell.Name, cell.Level, cell.Lord == null ? string.Empty : cell.Lord.Name);
-                UIEventListener.Get(cellObject).onClick = clicked => MapCellDialog.Show(shown, 0);
+                UIEventListener.Get(cellObject).onClick = clicked =>
+                {
+                    selectedCell = shown;
+                    MapCellDialog.Show(shown, 0);
+                };
             }
         }
 
         protected override void _DisposeInternal()
         {
             s_current = null;
+            miniMap.Dispose();
             MapViewManager.Instance.RemoveMapCellsListener(OnMapCellsChanged);
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);

@@ -1,0 +1,43 @@
+using Mineria.GUI;
+using UnityEngine;
+
+/// <summary>
+/// Makes the rows of CellDetailDialog's items tab: an item's title and count.
+/// </summary>
+public sealed class ItemEntryFactory : IVirtualizedItemFactory
+{
+    public IVirtualizedListItem Create(GameObject container)
+    {
+        return new Row(container);
+    }
+
+    private sealed class Row : UIControl, IVirtualizedListItem
+    {
+        private object data;
+
+        public Row(GameObject container) : base("List/ItemRow", container)
+        {
+        }
+
+        public UIWidget Item
+        {
+            get { return UIObject.GetComponent<UIWidget>(); }
+        }
+
+        public object Data
+        {
+            get { return data; }
+            set
+            {
+                data = value;
+                ItemData item = (ItemData)value;
+                UIObject.GetChild<UILabel>("Title").text = Localization.Get(item.mtl);
+                UIObject.GetChild<UILabel>("Count").text = item.mti.ToString();
+            }
+        }
+
+        public int Index { get; set; }
+
+        public int Total { get; set; }
+    }
+}
