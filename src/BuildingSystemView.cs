@@ -122,7 +122,12 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
                 if (tapped.BuildingTypeId == 10)
                     ResearchBadgesDialog.ShowFor(tapped);
                 else
-                    DialogContext.cng(city, tapped, true);
+                {
+                    DialogContext menu = DialogContext.cng(city, tapped, true);
+                    // A finished training building opens its training dialog with the menu, as the dialog reopens itself.
+                    if (tapped.State == 1 && (tapped.BuildingTypeId == 7 || tapped.BuildingTypeId == 8 || tapped.BuildingTypeId == 17))
+                        menu.cng(TroopTrainingDialog.Show(city, tapped));
+                }
             };
             GameObject label = new GameObject("Label", typeof(UILabel));
             label.transform.SetParent(place.transform, false);

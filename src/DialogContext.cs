@@ -30,6 +30,7 @@ public sealed class DialogContext : UIDialog
             actions.Add(new BuildingActionControl(DialogObject, this));
             actions.Add(new CityStatusWidget(DialogObject, this));
             actions.Add(new RepairDefenseTask(DialogObject, this));
+            actions.Add(new TroopTotalsDialog(DialogObject, this));
         }
     }
 

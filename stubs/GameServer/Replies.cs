@@ -279,8 +279,9 @@ namespace GameServer
         {
             DateTime now = DateTime.UtcNow;
             bool built = false;
+            // The client releases trained troops on its own clock: no push for them.
             foreach (Building building in world.City.Buildings)
-                built |= FinishTraining(building, now);
+                FinishTraining(building, now);
             built |= FinishResearch(now);
             foreach (Building building in world.City.Buildings.Where(each => each.UpgradeEnds <= now))
             {

@@ -53,10 +53,9 @@ namespace GameServer
             return true;
         }
 
-        /// <summary>Releases the units whose training time has come, one after another; true if any.</summary>
-        private bool FinishTraining(Building building, DateTime now)
+        /// <summary>Releases the units whose training time has come, one after another.</summary>
+        private void FinishTraining(Building building, DateTime now)
         {
-            bool released = false;
             while (building.Training.Count > 0)
             {
                 ServiceHub.Model.Troop head = building.Training[0];
@@ -67,9 +66,7 @@ namespace GameServer
                 Enlist(head.Type, done);
                 building.TrainingStart = building.TrainingStart.AddSeconds(done * seconds);
                 ServiceHub.Model.Troop.RemoveTroop(building.Training, new ServiceHub.Model.Troop { Type = head.Type, Amount = done }, true);
-                released = true;
             }
-            return released;
         }
 
         private void Enlist(int type, long amount)

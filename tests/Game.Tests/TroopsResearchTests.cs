@@ -186,6 +186,64 @@ public class TroopsResearchTests
         }
     }
 
+    [Fact]
+    public void TwoKindsRecruitedInTheBarracksDialogJoinTheCitysSoldiersWhenTheirTimeIsUp()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("training-dialog-test", port);
+            StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            Building barracks = city.Buildings.First(building => building.BuildingTypeId == 7);
+            long crystal = city.Crystal;
+            long soldiers = city.TotalTroopCount;
+            TroopTrainingDialog.Show(city, barracks);
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(TroopSelector)) != null);
+            GameObject picker = Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(TroopSelector)).DialogObject;
+            TestHost.Click(picker.GetChild("Troop0"));
+            TestHost.Click(picker.GetChild("Troop1"));
+            TestHost.Click(((TroopTrainingDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(TroopTrainingDialog))).DialogObject.GetChild("Options", "BtnStartTrain"));
+            Assert.Equal(crystal - 10 - 20, city.Crystal);
+            Assert.Equal(2, barracks.TotalTroopsInTraining);
+            TestHost.RunFramesUntil(() => { barracks.UpdateState(ServerClock.GetNow()); return barracks.TotalTroopsInTraining == 0; });
+            Assert.Equal(soldiers + 2, city.TotalTroopCount);
+            Assert.Equal(1, ServiceHub.Model.Troop.GetTroopCountByType(city.Troops, 0));
+            TestHost.RunFramesUntil(() => Login().MainCity.TotalTroopCount == soldiers + 2);
+            Assert.Equal(soldiers + 2, Login().MainCity.TotalTroopCount);
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheArmyTrainingDialogOfACityWithoutSoldiersShowsItsNoTroopError()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            Connect("no-troop-test", port);
+            StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            city.Troops = new ServiceHub.Model.Troop[0];
+            BundleOffer.Current = new BundleOffer { Continents = new Continent[0] };
+            TroopTrainingDialog.Show(city, city.Buildings.First(building => building.BuildingTypeId == 17));
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+            MessageBox2 message = (MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            Assert.Equal(Localization.Get("CreateTrain_NoTroop_Error"), message.DialogObject.GetChild<UILabel>("Message").text);
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
     private static Hero LogIn()
     {
         PlayerState.Current = new PlayerState { coy = "p1" };
