@@ -48,6 +48,32 @@ namespace GameServer
         }
 
         /// <summary>
+        /// Buys one item of the kind for its gold price (attribute 11 of an item sold in the shop, 23):
+        /// the city's gold falls and the item is added; refused when the kind is not sold or gold is short.
+        /// </summary>
+        private int[] BuyItem(int type, object reply)
+        {
+            City city = world.City;
+            ItemRow row = world.ItemTable.Find(each => each.Id == type);
+            if (row == null || !row.Attributes.ContainsKey(23))
+            {
+                return Fail(reply, ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM);
+            }
+            if (city.Gold < row.Attributes[11])
+            {
+                return Fail(reply, ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+            }
+            city.Gold -= row.Attributes[11];
+            Item held = city.Items.Find(item => item.Id == type);
+            if (held == null)
+            {
+                city.Items.Add(held = new Item { Id = type });
+            }
+            held.Amount++;
+            return new[] { 700 };
+        }
+
+        /// <summary>
         /// The items the city holds, as the player's state carries them.
         /// </summary>
         private List<ServiceHub.Model.Item> Items()

@@ -28,8 +28,9 @@ namespace GameServer
             reply.Season = new SeasonPass { fgd = version, ObjectTable = Enumerable.Range(0, world.MapObjects.Max(data => data.typeId) + 1).Select(type => world.MapObjects.Where(data => data.typeId == type).OrderBy(data => data.tier).ToArray()).ToArray() };
             (reply.Currencies = world.Troops ?? new CurrencyList()).eeu = version;
             reply.Events = new EventSchedule { mfn = version };
-            reply.Rewards = new RewardTable { lhf = version };
+            reply.Rewards = new RewardTable { lhf = version, items = world.ItemTable.Select(row => new ItemDefinition { id = row.Id, nameKey = row.Name }).ToArray() };
             (reply.Stats = world.Stats ?? new PlayerStats()).dcv = version;
+            reply.Stats.Info = world.ItemTable.Where(row => row.Attributes.ContainsKey(0)).Select(row => new ItemData2 { ItemId = row.Id, NameKey = row.Name, Effects = row.Attributes.Select(pair => new ItemAttribute { kzw = pair.Key, kzx = pair.Value }).ToArray() }).ToList();
             reply.Matches = new MatchHistory { itc = version, itd = new StoreProduct[0] };
             reply.Friends = new FriendList { jck = version };
             (reply.Notices = world.Research ?? new NotificationList()).chq = version;

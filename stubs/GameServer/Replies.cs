@@ -191,6 +191,10 @@ namespace GameServer
                     {
                         return Donate(guild, (BetaRecord)response);
                     }
+                    if (id == 920)
+                    {
+                        return BuyItem(guild.Type, response);
+                    }
                     if (!string.IsNullOrEmpty(guild.kiy) && id != 920 && guild.kiy != world.Guild.Id.ToString())
                     {
                         return Fail(response, ServerErrorCode.ERROR_UNKNOWN);

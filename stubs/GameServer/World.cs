@@ -174,11 +174,12 @@ namespace GameServer
     /// <summary>
     /// A row of the item table: the item's attributes by id (0 its type, 8 the boost, 9 its seconds,
     /// 15 its value, 17 the seconds a speed-up saves, 18 and 19 the resource amount and kind, 11 and
-    /// 23 the shop price and listing).
+    /// 23 the shop price and listing); a row without a type names a kind of item.
     /// </summary>
     public sealed class ItemRow
     {
         public int Id;
+        public string Name;
         public Dictionary<int, int> Attributes;
     }
 

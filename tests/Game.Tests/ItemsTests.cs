@@ -57,6 +57,66 @@ public class ItemsTests
         }
     }
 
+    [Fact]
+    public void BuyingInTheShopSpendsGoldOnTheServerAndAnItemTheShopDoesNotSellIsRefused()
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            PropertyChange.kky("shop-test", new[] { "ws://127.0.0.1:" + port + "/" });
+            PropertyChange.pgx("shop-test");
+            UpdateManager.BeginInvoke(() => { });
+            // The stand-in sells item 1001 for 200 gold; item 257, held, is not sold (the others held are of
+            // another kind).
+            RewardTable.Current = new RewardTable { items = new[] { new ItemDefinition { id = 2, nameKey = "kind_2" } } };
+            PlayerStats.Current = new PlayerStats();
+            foreach (int other in new[] { 257, 300, 1002, 1003 })
+                PlayerStats.Current.Info.Add(new ItemData2 { ItemId = other, NameKey = "item", Effects = new[] { new ItemAttribute { kzw = 0, kzx = other == 257 ? 2 : 3 } } });
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 23, kzx = 1 }, new ItemAttribute { kzw = 11, kzx = 200 } } });
+            PlayerState.Current = new PlayerState { coy = "p1" };
+            bool loggedIn = false;
+            PlayerState.Current.crp(0, received => loggedIn = received);
+            TestHost.RunFramesUntil(() => loggedIn);
+            long gold = PlayerState.Current.MainCity.Gold;
+            int held = PlayerState.Current.omg(1001);
+
+            ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
+            ShopDialog2 shop = ShopDialog2.Open(host, null);
+            TestHost.Click(shop.DialogObject.GetChild("ScrollArea", "fullarea").transform.GetChild(0).gameObject);
+            Transform grid = host.DialogObject.GetComponentInChildren<VirtualizedListView2>().transform;
+            Buy(grid.GetChild(1).gameObject);
+            Assert.Equal(held + 1, PlayerState.Current.omg(1001));
+            Assert.Equal(gold - 200, PlayerState.Current.MainCity.Gold);
+
+            PlayerState before = PlayerState.Current;
+            Buy(grid.GetChild(0).gameObject);
+            MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Same(before, PlayerState.Current);
+        }
+        finally
+        {
+            UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    /// <summary>
+    /// Taps the item's badge in the shop's list and the buy button of the dialog it opens, and waits for
+    /// the server's answer: the player's state read again, or an error box.
+    /// </summary>
+    private static void Buy(GameObject badge)
+    {
+        PlayerState before = PlayerState.Current;
+        TestHost.Click(badge);
+        DialogType offer = (DialogType)UIDialog.GetFirstDialogOfType(typeof(DialogType));
+        TestHost.Click(offer.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+        TestHost.RunFramesUntil(() => PlayerState.Current != before || UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+    }
+
     /// <summary>
     /// Opens the item list with the player's speed-ups, taps the row and the dialog's use button, and
     /// waits for the player's state that the server sends back.

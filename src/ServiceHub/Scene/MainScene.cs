@@ -99,6 +99,7 @@ namespace ServiceHub.Scene
                 ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
                 new BonusPanel(host.DialogObject, host);
             };
+            hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Events").onClick = sender => EventsDialog.OpenDefault();
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);

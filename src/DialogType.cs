@@ -1,0 +1,44 @@
+using Mineria.GUI;
+using Mineria.Network;
+using ServiceHub.Model;
+using UnityEngine;
+
+/// <summary>
+/// The costs dialog of an item kind tapped in the shop's list, beside it: one button showing the item's
+/// gold price that buys one (ShopRequest: the server spends the gold and adds the item). Every caller
+/// opens it from the shop (avu.Shop), for any lord alike.
+/// </summary>
+public sealed class DialogType : ButtonDialog
+{
+    public enum avu { Default, Shop }
+
+    private ItemData2 item;
+
+    private void _InitializeDialog(Rect source, ItemData2 item)
+    {
+        _backgroundMode = BackgroundMode.LightDismiss;
+        _fullScreenEffect = FullScreenEffect.Disabled;
+        this.item = item;
+        lpb(item.Name);
+        ButtonEntry buy = new ButtonEntry { lpi = MessageFactory.LookupString(1648921082), lpk = _Buy };
+        buy.lpl = button => button.GetChild<UILabel>("Label").text += " " + item.Price;
+        lpb(source, lpb(DialogObject, new[] { buy }), 16f, 12f, 20f, 6f, ButtonLayout.Default);
+    }
+
+    private void _Buy()
+    {
+        CloseDialog();
+        new ShopRequest().fob(new AlphaRecord { Type = item.ItemId }).foa((reply, connection) =>
+        {
+            if (BaseResponse.SUCCESS(reply))
+                PlayerState.Current.crp(0, null);
+            else
+                MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+        });
+    }
+
+    public static DialogType kby(Rect source, ItemData2 item, LordInfo lord, avu view)
+    {
+        return CreateDialog<DialogType>(DialogHelper.GetRootObject(), "Dialog/ItemCost", source, item);
+    }
+}
