@@ -77,7 +77,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void AnAttacksReportOpensWithBothSidesLossesAndTheDefenderWinsAgainstAWeakerForce()
+    public void AnAttacksReportOpensWithBothSidesLossesAndAMuchStrongerForceWinsTheNext()
     {
         int port = TestHost.FreePort();
         GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
@@ -103,6 +103,17 @@ public class BattleTests
             // Each side's losses head its column: all 50 attackers, and 50 of the defenders.
             string[] counts = host.DialogObject.GetComponentsInChildren<UILabel>().Where(label => label.name == "Amount").Select(label => label.text).ToArray();
             Assert.Equal(new[] { "50", "50" }, counts);
+
+            // 300 against the 100 left: the attacker wins, losing a third, and brings a crystal a survivor home.
+            long crystal = PlayerState.Current.MainCity.Crystal;
+            new AttackMarchClient().fob(new BattleRequestPayload { lao = "k1", laj = 9, lak = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 200 }, new Troop { Type = 2, Level = 1, Amount = 100 } } });
+            TestHost.RunFramesUntil(() => (PlayerState.Current = Login()).MainCity.Crystal > crystal);
+            ArmyListResponse replay = null;
+            new ReplayService().fob(new UpdateRequest { Name = PlayerState.Current.Report.Reports[1].ReportInfo.ReportId }).foa((reply, change) => replay = reply);
+            TestHost.RunFramesUntil(() => replay != null);
+            Assert.Equal(1, replay.Armies[0].hzm.jlg("p1"));
+            Assert.Equal(new long[] { 66, 33 }, replay.Armies[0].hzm.jkm.Select(troop => troop.Amount));
+            Assert.Equal(crystal + 201, PlayerState.Current.MainCity.Crystal);
         }
         finally
         {
