@@ -29,4 +29,12 @@ public sealed class PurchaseService
         }
         return price;
     }
+
+    /// <summary>
+    /// Asks the store to buy the product; whether the store took the payment.
+    /// </summary>
+    public bool Buy(string productId)
+    {
+        return AppStore.Store.Buy(productId);
+    }
 }

@@ -36,6 +36,8 @@ namespace GameServer
         public string TableVersion;
         /// <summary>The building kinds by type and level, and the gem prices, as the game-data reply carries them.</summary>
         public global::ChestList Chests;
+        /// <summary>The app store's products the shop offers.</summary>
+        public global::StoreProduct[] Store;
         /// <summary>The troop kinds by type and level (name and power), as the game-data reply carries them.</summary>
         public global::CurrencyList Troops;
         public global::PlayerStats Stats;

@@ -117,10 +117,6 @@ public class ItemsTests
         TestHost.RunFramesUntil(() => PlayerState.Current != before || UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
     }
 
-    /// <summary>
-    /// Opens the item list with the player's speed-ups, taps the row and the dialog's use button, and
-    /// waits for the player's state that the server sends back.
-    /// </summary>
     [Fact]
     public void AStoreProductShowsTheStoresPriceUnlessThePlayerPaysOutsideTheStore()
     {
@@ -131,6 +127,34 @@ public class ItemsTests
         Assert.Equal("4,99 EUR", product.IAPPrice);
         PlayerState.Current.IsPayPalEnabled = true;
         Assert.Equal("price_key", product.IAPPrice);
+    }
+
+    /// <summary>
+    /// Opens the item list with the player's speed-ups, taps the row and the dialog's use button, and
+    /// waits for the player's state that the server sends back.
+    /// </summary>
+    [Fact]
+    public void TheGoldShopShowsAProductAtTheStoresPriceAndItStaysUnbought()
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        try
+        {
+            PlayerState.Current = new PlayerState { Gem = 200, MainCity = new SlotInfo() };
+            MatchHistory.Current = new MatchHistory { itd = new[] { new StoreProduct { ProductId = "gems.small", NameKey = "gems" } } };
+            ShopDialog shop = ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
+            GameObject button = shop.DialogObject.GetChild("ScrollArea", "fullarea").transform.GetChild(0).gameObject;
+            Assert.Equal("4,99 EUR", button.GetChild<UILabel>("Price").text);
+
+            TestHost.Click(button);
+            MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal("200", shop.DialogObject.GetChild<UILabel>("currency area/currency_button/label").text);
+        }
+        finally
+        {
+            UIDialog.CloseAll();
+        }
     }
 
     private static void Use()
