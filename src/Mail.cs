@@ -20,14 +20,15 @@ public sealed class Mail : ObservableEntity
             foreach (MessageEntry message in inbox)
                 message.PropertyChanged -= OnMessageChanged;
             inbox = value ?? new MessageEntry[0];
-            foreach (MessageEntry message in inbox)
-                message.PropertyChanged += OnMessageChanged;
-            // The read marks kept on this device outlast the server's.
+            // The read marks kept on this device outlast the server's; they are applied before the
+            // messages are watched, so only what is read from now on is sent.
             MessageMarks marks = MessageMarks.Load();
             foreach (MessageEntry message in inbox)
                 if (marks.items.Any(mark => mark.Id == message.id.ToString() && mark.IsRead))
                     message.IsRead = true;
             marks.Dispose();
+            foreach (MessageEntry message in inbox)
+                message.PropertyChanged += OnMessageChanged;
             _NotifyPropertyChanged(_MemberProperty_Inboxunreadcount);
         }
     }
