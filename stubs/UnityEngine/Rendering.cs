@@ -66,7 +66,10 @@ namespace UnityEngine
         public int[] triangles { get; set; }
     }
 
-    public class Material : Object { }
+    public class Material : Object
+    {
+        public Color color { get; set; } = Color.white;
+    }
 
     public class Sprite : Object { }
 
