@@ -273,6 +273,12 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         public SettingsControl(GameObject parent) : base("Settings", parent) {
             UpdateLanguageLabel();
             UpdateBatteryLabel();
+            // A tap on the battery row moves on to the next of its three options and keeps it.
+            this.UIObject.GetEventListener(MessageFactory.LookupString(1648943741)).onClick = go => {
+                vn.BatteryOption = (vn.BatteryOption + 1) % 3;
+                vn.fqy();
+                UpdateBatteryLabel();
+            };
         }
 
         /// <summary>

@@ -51,6 +51,7 @@ public static class vn
     public static int BatteryOption
     {
         get { return PlayerPrefs.GetInt("BatteryOption"); }
+        set { PlayerPrefs.SetInt("BatteryOption", value); }
     }
 
     /// <summary>Writes the settings just stored (the game's settings among them) to the device.</summary>

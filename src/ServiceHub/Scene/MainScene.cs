@@ -105,6 +105,7 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
             hud.GetEventListener("Notices").onClick = _OnNotices;
+            hud.GetEventListener("Settings").onClick = sender => new SettingsControl(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue().DialogObject);
             new ExternalLinksControl(hud);
             badges = new Badges(hud);
             UpdateManager.RegisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
