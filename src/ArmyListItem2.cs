@@ -20,6 +20,11 @@ public sealed class ArmyListItem2 : UIControl, IVirtualizedListItem
     [DebuggerBrowsable(DebuggerBrowsableState.Never)]
     private int total;
 
+    public ArmyListItem2(GameObject container, ItemAction callback) : base("ArmyListItem2", container)
+    {
+        UIObject.GetEventListener().onClick = row => callback(this);
+    }
+
     public UIWidget Item
     {
         get

@@ -15,7 +15,7 @@ public sealed class BattleRequestPayload : BaseRequest
     public int lak;
 
     [Column("D")]
-    public long lan;
+    public string lan;
 
     [Column("E")]
     public string lam;
@@ -25,6 +25,9 @@ public sealed class BattleRequestPayload : BaseRequest
 
     /// <summary>The troops saved at training-station tier lap.</summary>
     public ServiceHub.Model.Troop[] lal;
+
+    /// <summary>The hero that leads the march, if any.</summary>
+    public ServiceHub.Model.Troop lar;
 
     [Column("G")]
     public int laq;

@@ -52,6 +52,9 @@ public sealed class BundleOffer
     [Column("D")]
     public int LoadingSectionHeight = 512;
 
+    /// <summary>The far corner of the default map, the length of a march that cannot reach its target.</summary>
+    public int kxw, kxx;
+
     public Continent GetContinentBy(string code)
     {
         return code == null ? null : kyt(code);

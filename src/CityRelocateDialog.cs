@@ -29,7 +29,7 @@ public sealed partial class CityRelocateDialog : ButtonDialog
             // The cost is captured in the context, so the confirm callback uses the same value the
             // prompt showed.
             context.cost = ConfigData.Current.RankingBaseScore;
-            ConfirmDialog.got(Localization.Get("-1007"), Localization.Get("-1005"), "-1006", context.cost).got(new System.Action(context.OnConfirm));
+            ConfirmDialog.Show(Localization.Get("-1007"), Localization.Get("-1005"), "-1006", context.cost).OnConfirm(new System.Action(context.OnConfirm));
         }
         else
         {

@@ -87,6 +87,9 @@ public sealed class Continent
     public bool IsShown;
     public readonly Mineria.Data.ObservableItemSet<ServiceHub.Model.Army> MarchingArmies = new Mineria.Data.ObservableItemSet<ServiceHub.Model.Army>(army => army.ArmyID);
 
+    /// <summary>Whether armies from other continents may march here now.</summary>
+    public bool IsCurrentlyOpenForWar;
+
     public string ID
     {
         get { return cce; }

@@ -10,6 +10,12 @@ public static class DepthSorter
     /// Puts the object's panels, in their order, just above the panel the object sits in. Anchors that are
     /// not followed every frame are placed now, as the object has just been enabled.
     /// </summary>
+    /// <summary>Puts the object's panels above its parent's now, and places its anchors.</summary>
+    public static void ForceUpdateUI(GameObject go)
+    {
+        gko(go, UIRect.AnchorUpdate.OnEnable);
+    }
+
     public static void gko(GameObject go, UIRect.AnchorUpdate anchorUpdate = UIRect.AnchorUpdate.OnUpdate)
     {
         Transform parent = go.transform.parent;

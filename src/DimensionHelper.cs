@@ -35,6 +35,18 @@ public static class DimensionHelper
         return hash;
     }
 
+    /// <summary>The distance between two points.</summary>
+    public static double ddx(Mineria.Data.PointF a, Mineria.Data.PointF b)
+    {
+        return Distance((UnityEngine.Vector2)a, (UnityEngine.Vector2)b);
+    }
+
+    /// <summary>The value read off a table of {start, step} rows (ConfigData.InterpolateTable).</summary>
+    public static double ddx(long[][] table, long value)
+    {
+        return ConfigData.InterpolateTable(table, value);
+    }
+
     public static float Distance(UnityEngine.Vector2 a, UnityEngine.Vector2 b)
     {
         return (float)System.Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));

@@ -6,6 +6,7 @@ public sealed class GridCell
     public string Name;
     public int Power;
     public int UnitSpace = 1;
+    public bool IsHero;
     public ArmyUnitData Stats;
     public ArmyView ArmyViewInfo;
     /// <summary>The troop type, and the technology type whose level sets the troop's level.</summary>

@@ -31,6 +31,27 @@ public sealed class HeroCard : UIControl
         clicked += handler;
     }
 
+    public void RemoveClickHandler(EventHandler handler)
+    {
+        clicked -= handler;
+    }
+
+    /// <summary>Shows the hero's troop; the same card as any troop.</summary>
+    public void SetHero(Troop hero)
+    {
+        SetTroop(hero);
+    }
+
+    public void SetInteractive(bool interactive)
+    {
+        this.interactive = interactive;
+    }
+
+    public void SetShowStats(bool show)
+    {
+        UIObject.GetChild("Stats").SetActive(show);
+    }
+
     public Troop GetTroop()
     {
         return troop;

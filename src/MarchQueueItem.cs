@@ -18,7 +18,7 @@ public sealed class MarchQueueItem : UIControl
     private void OnRecall(GameObject button)
     {
         SlotInfo city = PlayerState.Current.MainCity;
-        new Request514Handler().fob(new BattleRequestPayload { lan = long.Parse(_army.ArmyID), lao = city.ContinentID, laj = city.X, lak = city.Y }).foa((reply, connection) =>
+        new Request514Handler().fob(new BattleRequestPayload { lan = _army.ArmyID, lao = city.ContinentID, laj = city.X, lak = city.Y }).foa((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply) && reply.Army != null)
                 PlayerState.Current.Report.lde(reply.Army);

@@ -8,6 +8,15 @@ using UnityEngine;
 /// </summary>
 public static class MineriaExtensions
 {
+    /// <summary>Makes the object draggable within its scroll view by a grip on the handle, placed at offset and named by its index.</summary>
+    public static void AddDraggableComponents(this GameObject go, GameObject handle, Vector3 offset, int index)
+    {
+        GameObject grip = PrefabUtils.AddPrefabChild("DragHandle", handle);
+        grip.name = "DragHandle" + index;
+        grip.transform.localPosition = offset;
+        grip.AddComponent<UIDragScrollView>();
+    }
+
     /// <summary>
     /// The descendant at the path (one child name per part); the object itself for an empty path, null if
     /// a part is missing.

@@ -247,6 +247,36 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         });
     }
 
+    /// <summary>
+    /// How long a march takes between two points of a continent: the distance in cells times the seconds a cell
+    /// of the first row of the march time table.
+    /// </summary>
+    public TimeSpan crp(LocatedPointF to, LocatedPointF from, bool attack)
+    {
+        return TimeSpan.FromSeconds(DimensionHelper.ddx(to, from) * ConfigData.Current.MarchTimeTable[0][1]);
+    }
+
+    /// <summary>Whether the player sees the lord's armies' exact counts: the player's own.</summary>
+    public bool crp(ServiceHub.Model.LordInfo lord)
+    {
+        return lord.UserID == lid;
+    }
+
+    /// <summary>A count shown to others: rounded to a hundred.</summary>
+    public string omo(long count)
+    {
+        return string.Format("~{0:N0}", System.Math.Round(count / 100d) * 100);
+    }
+
+    /// <summary>What the player is allowed, one bit a permission (8192: relocating the city).</summary>
+    [Column("PF")]
+    public int Permissions;
+
+    public bool omk(int flag)
+    {
+        return (Permissions & flag) != 0;
+    }
+
     public MapMarks Marks = new MapMarks();
 
     /// <summary>The player's gems, the level of the player's spying and when the player began.</summary>

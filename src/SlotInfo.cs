@@ -112,6 +112,18 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     /// <summary>Whether an enemy scout is on its way to the city.</summary>
     [Column("MSP")]
     public bool IsUnderSpy;
+    /// <summary>The city's name as the march sources list shows it, and where it stands: in world, and as a point of its continent.</summary>
+    public string DisplayName { get { return PlayerState.Current.Name; } }
+
+    public UnityEngine.Vector2 MapLocation { get { return Continent.GetWorldPosition(new UnityEngine.Vector2(X, Y)); } }
+
+    public LocatedPointF MapPoint { get { return new LocatedPointF { Map = Continent, X = X, Y = Y }; } }
+
+    public bool IsUnderAttack { get { return IsUnderAttackOrInvasion; } }
+
+    /// <summary>The city's troops as a list; the entries are the city's own.</summary>
+    public System.Collections.Generic.List<ServiceHub.Model.Troop> iji { get { return new System.Collections.Generic.List<ServiceHub.Model.Troop>(Troops); } }
+
     public long WorldX { get { return X; } }
     public long WorldY { get { return Y; } }
 
@@ -229,6 +241,9 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
         }
         return true;
     }
+
+    /// <summary>Adds the resources the player has bought.</summary>
+    public void ild(PlayerState player, long crystal, long mithril, long gold) { Crystal += crystal; Mithril += mithril; Gold += gold; }
 
     public void ild(CityEventHandler handler) { cityEvent += handler; }
     public void ile(CityEventHandler handler) { cityEvent -= handler; }

@@ -53,7 +53,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         return Troop.CalculateUnitCount(troops);
     }
 
-    public long __na125bdcdc54afacdc253fafe() {
+    public long GetValue() {
         // Remaining temple room. It is negative when the temple already holds more than
         // TempleTroopCap.
         return targetCell.Info.TempleTroopCap - templeTroopCount;
@@ -144,7 +144,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             // city, always as a single unit.
             if(ConfigData.Current.EnableHero && PlayerState.Current.MainHero.IsInsideCity) {
                 availableTroops.Add(new Troop {
-                    Type = PlayerState.Current.MainHero.eqt,
+                    Type = PlayerState.Current.MainHero.HeroId,
                     Level = PlayerState.Current.MainHero.Level,
                     Amount = 1
                 });
@@ -325,7 +325,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 }
             }
         }else {
-            GoldPurchaseDialog.mgu((long)Math.Ceiling(DimensionHelper.ddx(ConfigData.Current.ReinforceTimeTable, goldCost - PlayerState.Current.MainCity.GoldAvailable))).mgu(OnGoldPurchased);
+            GoldPurchaseDialog.Show((long)Math.Ceiling(DimensionHelper.ddx(ConfigData.Current.ReinforceTimeTable, goldCost - PlayerState.Current.MainCity.GoldAvailable))).OnConfirm(OnGoldPurchased);
         }
     }
 
@@ -378,7 +378,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         if(!sourceSlot.IsUnderAttack) {
             // The march must fit in the queue. Example: 3 running reports against MaxMarchQueue 3
             // are refused.
-            if(PlayerState.Current.Report.lcx.Count < PlayerState.Current.MainCity.MaxMarchQueue) {
+            if(PlayerState.Current.Report.Armies.Count < PlayerState.Current.MainCity.MaxMarchQueue) {
                 if(isReinforce) {
                     // For type 8 targets, a confirmation runs first and SendAttack is called only
                     // after it is accepted.
@@ -416,7 +416,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private bool IsHero(Troop troop) {
-        return PlayerState.Current.__naf7b76993c27c5a390f18648(troop.Type, troop.Level).IsHero;
+        return PlayerState.Current.GetCell(troop.Type, troop.Level).IsHero;
     }
 
     /// <summary>
@@ -599,10 +599,10 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
 
         while(troopCards.Count < rows * 6) {
             var card = new HeroCard(troopItemTemplate, PlayerState.Current);
-            card.lbg(false);
-            ((UIWidget)card.pia()).width = 160;
-            ((UIWidget)card.pia()).height = 160;
-            card.lbf(new EventHandler(OnTroopCardClicked));
+            card.SetShowStats(false);
+            ((UIWidget)card.GetWidget()).width = 160;
+            ((UIWidget)card.GetWidget()).height = 160;
+            card.AddClickHandler(new EventHandler(OnTroopCardClicked));
             troopCards.Add(card);
         }
 
@@ -610,13 +610,13 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // equals rows * 6.
         while(troopCards.Count > rows * 6) {
             var card = troopCards[troopCards.Count - 1];
-            card.lbg(new EventHandler(OnTroopCardClicked));
+            card.RemoveClickHandler(new EventHandler(OnTroopCardClicked));
             card.Dispose();
             troopCards.RemoveAt(troopCards.Count - 1);
         }
 
         for(var i = 0; i < troopCards.Count; i++) {
-            troopCards[i].lbf(i < selectedTroops.Count ? selectedTroops[i] : null);
+            troopCards[i].SetTroop(i < selectedTroops.Count ? selectedTroops[i] : null);
             // Cards sit 180 apart, with six columns from -450 to 450. Example: index 7 lands at
             // (-270, -180).
             troopCards[i].UIObject.transform.localPosition = new Vector3(-450 + 180 * (i % 6), -180 * (i / 6), 0);
@@ -624,9 +624,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             // The hero's card content is swapped into the first card, so the hero always shows
             // first whatever its place in the list.
             if(i < selectedTroops.Count && IsHero(selectedTroops[i]) && i > 0) {
-                var troop = troopCards[i].lbf();
-                troopCards[i].lbf(troopCards[0].lbf());
-                troopCards[0].lbf(troop);
+                var troop = troopCards[i].GetTroop();
+                troopCards[i].SetTroop(troopCards[0].GetTroop());
+                troopCards[0].SetTroop(troop);
             }
         }
 
@@ -691,23 +691,23 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
 
         // Cards return troops to the pool only when the source is a city slot. An army's troops
         // cannot be changed here.
-        if(card != null && card.lbf() != null && card.lbf().Amount > 0 && sourceSlot != null) {
+        if(card != null && card.GetTroop() != null && card.GetTroop().Amount > 0 && sourceSlot != null) {
             // amount is always 1 here because Amount > 0. Holding the press for more than 1
             // returns up to 10 at a time.
-            var amount = Math.Min(1L, card.lbf().Amount);
+            var amount = Math.Min(1L, card.GetTroop().Amount);
 
             if(pressAndHold.TimeElapsed > 1) {
-                amount = Math.Min(10L, card.lbf().Amount);
+                amount = Math.Min(10L, card.GetTroop().Amount);
             }
 
             if(pressAndHold.IsHolding) {
-                troopSelectDialog.SelectTroopByType(card.lbf().Type);
+                troopSelectDialog.SelectTroopByType(card.GetTroop().Type);
             }
 
             var troop = new Troop {
-                Type = card.lbf().Type,
+                Type = card.GetTroop().Type,
                 Amount = amount,
-                Level = card.lbf().Level
+                Level = card.GetTroop().Level
             };
             Troop.AddTroop(availableTroops, troop);
             Troop.RemoveTroop(selectedTroops, troop, true);
@@ -792,7 +792,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                         if(availableTroops[i].Amount - additions[i].Amount > 0) {
                             // Unit space is read at level 0 whatever the troop's level, so every
                             // level of a type uses the same space here.
-                            GridCell unit = PlayerState.Current.__naf7b76993c27c5a390f18648(availableTroops[i].Type, 0);
+                            GridCell unit = PlayerState.Current.GetCell(availableTroops[i].Type, 0);
 
                             if(freeSpace >= unit.UnitSpace) {
                                 freeSpace -= unit.UnitSpace;
@@ -903,8 +903,8 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
 
             if(response.Error == null) {
                 MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648890270)));
-                MapViewManager.Instance.RefreshArmyContinent(response.mqb);
-                PlayerState.Current.Report.lde(response.mqb);
+                MapViewManager.Instance.RefreshArmyContinent(response.Army);
+                PlayerState.Current.Report.lde(response.Army);
                 // Gold and slot troops are deducted locally only when the reply carries no error.
                 // The route guides and the cleared sending time apply either way.
                 PlayerState.Current.MainCity.Gold -= dialog.goldCost;

@@ -66,12 +66,12 @@ namespace GameServer
 
         private ServiceHub.Model.Army ArmyOf(Army army)
         {
-            return new ServiceHub.Model.Army { ArmyID = army.Id.ToString(), Lord = LordInfo(world.Account.PlayerId), State = army.State, Source = MapCellAt(army.FromX, army.FromY), Target = MapCellAt(army.X, army.Y), StartTime = army.Departs, ArrivalTime = army.Arrives, Troops = army.Troops, Crystal = army.Carried, LastUpdate = DateTime.UtcNow };
+            return new ServiceHub.Model.Army { ArmyID = army.Id.ToString(), Lord = LordInfo(world.Account.PlayerId), State = army.State, Source = MapCellAt(army.FromX, army.FromY), Target = MapCellAt(army.X, army.Y), StartTime = army.Departs, ArrivalTime = army.Arrives, Troops = army.Troops, Crystal = army.Carried, LastUpdate = DateTime.UtcNow, Name = army.Name };
         }
 
         /// <summary>
         /// Makes the army of a march from the city (its kind by the command): refused when the city lacks the troops
-        /// or has its march queue full; the troops leave the city.
+        /// or has its march queue full; the troops leave the city and the march's gold is paid.
         /// </summary>
         private bool Depart(int id, BattleRequestPayload march, BattleResponsePayload reply)
         {
@@ -87,11 +87,29 @@ namespace GameServer
                 Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
                 return false;
             }
+            city.Gold -= Math.Min(city.Gold, world.Tables["MarchGold"]);
             foreach (ServiceHub.Model.Troop troop in troops)
                 city.Troops.First(held => held.Type == troop.Type && held.Level == troop.Level).Amount -= troop.Amount;
             int kind = id == 502 ? ArmyState.Gathering : id == 506 ? ArmyState.Reinforcing : ArmyState.Marching;
-            world.Armies.Add(new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops });
+            world.Armies.Add(new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Name = march.lam });
             return true;
+        }
+
+        /// <summary>
+        /// A relocation (423) moves the city and its cell to a free cell of the continent for RelocateGems gems.
+        /// </summary>
+        private int[] Relocate(GammaRecord place, DeltaRecord reply)
+        {
+            City city = world.City;
+            if (place.cem != world.Continent.Name || place.cen < 0 || place.ceo < 0 || place.cen >= world.Continent.Width || place.ceo >= world.Continent.Height || world.GetCell(place.cen, place.ceo) != null)
+                return Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
+            if (city.Gems < world.Tables["RelocateGems"])
+                return Fail(reply, ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+            city.Gems -= world.Tables["RelocateGems"];
+            Cell home = world.GetCell(city.X, city.Y);
+            home.X = city.X = place.cen;
+            home.Y = city.Y = place.ceo;
+            return new[] { 700 };
         }
 
         /// <summary>

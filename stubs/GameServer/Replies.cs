@@ -75,7 +75,7 @@ namespace GameServer
                     {
                         return Fail(response, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
                     }
-                    Army army = world.Armies.Find(moving => moving.Id == march.lan);
+                    Army army = world.Armies.Find(moving => moving.Id.ToString() == march.lan);
                     if (army == null)
                     {
                         if (!Depart(id, march, (BattleResponsePayload)response))
@@ -141,6 +141,10 @@ namespace GameServer
                     {
                         Cell cell = place.cem == world.Continent.Name ? world.GetCell(place.cen, place.ceo) : null;
                         found.dxd = cell == null ? 0 : cell.Troops;
+                    }
+                    else if (id == 423)
+                    {
+                        return Relocate(place, found);
                     }
                     else if (id == 410)
                     {
@@ -240,7 +244,7 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"] };
+            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
             reply.ddc.cpm = Items();
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;

@@ -303,5 +303,6 @@ namespace GameServer
         public int State;
         public ServiceHub.Model.Troop[] Troops = new ServiceHub.Model.Troop[0];
         public long Carried;
+        public string Name;
     }
 }

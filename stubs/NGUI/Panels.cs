@@ -23,6 +23,7 @@ public class UIPanel : UIRect
         ? new Vector4(baseClipRegion.x + clipOffset.x, baseClipRegion.y + clipOffset.y, baseClipRegion.z, baseClipRegion.w)
         : new Vector4(clipOffset.x, clipOffset.y, Screen.width, Screen.height);
 
+    public float width => finalClipRegion.z;
     public float height => finalClipRegion.w;
 
     public override Vector3[] worldCorners

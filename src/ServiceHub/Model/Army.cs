@@ -121,6 +121,58 @@ namespace ServiceHub.Model
             get { return CurrentLocation; }
         }
 
+        [Column("O")]
+        public string Name;
+        /// <summary>The hero that leads the army, if any.</summary>
+        [Column("P")]
+        public Troop Hero;
+
+        public long TotalUnitCount
+        {
+            get { return Troop.CalculateUnitCount(Troops); }
+        }
+
+        public string ArmyIcon
+        {
+            get { return Hero != null ? "ArmyIconHero" : "ArmyIcon"; }
+        }
+
+        public LocatedPointF CurrentDisplayMapPoint
+        {
+            get { return CurrentMapPoint; }
+        }
+
+        /// <summary>Standing in the field at its target.</summary>
+        public bool IsCamping
+        {
+            get { return State == ArmyState.Idle; }
+        }
+
+        private static DateTime s_nextArmySendingTime;
+        private static int s_nameCount;
+
+        /// <summary>Whether a march sent from the city still waits for its reply (at most ten seconds).</summary>
+        public static bool IsSendingArmyOngoing
+        {
+            get { return ServerClock.Now() < s_nextArmySendingTime; }
+        }
+
+        public static void SetNextArmySendingTime()
+        {
+            s_nextArmySendingTime = ServerClock.Now().AddSeconds(10);
+        }
+
+        public static void ClearNextArmySendingTime()
+        {
+            s_nextArmySendingTime = DateTime.MinValue;
+        }
+
+        /// <summary>A name for a new army: the player's name and a running number.</summary>
+        public static string GetRandomName()
+        {
+            return PlayerState.Current.Name + " " + ++s_nameCount;
+        }
+
         public float GetArmyResourceLoad(PlayerState player)
         {
             return Troop.CalculateResourceLoad(Troops, player);

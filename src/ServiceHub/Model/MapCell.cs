@@ -168,6 +168,28 @@ namespace ServiceHub.Model
             get { return Continent.GetWorldPosition(new Vector2(X, Y)); }
         }
 
+        /// <summary>The map position at the middle of the cell, as a vector, in world and as a point of its continent.</summary>
+        public Vector2 Center
+        {
+            get { return new Vector2(X + (Size - 1) / 2f, Y + (Size - 1) / 2f); }
+        }
+
+        public Vector2 CenterMapLocation
+        {
+            get { return Continent.GetWorldPosition(Center); }
+        }
+
+        public LocatedPointF CenterMapPoint
+        {
+            get { return new LocatedPointF { Map = Continent, X = Center.x, Y = Center.y }; }
+        }
+
+        /// <summary>A cell whose resource can be gathered.</summary>
+        public bool IsResource
+        {
+            get { return Resource != null; }
+        }
+
         public Rectangle MapBoundingBox
         {
             get { return new Rectangle((long)MapLocation.x, (long)MapLocation.y, Size, Size); }

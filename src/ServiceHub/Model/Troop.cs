@@ -19,6 +19,11 @@ namespace ServiceHub.Model
             set { _SetProperty("Amount", ref amount, value); }
         }
 
+        public object Clone()
+        {
+            return new Troop { Type = Type, Level = Level, Amount = Amount };
+        }
+
         /// <summary>Adds the amount to the list's entry of the same type, or a copy of the troop as a new entry.</summary>
         public static void AddTroop(System.Collections.Generic.IList<Troop> troops, Troop troop)
         {

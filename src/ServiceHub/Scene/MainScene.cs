@@ -22,6 +22,7 @@ namespace ServiceHub.Scene
         /// <summary>The cell tapped last: the HUD's "CellDetail" shows it in full, its "Mark" marks it.</summary>
         private ServiceHub.Model.MapCell selectedCell;
         private Badges badges;
+        private MapArmies armies;
 
         /// <summary>The world point at the centre of the map view.</summary>
         private static Vector2 s_worldPoint;
@@ -74,6 +75,9 @@ namespace ServiceHub.Scene
                     CellDetailDialog.OpenForCell(selectedCell);
             };
             hud.GetEventListener("Mark").onClick = _OnMark;
+            UIEventListener.Get(map).onClick = OnMapClick;
+            armies = new MapArmies(map, CellPixels);
+            UpdateManager.RegisterCallback(armies, UpdateManager.UpdateGroup.eGUI);
             s_current = this;
             MapViewManager.Instance.AddMapCellsListener(OnMapCellsChanged);
             nwd(PlayerState.Current.MainCity.Continent, new Vector2(PlayerState.Current.MainCity.X, PlayerState.Current.MainCity.Y));
@@ -82,6 +86,7 @@ namespace ServiceHub.Scene
                 if (PlayerState.Current.Report.Armies.Count > 0)
                     ArmyActionDialog.OpenForArmy(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.Report.Armies[0]);
             };
+            hud.GetEventListener("Marches").onClick = sender => MarchQueueDialog.Open(PlayerState.Current);
             hud.GetEventListener("Mail").onClick = _OnMail;
             hud.GetEventListener("Reports").onClick = sender =>
             {
@@ -166,9 +171,29 @@ namespace ServiceHub.Scene
                 UIEventListener.Get(cellObject).onClick = clicked =>
                 {
                     selectedCell = shown;
-                    MapCellDialog.Show(shown, 0);
+                    OnCellClick(shown);
                 };
             }
+        }
+
+        /// <summary>Opens the cell's dialog with the march sources in it: the city and each army standing in the field.</summary>
+        private static void OnCellClick(ServiceHub.Model.MapCell cell)
+        {
+            GameObject dialog = MapCellDialog.Show(cell, 0).DialogObject;
+            new MarchTargetPanel(dialog, PlayerState.Current.MainCity, cell, false, false);
+            foreach (ServiceHub.Model.Army army in PlayerState.Current.Report.Armies)
+            {
+                if (army.IsCamping)
+                    new MarchTargetPanel(dialog, army, cell, false, false).UIObject.name = "_AssaultArmyUI " + army.ArmyID;
+            }
+        }
+
+        /// <summary>A tap on the map's ground: the relocation menu for the cell at the view's centre.</summary>
+        private static void OnMapClick(GameObject target)
+        {
+            Continent continent = BundleOffer.Current.GetContinentAt((int)s_worldPoint.x, (int)s_worldPoint.y) ?? PlayerState.Current.MainCity.Continent;
+            Vector2 at = continent.GetMapPosition(s_worldPoint);
+            CityRelocateDialog.Open(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), new MapCellPlaceholder { MapCellPlaceHolder = ServiceHub.Model.MapCell.Create(0, Mathf.RoundToInt(at.x), Mathf.RoundToInt(at.y), 1, continent.ID) });
         }
 
         protected override void _DisposeInternal()
@@ -177,6 +202,7 @@ namespace ServiceHub.Scene
             miniMap.Dispose();
             MapViewManager.Instance.RemoveMapCellsListener(OnMapCellsChanged);
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
+            UpdateManager.UnregisterCallback(armies, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);
             city.Dispose();
         }
