@@ -4,7 +4,7 @@ using UnityEngine;
 using Mineria.GUI;
 using ServiceHub.Model;
 
-public sealed partial class ItemSelectionDialog : TradeRoomDialog
+public sealed partial class ItemSelectionDialog : aol
 {
 	//data
 	private List<Item> _items = new List<Item>();
@@ -21,12 +21,12 @@ public sealed partial class ItemSelectionDialog : TradeRoomDialog
 	}
 
 	//inherited
-	protected override void InitializeDialog(GameObject root, object param)
+	protected override void InitializeView(GameObject root, object param)
 	{
-		_tapToDismiss = true;
-		_hidden = true;
-		_categoryBar.BadgeSize = new Vector2(580, 600);
-		_categoryBar.BadgeMargin = new Vector2(24, 24);
+		iwd = true;
+		iwc = true;
+		iwe.BadgeSize = new Vector2(580, 600);
+		iwe.BadgeMargin = new Vector2(24, 24);
 		var items = param as List<Item>;
 		if (items != null && items.Count > 0)
 		{
@@ -38,18 +38,18 @@ public sealed partial class ItemSelectionDialog : TradeRoomDialog
 			// drawn with that one factory.
 			if (_items[0].Info.IsBuff)
 			{
-				_categoryBar.Factory = new PropertyDisplayFactory(CategoryBarStyles.Full, false, _OnEntryClick);
+				iwe.Factory = new PropertyDisplayFactory(rm.rn.Full, false, _OnEntryClick);
 			}
 			else
 			{
-				_categoryBar.Factory = new CraftItemCategoryFactory(CategoryBarStyles.Full, false, _OnCraftItemClick);
+				iwe.Factory = new anc(rm.rn.Full, false, _OnCraftItemClick);
 			}
-			_categoryBar.Data = _items;
+			iwe.Data = _items;
 		}
 		
 		// Any change to a player property re-checks the amounts. The handler is removed again in
 		// _DestroyDialog.
-		PlayerState.Current.player.PropertyChanged += this._OnPlayerPropertyChanged;
+		PlayerState.Current.PropertyChanged += this._OnPlayerPropertyChanged;
 	}
 
 	//static
@@ -85,7 +85,7 @@ public sealed partial class ItemSelectionDialog : TradeRoomDialog
 		}
 		if (refreshView)
 		{
-			_categoryBar.UpdateView();
+			iwe.UpdateView();
 		}
 	}
 
@@ -94,7 +94,7 @@ public sealed partial class ItemSelectionDialog : TradeRoomDialog
 	{
 		// Unsubscribing first keeps a late property change from running _RemoveZeroItems on a
 		// destroyed dialog.
-		PlayerState.Current.player.PropertyChanged -= this._OnPlayerPropertyChanged;
+		PlayerState.Current.PropertyChanged -= this._OnPlayerPropertyChanged;
 		base._DestroyDialog();
 		PrefabUtils.ReleaseObject(ref _items);
 	}
@@ -103,13 +103,13 @@ public sealed partial class ItemSelectionDialog : TradeRoomDialog
 	private static int _StaticSortByInfo(Item a, Item b)
 	{
 		int result;
-		if (a.Info.type == b.Info.type)
+		if (a.Info.AttributeType == b.Info.AttributeType)
 		{
-			result = a.Info.id.CompareTo(b.Info.id);
+			result = a.Info.ItemId.CompareTo(b.Info.ItemId);
 		}
 		else
 		{
-			result = a.Info.type.CompareTo(b.Info.type);
+			result = a.Info.AttributeType.CompareTo(b.Info.AttributeType);
 		}
 		return result;
 	}
@@ -131,18 +131,18 @@ public sealed partial class ItemSelectionDialog : TradeRoomDialog
 	{
 		// Screen position divided by the ratio gives UI units. The hint rect is 200x200 and
 		// centred on the badge, so a badge at (300,400) gives a rect starting at (200,300).
-		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.GetRatio();
+		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
 		this._ShowHintMenu(
-			PlayerState.Current.GetItemInfoById(ent.NullableState().id),
+			PlayerState.Current.GetItemInfoById(ent.pev().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));
 	}
 
 	//event handler
-	private void _OnCraftItemClick(CraftItem ent)
+	private void _OnCraftItemClick(uk ent)
 	{
-		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.GetRatio();
+		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
 		this._ShowHintMenu(
-			PlayerState.Current.GetItemInfoById(ent.NullableData().id),
+			PlayerState.Current.GetItemInfoById(ent.pjb().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));
 	}
 	

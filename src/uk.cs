@@ -2,7 +2,7 @@ using Mineria.GUI;
 using UnityEngine;
 
 /// <summary>
-/// A badge of an item kind in a grid: its icon and name, the count the player holds and, for a shop
+/// A badge of an item kind (or of an item held) in a grid: its icon and name, the count the player holds and, for a shop
 /// item, its gold price; a tap goes to the handler given.
 /// </summary>
 public sealed class uk : atd, IVirtualizedListItem2
@@ -22,7 +22,7 @@ public sealed class uk : atd, IVirtualizedListItem2
         get { return pev(); }
         set
         {
-            ItemData2 info = (ItemData2)value;
+            ItemData2 info = value as ItemData2 ?? ((ServiceHub.Model.Item)value).Info;
             jrb(info);
             UIObject.GetChild<UILabel>("Amount").text = PlayerState.Current.omg(info.ItemId).ToString();
             UIObject.GetChild<UILabel>("Price").text = info.IsShopItem ? info.Price.ToString() : string.Empty;

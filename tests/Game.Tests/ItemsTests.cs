@@ -134,6 +134,45 @@ public class ItemsTests
     /// waits for the player's state that the server sends back.
     /// </summary>
     [Fact]
+    public void UsingSeveralFromThePickersMenuAsksForAllHeldAndTheServerRefusesMoreThanTheCityHolds()
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        // The picker places its menu by the screen point of the badge, through the UI camera.
+        GameObject camera = new GameObject("Camera", typeof(UICamera));
+        try
+        {
+            PropertyChange.kky("picker-test", new[] { "ws://127.0.0.1:" + port + "/" });
+            PropertyChange.pgx("picker-test");
+            UpdateManager.BeginInvoke(() => { });
+            // The stand-in's city holds one crystal item (1001); the player's state, out of date, two.
+            PlayerStats.Current = new PlayerStats();
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 19, kzx = 1 }, new ItemAttribute { kzw = 18, kzx = 500 } } });
+            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current.cpm.Add(new Item { Type = 1001, Amount = 2 });
+            PlayerState before = PlayerState.Current;
+
+            ItemSelectionDialog picker = ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), new System.Collections.Generic.List<Item>(before.cpm));
+            TestHost.Click(picker.DialogObject.GetComponentInChildren<VirtualizedListView2>().transform.GetChild(0).gameObject);
+            HintMenu menu = (HintMenu)UIDialog.GetFirstDialogOfType(typeof(HintMenu));
+            TestHost.Click(menu.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject);
+            TestHost.RunFramesUntil(() => UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+            MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Same(before, PlayerState.Current);
+            Assert.Equal(2, before.omg(1001));
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(camera);
+            UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void TheGoldShopShowsAProductAtTheStoresPriceAndItStaysUnbought()
     {
         if (DialogHelper.GetRootObject() == null)
