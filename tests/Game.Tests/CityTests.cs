@@ -7,6 +7,7 @@ using Mineria.Network;
 using Mineria.Utils;
 using Xunit;
 
+[Collection("Engine frame loop")]
 public class CityTests
 {
     [Fact]
@@ -37,6 +38,44 @@ public class CityTests
             Assert.Equal(4, mine.Level);
             RunFramesUntil(() => Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level == 4);
             Assert.Equal(4, Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
+    public void AnUpgradeBeyondTheResourcesOpensThePurchasePromptAndChangesNothing()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            PropertyChange.kky("city-short-test", new[] { "ws://127.0.0.1:" + port + "/" });
+            PropertyChange.pgx("city-short-test");
+            UpdateManager.BeginInvoke(() => { });
+            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+            ChestList.Current = world.Chests;
+            PlayerStats.Current = world.Stats;
+            PlayerState.Current = Login();
+            SlotInfo city = PlayerState.Current.MainCity;
+            city.Buildings.First(each => each.BuildingId == 1).TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
+            long mithril = city.Mithril;
+            Building mill = city.Buildings.First(each => each.BuildingId == 2);
+            Assert.True(mithril < mill.NextLevelInfo.Cost.costMineral);
+
+            mill.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)));
+            Assert.False(mill.IsUpgrading);
+            Assert.Equal(mithril, city.Mithril);
+            // The server spent only the first upgrade's cost and left the mill as it was.
+            RunFramesUntil(() => Login().MainCity.Mithril == mithril);
+            PlayerState state = Login();
+            Assert.Equal(mithril, state.MainCity.Mithril);
+            Assert.Equal(1, state.MainCity.Buildings.First(each => each.BuildingId == 2).State);
+            Assert.Equal(2, state.MainCity.Buildings.First(each => each.BuildingId == 2).Level);
         }
         finally
         {
