@@ -173,17 +173,18 @@ namespace ServiceHub.Model
             return PlayerState.Current.Name + " " + ++s_nameCount;
         }
 
-        public float GetArmyResourceLoad(PlayerState player)
+        /// <summary>What the troops carry, each kind's load from the player's tables (the player is the grid source callers pass).</summary>
+        public float GetArmyResourceLoad(IGridSource player)
         {
-            return Troop.CalculateResourceLoad(Troops, player);
+            return Troop.CalculateResourceLoad(Troops, (PlayerState)player);
         }
 
-        public float GetArmyGoldLoad(PlayerState player)
+        public float GetArmyGoldLoad(IGridSource player)
         {
-            return Troop.CalculateGoldLoad(Troops, player) * ConfigData.Current.RankingDecayRate;
+            return Troop.CalculateGoldLoad(Troops, (PlayerState)player) * ConfigData.Current.RankingDecayRate;
         }
 
-        public float GetArmyGemLoad(PlayerState player)
+        public float GetArmyGemLoad(IGridSource player)
         {
             return GetArmyGoldLoad(player);
         }

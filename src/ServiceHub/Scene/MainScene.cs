@@ -110,6 +110,7 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Events").onClick = sender => EventsDialog.OpenDefault();
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
+            hud.GetEventListener("Troops").onClick = sender => TroopSelectionDialog.ShowDialog(null, PlayerState.Current.MainCity.Troops, PlayerState.Current, 0, 0, null, false);
             hud.GetEventListener("Notices").onClick = _OnNotices;
             hud.GetEventListener("Settings").onClick = sender => new SettingsControl(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue().DialogObject);
             new ExternalLinksControl(hud);
