@@ -107,9 +107,13 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Store").onClick = sender => ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff));
-            // The events list is built from the cache as it stands, so the cache is filled first.
-            EventStatCache.Instance.RequestRefresh();
-            hud.GetEventListener("Events").onClick = sender => EventsDialog.OpenDefault();
+            // The events list is built once from the cache as it stands, so the cache is filled first.
+            hud.GetEventListener("Events").onClick = sender => new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
+            {
+                if (BaseResponse.SUCCESS(reply))
+                    EventStatCache.Instance.LoadFromResponse(reply);
+                EventsDialog.OpenDefault();
+            });
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
             hud.GetEventListener("Troops").onClick = sender => TroopSelectionDialog.ShowDialog(null, PlayerState.Current.MainCity.Troops, PlayerState.Current, 0, 0, null, false);
