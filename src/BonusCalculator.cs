@@ -9,6 +9,9 @@ public sealed class BonusCalculator
     public int jmp;
     public string NameKey;
 
+    /// <summary>A bonus that turns something on rather than adding a value: no value is shown for it.</summary>
+    public bool IsLockSwitchBonus;
+
     public string Name
     {
         get { return Localization.Get(NameKey); }

@@ -44,11 +44,11 @@ public sealed class BonusDialog : ItemDialogBase
                 sb.Append(Localization.Get(MessageFactory.LookupString(1648948786)));
                 sb.Append(MessageFactory.LookupString(1648924823));
                 // Each required skill is followed by a space, including the last.
-                for (var i = 0; i < ng.ConditionSkill.Length; i++)
+                for (var i = 0; i < ng.lag.Length; i++)
                 {
-                    sb.Append(Localization.Format(MessageFactory.LookupString(1648924808), Maintenance.Current.GetLevelLabel(ng.ConditionSkill[i].Group,
-                        ng.ConditionSkill[i].Level), Maintenance.Current.GetSkill(ng.ConditionSkill[i].Group,
-                        ng.ConditionSkill[i].Level).Name));
+                    sb.Append(Localization.Format(MessageFactory.LookupString(1648924808), Maintenance.Current.GetLevelLabel(ng.lag[i].PrimaryColumn,
+                        ng.lag[i].SecondaryColumn), Maintenance.Current.ghn(ng.lag[i].PrimaryColumn,
+                        ng.lag[i].SecondaryColumn).Name));
                     sb.Append(' ');
                 }
                 sb.Append(MessageFactory.LookupString(1648937332));

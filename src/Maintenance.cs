@@ -43,6 +43,12 @@ public sealed class Maintenance
         return Talents[talent][level];
     }
 
+    /// <summary>The label of a talent's level: the level out of the talent's last.</summary>
+    public string GetLevelLabel(int talent, int level)
+    {
+        return level + "/" + owd(talent);
+    }
+
     public int owd(int talent)
     {
         return Talents[talent].Length - 1;

@@ -173,6 +173,34 @@ public class ItemsTests
     }
 
     [Fact]
+    public void ATalentsBonusNamesTheTalentsItsNextLevelNeedsOnlyWhileTheyAreUnmet()
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        try
+        {
+            // The stand-in's talent 2 needs talent 0 at level 1.
+            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+            Maintenance.Current = world.HeroTables;
+            GuildData.Current = world.BonusKinds;
+            TalentNode first = new TalentNode { TalentIndex = 0 }, locked = new TalentNode { TalentIndex = 2 };
+            PlayerState.Current = new PlayerState { MainHero = new Hero { Units = new[] { first, new TalentNode { TalentIndex = 1 }, locked } } };
+            string needs = MessageFactory.LookupString(1648924808);
+
+            BonusDialog tooltip = BonusDialog.Open(new Rect(0f, 0f, 10f, 10f), locked, 0);
+            Assert.Contains(needs, tooltip.DialogObject.GetChild<UILabel>("Content").text);
+            tooltip.CloseDialog();
+            first.Level = 1;
+            tooltip = BonusDialog.Open(new Rect(0f, 0f, 10f, 10f), locked, 0);
+            Assert.DoesNotContain(needs, tooltip.DialogObject.GetChild<UILabel>("Content").text);
+        }
+        finally
+        {
+            UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
     public void TheGoldShopShowsAProductAtTheStoresPriceAndItStaysUnbought()
     {
         if (DialogHelper.GetRootObject() == null)
