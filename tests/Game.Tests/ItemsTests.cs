@@ -177,10 +177,14 @@ public class ItemsTests
     {
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        Maintenance heroTables = null;
+        GuildData bonusKinds = null;
         try
         {
             // The stand-in's talent 2 needs talent 0 at level 1.
             GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+            heroTables = Maintenance.Current;
+            bonusKinds = GuildData.Current;
             Maintenance.Current = world.HeroTables;
             GuildData.Current = world.BonusKinds;
             TalentNode first = new TalentNode { TalentIndex = 0 }, locked = new TalentNode { TalentIndex = 2 };
@@ -196,6 +200,8 @@ public class ItemsTests
         }
         finally
         {
+            Maintenance.Current = heroTables;
+            GuildData.Current = bonusKinds;
             UIDialog.CloseAll();
         }
     }
