@@ -115,6 +115,7 @@ namespace ServiceHub.Scene
                 EventsDialog.OpenDefault();
             });
             hud.GetEventListener("Quests").onClick = _OnQuests;
+            hud.GetEventListener("Referral").onClick = sender => ReferralInfoDialog.Open();
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
             hud.GetEventListener("Troops").onClick = sender => TroopSelectionDialog.ShowDialog(null, PlayerState.Current.MainCity.Troops, PlayerState.Current, 0, 0, null, false);
             hud.GetEventListener("TalentBonus").onClick = sender => BonusDialog.Open(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.MainHero.Units[0], 0);
