@@ -19,6 +19,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
     readonly List<BuildingView> views = new List<BuildingView>();
     readonly List<UILabel> labels = new List<UILabel>();
     readonly GameObject counters;
+    readonly GameObject walkerRoot;
     readonly ResourceCounterPanel resources;
     ArmyDispatcher walkers;
     SlotInfo city;
@@ -36,6 +37,8 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
             new CityResourcePanel(host.DialogObject, host);
         };
+        walkerRoot = new GameObject("Walkers");
+        walkerRoot.transform.SetParent(root.transform, false);
         UpdateManager.RegisterCallback(this, UpdateManager.UpdateGroup.SECONDS);
         OnUpdate();
     }
@@ -49,6 +52,22 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             building.UpdateState(now);
         for (int i = 0; i < views.Count; i++)
             labels[i].text = views[i].GetModel().Info.Name + " " + views[i].GetModel().Level;
+        ShowWalkers();
+    }
+
+    /// <summary>One labelled object a walker, where it is now on its way.</summary>
+    void ShowWalkers()
+    {
+        foreach (Transform walker in walkerRoot.transform)
+            UnityEngine.Object.Destroy(walker.gameObject);
+        foreach (MobileUnit unit in walkers.Citizen)
+        {
+            Vector2 position = (Vector2)unit.Position;
+            GameObject walker = new GameObject("Walker", typeof(UILabel));
+            walker.transform.SetParent(walkerRoot.transform, false);
+            walker.transform.localPosition = new Vector3(position.x, 0f, position.y) * CoordinateHelper.iac;
+            walker.GetComponent<UILabel>().text = position.x.ToString("0.0") + "," + position.y.ToString("0.0");
+        }
     }
 
     /// <summary>Offers the items for their gem price; bought runs once they are paid.</summary>
@@ -109,7 +128,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             return;
         ReleaseViews();
         foreach (Transform place in root.transform)
-            if (place.gameObject != counters)
+            if (place.gameObject != counters && place.gameObject != walkerRoot)
                 UnityEngine.Object.Destroy(place.gameObject);
         foreach (Building building in city.Buildings)
         {
