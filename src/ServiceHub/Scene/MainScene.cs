@@ -121,6 +121,11 @@ namespace ServiceHub.Scene
             hud.GetEventListener("TalentBonus").onClick = sender => BonusDialog.Open(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.MainHero.Units[0], 0);
             hud.GetEventListener("Notices").onClick = _OnNotices;
             hud.GetEventListener("Settings").onClick = sender => new SettingsControl(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue().DialogObject);
+            hud.GetEventListener("Account").onClick = sender =>
+            {
+                ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
+                new CooldownPanel(host.DialogObject, host);
+            };
             new ExternalLinksControl(hud);
             badges = new Badges(hud);
             UpdateManager.RegisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
