@@ -14,9 +14,9 @@ public sealed class ActivityListPanel : DisposableObject
     private ItemRow otherItemRow;
     private BadgeRow playerRow;
     private BadgeRow otherPlayerRow;
-    private Callback<ActivityInfo> activityCallback;
+    private Callback<ListItemContext> activityCallback;
     private Callback<GuildListItem> guildCallback;
-    public ActivityListPanel(GameObject a, int b, Callback<ActivityInfo> c, Callback<GuildListItem> d)
+    public ActivityListPanel(GameObject a, int b, Callback<ListItemContext> c, Callback<GuildListItem> d)
     {
         root = a;
         width = b;
@@ -35,7 +35,7 @@ public sealed class ActivityListPanel : DisposableObject
         e.width = b;
         otherPlayerRow = new BadgeRow(e, TimeFormatter.Format(MessageFactory.LookupString(1648939783), new object[] { Localization.Get(MessageFactory.LookupString(1648896768)), Localization.Get(MessageFactory.LookupString(1648901323)) }), MessageFactory.LookupString(1648915951), this);
         // The response handler refreshes the rows and lays them out again when the data arrives.
-        new RequestSender().Send(new BaseRequest()).OnResponse(OnListsReceived);
+        new RequestSender().fob(new BaseRequest()).foa(OnListsReceived);
         this.LayoutRows();
     }
 
@@ -77,7 +77,7 @@ public sealed class ActivityListPanel : DisposableObject
         b.transform.localPosition = new Vector3(this.width / -2 + 40, a + 60, 0f);
         // Depth sorting and the scroll reset run after repositioning, so the rows draw in order
         // and the view restarts inside its bounds.
-        DepthSorter.Sort(this.GetRoot());
+        DepthSorter.gko(this.GetRoot());
         this.ResetScroll();
     }
 
@@ -97,9 +97,9 @@ public sealed class ActivityListPanel : DisposableObject
             }
         else
         {
-            if (a is ActivityInfo)
+            if (a is ListItemContext)
                 {
-                    this.activityCallback(a as ActivityInfo);
+                    this.activityCallback(a as ListItemContext);
                 }
         }
     }

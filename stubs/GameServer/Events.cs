@@ -67,7 +67,7 @@ namespace GameServer
         private int[] Lists(ListsResponse reply)
         {
             int faction = world.Account.Faction;
-            Func<Guild, ContinentData> guild = each => new ContinentData { gid = each.Id, Name = each.Name, ShortCode = each.ShortCode, Faction = each.Faction, MemberCount = each.Members.Count };
+            Func<Guild, ContinentData> guild = each => Listed(each);
             reply.Players = world.Lords.Where(lord => lord.Faction == faction).Select(AsPlayer).ToArray();
             reply.OtherPlayers = world.Lords.Where(lord => lord.Faction != faction).Select(AsPlayer).ToArray();
             reply.Items = AllGuilds.Where(each => each.Faction == faction).OrderByDescending(each => each.Points).Select(guild).ToArray();

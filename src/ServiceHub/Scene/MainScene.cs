@@ -116,6 +116,12 @@ namespace ServiceHub.Scene
             });
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Referral").onClick = sender => ReferralInfoDialog.Open();
+            hud.GetEventListener("Standings").onClick = sender =>
+            {
+                ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
+                Rect at = new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f);
+                new ActivityListPanel(PrefabUtils.AddPrefabChild("Events/ActivityList", host.DialogObject), Screen.width, player => CityActionDialog.Show(at, player.Data as PlayerState, host), guild => GuildJoinDialog.Open(at, guild.Data as ContinentData, host));
+            };
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
             hud.GetEventListener("Troops").onClick = sender => TroopSelectionDialog.ShowDialog(null, PlayerState.Current.MainCity.Troops, PlayerState.Current, 0, 0, null, false);
             hud.GetEventListener("TalentBonus").onClick = sender => BonusDialog.Open(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.MainHero.Units[0], 0);
