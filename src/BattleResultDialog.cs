@@ -225,7 +225,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 				// wrap test below.
 				if (troops[i].Amount > 0L) {
 					HeroCard card = new HeroCard(section, gridSource);
-					card.SetLocked(false);
+					card.SetShowStats(false);
 					card.GetWidget().width = 160;
 					card.GetWidget().height = 160;
 					card.SetTroop(troops[i]);
@@ -367,8 +367,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 				section.GetChild(MessageFactory.LookupString(1648899219)).SetActive(false);
 			}
 			HeroCard card = new HeroCard(section, gridSource);
+			card.SetShowStats(false);
 			card.SetLocked(false);
-			card.SetHighlighted(false);
 			card.SetDisabled(false);
 			card.GetWidget().width = 160;
 			card.GetWidget().height = 160;

@@ -122,6 +122,8 @@ public class LoginTests
     {
         string prefs = Path.Combine(Path.GetTempPath(), "login-test-" + Guid.NewGuid().ToString("N") + ".json");
         Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_FILE", prefs);
+        // A map that an earlier test made would update on frames with no player known.
+        MapViewManager.ResetInstance();
         PlayerState.Current = null;
         ClearScreen();
         TextWriter error = Console.Error;
