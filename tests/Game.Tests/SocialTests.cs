@@ -131,6 +131,48 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void AnOfficerPromotesAMemberAndAChangeTheRankNoLongerPermitsIsRefused()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            Connect("social-rank", port);
+            Login();
+            // The stand-in's guild 7 takes new members as officers (rank 4), who may change lower ranks.
+            ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
+            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+            ServiceHub.GUI.Dialog.GuildDialog guild = ServiceHub.GUI.Dialog.GuildDialog.Show(null, Listed(7));
+            TestHost.RunFramesUntil(() => guild.Data != null);
+            GameServer.Member recruit = world.Guild.Members.Find(member => member.PlayerId == "p4");
+            Action<int> changeRank = choice =>
+            {
+                TestHost.Click(guild.DialogObject.GetChild("MemberList", "Recruit"));
+                // Gift, view, message, then change rank; the ranks offered are 3, 2, 1, 0.
+                TestHost.Click(DialogHelper.GetRootObject().GetChild("GildMemberDialog(Clone)", "Buttons").transform.GetChild(3).gameObject);
+                TestHost.Click(DialogHelper.GetRootObject().GetChild("Selection(Clone)", "Choices").transform.GetChild(choice).gameObject);
+                // The closed dialogs go at the end of the frame.
+                Engine.Tick(1f / 30f);
+            };
+            changeRank(0);
+            TestHost.RunFramesUntil(() => recruit.Rank == 3);
+            Assert.Equal(3, recruit.Rank);
+            // The officers lose the right on the server while the guild's page still shows the old ranks.
+            world.Guild.RankPermissions[4] = 0;
+            changeRank(1);
+            TestHost.RunFramesUntil(() => Shows("ERROR_GUILD_NO_PERMISSION"));
+            Assert.True(Shows("ERROR_GUILD_NO_PERMISSION"));
+            Assert.Equal(3, recruit.Rank);
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
     /// <summary>The guild as the server lists it now.</summary>
     private static ContinentData Listed(long gid)
     {
