@@ -1,8 +1,3 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
-using Mineria.Data;
 using UnityEngine;
 
 namespace Mineria.GUI
@@ -11,15 +6,9 @@ namespace Mineria.GUI
     /// A list on screen: one row from Factory per item of Data, stacked top down under this object. The rows
     /// are kept and given their new item, index and total whenever Data or its content changes.
     /// </summary>
-    public sealed class VirtualizedListView : MonoBehaviour, IDisposable
+    public sealed class VirtualizedListView : VirtualizedViewBase<IVirtualizedListItem>
     {
-        private readonly List<IVirtualizedListItem> rows = new List<IVirtualizedListItem>();
         private IVirtualizedItemFactory factory;
-        private IEnumerable data;
-
-        public UIScrollView ScrollView { get; set; }
-
-        public UIPanel Panel { get; set; }
 
         /// <summary>
         /// The size of the visible part: the panel clips the rows to it.
@@ -40,53 +29,22 @@ namespace Mineria.GUI
             {
                 Reset();
                 factory = value;
-                _Refresh();
+                UpdateView();
             }
         }
 
-        public IEnumerable Data
+        protected override bool HasFactory
         {
-            get { return data; }
-            set
-            {
-                if (data is INotifyCollectionChanged old)
-                    old.CollectionChanged -= _OnCollectionChanged;
-                data = value;
-                if (data is INotifyCollectionChanged changing)
-                    changing.CollectionChanged += _OnCollectionChanged;
-                _Refresh();
-            }
+            get { return factory != null; }
         }
 
-        /// <summary>
-        /// Removes the rows and scrolls back to the top.
-        /// </summary>
-        public void Reset()
+        protected override IVirtualizedListItem CreateRow()
         {
-            foreach (IVirtualizedListItem row in rows)
-                row.Dispose();
-            rows.Clear();
-            if (ScrollView != null)
-                ScrollView.ResetPosition();
+            return factory.Create(gameObject);
         }
 
-        private void _OnCollectionChanged(object sender, CollectionChangedEventArgs e)
+        protected override void Place(object[] items)
         {
-            _Refresh();
-        }
-
-        private void _Refresh()
-        {
-            if (factory == null)
-                return;
-            object[] items = data == null ? new object[0] : data.Cast<object>().ToArray();
-            while (rows.Count > items.Length)
-            {
-                rows[rows.Count - 1].Dispose();
-                rows.RemoveAt(rows.Count - 1);
-            }
-            while (rows.Count < items.Length)
-                rows.Add(factory.Create(gameObject));
             float top = 0f;
             for (int i = 0; i < items.Length; i++)
             {
@@ -97,17 +55,6 @@ namespace Mineria.GUI
                 row.Item.transform.localPosition = new Vector3(0f, top - row.Item.height / 2f, 0f);
                 top -= row.Item.height;
             }
-        }
-
-        public void Dispose()
-        {
-            Data = null;
-            Reset();
-        }
-
-        private void OnDestroy()
-        {
-            Dispose();
         }
     }
 }

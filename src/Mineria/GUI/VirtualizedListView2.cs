@@ -1,8 +1,4 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Linq;
-using Mineria.Data;
 using UnityEngine;
 
 namespace Mineria.GUI
@@ -12,16 +8,10 @@ namespace Mineria.GUI
     /// many to a row as ViewSize holds (one when no BadgeSize is set: a list of the cells' own heights).
     /// The cells are kept and given their new item whenever Data or its content changes.
     /// </summary>
-    public sealed class VirtualizedListView2 : MonoBehaviour, IDisposable
+    public sealed class VirtualizedListView2 : VirtualizedViewBase<IVirtualizedListItem2>
     {
-        private readonly List<IVirtualizedListItem2> cells = new List<IVirtualizedListItem2>();
         private IVirtualizedItemFactory2 factory;
-        private IEnumerable data;
         private Vector2 viewSize;
-
-        public UIScrollView ScrollView { get; set; }
-
-        public UIPanel Panel { get; set; }
 
         public Vector2 BadgeSize { get; set; }
 
@@ -50,55 +40,24 @@ namespace Mineria.GUI
             }
         }
 
-        public IEnumerable Data
+        protected override bool HasFactory
         {
-            get { return data; }
-            set
-            {
-                if (data is INotifyCollectionChanged old)
-                    old.CollectionChanged -= _OnCollectionChanged;
-                data = value;
-                if (data is INotifyCollectionChanged changing)
-                    changing.CollectionChanged += _OnCollectionChanged;
-                UpdateView();
-            }
+            get { return factory != null; }
         }
 
-        public void Reset()
+        protected override IVirtualizedListItem2 CreateRow()
         {
-            foreach (IVirtualizedListItem2 cell in cells)
-                cell.Dispose();
-            cells.Clear();
-            if (ScrollView != null)
-                ScrollView.ResetPosition();
+            return factory.Create(gameObject);
         }
 
-        private void _OnCollectionChanged(object sender, CollectionChangedEventArgs e)
+        protected override void Place(object[] items)
         {
-            UpdateView();
-        }
-
-        /// <summary>
-        /// Gives each cell its item and places it.
-        /// </summary>
-        public void UpdateView()
-        {
-            if (factory == null)
-                return;
-            object[] items = data == null ? new object[0] : data.Cast<object>().ToArray();
-            while (cells.Count > items.Length)
-            {
-                cells[cells.Count - 1].Dispose();
-                cells.RemoveAt(cells.Count - 1);
-            }
-            while (cells.Count < items.Length)
-                cells.Add(factory.Create(gameObject));
             Vector2 step = BadgeSize + BadgeMargin;
             int columns = step.x > 0f ? Math.Max(1, (int)((viewSize.x + BadgeMargin.x) / step.x)) : 1;
             float top = 0f;
             for (int i = 0; i < items.Length; i++)
             {
-                IVirtualizedListItem2 cell = cells[i];
+                IVirtualizedListItem2 cell = rows[i];
                 cell.Data = items[i];
                 if (step.y > 0f)
                     cell.Item.transform.localPosition = new Vector3(i % columns * step.x + BadgeSize.x / 2f, -(i / columns) * step.y - BadgeSize.y / 2f, 0f);
@@ -108,17 +67,6 @@ namespace Mineria.GUI
                     top -= cell.Item.height;
                 }
             }
-        }
-
-        public void Dispose()
-        {
-            Data = null;
-            Reset();
-        }
-
-        private void OnDestroy()
-        {
-            Dispose();
         }
     }
 }
