@@ -18,6 +18,13 @@ public sealed class ArmyUnitData
     /// <summary>Chance in 1000 that a dead shield saves the last unit, held for ShieldDuration milliseconds.</summary>
     public int ShieldChance;
     public int ShieldDuration;
+    public int Defense;
+    public Fix64 Attack_Power { get { return DefaultAttackInfo.Power; } }
+    /// <summary>The default attack's power against a target kind (bit 1 troops, bit 2 buildings); 0 where it cannot hit that kind.</summary>
+    public Fix64 GetPowerAgainst(int targetType)
+    {
+        return (DefaultAttackInfo.TargetType & targetType) != 0 ? DefaultAttackInfo.Power : Fix64.Zero;
+    }
     public float Health { get { return (float)UnitHealth; } }
     /// <summary>The damage of the default attack per second.</summary>
     public float DPS { get { return DefaultAttackInfo.Cooldown <= 0 ? 0f : (float)DefaultAttackInfo.Power * 1000f / DefaultAttackInfo.Cooldown; } }

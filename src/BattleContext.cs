@@ -83,12 +83,21 @@ public sealed class BattleContext : IBattleContext
                 {
                     TypeId = type,
                     Power = level,
-                    Stats = new ArmyUnitData { UnitHealth = (Fix64)(100 * level), MoveSpeed = 2, DefaultAttackInfo = new AttackData { Power = (Fix64)(10 * level), Range = 1, Cooldown = 1000, TargetType = 3 } },
+                    Stats = Figures(level),
                     ArmyViewInfo = new ArmyView { PrefabName = "Battle/Troop" + type, Scale = 1f },
                 };
                 Query(type, level, (int)troops[i].Amount, side == 1 ? 2 : 17, 4 + 3 * i, side);
             }
         }
+    }
+
+    /// <summary>
+    /// A troop kind's figures at a level, the same for every kind; the troop table's rows take them
+    /// too, as their Fix64 values do not come with the game data.
+    /// </summary>
+    public static ArmyUnitData Figures(int level)
+    {
+        return new ArmyUnitData { UnitHealth = (Fix64)(100 * level), MoveSpeed = 2, DefaultAttackInfo = new AttackData { Power = (Fix64)(10 * level), Range = 1, Cooldown = 1000, TargetType = 3 } };
     }
 
     /// <summary>

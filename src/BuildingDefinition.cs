@@ -20,6 +20,8 @@ public sealed class BuildingDefinition
     /// <summary>The price of reaching this level.</summary>
     public Cost Cost = new Cost();
     public ArmyUnitData Model = new ArmyUnitData();
+    /// <summary>The target kind it is: bit 2, a building.</summary>
+    public int TargetType = 2;
     /// <summary>How the city view shows it: its scale and its prefab, sound and weapon animation.</summary>
     public float ViewScale = 1f;
     public BuildingDisplay Display = new BuildingDisplay();

@@ -12,4 +12,12 @@ public sealed class GridCell
     /// <summary>The troop type, and the technology type whose level sets the troop's level.</summary>
     public int TypeId;
     public int ize;
+    /// <summary>The level of this row, its grade (which caps the level) and the bonuses on its figures, 0.25 for 25%.</summary>
+    public int Level;
+    public int Grade;
+    public float AttackBonus;
+    public float HealthBonus;
+    public float DefenseBonus;
+    /// <summary>The kind's definition; its Category marks the kinds compared with each other (7 or 21).</summary>
+    public BuildingDefinition Info = new BuildingDefinition();
 }

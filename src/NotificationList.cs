@@ -37,6 +37,14 @@ public sealed class NotificationList
         return Technologies != null && id >= 0 && id < Technologies.Length ? Technologies[id].Length - 1 : 0;
     }
 
+    /// <summary>The highest level a troop of each grade may reach.</summary>
+    public int[] LevelCaps;
+
+    public int GetLevelCap(int grade)
+    {
+        return LevelCaps[grade];
+    }
+
     public bool IsFlagSet(int bit)
     {
         return (Flags >> bit & 1) != 0;

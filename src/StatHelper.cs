@@ -10,6 +10,12 @@ public static class StatHelper
         return unit.UnitType < TroopTypeBase;
     }
 
+    /// <summary>The target kind a troop type is: bit 1, a troop.</summary>
+    public static int GetTargetType(int troopType)
+    {
+        return 1;
+    }
+
     public static int ToTroopType(int unitType)
     {
         return unitType - TroopTypeBase;

@@ -108,7 +108,7 @@ public sealed partial class UnitDetailDialog : Mineria.GUI.UIDialog, Mineria.GUI
         });
         MineriaExtensions.GetChild<Mineria.GUI.UIPrefabLoader>(panel, new object[]{
             MessageFactory.LookupString(1648925580)
-        }).Prefab = m_unit.Visual.PrefabName;
+        }).Prefab = m_unit.ArmyViewInfo.PrefabName;
         panel = MineriaExtensions.GetChild<UIWidget>(panel, new object[]{
             MessageFactory.LookupString(1648969235)
         });
@@ -203,9 +203,9 @@ public sealed partial class UnitDetailDialog : Mineria.GUI.UIDialog, Mineria.GUI
         // Only unit types of category 7 or 21 are compared, each at level index 0. Because the
         // weak test is an else branch, a type never lands in both lists, and equal powers put it
         // in neither.
-        for (int i = 0; i < CurrencyList.Current.UnitTypes.Length; i++)
+        for (int i = 0; i < CurrencyList.Current.eev.Length; i++)
         {
-            other = PlayerState.Current.GetUnitAt(i, 0);
+            other = PlayerState.Current.GetCell(i, 0);
             if (other.Info.Category == 7L || other.Info.Category == 21L)
             {
                 // Strong means this unit hits the other harder than its default attack, or the
@@ -226,11 +226,11 @@ public sealed partial class UnitDetailDialog : Mineria.GUI.UIDialog, Mineria.GUI
             building = ChestList.Current.GetBuilding((long)j, 1L);
             if (building != null)
             {
-                if (m_unit.Stats.DefaultAttackInfo.Power < m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Stats.DefaultAttackInfo.Power > building.Stats.GetPowerAgainst(m_unit.TypeId))
+                if (m_unit.Stats.DefaultAttackInfo.Power < m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Model.DefaultAttackInfo.Power > building.Model.GetPowerAgainst(m_unit.TypeId))
                 {
                     strongAgainst.Add(building.Name);
                 }
-                else if (m_unit.Stats.DefaultAttackInfo.Power > m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Stats.DefaultAttackInfo.Power < building.Stats.GetPowerAgainst(m_unit.TypeId))
+                else if (m_unit.Stats.DefaultAttackInfo.Power > m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Model.DefaultAttackInfo.Power < building.Model.GetPowerAgainst(m_unit.TypeId))
                 {
                     weakAgainst.Add(building.Name);
                 }

@@ -124,6 +124,7 @@ namespace ServiceHub.Scene
             };
             hud.GetEventListener("Hero").onClick = sender => HeroInfoDialog.Show(null, PlayerState.Current.MainHero);
             hud.GetEventListener("Troops").onClick = sender => TroopSelectionDialog.ShowDialog(null, PlayerState.Current.MainCity.Troops, PlayerState.Current, 0, 0, null, false);
+            hud.GetEventListener("UnitDetail").onClick = sender => UnitDetailDialog.OpenFullScreen(PlayerState.Current.GetCell(PlayerState.Current.MainCity.Troops[0].Type, PlayerState.Current.MainCity.Troops[0].Level));
             hud.GetEventListener("TalentBonus").onClick = sender => BonusDialog.Open(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.MainHero.Units[0], 0);
             hud.GetEventListener("Notices").onClick = _OnNotices;
             hud.GetEventListener("Settings").onClick = sender => new SettingsControl(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue().DialogObject);
