@@ -5,9 +5,8 @@ using UnityEngine;
 /// A row of an achievement list: the entry's text, its "on" mark and, for a plural entry, its
 /// place in the list; a tap hands the row to the press callback.
 /// </summary>
-public sealed class AchieveListItem : UIControl, IVirtualizedListItem
+public sealed class AchieveListItem : ListRow
 {
-    private object data;
     private bool isPluralOf;
 
     public AchieveListItem(GameObject container, bool isOn, bool isPluralOf, Callback<AchieveListItem> pressCallback) : base("List/AchieveItem", container)
@@ -17,23 +16,9 @@ public sealed class AchieveListItem : UIControl, IVirtualizedListItem
         UIObject.GetEventListener().onClick = go => pressCallback(this);
     }
 
-    public UIWidget Item
+    protected override void Show(object value)
     {
-        get { return UIObject.GetComponent<UIWidget>(); }
+        UIObject.GetChild<UILabel>("Label").text = value == null ? string.Empty : value.ToString();
+        UIObject.GetChild<UILabel>("Count").text = isPluralOf ? (Index + 1) + "/" + Total : string.Empty;
     }
-
-    public object Data
-    {
-        get { return data; }
-        set
-        {
-            data = value;
-            UIObject.GetChild<UILabel>("Label").text = data == null ? string.Empty : data.ToString();
-            UIObject.GetChild<UILabel>("Count").text = isPluralOf ? (Index + 1) + "/" + Total : string.Empty;
-        }
-    }
-
-    public int Index { get; set; }
-
-    public int Total { get; set; }
 }

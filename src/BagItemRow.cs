@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// A row of the item list: the item's icon, name and count; a tap offers to use it.
 /// </summary>
-public sealed class BagItemRow : UIControl, IVirtualizedListItem
+public sealed class BagItemRow : ListRow
 {
     private Item item;
 
@@ -14,30 +14,17 @@ public sealed class BagItemRow : UIControl, IVirtualizedListItem
         UIObject.GetEventListener().onClick = OnClicked;
     }
 
-    public UIWidget Item
+    protected override void Show(object value)
     {
-        get { return UIObject.GetComponent<UIWidget>(); }
-    }
-
-    public object Data
-    {
-        get { return item; }
-        set
+        item = value as Item;
+        if (item != null)
         {
-            item = value as Item;
-            if (item != null)
-            {
-                ItemDefinition definition = RewardTable.Current == null ? null : ItemDefinition.FindById(item.Type);
-                UIObject.GetChild<UISprite>("Icon").spriteName = definition == null ? null : definition.iconName;
-                UIObject.GetChild<UILabel>("Name").text = definition == null ? item.Type.ToString() : definition.Name;
-                UIObject.GetChild<UILabel>("Amount").text = item.Amount.ToString();
-            }
+            ItemDefinition definition = RewardTable.Current == null ? null : ItemDefinition.FindById(item.Type);
+            UIObject.GetChild<UISprite>("Icon").spriteName = definition == null ? null : definition.iconName;
+            UIObject.GetChild<UILabel>("Name").text = definition == null ? item.Type.ToString() : definition.Name;
+            UIObject.GetChild<UILabel>("Amount").text = item.Amount.ToString();
         }
     }
-
-    public int Index { get; set; }
-
-    public int Total { get; set; }
 
     private void OnClicked(GameObject sender)
     {

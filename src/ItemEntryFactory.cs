@@ -11,33 +11,17 @@ public sealed class ItemEntryFactory : IVirtualizedItemFactory
         return new Row(container);
     }
 
-    private sealed class Row : UIControl, IVirtualizedListItem
+    private sealed class Row : ListRow
     {
-        private object data;
-
         public Row(GameObject container) : base("List/ItemRow", container)
         {
         }
 
-        public UIWidget Item
+        protected override void Show(object value)
         {
-            get { return UIObject.GetComponent<UIWidget>(); }
+            ItemData item = (ItemData)value;
+            UIObject.GetChild<UILabel>("Title").text = Localization.Get(item.mtl);
+            UIObject.GetChild<UILabel>("Count").text = item.mti.ToString();
         }
-
-        public object Data
-        {
-            get { return data; }
-            set
-            {
-                data = value;
-                ItemData item = (ItemData)value;
-                UIObject.GetChild<UILabel>("Title").text = Localization.Get(item.mtl);
-                UIObject.GetChild<UILabel>("Count").text = item.mti.ToString();
-            }
-        }
-
-        public int Index { get; set; }
-
-        public int Total { get; set; }
     }
 }

@@ -19,35 +19,19 @@ public sealed class StatRowFactory : IVirtualizedItemFactory
         return new Row(container, onSelected);
     }
 
-    private sealed class Row : UIControl, IVirtualizedListItem
+    private sealed class Row : ListRow
     {
-        private object data;
-
         public Row(GameObject container, Callback<StatRow> onSelected) : base("List/StatRow", container)
         {
-            UIEventListener.Get(UIObject).onClick = go => { if (onSelected != null && data != null) onSelected((StatRow)data); };
+            UIEventListener.Get(UIObject).onClick = go => { if (onSelected != null && Data != null) onSelected((StatRow)Data); };
         }
 
-        public UIWidget Item
+        protected override void Show(object value)
         {
-            get { return UIObject.GetComponent<UIWidget>(); }
+            StatRow row = value as StatRow;
+            UIObject.GetChild<UILabel>("Title").text = row == null ? "" : row.Title;
+            UIObject.GetChild<UILabel>("Value").text = row == null ? "" : row.Value.ToString();
+            UIObject.GetChild<UILabel>("CompareValue").text = row == null ? "" : row.CompareValue.ToString();
         }
-
-        public object Data
-        {
-            get { return data; }
-            set
-            {
-                data = value;
-                StatRow row = value as StatRow;
-                UIObject.GetChild<UILabel>("Title").text = row == null ? "" : row.Title;
-                UIObject.GetChild<UILabel>("Value").text = row == null ? "" : row.Value.ToString();
-                UIObject.GetChild<UILabel>("CompareValue").text = row == null ? "" : row.CompareValue.ToString();
-            }
-        }
-
-        public int Index { get; set; }
-
-        public int Total { get; set; }
     }
 }

@@ -11,34 +11,18 @@ public sealed class SubscriptionEntryFactory : IVirtualizedItemFactory
         return new Row(container);
     }
 
-    private sealed class Row : UIControl, IVirtualizedListItem
+    private sealed class Row : ListRow
     {
-        private object data;
-
         public Row(GameObject container) : base("List/SubscriptionRow", container)
         {
         }
 
-        public UIWidget Item
+        protected override void Show(object value)
         {
-            get { return UIObject.GetComponent<UIWidget>(); }
+            PlayerRecord record = (PlayerRecord)value;
+            UIObject.GetChild<UILabel>("Title").text = record.Title;
+            UIObject.GetChild<UILabel>("Owner").text = record.Owner;
+            UIObject.GetChild<UILabel>("Level").text = record.Level.ToString();
         }
-
-        public object Data
-        {
-            get { return data; }
-            set
-            {
-                data = value;
-                PlayerRecord record = (PlayerRecord)value;
-                UIObject.GetChild<UILabel>("Title").text = record.Title;
-                UIObject.GetChild<UILabel>("Owner").text = record.Owner;
-                UIObject.GetChild<UILabel>("Level").text = record.Level.ToString();
-            }
-        }
-
-        public int Index { get; set; }
-
-        public int Total { get; set; }
     }
 }
