@@ -23,7 +23,7 @@ public class CityTests
             GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
             ChestList.Current = world.Chests;
             PlayerStats.Current = world.Stats;
-            PlayerState.Current = Login();
+            PlayerState.Current = TestHost.Login();
             SlotInfo city = PlayerState.Current.MainCity;
             Building mine = city.Buildings.First(each => each.BuildingId == 1);
             long crystal = city.Crystal;
@@ -33,11 +33,11 @@ public class CityTests
             Assert.True(mine.IsUpgrading);
             Assert.Equal(crystal - cost.costMetal, city.Crystal);
             // The server spent the same and runs the timer; finished for gems, its level rises.
-            RunFramesUntil(() => { PlayerState state = Login(); return state.MainCity.Crystal == city.Crystal && state.MainCity.Buildings.First(each => each.BuildingId == 1).State == 0; });
+            TestHost.RunFramesUntil(() => { PlayerState state = TestHost.Login(); return state.MainCity.Crystal == city.Crystal && state.MainCity.Buildings.First(each => each.BuildingId == 1).State == 0; });
             mine.SpeedUpUpgradeWithGems(PlayerState.Current, ServerClock.GetNow());
             Assert.Equal(4, mine.Level);
-            RunFramesUntil(() => Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level == 4);
-            Assert.Equal(4, Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level);
+            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level == 4);
+            Assert.Equal(4, TestHost.Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level);
         }
         finally
         {
@@ -59,7 +59,7 @@ public class CityTests
             GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
             ChestList.Current = world.Chests;
             PlayerStats.Current = world.Stats;
-            PlayerState.Current = Login();
+            PlayerState.Current = TestHost.Login();
             SlotInfo city = PlayerState.Current.MainCity;
             city.Buildings.First(each => each.BuildingId == 1).TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
             long mithril = city.Mithril;
@@ -71,8 +71,8 @@ public class CityTests
             Assert.False(mill.IsUpgrading);
             Assert.Equal(mithril, city.Mithril);
             // The server spent only the first upgrade's cost and left the mill as it was.
-            RunFramesUntil(() => Login().MainCity.Mithril == mithril);
-            PlayerState state = Login();
+            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Mithril == mithril);
+            PlayerState state = TestHost.Login();
             Assert.Equal(mithril, state.MainCity.Mithril);
             Assert.Equal(1, state.MainCity.Buildings.First(each => each.BuildingId == 2).State);
             Assert.Equal(2, state.MainCity.Buildings.First(each => each.BuildingId == 2).Level);
@@ -81,23 +81,6 @@ public class CityTests
         {
             server.Stop();
             Mineria.GUI.UIDialog.CloseAll();
-        }
-    }
-
-    private static PlayerState Login()
-    {
-        PlayerState player = null;
-        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
-        RunFramesUntil(() => player != null);
-        return player;
-    }
-
-    private static void RunFramesUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 300 && !done(); frame++)
-        {
-            UnityEngine.Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
         }
     }
 }

@@ -20,7 +20,7 @@ public class EventsTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("events-quest", port);
+            TestHost.Connect("events-quest", port);
             // The stand-in's first quest is done (3 of 3) and gives 2 of item 300, of which the city holds 2.
             PlayerState.Current = new PlayerState { coy = "p1", Quests = new QuestList { Quests = new[] { new Quest { definition = new RawRecord(), currentCount = 3, targetCount = 3 } } } };
             QuestDialog dialog = QuestDialog.Create(new Rect(0f, 0f, 100f, 40f), 0);
@@ -44,7 +44,7 @@ public class EventsTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("events-group", port);
+            TestHost.Connect("events-group", port);
             PlayerState.Current = new PlayerState { coy = "p1" };
             // The player is not in event e1's group yet, so the dialog asks to join it (mode 0).
             GroupPickerDialog.Open("p1", "e1");
@@ -69,15 +69,6 @@ public class EventsTests
         player.Mail.Inbox = new MessageEntry[0];
         Assert.Equal(0, badge.GetCount());
         model.Dispose();
-    }
-
-    private static void Connect(string name, int port)
-    {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx(name);
-        UpdateManager.BeginInvoke(() => { });
     }
 
 }

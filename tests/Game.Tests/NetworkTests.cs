@@ -18,12 +18,12 @@ public class NetworkTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("server-test", port);
+            TestHost.Connect("server-test", port);
             long? guarded = null, empty = null;
             // The stand-in's world has 1200 troops at 8,8 of continent k1 and none at 4,5.
             new UnitTable().fob(new GammaRecord { cem = "k1", cen = 8, ceo = 8 }).foa((reply, connection) => guarded = reply.dxd);
             new UnitTable().fob(new GammaRecord { cem = "k1", cen = 4, ceo = 5 }).foa((reply, connection) => empty = reply.dxd);
-            RunFramesUntil(() => guarded != null && empty != null);
+            TestHost.RunFramesUntil(() => guarded != null && empty != null);
             Assert.Equal(1200L, guarded);
             Assert.Equal(0L, empty);
         }
@@ -42,7 +42,7 @@ public class NetworkTests
         listener.Start();
         try
         {
-            Connect("batch-test", port);
+            TestHost.Connect("batch-test", port);
             RequestBatcher batcher = RequestBatcher.GetInstance();
             DateTime now = ServerClock.GetNow();
             batcher.Enqueue(0, "a", typeof(FirstBatch), now);
@@ -52,30 +52,13 @@ public class NetworkTests
             batcher.FlushBatch();
             batcher.FlushBatch();
             batcher.FlushBatch();
-            RunFramesUntil(() => Recorder.Count() == 3);
+            TestHost.RunFramesUntil(() => Recorder.Count() == 3);
             RequestBatcher.ReleaseInstance();
             Assert.Equal(new[] { "9001:a,b", "9002:c", "9001:d" }, Recorder.Batches.ToArray());
         }
         finally
         {
             listener.Stop();
-        }
-    }
-
-    private static void Connect(string name, int port)
-    {
-        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx(name);
-        // Replies are delivered through UpdateManager, whose frame hook is made here, on the test's thread.
-        UpdateManager.BeginInvoke(() => { });
-    }
-
-    private static void RunFramesUntil(Func<bool> done)
-    {
-        for (int frame = 0; frame < 500 && !done(); frame++)
-        {
-            UnityEngine.Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
         }
     }
 

@@ -20,7 +20,7 @@ public class SocialTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("social-join", port);
+            TestHost.Connect("social-join", port);
             PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
             // The stand-in's guild 7 lets players in at once (join type 0).
             GuildJoinDialog dialog = GuildJoinDialog.Open(new Rect(0f, 0f, 100f, 40f), new ContinentData { gid = 7, JoinType = 0, Faction = 1 }, null);
@@ -42,7 +42,7 @@ public class SocialTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("social-stats", port);
+            TestHost.Connect("social-stats", port);
             PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
             ArenaMessageBuilder dialog = ArenaMessageBuilder.jbq(null, new PlayerState { lid = 2, Name = "Neighbour" });
             Func<UILabel[]> labels = () => dialog.DialogObject.GetComponentsInChildren<UILabel>();
@@ -66,7 +66,7 @@ public class SocialTests
         long id;
         try
         {
-            Connect("social-mail", port);
+            TestHost.Connect("social-mail", port);
             Login();
             MessageEntry received = Array.Find(PlayerState.Current.Mail.Inbox, message => !message.IsSent);
             Assert.False(received.IsRead);
@@ -85,7 +85,7 @@ public class SocialTests
         server = GameServer.Program.Start(port);
         try
         {
-            Connect("social-mail-again", port);
+            TestHost.Connect("social-mail-again", port);
             Login();
             Assert.True(Array.Find(PlayerState.Current.Mail.Inbox, message => message.id == id).IsRead);
             Assert.Equal(0, PlayerState.Current.Mail.InboxUnreadCount);
@@ -103,7 +103,7 @@ public class SocialTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("social-donate", port);
+            TestHost.Connect("social-donate", port);
             Login();
             ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
             TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
@@ -139,7 +139,7 @@ public class SocialTests
         GameServer.Server server = new GameServer.Server(world, port);
         try
         {
-            Connect("social-rank", port);
+            TestHost.Connect("social-rank", port);
             Login();
             // The stand-in's guild 7 takes new members as officers (rank 4), who may change lower ranks.
             ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
@@ -194,15 +194,6 @@ public class SocialTests
         PlayerState.Current.crp(0, (Action<bool>)(received => done = received));
         TestHost.RunFramesUntil(() => done != null);
         Assert.True(done);
-    }
-
-    private static void Connect(string name, int port)
-    {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx(name);
-        UpdateManager.BeginInvoke(() => { });
     }
 
 }

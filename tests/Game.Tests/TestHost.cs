@@ -2,10 +2,13 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Mineria.Network;
+using Mineria.Utils;
 using UnityEngine;
 
 /// <summary>
-/// What the tests share: a free loopback port for a server stand-in, frames run until a condition holds, and a click.
+/// What the tests share: a free loopback port for a server stand-in, the client pointed at it, the login's player,
+/// frames run until a condition holds, and a click.
 /// </summary>
 public static class TestHost
 {
@@ -16,6 +19,26 @@ public static class TestHost
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
         return port;
+    }
+
+    /// <summary>Points the client at the server stand-in on the port, under the continent name, with a UI root for dialogs.</summary>
+    public static void Connect(string name, int port)
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
+        PropertyChange.pgx(name);
+        // Replies are delivered through UpdateManager, whose frame hook is made here, on the test's thread.
+        UpdateManager.BeginInvoke(() => { });
+    }
+
+    /// <summary>The player's state as the server stand-in sends it at login.</summary>
+    public static PlayerState Login()
+    {
+        PlayerState player = null;
+        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
+        RunFramesUntil(() => player != null);
+        return player;
     }
 
     public static void RunFramesUntil(Func<bool> done)

@@ -22,7 +22,7 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("talent-test", port);
+            TestHost.Connect("talent-test", port);
             Maintenance.Current = GameServer.World.Load(Path.Combine(AppContext.BaseDirectory, "world.json")).HeroTables;
             Hero hero = LogIn();
             int free = hero.PvPPoints;
@@ -52,7 +52,7 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("tier-test", port);
+            TestHost.Connect("tier-test", port);
             LogIn();
             if (DialogHelper.GetRootObject() == null)
                 DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
@@ -77,7 +77,7 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("research-test", port);
+            TestHost.Connect("research-test", port);
             Building lab = StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             long crystal = city.Crystal;
@@ -89,8 +89,8 @@ public class TroopsResearchTests
             Assert.Equal(crystal - technology.NextLevelInfo.Requirements.costMetal, city.Crystal);
             TestHost.RunFramesUntil(() => { lab.UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
             Assert.Equal(1, technology.Level);
-            TestHost.RunFramesUntil(() => Login().Technologies[0].Level == 1);
-            Assert.Equal(1, Login().Technologies[0].Level);
+            TestHost.RunFramesUntil(() => TestHost.Login().Technologies[0].Level == 1);
+            Assert.Equal(1, TestHost.Login().Technologies[0].Level);
             tree.Host.Dialog.CloseDialog();
             while (Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) is MessageBox2 box)
                 box.CloseDialog();
@@ -108,7 +108,7 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("research-refused-test", port);
+            TestHost.Connect("research-refused-test", port);
             Building lab = StartCity();
             long crystal = PlayerState.Current.MainCity.Crystal;
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.SecondaryTechTree, lab);
@@ -143,18 +143,10 @@ public class TroopsResearchTests
         PlayerStats.Current = world.Stats;
         NotificationList.Current = world.Research;
         GuildData.Current = world.BonusKinds;
-        PlayerState.Current = Login();
+        PlayerState.Current = TestHost.Login();
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         return PlayerState.Current.MainCity.Buildings.First(building => building.BuildingTypeId == 10);
-    }
-
-    private static PlayerState Login()
-    {
-        PlayerState player = null;
-        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
-        TestHost.RunFramesUntil(() => player != null);
-        return player;
     }
 
     [Fact]
@@ -164,19 +156,19 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("training-test", port);
+            TestHost.Connect("training-test", port);
             StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             Building barracks = city.Buildings.First(building => building.BuildingTypeId == 7);
             long crystal = city.Crystal;
-            long before = ServiceHub.Model.Troop.GetTroopCountByType(Login().MainCity.Troops, 0);
+            long before = ServiceHub.Model.Troop.GetTroopCountByType(TestHost.Login().MainCity.Troops, 0);
             Assert.True(city.BeginTroopRecruitment(barracks, new[] { new ServiceHub.Model.Troop { Type = 0, Amount = 2 }, new ServiceHub.Model.Troop { Type = 1, Amount = 1 } }));
             Assert.Equal(crystal - 2 * 10 - 20, city.Crystal);
             city.TransferArmyToTroop(barracks, new ServiceHub.Model.Troop { Type = 1, Amount = 1 });
             Assert.Equal(crystal - 2 * 10 - 20 + (long)(20 * ConfigData.Current.ContinentMergeRate), city.Crystal);
             RequestBatcher.GetInstance().FlushBatch();
-            TestHost.RunFramesUntil(() => ServiceHub.Model.Troop.GetTroopCountByType(Login().MainCity.Troops, 0) == before + 2);
-            PlayerState player = Login();
+            TestHost.RunFramesUntil(() => ServiceHub.Model.Troop.GetTroopCountByType(TestHost.Login().MainCity.Troops, 0) == before + 2);
+            PlayerState player = TestHost.Login();
             Assert.Equal(before + 2, ServiceHub.Model.Troop.GetTroopCountByType(player.MainCity.Troops, 0));
             Assert.Equal(crystal - 2 * 10 - 20 + 10, player.MainCity.Crystal);
         }
@@ -193,7 +185,7 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("training-dialog-test", port);
+            TestHost.Connect("training-dialog-test", port);
             StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             Building barracks = city.Buildings.First(building => building.BuildingTypeId == 7);
@@ -210,8 +202,8 @@ public class TroopsResearchTests
             TestHost.RunFramesUntil(() => { barracks.UpdateState(ServerClock.GetNow()); return barracks.TotalTroopsInTraining == 0; });
             Assert.Equal(soldiers + 2, city.TotalTroopCount);
             Assert.Equal(1, ServiceHub.Model.Troop.GetTroopCountByType(city.Troops, 0));
-            TestHost.RunFramesUntil(() => Login().MainCity.TotalTroopCount == soldiers + 2);
-            Assert.Equal(soldiers + 2, Login().MainCity.TotalTroopCount);
+            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.TotalTroopCount == soldiers + 2);
+            Assert.Equal(soldiers + 2, TestHost.Login().MainCity.TotalTroopCount);
         }
         finally
         {
@@ -227,7 +219,7 @@ public class TroopsResearchTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            Connect("no-troop-test", port);
+            TestHost.Connect("no-troop-test", port);
             StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             city.Troops = new ServiceHub.Model.Troop[0];
@@ -252,7 +244,7 @@ public class TroopsResearchTests
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         try
         {
-            Connect("k1", port);
+            TestHost.Connect("k1", port);
             SessionResponse data = null;
             new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
             TestHost.RunFramesUntil(() => data != null);
@@ -262,7 +254,7 @@ public class TroopsResearchTests
             ConfigData.Current = data.Config;
             SeasonPass.Current = data.Season;
             BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
-            PlayerState.Current = Login();
+            PlayerState.Current = TestHost.Login();
             if (DialogHelper.GetRootObject() == null)
                 DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
             scene._Load();
@@ -287,13 +279,6 @@ public class TroopsResearchTests
         PlayerState.Current.crp(0, done => received = done);
         TestHost.RunFramesUntil(() => received);
         return PlayerState.Current.MainHero;
-    }
-
-    private static void Connect(string name, int port)
-    {
-        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx(name);
-        UpdateManager.BeginInvoke(() => { });
     }
 
 }
