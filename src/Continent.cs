@@ -242,6 +242,12 @@ public sealed class Continent
         return GetAreaRect(x / SectionWidth, y / SectionHeight) != null;
     }
 
+    /// <summary>Whether the map position lies in a landmark's area (the well's among them).</summary>
+    public bool LandNearWell(int x, int y)
+    {
+        return oke(x, y);
+    }
+
     /// <summary>The landmark area that holds the region given, in regions; null for none.</summary>
     public Mineria.Data.Rectangle GetAreaRect(int x, int y)
     {

@@ -81,6 +81,15 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>Takes count items of the type from the player's (the server has taken them already).</summary>
     public void UseItem(int type, int count) { ServiceHub.Model.Item item = GetItemInfoById(type); if (item != null) item.Amount -= count; }
 
+    /// <summary>The items held whose kind has the attribute (the function) given.</summary>
+    public System.Collections.Generic.List<ServiceHub.Model.Item> GetItemsByType(int function) { return cpm.FindAll(item => item.Amount > 0 && item.Info != null && item.Info.HasAttribute(function)); }
+
+    /// <summary>How many items of that function the player holds in all.</summary>
+    public int GetFunctionOpenTotalValue(int function) { int total = 0; foreach (ServiceHub.Model.Item item in GetItemsByType(function)) total += item.Amount; return total; }
+
+    /// <summary>Whether the player may act on the continent: the main city's own, or one open for war.</summary>
+    public bool WhetherOpen(Continent continent) { return continent.cdg(MainCity.Continent) || continent.IsCurrentlyOpenForWar; }
+
     [Column("Q")]
     public QuestList Quests;
 

@@ -73,7 +73,7 @@ public class ItemsTests
             // another kind).
             RewardTable.Current = new RewardTable { items = new[] { new ItemDefinition { id = 2, nameKey = "kind_2" } } };
             PlayerStats.Current = new PlayerStats();
-            foreach (int other in new[] { 257, 300, 1002, 1003 })
+            foreach (int other in new[] { 257, 300, 1002, 1003, 1004 })
                 PlayerStats.Current.Info.Add(new ItemData2 { ItemId = other, NameKey = "item", Effects = new[] { new ItemAttribute { kzw = 0, kzx = other == 257 ? 2 : 3 } } });
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 23, kzx = 1 }, new ItemAttribute { kzw = 11, kzx = 200 } } });
             PlayerState.Current = new PlayerState { coy = "p1" };
@@ -227,6 +227,44 @@ public class ItemsTests
         finally
         {
             UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
+    public void AnItemAppliedToAnUnownedCityFromItsMapActionIsSpentOnTheServer()
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            PropertyChange.kky("apply-test", new[] { "ws://127.0.0.1:" + port + "/" });
+            PropertyChange.pgx("apply-test");
+            UpdateManager.BeginInvoke(() => { });
+            // The stand-in's city holds one item 1004 (attribute 28); the cell 7,2 is a city without a lord.
+            BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
+            PlayerStats.Current = new PlayerStats();
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1004, NameKey = "item_1004", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 28, kzx = 1 } } });
+            PlayerState before = new PlayerState { coy = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
+            before.cpm.Add(new Item { Type = 1004, Amount = 1 });
+            PlayerState.Current = before;
+
+            MapActionDialog actions = MapActionDialog.Show(new ServiceHub.Model.Journey.MapEntity(MapCell.Create(1, 7, 2, 1, "k1")), 0);
+            GameObject apply = actions.DialogObject.transform.GetChild(0).gameObject;
+            Assert.True(apply.activeSelf);
+            TestHost.Click(apply);
+            gh picker = (gh)UIDialog.GetFirstDialogOfType(typeof(gh));
+            TestHost.Click(picker.DialogObject.GetChild("Item0"));
+            TestHost.RunFramesUntil(() => PlayerState.Current != before);
+            Assert.True(actions.IsDisposed);
+            Assert.Equal(0, before.omg(1004));
+            Assert.Equal(0, PlayerState.Current.omg(1004));
+        }
+        finally
+        {
+            UIDialog.CloseAll();
+            server.Stop();
         }
     }
 

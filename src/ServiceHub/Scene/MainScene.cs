@@ -198,7 +198,7 @@ namespace ServiceHub.Scene
             }
         }
 
-        /// <summary>Opens the cell's dialog with the march sources in it: the city and each army standing in the field.</summary>
+        /// <summary>Opens the cell's dialog with the march sources in it (the city and each army standing in the field) and its map actions.</summary>
         private static void OnCellClick(ServiceHub.Model.MapCell cell)
         {
             GameObject dialog = MapCellDialog.Show(cell, 0).DialogObject;
@@ -208,6 +208,7 @@ namespace ServiceHub.Scene
                 if (army.IsCamping)
                     new MarchTargetPanel(dialog, army, cell, false, false).UIObject.name = "_AssaultArmyUI " + army.ArmyID;
             }
+            MapActionDialog.Show(new ServiceHub.Model.Journey.MapEntity(cell), 0);
         }
 
         /// <summary>A tap on the map's ground: the relocation menu for the cell at the view's centre.</summary>
