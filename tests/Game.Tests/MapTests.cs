@@ -26,12 +26,12 @@ public class MapTests
             Continent continent = Enter(port);
             MapViewManager.Instance.ViewRect = new Mineria.Data.Rectangle(0, 0, 16, 16);
             TestHost.RunFramesUntil(() => MapViewManager.Instance.MapCellsInView.Count(cell => cell.CityID != 0) == 3);
-            // The stand-in's continent holds three cities; the player's is at 4,5.
+            // The stand-in's continent holds three cities of lords (the player's at 4,5) and one without (7,2).
             MapCell city = MapViewManager.Instance.FindCellAt(continent.GetWorldPosition(new Vector2(4f, 5f)));
             Assert.Equal(1, city.Type);
             Assert.True(city.IsOwnedBy(PlayerState.Current));
             Assert.True(MapViewManager.IsMainCityCell(city));
-            Assert.Equal(3, MapViewManager.Instance.MapCellsInView.Count(cell => cell.Type == 1));
+            Assert.Equal(4, MapViewManager.Instance.MapCellsInView.Count(cell => cell.Type == 1));
         }
         finally
         {
