@@ -71,4 +71,32 @@ public sealed class GameContext
     {
         seenByKind[kind] = Held(true, kind);
     }
+
+    /// <summary>The city's buildings, heroes (the player's one hero) and officers (that hero while it is in the city).</summary>
+    public int epg(SlotInfo city)
+    {
+        return city.Buildings.Count;
+    }
+
+    public int eph(SlotInfo city)
+    {
+        return PlayerState.Current.MainHero == null ? 0 : 1;
+    }
+
+    public int epj(SlotInfo city)
+    {
+        return PlayerState.Current.MainHero != null && PlayerState.Current.MainHero.IsInsideCity ? 1 : 0;
+    }
+
+    /// <summary>The offense tactics learnt: the hero's talents above level 0.</summary>
+    public int orf()
+    {
+        return PlayerState.Current.MainHero == null ? 0 : Array.FindAll(PlayerState.Current.MainHero.Units, talent => talent.Level > 0).Length;
+    }
+
+    /// <summary>The development books held: items of type 9.</summary>
+    public int orj()
+    {
+        return Held(false, 9);
+    }
 }

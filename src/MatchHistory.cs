@@ -13,6 +13,12 @@ public sealed class MatchHistory
 
     public StoreProduct[] itd;
 
+    /// <summary>Whether some product is on sale: discounted and not expired.</summary>
+    public bool IsAnySaleEventActive
+    {
+        get { return Array.Exists(itd, product => product.Discount > 0 && !product.IsExpired); }
+    }
+
     /// <summary>
     /// Asks the store for the price of each product, then runs done, if given.
     /// </summary>

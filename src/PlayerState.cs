@@ -70,6 +70,9 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>The marks, starred reports and starred mails bought beyond the free ones (bookmark prices double with them).</summary>
     public int TotalExtraMarks, TotalExtraStarredReports, TotalExtraStarredMails;
 
+    /// <summary>Whether the gold shop is closed to the player.</summary>
+    public bool ShopDisabled;
+
     /// <summary>Whether the player pays outside the app store, at the game's own prices.</summary>
     public bool IsPayPalEnabled;
 

@@ -173,6 +173,29 @@ public class SocialTests
         }
     }
 
+    [Fact]
+    public void TheHeroesShortcutOfTheCitysBadgesOpensTheHero()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            TestHost.Connect("social-badges", port);
+            PlayerState.Current = TestHost.Login();
+            // Bit 2 alone: the heroes button, counting the player's one hero.
+            LordBadgeDialog badges = LordBadgeDialog.ShowFullScreen(2, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
+            GameObject heroes = badges.DialogObject.GetChild("ScrollArea", "fullarea").transform.GetChild(0).gameObject;
+            Assert.Equal("1", heroes.GetChild<UILabel>("Badge", "count").text);
+            TestHost.Click(heroes);
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(HeroInfoDialog)));
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
     /// <summary>The guild as the server lists it now.</summary>
     private static ContinentData Listed(long gid)
     {

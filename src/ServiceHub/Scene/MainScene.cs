@@ -106,6 +106,7 @@ namespace ServiceHub.Scene
             };
             hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Store").onClick = sender => ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
+            hud.GetEventListener("CityInfo").onClick = sender => LordBadgeDialog.ShowFullScreen(0x7F, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
             hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff));
             // The events list is built once from the cache as it stands, so the cache is filled first.
             hud.GetEventListener("Events").onClick = sender => new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
