@@ -286,4 +286,7 @@ public sealed class Continent
 
     /// <summary>Who occupies the continent (its ruler's seat); null for nobody.</summary>
     public ContinentRuler Occupation;
+
+    /// <summary>The continent's arena; null where it has none.</summary>
+    public Arena Arena;
 }

@@ -16,6 +16,21 @@ public sealed class ContinentData : ObservableEntity
     public int JoinType;
     public int Faction;
     public Continent Continent;
+    /// <summary>The guild's arena signup and faction selection, open until their ends.</summary>
+    public bool IsArenaSignupEnabled, IsArenaSignedUp, IsArenaFactionSelectionEnabled;
+    public System.DateTime ArenaSignupEnd, ArenaFactionSelectionEnd;
+
+    /// <summary>Seconds until the guild's arena signup closes.</summary>
+    public float ArenaSignupTime
+    {
+        get { return (float)(ArenaSignupEnd - System.DateTime.UtcNow).TotalSeconds; }
+    }
+
+    public float ArenaFactionSelectionTime
+    {
+        get { return (float)(ArenaFactionSelectionEnd - System.DateTime.UtcNow).TotalSeconds; }
+    }
+
     public GuildResearch[] Researches = new GuildResearch[0];
 
     public GuildResearch GetResearch(int id)

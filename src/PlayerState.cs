@@ -335,6 +335,27 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     public void AllocateLeftStatProperty() { LeftStatProperty++; }
 
+    /// <summary>The continent the player plays on: the one of the player's city.</summary>
+    public Continent CurrentContinent
+    {
+        get { return Continent; }
+    }
+
+    /// <summary>The player's own arena signup (players without a guild) and faction selection, open until their ends.</summary>
+    public bool IsArenaSignupEnabled, IsArenaSignedUp, IsArenaFactionSelectionEnabled;
+    public DateTime ArenaSignupEnd, ArenaFactionSelectionEnd;
+
+    /// <summary>Seconds until the arena signup closes.</summary>
+    public float ArenaSignupTime
+    {
+        get { return (float)(ArenaSignupEnd - DateTime.UtcNow).TotalSeconds; }
+    }
+
+    public float ArenaFactionSelectionTime
+    {
+        get { return (float)(ArenaFactionSelectionEnd - DateTime.UtcNow).TotalSeconds; }
+    }
+
     /// <summary>The player's level: the level of the main city's city hall.</summary>
     public int Level
     {

@@ -227,6 +227,8 @@ namespace GameServer
                     return Translate(translation, (MailResponse)response);
                 case ReadRequest read when id == 1001:
                     return Block(read, (ReadResponse)response);
+                case EventsRequest signup when id == 1302:
+                    return ArenaSignup(signup);
                 case EventsRequest events:
                     return Events(id, events, (EventsResponse)response);
                 case UpdateRequest replay when id == 1310:
@@ -256,6 +258,7 @@ namespace GameServer
             reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
             reply.ddj = world.Armies.Select(ArmyOf).ToArray();
             reply.ddc.Report.Reports = Reports();
+            ArenaInto(reply.ddc);
         }
 
         private global::Hero MainHero()

@@ -23,6 +23,7 @@ namespace GameServer
         /// <summary>The server's notice to the players (NoticeFetchRequest).</summary>
         public string Notice;
         public Referral Referral = new Referral();
+        public ArenaState Arena = new ArenaState();
         public Dictionary<string, int> Tables;
         public List<global::ResourceAmounts> DonationOptions;
         /// <summary>The coat of arms tables (shapes, symbols, colours), as the game-data reply carries them.</summary>
@@ -271,6 +272,19 @@ namespace GameServer
     /// <summary>
     /// The account's referrals: its points, the players it referred, and the continent's reward for them.
     /// </summary>
+    /// <summary>The continent's arena: today's cycle and day, how long after the start its signup and its
+    /// tournament (for the factions that have one) run, and who signed up (players' and guilds' ids).</summary>
+    public sealed class ArenaState
+    {
+        public int CycleId;
+        public int DayId;
+        public int SignupSeconds;
+        public int[] TournamentFactions = new int[0];
+        public int TournamentSignupSeconds;
+        public int TournamentSeconds;
+        public List<string> Signed = new List<string>();
+    }
+
     public sealed class Referral
     {
         public long Points;

@@ -71,4 +71,44 @@ public class EventsTests
         model.Dispose();
     }
 
+    [Fact]
+    public void SigningUpForTheArenaTurnsTheButtonToTheSignupCountdown()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "EventsTests-" + Guid.NewGuid() + ".json"));
+        ArenaStatusButton button = null;
+        try
+        {
+            TestHost.Connect("events-arena", port);
+            // Signed in as the login chain does, so that the server's push 704 reaches this connection.
+            PropertyChange.pgp().kky(704, () => new wv());
+            PlayerState.Current = null;
+            new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) =>
+            {
+                PlayerState.Current = reply.ddc;
+                PropertyChange.pgp().kkz(reply.ddi);
+            });
+            TestHost.RunFramesUntil(() => PlayerState.Current != null);
+            GameObject buttonObject = PrefabUtils.LoadInstance("Arena");
+            button = new ArenaStatusButton(buttonObject);
+            UILabel value = buttonObject.GetChild<UILabel>("Value");
+            // The day's bubble asks first; its yes goes on as a tap, which asks to sign up.
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ConfirmDialog2)) != null);
+            Assert.Equal("mainmenu_soloarenasignup", value.text);
+            TestHost.Click(((ConfirmDialog2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ConfirmDialog2))).DialogObject.GetChild("Yes"));
+            TestHost.Click(((ConfirmDialog2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ConfirmDialog2))).DialogObject.GetChild("Yes"));
+            TestHost.RunFramesUntil(() => PlayerState.Current.IsArenaSignedUp);
+            TestHost.RunFramesUntil(() => value.text != "mainmenu_soloarenasignup");
+            Assert.True(PlayerState.Current.IsArenaSignedUp);
+            Assert.StartsWith("59m", value.text);
+        }
+        finally
+        {
+            button?.Dispose();
+            Mineria.GUI.UIDialog.CloseAll();
+            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS_FILE", null);
+            server.Stop();
+        }
+    }
 }

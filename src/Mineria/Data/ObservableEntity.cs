@@ -30,6 +30,12 @@ namespace Mineria.Data
             }
         }
 
+        /// <summary>Drops the changes gathered since BeginUpdate without raising them.</summary>
+        public void ResetChanges()
+        {
+            _pendingNames = null;
+        }
+
         protected void _SetProperty<T>(string name, ref T field, T value)
         {
             if (EqualityComparer<T>.Default.Equals(field, value))

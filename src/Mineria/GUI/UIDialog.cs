@@ -39,6 +39,7 @@ namespace Mineria.GUI
         protected DefaultPosition _position = DefaultPosition.Center;
         protected int _lightDismissLayer;
         protected IHostingDialog _host;
+        private GameObject _page;
 
         public event OnDialogClosedHandler OnDialogClosed;
 
@@ -171,6 +172,17 @@ namespace Mineria.GUI
                 return;
             _BeforeCloseDialog();
             Dispose();
+        }
+
+        /// <summary>
+        /// Shows the dialog's child page of that name in place of the page selected before.
+        /// </summary>
+        public void SelectPage(string name)
+        {
+            if (_page != null)
+                _page.SetActive(false);
+            _page = DialogObject.GetChild(name);
+            _page.SetActive(true);
         }
 
         /// <summary>

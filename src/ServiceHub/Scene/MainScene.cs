@@ -23,6 +23,7 @@ namespace ServiceHub.Scene
         private ServiceHub.Model.MapCell selectedCell;
         private Badges badges;
         private MapArmies armies;
+        private ArenaStatusButton arena;
 
         /// <summary>The world point at the centre of the map view.</summary>
         private static Vector2 s_worldPoint;
@@ -67,6 +68,7 @@ namespace ServiceHub.Scene
             city = new BuildingSystemView(DialogHelper.GetRootObject());
             hud.GetChild<UILabel>("PlayerName").text = PlayerState.Current.Name;
             map = hud.GetChild("Map");
+            arena = new ArenaStatusButton(hud.GetChild("Arena"));
             UIEventListener.Get(map).onDrag = OnMapDrag;
             miniMap = new MiniMapPanel(hud.GetChild("MiniMap"), PlayerState.Current);
             hud.GetEventListener("CellDetail").onClick = sender =>
@@ -224,6 +226,7 @@ namespace ServiceHub.Scene
         {
             s_current = null;
             miniMap.Dispose();
+            arena.Dispose();
             MapViewManager.Instance.RemoveMapCellsListener(OnMapCellsChanged);
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
             UpdateManager.UnregisterCallback(armies, UpdateManager.UpdateGroup.eGUI);

@@ -1,0 +1,24 @@
+/// <summary>
+/// Asks whether to sign up for the day's arena battle; on yes signs up the player, or the player's guild
+/// where the guild's signup applies (TroopTable, command 1302). The server's push then brings the state.
+/// </summary>
+public static class ArenaSignupPrompt
+{
+    public static ConfirmDialog2 Show()
+    {
+        ConfirmDialog2 prompt = ConfirmDialog2.dfl(Localization.Get("mainmenu_soloarenasignup"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"));
+        prompt.dfl(button =>
+        {
+            if (button != 0)
+                return;
+            PlayerState player = PlayerState.Current;
+            string id = player.GuildInfo == null && player.IsArenaSignupEnabled ? player.coy : player.CurrentGuild.gid.ToString();
+            new TroopTable().fob(new EventsRequest { TargetId = id }).foa((reply, change) =>
+            {
+                if (!BaseResponse.SUCCESS(reply) && reply != null)
+                    MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+            });
+        });
+        return prompt;
+    }
+}
