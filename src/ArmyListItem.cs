@@ -6,7 +6,7 @@ using UnityEngine;
 /// <summary>
 /// A row of an army list: the army's name and unit count; a tap hands the row to the selection callback.
 /// </summary>
-public sealed class ArmyListItem : UIControl, IVirtualizedListItem2
+public sealed class ArmyListItem : ListRow
 {
     private Army army;
 
@@ -15,18 +15,9 @@ public sealed class ArmyListItem : UIControl, IVirtualizedListItem2
         UIObject.GetEventListener().onClick = row => onSelected(this);
     }
 
-    public UIWidget Item
+    protected override void Show(object value)
     {
-        get { return UIObject.GetComponent<UIWidget>(); }
-    }
-
-    public object Data
-    {
-        get { return army; }
-        set
-        {
-            army = value as Army;
-            UIObject.GetChild<UILabel>("Label").text = army == null ? string.Empty : army.Name + " " + army.TotalUnitCount;
-        }
+        army = value as Army;
+        UIObject.GetChild<UILabel>("Label").text = army == null ? string.Empty : army.Name + " " + army.TotalUnitCount;
     }
 }

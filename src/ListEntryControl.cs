@@ -6,7 +6,7 @@ using UnityEngine;
 /// A row of a standings list: the entry's place and name, and its score when details show; a tap goes to
 /// the handler given, if any.
 /// </summary>
-public sealed class ListEntryControl : UIControl, IVirtualizedListItem
+public sealed class ListEntryControl : ListRow
 {
     private ListEntry _data;
 
@@ -17,25 +17,12 @@ public sealed class ListEntryControl : UIControl, IVirtualizedListItem
             UIEventListener.Get(UIObject).onClick = go => onSelected(_data);
     }
 
-    public UIWidget Item
+    protected override void Show(object value)
     {
-        get { return UIObject.GetComponent<UIWidget>(); }
+        _data = (ListEntry)value;
+        UIObject.name = _data.GroupId;
+        UIObject.GetChild<UILabel>("Rank").text = (Index + 1).ToString();
+        UIObject.GetChild<UILabel>("Name").text = _data.Name;
+        UIObject.GetChild<UILabel>("Score").text = _data.StatsValue.ToString();
     }
-
-    public object Data
-    {
-        get { return _data; }
-        set
-        {
-            _data = (ListEntry)value;
-            UIObject.name = _data.GroupId;
-            UIObject.GetChild<UILabel>("Rank").text = (Index + 1).ToString();
-            UIObject.GetChild<UILabel>("Name").text = _data.Name;
-            UIObject.GetChild<UILabel>("Score").text = _data.StatsValue.ToString();
-        }
-    }
-
-    public int Index { get; set; }
-
-    public int Total { get; set; }
 }

@@ -4,32 +4,16 @@ using UnityEngine;
 /// <summary>
 /// A row of the referred players' list: the player's name; a tap goes to the handler given.
 /// </summary>
-public sealed class ListItemEvent : UIControl, IVirtualizedListItem
+public sealed class ListItemEvent : ListRow
 {
-    private object _data;
-
     public ListItemEvent(GameObject container, Callback<ListItemEvent> onSelected) : base("List/ReferralItem", container)
     {
         UIEventListener.Get(UIObject).onClick = go => onSelected(this);
     }
 
-    public UIWidget Item
+    protected override void Show(object value)
     {
-        get { return UIObject.GetComponent<UIWidget>(); }
+        PlayerState player = value as PlayerState;
+        UIObject.GetChild<UILabel>("Name").text = player == null ? "" : player.Name;
     }
-
-    public object Data
-    {
-        get { return _data; }
-        set
-        {
-            _data = value;
-            PlayerState player = value as PlayerState;
-            UIObject.GetChild<UILabel>("Name").text = player == null ? "" : player.Name;
-        }
-    }
-
-    public int Index { get; set; }
-
-    public int Total { get; set; }
 }

@@ -4,28 +4,17 @@ using UnityEngine;
 /// <summary>
 /// A list cell whose display its owner's updater draws, each time its data is set.
 /// </summary>
-public sealed class bef : UIControl, IVirtualizedListItem2
+public sealed class bef : ListRow
 {
     private readonly Callback<bef> updater;
-    private object data;
 
     public bef(GameObject container, Callback<bef> updater) : base("List/Item", container)
     {
         this.updater = updater;
     }
 
-    public UIWidget Item
+    protected override void Show(object value)
     {
-        get { return UIObject.GetComponent<UIWidget>(); }
-    }
-
-    public object Data
-    {
-        get { return data; }
-        set
-        {
-            data = value;
-            updater(this);
-        }
+        updater(this);
     }
 }

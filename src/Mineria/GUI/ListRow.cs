@@ -3,9 +3,9 @@ using UnityEngine;
 namespace Mineria.GUI
 {
     /// <summary>
-    /// A list row made from a prefab: setting Data keeps the item and shows it (Show).
+    /// A list row or grid cell made from a prefab: setting Data keeps the item and shows it (Show).
     /// </summary>
-    public abstract class ListRow : UIControl, IVirtualizedListItem
+    public abstract class ListRow : UIControl, IVirtualizedListItem, IVirtualizedListItem2
     {
         private object data;
 
