@@ -248,6 +248,8 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
             if (received)
             {
+                if (Current != null)
+                    reply.ddc.Keep(Current);
                 reply.ddc.Report.OwnedArmiesArray = reply.ddj;
                 reply.ddc.Report.ldf();
                 Current = reply.ddc;
@@ -257,6 +259,61 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
                 done(received);
             }
         });
+    }
+
+    /// <summary>
+    /// Keeps the objects that views opened on the held state watch: its report, its main city's buildings (by
+    /// id) and its technologies (by type), each taking this state's values through its own setters.
+    /// </summary>
+    private void Keep(PlayerState held)
+    {
+        held.Report.ReportUnreadCount = Report.ReportUnreadCount;
+        held.Report.Reports = Report.Reports;
+        Report = held.Report;
+        for (int i = 0; i < Technologies.Length; i++)
+        {
+            BuildingState fresh = Technologies[i];
+            BuildingState kept = fresh == null ? null : Array.Find(held.Technologies, each => each != null && each.TypeId == fresh.TypeId);
+            if (kept != null)
+            {
+                kept.BeginUpdate();
+                kept.Level = fresh.Level;
+                kept.State = fresh.State;
+                kept.UpgradeReady = fresh.UpgradeReady;
+                kept.HelpRequest = fresh.HelpRequest;
+                kept.EndUpdate();
+                Technologies[i] = kept;
+            }
+        }
+        Building[] buildings = MainCity.BuildingArray;
+        for (int i = 0; i < buildings.Length; i++)
+        {
+            Building fresh = buildings[i];
+            Building kept = Array.Find(held.MainCity.BuildingArray, each => each.BuildingId == fresh.BuildingId);
+            if (kept != null)
+            {
+                kept.BeginUpdate();
+                kept.State = fresh.State;
+                kept.Level = fresh.Level;
+                kept.X = fresh.X;
+                kept.Y = fresh.Y;
+                kept.UpgradeReady = fresh.UpgradeReady;
+                kept.LastHarvest = fresh.LastHarvest;
+                kept.TroopsArray = fresh.TroopsArray;
+                kept.Inventory = fresh.Inventory;
+                kept.Loot = fresh.Loot;
+                kept.Health = fresh.Health;
+                kept.HelpRequest = fresh.HelpRequest;
+                kept.Flag = fresh.Flag;
+                kept.StartTime = fresh.StartTime;
+                kept.EnergyRecoveryReady = fresh.EnergyRecoveryReady;
+                kept.TroopBoostEnd = fresh.TroopBoostEnd;
+                kept.AlmightyLevel = fresh.AlmightyLevel;
+                kept.EndUpdate();
+                buildings[i] = kept;
+            }
+        }
+        MainCity.BuildingArray = buildings;
     }
 
     /// <summary>

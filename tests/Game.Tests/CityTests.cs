@@ -83,4 +83,41 @@ public class CityTests
             Mineria.GUI.UIDialog.CloseAll();
         }
     }
+
+    [Fact]
+    public void AnOpenResearchTreeFollowsItsResearchAfterTheRefreshAPush700Asks()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            TestHost.Connect("city-refresh-test", port);
+            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+            ChestList.Current = world.Chests;
+            ConfigData.Current = new ConfigData();
+            PlayerStats.Current = world.Stats;
+            NotificationList.Current = world.Research;
+            GuildData.Current = world.BonusKinds;
+            PlayerState.Current = TestHost.Login();
+            if (DialogHelper.GetRootObject() == null)
+                DialogHelper.SetRootObject(new UnityEngine.GameObject("UI Root", typeof(UIRoot)));
+            Building lab = PlayerState.Current.MainCity.pbn(10);
+            BuildingState technology = PlayerState.Current.Technologies[0];
+            TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
+            UICamera.Notify(tree.DialogObject.GetChild(MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648947449), MessageFactory.LookupString(1648892845)), "OnClick", null);
+
+            // The refresh a push 700 asks for keeps the lab and the technology the tree holds in the city.
+            bool received = false;
+            PlayerState.Current.crp(700, done => received = done);
+            TestHost.RunFramesUntil(() => received);
+            Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
+            TestHost.RunFramesUntil(() => { PlayerState.Current.MainCity.pbn(10).UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
+            Assert.Equal(1, technology.Level);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
 }
