@@ -248,7 +248,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
             if (received)
             {
-                if (Current != null)
+                if (Current != null && Current.MainCity != null)
                     reply.ddc.Keep(Current);
                 reply.ddc.Report.OwnedArmiesArray = reply.ddj;
                 reply.ddc.Report.ldf();
