@@ -85,11 +85,7 @@ public class BattleTests
         GameServer.Server server = new GameServer.Server(world, port);
         try
         {
-            if (DialogHelper.GetRootObject() == null)
-                DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-            PropertyChange.kky("battle-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("battle-test");
-            UpdateManager.BeginInvoke(() => { });
+            TestHost.Connect("battle-test", port);
             CurrencyList.Current = world.Troops;
             // 50 troops against the 150 of the city at 9,2.
             new AttackMarchClient().fob(new BattleRequestPayload { lao = "k1", laj = 9, lak = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 50 } } });

@@ -17,14 +17,7 @@ public class CityTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            PropertyChange.kky("city-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("city-test");
-            UpdateManager.BeginInvoke(() => { });
-            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
-            ChestList.Current = world.Chests;
-            PlayerStats.Current = world.Stats;
-            PlayerState.Current = TestHost.Login();
-            SlotInfo city = PlayerState.Current.MainCity;
+            SlotInfo city = EnterCity("city-test", port);
             Building mine = city.Buildings.First(each => each.BuildingId == 1);
             long crystal = city.Crystal;
             Cost cost = mine.NextLevelInfo.Cost;
@@ -53,14 +46,7 @@ public class CityTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            PropertyChange.kky("city-short-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("city-short-test");
-            UpdateManager.BeginInvoke(() => { });
-            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
-            ChestList.Current = world.Chests;
-            PlayerStats.Current = world.Stats;
-            PlayerState.Current = TestHost.Login();
-            SlotInfo city = PlayerState.Current.MainCity;
+            SlotInfo city = EnterCity("city-short-test", port);
             city.Buildings.First(each => each.BuildingId == 1).TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
             long mithril = city.Mithril;
             Building mill = city.Buildings.First(each => each.BuildingId == 2);
@@ -119,5 +105,16 @@ public class CityTests
             server.Stop();
             Mineria.GUI.UIDialog.CloseAll();
         }
+    }
+
+    /// <summary>Connects, takes the stand-in world's item and stat tables and logs in; the player's main city.</summary>
+    private static SlotInfo EnterCity(string name, int port)
+    {
+        TestHost.Connect(name, port);
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        ChestList.Current = world.Chests;
+        PlayerStats.Current = world.Stats;
+        PlayerState.Current = TestHost.Login();
+        return PlayerState.Current.MainCity;
     }
 }

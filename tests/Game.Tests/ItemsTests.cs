@@ -24,9 +24,7 @@ public class ItemsTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            PropertyChange.kky("items-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("items-test");
-            UpdateManager.BeginInvoke(() => { });
+            TestHost.Connect("items-test", port);
             // The stand-in's city holds three speed-ups (item 1003, 300 seconds each).
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, NameKey = "item_1003", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 6 }, new ItemAttribute { kzw = 17, kzx = 300 } } });
@@ -66,9 +64,7 @@ public class ItemsTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            PropertyChange.kky("shop-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("shop-test");
-            UpdateManager.BeginInvoke(() => { });
+            TestHost.Connect("shop-test", port);
             // The stand-in sells item 1001 for 200 gold; item 257, held, is not sold (the others held are of
             // another kind).
             RewardTable.Current = new RewardTable { items = new[] { new ItemDefinition { id = 2, nameKey = "kind_2" } } };
@@ -144,9 +140,7 @@ public class ItemsTests
         GameObject camera = new GameObject("Camera", typeof(UICamera));
         try
         {
-            PropertyChange.kky("picker-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("picker-test");
-            UpdateManager.BeginInvoke(() => { });
+            TestHost.Connect("picker-test", port);
             // The stand-in's city holds one crystal item (1001); the player's state, out of date, two.
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 19, kzx = 1 }, new ItemAttribute { kzw = 18, kzx = 500 } } });
@@ -239,9 +233,7 @@ public class ItemsTests
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            PropertyChange.kky("apply-test", new[] { "ws://127.0.0.1:" + port + "/" });
-            PropertyChange.pgx("apply-test");
-            UpdateManager.BeginInvoke(() => { });
+            TestHost.Connect("apply-test", port);
             // The stand-in's city holds one item 1004 (attribute 28); the cell 7,2 is a city without a lord.
             BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
             PlayerStats.Current = new PlayerStats();

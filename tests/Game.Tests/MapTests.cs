@@ -205,10 +205,7 @@ public class MapTests
     /// </summary>
     private static Continent Enter(int port)
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        PropertyChange.kky("k1", new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx("k1");
+        TestHost.Connect("k1", port);
         Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
         BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1, miniMapIcon = "MiniMap/Icon" + type } }).ToArray() };

@@ -87,10 +87,7 @@ public class MarchTests
     /// <summary>Connects to continent k1 and takes the game data and the player's state from the stand-in.</summary>
     private static void Enter(int port)
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        PropertyChange.kky("k1", new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx("k1");
+        TestHost.Connect("k1", port);
         BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SessionResponse data = null;
         new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
