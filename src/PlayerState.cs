@@ -248,11 +248,15 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
             if (received)
             {
+                PlayerState state = reply.ddc;
                 if (Current != null && Current.MainCity != null)
-                    reply.ddc.Keep(Current);
-                reply.ddc.Report.OwnedArmiesArray = reply.ddj;
-                reply.ddc.Report.ldf();
-                Current = reply.ddc;
+                {
+                    state.Keep(Current);
+                    state = Current;
+                }
+                state.Report.OwnedArmiesArray = reply.ddj;
+                state.Report.ldf();
+                Current = state;
             }
             if (done != null)
             {
@@ -262,14 +266,14 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     }
 
     /// <summary>
-    /// Keeps the objects that views opened on the held state watch: its report, its main city's buildings (by
-    /// id) and its technologies (by type), each taking this state's values through its own setters.
+    /// Gives the held state this state's values while keeping the objects that views opened on it watch: the
+    /// state itself, its report, its main city, the city's buildings (by id) and its technologies (by type),
+    /// each taking the new values through its own setters.
     /// </summary>
     private void Keep(PlayerState held)
     {
         held.Report.ReportUnreadCount = Report.ReportUnreadCount;
         held.Report.Reports = Report.Reports;
-        Report = held.Report;
         for (int i = 0; i < Technologies.Length; i++)
         {
             BuildingState fresh = Technologies[i];
@@ -313,7 +317,16 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
                 buildings[i] = kept;
             }
         }
-        MainCity.BuildingArray = buildings;
+        System.Text.Json.Nodes.JsonObject city = Mineria.Network.DataSerializer.ToNode(MainCity).AsObject();
+        city.Remove("ML");
+        Mineria.Network.DataSerializer.Populate(held.MainCity, city);
+        held.MainCity.BuildingArray = buildings;
+        System.Text.Json.Nodes.JsonObject values = Mineria.Network.DataSerializer.ToNode(this).AsObject();
+        values.Remove("G");
+        values.Remove("H");
+        values.Remove("Technologies");
+        Mineria.Network.DataSerializer.Populate(held, values);
+        held.Technologies = Technologies;
     }
 
     /// <summary>

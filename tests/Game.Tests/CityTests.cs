@@ -92,10 +92,13 @@ public class CityTests
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
             UICamera.Notify(tree.DialogObject.GetChild(MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648947449), MessageFactory.LookupString(1648892845)), "OnClick", null);
 
-            // The refresh a push 700 asks for keeps the lab and the technology the tree holds in the city.
+            // The refresh a push 700 asks for keeps the city (the mini map's key for its home arrow), the lab and the
+            // technology the tree holds.
+            SlotInfo city = PlayerState.Current.MainCity;
             bool received = false;
             PlayerState.Current.crp(700, done => received = done);
             TestHost.RunFramesUntil(() => received);
+            Assert.Same(city, PlayerState.Current.MainCity);
             Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
             TestHost.RunFramesUntil(() => { PlayerState.Current.MainCity.pbn(10).UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
             Assert.Equal(1, technology.Level);

@@ -262,19 +262,19 @@ public class ItemsTests
 
     private static void Use()
     {
-        PlayerState before = PlayerState.Current;
-        ItemListDialog3 list = ItemListDialog3.Open(new RewardKind { Items = new[] { before.GetItemInfoById(1003) } });
+        System.Collections.Generic.List<Item> before = PlayerState.Current.cpm;
+        ItemListDialog3 list = ItemListDialog3.Open(new RewardKind { Items = new[] { PlayerState.Current.GetItemInfoById(1003) } });
         UICamera.Notify(list.DialogObject.GetComponentInChildren<VirtualizedListView>().transform.GetChild(0).gameObject, "OnClick", null);
         ItemAmountDialog amount = (ItemAmountDialog)UIDialog.GetFirstDialogOfType(typeof(ItemAmountDialog));
         UICamera.Notify(amount.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject, "OnClick", null);
         Assert.True(amount.IsDisposed);
         list.CloseDialog();
-        for (int frame = 0; frame < 500 && PlayerState.Current == before; frame++)
+        for (int frame = 0; frame < 500 && PlayerState.Current.cpm == before; frame++)
         {
             UnityEngine.Engine.Tick(1f / 30f);
             Thread.Sleep(10);
         }
-        Assert.NotSame(before, PlayerState.Current);
+        Assert.NotSame(before, PlayerState.Current.cpm);
     }
 
 }

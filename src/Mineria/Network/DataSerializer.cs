@@ -148,17 +148,25 @@ namespace Mineria.Network
             }
             else
             {
-                Dictionary<string, KeyValuePair<Type, ReflectionCache.ValueSetter>> members = GetSetters(type);
-                foreach (KeyValuePair<string, JsonNode> entry in node.AsObject())
-                {
-                    KeyValuePair<Type, ReflectionCache.ValueSetter> member;
-                    if (members.TryGetValue(entry.Key, out member))
-                    {
-                        member.Value(result, FromNode(entry.Value, member.Key));
-                    }
-                }
+                Populate(result, node.AsObject());
             }
             return result;
+        }
+
+        /// <summary>
+        /// Sets the target's members that the record names, as reading the record into a new object would.
+        /// </summary>
+        public static void Populate(object target, JsonObject record)
+        {
+            Dictionary<string, KeyValuePair<Type, ReflectionCache.ValueSetter>> members = GetSetters(target.GetType());
+            foreach (KeyValuePair<string, JsonNode> entry in record)
+            {
+                KeyValuePair<Type, ReflectionCache.ValueSetter> member;
+                if (members.TryGetValue(entry.Key, out member))
+                {
+                    member.Value(target, FromNode(entry.Value, member.Key));
+                }
+            }
         }
 
         private static decimal ParseNumber(JsonNode node)
