@@ -66,12 +66,13 @@ namespace GameServer
 
         private ServiceHub.Model.Army ArmyOf(Army army)
         {
-            return new ServiceHub.Model.Army { ArmyID = army.Id.ToString(), Lord = LordInfo(world.Account.PlayerId), State = army.State, Source = MapCellAt(army.FromX, army.FromY), Target = MapCellAt(army.X, army.Y), StartTime = army.Departs, ArrivalTime = army.Arrives, Troops = army.Troops, Crystal = army.Carried, LastUpdate = DateTime.UtcNow, Name = army.Name };
+            return new ServiceHub.Model.Army { ArmyID = army.Id.ToString(), Lord = LordInfo(world.Account.PlayerId), State = army.State, Source = MapCellAt(army.FromX, army.FromY), Target = MapCellAt(army.X, army.Y), StartTime = army.Departs, ArrivalTime = army.Arrives, Troops = army.Troops, Hero = army.Hero, Crystal = army.Carried, LastUpdate = DateTime.UtcNow, Name = army.Name };
         }
 
         /// <summary>
-        /// Makes the army of a march from the city (its kind by the command): refused when the city lacks the troops
-        /// or has its march queue full; the troops leave the city and the march's gold is paid.
+        /// Makes the army of a march from the city (its kind by the command): refused when the city lacks the troops,
+        /// its hero is out with another march or its march queue is full; the troops and hero leave the city and the
+        /// march's gold is paid.
         /// </summary>
         private bool Depart(int id, BattleRequestPayload march, BattleResponsePayload reply)
         {
@@ -82,7 +83,7 @@ namespace GameServer
                 Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
                 return false;
             }
-            if (troops.Length == 0 || troops.Any(troop => troop.Amount <= 0 || city.Troops.Where(held => held.Type == troop.Type && held.Level == troop.Level).Sum(held => held.Amount) < troop.Amount))
+            if (troops.Length == 0 || march.lar != null && world.Armies.Any(army => army.Hero != null) || troops.Any(troop => troop.Amount <= 0 || city.Troops.Where(held => held.Type == troop.Type && held.Level == troop.Level).Sum(held => held.Amount) < troop.Amount))
             {
                 Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
                 return false;
@@ -91,7 +92,7 @@ namespace GameServer
             foreach (ServiceHub.Model.Troop troop in troops)
                 city.Troops.First(held => held.Type == troop.Type && held.Level == troop.Level).Amount -= troop.Amount;
             int kind = id == 502 ? ArmyState.Gathering : id == 506 ? ArmyState.Reinforcing : ArmyState.Marching;
-            world.Armies.Add(new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Name = march.lam });
+            world.Armies.Add(new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Hero = march.lar, Name = march.lam });
             return true;
         }
 

@@ -264,7 +264,8 @@ namespace GameServer
         private global::Hero MainHero()
         {
             Hero hero = world.City.Hero;
-            return new global::Hero { Id = "h1", Name = hero.Name, HeroId = hero.Type, Experience = hero.Experience, BaseEnergy = hero.Energy, LastUpdate = DateTime.UtcNow, Units = hero.Talents.Select((level, index) => new TalentNode { TalentIndex = index, Level = level }).ToArray() };
+            Army march = world.Armies.Find(army => army.Hero != null);
+            return new global::Hero { Id = "h1", ArmyID = march == null ? null : march.Id.ToString(), Name = hero.Name, HeroId = hero.Type, Experience = hero.Experience, BaseEnergy = hero.Energy, LastUpdate = DateTime.UtcNow, Units = hero.Talents.Select((level, index) => new TalentNode { TalentIndex = index, Level = level }).ToArray() };
         }
 
         /// <summary>

@@ -309,13 +309,14 @@ namespace GameServer
         public int X;
         public int Y;
         public DateTime Arrives;
-        /// <summary>Where the march set out, when, what it does there (the ArmyState it holds on the way), its troops and what it carries.</summary>
+        /// <summary>Where the march set out, when, what it does there (the ArmyState it holds on the way), its troops, its hero and what it carries.</summary>
         public int FromX;
         public int FromY;
         public DateTime Departs;
         public int Kind;
         public int State;
         public ServiceHub.Model.Troop[] Troops = new ServiceHub.Model.Troop[0];
+        public ServiceHub.Model.Troop Hero;
         public long Carried;
         public string Name;
     }

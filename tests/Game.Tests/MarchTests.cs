@@ -31,11 +31,14 @@ public class MarchTests
             Army army = PlayerState.Current.Report.Armies[0];
             Assert.Equal(ArmyState.Marching, army.State);
             Assert.Equal(6, army.Target.X);
+            // The hero marches with them, so the city no longer offers it.
+            Assert.False(Login().MainHero.IsInsideCity);
             // The player's state as the server sends it again (the push 701 asks for it in the program).
             TestHost.RunFramesUntil(() => Login().Report.Armies.Count == 0);
             Assert.Empty(PlayerState.Current.Report.Armies);
             // Home again: every troop back in the city, the crystal gathered (a unit a troop) added, the march's gold paid.
             Assert.Equal(420, PlayerState.Current.MainCity.TotalTroopCount);
+            Assert.True(PlayerState.Current.MainHero.IsInsideCity);
             Assert.Equal(crystal + Troop.CalculateUnitCount(army.Troops), PlayerState.Current.MainCity.Crystal);
         }
         finally
