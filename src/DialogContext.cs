@@ -31,6 +31,7 @@ public sealed class DialogContext : UIDialog
             actions.Add(new CityStatusWidget(DialogObject, this));
             actions.Add(new RepairDefenseTask(DialogObject, this));
             actions.Add(new TroopTotalsDialog(DialogObject, this));
+            actions.Add(new ResearchCostButton(DialogObject, this));
         }
     }
 
