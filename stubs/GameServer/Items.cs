@@ -8,10 +8,11 @@ namespace GameServer
     public sealed partial class Server
     {
         /// <summary>
-        /// Uses count items of the kind: takes them from the city and applies their effect (resources,
-        /// a boost, a speed-up of the building under way); refused when the city holds fewer.
+        /// Uses count items of the kind (an item used from the bag, 406, or a reward box opened, 107): takes them
+        /// from the city and applies their effect (resources, a boost, a speed-up of the building under way);
+        /// refused when the city holds fewer.
         /// </summary>
-        private int[] UseItem(int type, int count, DeltaRecord reply)
+        private int[] UseItem(int type, int count, Mineria.Network.BaseResponse reply)
         {
             City city = world.City;
             Item held = city.Items.Find(item => item.Id == type);
@@ -21,7 +22,10 @@ namespace GameServer
                 return Fail(reply, ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
             }
             held.Amount -= count;
-            reply.dxd = held.Amount;
+            if (reply is DeltaRecord used)
+            {
+                used.dxd = held.Amount;
+            }
             int value;
             if (row.Attributes.TryGetValue(19, out value))
             {

@@ -49,6 +49,10 @@ namespace GameServer
                             return None;
                         }
                     }
+                    else if (id == 107)
+                    {
+                        return UseItem(move.mpl, 1, account);
+                    }
                     else if (id == 118)
                     {
                         return ClaimQuest(move.mpl, response);

@@ -69,7 +69,7 @@ public class ItemsTests
             // another kind).
             RewardTable.Current = new RewardTable { items = new[] { new ItemDefinition { id = 2, nameKey = "kind_2" } } };
             PlayerStats.Current = new PlayerStats();
-            foreach (int other in new[] { 257, 300, 1002, 1003, 1004 })
+            foreach (int other in new[] { 49, 50, 257, 300, 1002, 1003, 1004 })
                 PlayerStats.Current.Info.Add(new ItemData2 { ItemId = other, NameKey = "item", Effects = new[] { new ItemAttribute { kzw = 0, kzx = other == 257 ? 2 : 3 } } });
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 23, kzx = 1 }, new ItemAttribute { kzw = 11, kzx = 200 } } });
             PlayerState.Current = new PlayerState { coy = "p1" };
@@ -87,11 +87,11 @@ public class ItemsTests
             Assert.Equal(held + 1, PlayerState.Current.omg(1001));
             Assert.Equal(gold - 200, PlayerState.Current.MainCity.Gold);
 
-            PlayerState before = PlayerState.Current;
+            System.Collections.Generic.List<Item> before = PlayerState.Current.cpm;
             Buy(grid.GetChild(0).gameObject);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
             Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM), refused.DialogObject.GetChild<UILabel>("Message").text);
-            Assert.Same(before, PlayerState.Current);
+            Assert.Same(before, PlayerState.Current.cpm);
         }
         finally
         {
@@ -106,11 +106,42 @@ public class ItemsTests
     /// </summary>
     private static void Buy(GameObject badge)
     {
-        PlayerState before = PlayerState.Current;
+        System.Collections.Generic.List<Item> before = PlayerState.Current.cpm;
         TestHost.Click(badge);
         DialogType offer = (DialogType)UIDialog.GetFirstDialogOfType(typeof(DialogType));
         TestHost.Click(offer.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
-        TestHost.RunFramesUntil(() => PlayerState.Current != before || UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+        TestHost.RunFramesUntil(() => PlayerState.Current.cpm != before || UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+    }
+
+    [Fact]
+    public void AChestOpenedFromTheRewardDialogGivesItsResourcesOnTheServerAndNoneLeftShowsTheNotice()
+    {
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            TestHost.Connect("chest-test", port);
+            // The stand-in's city holds one chest (item 49) worth 1000 crystal.
+            PlayerState.Current = TestHost.Login();
+            long crystal = PlayerState.Current.MainCity.Crystal;
+            ItemSelectDialog chests = ItemSelectDialog.CreateItemSelectDialog(new Rect(0f, 0f, 300f, 200f));
+            GameObject chestTab = chests.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject;
+            TestHost.Click(chestTab);
+            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(gh)).DialogObject.GetChild("Item0"));
+            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Crystal == crystal + 1000);
+            Assert.Equal(crystal + 1000, TestHost.Login().MainCity.Crystal);
+            Assert.Equal(0, PlayerState.Current.omg(49));
+            TestHost.Click(chestTab);
+            MessageBox2 notice = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
+            Assert.Equal("_REWARDCHEST_EXCEPTION_NOITEM", notice.DialogObject.GetChild<UILabel>("Message").text);
+        }
+        finally
+        {
+            UIDialog.CloseAll();
+            server.Stop();
+        }
     }
 
     [Fact]
@@ -241,6 +272,7 @@ public class ItemsTests
             PlayerState before = new PlayerState { coy = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
             before.cpm.Add(new Item { Type = 1004, Amount = 1 });
             PlayerState.Current = before;
+            System.Collections.Generic.List<Item> items = before.cpm;
 
             MapActionDialog actions = MapActionDialog.Show(new ServiceHub.Model.Journey.MapEntity(MapCell.Create(1, 7, 2, 1, "k1")), 0);
             GameObject apply = actions.DialogObject.transform.GetChild(0).gameObject;
@@ -248,7 +280,7 @@ public class ItemsTests
             TestHost.Click(apply);
             gh picker = (gh)UIDialog.GetFirstDialogOfType(typeof(gh));
             TestHost.Click(picker.DialogObject.GetChild("Item0"));
-            TestHost.RunFramesUntil(() => PlayerState.Current != before);
+            TestHost.RunFramesUntil(() => PlayerState.Current.cpm != items);
             Assert.True(actions.IsDisposed);
             Assert.Equal(0, before.omg(1004));
             Assert.Equal(0, PlayerState.Current.omg(1004));

@@ -106,6 +106,7 @@ namespace ServiceHub.Scene
                 ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
                 new BonusPanel(host.DialogObject, host);
             };
+            hud.GetEventListener("Chests").onClick = sender => ItemSelectDialog.CreateItemSelectDialog(new Rect(Screen.width / 2f, Screen.height / 2f, 300f, 200f));
             hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Store").onClick = sender => ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             hud.GetEventListener("CityInfo").onClick = sender => LordBadgeDialog.ShowFullScreen(0x7F, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
