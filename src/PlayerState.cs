@@ -359,7 +359,8 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         return (Permissions & flag) != 0;
     }
 
-    public MapMarks Marks = new MapMarks();
+    /// <summary>The player's marks, which the device keeps: the server's state brings none.</summary>
+    public readonly MapMarks Marks = new MapMarks();
 
     /// <summary>The player's gems, the level of the player's spying and when the player began.</summary>
     [Column("GM")]

@@ -126,6 +126,13 @@ public class MapTests
             TestHost.Click(hud.GetChild("Mark"));
             Assert.Single(PlayerState.Current.Marks.Marks);
             Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
+            // A refresh of the player's state (its city's buildings read against the game data) keeps them.
+            ChestList.Current = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json")).Chests;
+            bool received = false;
+            PlayerState.Current.crp(0, done => received = done);
+            TestHost.RunFramesUntil(() => received);
+            Assert.True(received);
+            Assert.Single(PlayerState.Current.Marks.Marks);
         }
         finally
         {
