@@ -142,8 +142,8 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     public Mail Mail = new Mail();
 
-    /// <summary>The ids of the players the player keeps as favourites.</summary>
-    public System.Collections.Generic.List<string> Friends = new System.Collections.Generic.List<string>();
+    /// <summary>The ids of the players the player keeps as favourites, which the device keeps: the server's state brings none.</summary>
+    public readonly System.Collections.Generic.List<string> Friends = new System.Collections.Generic.List<string>();
 
     /// <summary>
     /// The donation clock: each guild donation moves it one cooldown on, and a cooldown of time passed

@@ -126,13 +126,16 @@ public class MapTests
             TestHost.Click(hud.GetChild("Mark"));
             Assert.Single(PlayerState.Current.Marks.Marks);
             Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
-            // A refresh of the player's state (its city's buildings read against the game data) keeps them.
+            // A refresh of the player's state (its city's buildings read against the game data) keeps them, as it
+            // keeps the favourites, which the device holds too.
             ChestList.Current = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json")).Chests;
+            PlayerState.Current.crp("Neighbour", "2");
             bool received = false;
             PlayerState.Current.crp(0, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.True(received);
             Assert.Single(PlayerState.Current.Marks.Marks);
+            Assert.True(PlayerState.Current.omv("2"));
         }
         finally
         {
