@@ -267,13 +267,14 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>
     /// Gives the held state this state's values while keeping the objects that views opened on it watch: the
-    /// state itself, its report, its main city, the city's buildings (by id) and its technologies (by type),
-    /// each taking the new values through its own setters.
+    /// state itself, its report, its mail, its main city, the city's buildings (by id) and its technologies (by
+    /// type), each taking the new values through its own setters.
     /// </summary>
     private void Keep(PlayerState held)
     {
         held.Report.ReportUnreadCount = Report.ReportUnreadCount;
         held.Report.Reports = Report.Reports;
+        held.Mail.Inbox = Mail.Inbox;
         for (int i = 0; i < Technologies.Length; i++)
         {
             BuildingState fresh = Technologies[i];
@@ -324,6 +325,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         System.Text.Json.Nodes.JsonObject values = Mineria.Network.DataSerializer.ToNode(this).AsObject();
         values.Remove("G");
         values.Remove("H");
+        values.Remove("Mail");
         values.Remove("Technologies");
         Mineria.Network.DataSerializer.Populate(held, values);
         held.Technologies = Technologies;

@@ -74,11 +74,11 @@ public class CityTests
     public void AnOpenResearchTreeFollowsItsResearchAfterTheRefreshAPush700Asks()
     {
         int port = TestHost.FreePort();
-        GameServer.Server server = GameServer.Program.Start(port);
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        GameServer.Server server = new GameServer.Server(world, port);
         try
         {
             TestHost.Connect("city-refresh-test", port);
-            GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
             ChestList.Current = world.Chests;
             ConfigData.Current = new ConfigData();
             PlayerStats.Current = world.Stats;
@@ -95,10 +95,17 @@ public class CityTests
             // The refresh a push 700 asks for keeps the city (the mini map's key for its home arrow), the lab and the
             // technology the tree holds.
             SlotInfo city = PlayerState.Current.MainCity;
+            // The mail badge follows a mail that the refresh brings.
+            NotificationBadgeModel badge = new NotificationBadgeModel(PlayerState.Current);
+            int unread = badge.MailCount, shown = unread;
+            badge.PropertyChanged += (sender, e) => shown = badge.MailCount;
+            world.Mail.Add(new GameServer.Mail { Id = 2, From = "p2", To = "p1", Title = "Again", Text = "News.", Sent = DateTime.UtcNow });
             bool received = false;
             PlayerState.Current.crp(700, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.Same(city, PlayerState.Current.MainCity);
+            Assert.Equal(unread + 1, shown);
+            badge.Dispose();
             Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
             TestHost.RunFramesUntil(() => { PlayerState.Current.MainCity.pbn(10).UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
             Assert.Equal(1, technology.Level);
