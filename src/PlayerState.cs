@@ -267,8 +267,8 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>
     /// Gives the held state this state's values while keeping the objects that views opened on it watch: the
-    /// state itself, its report, its mail, its main city, the city's buildings (by id) and its technologies (by
-    /// type), each taking the new values through its own setters.
+    /// state itself, its report, its mail, its main city and hero, the city's buildings (by id) and its technologies
+    /// (by type), each taking the new values through its own setters.
     /// </summary>
     private void Keep(PlayerState held)
     {
@@ -326,6 +326,11 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         values.Remove("G");
         values.Remove("H");
         values.Remove("Mail");
+        if (held.MainHero != null && MainHero != null)
+        {
+            Mineria.Network.DataSerializer.Populate(held.MainHero, Mineria.Network.DataSerializer.ToNode(MainHero).AsObject());
+            values.Remove("MainHero");
+        }
         values.Remove("Technologies");
         Mineria.Network.DataSerializer.Populate(held, values);
         held.Technologies = Technologies;

@@ -92,9 +92,10 @@ public class CityTests
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
             UICamera.Notify(tree.DialogObject.GetChild(MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648947449), MessageFactory.LookupString(1648892845)), "OnClick", null);
 
-            // The refresh a push 700 asks for keeps the city (the mini map's key for its home arrow), the lab and the
-            // technology the tree holds.
+            // The refresh a push 700 asks for keeps the city (the mini map's key for its home arrow), the hero, the lab
+            // and the technology the tree holds.
             SlotInfo city = PlayerState.Current.MainCity;
+            Hero hero = PlayerState.Current.MainHero;
             // The mail badge follows a mail that the refresh brings.
             NotificationBadgeModel badge = new NotificationBadgeModel(PlayerState.Current);
             int unread = badge.MailCount, shown = unread;
@@ -104,6 +105,7 @@ public class CityTests
             PlayerState.Current.crp(700, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.Same(city, PlayerState.Current.MainCity);
+            Assert.Same(hero, PlayerState.Current.MainHero);
             Assert.Equal(unread + 1, shown);
             badge.Dispose();
             Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
