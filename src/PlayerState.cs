@@ -282,10 +282,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             if (kept != null)
             {
                 kept.BeginUpdate();
-                kept.Level = fresh.Level;
-                kept.State = fresh.State;
-                kept.UpgradeReady = fresh.UpgradeReady;
-                kept.HelpRequest = fresh.HelpRequest;
+                Take(kept, fresh);
                 kept.EndUpdate();
                 Technologies[i] = kept;
             }
@@ -298,22 +295,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             if (kept != null)
             {
                 kept.BeginUpdate();
-                kept.State = fresh.State;
-                kept.Level = fresh.Level;
-                kept.X = fresh.X;
-                kept.Y = fresh.Y;
-                kept.UpgradeReady = fresh.UpgradeReady;
-                kept.LastHarvest = fresh.LastHarvest;
-                kept.TroopsArray = fresh.TroopsArray;
-                kept.Inventory = fresh.Inventory;
-                kept.Loot = fresh.Loot;
-                kept.Health = fresh.Health;
-                kept.HelpRequest = fresh.HelpRequest;
-                kept.Flag = fresh.Flag;
-                kept.StartTime = fresh.StartTime;
-                kept.EnergyRecoveryReady = fresh.EnergyRecoveryReady;
-                kept.TroopBoostEnd = fresh.TroopBoostEnd;
-                kept.AlmightyLevel = fresh.AlmightyLevel;
+                Take(kept, fresh);
                 kept.EndUpdate();
                 buildings[i] = kept;
             }
@@ -328,12 +310,18 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         values.Remove("Mail");
         if (held.MainHero != null && MainHero != null)
         {
-            Mineria.Network.DataSerializer.Populate(held.MainHero, Mineria.Network.DataSerializer.ToNode(MainHero).AsObject());
+            Take(held.MainHero, MainHero);
             values.Remove("MainHero");
         }
         values.Remove("Technologies");
         Mineria.Network.DataSerializer.Populate(held, values);
         held.Technologies = Technologies;
+    }
+
+    /// <summary>Gives the kept object the fresh one's values through its setters, as reading the fresh one's record into it would.</summary>
+    private static void Take(object kept, object fresh)
+    {
+        Mineria.Network.DataSerializer.Populate(kept, Mineria.Network.DataSerializer.ToNode(fresh).AsObject());
     }
 
     /// <summary>

@@ -79,15 +79,7 @@ public class CityTests
         try
         {
             TestHost.Connect("city-refresh-test", port);
-            ChestList.Current = world.Chests;
-            ConfigData.Current = new ConfigData();
-            PlayerStats.Current = world.Stats;
-            NotificationList.Current = world.Research;
-            GuildData.Current = world.BonusKinds;
-            PlayerState.Current = TestHost.Login();
-            if (DialogHelper.GetRootObject() == null)
-                DialogHelper.SetRootObject(new UnityEngine.GameObject("UI Root", typeof(UIRoot)));
-            Building lab = PlayerState.Current.MainCity.pbn(10);
+            Building lab = TestHost.StartCity();
             BuildingState technology = PlayerState.Current.Technologies[0];
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
             UICamera.Notify(tree.DialogObject.GetChild(MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648947449), MessageFactory.LookupString(1648892845)), "OnClick", null);

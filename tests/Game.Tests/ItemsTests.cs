@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using Mineria.GUI;
 using Mineria.Network;
 using Mineria.Utils;
@@ -301,11 +300,7 @@ public class ItemsTests
         UICamera.Notify(amount.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject, "OnClick", null);
         Assert.True(amount.IsDisposed);
         list.CloseDialog();
-        for (int frame = 0; frame < 500 && PlayerState.Current.cpm == before; frame++)
-        {
-            UnityEngine.Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
-        }
+        TestHost.RunFramesUntil(() => PlayerState.Current.cpm != before);
         Assert.NotSame(before, PlayerState.Current.cpm);
     }
 

@@ -8,7 +8,7 @@ using UnityEngine;
 
 /// <summary>
 /// What the tests share: a free loopback port for a server stand-in, the client pointed at it, the login's player,
-/// frames run until a condition holds, and a click.
+/// the city entered with the world file's game data, frames run until a condition holds, and a click.
 /// </summary>
 public static class TestHost
 {
@@ -39,6 +39,21 @@ public static class TestHost
         new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
         RunFramesUntil(() => player != null);
         return player;
+    }
+
+    /// <summary>The game data from the world file, the player from the server, a UI root; the research building.</summary>
+    public static Building StartCity()
+    {
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        ChestList.Current = world.Chests;
+        ConfigData.Current = new ConfigData();
+        PlayerStats.Current = world.Stats;
+        NotificationList.Current = world.Research;
+        GuildData.Current = world.BonusKinds;
+        PlayerState.Current = Login();
+        if (DialogHelper.GetRootObject() == null)
+            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+        return System.Linq.Enumerable.First(PlayerState.Current.MainCity.Buildings, building => building.BuildingTypeId == 10);
     }
 
     public static void RunFramesUntil(Func<bool> done)

@@ -78,7 +78,7 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("research-test", port);
-            Building lab = StartCity();
+            Building lab = TestHost.StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             long crystal = city.Crystal;
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
@@ -109,7 +109,7 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("research-gems-test", port);
-            Building lab = StartCity();
+            Building lab = TestHost.StartCity();
             DialogContext idle = DialogContext.cng(PlayerState.Current.MainCity, lab, true);
             Assert.False(idle.DialogObject.GetChild(Hidden(1648888603) + "(Clone)").activeSelf);
             idle.CloseDialog();
@@ -138,7 +138,7 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("research-refused-test", port);
-            Building lab = StartCity();
+            Building lab = TestHost.StartCity();
             long crystal = PlayerState.Current.MainCity.Crystal;
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.SecondaryTechTree, lab);
             BuildingState technology = PlayerState.Current.Technologies[2];
@@ -163,21 +163,6 @@ public class TroopsResearchTests
         return MessageFactory.LookupString(number);
     }
 
-    /// <summary>The game data from the world file, the player from the server, a UI root; the research building.</summary>
-    private static Building StartCity()
-    {
-        GameServer.World world = GameServer.World.Load(Path.Combine(AppContext.BaseDirectory, "world.json"));
-        ChestList.Current = world.Chests;
-        ConfigData.Current = new ConfigData();
-        PlayerStats.Current = world.Stats;
-        NotificationList.Current = world.Research;
-        GuildData.Current = world.BonusKinds;
-        PlayerState.Current = TestHost.Login();
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        return PlayerState.Current.MainCity.Buildings.First(building => building.BuildingTypeId == 10);
-    }
-
     [Fact]
     public void TroopsTrainedThroughBuildingJoinTheCitysSoldiersAndACancelledTrainingIsRefunded()
     {
@@ -186,7 +171,7 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("training-test", port);
-            StartCity();
+            TestHost.StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             Building barracks = city.Buildings.First(building => building.BuildingTypeId == 7);
             long crystal = city.Crystal;
@@ -215,7 +200,7 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("training-dialog-test", port);
-            StartCity();
+            TestHost.StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             Building barracks = city.Buildings.First(building => building.BuildingTypeId == 7);
             long crystal = city.Crystal;
@@ -249,7 +234,7 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("no-troop-test", port);
-            StartCity();
+            TestHost.StartCity();
             SlotInfo city = PlayerState.Current.MainCity;
             city.Troops = new ServiceHub.Model.Troop[0];
             BundleOffer.Current = new BundleOffer { Continents = new Continent[0] };
