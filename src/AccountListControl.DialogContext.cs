@@ -21,7 +21,7 @@ public sealed partial class AccountListControl
                 selection.account.CloseDialog();
                 if (!BaseResponse.SUCCESS(response))
                 {
-                    MessageBox2.cfz(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
+                    MessageBox2.cfz(response);
                     return;
                 }
                 PlayerState.Current = response.ddc;

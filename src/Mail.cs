@@ -46,7 +46,7 @@ public sealed class Mail : ObservableEntity
         new MessageCommand().fob(new MessageRequest { Type = MessageRequest.SendType, Id = to.UserID, Title = title, Text = text }).foa((reply, connection) =>
         {
             if (!BaseResponse.SUCCESS(reply))
-                MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+                MessageBox2.cfz(reply);
             else
                 Inbox = inbox.Concat(new[] { reply.Message }).ToArray();
         });

@@ -1,5 +1,6 @@
 using System.Linq;
 using Mineria.GUI;
+using Mineria.Network;
 using Mineria.Utils;
 
 /// <summary>
@@ -17,6 +18,11 @@ public sealed class MessageBox2 : UIDialog
     public static MessageBox2 cfz(ServerErrorCode error)
     {
         return cfz(ast.jnc(error));
+    }
+
+    public static MessageBox2 cfz(BaseResponse response)
+    {
+        return cfz(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
     }
 
     public static MessageBox2 cga(string message)

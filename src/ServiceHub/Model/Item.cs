@@ -55,7 +55,7 @@ namespace ServiceHub.Model
             {
                 if (!BaseResponse.SUCCESS(reply))
                 {
-                    MessageBox2.cfz(reply == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)reply.Error.Id);
+                    MessageBox2.cfz(reply);
                     return;
                 }
                 state.UseItem(type, count);
