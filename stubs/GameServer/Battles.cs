@@ -25,6 +25,7 @@ namespace GameServer
             int winner = attack > defence ? 1 : 2;
             ServiceHub.Model.Troop[] attackerLost = Lost(army.Troops, winner == 1 ? defence : attack, attack);
             ServiceHub.Model.Troop[] defenderLost = Lost(defenders, winner == 2 ? attack : defence, defence);
+            long attackerLoss = Strength(attackerLost), defenderLoss = Strength(defenderLost);
             BattleContext battle = new BattleContext { Attackers = army.Troops, Defenders = defenders };
             army.Troops = army.Troops.Select((troop, i) => new ServiceHub.Model.Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount - attackerLost[i].Amount }).ToArray();
             cell.Troops -= ServiceHub.Model.Troop.CalculateUnitCount(defenderLost);
@@ -43,10 +44,10 @@ namespace GameServer
                 jkm = attackerLost,
                 jkn = defenderLost,
                 jkh = loot,
-                jkc = Strength(attackerLost),
-                jkj = Strength(defenderLost),
-                jld = (int)Strength(defenderLost),
-                jle = (int)Strength(attackerLost),
+                jkc = attackerLoss,
+                jkj = defenderLoss,
+                jld = (int)defenderLoss,
+                jle = (int)attackerLoss,
             };
             battles.Add(battle);
         }

@@ -48,14 +48,12 @@ namespace GameServer
                         global::Cost cost = world.Chests.GetBuilding(building.Type, building.Level + 1).Cost;
                         if (building.UpgradeEnds != null)
                             return Fail(response, ServerErrorCode.ERROR_BUILDING_QUEUE_FULL);
-                        long missing = Math.Max(0, cost.costMetal - city.Crystal) + Math.Max(0, cost.costMineral - city.Mithril) + Math.Max(0, cost.costEnergy - city.Gold);
-                        long gems = entry.Priority == 215 ? (long)Math.Ceiling(missing * world.Stats.GemsPerResource) + world.Stats.GetTimeGemCost(cost.costTime) + cost.costGem : cost.costGem;
+                        long missing = Shortfall(city, cost);
+                        long gems = entry.Priority == 215 ? GemPrice(missing, cost) : cost.costGem;
                         if ((entry.Priority != 215 && missing > 0) || city.Gems < gems)
                             return Fail(response, entry.Priority == 215 ? ServerErrorCode.ERROR_NOT_ENOUGH_GEM : ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                         city.Gems -= gems;
-                        city.Crystal -= Math.Min(cost.costMetal, city.Crystal);
-                        city.Mithril -= Math.Min(cost.costMineral, city.Mithril);
-                        city.Gold -= Math.Min(cost.costEnergy, city.Gold);
+                        Spend(city, cost);
                         if (building.Level == 0)
                             building.LastHarvest = now;
                         if (entry.Priority == 215)
@@ -68,7 +66,7 @@ namespace GameServer
                         if (building.UpgradeEnds != null)
                         {
                             if (entry.Priority == 202)
-                                city.Gems -= world.Stats.GetTimeGemCost((long)(building.UpgradeEnds.Value - now).TotalSeconds);
+                                city.Gems -= FinishPrice(building.UpgradeEnds.Value, now);
                             building.UpgradeEnds = now;
                         }
                         break;
@@ -97,6 +95,32 @@ namespace GameServer
                 }
             }
             return None;
+        }
+
+        /// <summary>What the city lacks of the cost's crystal, mithril and gold.</summary>
+        private static long Shortfall(City city, global::Cost cost)
+        {
+            return Math.Max(0, cost.costMetal - city.Crystal) + Math.Max(0, cost.costMineral - city.Mithril) + Math.Max(0, cost.costEnergy - city.Gold);
+        }
+
+        /// <summary>The gems that pay a cost at once: its missing resources, its time and its own gems.</summary>
+        private long GemPrice(long missing, global::Cost cost)
+        {
+            return (long)Math.Ceiling(missing * world.Stats.GemsPerResource) + world.Stats.GetTimeGemCost(cost.costTime) + cost.costGem;
+        }
+
+        /// <summary>Takes the cost's resources from the city, as far as it holds them.</summary>
+        private static void Spend(City city, global::Cost cost)
+        {
+            city.Crystal -= Math.Min(cost.costMetal, city.Crystal);
+            city.Mithril -= Math.Min(cost.costMineral, city.Mithril);
+            city.Gold -= Math.Min(cost.costEnergy, city.Gold);
+        }
+
+        /// <summary>The gems that finish at once what would end at ends.</summary>
+        private long FinishPrice(DateTime ends, DateTime now)
+        {
+            return world.Stats.GetTimeGemCost((long)(ends - now).TotalSeconds);
         }
 
         /// <summary>

@@ -29,7 +29,11 @@ namespace GameServer
         {
             GuildInfo info = Info(guild);
             info.RankPermissions = guild.RankPermissions;
-            info.Members = guild.Members.Select(member => new ListEntry { lord = Lid(member.PlayerId), Name = LordInfo(member.PlayerId).Name, GuildRank = member.Rank, Lord = LordInfo(member.PlayerId) }).ToList();
+            info.Members = guild.Members.Select(member =>
+            {
+                ServiceHub.Model.LordInfo lord = LordInfo(member.PlayerId);
+                return new ListEntry { lord = lord.UserID, Name = lord.Name, GuildRank = member.Rank, Lord = lord };
+            }).ToList();
             return info;
         }
 
@@ -49,7 +53,7 @@ namespace GameServer
         {
             reply.Players = world.Lords.Where(lord => lord.PlayerId != world.Account.PlayerId).Select(lord =>
             {
-                Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner == lord.PlayerId);
+                Cell city = world.CityOf(lord.PlayerId);
                 return new PlayerState { coy = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction, Continent = Listed(), GuildInfo = Info(GuildOf(lord.PlayerId)), create = city != null, MainCity = new SlotInfo { X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y, ContinentID = world.Continent.Name } };
             }).ToArray();
             return None;
@@ -185,11 +189,6 @@ namespace GameServer
             player.LastGuildDonation = self == null ? default(DateTime) : self.LastDonation;
             player.Continent.GuildDonateMaxCount = world.Tables["GuildDonateMaxCount"];
             player.Continent.GuildDonateCooldown = world.Tables["GuildDonateCooldown"];
-            // What a donation spends.
-            player.Gem = world.City.Gems;
-            player.MainCity.Crystal = world.City.Crystal;
-            player.MainCity.Mithril = world.City.Mithril;
-            player.MainCity.Gold = world.City.Gold;
         }
     }
 }

@@ -68,12 +68,7 @@ namespace GameServer
                 return Fail(reply, ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
             }
             city.Gold -= row.Attributes[11];
-            Item held = city.Items.Find(item => item.Id == type);
-            if (held == null)
-            {
-                city.Items.Add(held = new Item { Id = type });
-            }
-            held.Amount++;
+            Give(type, 1);
             return new[] { 700 };
         }
 

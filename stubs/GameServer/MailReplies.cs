@@ -10,7 +10,7 @@ namespace GameServer
         private ServiceHub.Model.LordInfo LordInfo(string playerId)
         {
             Lord lord = world.Lords.Find(each => each.PlayerId == playerId);
-            Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner == playerId);
+            Cell city = world.CityOf(playerId);
             return lord == null ? null : new ServiceHub.Model.LordInfo { UserID = lord.Lid, Name = lord.Name, Faction = lord.Faction, GuildInfo = Info(GuildOf(playerId)), Continent = Listed(), X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y };
         }
 

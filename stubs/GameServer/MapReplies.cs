@@ -71,29 +71,30 @@ namespace GameServer
 
         /// <summary>
         /// Makes the army of a march from the city (its kind by the command): refused when the city lacks the troops,
-        /// its hero is out with another march or its march queue is full; the troops and hero leave the city and the
+        /// its hero is out with another march or its march queue is full (then null); the troops and hero leave the city and the
         /// march's gold is paid.
         /// </summary>
-        private bool Depart(int id, BattleRequestPayload march, BattleResponsePayload reply)
+        private Army Depart(int id, BattleRequestPayload march, BattleResponsePayload reply)
         {
             City city = world.City;
             ServiceHub.Model.Troop[] troops = march.lal ?? new ServiceHub.Model.Troop[0];
             if (world.Armies.Count >= world.Tables["MaxMarchQueue"])
             {
                 Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
-                return false;
+                return null;
             }
             if (troops.Length == 0 || march.lar != null && world.Armies.Any(army => army.Hero != null) || troops.Any(troop => troop.Amount <= 0 || city.Troops.Where(held => held.Type == troop.Type && held.Level == troop.Level).Sum(held => held.Amount) < troop.Amount))
             {
                 Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
-                return false;
+                return null;
             }
             city.Gold -= Math.Min(city.Gold, world.Tables["MarchGold"]);
             foreach (ServiceHub.Model.Troop troop in troops)
                 city.Troops.First(held => held.Type == troop.Type && held.Level == troop.Level).Amount -= troop.Amount;
             int kind = id == 502 ? ArmyState.Gathering : id == 506 ? ArmyState.Reinforcing : ArmyState.Marching;
-            world.Armies.Add(new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Hero = march.lar, Name = march.lam });
-            return true;
+            Army army = new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Hero = march.lar, Name = march.lam };
+            world.Armies.Add(army);
+            return army;
         }
 
         /// <summary>
@@ -122,11 +123,27 @@ namespace GameServer
             float done = Math.Clamp((float)((now - army.Departs).TotalSeconds / Math.Max(1d, (army.Arrives - army.Departs).TotalSeconds)), 0f, 1f);
             army.X = (int)Math.Round(army.FromX + (army.X - army.FromX) * done);
             army.Y = (int)Math.Round(army.FromY + (army.Y - army.FromY) * done);
-            army.State = ArmyState.Returning;
-            army.Departs = now;
-            army.Arrives = now.AddSeconds(Math.Sqrt(Math.Pow(army.X - army.FromX, 2) + Math.Pow(army.Y - army.FromY, 2)) * world.Tables["MarchSecondsPerCell"]);
+            TurnHome(army, now);
             reply.Army = ArmyOf(army);
             return new[] { 701 };
+        }
+
+        /// <summary>
+        /// Turns the army home from where it stands.
+        /// </summary>
+        private void TurnHome(Army army, DateTime now)
+        {
+            army.State = ArmyState.Returning;
+            army.Departs = now;
+            army.Arrives = now.AddSeconds(MarchSeconds(army.X, army.Y, army.FromX, army.FromY));
+        }
+
+        /// <summary>
+        /// The seconds a march takes between two cells.
+        /// </summary>
+        private double MarchSeconds(int x, int y, int toX, int toY)
+        {
+            return Math.Sqrt(Math.Pow(toX - x, 2) + Math.Pow(toY - y, 2)) * world.Tables["MarchSecondsPerCell"];
         }
 
         /// <summary>
@@ -166,9 +183,7 @@ namespace GameServer
                         army.Carried = Math.Min(cell.Stock.Value, army.Troops.Sum(troop => troop.Amount));
                         cell.Stock -= army.Carried;
                     }
-                    army.State = ArmyState.Returning;
-                    army.Departs = now;
-                    army.Arrives = now.AddSeconds(Math.Sqrt(Math.Pow(army.X - army.FromX, 2) + Math.Pow(army.Y - army.FromY, 2)) * world.Tables["MarchSecondsPerCell"]);
+                    TurnHome(army, now);
                 }
             }
             return changed;

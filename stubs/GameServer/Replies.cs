@@ -82,20 +82,20 @@ namespace GameServer
                     Army army = world.Armies.Find(moving => moving.Id.ToString() == march.lan);
                     if (army == null)
                     {
-                        if (!Depart(id, march, (BattleResponsePayload)response))
+                        army = Depart(id, march, (BattleResponsePayload)response);
+                        if (army == null)
                         {
                             return None;
                         }
-                        army = world.Armies.Last();
                     }
                     else if (id == 514)
                     {
                         return Recall(army, (BattleResponsePayload)response);
                     }
-                    double cells = Math.Sqrt(Math.Pow(march.laj - army.X, 2) + Math.Pow(march.lak - army.Y, 2));
+                    double seconds = MarchSeconds(army.X, army.Y, march.laj, march.lak);
                     army.X = march.laj;
                     army.Y = march.lak;
-                    army.Arrives = DateTime.UtcNow.AddSeconds(cells * world.Tables["MarchSecondsPerCell"]);
+                    army.Arrives = DateTime.UtcNow.AddSeconds(seconds);
                     ((BattleResponsePayload)response).Army = ArmyOf(army);
                     return new[] { 701 };
                 case BatchPayload batch:
@@ -203,7 +203,7 @@ namespace GameServer
                     {
                         return BuyItem(guild.Type, response);
                     }
-                    if (!string.IsNullOrEmpty(guild.kiy) && id != 920 && guild.kiy != world.Guild.Id.ToString())
+                    if (!string.IsNullOrEmpty(guild.kiy) && guild.kiy != world.Guild.Id.ToString())
                     {
                         return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
                     }

@@ -24,16 +24,14 @@ namespace GameServer
                 case 211:
                 case 214:
                     global::Cost cost = world.Research.GetTechnology(id, city.Technologies[id] + 1).Requirements;
-                    long missing = Math.Max(0, cost.costMetal - city.Crystal) + Math.Max(0, cost.costMineral - city.Mithril) + Math.Max(0, cost.costEnergy - city.Gold);
-                    long gems = (long)Math.Ceiling(missing * world.Stats.GemsPerResource) + world.Stats.GetTimeGemCost(cost.costTime) + cost.costGem;
+                    long missing = Shortfall(city, cost);
+                    long gems = GemPrice(missing, cost);
                     if (city.ResearchId >= 0 || (code == 211 && missing > 0) || (code == 214 && city.Gems < gems))
                     {
                         Fail(response, code == 214 ? ServerErrorCode.ERROR_NOT_ENOUGH_GEM : city.ResearchId >= 0 ? ServerErrorCode.ERROR_TECH_QUEUE_FULL : ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                         return false;
                     }
-                    city.Crystal -= Math.Min(cost.costMetal, city.Crystal);
-                    city.Mithril -= Math.Min(cost.costMineral, city.Mithril);
-                    city.Gold -= Math.Min(cost.costEnergy, city.Gold);
+                    Spend(city, cost);
                     if (code == 214)
                     {
                         city.Gems -= gems;
@@ -48,7 +46,7 @@ namespace GameServer
                 case 213:
                     if (city.ResearchId == id)
                     {
-                        city.Gems -= world.Stats.GetTimeGemCost((long)(city.ResearchEnds - now).TotalSeconds);
+                        city.Gems -= FinishPrice(city.ResearchEnds, now);
                         city.ResearchEnds = now;
                     }
                     return true;

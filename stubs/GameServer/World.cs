@@ -57,6 +57,12 @@ namespace GameServer
             return Continent.Cells.Find(cell => cell.X == x && cell.Y == y);
         }
 
+        /// <summary>The cell of the player's city; null if the player has none.</summary>
+        public Cell CityOf(string playerId)
+        {
+            return Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner == playerId);
+        }
+
         /// <summary>
         /// When the continent's maintenance starts, counted from the server's start; null without one.
         /// </summary>
