@@ -17,7 +17,6 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
 
     readonly GameObject root;
     readonly List<BuildingView> views = new List<BuildingView>();
-    readonly List<UILabel> labels = new List<UILabel>();
     readonly GameObject counters;
     readonly GameObject walkerRoot;
     readonly ResourceCounterPanel resources;
@@ -50,8 +49,6 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
         DateTime now = ServerClock.GetNow();
         foreach (Building building in city.Buildings.ToArray())
             building.UpdateState(now);
-        for (int i = 0; i < views.Count; i++)
-            labels[i].text = views[i].GetModel().Info.Name + " " + views[i].GetModel().Level;
         ShowWalkers();
     }
 
@@ -78,13 +75,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
 
     void Show(SlotInfo shown)
     {
-        if (city != null)
-        {
-            city.Buildings.CollectionChanged -= OnBuildingsChanged;
-            city.PropertyChanged -= OnCityChanged;
-            UpdateManager.UnregisterCallback(walkers, UpdateManager.UpdateGroup.Update);
-            walkers.Dispose();
-        }
+        Unhook();
         city = shown;
         city.Buildings.CollectionChanged += OnBuildingsChanged;
         city.PropertyChanged += OnCityChanged;
@@ -92,6 +83,18 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
         OnBuildingsChanged(null, null);
         walkers = new ArmyDispatcher(city);
         UpdateManager.RegisterCallback(walkers, UpdateManager.UpdateGroup.Update);
+    }
+
+    /// <summary>Stops following the city shown, and its walkers.</summary>
+    void Unhook()
+    {
+        if (city != null)
+        {
+            city.Buildings.CollectionChanged -= OnBuildingsChanged;
+            city.PropertyChanged -= OnCityChanged;
+            UpdateManager.UnregisterCallback(walkers, UpdateManager.UpdateGroup.Update);
+            walkers.Dispose();
+        }
     }
 
     void OnCityChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
@@ -119,7 +122,6 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             view.Dispose();
         }
         views.Clear();
-        labels.Clear();
     }
 
     void OnBuildingsChanged(object sender, CollectionChangedEventArgs e)
@@ -148,8 +150,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             };
             GameObject label = new GameObject("Label", typeof(UILabel));
             label.transform.SetParent(place.transform, false);
-            labels.Add(label.GetComponent<UILabel>());
-            labels[labels.Count - 1].text = building.Info.Name + " " + building.Level;
+            label.GetComponent<UILabel>().text = building.Info.Name + " " + building.Level;
             building.PropertyChanged += OnBuildingChanged;
             views.Add(new BuildingView(building, city, place.transform, views));
         }
@@ -158,13 +159,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
     protected override void _DisposeInternal()
     {
         UpdateManager.UnregisterCallback(this, UpdateManager.UpdateGroup.SECONDS);
-        if (city != null)
-        {
-            city.Buildings.CollectionChanged -= OnBuildingsChanged;
-            city.PropertyChanged -= OnCityChanged;
-            UpdateManager.UnregisterCallback(walkers, UpdateManager.UpdateGroup.Update);
-            walkers.Dispose();
-        }
+        Unhook();
         ReleaseViews();
         resources.Dispose();
         UnityEngine.Object.Destroy(root);

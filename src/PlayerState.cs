@@ -274,7 +274,10 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     {
         held.Report.ReportUnreadCount = Report.ReportUnreadCount;
         held.Report.Reports = Report.Reports;
-        held.Mail.Inbox = Mail.Inbox;
+        // The messages leave this state's mail first, so that only the held mail watches them.
+        MessageEntry[] inbox = Mail.Inbox;
+        Mail.Inbox = null;
+        held.Mail.Inbox = inbox;
         for (int i = 0; i < Technologies.Length; i++)
         {
             BuildingState fresh = Technologies[i];

@@ -17,8 +17,6 @@ public class ItemsTests
     [Fact]
     public void UsingAnItemFromTheListSpendsItOnTheServerAndNoneLeftIsRefusedByTheDialog()
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
@@ -57,8 +55,6 @@ public class ItemsTests
     [Fact]
     public void BuyingInTheShopSpendsGoldOnTheServerAndAnItemTheShopDoesNotSellIsRefused()
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
@@ -71,10 +67,7 @@ public class ItemsTests
             foreach (int other in new[] { 49, 50, 257, 300, 1002, 1003, 1004 })
                 PlayerStats.Current.Info.Add(new ItemData2 { ItemId = other, NameKey = "item", Effects = new[] { new ItemAttribute { kzw = 0, kzx = other == 257 ? 2 : 3 } } });
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 23, kzx = 1 }, new ItemAttribute { kzw = 11, kzx = 200 } } });
-            PlayerState.Current = new PlayerState { coy = "p1" };
-            bool loggedIn = false;
-            PlayerState.Current.crp(0, received => loggedIn = received);
-            TestHost.RunFramesUntil(() => loggedIn);
+            TestHost.TakeState();
             long gold = PlayerState.Current.MainCity.Gold;
             int held = PlayerState.Current.omg(1001);
 
@@ -115,8 +108,6 @@ public class ItemsTests
     [Fact]
     public void AChestOpenedFromTheRewardDialogGivesItsResourcesOnTheServerAndNoneLeftShowsTheNotice()
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
@@ -162,8 +153,6 @@ public class ItemsTests
     [Fact]
     public void UsingSeveralFromThePickersMenuAsksForAllHeldAndTheServerRefusesMoreThanTheCityHolds()
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         // The picker places its menu by the screen point of the badge, through the UI camera.
@@ -257,8 +246,6 @@ public class ItemsTests
     [Fact]
     public void AnItemAppliedToAnUnownedCityFromItsMapActionIsSpentOnTheServer()
     {
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try

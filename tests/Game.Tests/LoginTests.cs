@@ -45,7 +45,7 @@ public class LoginTests
             // splash scene starts the chain over with it.
             PlayerState.Current = null;
             Start(false, value => { });
-            RunFramesUntil(() => PlayerState.Current != null);
+            TestHost.RunFramesUntil(() => PlayerState.Current != null);
             Assert.Equal("p1", PlayerState.Current.coy);
             Assert.False(PlayerState.Current.Continent.IsTutorial);
             Assert.Equal(true, Login(false));
@@ -60,9 +60,9 @@ public class LoginTests
         {
             bool? result = null;
             Start(true, value => result = value);
-            RunFramesUntil(() => Find("MaintenanceNotice") != null);
+            TestHost.RunFramesUntil(() => Find("MaintenanceNotice") != null);
             Assert.NotNull(Find("MaintenanceNotice"));
-            RunFramesUntil(() => result != null, 30);
+            TestHost.RunFramesUntil(() => result != null, 30);
             Assert.Null(result);
             Assert.Null(world.Account.Device);
         });
@@ -76,7 +76,7 @@ public class LoginTests
             Environment.SetEnvironmentVariable("GAME_SERVER_URL", "ws://127.0.0.1:" + TestHost.FreePort() + "/");
             UpdateManager.BeginInvoke(() => { });
             Start(false, value => { });
-            RunFramesUntil(() => Find("MessageBox") != null);
+            TestHost.RunFramesUntil(() => Find("MessageBox") != null);
             Assert.NotNull(Find("MessageBox"));
         });
     }
@@ -109,7 +109,7 @@ public class LoginTests
             foreach (string name in new[] { MessageFactory.LookupString(1648953147), world.Continent.Name })
             {
                 PropertyChange.pgx(name);
-                RunFramesUntil(() => PropertyChange.pgp().pgj() == WebSocketSharp.WebSocketState.Closed);
+                TestHost.RunFramesUntil(() => PropertyChange.pgp().pgj() == WebSocketSharp.WebSocketState.Closed);
             }
         }
     }
@@ -155,9 +155,9 @@ public class LoginTests
     {
         bool? result = null;
         Start(createAccount, value => result = value);
-        RunFramesUntil(() => result != null);
+        TestHost.RunFramesUntil(() => result != null);
         // A new account's data is asked for again 0.1 s later, on the connection in use then.
-        RunFramesUntil(() => false, 10);
+        TestHost.RunFramesUntil(() => false, 10);
         return result;
     }
 
@@ -184,14 +184,5 @@ public class LoginTests
     private static GameObject Find(string name)
     {
         return DialogHelper.GetRootObject().GetComponentsInChildren<Transform>(true).Select(each => each.gameObject).FirstOrDefault(each => each.name.StartsWith(name));
-    }
-
-    private static void RunFramesUntil(Func<bool> done, int frames = 500)
-    {
-        for (int frame = 0; frame < frames && !done(); frame++)
-        {
-            UnityEngine.Engine.Tick(1f / 30f);
-            Thread.Sleep(10);
-        }
     }
 }

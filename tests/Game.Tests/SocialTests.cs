@@ -67,7 +67,7 @@ public class SocialTests
         try
         {
             TestHost.Connect("social-mail", port);
-            Login();
+            TestHost.TakeState();
             MessageEntry received = Array.Find(PlayerState.Current.Mail.Inbox, message => !message.IsSent);
             Assert.False(received.IsRead);
             id = received.id;
@@ -86,7 +86,7 @@ public class SocialTests
         try
         {
             TestHost.Connect("social-mail-again", port);
-            Login();
+            TestHost.TakeState();
             Assert.True(Array.Find(PlayerState.Current.Mail.Inbox, message => message.id == id).IsRead);
             Assert.Equal(0, PlayerState.Current.Mail.InboxUnreadCount);
         }
@@ -104,7 +104,7 @@ public class SocialTests
         try
         {
             TestHost.Connect("social-donate", port);
-            Login();
+            TestHost.TakeState();
             ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
             TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
             ContinentData guild = Listed(7);
@@ -140,7 +140,7 @@ public class SocialTests
         try
         {
             TestHost.Connect("social-rank", port);
-            Login();
+            TestHost.TakeState();
             // The stand-in's guild 7 takes new members as officers (rank 4), who may change lower ranks.
             ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
             TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
@@ -208,15 +208,6 @@ public class SocialTests
     private static bool Shows(string text)
     {
         return Array.Exists(DialogHelper.GetRootObject().GetComponentsInChildren<UILabel>(), label => label.text == text);
-    }
-
-    private static void Login()
-    {
-        bool? done = null;
-        PlayerState.Current = new PlayerState { coy = "p1" };
-        PlayerState.Current.crp(0, (Action<bool>)(received => done = received));
-        TestHost.RunFramesUntil(() => done != null);
-        Assert.True(done);
     }
 
 }

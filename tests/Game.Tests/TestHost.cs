@@ -7,7 +7,8 @@ using Mineria.Utils;
 using UnityEngine;
 
 /// <summary>
-/// What the tests share: a free loopback port for a server stand-in, the client pointed at it, the login's player,
+/// What the tests share: a free loopback port for a server stand-in, the client pointed at it, the login's player, the
+/// player's state as the program takes it,
 /// the city entered with the world file's game data, frames run until a condition holds, and a click.
 /// </summary>
 public static class TestHost
@@ -41,7 +42,18 @@ public static class TestHost
         return player;
     }
 
-    /// <summary>The game data from the world file, the player from the server, a UI root; the research building.</summary>
+    /// <summary>A new player's state, taken from the server stand-in as the program takes it (PlayerState.crp); it is Current.</summary>
+    public static PlayerState TakeState()
+    {
+        bool? received = null;
+        PlayerState.Current = new PlayerState { coy = "p1" };
+        PlayerState.Current.crp(0, done => received = done);
+        RunFramesUntil(() => received != null);
+        Xunit.Assert.True(received);
+        return PlayerState.Current;
+    }
+
+    /// <summary>The game data from the world file, the player from the server; the research building.</summary>
     public static Building StartCity()
     {
         GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
@@ -51,14 +63,12 @@ public static class TestHost
         NotificationList.Current = world.Research;
         GuildData.Current = world.BonusKinds;
         PlayerState.Current = Login();
-        if (DialogHelper.GetRootObject() == null)
-            DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
         return System.Linq.Enumerable.First(PlayerState.Current.MainCity.Buildings, building => building.BuildingTypeId == 10);
     }
 
-    public static void RunFramesUntil(Func<bool> done)
+    public static void RunFramesUntil(Func<bool> done, int frames = 500)
     {
-        for (int frame = 0; frame < 500 && !done(); frame++)
+        for (int frame = 0; frame < frames && !done(); frame++)
         {
             Engine.Tick(1f / 30f);
             Thread.Sleep(10);

@@ -24,19 +24,17 @@ public class TroopsResearchTests
         {
             TestHost.Connect("talent-test", port);
             Maintenance.Current = GameServer.World.Load(Path.Combine(AppContext.BaseDirectory, "world.json")).HeroTables;
-            Hero hero = LogIn();
+            Hero hero = TestHost.TakeState().MainHero;
             int free = hero.PvPPoints;
             // Talent 2 needs talent 0 at level 1: locked until that point is spent.
             Assert.True(hero.Units[2].IsNextLevelLocked);
-            if (DialogHelper.GetRootObject() == null)
-                DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
             awj tree = awj.keb(host, Maintenance.Current.ghk, hero, 1);
             UICamera.Notify(tree.DialogObject.GetChild("Row0", "Talent0"), "OnClick", null);
             TestHost.RunFramesUntil(() => hero.Units[0].Level == 1);
             Assert.Equal(free - 1, hero.PvPPoints);
             Assert.False(hero.Units[2].IsNextLevelLocked);
-            Assert.Equal(1, LogIn().Units[0].Level);
+            Assert.Equal(1, TestHost.TakeState().MainHero.Units[0].Level);
             host.CloseDialog();
         }
         finally
@@ -53,14 +51,12 @@ public class TroopsResearchTests
         try
         {
             TestHost.Connect("tier-test", port);
-            LogIn();
-            if (DialogHelper.GetRootObject() == null)
-                DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
+            TestHost.TakeState();
             TroopDeployDialog dialog = TroopDeployDialog.Open(new Rect(0f, 0f, 220f, 100f), new[] { new ServiceHub.Model.Troop { Type = 1, Amount = 30 } });
             UICamera.Notify(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject, "OnClick", null);
             Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
             Assert.Null(PlayerState.Current.omd(0));
-            TestHost.RunFramesUntil(() => { LogIn(); return PlayerState.Current.omd(1) != null; });
+            TestHost.RunFramesUntil(() => { TestHost.TakeState(); return PlayerState.Current.omd(1) != null; });
             Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
             ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).CloseDialog();
         }
@@ -269,8 +265,6 @@ public class TroopsResearchTests
             SeasonPass.Current = data.Season;
             BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
             PlayerState.Current = TestHost.Login();
-            if (DialogHelper.GetRootObject() == null)
-                DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
             scene._Load();
             TestHost.Click(DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "UnitDetail").gameObject);
             UnitDetailDialog dialog = (UnitDetailDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(UnitDetailDialog));
@@ -284,15 +278,6 @@ public class TroopsResearchTests
             MapViewManager.ResetInstance();
             server.Stop();
         }
-    }
-
-    private static Hero LogIn()
-    {
-        PlayerState.Current = new PlayerState { coy = "p1" };
-        bool received = false;
-        PlayerState.Current.crp(0, done => received = done);
-        TestHost.RunFramesUntil(() => received);
-        return PlayerState.Current.MainHero;
     }
 
 }
