@@ -127,16 +127,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public long WorldX { get { return X; } }
     public long WorldY { get { return Y; } }
 
-    public long TotalTroopCount
-    {
-        get
-        {
-            long count = 0;
-            foreach (ServiceHub.Model.Troop troop in Troops)
-                count += troop.Amount;
-            return count;
-        }
-    }
+    public long TotalTroopCount { get { return ServiceHub.Model.Troop.CalculateUnitCount(Troops); } }
 
     public long TotalTroopSpace { get { return ServiceHub.Model.Troop.CalculateUnitSpace(Troops, this); } }
 
@@ -194,7 +185,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
         get { return Builders - System.Linq.Enumerable.Count(Buildings, building => building.IsUpgrading); }
     }
 
-    public Building CityHall { get { return System.Linq.Enumerable.FirstOrDefault(Buildings, building => building.BuildingTypeId == 0); } }
+    public Building CityHall { get { return pbn(0); } }
 
     /// <summary>Whether a building of the type stands at the level or above; type -1 needs none.</summary>
     public bool HasResource(long type, long level)
@@ -216,7 +207,14 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
             bool[,] grid = new bool[CitySize, CitySize];
             for (int x = 0; x < CitySize; x++)
                 for (int y = 0; y < CitySize; y++)
-                    grid[x, y] = !System.Linq.Enumerable.Any(Buildings, building => x > building.BoundingBox.Left && x < building.BoundingBox.Right - 1 && y > building.BoundingBox.Top && y < building.BoundingBox.Bottom - 1);
+                    grid[x, y] = true;
+            foreach (Building building in Buildings)
+            {
+                Mineria.Data.Rectangle box = building.BoundingBox;
+                for (long x = System.Math.Max(0, box.Left + 1); x < System.Math.Min(CitySize, box.Right - 1); x++)
+                    for (long y = System.Math.Max(0, box.Top + 1); y < System.Math.Min(CitySize, box.Bottom - 1); y++)
+                        grid[x, y] = false;
+            }
             return grid;
         }
     }
@@ -283,14 +281,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public void ModifyTroops(ServiceHub.Model.Troop[] troops, Building owner)
     {
         var list = new System.Collections.Generic.List<ServiceHub.Model.Troop>(Troops);
-        foreach (ServiceHub.Model.Troop troop in troops)
-        {
-            ServiceHub.Model.Troop same = list.Find(each => each.Type == troop.Type);
-            if (same == null)
-                list.Add(new ServiceHub.Model.Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount });
-            else
-                same.Amount += troop.Amount;
-        }
+        ServiceHub.Model.Troop.AddTroops(list, troops);
         Troops = list.ToArray();
         if (troopsEvent != null)
             troopsEvent(troops, owner);
@@ -365,7 +356,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     {
         bool queued = true;
         foreach (ServiceHub.Model.Troop troop in troops)
-            queued &= building.QueueTroopTraining(new ServiceHub.Model.Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount }, ServerClock.GetTime());
+            queued &= building.QueueTroopTraining((ServiceHub.Model.Troop)troop.Clone(), ServerClock.GetTime());
         return queued;
     }
 

@@ -33,7 +33,7 @@ namespace ServiceHub.Model
                     entry.Amount += troop.Amount;
                     return;
                 }
-            troops.Add(new Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount });
+            troops.Add((Troop)troop.Clone());
         }
 
         public static void AddTroops(System.Collections.Generic.IList<Troop> troops, System.Collections.Generic.IEnumerable<Troop> added)
@@ -76,7 +76,7 @@ namespace ServiceHub.Model
         {
             System.Collections.Generic.List<Troop> copies = new System.Collections.Generic.List<Troop>();
             foreach (Troop troop in troops)
-                copies.Add(new Troop { Type = troop.Type, Level = troop.Level, Amount = troop.Amount });
+                copies.Add((Troop)troop.Clone());
             return copies;
         }
 
