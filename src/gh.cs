@@ -20,9 +20,8 @@ public sealed class gh : UIDialog
     public static gh cxe(gk kind, int layer, Rect rect, System.DateTime ends)
     {
         System.Collections.Generic.List<ItemOffer> offers = new System.Collections.Generic.List<ItemOffer>();
-        foreach (ServiceHub.Model.Item item in PlayerState.Current.cpm)
-            if (item.Amount > 0 && PlayerStats.Current.GetItem(item.Type) != null && PlayerStats.Current.GetItem(item.Type).FindAttribute(17) != null)
-                offers.Add(new ItemOffer { Item = item, ExpireTime = ends });
+        foreach (ServiceHub.Model.Item item in PlayerState.Current.GetItemsByType(17))
+            offers.Add(new ItemOffer { Item = item, ExpireTime = ends });
         return cxe(kind, offers.ToArray(), layer, rect);
     }
 

@@ -90,8 +90,8 @@ namespace ServiceHub.Model
                 MapCell from = State == ArmyState.Returning ? Target : Source, to = State == ArmyState.Returning ? Source : Target;
                 if (to == null)
                     to = from;
-                float total = (float)(ArrivalTime - StartTime).TotalSeconds;
-                float done = !IsMarching || total <= 0f ? 1f : UnityEngine.Mathf.Clamp01((float)(ServerClock.Now() - StartTime).TotalSeconds / total);
+                float total = TotalTime;
+                float done = !IsMarching || total <= 0f ? 1f : ElapsedTime / total;
                 return new LocatedPointF { Map = to.Continent, X = UnityEngine.Mathf.Lerp(from.X, to.X, done), Y = UnityEngine.Mathf.Lerp(from.Y, to.Y, done) };
             }
         }
