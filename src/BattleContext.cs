@@ -106,11 +106,19 @@ public sealed class BattleContext : IBattleContext
     /// </summary>
     public int Run(long timeLimit)
     {
-        while (Find(1) > 0 && Find(2) > 0 && Engine.CurrentTick() < timeLimit)
+        while (IsFighting(timeLimit))
         {
             Engine.Step();
         }
         return Find(2) == 0 && Find(1) > 0 ? 1 : Find(1) == 0 && Find(2) > 0 ? 2 : 0;
+    }
+
+    /// <summary>
+    /// Whether both sides still have units and timeLimit milliseconds have not passed.
+    /// </summary>
+    public bool IsFighting(long timeLimit)
+    {
+        return Find(1) > 0 && Find(2) > 0 && Engine.CurrentTick() < timeLimit;
     }
 
     /// <summary>

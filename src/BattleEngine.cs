@@ -108,9 +108,11 @@ public sealed class BattleEngine
     public void Step()
     {
         now += tickLength;
-        foreach (AttackEvent attack in attacks.FindAll(a => a.HitTime <= now))
+        Predicate<AttackEvent> due = a => a.HitTime <= now;
+        List<AttackEvent> hits = attacks.FindAll(due);
+        attacks.RemoveAll(due);
+        foreach (AttackEvent attack in hits)
         {
-            attacks.Remove(attack);
             attack.Hit();
         }
         foreach (IUnitRecord record in queue)

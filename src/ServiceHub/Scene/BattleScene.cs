@@ -43,7 +43,7 @@ namespace ServiceHub.Scene
             foreach (ArmyView2 unit in units)
                 if (!unit.IsDisposed && unit.GetArmyUnit().AliveUnitAmount == 0)
                     unit.Dispose();
-            if (battle.Find(1) > 0 && battle.Find(2) > 0 && battle.Engine.CurrentTick() < TimeLimit)
+            if (battle.IsFighting(TimeLimit))
                 return;
             ended = true;
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
