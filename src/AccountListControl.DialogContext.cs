@@ -16,17 +16,7 @@ public sealed partial class AccountListControl
                 mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
                 mpf = ScreenInfo.pdx(),
                 mpo = DeviceInfo.Capture()
-            }).foa((response, connection) =>
-            {
-                selection.account.CloseDialog();
-                if (!BaseResponse.SUCCESS(response))
-                {
-                    MessageBox2.cfz(response);
-                    return;
-                }
-                PlayerState.Current = response.ddc;
-                ServiceHub.Scene.SplashScene.Restart();
-            });
+            }).foa((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
         }
     }
 }

@@ -8,14 +8,7 @@ public sealed partial class CooldownPanel
         // becomes the current one and the game starts over from the splash scene with it.
         internal void OnSyncResponse(MoveResponse response, PropertyChange change)
         {
-            session.CloseDialog();
-            if (!BaseResponse.SUCCESS(response))
-            {
-                MessageBox2.cfz(response);
-                return;
-            }
-            PlayerState.Current = response.ddc;
-            ServiceHub.Scene.SplashScene.Restart();
+            ConfirmActionDialog._onDisbandResponse(session, response);
         }
     }
 }
