@@ -41,7 +41,7 @@ public sealed class Continent
     public bool IsUnderMaintenance;
 
     /// <summary>Whether the continent takes new accounts.</summary>
-    [Column("Q")]
+    [Column("S")]
     public bool IsReady;
 
     /// <summary>A kingdom players hold: neither a system nor a tutorial continent.</summary>
