@@ -4,7 +4,7 @@ using System;
 /// The price of a building level or a research: crystal, mithril, gold, seconds, gems and an item,
 /// and the building type and level it needs first.
 /// </summary>
-public sealed class Cost
+public sealed class Cost : ICloneable
 {
     [Column("A")]
     public long costMetal;
@@ -25,6 +25,12 @@ public sealed class Cost
     /// <summary>The power the level adds.</summary>
     [Column("I")]
     public long Points;
+
+    /// <summary>A copy, the item shared.</summary>
+    public object Clone()
+    {
+        return MemberwiseClone();
+    }
 
     /// <summary>
     /// A copy with the resources and the time scaled, each rounded up.

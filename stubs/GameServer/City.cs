@@ -18,8 +18,9 @@ namespace GameServer
                 Troops = city.Troops.Select(each => new ServiceHub.Model.Troop { Type = each.Type, Level = each.Level, Amount = each.Amount }).ToArray(),
                 BuildingArray = city.Buildings.Select(each => new global::Building
                 {
-                    BuildingId = each.Id, BuildingTypeId = each.Type, Level = each.Level, X = each.X, Y = each.Y, State = each.UpgradeEnds == null ? 1 : 0,
-                    UpgradeReady = each.UpgradeEnds ?? DateTime.UtcNow, LastHarvest = each.Training.Count > 0 ? each.TrainingStart : each.LastHarvest, StartTime = each.Training.Count > 0 ? each.TrainingStart : each.LastHarvest, TroopsArray = ServiceHub.Model.Troop.CopyTroops(each.Training).ToArray()
+                    BuildingId = each.Id, BuildingTypeId = each.Type, Level = each.Level, X = each.X, Y = each.Y, State = each.UpgradeEnds != null ? 0 : each.RepairEnds != null ? 2 : 1,
+                    Health = each.Health ?? world.Chests.GetBuilding(each.Type, each.Level).Model.Health, Inventory = (long)(each.Health ?? 0),
+                    UpgradeReady = each.UpgradeEnds ?? each.RepairEnds ?? DateTime.UtcNow, LastHarvest = each.Training.Count > 0 ? each.TrainingStart : each.LastHarvest, StartTime = each.Training.Count > 0 ? each.TrainingStart : each.LastHarvest, TroopsArray = ServiceHub.Model.Troop.CopyTroops(each.Training).ToArray()
                 }).ToArray()
             };
         }
@@ -88,6 +89,12 @@ namespace GameServer
                         break;
                     case 203:
                         Harvest(city, building, now);
+                        break;
+                    case 222:
+                    case 223:
+                    case 224:
+                        if (!Repair(entry.Priority, building, response, now))
+                            return None;
                         break;
                     case 230:
                         city.Buildings.Remove(building);

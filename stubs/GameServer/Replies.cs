@@ -299,6 +299,7 @@ namespace GameServer
             foreach (Building building in world.City.Buildings)
                 FinishTraining(building, now);
             built |= FinishResearch(now);
+            built |= FinishRepairs(now);
             foreach (Building building in world.City.Buildings.Where(each => each.UpgradeEnds <= now))
             {
                 building.Level++;

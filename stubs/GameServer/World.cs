@@ -49,7 +49,21 @@ namespace GameServer
 
         public static World Load(string path)
         {
-            return JsonSerializer.Deserialize<World>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true });
+            return JsonSerializer.Deserialize<World>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true, Converters = { new FigureConverter() } });
+        }
+
+        /// <summary>A fixed-point figure of the tables (a health, a power), written in the file as a plain number.</summary>
+        private sealed class FigureConverter : System.Text.Json.Serialization.JsonConverter<Mineria.Data.Fix64>
+        {
+            public override Mineria.Data.Fix64 Read(ref Utf8JsonReader reader, Type type, JsonSerializerOptions options)
+            {
+                return (Mineria.Data.Fix64)reader.GetDouble();
+            }
+
+            public override void Write(Utf8JsonWriter writer, Mineria.Data.Fix64 value, JsonSerializerOptions options)
+            {
+                writer.WriteNumberValue((double)value);
+            }
         }
 
         public Cell GetCell(int x, int y)
@@ -155,6 +169,10 @@ namespace GameServer
         public long X;
         public long Y;
         public DateTime LastHarvest = DateTime.UtcNow;
+        /// <summary>A damaged defence's health (null: full); while it is repaired, its health when the repair began.</summary>
+        public float? Health;
+        /// <summary>When the running repair ends (null: none); it began at LastHarvest, as the client keeps it.</summary>
+        public DateTime? RepairEnds;
     }
 
     public sealed class Troop

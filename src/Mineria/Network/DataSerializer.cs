@@ -10,7 +10,8 @@ namespace Mineria.Network
     /// <summary>
     /// The wire format of every value the client and the server exchange: JSON, where a record is an
     /// object keyed by its members' [Column] names, written through ReflectionCache's getters and read
-    /// back through its setters. Dates travel as ISO 8601 text, enums as numbers, byte arrays as base64.
+    /// back through its setters. Dates travel as ISO 8601 text, enums and fixed-point figures as numbers,
+    /// byte arrays as base64.
     /// </summary>
     public sealed class DataSerializer
     {
@@ -50,6 +51,7 @@ namespace Mineria.Network
                 case Enum code: return JsonValue.Create(Convert.ToInt64(code, CultureInfo.InvariantCulture));
                 case float single: return JsonValue.Create(double.Parse(single.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture));
                 case double number: return JsonValue.Create(number);
+                case Mineria.Data.Fix64 figure: return JsonValue.Create((double)figure);
                 case decimal number: return JsonValue.Create(number);
                 case byte[] bytes: return JsonValue.Create(Convert.ToBase64String(bytes));
                 case IDictionary map:
@@ -110,6 +112,10 @@ namespace Mineria.Network
             if (type.IsEnum)
             {
                 return Enum.ToObject(type, decimal.ToInt64(ParseNumber(node)));
+            }
+            if (type == typeof(Mineria.Data.Fix64))
+            {
+                return (Mineria.Data.Fix64)double.Parse(node.ToJsonString(), CultureInfo.InvariantCulture);
             }
             if (type == typeof(float) || type == typeof(double))
             {

@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using Xunit;
+
+[Collection("Engine frame loop")]
+public class RepairTests
+{
+    [Fact]
+    public void ARepairThroughBuildingSpendsItsCostAndTheServerRestoresTheTowerWhenItsTimeEnds()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        // Little damage: a repair of a second.
+        world.City.Buildings.Find(each => each.Id == 10).Health = 990;
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            TestHost.Connect("repair-test", port);
+            TestHost.StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            Building tower = city.Buildings.First(each => each.BuildingId == 10);
+            long crystal = city.Crystal;
+            Cost cost = tower.GetHealCost();
+
+            tower.TryRepairDefense(PlayerState.Current, ServerClock.GetNow(), true);
+            Assert.True(tower.IsHealing);
+            Assert.Equal(crystal - cost.costMetal, city.Crystal);
+            // The server spent the same and restores the tower when the repair's time ends, as the client does.
+            TestHost.RunFramesUntil(() => { Building held = TestHost.Login().MainCity.Buildings.First(each => each.BuildingId == 10); return held.State == 1 && held.Health == 1000f; });
+            PlayerState state = TestHost.Login();
+            Assert.Equal(city.Crystal, state.MainCity.Crystal);
+            Assert.Equal(1000f, state.MainCity.Buildings.First(each => each.BuildingId == 10).Health);
+            tower.UpdateState(ServerClock.GetNow());
+            Assert.Equal(1, tower.State);
+            Assert.Equal(1000f, tower.Health);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
+    public void ARepairBeyondTheResourcesOpensThePurchasePromptAndOneForGemsRestoresTheWallAtOnce()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            TestHost.Connect("repair-gems-test", port);
+            TestHost.StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            Building wall = city.Buildings.First(each => each.BuildingId == 11);
+            long crystal = city.Crystal, gems = PlayerState.Current.Gem;
+
+            wall.TryRepairDefense(PlayerState.Current, ServerClock.GetNow(), true);
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)));
+            Assert.Equal(1, wall.State);
+            Assert.Equal(crystal, city.Crystal);
+            long price = (long)Math.Ceiling(wall.GetHealCost().GetGemCost(city));
+            wall.HealWithGems(PlayerState.Current, ServerClock.GetNow());
+            Assert.Equal(2000f, wall.Health);
+            Assert.Equal(gems - price, PlayerState.Current.Gem);
+            // The server took the same gems and resources and holds the wall whole.
+            TestHost.RunFramesUntil(() => TestHost.Login().Gem == PlayerState.Current.Gem);
+            PlayerState state = TestHost.Login();
+            Assert.Equal(PlayerState.Current.Gem, state.Gem);
+            Assert.Equal(city.Crystal, state.MainCity.Crystal);
+            Assert.Equal(2000f, state.MainCity.Buildings.First(each => each.BuildingId == 11).Health);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+}
