@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the reply to each command, computed from its request and the world.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Mineria.Network;
 
@@ -23,24 +24,39 @@ namespace GameServer
                     MoveResponse account = (MoveResponse)response;
                     if (id == 103)
                     {
-                        world.Account.Faction = move.mpm;
-                        world.Account.DeviceKey = Guid.NewGuid().ToString("N");
+                        // A device keeps its key for each account it makes; on another kingdom the account is a new one.
+                        string key = world.AllAccounts.Where(each => each.Device == move.mpf).Select(each => each.DeviceKey).FirstOrDefault() ?? Guid.NewGuid().ToString("N");
+                        Continent kingdom = world.Kingdoms.Find(each => each.Name == move.mpg);
+                        if (kingdom != null)
+                        {
+                            world.SignIn(NewAccount(kingdom));
+                        }
+                        else
+                        {
+                            world.Account.Faction = move.mpm;
+                        }
+                        world.Account.DeviceKey = key;
                         world.Account.Device = move.mpf;
+                        world.SaveDevices();
                         Player(account);
                     }
                     else if (id == 102 || id == 150)
                     {
-                        if (move.mpd != world.Account.PlayerId)
+                        Account named = world.AllAccounts.Find(each => each.PlayerId == move.mpd);
+                        if (named == null)
                         {
                             return Fail(response, ServerErrorCode.ERROR_USER_CANNOT_LOGIN);
                         }
+                        world.SignIn(named);
                         Player(account);
                     }
                     else if (id == 104)
                     {
-                        // The device that made the account resumes it; any other starts the tutorial.
-                        if (move.mpf != null && move.mpf == world.Account.Device)
+                        // The device that made an account resumes it; any other starts the tutorial.
+                        Account known = world.AllAccounts.Find(each => move.mpf != null && each.Device == move.mpf);
+                        if (known != null)
                         {
+                            world.SignIn(known);
                             Player(account);
                         }
                         else
@@ -48,6 +64,17 @@ namespace GameServer
                             account.ddc = new PlayerState { Continent = new global::Continent { cce = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
                             return None;
                         }
+                    }
+                    else if (id == 151)
+                    {
+                        account.dde = world.AllAccounts.Where(each => each.Email != null && each.Email == world.Account.Email).Select(Listed).ToArray();
+                    }
+                    else if (id == 161)
+                    {
+                        // The code goes to the address as a mail would; the log shows it.
+                        world.Account.CodeAddress = move.Address;
+                        world.Account.Code = Random.Shared.Next(100000, 1000000).ToString();
+                        Console.WriteLine("code {0} for {1}", world.Account.Code, move.Address);
                     }
                     else if (id == 107)
                     {
@@ -59,8 +86,13 @@ namespace GameServer
                     }
                     else if (id == 162)
                     {
+                        if (world.Account.Code == null || move.Address != world.Account.CodeAddress || move.Password != world.Account.Code)
+                        {
+                            return Fail(response, ServerErrorCode.ERROR_USER_INVALID_VERIFICATION_CODE);
+                        }
                         world.Account.Email = move.Address;
                         world.Account.LastSync = DateTime.UtcNow;
+                        Player(account);
                     }
                     account.ddi = world.Account.DeviceKey;
                     account.CooldownTime = world.Account.LastSync;
@@ -250,7 +282,7 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
+            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, cpn = world.Account.Email, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
             reply.ddc.cpm = Items();
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;
@@ -278,8 +310,35 @@ namespace GameServer
         /// </summary>
         private global::Continent Listed()
         {
+            return Listed(world.Continent);
+        }
+
+        /// <summary>A kingdom as the client knows it; the other kingdoms are ready for new accounts.</summary>
+        private global::Continent Listed(Continent kingdom)
+        {
             DateTime now = DateTime.UtcNow;
-            return new global::Continent { cce = world.Continent.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = world.IsUnderMaintenance(now), IsNearMaintenance = world.IsNearMaintenance(now), cch = world.Continent.Id, ContinentWidth = world.Continent.Width, ContinentHeight = world.Continent.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
+            bool signedIn = kingdom == world.Continent;
+            return new global::Continent { cce = kingdom.Name, Name = kingdom.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = signedIn && world.IsUnderMaintenance(now), IsNearMaintenance = signedIn && world.IsNearMaintenance(now), IsReady = kingdom.City != null, cch = kingdom.Id, ContinentWidth = kingdom.Width, ContinentHeight = kingdom.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
+        }
+
+        /// <summary>An account as the account list shows it: its player and kingdom.</summary>
+        private PlayerState Listed(Account each)
+        {
+            return new PlayerState { coy = each.PlayerId, lid = Lid(each.PlayerId), Name = each.Name, Faction = each.Faction, Continent = Listed(each == world.Account ? world.Continent : world.Kingdoms.Find(kingdom => kingdom.Name == each.Kingdom)) };
+        }
+
+        /// <summary>
+        /// A new account of the signed-in player, made on another kingdom: it gets the kingdom's city (and its cell
+        /// there), a lord of its own and the address the player has linked.
+        /// </summary>
+        private Account NewAccount(Continent kingdom)
+        {
+            long lid = world.Lords.Max(lord => lord.Lid) + 1;
+            Account made = new Account { PlayerId = "p" + lid, Name = world.Account.Name, Faction = world.Account.Faction, Email = world.Account.Email, Kingdom = kingdom.Name, City = kingdom.City, Armies = new List<Army>() };
+            world.Lords.Add(new Lord { PlayerId = made.PlayerId, Lid = lid, Name = made.Name, Faction = made.Faction, Stats = new long[7] });
+            kingdom.Cells.Add(new Cell { X = kingdom.City.X, Y = kingdom.City.Y, Type = 1, Level = 1, Owner = made.PlayerId });
+            kingdom.City = null;
+            return made;
         }
 
         private static int[] Fail(object response, ServerErrorCode code)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace GameServer
@@ -46,10 +47,69 @@ namespace GameServer
         /// <summary>The map objects (cells' kinds) that the game-data reply carries.</summary>
         public List<global::MapObjectData> MapObjects;
         public DateTime Started = DateTime.UtcNow;
+        /// <summary>The other ready kingdoms, and the accounts not signed in now, each with its kingdom, city and armies.</summary>
+        public List<Continent> Kingdoms = new List<Continent>();
+        public List<Account> Accounts = new List<Account>();
+        /// <summary>The file that keeps the accounts' devices and keys from one start to the next; null: none.</summary>
+        public string DevicesFile;
 
         public static World Load(string path)
         {
             return JsonSerializer.Deserialize<World>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true });
+        }
+
+        /// <summary>Makes the account the one signed in; the one signed in before keeps its kingdom, city and armies.</summary>
+        public void SignIn(Account account)
+        {
+            if (account == Account)
+            {
+                return;
+            }
+            Account.Kingdom = Continent.Name;
+            Account.City = City;
+            Account.Armies = Armies;
+            Accounts.Add(Account);
+            Kingdoms.Add(Continent);
+            Accounts.Remove(account);
+            Continent = Kingdoms.Find(kingdom => kingdom.Name == account.Kingdom);
+            Kingdoms.Remove(Continent);
+            Account = account;
+            City = account.City;
+            Armies = account.Armies;
+        }
+
+        /// <summary>The signed-in account first, then the others.</summary>
+        public List<Account> AllAccounts
+        {
+            get { return new List<Account> { Account }.Concat(Accounts).ToList(); }
+        }
+
+        /// <summary>Gives the accounts the devices and keys that the file kept, and keeps them there from now on.</summary>
+        public void LoadDevices(string path)
+        {
+            DevicesFile = path;
+            if (!File.Exists(path))
+            {
+                return;
+            }
+            foreach (Account kept in JsonSerializer.Deserialize<List<Account>>(File.ReadAllText(path), new JsonSerializerOptions { IncludeFields = true }))
+            {
+                Account account = AllAccounts.Find(each => each.PlayerId == kept.PlayerId);
+                if (account != null)
+                {
+                    account.Device = kept.Device;
+                    account.DeviceKey = kept.DeviceKey;
+                }
+            }
+        }
+
+        public void SaveDevices()
+        {
+            if (DevicesFile != null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(DevicesFile)));
+                File.WriteAllText(DevicesFile, JsonSerializer.Serialize(AllAccounts.Select(each => new { each.PlayerId, each.Device, each.DeviceKey })));
+            }
         }
 
         public Cell GetCell(int x, int y)
@@ -92,6 +152,13 @@ namespace GameServer
         public int Faction;
         public string Email;
         public DateTime LastSync;
+        /// <summary>The address the last code was issued for, and the code.</summary>
+        public string CodeAddress;
+        public string Code;
+        /// <summary>While another account is signed in: this one's kingdom (by name), city and armies.</summary>
+        public string Kingdom;
+        public City City;
+        public List<Army> Armies;
     }
 
     public sealed class Continent
@@ -104,6 +171,8 @@ namespace GameServer
         public int? MaintenanceInSeconds;
         public int MaintenanceSeconds;
         public List<Cell> Cells;
+        /// <summary>On a kingdom of Kingdoms, the city that an account made there gets.</summary>
+        public City City;
     }
 
     public sealed class Cell

@@ -19,6 +19,9 @@ public class LoginTests
     /// <summary>The chains a test started: disposed when it ends, so that none goes on in the next test.</summary>
     private static readonly List<LoginManager> Managers = new List<LoginManager>();
 
+    /// <summary>The server stand-in that Run started (a test may start it again).</summary>
+    private static GameServer.Server server;
+
     [Fact]
     public void WholeLoginCreatesTheAccountAndStoresEveryTable()
     {
@@ -37,20 +40,32 @@ public class LoginTests
     [Fact]
     public void SecondStartLogsTheSamePlayerIn()
     {
-        Run(world => { }, (world, port) =>
+        string devices = Path.Combine(Path.GetTempPath(), "login-test-devices-" + Guid.NewGuid().ToString("N") + ".json");
+        TextWriter output = Console.Out;
+        StringWriter log = new StringWriter();
+        try
         {
-            Assert.Equal(false, Login(true));
-            string key = world.Account.DeviceKey;
-            // A new start knows no player: the tutorial command resumes this device's account, and the
-            // splash scene starts the chain over with it.
-            PlayerState.Current = null;
-            Start(false, value => { });
-            TestHost.RunFramesUntil(() => PlayerState.Current != null);
-            Assert.Equal("p1", PlayerState.Current.coy);
-            Assert.False(PlayerState.Current.Continent.IsTutorial);
-            Assert.Equal(true, Login(false));
-            Assert.Equal(key, world.Account.DeviceKey);
-        });
+            Run(world => world.LoadDevices(devices), (world, port) =>
+            {
+                Assert.Equal(false, Login(true));
+                // Both start again: the server with its world anew and the devices its file kept, the game knowing no
+                // player; the splash takes the path that the device's flag implies.
+                server.Stop();
+                server = GameServer.Program.Start(port, devices);
+                PlayerState.Current = null;
+                Console.SetOut(TextWriter.Synchronized(log));
+                Mineria.GUI.SceneManager.Load(new ServiceHub.Scene.SplashScene());
+                TestHost.RunFramesUntil(() => Mineria.GUI.SceneManager.CurrentScene is ServiceHub.Scene.MainScene);
+                Assert.Equal("p1", PlayerState.Current.coy);
+                Assert.Contains("\n102 ", "\n" + log);
+                Assert.DoesNotContain("\n103 ", "\n" + log);
+            });
+        }
+        finally
+        {
+            Console.SetOut(output);
+            File.Delete(devices);
+        }
     }
 
     [Fact]
@@ -91,7 +106,7 @@ public class LoginTests
         int port = TestHost.FreePort();
         world.TableVersion = "v" + port;
         change(world);
-        GameServer.Server server = new GameServer.Server(world, port);
+        server = new GameServer.Server(world, port);
         try
         {
             WithPrefs(() =>

@@ -136,6 +136,7 @@ namespace ServiceHub.Scene
             {
                 ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
                 new CooldownPanel(host.DialogObject, host);
+                new AccountListControl(host.DialogObject, null);
             };
             new ExternalLinksControl(hud);
             badges = new Badges(hud);

@@ -46,7 +46,8 @@ namespace ServiceHub.Scene
             login = new LoginManager();
             login.AddProgressHandler(_OnProgress);
             login.AddSessionHandler(_OnSession);
-            login.BeginLogin(true);
+            // A device that made an account (the flag OnAccountCreated sets) resumes it; a new one makes one.
+            login.BeginLogin(PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0) == 0);
         }
 
         // The login reports the part of the way it has reached and the end of its current step.
