@@ -313,7 +313,7 @@ namespace GameServer
             return Listed(world.Continent);
         }
 
-        /// <summary>A kingdom as the client knows it; the other kingdoms are ready for new accounts.</summary>
+        /// <summary>A kingdom as the client knows it; it is ready while it holds a city for a new account.</summary>
         private global::Continent Listed(Continent kingdom)
         {
             DateTime now = DateTime.UtcNow;
