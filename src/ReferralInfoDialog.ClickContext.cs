@@ -3,11 +3,13 @@ public sealed partial class ReferralInfoDialog
     private sealed partial class ClickContext
     {
         /// <summary>
-        /// Shows the claimed reward in the list dialog opened for it.
+        /// Shows the claimed reward in the list dialog opened for it, or the reply's error.
         /// </summary>
         internal void eov(BuildResponse response, PropertyChange change)
         {
-            if (BaseResponse.SUCCESS(response) && !target.IsDisposed)
+            if (!BaseResponse.SUCCESS(response))
+                MessageBox2.cfz(response);
+            else if (!target.IsDisposed)
                 target.SetModel(response.Reward);
         }
     }

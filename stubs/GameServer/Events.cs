@@ -57,6 +57,7 @@ namespace GameServer
                 SubtitleKey = each.Category,
                 IconPrefab = each.Symbol,
             };
+            timing.Category = each.Category;
             return new TimedEventInfo { Id = each.Id, Name = each.Name, BaseStartTime = world.Started.AddSeconds(each.StartsInSeconds), BaseEndTime = world.Started.AddSeconds(each.EndsInSeconds), Rules = new EventRules { Name = each.Name, Symbol = each.Symbol, PriorityId = each.Priority }, Timing = timing };
         }
 
@@ -77,7 +78,7 @@ namespace GameServer
 
         /// <summary>
         /// 141 lists the players the account referred; 146 claims the continent's referral reward once,
-        /// its items going to the city.
+        /// 145 the account's joining gift once, their items going to the city.
         /// </summary>
         private int[] Referral(int id, BuildRequest request, BuildResponse reply)
         {
@@ -86,6 +87,17 @@ namespace GameServer
             {
                 reply.dde = referral.Referred.Select(AsPlayer).ToArray();
                 return None;
+            }
+            if (id == 145)
+            {
+                ReferralGift gift = referral.Gift;
+                if (gift == null || gift.Claimed || request.Value != gift.Id)
+                {
+                    return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
+                }
+                gift.Claimed = true;
+                gift.Items.ForEach(item => Give(item.Id, item.Amount));
+                return new[] { 704 };
             }
             if (request.Value != referral.RewardId || referral.Claimed)
             {
@@ -96,8 +108,13 @@ namespace GameServer
             {
                 Give(gift.Id, gift.Amount);
             }
-            reply.Reward = new RewardKind { Items = referral.Reward.Select(gift => new ServiceHub.Model.Item { Type = gift.Id, Amount = gift.Amount }).ToArray() };
+            reply.Reward = new RewardKind { Items = AsItems(referral.Reward) };
             return new[] { 704 };
+        }
+
+        private static ServiceHub.Model.Item[] AsItems(System.Collections.Generic.List<Item> items)
+        {
+            return items.Select(item => new ServiceHub.Model.Item { Type = item.Id, Amount = item.Amount }).ToArray();
         }
 
         private void Give(int itemId, int amount)

@@ -37,6 +37,7 @@ namespace GameServer
             (reply.GuildInfo = world.BonusKinds ?? new GuildData()).gml = version;
             reply.Ranking = new Leaderboard { knk = version };
             reply.Config = new ConfigData { ServerUrl = version, ResourceTierLimits = new long[] { world.Tables["MarchGold"] }, ResourceTierRewards = new long[] { world.Tables["MarchGold"] }, MarchTimeTable = new[] { new long[] { 0, world.Tables["MarchSecondsPerCell"] } }, ReinforceTimeTable = new[] { new[] { 0L, 1L } }, RankingBaseScore = world.Tables["RelocateGems"] };
+            reply.Config.WebHelpKey = world.HelpUrl;
             reply.Promos = new Promotions { dfs = version };
             (reply.Daily = world.CoatOfArms ?? new DailyDeals()).ket = version;
             reply.Weekly = new WeeklyDeals { kfd = version };

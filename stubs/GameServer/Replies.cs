@@ -101,7 +101,7 @@ namespace GameServer
                 case BatchPayload batch:
                     return Batch(batch, response);
                 case BuildRequest build:
-                    if (id == 141 || id == 146)
+                    if (id == 141 || id == 145 || id == 146)
                     {
                         return Referral(id, build, (BuildResponse)response);
                     }
@@ -259,6 +259,9 @@ namespace GameServer
             reply.ddc.Gifts.ReferralPoints = world.Referral.Points;
             (reply.ddc.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;
             reply.ddc.ReferredUserCount = world.Referral.Referred.Count;
+            ReferralGift gift = world.Referral.Gift;
+            if (gift != null && !gift.Claimed)
+                reply.ddc.Gifts.JoiningReward = new RewardKind { Items = AsItems(gift.Items), gkc = gift.Id, gkh = gift.From, gkf = world.Started };
             reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
             reply.ddj = world.Armies.Select(ArmyOf).ToArray();
             reply.ddc.Report.Reports = Reports();

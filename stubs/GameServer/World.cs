@@ -22,6 +22,8 @@ namespace GameServer
         public List<Quest> Quests = new List<Quest>();
         /// <summary>The server's notice to the players (NoticeFetchRequest).</summary>
         public string Notice;
+        /// <summary>The page the game's help opens (the game data's WebHelpKey).</summary>
+        public string HelpUrl;
         public Referral Referral = new Referral();
         public ArenaState Arena = new ArenaState();
         public Dictionary<string, int> Tables;
@@ -297,6 +299,17 @@ namespace GameServer
         public List<Lord> Referred = new List<Lord>();
         public long RewardId;
         public List<Item> Reward = new List<Item>();
+        public bool Claimed;
+        /// <summary>The gift the account got for joining through another's referral; null for none.</summary>
+        public ReferralGift Gift;
+    }
+
+    public sealed class ReferralGift
+    {
+        public long Id;
+        /// <summary>The player who sent it.</summary>
+        public string From;
+        public List<Item> Items = new List<Item>();
         public bool Claimed;
     }
 

@@ -1,7 +1,9 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Mineria.GUI;
 using Mineria.Network;
 using Mineria.Utils;
 using UnityEngine;
@@ -14,25 +16,94 @@ using Xunit;
 public class EventsTests
 {
     [Fact]
-    public void ClaimingACompletedQuestGivesItsRewardToThePlayer()
+    public void TheHudsQuestsClaimsTheFinishedQuestAndTheServerRefusesTheUnfinishedOneAfterIt()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            GameObject hud = TestHost.EnterMainScene(scene, port);
+            // The stand-in's first quest is done (3 of 3) and gives 2 of item 300, of which the city holds 2; the second is not (1 of 5).
+            Action claimFirst = () =>
+            {
+                TestHost.Click(hud.GetChild("Quests"));
+                TestHost.Click(((QuestDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(QuestDialog))).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            };
+            claimFirst();
+            TestHost.RunFramesUntil(() => TestHost.TakeState().omg(300) == 4);
+            Assert.Equal(4, PlayerState.Current.omg(300));
+            Assert.False(Assert.Single(PlayerState.Current.Quests.Quests).IsCompleted);
+            claimFirst();
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(4, TestHost.TakeState().omg(300));
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void ASecondClaimOfTheReferralRewardShowsTheServersError()
     {
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         try
         {
-            TestHost.Connect("events-quest", port);
-            // The stand-in's first quest is done (3 of 3) and gives 2 of item 300, of which the city holds 2.
-            PlayerState.Current = new PlayerState { coy = "p1", Quests = new QuestList { Quests = new[] { new Quest { definition = new RawRecord(), currentCount = 3, targetCount = 3 } } } };
-            QuestDialog dialog = QuestDialog.Create(new Rect(0f, 0f, 100f, 40f), 0);
-            dialog.OnConfirm = index => new Request118Handler().fob(new MoveRequest { mpd = "p1", mpl = index }).foa((reply, change) => PlayerState.Current.crp(0, null));
-            TestHost.Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
-            TestHost.RunFramesUntil(() => PlayerState.Current.omg(300) == 4);
-            Assert.True(dialog.IsDisposed);
-            Assert.Equal(4, PlayerState.Current.omg(300));
-            Assert.Empty(PlayerState.Current.Quests.Quests);
+            TestHost.Connect("events-referral", port);
+            PlayerState.Current = TestHost.Login();
+            TestHost.Click(ReferralInfoDialog.Open().DialogObject.GetChild("Confirm"));
+            ItemListDialog3 reward = (ItemListDialog3)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ItemListDialog3));
+            TestHost.RunFramesUntil(() => reward.DialogObject.GetComponentInChildren<VirtualizedListView>().transform.childCount > 0);
+            Assert.Null(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
+            TestHost.Click(ReferralInfoDialog.Open().DialogObject.GetChild("Confirm"));
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
+            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
         }
         finally
         {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void TheHudsRankingReferralGiftReferralsAndHelpShowWhatTheServerGives()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        System.IO.TextWriter console = Console.Out;
+        try
+        {
+            GameObject hud = TestHost.EnterMainScene(scene, port);
+            Func<Type, string[]> names = type => UIDialog.GetFirstDialogOfType(type).DialogObject.GetComponentsInChildren<UILabel>().Where(label => label.name == "Name").Select(label => label.text).ToArray();
+            // Event e1's standings, best first.
+            TestHost.Click(hud.GetChild("Ranking"));
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(RankingDialog)) != null && names(typeof(RankingDialog)).Length == 2);
+            Assert.Equal(new[] { "Lord p2", "Lord p3" }, names(typeof(RankingDialog)));
+            TestHost.Click(hud.GetChild("ReferralGift"));
+            Assert.Equal(new[] { "item_300", "item_1002" }, names(typeof(ReferralGiftDialog)));
+            TestHost.Click(hud.GetChild("Referrals"));
+            TestHost.RunFramesUntil(() => names(typeof(ServiceHub.GUI.Dialog.FullScreenDialog)).Length == 2);
+            Assert.Equal(new[] { "Lord p3", "Lord p4" }, names(typeof(ServiceHub.GUI.Dialog.FullScreenDialog)).OrderBy(name => name));
+            System.IO.StringWriter output = new System.IO.StringWriter();
+            Console.SetOut(output);
+            TestHost.Click(hud.GetChild("Help"));
+            TestHost.RunFramesUntil(() => output.ToString().Contains("UniWebView"));
+            Assert.Contains("UniWebView https://help.example.com/ ", output.ToString());
+        }
+        finally
+        {
+            Console.SetOut(console);
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
             server.Stop();
         }
     }

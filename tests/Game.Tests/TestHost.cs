@@ -79,4 +79,23 @@ public static class TestHost
     {
         UICamera.Notify(go, "OnClick", null);
     }
+
+    /// <summary>The main scene loaded as the splash leaves it (the server's game data, the login's player); its HUD.</summary>
+    public static GameObject EnterMainScene(ServiceHub.Scene.MainScene scene, int port)
+    {
+        Connect("k1", port);
+        SessionResponse data = null;
+        new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
+        RunFramesUntil(() => data != null);
+        CurrencyList.Current = data.Currencies;
+        ChestList.Current = data.Chests;
+        NotificationList.Current = data.Notices;
+        ConfigData.Current = data.Config;
+        SeasonPass.Current = data.Season;
+        RewardTable.Current = data.Rewards;
+        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
+        PlayerState.Current = Login();
+        scene._Load();
+        return DialogHelper.GetRootObject().GetChild("MainHUD(Clone)");
+    }
 }

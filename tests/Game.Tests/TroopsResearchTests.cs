@@ -254,19 +254,7 @@ public class TroopsResearchTests
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         try
         {
-            TestHost.Connect("k1", port);
-            SessionResponse data = null;
-            new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
-            TestHost.RunFramesUntil(() => data != null);
-            CurrencyList.Current = data.Currencies;
-            ChestList.Current = data.Chests;
-            NotificationList.Current = data.Notices;
-            ConfigData.Current = data.Config;
-            SeasonPass.Current = data.Season;
-            BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
-            PlayerState.Current = TestHost.Login();
-            scene._Load();
-            TestHost.Click(DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "UnitDetail").gameObject);
+            TestHost.Click(TestHost.EnterMainScene(scene, port).GetChild("UnitDetail"));
             UnitDetailDialog dialog = (UnitDetailDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(UnitDetailDialog));
             // The city's first troops are level 1: 100 health, as BattleContext.Deploy fields them.
             Assert.StartsWith("100", dialog.DialogObject.GetChild<UILabel>(Hidden(1648894796), Hidden(1648945608), Hidden(1648969235), Hidden(1648947209), Hidden(1648895549)).text);

@@ -120,6 +120,15 @@ namespace ServiceHub.Scene
             });
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Referral").onClick = sender => ReferralInfoDialog.Open();
+            hud.GetEventListener("Ranking").onClick = _OnRanking;
+            hud.GetEventListener("ReferralGift").onClick = sender => ReferralGiftDialog.Show(PlayerState.Current.Gifts.JoiningReward);
+            hud.GetEventListener("Referrals").onClick = sender =>
+            {
+                ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
+                ReferralRewardsControl referrals = new ReferralRewardsControl(host.DialogObject);
+                host.OnDialogClosed += closed => referrals.Dispose();
+            };
+            hud.GetEventListener("Help").onClick = sender => WebViewDialog.Open(string.Empty, ConfigData.Current.WebHelpUrl);
             hud.GetEventListener("Standings").onClick = sender =>
             {
                 ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
@@ -236,20 +245,34 @@ namespace ServiceHub.Scene
         }
 
         /// <summary>
-        /// Shows the first quest; its action claims the reward (RewardClaim), and the server's push 704
-        /// then brings the player's state again.
+        /// Shows the first quest; its action, on a finished quest or not, claims the reward (RewardClaim): the
+        /// server refuses an unfinished one, and its push 704 brings the player's state again after a claim.
         /// </summary>
         private static void _OnQuests(GameObject button)
         {
             QuestList quests = PlayerState.Current.Quests;
             if (quests == null || quests.Quests == null || quests.Quests.Length == 0)
                 return;
-            QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0).OnConfirm = index =>
+            QuestDialog dialog = QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0);
+            dialog.OnConfirm = dialog.OnCancel = index =>
                 new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
                 {
                     if (!BaseResponse.SUCCESS(reply))
                         MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
                 });
+        }
+
+        /// <summary>The standings of the first timed event of the events cache, which is filled first.</summary>
+        private static void _OnRanking(GameObject button)
+        {
+            new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
+            {
+                if (BaseResponse.SUCCESS(reply))
+                    EventStatCache.Instance.LoadFromResponse(reply);
+                TimedEventInfo[] events = EventStatCache.Instance.Events;
+                if (events.Length > 0)
+                    RankingDialog.Create(events[0].Id, events[0].Timing.Category, Localization.Get(events[0].Name), false);
+            });
         }
 
         private static void _OnNotices(GameObject button)
