@@ -19,7 +19,7 @@ namespace GameServer
                 reply.ServerMessage = world.Continent.Name;
                 reply.Revision = world.Account.Faction;
                 reply.Shop = new ShopState();
-                reply.Bundles = new BundleOffer { kxt = version, Continents = new[] { Listed() } };
+                reply.Bundles = new BundleOffer { kxt = version, Continents = new[] { world.Continent }.Concat(world.Kingdoms).Select(Listed).ToArray() };
                 return;
             }
             MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, nal = world.MaintenanceStart.Value } };
@@ -37,6 +37,7 @@ namespace GameServer
             (reply.GuildInfo = world.BonusKinds ?? new GuildData()).gml = version;
             reply.Ranking = new Leaderboard { knk = version };
             reply.Config = new ConfigData { ServerUrl = version, ResourceTierLimits = new long[] { world.Tables["MarchGold"] }, ResourceTierRewards = new long[] { world.Tables["MarchGold"] }, MarchTimeTable = new[] { new long[] { 0, world.Tables["MarchSecondsPerCell"] } }, ReinforceTimeTable = new[] { new[] { 0L, 1L } }, RankingBaseScore = world.Tables["RelocateGems"] };
+            reply.Config.WebHelpKey = world.HelpUrl;
             reply.Promos = new Promotions { dfs = version };
             (reply.Daily = world.CoatOfArms ?? new DailyDeals()).ket = version;
             reply.Weekly = new WeeklyDeals { kfd = version };
