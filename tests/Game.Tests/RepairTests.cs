@@ -6,17 +6,20 @@ using Xunit;
 public class RepairTests
 {
     [Fact]
-    public void ARepairThroughBuildingSpendsItsCostAndTheServerRestoresTheTowerWhenItsTimeEnds()
+    public void TheDamagedTowerOffersItsRepairWhichSpendsItsCostAndTheServerRestoresTheTowerWhenItsTimeEnds()
     {
         int port = TestHost.FreePort();
         GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
         // Little damage: a repair of a second.
         world.City.Buildings.Find(each => each.Id == 10).Health = 990;
         GameServer.Server server = new GameServer.Server(world, port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         try
         {
-            TestHost.Connect("repair-test", port);
-            TestHost.StartCity();
+            TestHost.EnterMainScene(scene, port);
+            // The tower's view loads its repair button while the game data's health is above the tower's.
+            Func<bool> offered = () => DialogHelper.GetRootObject().transform.Find("City/Building10").gameObject.GetComponentsInChildren<Mineria.GUI.UIPrefabLoader>().Any(loader => loader.LoadedObject != null);
+            Assert.True(offered());
             SlotInfo city = PlayerState.Current.MainCity;
             Building tower = city.Buildings.First(each => each.BuildingId == 10);
             long crystal = city.Crystal;
@@ -30,14 +33,16 @@ public class RepairTests
             PlayerState state = TestHost.Login();
             Assert.Equal(city.Crystal, state.MainCity.Crystal);
             Assert.Equal(1000f, state.MainCity.Buildings.First(each => each.BuildingId == 10).Health);
-            tower.UpdateState(ServerClock.GetNow());
-            Assert.Equal(1, tower.State);
+            TestHost.RunFramesUntil(() => tower.State == 1 && !offered());
             Assert.Equal(1000f, tower.Health);
+            Assert.False(offered());
         }
         finally
         {
-            server.Stop();
             Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
         }
     }
 

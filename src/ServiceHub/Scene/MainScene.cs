@@ -240,6 +240,7 @@ namespace ServiceHub.Scene
             arena.Dispose();
             MapViewManager.Instance.RemoveMapCellsListener(OnMapCellsChanged);
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
+            badges.Dispose();
             UpdateManager.UnregisterCallback(armies, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);
             city.Dispose();
@@ -311,6 +312,13 @@ namespace ServiceHub.Scene
                 model = new NotificationBadgeModel(player);
                 model.PropertyChanged += (sender, e) => Show();
                 Show();
+            }
+
+            /// <summary>Stops following the player's counts (the HUD's badges are gone with the scene).</summary>
+            public void Dispose()
+            {
+                if (model != null)
+                    model.Dispose();
             }
 
             private void Show()
