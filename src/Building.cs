@@ -1046,7 +1046,7 @@ public sealed class Building : ObservableEntity
 								MessageBox2.cfz(String.Format(Localization.Get("BC_PROMPT_UPGRADING"), Info.Name));
 							}
 							else
-								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Cost.GetShortfallGemCost(Parent))).OnConfirm(delegate { TryBuildOrUpgrade(user, now, true); });
+								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Cost.GetShortfallGemCost(Parent))).OnConfirm(delegate { nextLevel.Cost.BuyShortfall(Parent); TryBuildOrUpgrade(user, ServerClock.GetNow(), false); });
 						}
 						else
 							checkResourceFailed = true;
@@ -1261,7 +1261,7 @@ public sealed class Building : ObservableEntity
 								MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADING"), t.Info.Name));
 							}
 							else
-								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Requirements.GetShortfallGemCost(Parent))).OnConfirm(delegate() { StartTechnology(user, id, now); });
+								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Requirements.GetShortfallGemCost(Parent))).OnConfirm(delegate() { nextLevel.Requirements.BuyShortfall(Parent); StartTechnology(user, id, ServerClock.GetNow()); });
 						}
 						else
 							MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);

@@ -55,4 +55,12 @@ public sealed class Cost
     {
         return GetShortfallGemCost(city) + PlayerStats.Current.GetTimeGemCost(costTime) + costGem;
     }
+
+    /// <summary>
+    /// Buys with gems the resources the city lacks for it.
+    /// </summary>
+    public void BuyShortfall(SlotInfo city)
+    {
+        city.ild(PlayerState.Current, Math.Max(0, costMetal - city.CrystalAvailable), Math.Max(0, costMineral - city.MithrilAvailable), Math.Max(0, costEnergy - city.GoldAvailable));
+    }
 }

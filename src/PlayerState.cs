@@ -48,6 +48,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     }
 
     /// <summary>The player's bonuses in thousandths, by bonus id.</summary>
+    [Column("BN")]
     public int[] Bonus;
 
     public bool IsGuildHelpAvailable

@@ -240,8 +240,13 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
         return true;
     }
 
-    /// <summary>Adds the resources the player has bought.</summary>
-    public void ild(PlayerState player, long crystal, long mithril, long gold) { Crystal += crystal; Mithril += mithril; Gold += gold; }
+    /// <summary>Buys the resources for the player's gems, on the server too (batch action 204, the resources in Loot).</summary>
+    public void ild(PlayerState player, long crystal, long mithril, long gold)
+    {
+        UserBatchCommand.Execute(204, new BattleReport { Name = ID.ToString(), Loot = new ResourceLoot { Crystal = crystal, Mithril = mithril, Gold = gold } }, ServerClock.GetTime());
+        player.Gem -= (long)System.Math.Ceiling((crystal + mithril + gold) * PlayerStats.Current.GemsPerResource);
+        Crystal += crystal; Mithril += mithril; Gold += gold;
+    }
 
     public void ild(CityEventHandler handler) { cityEvent += handler; }
     public void ile(CityEventHandler handler) { cityEvent -= handler; }

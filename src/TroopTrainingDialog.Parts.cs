@@ -5,6 +5,7 @@ public sealed partial class TroopTrainingDialog
     /// <summary>Once the gem purchase brought the lacking resources, the recruitment starts again.</summary>
     void _missingResourcesBought(Cost cost, GameObject obj)
     {
+        cost.BuyShortfall(_gameCore);
         _beginTroopRecruitment(obj);
     }
 

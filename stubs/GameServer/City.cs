@@ -35,6 +35,12 @@ namespace GameServer
             foreach (TimedEntry entry in batch.Entries)
             {
                 BattleReport action = DataSerializer.Deserialize<BattleReport>(entry.Label);
+                if (entry.Priority == 204)
+                {
+                    if (!BuyResources(action.Loot, response))
+                        return None;
+                    continue;
+                }
                 Building building = city.Buildings.Find(each => each.Id == action.StartTicks);
                 if (building == null && entry.Priority != 201)
                     return Fail(response, ServerErrorCode.ERROR_BUILDING_NOT_EXISTS);
@@ -89,12 +95,42 @@ namespace GameServer
                     case 203:
                         Harvest(city, building, now);
                         break;
+                    case 216:
+                    case 217:
+                    case 218:
+                        long saved = SpeedUp(action, response);
+                        if (saved == 0)
+                            return None;
+                        if (entry.Priority == 216 && building.UpgradeEnds != null)
+                            building.UpgradeEnds = building.UpgradeEnds.Value.AddSeconds(-saved);
+                        else if (entry.Priority == 217)
+                            building.TrainingStart = building.TrainingStart.AddSeconds(-saved);
+                        else if (entry.Priority == 218 && city.ResearchId == action.TroopCount)
+                            city.ResearchEnds = city.ResearchEnds.AddSeconds(-saved);
+                        break;
                     case 230:
                         city.Buildings.Remove(building);
                         break;
                 }
             }
             return None;
+        }
+
+        /// <summary>Batch action 204: buys the resources for gems at the world's rate; false, with the error, when the gems are short.</summary>
+        private bool BuyResources(ResourceLoot bought, object response)
+        {
+            City city = world.City;
+            long gems = (long)Math.Ceiling((bought.Crystal + bought.Mithril + bought.Gold) * world.Stats.GemsPerResource);
+            if (city.Gems < gems)
+            {
+                Fail(response, ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+                return false;
+            }
+            city.Gems -= gems;
+            city.Crystal += bought.Crystal;
+            city.Mithril += bought.Mithril;
+            city.Gold += bought.Gold;
+            return true;
         }
 
         /// <summary>What the city lacks of the cost's crystal, mithril and gold.</summary>

@@ -52,6 +52,25 @@ namespace GameServer
         }
 
         /// <summary>
+        /// Spends the speed-up items of a batch action (216 upgrade, 217 training, 218 research: the item in
+        /// Distance, the count in Casualties); the seconds they take off, count times the item's attribute 17,
+        /// or 0 with the error when the city holds fewer.
+        /// </summary>
+        private long SpeedUp(BattleReport action, object reply)
+        {
+            Item held = world.City.Items.Find(item => item.Id == action.Distance);
+            ItemRow row = world.ItemTable.Find(each => each.Id == action.Distance);
+            int seconds;
+            if (held == null || row == null || held.Amount < action.Casualties || !row.Attributes.TryGetValue(17, out seconds))
+            {
+                Fail(reply, ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+                return 0;
+            }
+            held.Amount -= action.Casualties;
+            return (long)seconds * action.Casualties;
+        }
+
+        /// <summary>
         /// Buys one item of the kind for its gold price (attribute 11 of an item sold in the shop, 23):
         /// the city's gold falls and the item is added; refused when the kind is not sold or gold is short.
         /// </summary>
@@ -70,6 +89,36 @@ namespace GameServer
             city.Gold -= row.Attributes[11];
             Give(type, 1);
             return new[] { 700 };
+        }
+
+        /// <summary>
+        /// The player's bonuses in thousandths by bonus kind: the boosts in use and the bonuses of the player's guild.
+        /// </summary>
+        private int[] Bonuses()
+        {
+            int[] bonus = new int[world.BonusKinds.gmm.Max(kind => kind.jmj) + 1];
+            foreach (Boost boost in world.City.Boosts.Where(each => each.Ends > DateTime.UtcNow))
+                bonus[boost.Id] += boost.Value;
+            Guild guild = GuildOf(world.Account.PlayerId);
+            if (guild != null)
+                foreach (KeyValuePair<int, int> each in guild.Bonuses)
+                    bonus[each.Key] += each.Value;
+            return bonus;
+        }
+
+        /// <summary>
+        /// The hero's bonuses by bonus kind: each talent's BonusValue at the level it has, under its BonusId.
+        /// </summary>
+        private int[] HeroBonuses()
+        {
+            int[] bonus = new int[world.BonusKinds.gmm.Max(kind => kind.jmj) + 1];
+            int[] talents = world.City.Hero.Talents;
+            for (int i = 0; i < talents.Length; i++)
+            {
+                global::bau level = world.HeroTables.Talents[i][talents[i]];
+                bonus[level.BonusId] += (int)level.BonusValue;
+            }
+            return bonus;
         }
 
         /// <summary>

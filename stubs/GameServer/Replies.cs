@@ -255,6 +255,8 @@ namespace GameServer
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;
             reply.ddc.Gem = world.City.Gems;
+            reply.ddc.Bonus = Bonuses();
+            reply.ddc.MainHero.HeroBonus = HeroBonuses();
             reply.ddc.Mail.Inbox = world.Mail.Where(mail => mail.To == world.Account.PlayerId || mail.From == world.Account.PlayerId).Select(Entry).ToArray();
             reply.ddc.Gifts.ReferralPoints = world.Referral.Points;
             (reply.ddc.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;

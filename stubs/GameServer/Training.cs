@@ -24,6 +24,9 @@ namespace GameServer
                     city.Crystal -= cost.costMetal * troop.Amount;
                     city.Mithril -= cost.costMineral * troop.Amount;
                     city.Gold -= cost.costEnergy * troop.Amount;
+                    // The camp trains soldiers the city holds: they leave it now and come back at the end.
+                    if (building.Type == 17)
+                        Enlist(troop.Type, -troop.Amount);
                     if (building.Training.Count == 0)
                         building.TrainingStart = now;
                     ServiceHub.Model.Troop.AddTroop(building.Training, troop);
@@ -40,6 +43,8 @@ namespace GameServer
                     city.Gold += (long)(refund.costEnergy * count * rate);
                     if (building.Training[0] == queued && count == queued.Amount)
                         building.TrainingStart = now;
+                    if (building.Type == 17)
+                        Enlist(troop.Type, count);
                     ServiceHub.Model.Troop.RemoveTroop(building.Training, new ServiceHub.Model.Troop { Type = troop.Type, Amount = count }, true);
                     return true;
                 case 210:

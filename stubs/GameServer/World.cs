@@ -212,6 +212,8 @@ namespace GameServer
         public List<string> Applicants = new List<string>();
         /// <summary>The rank a joining player gets.</summary>
         public int JoinRank;
+        /// <summary>What the guild gives its members, in thousandths by bonus kind.</summary>
+        public Dictionary<int, int> Bonuses = new Dictionary<int, int>();
         /// <summary>By rank (0 to 5), the bits of what its members may do: 8 change ranks, 4 remove members.</summary>
         public int[] RankPermissions = new int[6];
     }

@@ -40,7 +40,7 @@ public class CityTests
     }
 
     [Fact]
-    public void AnUpgradeBeyondTheResourcesOpensThePurchasePromptAndChangesNothing()
+    public void AnUpgradeBeyondTheResourcesGoesAheadOnceThePromptsYesBuysTheShortfall()
     {
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
@@ -48,20 +48,22 @@ public class CityTests
         {
             SlotInfo city = EnterCity("city-short-test", port);
             city.Buildings.First(each => each.BuildingId == 1).TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
-            long mithril = city.Mithril;
             Building mill = city.Buildings.First(each => each.BuildingId == 2);
+            long mithril = city.Mithril, gems = PlayerState.Current.Gem, price = (long)Math.Ceiling(mill.NextLevelInfo.Cost.GetShortfallGemCost(city));
             Assert.True(mithril < mill.NextLevelInfo.Cost.costMineral);
 
             mill.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
-            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)));
             Assert.False(mill.IsUpgrading);
-            Assert.Equal(mithril, city.Mithril);
-            // The server spent only the first upgrade's cost and left the mill as it was.
-            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Mithril == mithril);
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)).DialogObject.GetChild("Yes"));
+            Assert.True(mill.IsUpgrading);
+            Assert.Equal(gems - price, PlayerState.Current.Gem);
+            Assert.Equal(0, city.Mithril);
+            // The server sold the same shortfall for the same gems and runs the mill's upgrade.
+            TestHost.RunFramesUntil(() => TestHost.Login().Gem == gems - price);
             PlayerState state = TestHost.Login();
-            Assert.Equal(mithril, state.MainCity.Mithril);
-            Assert.Equal(1, state.MainCity.Buildings.First(each => each.BuildingId == 2).State);
-            Assert.Equal(2, state.MainCity.Buildings.First(each => each.BuildingId == 2).Level);
+            Assert.Equal(gems - price, state.Gem);
+            Assert.Equal(0, state.MainCity.Mithril);
+            Assert.Equal(0, state.MainCity.Buildings.First(each => each.BuildingId == 2).State);
         }
         finally
         {
