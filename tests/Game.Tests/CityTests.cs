@@ -73,6 +73,32 @@ public class CityTests
     }
 
     [Fact]
+    public void ASpeedUpItemUsedOnAnUpgradeIsSpentAndTakesItsTimeOffOnTheServerToo()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            SlotInfo city = EnterCity("city-speedup-test", port);
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, Effects = new[] { new ItemAttribute { kzw = 17, kzx = 300 } } });
+            Building mine = city.Buildings.First(each => each.BuildingId == 1);
+            mine.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
+
+            mine.ReduceUpgradeTime(PlayerState.Current, 1003, 1, ServerClock.GetNow());
+            // The 300 seconds outrun the upgrade's 80: the server finishes it now, and the item stays spent.
+            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level == 4);
+            PlayerState state = TestHost.Login();
+            Assert.Equal(4, state.MainCity.Buildings.First(each => each.BuildingId == 1).Level);
+            Assert.Equal(2, state.cpm.First(item => item.Type == 1003).Amount);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
     public void AnOpenResearchTreeFollowsItsResearchAfterTheRefreshAPush700Asks()
     {
         int port = TestHost.FreePort();
