@@ -15,7 +15,14 @@ public sealed class ContinentData : ObservableEntity
     /// <summary>How a player gets in: 0 joins at once, 1 applies and waits for the guild's answer.</summary>
     public int JoinType;
     public int Faction;
-    public Continent Continent;
+    private Continent continent;
+
+    /// <summary>The guild's continent: where the reply names the player's own, the continent object the player holds.</summary>
+    public Continent Continent
+    {
+        get { return continent; }
+        set { continent = value != null && PlayerState.Current != null && value.cdg(PlayerState.Current.Continent) ? PlayerState.Current.Continent : value; }
+    }
     /// <summary>The guild's arena signup and faction selection, open until their ends.</summary>
     public bool IsArenaSignupEnabled, IsArenaSignedUp, IsArenaFactionSelectionEnabled;
     public System.DateTime ArenaSignupEnd, ArenaFactionSelectionEnd;

@@ -118,6 +118,7 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
   void _OnKickMemberReply( BetaRecord response, PropertyChange change ) {
     if ( BaseResponse.SUCCESS( response ) ) {
       MessageBox2.cfz( string.Format( Localization.Get( "GUI_GUILD_ALERT_REMOVE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
+      _PrevDialog.RemoveMember( _GuildMemberData );
     }
   }
   #endregion

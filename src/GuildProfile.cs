@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The profile page of a guild's dialog: the guild, the points donated while the donation dialog is open,
-/// and the donation dialog's title mirrored on the page ("DonationText").
+/// The profile page of a guild's dialog: the guild, its points ("Points") with those donated while the donation
+/// dialog is open, and the donation dialog's title mirrored on the page ("DonationText").
 /// </summary>
 public sealed class GuildProfile
 {
@@ -14,6 +14,7 @@ public sealed class GuildProfile
     {
         this.guild = guild;
         this.page = page;
+        ShowPoints();
     }
 
     public ContinentData GetContinentData()
@@ -29,6 +30,13 @@ public sealed class GuildProfile
     public void SetPendingDonation(long points)
     {
         pendingDonation = points;
+        ShowPoints();
+    }
+
+    private void ShowPoints()
+    {
+        if (guild.Researches.Length > 0)
+            page.GetChild<UILabel>("Points").text = (guild.GetResearch(0).Points + pendingDonation).ToString();
     }
 
     public void SetDonationText(string text)

@@ -189,6 +189,7 @@ namespace GameServer
             player.LastGuildDonation = self == null ? default(DateTime) : self.LastDonation;
             player.Continent.GuildDonateMaxCount = world.Tables["GuildDonateMaxCount"];
             player.Continent.GuildDonateCooldown = world.Tables["GuildDonateCooldown"];
+            player.Continent.GuildMaxSize = world.Tables["GuildMaxSize"];
         }
     }
 }

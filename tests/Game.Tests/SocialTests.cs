@@ -109,7 +109,8 @@ public class SocialTests
             TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
             ContinentData guild = Listed(7);
             // The stand-in allows 2 donations a clock; option 1 spends 500 crystal, option 3 6000 gold of the city's 5000.
-            GuildDonationDialog dialog = GuildDonationDialog.Create(new Rect(0f, 0f, 100f, 40f), new GuildProfile(guild, PrefabUtils.LoadInstance("Guild/Profile")));
+            GameObject page = PrefabUtils.LoadInstance("Guild/Profile");
+            GuildDonationDialog dialog = GuildDonationDialog.Create(new Rect(0f, 0f, 100f, 40f), new GuildProfile(guild, page));
             Func<int, GameObject> button = index => dialog.DialogObject.GetChild("Buttons").transform.GetChild(index).gameObject;
             TestHost.Click(button(2));
             Assert.True(Shows("ERROR_NOT_ENOUGH_RESOURCE"));
@@ -117,6 +118,8 @@ public class SocialTests
             TestHost.Click(button(0));
             TestHost.Click(button(0));
             Assert.False(Shows("ERROR_GUILD_DONATION_IN_COOLDOWN"));
+            // The profile shows the guild's points with the two donations' 10 each.
+            Assert.Equal("20", page.GetChild<UILabel>("Points").text);
             TestHost.Click(button(0));
             Assert.True(Shows("ERROR_GUILD_DONATION_IN_COOLDOWN"));
             Assert.Equal(2000, PlayerState.Current.MainCity.Crystal);
@@ -169,6 +172,55 @@ public class SocialTests
         finally
         {
             Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AnOfficerRemovesAMemberOfLowerRankWhoLeavesTheList()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            TestHost.Connect("social-kick", port);
+            TestHost.TakeState();
+            ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
+            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+            ServiceHub.GUI.Dialog.GuildDialog guild = ServiceHub.GUI.Dialog.GuildDialog.Show(null, Listed(7));
+            TestHost.RunFramesUntil(() => guild.Data != null);
+            TestHost.Click(guild.DialogObject.GetChild("MemberList", "Recruit"));
+            // Gift, view, message, change rank, then remove; the removal asks to be confirmed.
+            TestHost.Click(DialogHelper.GetRootObject().GetChild("GildMemberDialog(Clone)", "Buttons").transform.GetChild(4).gameObject);
+            TestHost.Click(DialogHelper.GetRootObject().GetChild("ConfirmDialog2(Clone)", "Yes"));
+            TestHost.RunFramesUntil(() => guild.Data.Members.Count == 2);
+            Assert.DoesNotContain(world.Guild.Members, member => member.PlayerId == "p4");
+            Transform rows = guild.DialogObject.GetChild("MemberList").transform;
+            Assert.Equal(new[] { "Neighbour", "Player" }, new[] { rows.GetChild(0).name, rows.GetChild(1).name });
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AGuildRowOfThePlayersOwnContinentHasNoContinentPrefix()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            TestHost.Connect("social-row", port);
+            TestHost.TakeState();
+            DailyDeals.Current = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json")).CoatOfArms;
+            GuildListItem row = new GuildListItem(new GameObject("List")) { Data = Listed(7) };
+            Assert.Equal("S_24_004_005", row.UIObject.GetChild<UILabel>("Label_GuildInfo").text);
+        }
+        finally
+        {
             server.Stop();
         }
     }

@@ -57,6 +57,22 @@ namespace ServiceHub.GUI.Dialog
         }
 
         /// <summary>
+        /// Takes a member who left off the page: out of Data, the row gone, the rows below it moved up.
+        /// </summary>
+        public void RemoveMember(ListEntry member)
+        {
+            int index = Data.Members.IndexOf(member);
+            if (index < 0)
+                return;
+            Data.Members.RemoveAt(index);
+            DialogObject.GetChild<UILabel>("Members").text = Data.Members.Count.ToString();
+            Transform list = DialogObject.GetChild("MemberList").transform;
+            Object.DestroyImmediate(list.GetChild(index).gameObject);
+            for (int i = index; i < list.childCount; i++)
+                list.GetChild(i).localPosition = new Vector3(0f, -60f * i, 0f);
+        }
+
+        /// <summary>
         /// The member's profile: their stats beside the player's own.
         /// </summary>
         public void ShowPlayerPublicProfile(ListEntry member)
