@@ -181,6 +181,47 @@ public class MapTests
         }
     }
 
+    [Fact]
+    public void ARefreshAfterAReplayStillTakesThePlayersState()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        world.Tables["MarchSecondsPerCell"] = 0;
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            Enter(port);
+            ChestList.Current = world.Chests;
+            CurrencyList.Current = world.Troops;
+            Mineria.GUI.SceneManager.Load(new ServiceHub.Scene.MainScene());
+            Send(new AttackMarchClient(), 9, 2, 50);
+            TestHost.RunFramesUntil(() => Refresh() && PlayerState.Current.Report.Reports.Length > 0, 20);
+            // The HUD's Reports, the report's replay: the battle scene takes the main scene's place, then its result brings it back.
+            TestHost.Click(DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "Reports").gameObject);
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ReportDialog)).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(BattleResultDialog)) != null, 3000);
+            Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog)).CloseDialog();
+            TestHost.RunFramesUntil(() => Mineria.GUI.SceneManager.CurrentScene is ServiceHub.Scene.MainScene);
+            Assert.True(Refresh());
+        }
+        finally
+        {
+            Mineria.GUI.SceneManager.CurrentScene.Dispose();
+            Engine.Tick(0f);
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    /// <summary>A refresh of the player's state, as a push brings it; whether it came.</summary>
+    private static bool Refresh()
+    {
+        bool received = false;
+        PlayerState.Current.crp(0, done => received = done);
+        TestHost.RunFramesUntil(() => received);
+        return received;
+    }
+
     private static BattleResponsePayload Send(CommandBase<BattleRequestPayload, BattleResponsePayload> command, int x, int y, long troops)
     {
         BattleResponsePayload result = null;

@@ -230,6 +230,7 @@ namespace ServiceHub.Scene
             arena.Dispose();
             MapViewManager.Instance.RemoveMapCellsListener(OnMapCellsChanged);
             UpdateManager.UnregisterCallback(badges, UpdateManager.UpdateGroup.eGUI);
+            badges.Dispose();
             UpdateManager.UnregisterCallback(armies, UpdateManager.UpdateGroup.eGUI);
             Object.Destroy(hud);
             city.Dispose();
@@ -287,6 +288,13 @@ namespace ServiceHub.Scene
                 model = new NotificationBadgeModel(player);
                 model.PropertyChanged += (sender, e) => Show();
                 Show();
+            }
+
+            /// <summary>Unhooks the model from the player's state when the scene goes.</summary>
+            public void Dispose()
+            {
+                if (model != null)
+                    model.Dispose();
             }
 
             private void Show()
