@@ -284,10 +284,17 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             BuildingState kept = fresh == null ? null : Array.Find(held.Technologies, each => each != null && each.TypeId == fresh.TypeId);
             if (kept != null)
             {
+                bool risen = fresh.Level > kept.Level;
                 kept.BeginUpdate();
                 Take(kept, fresh);
                 kept.EndUpdate();
                 Technologies[i] = kept;
+                // A level that the server's tick finished rises as one the lab's check finds.
+                if (risen)
+                {
+                    MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), kept.Info.Name, kept.Level));
+                    held.MainCity.TechnologyStateUpdated(kept, 1, 0);
+                }
             }
         }
         Building[] buildings = MainCity.BuildingArray;

@@ -101,8 +101,13 @@ public class CityTests
             Assert.Equal(unread + 1, shown);
             badge.Dispose();
             Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
-            TestHost.RunFramesUntil(() => { PlayerState.Current.MainCity.pbn(10).UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
-            Assert.Equal(1, technology.Level);
+            // The server's tick finishes the research and the refresh brings the level: the node and the finish prompt show it.
+            TestHost.RunFramesUntil(() => ServerClock.GetNow() > technology.UpgradeReady.AddSeconds(1), 3000);
+            received = false;
+            PlayerState.Current.crp(700, done => received = done);
+            TestHost.RunFramesUntil(() => received);
+            Assert.Equal("1/2", tree.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.name == "Level").text);
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
         }
         finally
         {
