@@ -267,8 +267,9 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>
     /// Gives the held state this state's values while keeping the objects that views opened on it watch: the
-    /// state itself, its report, its mail, its main city and hero, the city's buildings (by id) and its technologies
-    /// (by type), each taking the new values through its own setters.
+    /// state itself, its report, its mail, its main city and hero, the city's buildings (by id), its technologies
+    /// and its items (by type), each taking the new values through its own setters; the held state then tells its
+    /// watchers that the items changed.
     /// </summary>
     private void Keep(PlayerState held)
     {
@@ -324,8 +325,21 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             values.Remove("MainHero");
         }
         values.Remove("Technologies");
+        // The items held keep their objects (by type), which open lists hold, each taking the fresh values.
+        for (int i = 0; i < cpm.Count; i++)
+        {
+            ServiceHub.Model.Item kept = held.GetItemInfoById(cpm[i].Type);
+            if (kept != null)
+            {
+                Take(kept, cpm[i]);
+                cpm[i] = kept;
+            }
+        }
+        values.Remove("cpm");
         Mineria.Network.DataSerializer.Populate(held, values);
         held.Technologies = Technologies;
+        held.cpm = cpm;
+        held._NotifyPropertyChanged(nameof(cpm));
     }
 
     /// <summary>Gives the kept object the fresh one's values through its setters, as reading the fresh one's record into it would.</summary>

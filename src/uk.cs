@@ -7,6 +7,8 @@ using UnityEngine;
 /// </summary>
 public sealed class uk : atd, IVirtualizedListItem2
 {
+    private PlayerState player;
+
     public uk(GameObject container, Callback<uk> clicked) : base(container)
     {
         UIObject.GetEventListener().onClick = sender => clicked(this);
@@ -24,9 +26,27 @@ public sealed class uk : atd, IVirtualizedListItem2
         {
             ItemData2 info = value as ItemData2 ?? ((ServiceHub.Model.Item)value).Info;
             jrb(info);
-            UIObject.GetChild<UILabel>("Amount").text = PlayerState.Current.omg(info.ItemId).ToString();
             UIObject.GetChild<UILabel>("Price").text = info.IsShopItem ? info.Price.ToString() : string.Empty;
+            if (player == null)
+            {
+                player = PlayerState.Current;
+                player.PropertyChanged += OnPlayerChanged;
+            }
+            OnPlayerChanged(player, null);
         }
+    }
+
+    /// <summary>The count held follows the player's items.</summary>
+    private void OnPlayerChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        UIObject.GetChild<UILabel>("Amount").text = player.omg(pev().ItemId).ToString();
+    }
+
+    protected override void _DisposeInternal()
+    {
+        if (player != null)
+            player.PropertyChanged -= OnPlayerChanged;
+        base._DisposeInternal();
     }
 
     public ItemData2 pjb()

@@ -77,6 +77,7 @@ public class ItemsTests
             Transform grid = host.DialogObject.GetComponentInChildren<VirtualizedListView2>().transform;
             Buy(grid.GetChild(1).gameObject);
             Assert.Equal(held + 1, PlayerState.Current.omg(1001));
+            Assert.Equal((held + 1).ToString(), grid.GetChild(1).gameObject.GetChild<UILabel>("Amount").text);
             Assert.Equal(gold - 200, PlayerState.Current.MainCity.Gold);
 
             System.Collections.Generic.List<Item> before = PlayerState.Current.cpm;

@@ -97,7 +97,7 @@ namespace ServiceHub.Scene
                     ReportDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), reports[reports.Length - 1]);
             };
             hud.GetEventListener("Guilds").onClick = button => ModeSelectDialog.Create(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
-            UIEventListener.Get(hud.GetChild("Items")).onClick = sender => ItemListDialog3.Open(new RewardKind { Items = PlayerState.Current.cpm.ToArray() });
+            UIEventListener.Get(hud.GetChild("Items")).onClick = _OnItems;
             // The bonuses are listed from the guild's table of the game data.
             UIEventListener.Get(hud.GetChild("Bonuses")).onClick = sender =>
             {
@@ -110,7 +110,7 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Store").onClick = sender => ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             hud.GetEventListener("CityInfo").onClick = sender => LordBadgeDialog.ShowFullScreen(0x7F, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
-            hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff));
+            hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff && item.Amount > 0));
             // The events list is built once from the cache as it stands, so the cache is filled first.
             hud.GetEventListener("Events").onClick = sender => new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
             {
@@ -151,6 +151,17 @@ namespace ServiceHub.Scene
                     emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
                 };
             }
+        }
+
+        /// <summary>Lists the items held; the list is drawn again whenever the player's items change.</summary>
+        private static void _OnItems(GameObject button)
+        {
+            PlayerState player = PlayerState.Current;
+            System.Func<RewardKind> held = () => new RewardKind { Items = player.cpm.FindAll(item => item.Amount > 0).ToArray() };
+            ItemListDialog3 dialog = ItemListDialog3.Open(held());
+            System.ComponentModel.PropertyChangedEventHandler follow = (sender, e) => dialog.SetModel(held());
+            player.PropertyChanged += follow;
+            dialog.OnDialogClosed += closed => player.PropertyChanged -= follow;
         }
 
         /// <summary>
