@@ -57,14 +57,30 @@ public sealed class HeroCard : UIControl
         return troop;
     }
 
-    /// <summary>Shows the troop, or an empty card for null.</summary>
+    /// <summary>Shows the troop, or an empty card for null; the amount follows the troop's.</summary>
     public void SetTroop(Troop troop)
     {
+        if (this.troop != null)
+            this.troop.PropertyChanged -= OnTroopChanged;
         this.troop = troop;
+        if (troop != null)
+            troop.PropertyChanged += OnTroopChanged;
         GridCell kind = troop == null ? null : source.GetCell(troop.Type, troop.Level);
         UIObject.GetChild<UILabel>("Name").text = kind == null ? string.Empty : kind.Name;
         UIObject.GetChild<UILabel>("Stats").text = kind == null ? string.Empty : kind.Power.ToString();
+        OnTroopChanged(troop, null);
+    }
+
+    private void OnTroopChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
         UIObject.GetChild<UILabel>("Amount").text = troop == null ? string.Empty : troop.Amount.ToString();
+    }
+
+    protected override void _DisposeInternal()
+    {
+        if (troop != null)
+            troop.PropertyChanged -= OnTroopChanged;
+        base._DisposeInternal();
     }
 
     public UIWidget GetWidget()
