@@ -61,7 +61,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>The player's guild; null outside one.</summary>
     public GuildInfo GuildInfo;
 
-    /// <summary>The player's coat of arms, packed (CoatOfArms.Pack).</summary>
+    /// <summary>The player's coat of arms, packed (CoatOfArms.Pack); the device keeps it (MainScene), and a refresh leaves it.</summary>
     public int CoA;
 
     /// <summary>The items the player holds.</summary>
@@ -336,6 +336,8 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             }
         }
         values.Remove("cpm");
+        // The device keeps the emblem, as it keeps the marks: the server's state brings none.
+        values.Remove("CoA");
         Mineria.Network.DataSerializer.Populate(held, values);
         held.Technologies = Technologies;
         held.cpm = cpm;

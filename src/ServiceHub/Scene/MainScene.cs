@@ -143,12 +143,17 @@ namespace ServiceHub.Scene
             // The coat of arms tables come with the game data.
             if (DailyDeals.Current != null)
             {
+                // The device keeps the emblem picked, for each player: the server's state brings none.
+                string emblemKey = "CoA_" + PlayerState.Current.coy;
+                PlayerState.Current.CoA = PlayerPrefs.GetInt(emblemKey, PlayerState.Current.CoA);
                 EmblemPreview emblem = new EmblemPreview(hud.GetChild("Emblem"));
                 emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
                 UIEventListener.Get(hud.GetChild("Emblem")).onClick = sender => EmblemPickerDialog.Open(PlayerState.Current.CoA).OnDialogClosed += dialog =>
                 {
                     PlayerState.Current.CoA = ((EmblemPickerDialog)dialog).GetConfirmedEmblem().Pack();
                     emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
+                    PlayerPrefs.SetInt(emblemKey, PlayerState.Current.CoA);
+                    PlayerPrefs.Save();
                 };
             }
         }
