@@ -10,9 +10,12 @@ public sealed partial class GuildMemberDialog
         }
     }
 
+    // The member's row shows the new rank, and an alert tells of the promotion or demotion, as the kick's reply tells of the kick.
     void _OnChangeRankReply( int newRank, bool isPromotion, BetaRecord response, PropertyChange change ) {
         if ( BaseResponse.SUCCESS( response ) ) {
             _GuildMemberData.GuildRank = newRank;
+            _PrevDialog.ShowRank( _GuildMemberData );
+            MessageBox2.cfz( string.Format( Localization.Get( isPromotion ? "GUI_GUILD_ALERT_PROMOTE_GUILD_MEMBER" : "GUI_GUILD_ALERT_DEMOTE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
         } else if ( response != null ) {
             MessageBox2.cfz( (ServerErrorCode)response.Error.Id );
         }

@@ -56,6 +56,13 @@ namespace ServiceHub.GUI.Dialog
             }
         }
 
+        /// <summary>Shows the member's rank on their row again (a rank change).</summary>
+        public void ShowRank(ListEntry member)
+        {
+            if (!IsDisposed)
+                DialogObject.GetChild<UILabel>("MemberList", member.Name, "Rank").text = member.GuildRank.ToString();
+        }
+
         /// <summary>
         /// The member's profile: their stats beside the player's own.
         /// </summary>
