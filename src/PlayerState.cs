@@ -62,7 +62,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>The player's guild; null outside one.</summary>
     public GuildInfo GuildInfo;
 
-    /// <summary>The player's coat of arms, packed (CoatOfArms.Pack).</summary>
+    /// <summary>The player's coat of arms, packed (CoatOfArms.Pack); the device keeps it (MainScene), and a refresh leaves it.</summary>
     public int CoA;
 
     /// <summary>The items the player holds.</summary>
@@ -268,8 +268,9 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>
     /// Gives the held state this state's values while keeping the objects that views opened on it watch: the
-    /// state itself, its report, its mail, its main city and hero, the city's buildings (by id) and its technologies
-    /// (by type), each taking the new values through its own setters.
+    /// state itself, its report, its mail, its main city and hero, the city's buildings (by id), its technologies
+    /// and its items (by type), each taking the new values through its own setters; the held state then tells its
+    /// watchers that the items changed.
     /// </summary>
     private void Keep(PlayerState held)
     {
@@ -285,10 +286,17 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             BuildingState kept = fresh == null ? null : Array.Find(held.Technologies, each => each != null && each.TypeId == fresh.TypeId);
             if (kept != null)
             {
+                bool risen = fresh.Level > kept.Level;
                 kept.BeginUpdate();
                 Take(kept, fresh);
                 kept.EndUpdate();
                 Technologies[i] = kept;
+                // A level that the server's tick finished rises as one the lab's check finds.
+                if (risen)
+                {
+                    MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), kept.Info.Name, kept.Level));
+                    held.MainCity.TechnologyStateUpdated(kept, 1, 0);
+                }
             }
         }
         Building[] buildings = MainCity.BuildingArray;
@@ -318,8 +326,23 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
             values.Remove("MainHero");
         }
         values.Remove("Technologies");
+        // The items held keep their objects (by type), which open lists hold, each taking the fresh values.
+        for (int i = 0; i < cpm.Count; i++)
+        {
+            ServiceHub.Model.Item kept = held.GetItemInfoById(cpm[i].Type);
+            if (kept != null)
+            {
+                Take(kept, cpm[i]);
+                cpm[i] = kept;
+            }
+        }
+        values.Remove("cpm");
+        // The device keeps the emblem, as it keeps the marks: the server's state brings none.
+        values.Remove("CoA");
         Mineria.Network.DataSerializer.Populate(held, values);
         held.Technologies = Technologies;
+        held.cpm = cpm;
+        held._NotifyPropertyChanged(nameof(cpm));
     }
 
     /// <summary>Gives the kept object the fresh one's values through its setters, as reading the fresh one's record into it would.</summary>
