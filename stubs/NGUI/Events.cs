@@ -56,6 +56,12 @@ public class UICamera : MonoBehaviour
     public static UICamera current;
     public static Camera currentCamera;
 
+    /// <summary>Gets a copy of every event sent to another object.</summary>
+    public static GameObject genericEventHandler;
+
+    /// <summary>Where the last touch is on the screen: a press is at the pressed object, a drag moves it.</summary>
+    public static Vector2 lastTouchPosition;
+
     public static Camera mainCamera => eventHandler != null ? eventHandler.GetComponent<Camera>() : null;
 
     static UICamera eventHandler => list.Find(c => c != null && c.isActiveAndEnabled);
@@ -78,7 +84,16 @@ public class UICamera : MonoBehaviour
             current = eventHandler;
             currentCamera = current.GetComponent<Camera>();
         }
-        try { go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver); }
+        if (funcName == "OnPress" && (bool)obj && currentCamera != null)
+            lastTouchPosition = currentCamera.WorldToScreenPoint(go.transform.position);
+        else if (funcName == "OnDrag")
+            lastTouchPosition += (Vector2)obj;
+        try
+        {
+            go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+            if (genericEventHandler != null && genericEventHandler != go)
+                genericEventHandler.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
+        }
         finally { current = previous; }
     }
 }

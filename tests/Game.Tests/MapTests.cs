@@ -75,11 +75,13 @@ public class MapTests
     }
 
     [Fact]
-    public void TheMiniMapOpensTheRegionMapWithTheContinentsTerrainAndThePlayersLocation()
+    public void TheMiniMapOpensTheRegionMapWithTheContinentsTerrainAndThePlayersLocationAndADragMovesIt()
     {
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        GameObject camera = new GameObject("Camera", typeof(UICamera));
+        camera.GetComponent<Camera>().orthographic = true;
         try
         {
             Enter(port);
@@ -93,9 +95,16 @@ public class MapTests
             Assert.Equal("Tile5", tiles.GetChild<UISprite>("Tile 0,0").spriteName);
             Assert.Equal("Tile2", tiles.GetChild<UISprite>("Tile 3,3").spriteName);
             Assert.NotNull(dialog.GetMapView().UIObject.GetChild("MiniMapIcons", "PlayerLocation(Clone)"));
+            // The gesture listener hands the drag on the map to the dialog, which moves the map with it.
+            float x = dialog.GetMapView().UIObject.transform.localPosition.x;
+            UICamera.Notify(tiles, "OnPress", true);
+            UICamera.Notify(tiles, "OnDrag", new Vector2(100f, 0f));
+            UICamera.Notify(tiles, "OnPress", false);
+            Assert.Equal(x + 100f / ScreenInfo.pdo(), dialog.GetMapView().UIObject.transform.localPosition.x, 3);
         }
         finally
         {
+            UnityEngine.Object.Destroy(camera);
             Mineria.GUI.UIDialog.CloseAll();
             scene.Dispose();
             Engine.Tick(0f);

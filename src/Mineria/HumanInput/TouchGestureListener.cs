@@ -50,6 +50,42 @@ namespace Mineria.HumanInput
             fromUI.Remove(handler);
             if (listen)
                 fromUI.Add(handler);
+            if (UICamera.genericEventHandler == null)
+                UICamera.genericEventHandler = new GameObject("TouchGestureListener", typeof(FromUI));
+        }
+
+        /// <summary>A drag made on a widget goes to the handlers listening to the UI, highest priority first, until one takes it.</summary>
+        static void Drag(TouchGesturePhase phase, Vector3 start, Vector3 current)
+        {
+            foreach (KeyValuePair<int, Delegate> each in handlers.ToArray())
+            {
+                if (each.Value is DragHandler handler && fromUI.Contains(handler) && handler(phase, start, current))
+                    return;
+            }
+        }
+
+        /// <summary>Gets a copy of the UI's events (UICamera.genericEventHandler) and makes drags of its presses and drags.</summary>
+        sealed class FromUI : MonoBehaviour
+        {
+            bool dragging;
+            Vector3 start;
+
+            void OnPress(bool pressed)
+            {
+                if (pressed)
+                    start = UICamera.lastTouchPosition;
+                else if (dragging)
+                    Drag(TouchGesturePhase.Stop, start, UICamera.lastTouchPosition);
+                dragging = false;
+            }
+
+            void OnDrag(Vector2 delta)
+            {
+                if (!dragging)
+                    Drag(TouchGesturePhase.Start, start, start);
+                dragging = true;
+                Drag(TouchGesturePhase.Progress, start, UICamera.lastTouchPosition);
+            }
         }
     }
 }
