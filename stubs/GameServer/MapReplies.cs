@@ -129,12 +129,28 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Turns the army home from where it stands.
+        /// A standing army's combat (504 with the army's id): it fights the troops of the cell where it stands, then turns home.
+        /// </summary>
+        private int[] Combat(long armyId, BattleResponsePayload reply)
+        {
+            Army army = world.Armies.Find(each => each.Id == armyId && each.State == ArmyState.Idle);
+            if (army == null)
+                return Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
+            army.Kind = army.State = ArmyState.Marching;
+            army.Arrives = DateTime.UtcNow;
+            reply.Army = ArmyOf(army);
+            return new[] { 701 };
+        }
+
+        /// <summary>
+        /// Turns the army home to the city from where it stands.
         /// </summary>
         private void TurnHome(Army army, DateTime now)
         {
             army.State = ArmyState.Returning;
             army.Departs = now;
+            army.FromX = world.City.X;
+            army.FromY = world.City.Y;
             army.Arrives = now.AddSeconds(MarchSeconds(army.X, army.Y, army.FromX, army.FromY));
         }
 

@@ -71,6 +71,10 @@ namespace GameServer
                         city.TierTroops[march.lap] = march.lal;
                         return None;
                     }
+                    if (march.lao == null && march.ArmyId != 0)
+                    {
+                        return Combat(march.ArmyId, (BattleResponsePayload)response);
+                    }
                     if (march.lao == null)
                     {
                         return None;
@@ -91,6 +95,15 @@ namespace GameServer
                     else if (id == 514)
                     {
                         return Recall(army, (BattleResponsePayload)response);
+                    }
+                    else
+                    {
+                        // An army standing in the field sets out from there (scouting for 509) and stands where it arrives.
+                        army.FromX = army.X;
+                        army.FromY = army.Y;
+                        army.Departs = DateTime.UtcNow;
+                        army.Kind = ArmyState.Reinforcing;
+                        army.State = id == 509 ? ArmyState.Scouting : ArmyState.Marching;
                     }
                     double seconds = MarchSeconds(army.X, army.Y, march.laj, march.lak);
                     army.X = march.laj;
@@ -161,6 +174,11 @@ namespace GameServer
                     else if (id == 406)
                     {
                         found.dxd = city.Items.Sum(item => item.Amount);
+                    }
+                    else if (id == 420)
+                    {
+                        Lord lord = world.Lords.Find(each => each.Lid == place.Lord);
+                        found.dxd = lord == null ? 0 : lord.Power;
                     }
                     else if (place.Amount > 0)
                     {

@@ -228,6 +228,8 @@ namespace GameServer
         public DateTime LastDonation;
         /// <summary>Lord level, VIP level, rank, icons and three more, in the profile's order.</summary>
         public long[] Stats;
+        /// <summary>The lord's power, as the lord's details (420) give it.</summary>
+        public long Power;
     }
 
     public sealed class Member

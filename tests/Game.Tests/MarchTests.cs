@@ -77,6 +77,69 @@ public class MarchTests
         }
     }
 
+    /// <summary>
+    /// In the Neighbour's guild, its city's dialog (which shows the lord's power from the world) offers the reinforce: the
+    /// reinforcement stands there, then, a march source in other cells' dialogs, scouts the crystal cell and moves on.
+    /// </summary>
+    [Fact]
+    public void AReinforcementOfAGuildCityStandsThereThenScoutsAndMovesFromOtherCellsDialogs()
+    {
+        GameServer.Server server = Start(out int port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            Enter(port);
+            ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
+            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+            scene._Load();
+            GameObject map = DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "Map").gameObject;
+            MapCell city = Tap(map, "Cell 9,2");
+            TestHost.RunFramesUntil(() => city.Lord.Power == 4200);
+            Assert.Equal(4200, city.Lord.Power);
+            TroopSendDialog dialog = SendFrom("_AssaultTargetUI(Clone)");
+            dialog.GetGarrisonTroops().Add(new Troop { Type = 1, Level = 1, Amount = 10 });
+            TestHost.Click(dialog.DialogObject.GetChild(MessageFactory.LookupString(1648951185)));
+            TestHost.RunFramesUntil(() => Login().Report.Armies.Any(army => army.IsCamping));
+            Assert.Equal(9, PlayerState.Current.Report.Armies[0].Target.X);
+            Tap(map, "Cell 6,5");
+            TestHost.Click(SendFrom("_AssaultArmyUI 1").DialogObject.GetChild(MessageFactory.LookupString(1648951185)));
+            TestHost.RunFramesUntil(() => PlayerState.Current.Report.Armies[0].State == ArmyState.Scouting);
+            Assert.Equal(new[] { ArmyState.Scouting, 6 }, new[] { PlayerState.Current.Report.Armies[0].State, PlayerState.Current.Report.Armies[0].Target.X });
+            TestHost.RunFramesUntil(() => Login().Report.Armies[0].IsCamping);
+            Tap(map, "Cell 8,8");
+            TestHost.Click(SendFrom("_AssaultArmyUI 1").DialogObject.GetChild(MessageFactory.LookupString(1648951185)));
+            TestHost.RunFramesUntil(() => Login().Report.Armies[0].IsCamping && PlayerState.Current.Report.Armies[0].Target.X == 8);
+            Assert.Equal(new[] { 8, 8, 10 }, new[] { PlayerState.Current.Report.Armies[0].Target.X, PlayerState.Current.Report.Armies[0].Target.Y, (int)PlayerState.Current.Report.Armies[0].TotalUnitCount });
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            Engine.Tick(0f);
+            // The scene's badges still follow this state's mail.
+            PlayerState.Current = null;
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    /// <summary>Taps the map's cell, which opens its dialog; the cell.</summary>
+    private static MapCell Tap(GameObject map, string name)
+    {
+        Func<Transform> cell = () => map.GetComponentsInChildren<Transform>().FirstOrDefault(each => each.name == name);
+        TestHost.RunFramesUntil(() => cell() != null);
+        TestHost.Click(cell().gameObject);
+        return MapViewManager.Instance.MapCellsInView.First(each => name == "Cell " + each.X + "," + each.Y);
+    }
+
+    /// <summary>Taps the march source in the cell's dialog; the troop sending dialog it opens.</summary>
+    private static TroopSendDialog SendFrom(string source)
+    {
+        MapCellDialog cell = (MapCellDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MapCellDialog));
+        TestHost.Click(cell.DialogObject.GetComponentsInChildren<Transform>().First(each => each.name == source).gameObject);
+        return (TroopSendDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(TroopSendDialog));
+    }
+
     /// <summary>The stand-in with its world's marches made short: a second a cell and a second of gathering.</summary>
     private static GameServer.Server Start(out int port)
     {
@@ -100,6 +163,7 @@ public class MarchTests
         ChestList.Current = data.Chests;
         SeasonPass.Current = data.Season;
         Maintenance.Current = data.Downtime;
+        DailyDeals.Current = data.Daily;
         MapViewManager.ResetInstance();
         PlayerState.Current = Login();
     }

@@ -202,15 +202,19 @@ namespace ServiceHub.Scene
             }
         }
 
-        /// <summary>Opens the cell's dialog with the march sources in it (the city and each army standing in the field) and its map actions.</summary>
+        /// <summary>
+        /// Opens the cell's dialog with the march sources in it (the city and each army standing in the field) and its map actions;
+        /// they reinforce a city of the player's guild or the guild's temple.
+        /// </summary>
         private static void OnCellClick(ServiceHub.Model.MapCell cell)
         {
             GameObject dialog = MapCellDialog.Show(cell, 0).DialogObject;
-            new MarchTargetPanel(dialog, PlayerState.Current.MainCity, cell, false, false);
+            bool reinforce = cell.IsOwnedByGuildMember(PlayerState.Current) && (cell.Type == 8 || cell.Type == 1 && !cell.IsOwnedBy(PlayerState.Current));
+            new MarchTargetPanel(dialog, PlayerState.Current.MainCity, cell, reinforce, false);
             foreach (ServiceHub.Model.Army army in PlayerState.Current.Report.Armies)
             {
                 if (army.IsCamping)
-                    new MarchTargetPanel(dialog, army, cell, false, false).UIObject.name = "_AssaultArmyUI " + army.ArmyID;
+                    new MarchTargetPanel(dialog, army, cell, reinforce, false).UIObject.name = "_AssaultArmyUI " + army.ArmyID;
             }
             MapActionDialog.Show(new ServiceHub.Model.Journey.MapEntity(cell), 0);
         }
