@@ -301,6 +301,8 @@ namespace GameServer
         public List<string> Applicants = new List<string>();
         /// <summary>The rank a joining player gets.</summary>
         public int JoinRank;
+        /// <summary>What the guild gives its members, in thousandths by bonus kind.</summary>
+        public Dictionary<int, int> Bonuses = new Dictionary<int, int>();
         /// <summary>By rank (0 to 5), the bits of what its members may do: 8 change ranks, 4 remove members.</summary>
         public int[] RankPermissions = new int[6];
     }
@@ -317,6 +319,8 @@ namespace GameServer
         public DateTime LastDonation;
         /// <summary>Lord level, VIP level, rank, icons and three more, in the profile's order.</summary>
         public long[] Stats;
+        /// <summary>The lord's power, as the lord's details (420) give it.</summary>
+        public long Power;
     }
 
     public sealed class Member

@@ -40,7 +40,7 @@ public class CityTests
     }
 
     [Fact]
-    public void AnUpgradeBeyondTheResourcesOpensThePurchasePromptAndChangesNothing()
+    public void AnUpgradeBeyondTheResourcesGoesAheadOnceThePromptsYesBuysTheShortfall()
     {
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
@@ -48,20 +48,48 @@ public class CityTests
         {
             SlotInfo city = EnterCity("city-short-test", port);
             city.Buildings.First(each => each.BuildingId == 1).TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
-            long mithril = city.Mithril;
             Building mill = city.Buildings.First(each => each.BuildingId == 2);
+            long mithril = city.Mithril, gems = PlayerState.Current.Gem, price = (long)Math.Ceiling(mill.NextLevelInfo.Cost.GetShortfallGemCost(city));
             Assert.True(mithril < mill.NextLevelInfo.Cost.costMineral);
 
             mill.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
-            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)));
             Assert.False(mill.IsUpgrading);
-            Assert.Equal(mithril, city.Mithril);
-            // The server spent only the first upgrade's cost and left the mill as it was.
-            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Mithril == mithril);
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)).DialogObject.GetChild("Yes"));
+            Assert.True(mill.IsUpgrading);
+            Assert.Equal(gems - price, PlayerState.Current.Gem);
+            Assert.Equal(0, city.Mithril);
+            // The server sold the same shortfall for the same gems and runs the mill's upgrade.
+            TestHost.RunFramesUntil(() => TestHost.Login().Gem == gems - price);
             PlayerState state = TestHost.Login();
-            Assert.Equal(mithril, state.MainCity.Mithril);
-            Assert.Equal(1, state.MainCity.Buildings.First(each => each.BuildingId == 2).State);
-            Assert.Equal(2, state.MainCity.Buildings.First(each => each.BuildingId == 2).Level);
+            Assert.Equal(gems - price, state.Gem);
+            Assert.Equal(0, state.MainCity.Mithril);
+            Assert.Equal(0, state.MainCity.Buildings.First(each => each.BuildingId == 2).State);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
+    public void ASpeedUpItemUsedOnAnUpgradeIsSpentAndTakesItsTimeOffOnTheServerToo()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            SlotInfo city = EnterCity("city-speedup-test", port);
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, Effects = new[] { new ItemAttribute { kzw = 17, kzx = 300 } } });
+            Building mine = city.Buildings.First(each => each.BuildingId == 1);
+            mine.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
+
+            mine.ReduceUpgradeTime(PlayerState.Current, 1003, 1, ServerClock.GetNow());
+            // The 300 seconds outrun the upgrade's 80: the server finishes it now, and the item stays spent.
+            TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Buildings.First(each => each.BuildingId == 1).Level == 4);
+            PlayerState state = TestHost.Login();
+            Assert.Equal(4, state.MainCity.Buildings.First(each => each.BuildingId == 1).Level);
+            Assert.Equal(2, state.cpm.First(item => item.Type == 1003).Amount);
         }
         finally
         {
@@ -101,8 +129,13 @@ public class CityTests
             Assert.Equal(unread + 1, shown);
             badge.Dispose();
             Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
-            TestHost.RunFramesUntil(() => { PlayerState.Current.MainCity.pbn(10).UpdateState(ServerClock.GetNow()); return technology.Level == 1; });
-            Assert.Equal(1, technology.Level);
+            // The server's tick finishes the research and the refresh brings the level: the node and the finish prompt show it.
+            TestHost.RunFramesUntil(() => ServerClock.GetNow() > technology.UpgradeReady.AddSeconds(1), 3000);
+            received = false;
+            PlayerState.Current.crp(700, done => received = done);
+            TestHost.RunFramesUntil(() => received);
+            Assert.Equal("1/2", tree.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.name == "Level").text);
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
         }
         finally
         {

@@ -75,11 +75,13 @@ public class MapTests
     }
 
     [Fact]
-    public void TheMiniMapOpensTheRegionMapWithTheContinentsTerrainAndThePlayersLocation()
+    public void TheMiniMapOpensTheRegionMapWithTheContinentsTerrainAndThePlayersLocationAndADragMovesIt()
     {
         int port = TestHost.FreePort();
         GameServer.Server server = GameServer.Program.Start(port);
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        GameObject camera = new GameObject("Camera", typeof(UICamera));
+        camera.GetComponent<Camera>().orthographic = true;
         try
         {
             Enter(port);
@@ -93,9 +95,16 @@ public class MapTests
             Assert.Equal("Tile5", tiles.GetChild<UISprite>("Tile 0,0").spriteName);
             Assert.Equal("Tile2", tiles.GetChild<UISprite>("Tile 3,3").spriteName);
             Assert.NotNull(dialog.GetMapView().UIObject.GetChild("MiniMapIcons", "PlayerLocation(Clone)"));
+            // The gesture listener hands the drag on the map to the dialog, which moves the map with it.
+            float x = dialog.GetMapView().UIObject.transform.localPosition.x;
+            UICamera.Notify(tiles, "OnPress", true);
+            UICamera.Notify(tiles, "OnDrag", new Vector2(100f, 0f));
+            UICamera.Notify(tiles, "OnPress", false);
+            Assert.Equal(x + 100f / ScreenInfo.pdo(), dialog.GetMapView().UIObject.transform.localPosition.x, 3);
         }
         finally
         {
+            UnityEngine.Object.Destroy(camera);
             Mineria.GUI.UIDialog.CloseAll();
             scene.Dispose();
             Engine.Tick(0f);
@@ -179,6 +188,47 @@ public class MapTests
         {
             server.Stop();
         }
+    }
+
+    [Fact]
+    public void ARefreshAfterAReplayStillTakesThePlayersState()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        world.Tables["MarchSecondsPerCell"] = 0;
+        GameServer.Server server = new GameServer.Server(world, port);
+        try
+        {
+            Enter(port);
+            ChestList.Current = world.Chests;
+            CurrencyList.Current = world.Troops;
+            Mineria.GUI.SceneManager.Load(new ServiceHub.Scene.MainScene());
+            Send(new AttackMarchClient(), 9, 2, 50);
+            TestHost.RunFramesUntil(() => Refresh() && PlayerState.Current.Report.Reports.Length > 0, 20);
+            // The HUD's Reports, the report's replay: the battle scene takes the main scene's place, then its result brings it back.
+            TestHost.Click(DialogHelper.GetRootObject().GetComponentsInChildren<Transform>().First(each => each.name == "Reports").gameObject);
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ReportDialog)).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(BattleResultDialog)) != null, 3000);
+            Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog)).CloseDialog();
+            TestHost.RunFramesUntil(() => Mineria.GUI.SceneManager.CurrentScene is ServiceHub.Scene.MainScene);
+            Assert.True(Refresh());
+        }
+        finally
+        {
+            Mineria.GUI.SceneManager.CurrentScene.Dispose();
+            Engine.Tick(0f);
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    /// <summary>A refresh of the player's state, as a push brings it; whether it came.</summary>
+    private static bool Refresh()
+    {
+        bool received = false;
+        PlayerState.Current.crp(0, done => received = done);
+        TestHost.RunFramesUntil(() => received);
+        return received;
     }
 
     private static BattleResponsePayload Send(CommandBase<BattleRequestPayload, BattleResponsePayload> command, int x, int y, long troops)

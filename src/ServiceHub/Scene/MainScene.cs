@@ -97,7 +97,7 @@ namespace ServiceHub.Scene
                     ReportDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), reports[reports.Length - 1]);
             };
             hud.GetEventListener("Guilds").onClick = button => ModeSelectDialog.Create(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
-            UIEventListener.Get(hud.GetChild("Items")).onClick = sender => ItemListDialog3.Open(new RewardKind { Items = PlayerState.Current.cpm.ToArray() });
+            UIEventListener.Get(hud.GetChild("Items")).onClick = _OnItems;
             // The bonuses are listed from the guild's table of the game data.
             UIEventListener.Get(hud.GetChild("Bonuses")).onClick = sender =>
             {
@@ -110,7 +110,7 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Store").onClick = sender => ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             hud.GetEventListener("CityInfo").onClick = sender => LordBadgeDialog.ShowFullScreen(0x7F, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
-            hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff));
+            hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff && item.Amount > 0));
             // The events list is built once from the cache as it stands, so the cache is filled first.
             hud.GetEventListener("Events").onClick = sender => new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
             {
@@ -153,14 +153,30 @@ namespace ServiceHub.Scene
             // The coat of arms tables come with the game data.
             if (DailyDeals.Current != null)
             {
+                // The device keeps the emblem picked, for each player: the server's state brings none.
+                string emblemKey = "CoA_" + PlayerState.Current.coy;
+                PlayerState.Current.CoA = PlayerPrefs.GetInt(emblemKey, PlayerState.Current.CoA);
                 EmblemPreview emblem = new EmblemPreview(hud.GetChild("Emblem"));
                 emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
                 UIEventListener.Get(hud.GetChild("Emblem")).onClick = sender => EmblemPickerDialog.Open(PlayerState.Current.CoA).OnDialogClosed += dialog =>
                 {
                     PlayerState.Current.CoA = ((EmblemPickerDialog)dialog).GetConfirmedEmblem().Pack();
                     emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
+                    PlayerPrefs.SetInt(emblemKey, PlayerState.Current.CoA);
+                    PlayerPrefs.Save();
                 };
             }
+        }
+
+        /// <summary>Lists the items held; the list is drawn again whenever the player's items change.</summary>
+        private static void _OnItems(GameObject button)
+        {
+            PlayerState player = PlayerState.Current;
+            System.Func<RewardKind> held = () => new RewardKind { Items = player.cpm.FindAll(item => item.Amount > 0).ToArray() };
+            ItemListDialog3 dialog = ItemListDialog3.Open(held());
+            System.ComponentModel.PropertyChangedEventHandler follow = (sender, e) => dialog.SetModel(held());
+            player.PropertyChanged += follow;
+            dialog.OnDialogClosed += closed => player.PropertyChanged -= follow;
         }
 
         /// <summary>
@@ -212,15 +228,19 @@ namespace ServiceHub.Scene
             }
         }
 
-        /// <summary>Opens the cell's dialog with the march sources in it (the city and each army standing in the field) and its map actions.</summary>
+        /// <summary>
+        /// Opens the cell's dialog with the march sources in it (the city and each army standing in the field) and its map actions;
+        /// they reinforce a city of the player's guild or the guild's temple.
+        /// </summary>
         private static void OnCellClick(ServiceHub.Model.MapCell cell)
         {
             GameObject dialog = MapCellDialog.Show(cell, 0).DialogObject;
-            new MarchTargetPanel(dialog, PlayerState.Current.MainCity, cell, false, false);
+            bool reinforce = cell.IsOwnedByGuildMember(PlayerState.Current) && (cell.Type == 8 || cell.Type == 1 && !cell.IsOwnedBy(PlayerState.Current));
+            new MarchTargetPanel(dialog, PlayerState.Current.MainCity, cell, reinforce, false);
             foreach (ServiceHub.Model.Army army in PlayerState.Current.Report.Armies)
             {
                 if (army.IsCamping)
-                    new MarchTargetPanel(dialog, army, cell, false, false).UIObject.name = "_AssaultArmyUI " + army.ArmyID;
+                    new MarchTargetPanel(dialog, army, cell, reinforce, false).UIObject.name = "_AssaultArmyUI " + army.ArmyID;
             }
             MapActionDialog.Show(new ServiceHub.Model.Journey.MapEntity(cell), 0);
         }
@@ -314,7 +334,7 @@ namespace ServiceHub.Scene
                 Show();
             }
 
-            /// <summary>Stops following the player's counts (the HUD's badges are gone with the scene).</summary>
+            /// <summary>Unhooks the model from the player's state when the scene goes.</summary>
             public void Dispose()
             {
                 if (model != null)

@@ -56,6 +56,29 @@ namespace ServiceHub.GUI.Dialog
             }
         }
 
+        /// <summary>Shows the member's rank on their row again (a rank change).</summary>
+        public void ShowRank(ListEntry member)
+        {
+            if (!IsDisposed)
+                DialogObject.GetChild<UILabel>("MemberList", member.Name, "Rank").text = member.GuildRank.ToString();
+        }
+
+        /// <summary>
+        /// Takes a member who left off the page: out of Data, the row gone, the rows below it moved up.
+        /// </summary>
+        public void RemoveMember(ListEntry member)
+        {
+            int index = Data.Members.IndexOf(member);
+            if (index < 0)
+                return;
+            Data.Members.RemoveAt(index);
+            DialogObject.GetChild<UILabel>("Members").text = Data.Members.Count.ToString();
+            Transform list = DialogObject.GetChild("MemberList").transform;
+            Object.DestroyImmediate(list.GetChild(index).gameObject);
+            for (int i = index; i < list.childCount; i++)
+                list.GetChild(i).localPosition = new Vector3(0f, -60f * i, 0f);
+        }
+
         /// <summary>
         /// The member's profile: their stats beside the player's own.
         /// </summary>
