@@ -964,7 +964,7 @@ public sealed class Building : ObservableEntity
 				MessageBox2.cfz(string.Format(Localization.Get("ON_PROMPT_START_HEALING"), Info.Name));
 			}
 			else if (showMessage)
-				GoldPurchaseDialog.Show((long)Math.Ceiling(item.GetShortfallGemCost(Parent))).OnConfirm(delegate { TryRepairDefense(user, now, true); });
+				GoldPurchaseDialog.Show((long)Math.Ceiling(item.GetShortfallGemCost(Parent))).OnConfirm(delegate { item.BuyShortfall(Parent); TryRepairDefense(user, ServerClock.GetNow(), true); });
 		}
 	}
 

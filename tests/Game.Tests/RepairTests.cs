@@ -47,6 +47,34 @@ public class RepairTests
     }
 
     [Fact]
+    public void ThePurchasePromptsYesBuysTheRepairsShortfallAndTheRepairRuns()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            TestHost.Connect("repair-buy-test", port);
+            TestHost.StartCity();
+            SlotInfo city = PlayerState.Current.MainCity;
+            Building wall = city.Buildings.First(each => each.BuildingId == 11);
+            long gems = PlayerState.Current.Gem, price = (long)Math.Ceiling(wall.GetHealCost().GetShortfallGemCost(city));
+
+            wall.TryRepairDefense(PlayerState.Current, ServerClock.GetNow(), true);
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)).DialogObject.GetChild("Yes"));
+            Assert.True(wall.IsHealing);
+            Assert.Equal(gems - price, PlayerState.Current.Gem);
+            // The server sold the same shortfall and runs the repair.
+            TestHost.RunFramesUntil(() => TestHost.Login().Gem == gems - price);
+            Assert.Equal(2, TestHost.Login().MainCity.Buildings.First(each => each.BuildingId == 11).State);
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
     public void ARepairBeyondTheResourcesOpensThePurchasePromptAndOneForGemsRestoresTheWallAtOnce()
     {
         int port = TestHost.FreePort();
