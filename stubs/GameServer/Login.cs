@@ -38,6 +38,8 @@ namespace GameServer
             reply.Ranking = new Leaderboard { knk = version };
             reply.Config = new ConfigData { ServerUrl = version, ResourceTierLimits = new long[] { world.Tables["MarchGold"] }, ResourceTierRewards = new long[] { world.Tables["MarchGold"] }, MarchTimeTable = new[] { new long[] { 0, world.Tables["MarchSecondsPerCell"] } }, ReinforceTimeTable = new[] { new[] { 0L, 1L } }, RankingBaseScore = world.Tables["RelocateGems"] };
             reply.Config.WebHelpKey = world.HelpUrl;
+            // The camp (type 17) trains at its troops' own cost and time, as the batch charges and times its training.
+            reply.Config.ResearchDiscountRate = reply.Config.DodgeRate = 1f;
             reply.Promos = new Promotions { dfs = version };
             (reply.Daily = world.CoatOfArms ?? new DailyDeals()).ket = version;
             reply.Weekly = new WeeklyDeals { kfd = version };

@@ -73,6 +73,68 @@ public class CityTests
     }
 
     [Fact]
+    public void ACampTrainingBeyondTheResourcesGoesAheadThroughThePromptsYesWithTheSoldiersPicked()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        world.City.Crystal = 100;
+        PlayerStats.Current = world.Stats;
+        GameServer.Server server = new GameServer.Server(world, port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            TestHost.EnterMainScene(scene, port);
+            long gems = PlayerState.Current.Gem;
+            TestHost.Click(DialogHelper.GetRootObject().GetChild("City", "Building8"));
+            TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(TroopSelector)) != null);
+            for (int i = 0; i < 50; i++)
+                TestHost.Click(DialogHelper.GetRootObject().GetChild("TroopSelector(Clone)", "Troop2"));
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(TroopTrainingDialog)).DialogObject.GetChild("Options", "BtnStartTrain"));
+            // The prompt quotes the camp's own cost, which the camp then charges: 50 soldiers at 5 crystal, 150 short.
+            TestHost.Click(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(GoldPurchaseDialog)).DialogObject.GetChild("Yes"));
+            Assert.Equal(70, PlayerState.Current.MainCity.Troops.First(each => each.Type == 2).Amount);
+            Assert.Equal(gems - 15, PlayerState.Current.Gem);
+            TestHost.RunFramesUntil(() => TestHost.Login().Gem == gems - 15);
+            PlayerState state = TestHost.Login();
+            Assert.Equal(0, state.MainCity.Crystal);
+            Assert.Equal(70, state.MainCity.Troops.First(each => each.Type == 2).Amount);
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
+    public void AWalkerSentToTheTrainingBarracksWorksThere()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        try
+        {
+            SlotInfo city = EnterCity("city-walker-test", port);
+            CurrencyList.Current = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json")).Troops;
+            Building barracks = city.Buildings.First(each => each.BuildingId == 6);
+            Assert.True(city.BeginTroopRecruitment(barracks, new[] { new ServiceHub.Model.Troop { Type = 0, Amount = 30 } }));
+            RequestBatcher.GetInstance().FlushBatch();
+
+            // The barracks stands at the city's edge: the walker reaches its cell and works there, again and again.
+            WorkTaskControl walker = new WorkTaskControl(city, city.Buildings.First(each => each.BuildingTypeId == 0), barracks, false);
+            TestHost.RunFramesUntil(() => walker.UpdateState() && walker.Action == UnitAction.Attack);
+            Assert.Equal(UnitAction.Attack, walker.Action);
+            Assert.True(walker.UpdateState());
+        }
+        finally
+        {
+            server.Stop();
+            Mineria.GUI.UIDialog.CloseAll();
+        }
+    }
+
+    [Fact]
     public void ASpeedUpItemUsedOnAnUpgradeIsSpentAndTakesItsTimeOffOnTheServerToo()
     {
         int port = TestHost.FreePort();

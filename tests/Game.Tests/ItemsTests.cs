@@ -187,6 +187,36 @@ public class ItemsTests
     }
 
     [Fact]
+    public void ABoostPickedFromTheHudsBoostsIsUsedAndTheStateListsItsBonus()
+    {
+        int port = TestHost.FreePort();
+        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
+        GameServer.Server server = new GameServer.Server(world, port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        GameObject camera = new GameObject("Camera", typeof(UICamera));
+        try
+        {
+            PlayerStats.Current = world.Stats;
+            GameObject hud = TestHost.EnterMainScene(scene, port);
+            TestHost.Click(hud.GetChild("Boosts"));
+            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(ItemSelectionDialog)).DialogObject.GetComponentInChildren<VirtualizedListView2>().transform.GetChild(0).gameObject);
+            // The boost's menu names it after the item its attribute 8 points at, and offers its use.
+            HintMenu menu = (HintMenu)UIDialog.GetFirstDialogOfType(typeof(HintMenu));
+            TestHost.Click(menu.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => PlayerState.Current.Bonus[4] > 0);
+            Assert.Equal(2500, PlayerState.Current.Bonus[4]);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(camera);
+            UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void ATalentsBonusNamesTheTalentsItsNextLevelNeedsOnlyWhileTheyAreUnmet()
     {
         if (DialogHelper.GetRootObject() == null)
