@@ -187,6 +187,34 @@ public class ItemsTests
     }
 
     [Fact]
+    public void TheHudsBoostsListsTheBoostHeldByItsKindAndDropsItOnceUsedUp()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        GameObject camera = new GameObject("Camera", typeof(UICamera));
+        try
+        {
+            // The stand-in's city holds one boost (1002), named by its kind in the game data's item table.
+            TestHost.Click(TestHost.EnterMainScene(scene, port).GetChild("Boosts"));
+            Transform grid = UIDialog.GetFirstDialogOfType(typeof(ItemSelectionDialog)).DialogObject.GetComponentInChildren<VirtualizedListView2>().transform;
+            Assert.Equal("item_kind_4", grid.GetChild(0).gameObject.GetChild<UILabel>("Name").text);
+            TestHost.Click(grid.GetChild(0).gameObject);
+            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(HintMenu)).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => grid.childCount == 0);
+            Assert.Equal(0, grid.childCount);
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(camera);
+            UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void ATalentsBonusNamesTheTalentsItsNextLevelNeedsOnlyWhileTheyAreUnmet()
     {
         if (DialogHelper.GetRootObject() == null)

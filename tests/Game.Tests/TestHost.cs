@@ -93,6 +93,7 @@ public static class TestHost
         ConfigData.Current = data.Config;
         SeasonPass.Current = data.Season;
         RewardTable.Current = data.Rewards;
+        PlayerStats.Current = data.Stats;
         BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         PlayerState.Current = Login();
         scene._Load();
