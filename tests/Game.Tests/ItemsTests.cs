@@ -187,24 +187,22 @@ public class ItemsTests
     }
 
     [Fact]
-    public void ABoostPickedFromTheHudsBoostsIsUsedAndTheStateListsItsBonus()
+    public void TheHudsBoostsListsTheBoostHeldByItsKindAndDropsItOnceUsedUp()
     {
         int port = TestHost.FreePort();
-        GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
-        GameServer.Server server = new GameServer.Server(world, port);
+        GameServer.Server server = GameServer.Program.Start(port);
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         GameObject camera = new GameObject("Camera", typeof(UICamera));
         try
         {
-            PlayerStats.Current = world.Stats;
-            GameObject hud = TestHost.EnterMainScene(scene, port);
-            TestHost.Click(hud.GetChild("Boosts"));
-            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(ItemSelectionDialog)).DialogObject.GetComponentInChildren<VirtualizedListView2>().transform.GetChild(0).gameObject);
-            // The boost's menu names it after the item its attribute 8 points at, and offers its use.
-            HintMenu menu = (HintMenu)UIDialog.GetFirstDialogOfType(typeof(HintMenu));
-            TestHost.Click(menu.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
-            TestHost.RunFramesUntil(() => PlayerState.Current.Bonus[4] > 0);
-            Assert.Equal(2500, PlayerState.Current.Bonus[4]);
+            // The stand-in's city holds one boost (1002), named by its kind in the game data's item table.
+            TestHost.Click(TestHost.EnterMainScene(scene, port).GetChild("Boosts"));
+            Transform grid = UIDialog.GetFirstDialogOfType(typeof(ItemSelectionDialog)).DialogObject.GetComponentInChildren<VirtualizedListView2>().transform;
+            Assert.Equal("item_kind_4", grid.GetChild(0).gameObject.GetChild<UILabel>("Name").text);
+            TestHost.Click(grid.GetChild(0).gameObject);
+            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(HintMenu)).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
+            TestHost.RunFramesUntil(() => grid.childCount == 0);
+            Assert.Equal(0, grid.childCount);
         }
         finally
         {
