@@ -112,12 +112,7 @@ namespace ServiceHub.Scene
             hud.GetEventListener("CityInfo").onClick = sender => LordBadgeDialog.ShowFullScreen(0x7F, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
             hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff && item.Amount > 0));
             // The events list is built once from the cache as it stands, so the cache is filled first.
-            hud.GetEventListener("Events").onClick = sender => new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
-            {
-                if (BaseResponse.SUCCESS(reply))
-                    EventStatCache.Instance.LoadFromResponse(reply);
-                EventsDialog.OpenDefault();
-            });
+            hud.GetEventListener("Events").onClick = sender => _WithEvents(EventsDialog.OpenDefault);
             hud.GetEventListener("Quests").onClick = _OnQuests;
             hud.GetEventListener("Referral").onClick = sender => ReferralInfoDialog.Open();
             hud.GetEventListener("Ranking").onClick = _OnRanking;
@@ -287,13 +282,22 @@ namespace ServiceHub.Scene
         /// <summary>The standings of the first timed event of the events cache, which is filled first.</summary>
         private static void _OnRanking(GameObject button)
         {
+            _WithEvents(() =>
+            {
+                TimedEventInfo[] events = EventStatCache.Instance.Events;
+                if (events.Length > 0)
+                    RankingDialog.Create(events[0].Id, events[0].Timing.Category, Localization.Get(events[0].Name), false);
+            });
+        }
+
+        /// <summary>Fills the events cache from the server (a refusal leaves it as it is), then goes on.</summary>
+        private static void _WithEvents(System.Action then)
+        {
             new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
             {
                 if (BaseResponse.SUCCESS(reply))
                     EventStatCache.Instance.LoadFromResponse(reply);
-                TimedEventInfo[] events = EventStatCache.Instance.Events;
-                if (events.Length > 0)
-                    RankingDialog.Create(events[0].Id, events[0].Timing.Category, Localization.Get(events[0].Name), false);
+                then();
             });
         }
 
