@@ -78,7 +78,6 @@ public class CityTests
         int port = TestHost.FreePort();
         GameServer.World world = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json"));
         world.City.Crystal = 100;
-        PlayerStats.Current = world.Stats;
         GameServer.Server server = new GameServer.Server(world, port);
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         try
