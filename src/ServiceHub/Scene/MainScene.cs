@@ -110,7 +110,8 @@ namespace ServiceHub.Scene
             hud.GetEventListener("Shop").onClick = sender => ShopDialog2.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), null);
             hud.GetEventListener("Store").onClick = sender => ShopDialog.Show(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue());
             hud.GetEventListener("CityInfo").onClick = sender => LordBadgeDialog.ShowFullScreen(0x7F, ServiceHub.Model.LordInfo.FromUser(PlayerState.Current));
-            hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.cpm.FindAll(item => item.Info.IsBuff && item.Amount > 0));
+            // The boosts held: the items with attribute 8 (ItemData2.IsBuff).
+            hud.GetEventListener("Boosts").onClick = sender => ItemSelectionDialog.Open(ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue(), PlayerState.Current.GetItemsByType(8));
             // The events list is built once from the cache as it stands, so the cache is filled first.
             hud.GetEventListener("Events").onClick = sender => _WithEvents(EventsDialog.OpenDefault);
             hud.GetEventListener("Quests").onClick = _OnQuests;
