@@ -116,8 +116,6 @@ public class MarchTests
             Mineria.GUI.UIDialog.CloseAll();
             scene.Dispose();
             Engine.Tick(0f);
-            // The scene's badges still follow this state's mail.
-            PlayerState.Current = null;
             MapViewManager.ResetInstance();
             server.Stop();
         }
