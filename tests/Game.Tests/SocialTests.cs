@@ -142,13 +142,7 @@ public class SocialTests
         GameServer.Server server = new GameServer.Server(world, port);
         try
         {
-            TestHost.Connect("social-rank", port);
-            TestHost.TakeState();
-            // The stand-in's guild 7 takes new members as officers (rank 4), who may change lower ranks.
-            ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
-            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
-            ServiceHub.GUI.Dialog.GuildDialog guild = ServiceHub.GUI.Dialog.GuildDialog.Show(null, Listed(7));
-            TestHost.RunFramesUntil(() => guild.Data != null);
+            ServiceHub.GUI.Dialog.GuildDialog guild = JoinAsOfficer("social-rank", port);
             GameServer.Member recruit = world.Guild.Members.Find(member => member.PlayerId == "p4");
             Action<int> changeRank = choice =>
             {
@@ -184,12 +178,7 @@ public class SocialTests
         GameServer.Server server = new GameServer.Server(world, port);
         try
         {
-            TestHost.Connect("social-kick", port);
-            TestHost.TakeState();
-            ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
-            TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
-            ServiceHub.GUI.Dialog.GuildDialog guild = ServiceHub.GUI.Dialog.GuildDialog.Show(null, Listed(7));
-            TestHost.RunFramesUntil(() => guild.Data != null);
+            ServiceHub.GUI.Dialog.GuildDialog guild = JoinAsOfficer("social-kick", port);
             TestHost.Click(guild.DialogObject.GetChild("MemberList", "Recruit"));
             // Gift, view, message, change rank, then remove; the removal asks to be confirmed.
             TestHost.Click(DialogHelper.GetRootObject().GetChild("GildMemberDialog(Clone)", "Buttons").transform.GetChild(4).gameObject);
@@ -246,6 +235,21 @@ public class SocialTests
             Mineria.GUI.UIDialog.CloseAll();
             server.Stop();
         }
+    }
+
+    /// <summary>
+    /// Joins the stand-in's guild 7, which takes new members as officers (rank 4), who may change and remove lower
+    /// ranks; the guild's page with its members listed.
+    /// </summary>
+    private static ServiceHub.GUI.Dialog.GuildDialog JoinAsOfficer(string name, int port)
+    {
+        TestHost.Connect(name, port);
+        TestHost.TakeState();
+        ContinentData.RequestJoin(new ContinentData { gid = 7 }, null);
+        TestHost.RunFramesUntil(() => PlayerState.Current.GuildInfo != null);
+        ServiceHub.GUI.Dialog.GuildDialog guild = ServiceHub.GUI.Dialog.GuildDialog.Show(null, Listed(7));
+        TestHost.RunFramesUntil(() => guild.Data != null);
+        return guild;
     }
 
     /// <summary>The guild as the server lists it now.</summary>
