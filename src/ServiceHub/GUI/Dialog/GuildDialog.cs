@@ -64,12 +64,12 @@ namespace ServiceHub.GUI.Dialog
         }
 
         /// <summary>
-        /// Takes a member who left off the page: out of Data, the row gone, the rows below it moved up.
+        /// Takes a member who left off the page while it is open: out of Data, the row gone, the rows below it moved up.
         /// </summary>
         public void RemoveMember(ListEntry member)
         {
             int index = Data.Members.IndexOf(member);
-            if (index < 0)
+            if (index < 0 || IsDisposed)
                 return;
             Data.Members.RemoveAt(index);
             DialogObject.GetChild<UILabel>("Members").text = Data.Members.Count.ToString();
