@@ -175,6 +175,10 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
     /// </summary>
     public void ReportMovement(object sender, long time, List<Fix64Point> path)
     {
+        if (refreshIdleAction == null)
+        {
+            return;
+        }
         _TargetPositionsWithinRange = path;
         ResumePath(time);
     }
@@ -1631,8 +1635,9 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
     {
         if (refreshIdleAction != null)
         {
-            map.PollPath(refreshIdleAction);
+            object pending = refreshIdleAction;
             refreshIdleAction = null;
+            map.PollPath(pending);
         }
     }
 
