@@ -10,6 +10,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	private UnityEngine.GameObject rightColumn;
 	private UnityEngine.GameObject messagePanel;
 	private System.Collections.Generic.List<HeroCard> heroCards;
+	private int gridShift;
 
 	public BattleResultDialog() {}
 
@@ -144,8 +145,9 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		}
 		// The 100-unit shift is applied after ResetPosition, so the reset does not overwrite it.
 		scrollView.ResetPosition();
-		if (shift > 0) {
-			scrollView.GetChild(MessageFactory.LookupString(1648908474)).transform.localPosition += new UnityEngine.Vector3((float)shift, 0f, 0f);
+		if (shift != this.gridShift) {
+			scrollView.GetChild(MessageFactory.LookupString(1648908474)).transform.localPosition += new UnityEngine.Vector3((float)(shift - this.gridShift), 0f, 0f);
+			this.gridShift = shift;
 		}
 	}
 
