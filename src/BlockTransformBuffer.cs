@@ -67,7 +67,7 @@ public sealed class BlockTransformBuffer
 		int resultLen = 0;
 		// Free space left in the buffer; with size 64 and Offset 10, gap is 54.
 		int gap = this.Buffer.Length - this.Offset;
-		if (len > gap)
+		if (len >= gap)
 		{
 			System.Array.Copy(input, inOff, this.Buffer, this.Offset, gap);
 			resultLen += this.Transform.TransformFinal(this.Buffer, 0, this.Buffer.Length, output, outOff);
