@@ -977,7 +977,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         // Harvest needs a finished, non-pending building of a resource type whose storage is not
         // marked full, in an Own or sao slot. The elapsed-time check decides between showing and
         // clearing the button.
-        if (!building.IsUpgrading && !building.IsPending && !IsDisposed)
+        if (!IsDisposed && !building.IsUpgrading && !building.IsPending)
         {
             switch ((int)building.BuildingTypeId)
             {
