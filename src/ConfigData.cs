@@ -184,7 +184,7 @@ public sealed class ConfigData
 	public int MaxGiftStack = 10;
 
 	[Column("X")]
-	public int HalfDaySeconds = 72;
+	public int HalfDaySeconds = 43200;
 
 	[Column("Y")]
 	public int FourHourSeconds = 14400;
