@@ -78,7 +78,7 @@ public sealed partial class ContinentMapControl : UIControl
 	{
 		string lFilePath;
 
-		if ( this.mContinent != null && this.mContinent.IsUnderGuildWar && this.mContinent.cco.IsGuildHomelandBorderDown )
+		if ( this.mContinent != null && this.mContinent.IsUnderGuildWar && this.mContinent.cco != null && this.mContinent.cco.IsGuildHomelandBorderDown )
 		{
 			lFilePath = "Outlines/BorderRed.png";
 		}
@@ -846,6 +846,22 @@ public sealed partial class ContinentMapControl : UIControl
 						this.mCapitalTileMap.Tiles[ lX, lY ].TileID = 15;
 						this.mCapitalTileMap.Tiles[ lX, lY ].Color = Color.white;
 					}
+					else
+					{
+						this.mCapitalTileMap.Tiles[ lX, lY ] = null;
+					}
+				}
+			}
+
+			this.mCapitalTileMap.UpdateTileMap();
+		}
+		else if ( this.mCapitalTileMap != null )
+		{
+			for ( int lX = 0; lX < this.GetWidthInSections(); ++lX )
+			{
+				for ( int lY = 0; lY < this.GetHeightInSections(); ++lY )
+				{
+					this.mCapitalTileMap.Tiles[ lX, lY ] = null;
 				}
 			}
 
