@@ -45,7 +45,7 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
         generateCollider = MineriaExtensions.GetChild<Collider>(panel, MessageFactory.LookupString(1648886523), MessageFactory.LookupString(1648887046));
         generateSprite = MineriaExtensions.GetChild<UISprite>(panel, MessageFactory.LookupString(1648886523), MessageFactory.LookupString(1648887046));
         generateLabel = MineriaExtensions.GetChild<UILabel>(panel, MessageFactory.LookupString(1648886523), MessageFactory.LookupString(1648887046), MessageFactory.LookupString(1648886201));
-        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(panel, MessageFactory.LookupString(1648887046))).onClick = OnGenerateClick;
+        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(panel, MessageFactory.LookupString(1648886523), MessageFactory.LookupString(1648887046))).onClick = OnGenerateClick;
 
         syncCollider = MineriaExtensions.GetChild<Collider>(panel, MessageFactory.LookupString(1648887100));
         syncSprite = MineriaExtensions.GetChild<UISprite>(panel, MessageFactory.LookupString(1648887100));

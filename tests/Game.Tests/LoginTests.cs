@@ -69,6 +69,28 @@ public class LoginTests
     }
 
     [Fact]
+    public void TheAccountPanelsGenerateButtonAsksForACodeFirst()
+    {
+        int port = TestHost.FreePort();
+        GameServer.Server server = GameServer.Program.Start(port);
+        ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
+        try
+        {
+            TestHost.Click(TestHost.EnterMainScene(scene, port).GetChild("Account"));
+            GameObject host = ((ServiceHub.GUI.Dialog.FullScreenDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog))).DialogObject;
+            TestHost.Click(host.GetChild(MessageFactory.LookupString(1648887209) + "(Clone)", MessageFactory.LookupString(1648918057), MessageFactory.LookupString(1648886523), MessageFactory.LookupString(1648887046)));
+            Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
+        }
+        finally
+        {
+            Mineria.GUI.UIDialog.CloseAll();
+            scene.Dispose();
+            MapViewManager.ResetInstance();
+            server.Stop();
+        }
+    }
+
+    [Fact]
     public void MaintenanceShowsTheNoticeAndStopsTheChain()
     {
         Run(world => world.Continent.MaintenanceInSeconds = -60, (world, port) =>
