@@ -35,8 +35,9 @@ public sealed class EventStatCache {
             if ((eventsSnapshot == null)) {
                 lock (events) {
                     if ((eventsSnapshot == null)) {
-                        eventsSnapshot = new TimedEventInfo[events.Count];
-                        events.Values.CopyTo(eventsSnapshot, 0);
+                        TimedEventInfo[] snapshot = new TimedEventInfo[events.Count];
+                        events.Values.CopyTo(snapshot, 0);
+                        eventsSnapshot = snapshot;
                     }
                 }
             }
@@ -51,8 +52,9 @@ public sealed class EventStatCache {
             if ((statsSnapshot == null)) {
                 lock (stats) {
                     if ((statsSnapshot == null)) {
-                        statsSnapshot = new StatEntry[stats.Count];
-                        stats.Values.CopyTo(statsSnapshot, 0);
+                        StatEntry[] snapshot = new StatEntry[stats.Count];
+                        stats.Values.CopyTo(snapshot, 0);
+                        statsSnapshot = snapshot;
                     }
                 }
             }
@@ -67,13 +69,14 @@ public sealed class EventStatCache {
         if ((savedStats == null)) {
             lock (this) {
                 if ((savedStats == null)) {
-                    savedStats = new Dictionary<string, StatEntry>();
+                    Dictionary<string, StatEntry> saved = new Dictionary<string, StatEntry>();
                     StatEntry[] loaded = ScreenInfo.jim<StatEntry[]>(k.chj.bah);
                     if ((loaded != null)) {
                         for (int i = 0; i < loaded.Length; i++) {
-                            savedStats[loaded[i].hpq] = loaded[i];
+                            saved[loaded[i].hpq] = loaded[i];
                         }
                     }
+                    savedStats = saved;
                 }
             }
         }
