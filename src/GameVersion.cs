@@ -85,11 +85,13 @@ public sealed class GameVersion : IComparable
     }
     public static bool operator ==(GameVersion a, GameVersion b)
     {
+        if (ReferenceEquals(a, b)) return true;
+        if (ReferenceEquals(a, null) || ReferenceEquals(b, null)) return false;
         return a.CompareTo(b) == 0;
     }
     public static bool operator !=(GameVersion a, GameVersion b)
     {
-        return a.CompareTo(b) != 0;
+        return !(a == b);
     }
     public override bool Equals(object obj)
     {
