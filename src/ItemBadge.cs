@@ -40,7 +40,11 @@ public sealed class ItemBadge : atd, Mineria.GUI.IVirtualizedBadge
 			if (pev() != null)
 			{
 				// Attribute 8 is taken as the definition id for the name lookup.
-				fbf(ItemDefinition.FindById(pev().GetAttributeValue(8)).Name);
+				var definition = ItemDefinition.FindById(pev().GetAttributeValue(8));
+				if (definition != null)
+				{
+					fbf(definition.Name);
+				}
 			}
 		}
 		get
