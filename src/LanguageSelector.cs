@@ -148,7 +148,7 @@ public sealed class LanguageSelector : UIControl
         }
         // Reselecting the current language only updates the highlight. A real change stores the
         // language and refreshes texts before the splash scene restarts.
-        if (!LocalizationLanguage.CurrentLanguage.Equals(b))
+        if (!string.Equals(LocalizationLanguage.CurrentLanguage, b))
         {
             LocalizationLanguage.CurrentLanguage = b;
             LocalizationRefresher.Refresh(null);
