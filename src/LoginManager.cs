@@ -308,7 +308,7 @@ public sealed class LoginManager : DisposableObject
 				vn.fqs = response.ServerMessage;
 				vn.fqt = response.Revision;
 			}
-			if (response.Shop != null)
+			if (response.Shop != null && response.Bundles != null)
 			{
 				BundleOffer.Current = response.Bundles;
 				BundleOffer.Current.kyt();
@@ -551,6 +551,10 @@ public sealed class LoginManager : DisposableObject
 	/// </summary>
 	private void RequestGameData()
 	{
+		if (this.IsDisposed)
+		{
+			return;
+		}
 		this.progressEvent.Invoke(0.5f, 0.7f);
 		aph command = new aph();
 		BulkDataRequest request = new BulkDataRequest();
