@@ -96,11 +96,11 @@ public sealed class MapTerrainData
             byte tile;
             int blocksHigh = Height / 32;
             // Block coordinates plus Parent.cci wrap around the block count. Width 256 and Height
-            // 128 give 32 blocks. bve 2, bvf 3 and cci 10 give index 29, so source row 3 and
-            // column 5.
-            blockIndex = (block.bve * blocksWide + block.bvf + block.Parent.cci) % (blocksWide * blocksHigh);
-            int sourceRow = blockIndex / blocksWide;
-            int sourceColumn = blockIndex % blocksWide;
+            // 128 give 32 blocks. bve 2, bvf 3 and cci 10 give index 21, so source x block 5 and
+            // y block 1.
+            blockIndex = (block.bve * blocksHigh + block.bvf + block.Parent.cci) % (blocksWide * blocksHigh);
+            int sourceRow = blockIndex / blocksHigh;
+            int sourceColumn = blockIndex % blocksHigh;
 
             for (row = 0; row < 32; row++)
             {
