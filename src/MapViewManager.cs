@@ -1291,7 +1291,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
                     long currentX = a_continent.BoundingBox.X + a_rectangle.Right;
                     long startY = a_continent.BoundingBox.Y + a_rectangle.Top;
                     long endY = a_continent.BoundingBox.Y + a_rectangle.Bottom;
-                    if ((startY < this._viewRect.Top && this._viewRect.Top < endY) || (startY < this._viewRect.Bottom && this._viewRect.Bottom < endY)) {
+                    if (startY < this._viewRect.Bottom && this._viewRect.Top < endY) {
                         startY = Math.Max(startY, this._viewRect.Top);
                         endY = Math.Min(endY, this._viewRect.Bottom);
                         startY = (startY / 4) * 4;
@@ -1312,7 +1312,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
                     long currentX = a_continent.BoundingBox.X + a_rectangle.Left;
                     long startY = a_continent.BoundingBox.Y + a_rectangle.Top;
                     long endY = a_continent.BoundingBox.Y + a_rectangle.Bottom;
-                    if ((startY < this._viewRect.Top && this._viewRect.Top < endY) || (startY < this._viewRect.Bottom && this._viewRect.Bottom < endY)) {
+                    if (startY < this._viewRect.Bottom && this._viewRect.Top < endY) {
                         startY = Math.Max(startY, this._viewRect.Top);
                         endY = Math.Min(endY, this._viewRect.Bottom);
                         startY = (startY / 4) * 4;
@@ -1335,7 +1335,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
                     long currentY = a_continent.BoundingBox.Y + a_rectangle.Bottom;
                     long startX = a_continent.BoundingBox.X + a_rectangle.Left;
                     long endX = a_continent.BoundingBox.X + a_rectangle.Right;
-                    if ((startX < this._viewRect.Left && this._viewRect.Left < endX) || (startX < this._viewRect.Right && this._viewRect.Right < endX)) {
+                    if (startX < this._viewRect.Right && this._viewRect.Left < endX) {
                         startX = Math.Max(startX, this._viewRect.Left);
                         endX = Math.Min(endX, this._viewRect.Right);
                         startX = (startX / 4) * 4;
@@ -1356,7 +1356,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
                     long currentY = a_continent.BoundingBox.Y + a_rectangle.Top;
                     long startX = a_continent.BoundingBox.X + a_rectangle.Left;
                     long endX = a_continent.BoundingBox.X + a_rectangle.Right;
-                    if ((startX < this._viewRect.Left && this._viewRect.Left < endX) || (startX < this._viewRect.Right && this._viewRect.Right < endX)) {
+                    if (startX < this._viewRect.Right && this._viewRect.Left < endX) {
                         startX = Math.Max(startX, this._viewRect.Left);
                         endX = Math.Min(endX, this._viewRect.Right);
                         startX = (startX / 4) * 4;
