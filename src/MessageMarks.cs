@@ -16,10 +16,10 @@ public sealed class MessageMarks : ObservableEntity
         set
         {
             // Read flags are carried over by Id, so refilling the list does not reset messages
-            // already read. Add throws if the current items hold a duplicate Id.
+            // already read. A duplicate Id keeps the flag of its last entry.
             var readStates = new Dictionary<string, bool>();
             for (var i = 0; i < items.Count; i++)
-                readStates.Add(items[i].Id, items[i].IsRead);
+                readStates[items[i].Id] = items[i].IsRead;
             items.Clear();
             if (value != null)
             {
