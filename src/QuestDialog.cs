@@ -46,7 +46,7 @@ public sealed class QuestDialog : ButtonDialog
 
 		// The dialog has a single button. Completed quests get the confirm action, and others get
 		// the cancel action with a highlight check.
-		if (quest.IsCompleted)
+		if (quest != null && quest.IsCompleted)
 		{
 			buttons = new ButtonEntry[]
 			{
@@ -87,6 +87,6 @@ public sealed class QuestDialog : ButtonDialog
 
 		// The button is grayed while HaveCompletedQuest is false for this quest. The returned
 		// error code is not used.
-		MineriaExtensions.Grayscale(target, !PlayerState.Current.Quests.HaveCompletedQuest(this.QuestIndex, out code));
+		MineriaExtensions.Grayscale(target, PlayerState.Current.Quests == null || !PlayerState.Current.Quests.HaveCompletedQuest(this.QuestIndex, out code));
 	}
 }
