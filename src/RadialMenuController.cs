@@ -305,6 +305,9 @@ public sealed partial class RadialMenuController : Mineria.Data.ObservableEntity
     private bool OnTap(UnityEngine.Vector3 position) {
         bool handled;
         handled = false;
+        if (!IsExpanded) {
+            return handled;
+        }
         foreach (RadialItem item in items) {
             // Taps get an 80-unit radius, twice the 40 used for the drag highlight.
             if (UnityEngine.Vector3.Distance(position, UICamera.mainCamera.WorldToScreenPoint(item.UIObject.transform.position)) < 80f * screenScale) {
