@@ -203,7 +203,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                 this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)).SetActive(false);
                 this.DialogObject.GetChild(MessageFactory.LookupString(1648900772)).SetActive(true);
                 this.DialogObject.GetChild(MessageFactory.LookupString(1648926436)).SetActive(true);
-                if (this.mapControl.GetContinent().cco.IsElementResourceMode)
+                if (this.mapControl.GetContinent().cco != null && this.mapControl.GetContinent().cco.IsElementResourceMode)
                 {
                     this.DialogObject.GetChild(MessageFactory.LookupString(1648926340)).SetActive(true);
                 }
