@@ -181,7 +181,7 @@ public sealed partial class ResearchBadgesDialog : ScrollableGridDialog {
 
     if ( techs != null ) {
       for ( int i = 0; i < techs.Length && !found; i++ ) {
-        for ( int j = 0; j < techs[ i ].Length && !found; j++ ) {
+        for ( int j = 0; techs[ i ] != null && j < techs[ i ].Length && !found; j++ ) {
           if ( techs[ i ][ j ] == techId ) {
             found = true;
           }
