@@ -22,6 +22,7 @@ this.deh(p0.Crystal);
 this.dej(p0.Mithril);
 this.del(p0.Gold);
 honorAnimation=p1.GetChild<ResourceAnimation>("HonorExchange");
+this.SetHonor((long)p0.Honor);
 status=p0;
 status.PropertyChanged+=this.OnStatusChanged;
 Mineria.GUI.SafeAreaManager.RegisterObject(p1,this.GetType().FullName,Mineria.GUI.SafeAreaManager.SafeAreaEdge.Right,8);
