@@ -279,8 +279,9 @@ public abstract class ScrollableGridDialog : UIDialog, IHostedDialog {
     }
     void OnPlayerPropertyChanged(object sender, PropertyChangedEventArgs e) {
         PropertyNameCollection names = new PropertyNameCollection(e);
-        // Refreshes only when one of these PlayerState names is among the changed names.
-        if (names.Contains(PropertyLookup<PlayerState>.Name(m => m.MainCity),
+        // Refreshes on any change raised by the main city, or when one of these PlayerState names
+        // is among the changed names.
+        if (sender == PlayerState.Current.MainCity || names.Contains(PropertyLookup<PlayerState>.Name(m => m.MainCity),
         PropertyLookup<PlayerState>.Name(m => m.Currency),
         PropertyLookup<PlayerState>.Name(m => m.PvpTickets),
         PropertyLookup<PlayerState>.Name(m => m.Gem)

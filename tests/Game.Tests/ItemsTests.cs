@@ -265,6 +265,9 @@ public class ItemsTests
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
             Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Equal("200", shop.DialogObject.GetChild<UILabel>("currency area/currency_button/label").text);
+
+            PlayerState.Current.MainCity.Gold = 900;
+            Assert.Equal("900", shop.DialogObject.GetChild<UILabel>("currency area/gold_button/label").text);
         }
         finally
         {
