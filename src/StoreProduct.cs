@@ -168,9 +168,9 @@ public sealed class StoreProduct
 		get
 		{
 			string result;
-			if (!string.IsNullOrEmpty(Description2Key))
+			if (!string.IsNullOrEmpty(DescriptionKey))
 			{
-				result = Localization.Get(Description2Key);
+				result = Localization.Get(DescriptionKey);
 			}
 			else
 			{
