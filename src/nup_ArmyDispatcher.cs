@@ -441,13 +441,13 @@ public sealed class ArmyDispatcher : DisposableObject, IUpdatable
             int count = 0;
             Point newPosition;
 
-            for (int i = 0; i < formation.Length && IsEnabled && count < ConfigData.Current.ReferralBonusPoints; ++i)
+            for (int i = 0; i < formation.Length && IsEnabled && !IsDisposed && count < ConfigData.Current.ReferralBonusPoints; ++i)
             {
                 // Troops with zero or negative amounts are skipped.
                 if ((formation[i].Amount <= 0))
                     continue;
 
-                for (var j = 0; j < formation[i].Amount && IsEnabled && count < ConfigData.Current.ReferralBonusPoints; ++j)
+                for (var j = 0; j < formation[i].Amount && IsEnabled && !IsDisposed && count < ConfigData.Current.ReferralBonusPoints; ++j)
                 {
                     if (left)
                     {
@@ -597,6 +597,9 @@ public sealed class LordRecord : ObservableEntity
             EndTime = other.EndTime;
             Version = other.Version;
             Lord = other.Lord;
+            PrimaryName = other.PrimaryName;
+            SecondaryName = other.SecondaryName;
+            Level = other.Level;
             EndUpdate();
         }
     }
