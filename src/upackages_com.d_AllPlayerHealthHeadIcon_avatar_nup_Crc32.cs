@@ -92,7 +92,6 @@ public sealed class Crc32
             copy.Write(copyBuffer, 0, bytesReadCount);
         }
 
-        totalBytesRead += bytesReadCount;
         while (bytesReadCount > 0)
         {
             this.UpdateBlock(copyBuffer, 0, bytesReadCount);
@@ -101,7 +100,6 @@ public sealed class Crc32
             {
                 copy.Write(copyBuffer, 0, bytesReadCount);
             }
-            totalBytesRead += bytesReadCount;
         }
 
         return ~(int)crc;
@@ -210,12 +208,7 @@ public sealed class Crc32
 
     private static byte ReverseByte(byte value)
     {
-        uint result = (uint)value * 0x00020202u;
-        uint mask = 0x01084210u;
-        uint addend = result & mask;
-        uint overflow = result << 2 & (mask << 1);
-
-        return (byte)((0x01041041u * (addend + overflow)) >> 24);
+        return (byte)(ReverseBits(value) >> 24);
     }
 
     /// <summary>
