@@ -50,52 +50,52 @@ public sealed class GameContext
         return Math.Max(0, Held(byKind, key) - count);
     }
 
-    /// <summary>Items of the type received since their list was last seen (orq).</summary>
-    public int epi(int type)
+    /// <summary>Items of the type received since their list was last seen (MarkTypeSeen).</summary>
+    public int CountUnseenOfType(int type)
     {
         return Unseen(seenByType, false, type);
     }
 
-    public void orq(int type)
+    public void MarkTypeSeen(int type)
     {
         seenByType[type] = Held(false, type);
     }
 
-    /// <summary>Resource items of the kind received since their list was last seen (oro).</summary>
-    public int epg(int kind)
+    /// <summary>Resource items of the kind received since their list was last seen (MarkKindSeen).</summary>
+    public int CountUnseenOfKind(int kind)
     {
         return Unseen(seenByKind, true, kind);
     }
 
-    public void oro(int kind)
+    public void MarkKindSeen(int kind)
     {
         seenByKind[kind] = Held(true, kind);
     }
 
     /// <summary>The city's buildings, heroes (the player's one hero) and officers (that hero while it is in the city).</summary>
-    public int epg(SlotInfo city)
+    public int CountBuildings(SlotInfo city)
     {
         return city.Buildings.Count;
     }
 
-    public int eph(SlotInfo city)
+    public int CountHeroes(SlotInfo city)
     {
         return PlayerState.Current.MainHero == null ? 0 : 1;
     }
 
-    public int epj(SlotInfo city)
+    public int CountOfficers(SlotInfo city)
     {
         return PlayerState.Current.MainHero != null && PlayerState.Current.MainHero.IsInsideCity ? 1 : 0;
     }
 
     /// <summary>The offense tactics learnt: the hero's talents above level 0.</summary>
-    public int orf()
+    public int CountOffenseTactics()
     {
         return PlayerState.Current.MainHero == null ? 0 : Array.FindAll(PlayerState.Current.MainHero.Units, talent => talent.Level > 0).Length;
     }
 
     /// <summary>The development books held: items of type 9.</summary>
-    public int orj()
+    public int CountDevelopmentBooks()
     {
         return Held(false, 9);
     }

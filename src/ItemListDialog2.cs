@@ -124,21 +124,21 @@ public sealed class ItemListDialog2 : aol
 		{
 			// Types 2 and 6 are keyed by item type, type 9 by sub-type.
 			case 2:
-				if (GameContext.Current.epi(2) > 0)
+				if (GameContext.Current.CountUnseenOfType(2) > 0)
 				{
-					GameContext.Current.orq(2);
+					GameContext.Current.MarkTypeSeen(2);
 				}
 				break;
 			case 6:
-				if (GameContext.Current.epi(6) > 0)
+				if (GameContext.Current.CountUnseenOfType(6) > 0)
 				{
-					GameContext.Current.orq(6);
+					GameContext.Current.MarkTypeSeen(6);
 				}
 				break;
 			case 9:
-				if (GameContext.Current.epg(_args.SubType) > 0)
+				if (GameContext.Current.CountUnseenOfKind(_args.SubType) > 0)
 				{
-					GameContext.Current.oro(_args.SubType);
+					GameContext.Current.MarkKindSeen(_args.SubType);
 				}
 				break;
 		}
