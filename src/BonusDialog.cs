@@ -47,7 +47,7 @@ public sealed class BonusDialog : ItemDialogBase
                 for (var i = 0; i < ng.lag.Length; i++)
                 {
                     sb.Append(Localization.Format(MessageFactory.LookupString(1648924808), Maintenance.Current.GetLevelLabel(ng.lag[i].PrimaryColumn,
-                        ng.lag[i].SecondaryColumn), Maintenance.Current.ghn(ng.lag[i].PrimaryColumn,
+                        ng.lag[i].SecondaryColumn), Maintenance.Current.GetTalentLevel(ng.lag[i].PrimaryColumn,
                         ng.lag[i].SecondaryColumn).Name));
                     sb.Append(' ');
                 }

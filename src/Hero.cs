@@ -93,7 +93,7 @@ public sealed class Hero : ObservableEntity, IAssignable
 	{
 		get
 		{
-			return Maintenance.Current.ghn(this.Experience);
+			return Maintenance.Current.GetLevel(this.Experience);
 		}
 	}
 
@@ -102,7 +102,7 @@ public sealed class Hero : ObservableEntity, IAssignable
 	{
 		get
 		{
-			return Maintenance.Current.owc(this.Experience);
+			return Maintenance.Current.GetLevelInfo(this.Experience);
 		}
 	}
 
@@ -159,7 +159,7 @@ public sealed class Hero : ObservableEntity, IAssignable
 	{
 		get
 		{
-			return Maintenance.Current.ghn(this.Level + 1);
+			return Maintenance.Current.GetLevelExperience(this.Level + 1);
 		}
 	}
 
@@ -168,7 +168,7 @@ public sealed class Hero : ObservableEntity, IAssignable
 	{
 		get
 		{
-			return Maintenance.Current.ghn(this.Level);
+			return Maintenance.Current.GetLevelExperience(this.Level);
 		}
 	}
 

@@ -19,7 +19,7 @@ public sealed class Maintenance
     public bau[][] Talents;
 
     /// <summary>The hero's level at that experience: the last level it reaches, at least 1.</summary>
-    public int ghn(long experience)
+    public int GetLevel(long experience)
     {
         int level = 1;
         while (level < ghi.Length && ghi[level].Experience <= experience)
@@ -28,17 +28,17 @@ public sealed class Maintenance
     }
 
     /// <summary>The experience a level starts at; past the last level, the last level's.</summary>
-    public long ghn(int level)
+    public long GetLevelExperience(int level)
     {
         return ghi[System.Math.Clamp(level, 1, ghi.Length) - 1].Experience;
     }
 
-    public LevelTable owc(long experience)
+    public LevelTable GetLevelInfo(long experience)
     {
-        return ghi[ghn(experience) - 1];
+        return ghi[GetLevel(experience) - 1];
     }
 
-    public bau ghn(int talent, int level)
+    public bau GetTalentLevel(int talent, int level)
     {
         return Talents[talent][level];
     }
@@ -46,16 +46,16 @@ public sealed class Maintenance
     /// <summary>The label of a talent's level: the level out of the talent's last.</summary>
     public string GetLevelLabel(int talent, int level)
     {
-        return level + "/" + owd(talent);
+        return level + "/" + GetTalentMaxLevel(talent);
     }
 
-    public int owd(int talent)
+    public int GetTalentMaxLevel(int talent)
     {
         return Talents[talent].Length - 1;
     }
 
     /// <summary>The talent points a talent costs up to that level.</summary>
-    public int owe(int talent, int level)
+    public int GetTalentCost(int talent, int level)
     {
         int points = 0;
         for (int i = 1; i <= level; i++)

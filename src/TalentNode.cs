@@ -15,25 +15,25 @@ public sealed class TalentNode : ObservableEntity
     [Exposed]
     public bau Info
     {
-        get { return Maintenance.Current.ghn(TalentIndex, level); }
+        get { return Maintenance.Current.GetTalentLevel(TalentIndex, level); }
     }
 
     [Exposed]
     public int MaxLevel
     {
-        get { return Maintenance.Current.owd(TalentIndex); }
+        get { return Maintenance.Current.GetTalentMaxLevel(TalentIndex); }
     }
 
     [Exposed]
     public int CurrentPoints
     {
-        get { return Maintenance.Current.owe(TalentIndex, level); }
+        get { return Maintenance.Current.GetTalentCost(TalentIndex, level); }
     }
 
     [Exposed]
     public int TotalPoints
     {
-        get { return Maintenance.Current.owe(TalentIndex, MaxLevel); }
+        get { return Maintenance.Current.GetTalentCost(TalentIndex, MaxLevel); }
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public sealed class TalentNode : ObservableEntity
         {
             bau info = null;
             if (Level < MaxLevel)
-                info = Maintenance.Current.ghn(TalentIndex, Level + 1);
+                info = Maintenance.Current.GetTalentLevel(TalentIndex, Level + 1);
             return info;
         }
     }
