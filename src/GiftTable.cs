@@ -8,7 +8,7 @@ public sealed class GiftTable
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     [Column("A")]
-    public string ljt;
+    public string Version;
 
     [Column("B")]
     public MaintenanceInfo[] Maintenances;
@@ -16,7 +16,7 @@ public sealed class GiftTable
     /// <summary>
     /// The coming maintenance of the continent of that code, or null.
     /// </summary>
-    public static MaintenanceInfo ljw(string continent)
+    public static MaintenanceInfo FindMaintenance(string continent)
     {
         return Current == null ? null : System.Array.Find(Current.Maintenances, maintenance => maintenance.Continent == continent);
     }

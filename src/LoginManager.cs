@@ -561,7 +561,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartE = Continent.Current.cce;
 		bool versionValid = vn.IsVersionValid;
-		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.ljt : null;
+		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.Version : null;
 		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;
 		request.DataPartH = (versionValid && SeasonPass.Current != null) ? SeasonPass.Current.fgd : null;
 		request.DataPartI = (versionValid && CurrencyList.Current != null) ? CurrencyList.Current.eeu : null;

@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// A continent's coming maintenance: the continent's code and the time (nal) it starts.
+/// A continent's coming maintenance: the continent's code and the time it starts.
 /// </summary>
 public sealed class MaintenanceInfo
 {
@@ -9,5 +9,5 @@ public sealed class MaintenanceInfo
     public string Continent;
 
     [Column("B")]
-    public DateTime nal;
+    public DateTime StartTime;
 }

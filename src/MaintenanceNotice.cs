@@ -30,11 +30,11 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
             Mineria.Utils.UpdateManager.UnregisterCallback(this, Mineria.Utils.UpdateManager.UpdateGroup.Low);
             MessageBox.mzn(Localization.Get(MessageFactory.LookupString(1648937947)), Localization.Get(MessageFactory.LookupString(1648937976)), false, false);
         } else if (PlayerState.Current.ContinentNearMaintenance != null) {
-            MaintenanceInfo maintenance = GiftTable.ljw(PlayerState.Current.ContinentNearMaintenance.cce);
+            MaintenanceInfo maintenance = GiftTable.FindMaintenance(PlayerState.Current.ContinentNearMaintenance.cce);
             if (maintenance != null) {
                 // The notice stays hidden when no maintenance entry is found.
                 noticeObject.SetActive(true);
-                ((UILabel) MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465))).text = TimeFormatter.fxj(maintenance.nal - ServerClock.osi());
+                ((UILabel) MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465))).text = TimeFormatter.fxj(maintenance.StartTime - ServerClock.osi());
             } else
                 noticeObject.SetActive(false);
         } else

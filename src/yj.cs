@@ -16,9 +16,9 @@ public static class yj
         notice = PrefabUtils.AddPrefabChild("Dialog/" + NoticeName, root);
         notice.name = NoticeName;
         notice.transform.localPosition = position;
-        MaintenanceInfo maintenance = GiftTable.ljw(continent.cce);
+        MaintenanceInfo maintenance = GiftTable.FindMaintenance(continent.cce);
         MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.cce;
-        MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.fxj(maintenance.nal - ServerClock.osi());
+        MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.fxj(maintenance.StartTime - ServerClock.osi());
         if (dismissable)
         {
             MineriaExtensions.GetEventListener(notice).onClick = tapped => PrefabUtils.ReleaseObject(ref tapped);

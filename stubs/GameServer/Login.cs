@@ -22,8 +22,8 @@ namespace GameServer
                 reply.Bundles = new BundleOffer { kxt = version, Continents = new[] { world.Continent }.Concat(world.Kingdoms).Select(Listed).ToArray() };
                 return;
             }
-            MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, nal = world.MaintenanceStart.Value } };
-            reply.Gifts = new GiftTable { ljt = version, Maintenances = maintenances };
+            MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, StartTime = world.MaintenanceStart.Value } };
+            reply.Gifts = new GiftTable { Version = version, Maintenances = maintenances };
             (reply.Chests = world.Chests ?? new ChestList()).ljp = version;
             reply.Season = new SeasonPass { fgd = version, ObjectTable = Enumerable.Range(0, world.MapObjects.Max(data => data.typeId) + 1).Select(type => world.MapObjects.Where(data => data.typeId == type).OrderBy(data => data.tier).ToArray()).ToArray() };
             (reply.Currencies = world.Troops ?? new CurrencyList()).eeu = version;
