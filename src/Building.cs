@@ -1194,9 +1194,9 @@ public sealed class Building : ObservableEntity
 						}, now);
 						RequestBatcher.GetInstance().FlushBatch();
 						user.UseItem(id, count);
-						UpgradeReady = UpgradeReady.AddSeconds(bci.kzx * -1 * count);
+						UpgradeReady = UpgradeReady.AddSeconds(bci.Value * -1 * count);
 						UpdateState(now);
-						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.kzx * count, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * count, TimeFormatter.FormatKind.Hour)));
 					}
 					else
 						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
@@ -1356,13 +1356,13 @@ public sealed class Building : ObservableEntity
 						}, now);
 						RequestBatcher.GetInstance().FlushBatch();
 						user.UseItem(itemId, amount);
-						t.UpgradeReady = t.UpgradeReady.AddSeconds(bci.kzx * -1 * amount);
+						t.UpgradeReady = t.UpgradeReady.AddSeconds(bci.Value * -1 * amount);
 						UpdateState(now);
 						// The city is notified only while research still runs. Completion is left
 						// to UpdateState.
 						if (t.UpgradeReady > ServerClock.GetNow())
 							Parent.TechnologyStateUpdated(t, 1, 1);
-						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.kzx * amount, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * amount, TimeFormatter.FormatKind.Hour)));
 					}
 					else
 						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
@@ -2017,20 +2017,20 @@ public sealed class Building : ObservableEntity
 						// by the ratio. Example: a 600 s item at ratio 2 moves it back 300 s,
 						// which is still 600 effective.
 						if (IsBoostedAt(LastHarvest))
-							LastHarvest = LastHarvest.AddSeconds((bci.kzx * -1 * count) / Parent.BarrackBoostRatio);
+							LastHarvest = LastHarvest.AddSeconds((bci.Value * -1 * count) / Parent.BarrackBoostRatio);
 						else
 						{
-							LastHarvest = LastHarvest.AddSeconds(bci.kzx * -1 * count);
+							LastHarvest = LastHarvest.AddSeconds(bci.Value * -1 * count);
 							// If the rewound LastHarvest now falls before the boost end, the boost
 							// end is pulled to just before it. The rewound span then counts at
 							// normal speed.
 							if (IsBoostedAt(LastHarvest))
 								TroopBoostEnd = LastHarvest.AddSeconds(-1);
 						}
-						StartTime = StartTime.AddSeconds(bci.kzx * -1 * count);
+						StartTime = StartTime.AddSeconds(bci.Value * -1 * count);
 						UpdateState(now);
 						Parent.BuildingTroopUpgraded(this);
-						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.kzx * count, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * count, TimeFormatter.FormatKind.Hour)));
 					}
 					else
 						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);

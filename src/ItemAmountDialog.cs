@@ -63,7 +63,7 @@ public sealed partial class ItemAmountDialog : ButtonDialog
                 // The amount is capped by both stock and whole seconds left divided by the
                 // attribute value. With 10 in stock, 600 seconds left and a value of 120: min(10,
                 // 5) = 5. An expiry already in the past gives a negative count.
-                option.amount = Math.Min(offer.Item.Amount, (int)((offer.ExpireTime.Value - ServerClock.GetTime()).TotalSeconds / attribute.kzx));
+                option.amount = Math.Min(offer.Item.Amount, (int)((offer.ExpireTime.Value - ServerClock.GetTime()).TotalSeconds / attribute.Value));
                 // The option is only added when it covers more than one item.
                 if (option.amount > 1)
                 {

@@ -85,15 +85,15 @@ return (this.GetAttributeValue(qg)==qh);
 }
 public string GetAttributeText(int index){
 ItemAttribute Item=this.FindAttribute(index);string rtnVal;if(Item!=null){
-rtnVal=Item.kzz(this);
+rtnVal=Item.GetDisplayText(this);
 }else{
 rtnVal=string.Empty;
 }
 return rtnVal;
 }
 public ItemAttribute FindAttribute(int ki){
-// The first attribute whose kzw matches wins.
-ItemAttribute rtnVal=null;for(int i=0;i<Effects.Length;i++){if(Effects[i].kzw==ki){
+// The first attribute whose Id matches wins.
+ItemAttribute rtnVal=null;for(int i=0;i<Effects.Length;i++){if(Effects[i].Id==ki){
 rtnVal=Effects[i];
 break;
 }
@@ -105,13 +105,13 @@ return(this.FindAttribute(kj)!=null);
 }
 public int GetAttributeValue(int kk){
 // A missing attribute reads as -1, so AttributeType and comparisons see -1 rather than failing.
-int kll=-1;ItemAttribute Item=this.FindAttribute(kk);if(Item!=null){kll=Item.kzx;
+int kll=-1;ItemAttribute Item=this.FindAttribute(kk);if(Item!=null){kll=Item.Value;
 }
 return kll;
 }
 public string GetAttributeString(int kk){
 // A missing string attribute reads as null.
-string kll=null;ItemAttribute Item=this.FindAttribute(kk);if(Item!=null){kll=Item.kzy;
+string kll=null;ItemAttribute Item=this.FindAttribute(kk);if(Item!=null){kll=Item.Text;
 }
 return kll;
 }

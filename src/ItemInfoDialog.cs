@@ -20,14 +20,14 @@ public sealed class ItemInfoDialog : ItemDialogBase
         // entries, so there is none before the first or after the last.
         for (int i = 0; i < info.Effects.Length; i++)
         {
-            string effectText = info.Effects[i].kzz(info);
+            string effectText = info.Effects[i].GetDisplayText(info);
             if (!string.IsNullOrEmpty(effectText))
             {
                 if (!string.IsNullOrEmpty(content))
                 {
                     content += MessageFactory.LookupString(1648896326);
                 }
-                switch (info.Effects[i].kzw)
+                switch (info.Effects[i].Id)
                 {
                     // Buff types 13 and 14 are wrapped in an extra format string; all other types
                     // are shown as returned.

@@ -33,7 +33,7 @@ public sealed class ItemListDialog2 : aol
 	{
 		// Any other argument type leaves _args null, and the next line throws.
 		_args = args as ItemListDialog2.ItemListArgs;
-		iwf(ItemAttribute.kzz(_args.ItemType));
+		iwf(ItemAttribute.GetTypeTitle(_args.ItemType));
 		iwe.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
 		iwe.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
 		iwd = true;

@@ -30,7 +30,7 @@ namespace GameServer
             reply.Events = new EventSchedule { mfn = version };
             reply.Rewards = new RewardTable { lhf = version, items = world.ItemTable.Select(row => new ItemDefinition { id = row.Id, nameKey = row.Name }).ToArray() };
             (reply.Stats = world.Stats ?? new PlayerStats()).dcv = version;
-            reply.Stats.Info = world.ItemTable.Where(row => row.Attributes.ContainsKey(0)).Select(row => new ItemData2 { ItemId = row.Id, NameKey = row.Name, Effects = row.Attributes.Select(pair => new ItemAttribute { kzw = pair.Key, kzx = pair.Value }).ToArray() }).ToList();
+            reply.Stats.Info = world.ItemTable.Where(row => row.Attributes.ContainsKey(0)).Select(row => new ItemData2 { ItemId = row.Id, NameKey = row.Name, Effects = row.Attributes.Select(pair => new ItemAttribute { Id = pair.Key, Value = pair.Value }).ToArray() }).ToList();
             reply.Matches = new MatchHistory { itc = version, itd = world.Store ?? new StoreProduct[0] };
             reply.Friends = new FriendList { jck = version };
             (reply.Notices = world.Research ?? new NotificationList()).chq = version;

@@ -141,7 +141,7 @@ public class CityTests
         try
         {
             SlotInfo city = EnterCity("city-speedup-test", port);
-            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, Effects = new[] { new ItemAttribute { kzw = 17, kzx = 300 } } });
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, Effects = new[] { new ItemAttribute { Id = 17, Value = 300 } } });
             Building mine = city.Buildings.First(each => each.BuildingId == 1);
             mine.TryBuildOrUpgrade(PlayerState.Current, ServerClock.GetNow(), false);
 

@@ -24,7 +24,7 @@ public class ItemsTests
             TestHost.Connect("items-test", port);
             // The stand-in's city holds three speed-ups (item 1003, 300 seconds each).
             PlayerStats.Current = new PlayerStats();
-            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, NameKey = "item_1003", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 6 }, new ItemAttribute { kzw = 17, kzx = 300 } } });
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, NameKey = "item_1003", Effects = new[] { new ItemAttribute { Id = 0, Value = 6 }, new ItemAttribute { Id = 17, Value = 300 } } });
             PlayerState.Current = new PlayerState { coy = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1003, Amount = 3 });
 
@@ -65,8 +65,8 @@ public class ItemsTests
             RewardTable.Current = new RewardTable { items = new[] { new ItemDefinition { id = 2, nameKey = "kind_2" } } };
             PlayerStats.Current = new PlayerStats();
             foreach (int other in new[] { 49, 50, 257, 300, 1002, 1003, 1004 })
-                PlayerStats.Current.Info.Add(new ItemData2 { ItemId = other, NameKey = "item", Effects = new[] { new ItemAttribute { kzw = 0, kzx = other == 257 ? 2 : 3 } } });
-            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 23, kzx = 1 }, new ItemAttribute { kzw = 11, kzx = 200 } } });
+                PlayerStats.Current.Info.Add(new ItemData2 { ItemId = other, NameKey = "item", Effects = new[] { new ItemAttribute { Id = 0, Value = other == 257 ? 2 : 3 } } });
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { Id = 0, Value = 2 }, new ItemAttribute { Id = 23, Value = 1 }, new ItemAttribute { Id = 11, Value = 200 } } });
             TestHost.TakeState();
             long gold = PlayerState.Current.MainCity.Gold;
             int held = PlayerState.Current.omg(1001);
@@ -163,7 +163,7 @@ public class ItemsTests
             TestHost.Connect("picker-test", port);
             // The stand-in's city holds one crystal item (1001); the player's state, out of date, two.
             PlayerStats.Current = new PlayerStats();
-            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 19, kzx = 1 }, new ItemAttribute { kzw = 18, kzx = 500 } } });
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { Id = 0, Value = 2 }, new ItemAttribute { Id = 19, Value = 1 }, new ItemAttribute { Id = 18, Value = 500 } } });
             PlayerState.Current = new PlayerState { coy = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1001, Amount = 2 });
             PlayerState before = PlayerState.Current;
@@ -283,7 +283,7 @@ public class ItemsTests
             // The stand-in's city holds one item 1004 (attribute 28); the cell 7,2 is a city without a lord.
             BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
             PlayerStats.Current = new PlayerStats();
-            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1004, NameKey = "item_1004", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 28, kzx = 1 } } });
+            PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1004, NameKey = "item_1004", Effects = new[] { new ItemAttribute { Id = 0, Value = 2 }, new ItemAttribute { Id = 28, Value = 1 } } });
             PlayerState before = new PlayerState { coy = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
             before.cpm.Add(new Item { Type = 1004, Amount = 1 });
             PlayerState.Current = before;
