@@ -51,19 +51,19 @@ public sealed class AchievementList
             for (int i = 0; i < AchievementList.instance.entries.Length; i++)
             {
                 string[] array;
-                if (dictionary.TryGetValue(AchievementList.instance.entries[i].lhj, out array))
+                if (dictionary.TryGetValue(AchievementList.instance.entries[i].Key, out array))
                 {
                     // Existing keys are overwritten slot by slot only up to the shorter array, so
                     // extra slots keep their old text.
-                    for (int j = 0; j < array.Length && j < AchievementList.instance.entries[i].lhk.Length; j++)
+                    for (int j = 0; j < array.Length && j < AchievementList.instance.entries[i].Texts.Length; j++)
                     {
-                        array[j] = AchievementList.instance.entries[i].lhk[j];
+                        array[j] = AchievementList.instance.entries[i].Texts[j];
                     }
                 }
                 else
                 {
                     // New keys store the entry's own array, not a copy.
-                    dictionary.Add(AchievementList.instance.entries[i].lhj, AchievementList.instance.entries[i].lhk);
+                    dictionary.Add(AchievementList.instance.entries[i].Key, AchievementList.instance.entries[i].Texts);
                 }
             }
         }

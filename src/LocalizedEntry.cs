@@ -1,11 +1,11 @@
 /// <summary>
-/// One translation override: the key lhj and its texts lhk.
+/// One translation override: a key and its texts.
 /// </summary>
 public sealed class LocalizedEntry
 {
     [Column("A")]
-    public string lhj;
+    public string Key;
 
     [Column("B")]
-    public string[] lhk;
+    public string[] Texts;
 }
