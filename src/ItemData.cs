@@ -1,11 +1,11 @@
 /// <summary>
-/// A count (mti) with the key of its title (mtl).
+/// A count with the key of its title.
 /// </summary>
 public sealed class ItemData
 {
     [Column("A")]
-    public int mti;
+    public int Count;
 
     [Column("B")]
-    public string mtl;
+    public string TitleKey;
 }

@@ -20,8 +20,8 @@ public sealed class ItemEntryFactory : IVirtualizedItemFactory
         protected override void Show(object value)
         {
             ItemData item = (ItemData)value;
-            UIObject.GetChild<UILabel>("Title").text = Localization.Get(item.mtl);
-            UIObject.GetChild<UILabel>("Count").text = item.mti.ToString();
+            UIObject.GetChild<UILabel>("Title").text = Localization.Get(item.TitleKey);
+            UIObject.GetChild<UILabel>("Count").text = item.Count.ToString();
         }
     }
 }

@@ -317,8 +317,8 @@ public sealed class ItemCountListItem : VirtualizedListItemBase {
         // Data that is not ItemData leaves the labels showing their previous text.
         ItemData item = Data as ItemData;
         if (item != null) {
-            countLabel.text = item.mti.ToString();
-            titleLabel.text = item.mtl.Localize();
+            countLabel.text = item.Count.ToString();
+            titleLabel.text = item.TitleKey.Localize();
         }
     }
 }

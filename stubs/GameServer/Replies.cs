@@ -160,7 +160,7 @@ namespace GameServer
                     }
                     if (id == 140)
                     {
-                        ((BuildResponse)response).entries = city.Items.Select(item => new ItemData { mti = item.Amount, mtl = "item." + item.Id }).ToArray();
+                        ((BuildResponse)response).entries = city.Items.Select(item => new ItemData { Count = item.Amount, TitleKey = "item." + item.Id }).ToArray();
                         return None;
                     }
                     if (id != 116 && id != 154)
