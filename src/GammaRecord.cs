@@ -6,7 +6,7 @@ using Mineria.Network;
 public sealed class GammaRecord : BaseRequest
 {
     [Column("A")]
-    public string cem;
+    public string ContinentName;
 
     [Column("B")]
     public int cen;

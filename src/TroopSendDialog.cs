@@ -129,7 +129,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             guildContainer.gameObject.SetActive(true);
             guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648928326), targetCell.Name);
             new UnitTable().fob(new GammaRecord {
-                cem = targetCell.Continent.cce,
+                ContinentName = targetCell.Continent.cce,
                 cen = targetCell.X,
                 ceo = targetCell.Y
             }).foa(OnTempleTroopsLoaded);
