@@ -171,15 +171,15 @@ public sealed partial class ContinentMapControl : UIControl
 		{
 			for ( int i = 0; i < this.mMarkers.Count; ++i )
 			{
-				this.mMarkers[ i ].ouc();
-				// A marker shows only when its level from fht() is at or below the current zoom.
+				this.mMarkers[ i ].UpdatePosition();
+				// A marker shows only when its level from GetMinZoomLevel() is at or below the current zoom.
 				// Outlines set level 1 or 2.
-				this.mMarkers[ i ].UIObject.SetActive( this.mMarkers[ i ].fht() <= this.GetZoomLevel() );
+				this.mMarkers[ i ].UIObject.SetActive( this.mMarkers[ i ].GetMinZoomLevel() <= this.GetZoomLevel() );
 
 				// Level 2 markers at zoom 2 are resized with the scale, as in RefreshMarkers.
-				if ( this.GetZoomLevel() == 2 && this.mMarkers[ i ].fht() == 2 )
+				if ( this.GetZoomLevel() == 2 && this.mMarkers[ i ].GetMinZoomLevel() == 2 )
 				{
-					this.mMarkers[ i ].fht( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
+					this.mMarkers[ i ].SetScale( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
 				}
 			}
 		}
@@ -384,27 +384,27 @@ public sealed partial class ContinentMapControl : UIControl
 								// rectangle's anchor cell rather than their own.
 								if ( lTemple.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lTemple.X, ( int )lTemple.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lTemple.X, ( int )lTemple.Y ) );
 								}
 								else if ( lHideout.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lHideout.X, ( int )lHideout.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lHideout.X, ( int )lHideout.Y ) );
 								}
 								else if ( lFort.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lFort.X, ( int )lFort.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lFort.X, ( int )lFort.Y ) );
 								}
 								else if ( lMercenaryCamp.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lMercenaryCamp.X, ( int )lMercenaryCamp.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lMercenaryCamp.X, ( int )lMercenaryCamp.Y ) );
 								}
 								else if ( lShrine.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lShrine.X, ( int )lShrine.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lShrine.X, ( int )lShrine.Y ) );
 								}
 								else
 								{
-									lMapObject.fht( lCell );
+									lMapObject.SetRegion( lCell );
 								}
 
 								this.mComplexMarkers.Add( lCell.ComplexMapCellID, lMapObject );
@@ -415,11 +415,11 @@ public sealed partial class ContinentMapControl : UIControl
 							{
 								if ( aUpdatePosition || lIsNew )
 								{
-									lMapObject.ouc();
-									lMapObject.UIObject.SetActive( lMapObject.fht() <= this.GetZoomLevel() );
+									lMapObject.UpdatePosition();
+									lMapObject.UIObject.SetActive( lMapObject.GetMinZoomLevel() <= this.GetZoomLevel() );
 									// At zoom 2, complex markers grow with the map scale. For
 									// example, scale 2 of max 4 gives 0.75, and scale 4 gives 1.5.
-									lMapObject.fht( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
+									lMapObject.SetScale( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
 								}
 							}
 						}
@@ -597,7 +597,7 @@ public sealed partial class ContinentMapControl : UIControl
 	{
 		var lMap = new MapMarker( aPrefab, this.UIObject.GetChild( "MiniMapIcons" ), this.mMapMask, new Vector2( this.GetWidthInSections() * 128, this.GetHeightInSections() * 128 ), this.GetContinent() );
 
-		lMap.fht( aOffset );
+		lMap.SetMapPosition( aOffset );
 
 		// The y scale is divided by the parent's vertical scale so icons are not squashed with the
 		// map. For example, a parent y scale of 0.5 gives a y scale of 2.
@@ -658,13 +658,13 @@ public sealed partial class ContinentMapControl : UIControl
 					if ( !aCell.cox( PlayerState.Current.GuildInfo ) || !aCell.cow( PlayerState.Current.GuildInfo ) )
 					{
 						lMapObject = this.AddMarker( "Outlines/BorderYellow.png", aOffset );
-						lMapObject.fht( 1 );
+						lMapObject.SetMinZoomLevel( 1 );
 					}
 				}
 
 				if ( aCell.IsContested && lMapObject == null )
 				{
-					this.AddMarker( this.GetContestedBorderPath( aCell.coi ), aOffset ).fht( 1 );
+					this.AddMarker( this.GetContestedBorderPath( aCell.coi ), aOffset ).SetMinZoomLevel( 1 );
 				}
 			}
 			else if ( aCell.IsContested )
@@ -680,13 +680,13 @@ public sealed partial class ContinentMapControl : UIControl
 					lResourceName = this.GetContestedBorderPath( aCell.coi );
 				}
 
-				this.AddMarker( lResourceName, aOffset ).fht( 1 );
+				this.AddMarker( lResourceName, aOffset ).SetMinZoomLevel( 1 );
 			}
 
 			if ( aCell.IsArena && !aCell.IsArenaOpen )
 			{
 				// Closed arenas get a grey outline at level 2, so it shows only at zoom 2.
-				this.AddMarker( "GreyOutline.png", aOffset ).fht( 2 );
+				this.AddMarker( "GreyOutline.png", aOffset ).SetMinZoomLevel( 2 );
 			}
 		}
 	}

@@ -21,37 +21,37 @@ public sealed class MapMarker : UIControl
     }
 
     /// <summary>Sets the map position the marker stands at.</summary>
-    public void fht(Vector2 mapPosition)
+    public void SetMapPosition(Vector2 mapPosition)
     {
         offset = mapPosition;
-        ouc();
+        UpdatePosition();
     }
 
     /// <summary>The zoom level from which the marker shows.</summary>
-    public int fht()
+    public int GetMinZoomLevel()
     {
         return level;
     }
 
-    public void fht(int zoomLevel)
+    public void SetMinZoomLevel(int zoomLevel)
     {
         level = zoomLevel;
     }
 
     /// <summary>Sets the icon's size.</summary>
-    public void fht(float scale)
+    public void SetScale(float scale)
     {
         UIObject.transform.localScale = new Vector3(scale, scale * UIObject.transform.localScale.y / Mathf.Max(UIObject.transform.localScale.x, 0.0001f), 1f);
     }
 
     /// <summary>Names the region the marker stands for.</summary>
-    public void fht(MapCell2 region)
+    public void SetRegion(MapCell2 region)
     {
         UIObject.GetChild<UILabel>("Label").text = region.ComplexMapCellID;
     }
 
     /// <summary>Moves the icon over its map position as the mask is now scaled and placed.</summary>
-    public void ouc()
+    public void UpdatePosition()
     {
         Vector3 onMask = new Vector3(offset.x / continent.ContinentWidth * mapSize.x - mapSize.x / 2f, offset.y / continent.ContinentHeight * mapSize.y - mapSize.y / 2f, 0f);
         UIObject.transform.position = mapMask.transform.TransformPoint(onMask);
