@@ -935,7 +935,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
             else
                 UpdateHealthView();
 
-            _idleView.pmp().Value = healthRatio;
+            _idleView.GetSlider().Value = healthRatio;
             _idleView.GetView().SetActive(true);
             // HideHealthBarIfIdle measures from this time, so each refresh keeps the bar up
             // longer.

@@ -649,7 +649,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         // UpdateStatusWidgets decides whether to create or drop it.
         if (healthBar != null && building.Health < building.Info.Model.Health)
         {
-            healthBar.pmp().Value = (building.Health / building.Info.Model.Health);
+            healthBar.GetSlider().Value = (building.Health / building.Info.Model.Health);
             return;
         }
         UpdateStatusWidgets();
@@ -723,7 +723,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // The new bar is assigned first so ReleaseExcept keeps it and drops the others.
             this.ReleaseExcept(this.healthBar = new HealthBar(view, (int)building.Info.Model.TileSize));
         }
-        healthBar.pmp().Value = building.Health / building.Info.Model.Health;
+        healthBar.GetSlider().Value = building.Health / building.Info.Model.Health;
     }
     
     private void UpdateStatusWidgets()

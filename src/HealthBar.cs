@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The health bar over a building or unit, as wide as its footprint (size), in the look its prefab
-/// gives; pmp gives its slider, and a unit's bar also shows a count.
+/// gives; GetSlider gives its slider, and a unit's bar also shows a count.
 /// </summary>
 public sealed class HealthBar : DisposableObject
 {
@@ -21,7 +21,7 @@ public sealed class HealthBar : DisposableObject
         bar.transform.localScale = Vector3.one * size;
     }
 
-    public UISmoothSlider pmp()
+    public UISmoothSlider GetSlider()
     {
         return bar.GetComponent<UISmoothSlider>() ?? bar.AddComponent<UISmoothSlider>();
     }
