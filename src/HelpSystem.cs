@@ -13,7 +13,7 @@ public static class HelpSystem
         return helpCount;
     }
 
-    public static void ibm()
+    public static void ResetHelpCount()
     {
         helpCount = 0;
     }

@@ -507,7 +507,7 @@ public sealed class LoginManager : DisposableObject
 					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
 					PlayerState.Current.Report.ldf();
 					PropertyChange.pgp().kkz(vn.DeviceKey);
-					HelpSystem.ibm();
+					HelpSystem.ResetHelpCount();
 					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
 					this.sessionEvent.Invoke(true);
 				}
