@@ -62,7 +62,7 @@ public sealed class BonusDialog : ItemDialogBase
             AppendSeparator(sb);
             sb.AppendFormat(MessageFactory.LookupString(1648936983), grade.Info.Description);
         }
-        fly(absRect, grade.Info.Name, sb.ToString());
+        ShowTooltip(absRect, grade.Info.Name, sb.ToString());
     }
 
     public static BonusDialog Open(Rect absRect, TalentNode grade, int layer)

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public abstract class ItemDialogBase : UIDialog
 {
-    protected void fly(Rect area, string title, string content)
+    protected void ShowTooltip(Rect area, string title, string content)
     {
         DialogObject.GetChild<UILabel>("Title").text = title;
         DialogObject.GetChild<UILabel>("Content").text = content;

@@ -39,7 +39,7 @@ public sealed class ItemInfoDialog : ItemDialogBase
                 content += effectText;
             }
         }
-        fly(area, info.NameForInfoDialog, content);
+        ShowTooltip(area, info.NameForInfoDialog, content);
         // Looked up after createDialog, which builds the objects it searches.
         nameLabel = MineriaExtensions.GetChild<UILabel>(DialogObject, new object[]{
             MessageFactory.LookupString(1648945580),

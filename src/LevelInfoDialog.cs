@@ -27,7 +27,7 @@ public sealed class LevelInfoDialog : ItemDialogBase
             text_buf.AppendFormat(MessageFactory.LookupString(1648968810), (object) lvl_info.Description);
         }
 
-        this.fly(clicked_rect, skill_ctx.Info.Name, ((object) text_buf).ToString());
+        this.ShowTooltip(clicked_rect, skill_ctx.Info.Name, ((object) text_buf).ToString());
     }
 
     public static LevelInfoDialog Create(UnityEngine.Rect clicked_rect, BuildingState skill_ctx) { return Mineria.GUI.UIDialog.CreateDialog<LevelInfoDialog>(DialogHelper.GetRootObject(), MessageFactory.LookupString(1648924837), (object) clicked_rect, (object) skill_ctx); }
