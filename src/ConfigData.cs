@@ -1515,8 +1515,8 @@ public sealed partial class ListPickerDialog : ButtonDialog
 			entries.Add(new ButtonDialog.ButtonEntry
 			{
 				lpi = MessageFactory.LookupString(1648919238),
-				lpk = context.eoy,
-				lpl = context.eoy
+				lpk = context.JumpToLocation,
+				lpl = context.LabelButton
 			});
 		}
 

@@ -7,7 +7,7 @@ public sealed partial class ListPickerDialog
         /// <summary>
         /// Centres the map on the location, when it lies on the player's continent.
         /// </summary>
-        internal void eoy()
+        internal void JumpToLocation()
         {
             Continent continent = PlayerState.Current.Continent;
             if (continent != null && continent.cce == item.ContinentCode)
@@ -17,7 +17,7 @@ public sealed partial class ListPickerDialog
         /// <summary>
         /// Labels the location's button with its cell.
         /// </summary>
-        internal void eoy(GameObject button)
+        internal void LabelButton(GameObject button)
         {
             button.GetChild<UILabel>("Label").text = item.X + ":" + item.Y;
         }
