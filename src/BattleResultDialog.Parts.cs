@@ -20,7 +20,7 @@ public sealed partial class BattleResultDialog
         /// <summary>A tap on the owner's portrait shows the lord.</summary>
         internal void eeh(GameObject sender)
         {
-            LordInfoViewer.gme(Cell.Lord);
+            LordInfoViewer.ShowProfile(Cell.Lord);
         }
     }
 }

@@ -22,7 +22,7 @@ public sealed class CityActionDialog : ButtonDialog {
     void ShowDetails() {
         // Open the lord details of the target
         CloseDialog();
-        LordInfoViewer.gme(ServiceHub.Model.LordInfo.FromUser(targetPlayer));
+        LordInfoViewer.ShowProfile(ServiceHub.Model.LordInfo.FromUser(targetPlayer));
     }
     void SendGift() {
         // Send the target a gift message

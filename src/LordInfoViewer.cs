@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class LordInfoViewer
 {
-    public static ArenaMessageBuilder gme(LordInfo lord)
+    public static ArenaMessageBuilder ShowProfile(LordInfo lord)
     {
         return Mineria.GUI.UIDialog.CreateDialog<ArenaMessageBuilder>(DialogHelper.GetRootObject(), ArenaMessageBuilder.Prefab, lord);
     }

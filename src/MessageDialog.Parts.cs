@@ -7,7 +7,7 @@ public sealed partial class MessageDialog
     {
         internal void OnHeadClick(GameObject go)
         {
-            LordInfoViewer.gme(Message.sender);
+            LordInfoViewer.ShowProfile(Message.sender);
         }
 
         // The whole text in the side panel.
