@@ -12,12 +12,12 @@ public sealed class MarkItem : UIControl
     {
     }
 
-    public MapLocationLink lwb()
+    public MapLocationLink GetLocation()
     {
         return _location;
     }
 
-    public void lwb(MapLocationLink location)
+    public void SetLocation(MapLocationLink location)
     {
         _location = location;
         UIObject.GetChild<UILabel>("Label").text = string.Format("{0} {1},{2}", location.ContinentCode, location.X, location.Y);

@@ -50,7 +50,7 @@ this.RefreshMarks();
 }
 private void SelectMark(MarkItem p0,GameObject p1){
 if(p0!=null){
-selectedLocation=p0.lwb();
+selectedLocation=p0.GetLocation();
 }
 
 scrollView.GetChild("Dialog Background Thin").SetActive(true);
@@ -77,7 +77,7 @@ drag.scrollView=scrollView;
 }
 }
 
-row.markItem.lwb(player.Marks.Marks[i]);
+row.markItem.SetLocation(player.Marks.Marks[i]);
 items.Add(row.markItem);
 }
 }
@@ -92,7 +92,7 @@ x=120;
 items[i].UIObject.transform.localPosition=new Vector3(x,y,0);
 // The highlight follows the selected location by Id across refreshes. If that location is gone,
 // the selection is cleared and the highlight hidden.
-if(!found&&(selectedLocation!=null)&&selectedLocation.Id==items[i].lwb().Id){
+if(!found&&(selectedLocation!=null)&&selectedLocation.Id==items[i].GetLocation().Id){
 this.SelectMark(items[i],items[i].UIObject);
 found=true;
 }
