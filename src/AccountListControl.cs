@@ -134,13 +134,13 @@ public sealed partial class AccountListControl : UIControl
                 }
                 else
                 {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_USER_MAX_ACCOUNTS_PER_EMAIL);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_USER_MAX_ACCOUNTS_PER_EMAIL);
                 }
             }
         }
         else
         {
-            MessageBox2.cfz(ServerErrorCode.ERROR_USER_NO_REGISTERED_EMAIL);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_USER_NO_REGISTERED_EMAIL);
         }
     }
 

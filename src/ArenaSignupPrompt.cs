@@ -16,7 +16,7 @@ public static class ArenaSignupPrompt
             new TroopTable().fob(new EventsRequest { TargetId = id }).foa((reply, change) =>
             {
                 if (!BaseResponse.SUCCESS(reply) && reply != null)
-                    MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+                    MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);
             });
         });
         return prompt;

@@ -84,7 +84,7 @@ public sealed partial class ArmyActionDialog : ButtonDialog
         }
         else
         {
-            MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
         }
     }
     /// <summary>
@@ -142,7 +142,7 @@ public sealed partial class ArmyActionDialog : ButtonDialog
         // closes. On error this handler does nothing, so the dialog stays open.
         if (response.Error == null)
         {
-            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648890270)));
+            MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648890270)));
             MapViewManager.Instance.RefreshArmyContinent(response.Army);
             PlayerState.Current.Report.lde(response.Army);
             CloseDialog();

@@ -827,7 +827,7 @@ public sealed class Building : ObservableEntity
 					EndUpdate();
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 			}
 		}
 	}
@@ -857,7 +857,7 @@ public sealed class Building : ObservableEntity
 				StartHealing(now);
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 		}
 	}
 
@@ -910,13 +910,13 @@ public sealed class Building : ObservableEntity
 						EndUpdate();
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
 			}
 			else
-				MessageBox2.cfz(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
+				MessageBox2.ShowBriefly(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
 		}
 		return checkResourceFailed;
 	}
@@ -961,7 +961,7 @@ public sealed class Building : ObservableEntity
 				UpgradeReady = now.AddSeconds(item.costTime);
 				UpdateBuildingTime(now);
 				EndUpdate();
-				MessageBox2.cfz(string.Format(Localization.Get("ON_PROMPT_START_HEALING"), Info.Name));
+				MessageBox2.ShowBriefly(string.Format(Localization.Get("ON_PROMPT_START_HEALING"), Info.Name));
 			}
 			else if (showMessage)
 				GoldPurchaseDialog.Show((long)Math.Ceiling(item.GetShortfallGemCost(Parent))).OnConfirm(delegate { item.BuyShortfall(Parent); TryRepairDefense(user, ServerClock.GetNow(), true); });
@@ -1043,7 +1043,7 @@ public sealed class Building : ObservableEntity
 								EndUpdate();
 								// Records the placed position for RestorePosition.
 								SavePosition(X, Y);
-								MessageBox2.cfz(String.Format(Localization.Get("BC_PROMPT_UPGRADING"), Info.Name));
+								MessageBox2.ShowBriefly(String.Format(Localization.Get("BC_PROMPT_UPGRADING"), Info.Name));
 							}
 							else
 								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Cost.GetShortfallGemCost(Parent))).OnConfirm(delegate { nextLevel.Cost.BuyShortfall(Parent); TryBuildOrUpgrade(user, ServerClock.GetNow(), false); });
@@ -1052,13 +1052,13 @@ public sealed class Building : ObservableEntity
 							checkResourceFailed = true;
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
 			}
 			else
-				MessageBox2.cfz(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
+				MessageBox2.ShowBriefly(String.Format(Localization.Get("DO_NEED_BUILD"), Parent.GetBuilding(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel).Name, nextLevel.Cost.unlockLevel));
 		}
 		return checkResourceFailed;
 	}
@@ -1090,7 +1090,7 @@ public sealed class Building : ObservableEntity
 				flag = true;
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
 		return flag;
 	}
 
@@ -1117,7 +1117,7 @@ public sealed class Building : ObservableEntity
 				flag = true;
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_CANNOT_DESTROY);
 		return flag;
 	}
 
@@ -1156,19 +1156,19 @@ public sealed class Building : ObservableEntity
 							UpdateState(now);
 						}
 						else
-							MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+							MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_TECH_NOT_READY);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TECH_NOT_READY);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void ReduceUpgradeTime(PlayerState user, int id, int count, DateTime now)
@@ -1196,13 +1196,13 @@ public sealed class Building : ObservableEntity
 						user.UseItem(id, count);
 						UpgradeReady = UpgradeReady.AddSeconds(bci.Value * -1 * count);
 						UpdateState(now);
-						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * count, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.ShowBriefly(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * count, TimeFormatter.FormatKind.Hour)));
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_UNKNOWN);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_UNKNOWN);
 			}
 		}
 	}
@@ -1219,7 +1219,7 @@ public sealed class Building : ObservableEntity
 			RequestBatcher.GetInstance().FlushBatch();
 			State = 1;
 			Health = Inventory;
-			MessageBox2.cfz(Localization.Get("ON_PROMPT_HEALTH_FULL"));
+			MessageBox2.ShowBriefly(Localization.Get("ON_PROMPT_HEALTH_FULL"));
 		}
 	}
 
@@ -1258,25 +1258,25 @@ public sealed class Building : ObservableEntity
 								t.UpdateResearchTime(now);
 								t.EndUpdate();
 								Parent.TechnologyStateUpdated(t, 0, 1);
-								MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADING"), t.Info.Name));
+								MessageBox2.ShowBriefly(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADING"), t.Info.Name));
 							}
 							else
 								GoldPurchaseDialog.Show((long)Math.Ceiling(nextLevel.Requirements.GetShortfallGemCost(Parent))).OnConfirm(delegate() { nextLevel.Requirements.BuyShortfall(Parent); StartTechnology(user, id, ServerClock.GetNow()); });
 						}
 						else
-							MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
+							MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_TECH_NOT_READY);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TECH_NOT_READY);
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_TECH_QUEUE_FULL);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TECH_QUEUE_FULL);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void RequestTechnologyHelp(PlayerState user, int id, DateTime now)
@@ -1296,11 +1296,11 @@ public sealed class Building : ObservableEntity
 				t.State = 0;
 				t.HelpRequest = t.Level;
 				Parent.TechnologyStateUpdated(t, 1, -1);
-				MessageBox2.cfz(Localization.Get("ON_PROMPT_HEALTH_FULL"));
+				MessageBox2.ShowBriefly(Localization.Get("ON_PROMPT_HEALTH_FULL"));
 			}
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void FinishTechnologyWithGems(PlayerState user, int id, DateTime now)
@@ -1325,11 +1325,11 @@ public sealed class Building : ObservableEntity
 					UpdateState(now);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 			}
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void ReduceTechnologyTime(PlayerState user, int techId, int itemId, int amount, DateTime now)
@@ -1362,17 +1362,17 @@ public sealed class Building : ObservableEntity
 						// to UpdateState.
 						if (t.UpgradeReady > ServerClock.GetNow())
 							Parent.TechnologyStateUpdated(t, 1, 1);
-						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * amount, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.ShowBriefly(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * amount, TimeFormatter.FormatKind.Hour)));
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_UNKNOWN);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_UNKNOWN);
 			}
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	/// <summary>
@@ -1395,7 +1395,7 @@ public sealed class Building : ObservableEntity
 						{
 							if (Parent.SelectedBuilding != null && Parent.SelectedBuilding.BuildingId == BuildingId)
 								Parent.SelectedBuilding = null;
-							MessageBox2.cfz(String.Format(Localization.Get("BUILD_DEMOLISH_SUCCESS"), Info.Name));
+							MessageBox2.ShowBriefly(String.Format(Localization.Get("BUILD_DEMOLISH_SUCCESS"), Info.Name));
 							Parent.Buildings.Remove(this);
 							PlayerState.Current.UpdateBuildingCount();
 						});
@@ -1406,7 +1406,7 @@ public sealed class Building : ObservableEntity
 					// for the current Level. The building gets the new level's full health.
 					Level = Level + 1;
 					Health = Info.Model.Health;
-					MessageBox2.cfz(String.Format(Localization.Get("BC_PROMPT_UPGRADE_FINISH"), Info.Name, Level));
+					MessageBox2.ShowBriefly(String.Format(Localization.Get("BC_PROMPT_UPGRADE_FINISH"), Info.Name, Level));
 					if (BuildingTypeId == 0)
 					{
 						if (Level > ConfigData.Current.ContinentMaxLevel)
@@ -1480,7 +1480,7 @@ public sealed class Building : ObservableEntity
 							bds[i].State = 0;
 							bds[i].Level++;
 							bds[i].EndUpdate();
-							MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), bds[i].Info.Name, bds[i].Level));
+							MessageBox2.ShowBriefly(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), bds[i].Info.Name, bds[i].Level));
 							Parent.TechnologyStateUpdated(bds[i], 1, 0);
 						}
 						else
@@ -1666,7 +1666,7 @@ public sealed class Building : ObservableEntity
 			UpdateAccumulatedResource(now);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_HARVEST_UNDER_ATTACK);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_HARVEST_UNDER_ATTACK);
 	}
 
 	public bool QueueHealingTroops(Troop troop, DateTime now)
@@ -1725,7 +1725,7 @@ public sealed class Building : ObservableEntity
 								succeeded = true;
 							}
 							else
-								MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SLOT);
+								MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SLOT);
 						}
 						if (succeeded)
 						{
@@ -1746,20 +1746,20 @@ public sealed class Building : ObservableEntity
 						}
 					}
 					else if (Parent.CrystalAvailable < cCost)
-						MessageBox2.cfz(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
+						MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
 					else if (Parent.MithrilAvailable < mCost)
-						MessageBox2.cfz(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
+						MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
 					else if (Parent.GoldAvailable < gCost)
-						MessageBox2.cfz(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
+						MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
 				}
 				else
-					MessageBox2.cfz(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
+					MessageBox2.ShowBriefly(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SPACE);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NO_HEALING_SPACE);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 		return succeeded;
 	}
 
@@ -1861,7 +1861,7 @@ public sealed class Building : ObservableEntity
 										succeeded = true;
 									}
 									else
-										MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SLOT);
+										MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SLOT);
 								}
 								if (succeeded)
 								{
@@ -1882,26 +1882,26 @@ public sealed class Building : ObservableEntity
 								}
 							}
 							else if (Parent.CrystalAvailable < cCost)
-								MessageBox2.cfz(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
+								MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_CRYSTAL_NOT_ENOUGH"));
 							else if (Parent.MithrilAvailable < mCost)
-								MessageBox2.cfz(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
+								MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_MITHRIL_NOT_ENOUGH"));
 							else if (Parent.GoldAvailable < gCost)
-								MessageBox2.cfz(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
+								MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_ENERGY_NOT_ENOUGH"));
 						}
 						else
-							MessageBox2.cfz(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
+							MessageBox2.ShowBriefly(TimeFormatter.LocalizeFormat("BASE_ALL_ENERGY_CONSUME", new object[] { Info.Name }));
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SPACE);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NO_TRAINING_SPACE);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING);
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NO_TROOP_CAPACITY);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NO_TROOP_CAPACITY);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 		return succeeded;
 	}
 
@@ -1964,7 +1964,7 @@ public sealed class Building : ObservableEntity
 			UpdateTrainings(now);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 	}
 
 	public void ActivateTroopBoost(PlayerState user, DateTime now)
@@ -1984,10 +1984,10 @@ public sealed class Building : ObservableEntity
 				TroopBoostEnd = now.AddSeconds(ConfigData.Current.HelpBackoffSeconds);
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public void ReduceTroopTrainingTime(PlayerState user, int id, int count, DateTime now)
@@ -2030,17 +2030,17 @@ public sealed class Building : ObservableEntity
 						StartTime = StartTime.AddSeconds(bci.Value * -1 * count);
 						UpdateState(now);
 						Parent.BuildingTroopUpgraded(this);
-						MessageBox2.cfz(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * count, TimeFormatter.FormatKind.Hour)));
+						MessageBox2.ShowBriefly(string.Format(Localization.Get("BASE_ITEM_TRAIN_TIMES_SPEED_UP"), TimeFormatter.FormatDuration(bci.Value * count, TimeFormatter.FormatKind.Hour)));
 					}
 					else
-						MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
+						MessageBox2.ShowBriefly(ServerErrorCode.ERROR_UNKNOWN);
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_UNKNOWN);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_UNKNOWN);
 			}
 		}
 		else
-			MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_NOT_READY);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_NOT_READY);
 	}
 
 	public Cost GetTroopsCost(IList<Troop> troops)
@@ -2243,10 +2243,10 @@ public sealed class Building : ObservableEntity
 					}
 				}
 				else
-					MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_DEPENDENCY_REQUIRED);
+					MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_DEPENDENCY_REQUIRED);
 			}
 			else
-				MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_LEVEL_MAXOUT);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_ALMIGHTY_LEVEL_MAXOUT);
 		}
 	}
 	#endregion
@@ -2279,7 +2279,7 @@ public sealed class Building : ObservableEntity
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
 			HelpRequest = Level + 1;
-			MessageBox2.cfz(Localization.Get("BC_PROMPT_UPGRADE_NOTIFY"));
+			MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_UPGRADE_NOTIFY"));
 		}
 	}
 
@@ -2295,7 +2295,7 @@ public sealed class Building : ObservableEntity
 			}, now);
 			RequestBatcher.GetInstance().FlushBatch();
 			t.HelpRequest = t.Level + 1;
-			MessageBox2.cfz(Localization.Get("BC_PROMPT_TECH_NOTIFY"));
+			MessageBox2.ShowBriefly(Localization.Get("BC_PROMPT_TECH_NOTIFY"));
 		}
 	}
 

@@ -678,7 +678,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949141)), bld_data.Info.Capacity));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949175)), al_data.GetStoredAmount(2)));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949078)), al_data.DefenseBuildingSpace));
-		MessageBox2.cfz(information);
+		MessageBox2.ShowBriefly(information);
 	}
 
 	private void capMithrilInfo(GameObject obje) {
@@ -686,7 +686,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949141)), bld_data.Info.Capacity));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949175)), al_data.GetStoredAmount(1)));
 		information += string.Format(MessageFactory.LookupString(1648949225), string.Format(Localization.Get(MessageFactory.LookupString(1648949078)), al_data.ResourceBuildingSpace));
-		MessageBox2.cfz(information);
+		MessageBox2.ShowBriefly(information);
 	}
 
 	private UIWidget generateLootInfo() {

@@ -1459,7 +1459,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             }
             else
             {
-                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648960004)));
+                MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648960004)));
                 PrefabUtils.ReleaseObject(ref actionButton);
                 storageFull = true;
                 prefabLoader.Prefab = null;
@@ -1481,7 +1481,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             // With nothing accumulated and storage at capacity, only this view is marked full.
             if (isAtCapacity)
             {
-                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648960004)));
+                MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648960004)));
                 PrefabUtils.ReleaseObject(ref actionButton);
                 storageFull = true;
                 prefabLoader.Prefab = null;
@@ -1574,7 +1574,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             }
             else
             {
-                MessageBox2.cfz(ServerErrorCode.ERROR_BUILDING_INVALID_POSITION);
+                MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BUILDING_INVALID_POSITION);
             }
         }
     }

@@ -23,7 +23,7 @@ public sealed partial class CityRelocateDialog
                 }
                 else
                 {
-                    MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+                    MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);
                 }
             });
         }

@@ -33,7 +33,7 @@ public sealed partial class CityRelocateDialog : ButtonDialog
         }
         else
         {
-            MessageBox2.cga(Localization.Get("-1004"));
+            MessageBox2.ShowUntilTapped(Localization.Get("-1004"));
         }
         // The menu closes right away in both branches, before any confirmation.
         this.CloseDialog();

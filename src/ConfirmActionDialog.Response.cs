@@ -10,7 +10,7 @@ public sealed partial class ConfirmActionDialog
         account.CloseDialog();
         if (!BaseResponse.SUCCESS(response))
         {
-            MessageBox2.cfz(response);
+            MessageBox2.ShowBriefly(response);
             return;
         }
         PlayerState.Current = response.ddc;

@@ -99,7 +99,7 @@ public sealed class ContinentData : ObservableEntity
             }
             else if (reply != null)
             {
-                MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+                MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);
             }
             if (done != null)
             {

@@ -283,18 +283,18 @@ public sealed partial class ContinentMapControl : UIControl
 						{
 							if ( !lCell.IsArenaEnabled )
 							{
-								MessageBox2.cga( Localization.Get( "ArenaDisabledPopupMessage" ) );
+								MessageBox2.ShowUntilTapped( Localization.Get( "ArenaDisabledPopupMessage" ) );
 								return;
 							}
                             else if ( !lCell.IsArenaOpen ) 
                             {
 								if ( PlayerState.Current.Level > lCell.cop )
                                 {
-									MessageBox2.cga( Localization.Get( "GenericArenaClosedMaxLevelMessage" ) );
+									MessageBox2.ShowUntilTapped( Localization.Get( "GenericArenaClosedMaxLevelMessage" ) );
                                 }
 								else if (PlayerState.Current.Level < lCell.coo) 
                                 {
-									MessageBox2.cga( Localization.Get( MessageFactory.LookupString( 1648936290 ) ) );
+									MessageBox2.ShowUntilTapped( Localization.Get( MessageFactory.LookupString( 1648936290 ) ) );
                                 }
 
 								return;

@@ -152,14 +152,14 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             if (string.Equals(PlayerState.Current.cpn, input.GetInput().value, StringComparison.OrdinalIgnoreCase))
             {
                 input.SetState(UIConfirmInput.InputState.Invalid);
-                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887010)));
+                MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648887010)));
             }
             else if (TimeFormatter.IsValidAddress(input.GetInput().value.Trim().ToLower()))
                 input.SetState(UIConfirmInput.InputState.Valid);
             else
             {
                 input.SetState(UIConfirmInput.InputState.Invalid);
-                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
+                MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648887257)));
             }
         }
         else
@@ -174,7 +174,7 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
                 string.Format(Localization.Get(MessageFactory.LookupString(1648918152)), confirmInput.GetInput().value))
                 .dfl(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
         else
-            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
+            MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
 
     void OnSyncClick(GameObject go)
@@ -184,7 +184,7 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
                 string.Format(Localization.Get(MessageFactory.LookupString(1648886974)), confirmInput.GetInput().value))
                 .dfl(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
         else
-            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
+            MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
 
     /// <summary>
@@ -217,7 +217,7 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             // A 120000 ms (2 minute) cooldown starts as the request is sent, before the server
             // answers; OnIssueResponse lifts it on failure.
             SetCooldownEnd(DateTime.UtcNow.AddMilliseconds(120000));
-            MessageBox2.cfz(string.Format(Localization.Get(MessageFactory.LookupString(1648918114)), confirmInput.GetInput().value));
+            MessageBox2.ShowBriefly(string.Format(Localization.Get(MessageFactory.LookupString(1648918114)), confirmInput.GetInput().value));
         }
     }
 

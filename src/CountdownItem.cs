@@ -198,7 +198,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     var remaining =
                         (int) (this.endTime - ServerClock.osi()).TotalSeconds;
                     if (remaining == 60) {
-                        MessageBox2.cfz(TimeFormatter.fxj(
+                        MessageBox2.ShowBriefly(TimeFormatter.fxj(
                             MessageFactory.LookupString(1648916484),
                             this.item.Name));
                     }
@@ -258,7 +258,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         if (this.item != null) {
             // category is used as the localization key and is filled with the item name and the
             // full remaining time.
-            MessageBox2.cfz(Localization.Format(this.item.category,
+            MessageBox2.ShowBriefly(Localization.Format(this.item.category,
                 this.item.Name,
                 TimeFormatter.fxj(this.endTime - ServerClock.osi(),
                     TimeFormatter.FormatKind.Full)));

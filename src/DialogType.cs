@@ -33,7 +33,7 @@ public sealed class DialogType : ButtonDialog
             if (BaseResponse.SUCCESS(reply))
                 PlayerState.Current.crp(0, null);
             else
-                MessageBox2.cfz(reply);
+                MessageBox2.ShowBriefly(reply);
         });
     }
 

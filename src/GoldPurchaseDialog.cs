@@ -39,6 +39,6 @@ public sealed class GoldPurchaseDialog : UIDialog
                 confirmed();
         }
         else
-            MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
     }
 }

@@ -71,7 +71,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.MainCity.Crystal -= donation.Gamma;
                     crystalDonated += donation.Gamma;
                 } else {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                     return;
                 }
                 break;
@@ -80,7 +80,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.MainCity.Mithril -= donation.Gamma;
                     mithrilDonated += donation.Gamma;
                 } else {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                     return;
                 }
                 break;
@@ -89,7 +89,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.MainCity.Gold -= donation.Gamma;
                     goldDonated += donation.Gamma;
                 } else {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
                     return;
                 }
                 break;
@@ -98,7 +98,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                     PlayerState.Current.Gem -= donation.Gamma;
                     gemDonated += donation.Gamma;
                 } else {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NOT_ENOUGH_GEM);
                     return;
                 }
                 break;
@@ -111,7 +111,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
             donatedIds.Add(donation.Alpha);
             this.UpdateTitle();
         } else {
-            MessageBox2.cfz(ServerErrorCode.ERROR_GUILD_DONATION_IN_COOLDOWN);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_GUILD_DONATION_IN_COOLDOWN);
         }
     }
     private void SetupButton(UnityEngine.GameObject button, ResourceAmounts donation) {
@@ -158,13 +158,13 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
         // Zero parts shows nothing. Only one to three parts produce a message.
         switch (parts.Count) {
         case 1:
-            MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{parts[0]}));
+            MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{parts[0]}));
             break;
         case 2:
-            MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898682))), parts[0], parts[1])}));
+            MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898682))), parts[0], parts[1])}));
             break;
         case 3:
-            MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898586))), parts[0], parts[1], parts[2])}));
+            MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648898647), new object[]{string.Format(Mineria.GUI.LocalizedStringPhrase.JavaFormatToCSharp(Localization.Get(MessageFactory.LookupString(1648898586))), parts[0], parts[1], parts[2])}));
             break;
         }
     }

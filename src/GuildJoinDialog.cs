@@ -24,7 +24,7 @@ public sealed class GuildJoinDialog : ButtonDialog
         this.CloseDialog();
         if (PlayerState.Current.GuildInfo != null)
         {
-            MessageBox2.cfz(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
         }
         else
         {
@@ -38,7 +38,7 @@ public sealed class GuildJoinDialog : ButtonDialog
         this.CloseDialog();
         if (PlayerState.Current.GuildInfo != null)
         {
-            MessageBox2.cfz(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_GUILD_ALREADY_JOINED);
         }
         else
         {

@@ -15,9 +15,9 @@ public sealed partial class GuildMemberDialog
         if ( BaseResponse.SUCCESS( response ) ) {
             _GuildMemberData.GuildRank = newRank;
             _PrevDialog.ShowRank( _GuildMemberData );
-            MessageBox2.cfz( string.Format( Localization.Get( isPromotion ? "GUI_GUILD_ALERT_PROMOTE_GUILD_MEMBER" : "GUI_GUILD_ALERT_DEMOTE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
+            MessageBox2.ShowBriefly( string.Format( Localization.Get( isPromotion ? "GUI_GUILD_ALERT_PROMOTE_GUILD_MEMBER" : "GUI_GUILD_ALERT_DEMOTE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
         } else if ( response != null ) {
-            MessageBox2.cfz( (ServerErrorCode)response.Error.Id );
+            MessageBox2.ShowBriefly( (ServerErrorCode)response.Error.Id );
         }
     }
 
@@ -25,7 +25,7 @@ public sealed partial class GuildMemberDialog
     void _OnGiftPassReply( Account giftPass, BuildResponse response, PropertyChange change ) {
         giftPass.CloseDialog();
         if ( response != null && !BaseResponse.SUCCESS( response ) ) {
-            MessageBox2.cfz( (ServerErrorCode)response.Error.Id );
+            MessageBox2.ShowBriefly( (ServerErrorCode)response.Error.Id );
         }
     }
 }

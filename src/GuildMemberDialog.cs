@@ -57,7 +57,7 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
         .OnDialogClosed += ( d, o, cr ) => _OnRankSelectorClosed( ranks, d, o, cr );
     } else {
       CloseDialog();
-      MessageBox2.cfz( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
+      MessageBox2.ShowBriefly( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
     }
   }
 
@@ -80,7 +80,7 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
       ConfirmDialog2.dfl( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
         .dfl( _ConfirmKickMember );
     } else {
-      MessageBox2.cfz( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
+      MessageBox2.ShowBriefly( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
     }
   }
   void _ConfirmKickMember( int res ) {
@@ -111,13 +111,13 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
         lordId = _GuildMemberData.lord
       } ).foa( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
     } else {
-      MessageBox2.cfz( ServerErrorCode.ERROR_USER_GIFT_PASS_DISABLED );
+      MessageBox2.ShowBriefly( ServerErrorCode.ERROR_USER_GIFT_PASS_DISABLED );
     }
   }
 
   void _OnKickMemberReply( BetaRecord response, PropertyChange change ) {
     if ( BaseResponse.SUCCESS( response ) ) {
-      MessageBox2.cfz( string.Format( Localization.Get( "GUI_GUILD_ALERT_REMOVE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
+      MessageBox2.ShowBriefly( string.Format( Localization.Get( "GUI_GUILD_ALERT_REMOVE_GUILD_MEMBER" ), _GuildMemberData.Name ) );
       _PrevDialog.RemoveMember( _GuildMemberData );
     }
   }

@@ -88,7 +88,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
                 item_picker.cxe(HeroInfoDialog.useItemCallback);
             }
             else
-                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648925654)));
+                MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648925654)));
         }
     }
     private void Refresh() {

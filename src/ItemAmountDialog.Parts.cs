@@ -28,7 +28,7 @@ public sealed partial class ItemAmountDialog
         internal void OnPrimaryOption()
         {
             if (owner._item.Amount < 1)
-                MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+                MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
             else
                 owner.SelectAmount(1);
         }

@@ -18,7 +18,7 @@ public sealed partial class ItemApplyDialog
                 state.itemControl.CloseDialog();
                 if (!BaseResponse.SUCCESS(reply))
                 {
-                    MessageBox2.cfz(reply);
+                    MessageBox2.ShowBriefly(reply);
                     return;
                 }
                 PlayerState.Current.UseItem(state.item.Type, 1);

@@ -42,7 +42,7 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
         // item-count errors.
         if (GetTarget().IsUnderAttack)
         {
-            MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_TARGET_UNDER_ATTACK);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_TARGET_UNDER_ATTACK);
         }
         else
         {
@@ -71,12 +71,12 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
                 }
                 else
                 {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT);
                 }
             }
             else
             {
-                MessageBox2.cfz(ServerErrorCode.ERROR_NO_PERMISSION);
+                MessageBox2.ShowBriefly(ServerErrorCode.ERROR_NO_PERMISSION);
             }
         }
     }

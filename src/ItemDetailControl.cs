@@ -67,7 +67,7 @@ public sealed class ItemDetailControl : Mineria.GUI.UIControl
 			// A message that localizes to empty or null shows no box.
 			if (!string.IsNullOrEmpty(message))
 			{
-				MessageBox2.cfz(_data.gzi.Localize());
+				MessageBox2.ShowBriefly(_data.gzi.Localize());
 			}
 		}
 	}

@@ -13,7 +13,7 @@ public sealed partial class ItemListDialog3
             if (BaseResponse.SUCCESS(response))
                 PlayerState.Current.crp(0, null);
             else
-                MessageBox2.cfz(response);
+                MessageBox2.ShowBriefly(response);
         }
     }
 }

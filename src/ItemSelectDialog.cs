@@ -89,7 +89,7 @@ public sealed partial class ItemSelectDialog : ButtonDialog
         }
         else
         {
-            MessageBox2.cfz(Localization.Get("_REWARDCHEST_EXCEPTION_NOITEM"));
+            MessageBox2.ShowBriefly(Localization.Get("_REWARDCHEST_EXCEPTION_NOITEM"));
         }
     }
 

@@ -245,7 +245,7 @@ public sealed class EventsDialog
         // itself selected.
         if (data.ItemId == "TK_DIALOG_KINGDOM_LIST_DIALOG_SUMMARY")
         {
-            MessageBox2.cfz(Localization.Get(
+            MessageBox2.ShowBriefly(Localization.Get(
                 "Summaries of all VisibleKingdoms"));
 
             item.SetSelected(data.ItemId);
@@ -268,7 +268,7 @@ public sealed class EventsDialog
                     _OnGuildEditReturn,
                     _OnGuildEditContinue);
                 DepthSorter.gko(_guildEditDialog.UIObject);
-                MessageBox2.cfz(
+                MessageBox2.ShowBriefly(
                     Localization.Get(
                         "You must have a Guild to view Guild Power details!"));
                 return;
@@ -382,7 +382,7 @@ public sealed class EventsDialog
         // On failure the data already shown stays on screen.
         if (!BaseResponse.SUCCESS(response))
         {
-            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648921896)));
+            MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648921896)));
             return;
         }
 

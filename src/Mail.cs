@@ -46,7 +46,7 @@ public sealed class Mail : ObservableEntity
         new MessageCommand().fob(new MessageRequest { Type = MessageRequest.SendType, Id = to.UserID, Title = title, Text = text }).foa((reply, connection) =>
         {
             if (!BaseResponse.SUCCESS(reply))
-                MessageBox2.cfz(reply);
+                MessageBox2.ShowBriefly(reply);
             else
                 Inbox = inbox.Concat(new[] { reply.Message }).ToArray();
         });

@@ -4,7 +4,7 @@ public sealed partial class MapCellDialog
     {
         internal void OnFactionClick(UnityEngine.GameObject button)
         {
-            MessageBox2.cfz(PlayerState.GetFactionName(Faction));
+            MessageBox2.ShowBriefly(PlayerState.GetFactionName(Faction));
         }
     }
 
@@ -12,7 +12,7 @@ public sealed partial class MapCellDialog
     {
         internal void OnFactionClick(UnityEngine.GameObject button)
         {
-            MessageBox2.cfz(Owner._cell.Lord.FactionName);
+            MessageBox2.ShowBriefly(Owner._cell.Lord.FactionName);
         }
 
         /// <summary>Takes the lord's power from the reply, then shows the dialog again.</summary>

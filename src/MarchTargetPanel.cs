@@ -221,17 +221,17 @@ public sealed class MarchTargetPanel : UIControl
 	{
 		if (!CanReachTarget())
 		{
-			MessageBox2.cfz(ServerErrorCode.ERROR_ARMY_CROSS_KINGDOM);
+			MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ARMY_CROSS_KINGDOM);
 		}
 		else if (kingdom != null)
 		{
 			if (kingdom.IsUnderAttack)
 			{
-				MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
 			}
 			else if (kingdom.TotalTroopCount <= 0)
 			{
-				MessageBox2.cga(Localization.Get("S_00_012_002"));
+				MessageBox2.ShowUntilTapped(Localization.Get("S_00_012_002"));
 			}
 			else if (!Army.IsSendingArmyOngoing)
 			{
@@ -241,14 +241,14 @@ public sealed class MarchTargetPanel : UIControl
 			}
 			else
 			{
-				MessageBox2.cfz(Localization.Get("S_00_012_003"));
+				MessageBox2.ShowBriefly(Localization.Get("S_00_012_003"));
 			}
 		}
 		else if (army != null)
 		{
 			if (MapViewManager.Instance.IsArmyUnderAttack(army))
 			{
-				MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
+				MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
 			}
 			else
 			{

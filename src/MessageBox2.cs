@@ -4,28 +4,28 @@ using Mineria.Network;
 using Mineria.Utils;
 
 /// <summary>
-/// A short message over the screen: cfz's goes away by itself after a few seconds, cga's when tapped.
+/// A short message over the screen: ShowBriefly's goes away by itself after a few seconds, ShowUntilTapped's when tapped.
 /// </summary>
 public sealed class MessageBox2 : UIDialog
 {
     private const float ShowSeconds = 3f;
 
-    public static MessageBox2 cfz(string message)
+    public static MessageBox2 ShowBriefly(string message)
     {
         return CreateDialog<MessageBox2>(DialogHelper.GetRootObject(), "MessageBox2", message, false);
     }
 
-    public static MessageBox2 cfz(ServerErrorCode error)
+    public static MessageBox2 ShowBriefly(ServerErrorCode error)
     {
-        return cfz(ast.jnc(error));
+        return ShowBriefly(ast.jnc(error));
     }
 
-    public static MessageBox2 cfz(BaseResponse response)
+    public static MessageBox2 ShowBriefly(BaseResponse response)
     {
-        return cfz(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
+        return ShowBriefly(response == null ? ServerErrorCode.ERROR_UNKNOWN : (ServerErrorCode)response.Error.Id);
     }
 
-    public static MessageBox2 cga(string message)
+    public static MessageBox2 ShowUntilTapped(string message)
     {
         return CreateDialog<MessageBox2>(DialogHelper.GetRootObject(), "MessageBox2", message, true);
     }

@@ -294,7 +294,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
                 // A level that the server's tick finished rises as one the lab's check finds.
                 if (risen)
                 {
-                    MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), kept.Info.Name, kept.Level));
+                    MessageBox2.ShowBriefly(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), kept.Info.Name, kept.Level));
                     held.MainCity.TechnologyStateUpdated(kept, 1, 0);
                 }
             }

@@ -11,7 +11,7 @@ public sealed partial class ReferralGiftDialog
             if (BaseResponse.SUCCESS(response))
                 PlayerState.Current.crp(0, null);
             else
-                MessageBox2.cfz(response);
+                MessageBox2.ShowBriefly(response);
         }
     }
 }

@@ -8,7 +8,7 @@ public sealed partial class ReferralInfoDialog
         internal void eov(BuildResponse response, PropertyChange change)
         {
             if (!BaseResponse.SUCCESS(response))
-                MessageBox2.cfz(response);
+                MessageBox2.ShowBriefly(response);
             else if (!target.IsDisposed)
                 target.SetModel(response.Reward);
         }

@@ -583,11 +583,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         {
             if (dateTime < this.mapControl.GetContinent().cco.eyw)
             {
-                MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648927169), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyw - dateTime)));
+                MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648927169), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyw - dateTime)));
             }
             else if (dateTime < this.mapControl.GetContinent().cco.eyx)
             {
-                MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648927200), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyx - dateTime)));
+                MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648927200), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyx - dateTime)));
             }
         }
     }

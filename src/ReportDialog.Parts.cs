@@ -9,7 +9,7 @@ public sealed partial class ReportDialog
         internal void OnReplayResponse(ArmyListResponse reply, PropertyChange connection)
         {
             if (!BaseResponse.SUCCESS(reply))
-                MessageBox2.cfz(reply);
+                MessageBox2.ShowBriefly(reply);
             else
                 Mineria.GUI.SceneManager.Load(new BattleScene(reply.Armies[0], PlayerState.Current.coy));
         }
@@ -21,7 +21,7 @@ public sealed partial class ReportDialog
         internal void OnSendReportResponse(ArmyListResponse reply, PropertyChange connection)
         {
             if (!BaseResponse.SUCCESS(reply))
-                MessageBox2.cfz(reply);
+                MessageBox2.ShowBriefly(reply);
             else
                 BattleResultDialog.ShowBattleResult(reply.Armies[0].hzm, null, PlayerState.Current.coy);
         }

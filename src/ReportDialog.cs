@@ -16,10 +16,10 @@ public sealed partial class ReportDialog : ButtonDialog {
                 state.session = Account.GetCurrent();
                 new ReplayService().fob(new UpdateRequest(){Name = report.ReportId}).foa(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnReplayResponse));
             } else {
-                MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
+                MessageBox2.ShowBriefly(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
             }
         } else {
-            MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648945712), new object[0]));
+            MessageBox2.ShowBriefly(TimeFormatter.Format(MessageFactory.LookupString(1648945712), new object[0]));
         }
     }
     private void OnSendReportClick() {
@@ -31,7 +31,7 @@ public sealed partial class ReportDialog : ButtonDialog {
             state.session = Account.GetCurrent();
             new ReplayService().fob(new UpdateRequest(){Name = report.ReportId}).foa(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnSendReportResponse));
         } else {
-            MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
+            MessageBox2.ShowBriefly(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
         }
     }
     /// <summary>

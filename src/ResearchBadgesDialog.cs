@@ -210,7 +210,7 @@ public sealed partial class ResearchBadgesDialog : ScrollableGridDialog {
     if ( NotificationList.Current.EnableEliteUnit ) {
       TechnologyTreeDialog.Open( Host, NotificationList.Current.EliteTechTree, _Building );
     } else {
-      MessageBox2.cga( Localization.Get( MessageFactory.LookupString( 1648918748 ) ) );
+      MessageBox2.ShowUntilTapped( Localization.Get( MessageFactory.LookupString( 1648918748 ) ) );
     }
   }
   #endregion

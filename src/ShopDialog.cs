@@ -30,7 +30,7 @@ public sealed class ShopDialog : ScrollableGridDialog
             button.UIObject.GetEventListener().onClick = sender =>
             {
                 if (!PurchaseService.GetInstance().Buy(productId))
-                    MessageBox2.cfz(ServerErrorCode.ERROR_PAYMENT_INVALID);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_PAYMENT_INVALID);
             };
             Controls.Add(button);
         }

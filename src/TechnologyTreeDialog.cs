@@ -601,11 +601,11 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 						long cost = selectedNode.pir().GetUpgradeCost( building.Parent );
 						ConfirmDialog.Show( Localization.Get( MessageFactory.LookupString( 1648947431 ) ), Localization.Get( MessageFactory.LookupString( 1648947328 ) ), MessageFactory.LookupString( 1648947386 ), cost ).OnConfirm( new Action( OnPayConfirmed ) );
 					}
-					else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
+					else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
 				}
-				else { MessageBox2.cfz( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
+				else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
 			}
-			else { MessageBox2.cfz( ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT ); }
+			else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT ); }
 		}
 	}
 
@@ -623,13 +623,13 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					if( !next.IsUsableIn( PlayerState.Current.Continent ) )
 					{
 						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
-						else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
+						else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
 					}
-					else { MessageBox2.cfz( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
+					else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
 				}
-				else { MessageBox2.cfz( ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT ); }
+				else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_TECH_LEVEL_MAX_OUT ); }
 			}
-			else { MessageBox2.cfz( ServerErrorCode.ERROR_TECH_NOT_READY ); }
+			else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_TECH_NOT_READY ); }
 		}
 	}
 
@@ -706,7 +706,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 			dialog = Open( host, layout, lab );
 			dialog.ScrollToTechnology( technologyId );
 		}
-		else { MessageBox2.cga( Localization.Get( MessageFactory.LookupString( 1648932001 ) ) ); }
+		else { MessageBox2.ShowUntilTapped( Localization.Get( MessageFactory.LookupString( 1648932001 ) ) ); }
 
 		return dialog;
 	}

@@ -57,6 +57,6 @@ public sealed class TeleportDialog : UIDialog
 			}
 		}
 		// Reached on any parse failure or when no continent matches.
-		MessageBox2.cga(Localization.Get("S_05_008_003"));
+		MessageBox2.ShowUntilTapped(Localization.Get("S_05_008_003"));
 	}
 }

@@ -87,7 +87,7 @@ public sealed class TroopDeployDialog : ButtonDialog
 			});
 			PlayerState.Current.crp(barracks, ServiceHub.Model.Troop.CopyTroops(troops).ToArray());
 			// Uses the same one-based tier number as the confirmation text.
-			MessageBox2.cfz(Localization.Format("Dialog_TroopTraining_TierX_Success", barracks + 1));
+			MessageBox2.ShowBriefly(Localization.Format("Dialog_TroopTraining_TierX_Success", barracks + 1));
 		}
 
 	// Factory method for building the dialog

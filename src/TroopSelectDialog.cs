@@ -128,7 +128,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
             }
             if (usedSpace + troopInfo.UnitSpace * amount <= slot.MaxArmySize) {
                 if (GetCapacityProvider() != null && ServiceHub.Model.Troop.CalculateUnitCount((System.Collections.Generic.IList<ServiceHub.Model.Troop>)selectedTroops) + amount > GetCapacityProvider().GetValue()) {
-                    MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648928479)));
+                    MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648928479)));
                     pressAndHold.Reset();
                 } else if (CanAddTroopType(card.GetTroop().Type)) {
                     ServiceHub.Model.Troop troop;
@@ -140,7 +140,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
                     pressAndHold.Reset();
                 }
             } else {
-                MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648928509), new object[]{slot.MaxArmySize}));
+                MessageBox2.ShowBriefly(TimeFormatter.Format(MessageFactory.LookupString(1648928509), new object[]{slot.MaxArmySize}));
                 // Reset stops the hold from repeating after a rejection.
                 pressAndHold.Reset();
             }

@@ -307,19 +307,19 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                         // units. Example: 900 there plus 200 selected against a cap of 1000 is
                         // refused.
                         if(IsGuildTemple() && Troop.CalculateUnitCount(selectedTroops) + templeTroopCount > targetCell.Info.TempleTroopCap) {
-                            MessageBox2.cfz(ServerErrorCode.ERROR_TEMPLE_EXCEED_TROOP_CAPACITY);
+                            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TEMPLE_EXCEED_TROOP_CAPACITY);
                         }else {
                             SendFromCity();
                         }
                     }else {
-                        MessageBox2.cga(TimeFormatter.fxj(MessageFactory.LookupString(1648928509), PlayerState.Current.MainCity.MaxArmySize));
+                        MessageBox2.ShowUntilTapped(TimeFormatter.fxj(MessageFactory.LookupString(1648928509), PlayerState.Current.MainCity.MaxArmySize));
                     }
                 }else {
-                    MessageBox2.cga(Localization.Get(MessageFactory.LookupString(1648929093)));
+                    MessageBox2.ShowUntilTapped(Localization.Get(MessageFactory.LookupString(1648929093)));
                 }
             }else if(sourceArmy != null) {
                 if(IsGuildTemple() && Troop.CalculateUnitCount(selectedTroops) + templeTroopCount > targetCell.Info.TempleTroopCap) {
-                    MessageBox2.cfz(ServerErrorCode.ERROR_TEMPLE_EXCEED_TROOP_CAPACITY);
+                    MessageBox2.ShowBriefly(ServerErrorCode.ERROR_TEMPLE_EXCEED_TROOP_CAPACITY);
                 }else {
                     SendArmy();
                 }
@@ -370,7 +370,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 MoveArmy();
             }
         }else {
-            MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
         }
     }
 
@@ -395,10 +395,10 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     SendMarch();
                 }
             }else {
-                MessageBox2.cga(TimeFormatter.fxj(MessageFactory.LookupString(1648928912), PlayerState.Current.MainCity.MaxMarchQueue));
+                MessageBox2.ShowUntilTapped(TimeFormatter.fxj(MessageFactory.LookupString(1648928912), PlayerState.Current.MainCity.MaxMarchQueue));
             }
         }else {
-            MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
+            MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
         }
     }
 
@@ -854,7 +854,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private static void ShowTemplePathWarning() {
-        MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648928881)));
+        MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648928881)));
     }
 
     private void OnGoldPurchased() {
@@ -902,7 +902,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             AddRouteGuides(PlayerState.Current.MainCity.MapLocation, dialog.targetCell.CenterMapLocation);
 
             if(response.Error == null) {
-                MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648890270)));
+                MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648890270)));
                 MapViewManager.Instance.RefreshArmyContinent(response.Army);
                 PlayerState.Current.Report.lde(response.Army);
                 // Gold and slot troops are deducted locally only when the reply carries no error.

@@ -34,7 +34,7 @@ public sealed class TroopTotalsDialog : ActionControlBase
 		}
 		else
 		{
-			MessageBox2.cfz(Localization.Get("No _Troops_Lost"));
+			MessageBox2.ShowBriefly(Localization.Get("No _Troops_Lost"));
 		}
 	}
 

@@ -190,7 +190,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                     {
                         toggle.GetComponent<UISprite>().spriteName = "BtnAlter-X";
                         toggle.GetEventListener().onClick
-                            = _ => MessageBox2.cfz(Localization.Get("CreateTrain_NoTroop_Error"));
+                            = _ => MessageBox2.ShowBriefly(Localization.Get("CreateTrain_NoTroop_Error"));
                     }
                     else
                     {
@@ -812,7 +812,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 else if (ServiceHub.Model.Troop.CalculateUnitCount(_selectedTroops) == 0)
                 {
                     CreatePreset = false;
-                    MessageBox2.cfz(error);
+                    MessageBox2.ShowBriefly(error);
                 }
             }
         }
@@ -885,7 +885,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             {
                 if (ServiceHub.Model.Troop.CalculateUnitCount(_availableTroops) == 0)
                 {
-                    MessageBox2.cfz(Localization.Get("CreateTrain_NoTroop_Error"));
+                    MessageBox2.ShowBriefly(Localization.Get("CreateTrain_NoTroop_Error"));
                 }
 
                 _armyScreen =

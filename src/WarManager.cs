@@ -5,5 +5,5 @@ using System;
 /// </summary>
 public static class WarManager
 {
-    public static readonly Action<int> Net_PlayErrorSE = code => MessageBox2.cfz((ServerErrorCode)code);
+    public static readonly Action<int> Net_PlayErrorSE = code => MessageBox2.ShowBriefly((ServerErrorCode)code);
 }

@@ -55,7 +55,7 @@ namespace ServiceHub.Model
             {
                 if (!BaseResponse.SUCCESS(reply))
                 {
-                    MessageBox2.cfz(reply);
+                    MessageBox2.ShowBriefly(reply);
                     return;
                 }
                 state.UseItem(type, count);

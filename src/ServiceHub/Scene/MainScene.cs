@@ -192,7 +192,7 @@ namespace ServiceHub.Scene
                 return;
             if (PlayerState.Current.Marks.Marks.Count >= PlayerState.Current.MaxMarks)
             {
-                MessageBox2.cfz(ServerErrorCode.ERROR_MARK_SLOTS_MAX_OUT);
+                MessageBox2.ShowBriefly(ServerErrorCode.ERROR_MARK_SLOTS_MAX_OUT);
                 return;
             }
             PlayerState.Current.Marks.Marks.Add(new MapLocationLink { Id = selectedCell.MapCellID, ContinentCode = selectedCell.ContinentID, X = selectedCell.X, Y = selectedCell.Y, IsRead = true });
@@ -276,7 +276,7 @@ namespace ServiceHub.Scene
                 new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
                 {
                     if (!BaseResponse.SUCCESS(reply))
-                        MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+                        MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);
                 });
         }
 
