@@ -59,7 +59,7 @@ public sealed class BattleSceneNotifier : IChangeNotifier
 
     public static void ShowUnavailableMessage()
     {
-        MessageBox.mzn(Localization.Get("Mainmenu_blockerMenuText"), Localization.Get("Mainmenu_blockerMenuTimeExpired"), false, false);
+        MessageBox.Show(Localization.Get("Mainmenu_blockerMenuText"), Localization.Get("Mainmenu_blockerMenuTimeExpired"), false, false);
     }
 
     /// <summary>

@@ -6,6 +6,6 @@ public static class ItemInspector
     public static void Show(PlayerRecord record)
     {
         if (record != null)
-            MessageBox.mzn(Localization.Get(record.Title), Localization.Get(record.Description), true, true);
+            MessageBox.Show(Localization.Get(record.Title), Localization.Get(record.Description), true, true);
     }
 }

@@ -339,7 +339,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				message = ast.jnc(ServerErrorCode.ERROR_UNKNOWN);
 			}
-			MessageBox.mzn(text, message, false, true);
+			MessageBox.Show(text, message, false, true);
 		}
 	}
 
@@ -436,7 +436,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 
@@ -478,12 +478,12 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
+				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
 			}
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 
@@ -520,7 +520,7 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
+				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
 			}
 		}
 		else if (response.Error.Id == 132)
@@ -530,7 +530,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 
@@ -669,7 +669,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 }

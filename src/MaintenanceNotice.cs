@@ -28,7 +28,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
         if (PlayerState.Current.ContinentUnderMaintenance != null) {
             // Unregisters first so the message box is raised only once per instance.
             Mineria.Utils.UpdateManager.UnregisterCallback(this, Mineria.Utils.UpdateManager.UpdateGroup.Low);
-            MessageBox.mzn(Localization.Get(MessageFactory.LookupString(1648937947)), Localization.Get(MessageFactory.LookupString(1648937976)), false, false);
+            MessageBox.Show(Localization.Get(MessageFactory.LookupString(1648937947)), Localization.Get(MessageFactory.LookupString(1648937976)), false, false);
         } else if (PlayerState.Current.ContinentNearMaintenance != null) {
             MaintenanceInfo maintenance = GiftTable.FindMaintenance(PlayerState.Current.ContinentNearMaintenance.cce);
             if (maintenance != null) {

@@ -15,7 +15,7 @@ public sealed class MessageBox : UIDialog
         return CreateDialog<MessageBox>(DialogHelper.GetRootObject(), "MessageBox", title, message, onOk, false, showOk);
     }
 
-    public static MessageBox mzn(string title, string message, bool tapToDismiss, bool showOk)
+    public static MessageBox Show(string title, string message, bool tapToDismiss, bool showOk)
     {
         return CreateDialog<MessageBox>(DialogHelper.GetRootObject(), "MessageBox", title, message, null, tapToDismiss, showOk);
     }
