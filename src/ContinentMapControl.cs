@@ -479,7 +479,7 @@ public sealed partial class ContinentMapControl : UIControl
                 id = BundleOffer.Current.Default.cce;
             }
 
-            lCell = MapCell2.cow( id, aX, aY );
+            lCell = MapCell2.CreateEmpty( id, aX, aY );
 		}
 
 		return lCell;
@@ -510,7 +510,7 @@ public sealed partial class ContinentMapControl : UIControl
 		{
 			if ( aCell.SectionOwnedByRivalKingdom )
 			{
-				aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 13 : 12);
+				aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 13 : 12);
 			}
 			else if ( this.GetContinent().IsUnderGuildWar )
 			{
@@ -551,19 +551,19 @@ public sealed partial class ContinentMapControl : UIControl
 				switch ( aCell.coh )
 				{
 					case 0:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 7 : 1);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 7 : 1);
 					break;
 					case 1:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 9 : 5);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 9 : 5);
 					break;
 					case 2:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 6 : 0);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 6 : 0);
 					break;
 					case 3:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 8 : 4);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 8 : 4);
 					break;
 					case -1:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 10 : 2);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 10 : 2);
 					break;
 					default:
 					break;
@@ -652,10 +652,10 @@ public sealed partial class ContinentMapControl : UIControl
 				MapMarker lMapObject = null;
 
 				// A yellow border marks cells where ovt returns 1 and the player's guild does not
-				// pass both cox and cow. When it is drawn, the contested border is skipped.
+				// pass both IsHeldBy and IsHomelandOf. When it is drawn, the contested border is skipped.
 				if ( PlayerState.Current.CurrentGuild != null && PlayerState.Current.CurrentGuild.ovt(aCell.ComplexMapCellID) == 1)
                 {
-					if ( !aCell.cox( PlayerState.Current.GuildInfo ) || !aCell.cow( PlayerState.Current.GuildInfo ) )
+					if ( !aCell.IsHeldBy( PlayerState.Current.GuildInfo ) || !aCell.IsHomelandOf( PlayerState.Current.GuildInfo ) )
 					{
 						lMapObject = this.AddMarker( "Outlines/BorderYellow.png", aOffset );
 						lMapObject.SetMinZoomLevel( 1 );
@@ -833,7 +833,7 @@ public sealed partial class ContinentMapControl : UIControl
 			{
 				for ( int lY = 0; lY < this.GetHeightInSections(); ++lY )
 				{
-					if ( this.mTileMap.Tiles[ lX, lY ] != null && this.GetCell( lX, lY ).cow( PlayerState.Current.GuildInfo ) )
+					if ( this.mTileMap.Tiles[ lX, lY ] != null && this.GetCell( lX, lY ).IsHomelandOf( PlayerState.Current.GuildInfo ) )
 					{
 						if ( this.mCapitalTileMap.Tiles[ lX, lY ] == null )
 						{
@@ -957,7 +957,7 @@ public sealed partial class ContinentMapControl : UIControl
 			{
 				if ( this.mContinent.ccv.mft( x, y ) )
 				{
-					Color lColor = (this.mContinent.ccv.mfr[ x ][ y ].cox( PlayerState.Current.GuildInfo )) ? aGuildColour : aEnemyColour;
+					Color lColor = (this.mContinent.ccv.mfr[ x ][ y ].IsHeldBy( PlayerState.Current.GuildInfo )) ? aGuildColour : aEnemyColour;
 
 					// A segment is drawn on each side whose neighbour does not pass mft, which
 					// traces the outline of the region.

@@ -44,20 +44,20 @@ public sealed class MapCell2
     }
 
     /// <summary>An empty region at the place given.</summary>
-    public static MapCell2 cow(string continentId, int x, int y)
+    public static MapCell2 CreateEmpty(string continentId, int x, int y)
     {
         return new MapCell2 { cof = x, cog = y, ComplexMapCellID = continentId + ":" + x + ":" + y };
     }
 
     /// <summary>Whether the guild holds the region.</summary>
-    public bool cox(GuildInfo guild)
+    public bool IsHeldBy(GuildInfo guild)
     {
         return guild != null && cov != null && cov.gid == guild.gid;
     }
 
     /// <summary>Whether the region is the guild's homeland.</summary>
-    public bool cow(GuildInfo guild)
+    public bool IsHomelandOf(GuildInfo guild)
     {
-        return IsGuildHomeland && cox(guild);
+        return IsGuildHomeland && IsHeldBy(guild);
     }
 }

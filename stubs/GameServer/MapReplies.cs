@@ -36,7 +36,7 @@ namespace GameServer
                 {
                     Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner != null && cell.X / size == x && cell.Y / size == y);
                     ServiceHub.Model.LordInfo lord = city == null ? null : LordInfo(city.Owner);
-                    regions[x][y] = MapCell2.cow(continent, x, y);
+                    regions[x][y] = MapCell2.CreateEmpty(continent, x, y);
                     regions[x][y].coh = lord == null ? -1 : lord.Faction;
                     regions[x][y].cov = lord == null ? null : lord.GuildInfo;
                     regions[x][y].IsGuildHomeland = city != null && city.Owner == world.Account.PlayerId;
