@@ -306,7 +306,7 @@ public sealed class EventStatCache {
         // Skipped during loading or battle, and when the stat's event is not cached.
         if (!(DialogHelper.IsLoadingOrBattle()) && events.ContainsKey(stat.hpq)) {
             TimedEventInfo timedEvent = events[stat.hpq];
-            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.hnn, stat.hpr) >= 0) {
+            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.StatStages, stat.hpr) >= 0) {
                 StatActivator.jma(timedEvent, stat.hpr);
             }
         }
@@ -322,20 +322,20 @@ public sealed class EventStatCache {
         bool result = false;
         foreach (TimedEventInfo timedEvent in events.Values) {
             if (timedEvent.IsActive) {
-                // A kingdom invasion needs both cities in hno. For any other event,
-                // IsLastOneStanding also needs one of the two cities to equal hnw. The first match
+                // A kingdom invasion needs both cities in CoveredCities. For any other event,
+                // IsLastOneStanding also needs one of the two cities to equal ContestedCity. The first match
                 // ends the search.
-                if (timedEvent.Timing.IsKingdom && timedEvent.Timing.IsInvasion && timedEvent.Timing.hno != null) {
-                    if ((Array.IndexOf(timedEvent.Timing.hno, currentCity) >= 0) &&
-                    (Array.IndexOf(timedEvent.Timing.hno, targetCity) >= 0)) {
+                if (timedEvent.Timing.IsKingdom && timedEvent.Timing.IsInvasion && timedEvent.Timing.CoveredCities != null) {
+                    if ((Array.IndexOf(timedEvent.Timing.CoveredCities, currentCity) >= 0) &&
+                    (Array.IndexOf(timedEvent.Timing.CoveredCities, targetCity) >= 0)) {
                         result = true;
                         break;
                     }
-                } else if (timedEvent.Timing.IsLastOneStanding && timedEvent.Timing.hno != null) {
-                    if ((Array.IndexOf(timedEvent.Timing.hno, currentCity) >= 0) &&
-                    (Array.IndexOf(timedEvent.Timing.hno, targetCity) >= 0)) {
-                        if (currentCity.CompareTo(timedEvent.Timing.hnw) == 0 ||
-                        targetCity.CompareTo(timedEvent.Timing.hnw) == 0) {
+                } else if (timedEvent.Timing.IsLastOneStanding && timedEvent.Timing.CoveredCities != null) {
+                    if ((Array.IndexOf(timedEvent.Timing.CoveredCities, currentCity) >= 0) &&
+                    (Array.IndexOf(timedEvent.Timing.CoveredCities, targetCity) >= 0)) {
+                        if (currentCity.CompareTo(timedEvent.Timing.ContestedCity) == 0 ||
+                        targetCity.CompareTo(timedEvent.Timing.ContestedCity) == 0) {
                             result = true;
                             break;
                         }
@@ -354,8 +354,8 @@ public sealed class EventStatCache {
     public bool HasActiveKingdomLink(string city, string zone) {
         bool result = false;
         foreach (TimedEventInfo timedEvent in events.Values) {
-            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.hno != null &&
-            timedEvent.Timing.hod(city, zone)) {
+            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.CoveredCities != null &&
+            timedEvent.Timing.CoversCityInZone(city, zone)) {
                 result = true;
                 break;
             }
@@ -371,8 +371,8 @@ public sealed class EventStatCache {
     public bool HasActiveKingdomTie(string cityDataId, string zone) {
         bool result = false;
         foreach (TimedEventInfo timedEvent in events.Values) {
-            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.hno != null &&
-            timedEvent.Timing.hoc(cityDataId, zone)) {
+            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.CoveredCities != null &&
+            timedEvent.Timing.CoversCityOutsideZone(cityDataId, zone)) {
                 result = true;
                 break;
             }
@@ -388,9 +388,9 @@ public sealed class EventStatCache {
     public bool HasOpenTemplePath(string fromCity, string targetCity) {
         bool result = false;
         foreach (TimedEventInfo timedEvent in events.Values) {
-            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.IsTempleOpen && timedEvent.Timing.hno != null &&
-            (Array.IndexOf(timedEvent.Timing.hno, fromCity) >= 0) &&
-            (Array.IndexOf(timedEvent.Timing.hno, targetCity) >= 0)) {
+            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.IsTempleOpen && timedEvent.Timing.CoveredCities != null &&
+            (Array.IndexOf(timedEvent.Timing.CoveredCities, fromCity) >= 0) &&
+            (Array.IndexOf(timedEvent.Timing.CoveredCities, targetCity) >= 0)) {
                 result = true;
                 break;
             }
@@ -406,9 +406,9 @@ public sealed class EventStatCache {
     public bool HasOpenFortressPath(string fromCity, string targetCity) {
         bool result = false;
         foreach (TimedEventInfo timedEvent in events.Values) {
-            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.IsFortressOpen && timedEvent.Timing.hno != null &&
-            (Array.IndexOf(timedEvent.Timing.hno, fromCity) >= 0) &&
-            (Array.IndexOf(timedEvent.Timing.hno, targetCity) >= 0)) {
+            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.IsFortressOpen && timedEvent.Timing.CoveredCities != null &&
+            (Array.IndexOf(timedEvent.Timing.CoveredCities, fromCity) >= 0) &&
+            (Array.IndexOf(timedEvent.Timing.CoveredCities, targetCity) >= 0)) {
                 result = true;
                 break;
             }
@@ -423,8 +423,8 @@ public sealed class EventStatCache {
     public bool IsInvadingRegion(string targetCity) {
         bool result = false;
         foreach (TimedEventInfo timedEvent in events.Values) {
-            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.IsInvasion && timedEvent.Timing.hno != null &&
-            (Array.IndexOf(timedEvent.Timing.hno, targetCity) >= 0)) {
+            if (timedEvent.IsActive && timedEvent.Timing.IsKingdom && timedEvent.Timing.IsInvasion && timedEvent.Timing.CoveredCities != null &&
+            (Array.IndexOf(timedEvent.Timing.CoveredCities, targetCity) >= 0)) {
                 result = true;
                 break;
             }
@@ -438,11 +438,11 @@ public sealed class EventStatCache {
     /// <returns>True if an active event marks the city as evil for the rival faction.</returns>
     public bool IsEvilCityForFaction(string targetCity) {
         bool result = false;
-        // A null or empty target gives false without scanning. The comparison with hnw is ordinal
+        // A null or empty target gives false without scanning. The comparison with ContestedCity is ordinal
         // and case-sensitive.
         if (!String.IsNullOrEmpty(targetCity)) {
             foreach (TimedEventInfo timedEvent in events.Values) {
-                if (timedEvent.IsActive && (timedEvent.Timing != null) && String.Equals(timedEvent.Timing.hnw, targetCity)) {
+                if (timedEvent.IsActive && (timedEvent.Timing != null) && String.Equals(timedEvent.Timing.ContestedCity, targetCity)) {
                     if (timedEvent.Timing.EvilCityForRivalFaction) {
                         result = true;
                         break;

@@ -46,13 +46,13 @@ public sealed class ModeInfo
 	public int ExtendedFlags;
 	/// <summary>The stages at which a stat of the event is shown to the player.</summary>
 	[Column("AR")]
-	public int[] hnn;
+	public int[] StatStages;
 	/// <summary>The cities that a kingdom event covers.</summary>
 	[Column("AS")]
-	public string[] hno;
+	public string[] CoveredCities;
 	/// <summary>The city the event is fought over.</summary>
 	[Column("AT")]
-	public string hnw;
+	public string ContestedCity;
 	[Column("AU")]
 	public EventRewardTable RewardInfo;
 	[Column("AV")]
@@ -209,17 +209,17 @@ public sealed class ModeInfo
 	/// <summary>
 	/// True when the event covers the city and is fought over the zone given.
 	/// </summary>
-	public bool hod(string city, string zone)
+	public bool CoversCityInZone(string city, string zone)
 	{
-		return Array.IndexOf(hno, city) >= 0 && zone == hnw;
+		return Array.IndexOf(CoveredCities, city) >= 0 && zone == ContestedCity;
 	}
 
 	/// <summary>
 	/// True when the event covers the city and is fought over another zone than the one given.
 	/// </summary>
-	public bool hoc(string city, string zone)
+	public bool CoversCityOutsideZone(string city, string zone)
 	{
-		return Array.IndexOf(hno, city) >= 0 && zone != hnw;
+		return Array.IndexOf(CoveredCities, city) >= 0 && zone != ContestedCity;
 	}
 
 	//public
