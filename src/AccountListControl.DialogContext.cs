@@ -13,8 +13,8 @@ public sealed partial class AccountListControl
             SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
             new fv().fob(new MoveRequest
             {
-                mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
-                mpf = ScreenInfo.pdx(),
+                Kingdom = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
+                DeviceId = ScreenInfo.pdx(),
                 mpo = DeviceInfo.Capture()
             }).foa((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
         }

@@ -51,8 +51,8 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 			var account = Account.GetCurrent();
 			var handler = new ProfileQuery().fob(new MoveRequest
 			{
-				mpd = _data.coy,
-				mpf = ScreenInfo.pdx(),
+				PlayerId = _data.coy,
+				DeviceId = ScreenInfo.pdx(),
 				mpo = DeviceInfo.Capture()
 			});
 			// The callback is combined with those already registered rather than replacing them.

@@ -226,8 +226,8 @@ public sealed class LoginManager : DisposableObject
 		new bah().fob(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			DeviceId = ScreenInfo.pdx(),
+			AdvertisingId = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
 	}
@@ -241,13 +241,13 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.7f, 1f);
 		new fv().fob(new MoveRequest
 		{
-			mpg = vn.fqs,
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			Kingdom = vn.fqs,
+			DeviceId = ScreenInfo.pdx(),
+			AdvertisingId = ScreenInfo.pdw(),
 			mpm = vn.fqt,
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			mpr = ScreenInfo.pdt()
+			PushToken = ScreenInfo.pdt()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
 	}
 
@@ -260,11 +260,11 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.7f, 1f);
 		new ze().fob(new MoveRequest
 		{
-			mpd = PlayerState.Current.coy,
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			PlayerId = PlayerState.Current.coy,
+			DeviceId = ScreenInfo.pdx(),
+			AdvertisingId = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture(),
-			mpr = ScreenInfo.pdt()
+			PushToken = ScreenInfo.pdt()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
 	}
 

@@ -6,13 +6,13 @@ using Mineria.Network;
 public sealed class MoveRequest : BaseRequest
 {
     [Column("A")]
-    public string mpd;
+    public string PlayerId;
 
     [Column("B")]
-    public string mpf;
+    public string DeviceId;
 
     [Column("C")]
-    public string mpg;
+    public string Kingdom;
 
     [Column("D")]
     public int mpl;
@@ -21,10 +21,10 @@ public sealed class MoveRequest : BaseRequest
     public int mpm;
 
     [Column("F")]
-    public string mpq;
+    public string AdvertisingId;
 
     [Column("G")]
-    public string mpr;
+    public string PushToken;
 
     [Column("H")]
     public long UserId;

@@ -25,8 +25,8 @@ namespace GameServer
                     if (id == 103)
                     {
                         // A device keeps its key for each account it makes; on another kingdom the account is a new one.
-                        string key = world.AllAccounts.Where(each => each.Device == move.mpf).Select(each => each.DeviceKey).FirstOrDefault() ?? Guid.NewGuid().ToString("N");
-                        Continent kingdom = world.Kingdoms.Find(each => each.Name == move.mpg);
+                        string key = world.AllAccounts.Where(each => each.Device == move.DeviceId).Select(each => each.DeviceKey).FirstOrDefault() ?? Guid.NewGuid().ToString("N");
+                        Continent kingdom = world.Kingdoms.Find(each => each.Name == move.Kingdom);
                         if (kingdom != null)
                         {
                             world.SignIn(NewAccount(kingdom));
@@ -36,13 +36,13 @@ namespace GameServer
                             world.Account.Faction = move.mpm;
                         }
                         world.Account.DeviceKey = key;
-                        world.Account.Device = move.mpf;
+                        world.Account.Device = move.DeviceId;
                         world.SaveDevices();
                         Player(account);
                     }
                     else if (id == 102 || id == 150)
                     {
-                        Account named = world.AllAccounts.Find(each => each.PlayerId == move.mpd);
+                        Account named = world.AllAccounts.Find(each => each.PlayerId == move.PlayerId);
                         if (named == null)
                         {
                             return Fail(response, ServerErrorCode.ERROR_USER_CANNOT_LOGIN);
@@ -53,7 +53,7 @@ namespace GameServer
                     else if (id == 104)
                     {
                         // The device that made an account resumes it; any other starts the tutorial.
-                        Account known = world.AllAccounts.Find(each => move.mpf != null && each.Device == move.mpf);
+                        Account known = world.AllAccounts.Find(each => move.DeviceId != null && each.Device == move.DeviceId);
                         if (known != null)
                         {
                             world.SignIn(known);

@@ -273,7 +273,7 @@ namespace ServiceHub.Scene
                 return;
             QuestDialog dialog = QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0);
             dialog.OnConfirm = dialog.OnCancel = index =>
-                new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
+                new Request118Handler().fob(new MoveRequest { PlayerId = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
                 {
                     if (!BaseResponse.SUCCESS(reply))
                         MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);
