@@ -165,7 +165,7 @@ public sealed partial class AccountListControl : UIControl
         // On failure the list stays empty and the arrow stays visible.
         if (BaseResponse.SUCCESS(response))
         {
-            SetAccounts(response.dde);
+            SetAccounts(response.Accounts);
         }
     }
 

@@ -13,7 +13,7 @@ public sealed partial class ConfirmActionDialog
             MessageBox2.ShowBriefly(response);
             return;
         }
-        PlayerState.Current = response.ddc;
+        PlayerState.Current = response.Player;
         ServiceHub.Scene.SplashScene.Restart();
     }
 }

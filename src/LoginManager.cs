@@ -410,13 +410,13 @@ public sealed class LoginManager : DisposableObject
 			// A tutorial reply marks the PlayerPrefs flag, sets a local faction and name, and
 			// resets every building's harvest time to now. A non-tutorial reply means an account
 			// exists, so the device key is stored and the splash scene takes over.
-			if (response.ddc.Continent.IsTutorial)
+			if (response.Player.Continent.IsTutorial)
 			{
 				if (PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0) == 0)
 				{
 					PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				}
-				PlayerState.Current = response.ddc;
+				PlayerState.Current = response.Player;
 				PlayerState.Current.Faction = vn.fqt;
 				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
 				aeb.oxu();
@@ -428,9 +428,9 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				PlayerState.Current = response.ddc;
-				vn.DeviceKey = response.ddi;
-				PropertyChange.pgp().kkz(response.ddi);
+				PlayerState.Current = response.Player;
+				vn.DeviceKey = response.DeviceKey;
+				PropertyChange.pgp().kkz(response.DeviceKey);
 				ServiceHub.Scene.SplashScene.pon();
 			}
 		}
@@ -449,7 +449,7 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(1f, 1f);
 		if (BaseResponse.SUCCESS(response))
 		{
-			if (response.ddc != null)
+			if (response.Player != null)
 			{
 				// Any previous player's data is flushed before the new account replaces it.
 				if (PlayerState.Current != null)
@@ -458,12 +458,12 @@ public sealed class LoginManager : DisposableObject
 					ajq.ozw();
 					MessageMarks.SaveNew();
 				}
-				PlayerState.Current = response.ddc;
+				PlayerState.Current = response.Player;
 				ass.Current = response.ddm;
 				aeb.hee(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
-				vn.DeviceKey = response.ddi;
-				PropertyChange.pgp().kkz(response.ddi);
+				vn.DeviceKey = response.DeviceKey;
+				PropertyChange.pgp().kkz(response.DeviceKey);
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
 				AnalyticsTracker.GetInstance().TrackSessionDuration();
@@ -496,15 +496,15 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(1f, 1f);
 		if (BaseResponse.SUCCESS(response))
 		{
-			if (response.ddc != null)
+			if (response.Player != null)
 			{
-				PlayerState.Current = response.ddc;
+				PlayerState.Current = response.Player;
 				ass.Current = response.ddm;
 				// For a tombstoned player, coy is replaced by cpp. Reassigning Current to itself
 				// runs its setter with the new value, then the splash scene restarts the flow.
 				if (!PlayerState.Current.IsTombstone)
 				{
-					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
+					PlayerState.Current.Report.OwnedArmiesArray = response.Armies;
 					PlayerState.Current.Report.ldf();
 					PropertyChange.pgp().kkz(vn.DeviceKey);
 					HelpSystem.ResetHelpCount();

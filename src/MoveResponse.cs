@@ -7,22 +7,22 @@ using Mineria.Network;
 public sealed class MoveResponse : BaseResponse
 {
     [Column("A")]
-    public string ddi;
+    public string DeviceKey;
 
     [Column("B")]
     public DateTime CooldownTime;
 
-    /// <summary>The player's state, armies (ddj) and other data (ddm) for a login.</summary>
+    /// <summary>The player's state, armies and other data (ddm) for a login.</summary>
     [Column("C")]
-    public PlayerState ddc;
+    public PlayerState Player;
 
     [Column("D")]
-    public ServiceHub.Model.Army[] ddj;
+    public ServiceHub.Model.Army[] Armies;
 
     [Column("E")]
     public ass ddm;
 
     /// <summary>The players of the bound address.</summary>
     [Column("F")]
-    public PlayerState[] dde;
+    public PlayerState[] Accounts;
 }

@@ -246,16 +246,16 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         query.SetBlocking(false);
         query.fob(new MoveRequest { PlayerId = coy, mpl = part }).foa((reply, connection) =>
         {
-            bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
+            bool received = BaseResponse.SUCCESS(reply) && reply.Player != null;
             if (received)
             {
-                PlayerState state = reply.ddc;
+                PlayerState state = reply.Player;
                 if (Current != null && Current.MainCity != null)
                 {
                     state.Keep(Current);
                     state = Current;
                 }
-                state.Report.OwnedArmiesArray = reply.ddj;
+                state.Report.OwnedArmiesArray = reply.Armies;
                 state.Report.ldf();
                 Current = state;
             }

@@ -61,13 +61,13 @@ namespace GameServer
                         }
                         else
                         {
-                            account.ddc = new PlayerState { Continent = new global::Continent { cce = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
+                            account.Player = new PlayerState { Continent = new global::Continent { cce = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
                             return None;
                         }
                     }
                     else if (id == 151)
                     {
-                        account.dde = world.AllAccounts.Where(each => each.Email != null && each.Email == world.Account.Email).Select(Listed).ToArray();
+                        account.Accounts = world.AllAccounts.Where(each => each.Email != null && each.Email == world.Account.Email).Select(Listed).ToArray();
                     }
                     else if (id == 161)
                     {
@@ -94,7 +94,7 @@ namespace GameServer
                         world.Account.LastSync = DateTime.UtcNow;
                         Player(account);
                     }
-                    account.ddi = world.Account.DeviceKey;
+                    account.DeviceKey = world.Account.DeviceKey;
                     account.CooldownTime = world.Account.LastSync;
                     return None;
                 case BattleRequestPayload march:
@@ -300,24 +300,24 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, cpn = world.Account.Email, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
-            reply.ddc.cpm = Items();
-            Profile(reply.ddc);
-            reply.ddc.MainCity.ID = reply.ddc.lid;
-            reply.ddc.Gem = world.City.Gems;
-            reply.ddc.Bonus = Bonuses();
-            reply.ddc.MainHero.HeroBonus = HeroBonuses();
-            reply.ddc.Mail.Inbox = world.Mail.Where(mail => mail.To == world.Account.PlayerId || mail.From == world.Account.PlayerId).Select(Entry).ToArray();
-            reply.ddc.Gifts.ReferralPoints = world.Referral.Points;
-            (reply.ddc.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;
-            reply.ddc.ReferredUserCount = world.Referral.Referred.Count;
+            reply.Player = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, cpn = world.Account.Email, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
+            reply.Player.cpm = Items();
+            Profile(reply.Player);
+            reply.Player.MainCity.ID = reply.Player.lid;
+            reply.Player.Gem = world.City.Gems;
+            reply.Player.Bonus = Bonuses();
+            reply.Player.MainHero.HeroBonus = HeroBonuses();
+            reply.Player.Mail.Inbox = world.Mail.Where(mail => mail.To == world.Account.PlayerId || mail.From == world.Account.PlayerId).Select(Entry).ToArray();
+            reply.Player.Gifts.ReferralPoints = world.Referral.Points;
+            (reply.Player.Continent.cco ??= new ContinentRules()).eyt = world.Referral.RewardId;
+            reply.Player.ReferredUserCount = world.Referral.Referred.Count;
             ReferralGift gift = world.Referral.Gift;
             if (gift != null && !gift.Claimed)
-                reply.ddc.Gifts.JoiningReward = new RewardKind { Items = AsItems(gift.Items), gkc = gift.Id, gkh = gift.From, gkf = world.Started };
-            reply.ddc.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
-            reply.ddj = world.Armies.Select(ArmyOf).ToArray();
-            reply.ddc.Report.Reports = Reports();
-            ArenaInto(reply.ddc);
+                reply.Player.Gifts.JoiningReward = new RewardKind { Items = AsItems(gift.Items), gkc = gift.Id, gkh = gift.From, gkf = world.Started };
+            reply.Player.Quests = new QuestList { Quests = world.Quests.Select(quest => new global::Quest { definition = new RawRecord { Icon = quest.Title }, currentCount = quest.Count, targetCount = quest.Target, rewardAmount = quest.Amount }).ToArray() };
+            reply.Armies = world.Armies.Select(ArmyOf).ToArray();
+            reply.Player.Report.Reports = Reports();
+            ArenaInto(reply.Player);
         }
 
         private global::Hero MainHero()

@@ -157,8 +157,8 @@ public class EventsTests
             PlayerState.Current = null;
             new ze().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) =>
             {
-                PlayerState.Current = reply.ddc;
-                PropertyChange.pgp().kkz(reply.ddi);
+                PlayerState.Current = reply.Player;
+                PropertyChange.pgp().kkz(reply.DeviceKey);
             });
             TestHost.RunFramesUntil(() => PlayerState.Current != null);
             GameObject buttonObject = PrefabUtils.LoadInstance("Arena");

@@ -37,7 +37,7 @@ public static class TestHost
     public static PlayerState Login()
     {
         PlayerState player = null;
-        new ze().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) => player = reply.ddc);
+        new ze().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) => player = reply.Player);
         RunFramesUntil(() => player != null);
         return player;
     }
