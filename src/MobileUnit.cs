@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using Mineria.Data;
 
 /// <summary>
-/// A unit that walks about the city (ffp) from point to point: at ffx, it walks to the waypoints in ffy one
-/// after another (Walk, arriving at ArrivalTime on the server clock), then stands (Idle) since ffq.
-/// ffz is the bubble it shows. UpdateState runs it each step of its dispatcher; false once it has nothing left to do.
+/// A unit that walks about its city from point to point: at lastPoint, it walks to the waypoints one
+/// after another (Walk, arriving at ArrivalTime on the server clock), then stands (Idle) since idleSince.
+/// bubble holds the bubble it shows. UpdateState runs it each step of its dispatcher; false once it has nothing left to do.
 /// </summary>
 public abstract class MobileUnit : ObservableEntity, IPositioned
 {
-    protected SlotInfo ffp;
-    protected Fix64Point ffx;
-    protected readonly List<Fix64Point> ffy = new List<Fix64Point>();
-    protected int ffz;
-    protected DateTime ffq = DateTime.UtcNow;
+    protected SlotInfo city;
+    protected Fix64Point lastPoint;
+    protected readonly List<Fix64Point> waypoints = new List<Fix64Point>();
+    protected int bubble;
+    protected DateTime idleSince = DateTime.UtcNow;
     public ArmyView ArmyViewInfo;
     protected ArmyUnitData stats;
     protected UnitAction action;
@@ -26,7 +26,7 @@ public abstract class MobileUnit : ObservableEntity, IPositioned
 
     protected MobileUnit(SlotInfo city, int type)
     {
-        ffp = city;
+        this.city = city;
         GridCell cell = city.GetCell(type, 1);
         if (cell != null)
         {
@@ -43,55 +43,55 @@ public abstract class MobileUnit : ObservableEntity, IPositioned
         get
         {
             if (action != UnitAction.Walk || ArrivalTime <= walkStart)
-                return ffx;
+                return lastPoint;
             float done = Math.Min(1f, (ServerClock.osh() - walkStart) / (ArrivalTime - walkStart));
-            return Fix64Point.Lerp(ffx, walkTarget, (Fix64)done);
+            return Fix64Point.Lerp(lastPoint, walkTarget, (Fix64)done);
         }
     }
 
     public abstract bool UpdateState();
 
     /// <summary>Reaches the waypoint walked to, if walking; then walks to the next one or stands.</summary>
-    protected void fga()
+    protected void NextWaypoint()
     {
         if (action == UnitAction.Walk)
-            ffx = walkTarget;
+            lastPoint = walkTarget;
         BeginUpdate();
-        if (ffy.Count > 0)
+        if (waypoints.Count > 0)
         {
-            walkTarget = ffy[0];
-            ffy.RemoveAt(0);
+            walkTarget = waypoints[0];
+            waypoints.RemoveAt(0);
             walkStart = ServerClock.osh();
             float speed = stats == null || stats.MoveSpeed <= 0 ? 1f : stats.MoveSpeed;
-            ArrivalTime = walkStart + (float)Fix64Point.Distance(ffx, walkTarget) / speed;
+            ArrivalTime = walkStart + (float)Fix64Point.Distance(lastPoint, walkTarget) / speed;
             _SetProperty("Action", ref action, UnitAction.Walk);
         }
         else
         {
-            ffq = DateTime.UtcNow;
+            idleSince = DateTime.UtcNow;
             _SetProperty("Action", ref action, UnitAction.Idle);
         }
         EndUpdate();
     }
 
     /// <summary>Sets out for a point beside the building.</summary>
-    protected void fga(Building target)
+    protected void WalkTo(Building target)
     {
         Point point = target.FindSpawnPoint();
         destination = new MapPositionNode(new Fix64Point(point.X, point.Y));
-        ffy.Clear();
-        ffy.Add(new Fix64Point(point.X, point.Y));
+        waypoints.Clear();
+        waypoints.Add(new Fix64Point(point.X, point.Y));
         if (action != UnitAction.Walk)
-            fga();
+            NextWaypoint();
     }
 
     /// <summary>Plans a walk to the cell if it lies on the city's free ground (the grid); false otherwise.</summary>
-    protected bool fga(Point cell, bool[,] grid)
+    protected bool PlanWalk(Point cell, bool[,] grid)
     {
         if (cell.X < 0 || cell.Y < 0 || cell.X >= grid.GetLength(0) || cell.Y >= grid.GetLength(1) || !grid[cell.X, cell.Y])
             return false;
-        ffy.Clear();
-        ffy.Add(new Fix64Point(cell.X, cell.Y));
+        waypoints.Clear();
+        waypoints.Add(new Fix64Point(cell.X, cell.Y));
         return true;
     }
 

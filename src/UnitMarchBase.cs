@@ -23,13 +23,13 @@ public abstract class UnitMarchBase : MobileUnit {
     } else {
       start = target.FindSpawnPoint();
     }
-    ffx.X = (Fix64)start.X;
-    ffx.Y = (Fix64)start.Y;
+    lastPoint.X = (Fix64)start.X;
+    lastPoint.Y = (Fix64)start.Y;
 
     sourceObject = source;
     sourceObject.IsWorking = true;
     // Removed again in _DisposeInternal.
-    ffp.AddChangedHandler( _OnMapChanged );
+    city.AddChangedHandler( _OnMapChanged );
     SetTarget( target );
   }
 
@@ -37,12 +37,12 @@ public abstract class UnitMarchBase : MobileUnit {
     targetObject = target;
     // MinValue lets the first attack fire on the first Attack tick.
     lastAttackTime = DateTime.MinValue;
-    fga( targetObject );
+    WalkTo( targetObject );
   }
 
   public void ClearTarget() {
     targetObject = null;
-    fga( sourceObject );
+    WalkTo( sourceObject );
   }
 
   public override bool UpdateState() {
@@ -52,14 +52,14 @@ public abstract class UnitMarchBase : MobileUnit {
         if ( HasValidTarget() ) {
           Fix64Point targetPosition = new Fix64Point( targetObject.X, targetObject.Y );
           // Attack range is 1.5 times the footprint radius; for example, radius 4 means within 6.
-          if ( Fix64Point.Distance( ffx, targetPosition ) < (Fix64)( targetObject.Info.Model.TileSize / 2.0 * 1.5 ) ) {
+          if ( Fix64Point.Distance( lastPoint, targetPosition ) < (Fix64)( targetObject.Info.Model.TileSize / 2.0 * 1.5 ) ) {
             // Groups the action and destination changes into one update.
             BeginUpdate();
             _SetProperty<UnitAction>( MessageFactory.LookupString( 1648895502 ), ref action, UnitAction.Attack );
             _SetProperty<IPositioned>( MessageFactory.LookupString( 1648973414 ), ref destination, new MapPositionNode( targetPosition ) );
             EndUpdate();
           } else {
-            fga( targetObject );
+            WalkTo( targetObject );
           }
         } else {
           ClearTarget();
@@ -75,7 +75,7 @@ public abstract class UnitMarchBase : MobileUnit {
       if ( targetObject != null && !HasValidTarget() ) {
         ClearTarget();
       } else if ( ArrivalTime <= ServerClock.osh() ) {
-        fga();
+        NextWaypoint();
       }
       break;
     case UnitAction.Attack:
@@ -87,7 +87,7 @@ public abstract class UnitMarchBase : MobileUnit {
           attackPerformed.Invoke( this, null );
           // Range(0, 10) yields 0–9, so about one attack in ten re-issues WalkTo.
           if ( UnityEngine.Random.Range( 0, 10 ) == 5 ) {
-            fga( targetObject );
+            WalkTo( targetObject );
           }
         }
       } else {
@@ -105,8 +105,8 @@ public abstract class UnitMarchBase : MobileUnit {
   }
 
   protected override void _DisposeInternal() {
-    if ( ffp != null ) {
-      ffp.RemoveChangedHandler( _OnMapChanged );
+    if ( city != null ) {
+      city.RemoveChangedHandler( _OnMapChanged );
     }
     base._DisposeInternal();
   }
@@ -114,7 +114,7 @@ public abstract class UnitMarchBase : MobileUnit {
   void _OnMapChanged( object sender, EventArgs e ) {
     // Any map change re-paths toward a still-valid target or sends the unit back to its source.
     if ( targetObject != null && HasValidTarget() ) {
-      fga( targetObject );
+      WalkTo( targetObject );
     } else {
       ClearTarget();
     }

@@ -10,13 +10,13 @@ public sealed class WanderingMover : MobileUnit
 		: base(worker, turns)
 	{
 		// The whole-number start point is converted to fixed-point coordinates.
-		ffx.X = (Mineria.Data.Fix64)location.X;
-		ffx.Y = (Mineria.Data.Fix64)location.Y;
-		ffz = stage;
+		lastPoint.X = (Mineria.Data.Fix64)location.X;
+		lastPoint.Y = (Mineria.Data.Fix64)location.Y;
+		bubble = stage;
 		_building = building;
 		// Re-registers on every building update so a new destination is picked each time;
 		// _DisposeInternal removes it.
-		ffp.AddChangedHandler(_onBuildingUpdated);
+		city.AddChangedHandler(_onBuildingUpdated);
 		// Picks a first destination straight away instead of waiting for the first update.
 		_onBuildingUpdated();
 	}
@@ -33,7 +33,7 @@ public sealed class WanderingMover : MobileUnit
 				// Arrival is measured against the server clock, not the local frame time.
 				if (ArrivalTime <= ServerClock.osh())
 				{
-					fga();
+					NextWaypoint();
 				}
 				break;
 		}
@@ -43,9 +43,9 @@ public sealed class WanderingMover : MobileUnit
 	// Unregisters the building update handler
 	protected override void _DisposeInternal()
 	{
-		if (ffp != null)
+		if (city != null)
 		{
-			ffp.RemoveChangedHandler(_onBuildingUpdated);
+			city.RemoveChangedHandler(_onBuildingUpdated);
 		}
 		base._DisposeInternal();
 	}
@@ -74,12 +74,12 @@ public sealed class WanderingMover : MobileUnit
 							X = _building.X,
 							Y = _building.Y - _building.Info.Model.TileSize / 2
 						};
-						// The waypoint is added only when fga accepts the point on ffp.Grid;
+						// The waypoint is added only when PlanWalk accepts the point on city.Grid;
 						// otherwise the unit keeps its current path.
-						if (fga(point, ffp.Grid))
+						if (PlanWalk(point, city.Grid))
 						{
-							ffy.Add(new Mineria.Data.Fix64Point(_building.X, _building.Y - _building.Info.Model.TileSize / 2 + 0.2f));
-							fga();
+							waypoints.Add(new Mineria.Data.Fix64Point(_building.X, _building.Y - _building.Info.Model.TileSize / 2 + 0.2f));
+							NextWaypoint();
 						}
 					}
 					break;
@@ -92,10 +92,10 @@ public sealed class WanderingMover : MobileUnit
 							X = _building.X - _building.Info.Model.TileSize / 2,
 							Y = _building.Y
 						};
-						if (fga(point, ffp.Grid))
+						if (PlanWalk(point, city.Grid))
 						{
-							ffy.Add(new Mineria.Data.Fix64Point(_building.X - _building.Info.Model.TileSize / 2 + 0.2f, _building.Y));
-							fga();
+							waypoints.Add(new Mineria.Data.Fix64Point(_building.X - _building.Info.Model.TileSize / 2 + 0.2f, _building.Y));
+							NextWaypoint();
 						}
 					}
 					break;

@@ -11,16 +11,16 @@ public sealed class WanderingUnitBehaviour : MobileUnit
     : base(slot, id)
     {
         Point spawnPoint = home.FindSpawnPoint();
-        ffx.X = (Fix64)spawnPoint.X;
-        ffx.Y = (Fix64)spawnPoint.Y;
+        lastPoint.X = (Fix64)spawnPoint.X;
+        lastPoint.Y = (Fix64)spawnPoint.Y;
         m_home = home;
         m_waitSeconds = 0f;
     }
 
     /// <summary>
-    /// Idle: once m_waitSeconds has passed since ffq, the unit walks to a random entry of ffp.ijh
+    /// Idle: once m_waitSeconds has passed since idleSince, the unit walks to a random entry of city.ijh
     /// and waits 3 to 5 seconds. After a wait longer than zero it may instead head home, and then
-    /// returns false from every later idle tick. Walk: fga() runs once the arrival time is reached.
+    /// returns false from every later idle tick. Walk: NextWaypoint() runs once the arrival time is reached.
     /// </summary>
     public override bool UpdateState()
     {
@@ -32,18 +32,18 @@ public sealed class WanderingUnitBehaviour : MobileUnit
                     return false;
                 }
 
-                if ((DateTime.UtcNow - ffq).TotalSeconds >= m_waitSeconds)
+                if ((DateTime.UtcNow - idleSince).TotalSeconds >= m_waitSeconds)
                 {
                     // Range(0, 5) yields 0 to 4, so going home has a 1-in-5 chance. It never
                     // happens on the first move, because the wait starts at 0.
                     if (UnityEngine.Random.Range(0, 5) == 0 && m_waitSeconds > 0f)
                     {
-                        fga(m_home);
+                        WalkTo(m_home);
                         m_waitSeconds = -1f;
                     }
                     else
                     {
-                        fga(ffp.ijh[UnityEngine.Random.Range(0, ffp.ijh.Count)]);
+                        WalkTo(city.ijh[UnityEngine.Random.Range(0, city.ijh.Count)]);
                         m_waitSeconds = UnityEngine.Random.Range(3f, 5f);
                     }
                 }
@@ -53,7 +53,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
             case UnitAction.Walk:
                 if (ArrivalTime <= ServerClock.osh())
                 {
-                    fga();
+                    NextWaypoint();
                 }
 
                 break;
