@@ -148,24 +148,24 @@ public sealed class ItemListDialog2 : aol
 	}
 
 	// Opens the item list dialog
-	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog queen, int itemType, int itemSubType, ServiceHub.Model.LordInfo king, DialogType.avu initialView)
+	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog host, int itemType, int itemSubType, ServiceHub.Model.LordInfo lord, DialogType.avu initialView)
 	{
-		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
+		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(host, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
 		{
 			ItemType = itemType,
-			Lord = king,
+			Lord = lord,
 			SubType = itemSubType,
 			View = initialView
 		});
 		// The caller's host takes the new dialog in before it is returned.
-		queen.HostDialog(dialog);
+		host.HostDialog(dialog);
 		return dialog;
 	}
 
 	// Recreates this dialog with the same arguments
-	private Mineria.GUI.IHostedDialog _createDialog(Mineria.GUI.IHostingDialog queen, Mineria.GUI.IHostedDialog child)
+	private Mineria.GUI.IHostedDialog _createDialog(Mineria.GUI.IHostingDialog host, Mineria.GUI.IHostedDialog child)
 	{
-		return Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", _args);
+		return Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(host, "Dialog/Resource/InventorySelector", _args);
 	}
 
 	// Handles the on-close event
