@@ -77,42 +77,42 @@ public int Price{get { int l=0;if(IsShopItem){l=GetAttributeValue(11);if(IsBookm
 [Exposed]
 public int AttributeType{get { return GetAttributeValue(0); }}
 
-public bool IsAttributeType(int qg){
-return this.AttributeEquals(0,qg);
+public bool IsAttributeType(int type){
+return this.AttributeEquals(0,type);
 }
-public bool AttributeEquals(int qg,int qh){
-return (this.GetAttributeValue(qg)==qh);
+public bool AttributeEquals(int id,int value){
+return (this.GetAttributeValue(id)==value);
 }
 public string GetAttributeText(int index){
-ItemAttribute Item=this.FindAttribute(index);string rtnVal;if(Item!=null){
-rtnVal=Item.GetDisplayText(this);
+ItemAttribute attribute=this.FindAttribute(index);string rtnVal;if(attribute!=null){
+rtnVal=attribute.GetDisplayText(this);
 }else{
 rtnVal=string.Empty;
 }
 return rtnVal;
 }
-public ItemAttribute FindAttribute(int ki){
+public ItemAttribute FindAttribute(int id){
 // The first attribute whose Id matches wins.
-ItemAttribute rtnVal=null;for(int i=0;i<Effects.Length;i++){if(Effects[i].Id==ki){
+ItemAttribute rtnVal=null;for(int i=0;i<Effects.Length;i++){if(Effects[i].Id==id){
 rtnVal=Effects[i];
 break;
 }
 }
 return rtnVal;
 }
-public bool HasAttribute(int kj){
-return(this.FindAttribute(kj)!=null);
+public bool HasAttribute(int id){
+return(this.FindAttribute(id)!=null);
 }
-public int GetAttributeValue(int kk){
+public int GetAttributeValue(int id){
 // A missing attribute reads as -1, so AttributeType and comparisons see -1 rather than failing.
-int kll=-1;ItemAttribute Item=this.FindAttribute(kk);if(Item!=null){kll=Item.Value;
+int value=-1;ItemAttribute attribute=this.FindAttribute(id);if(attribute!=null){value=attribute.Value;
 }
-return kll;
+return value;
 }
-public string GetAttributeString(int kk){
+public string GetAttributeString(int id){
 // A missing string attribute reads as null.
-string kll=null;ItemAttribute Item=this.FindAttribute(kk);if(Item!=null){kll=Item.Text;
+string text=null;ItemAttribute attribute=this.FindAttribute(id);if(attribute!=null){text=attribute.Text;
 }
-return kll;
+return text;
 }
 }
