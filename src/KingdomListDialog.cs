@@ -661,7 +661,7 @@ public sealed class ClientVersion
     /// Seconds left before the switch enters the decision period, and zero unless decided. For
     /// example, a switch 10 days out with a 7-day period gives 259200.
     /// </summary>
-    public double GetSecondsPastDecision(int sid)
+    public double GetSecondsBeforeDecisionPeriod(int sid)
     {
         double result = 0;
         if (IsSwitchDecided(sid))
