@@ -8,7 +8,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         // A non-null hosted_dialog only hides this dialog, which keeps it for GoBack. A null one
         // disposes it.
         if (hosted_dialog != null)
-            ((Mineria.GUI.UIDialog) this).DialogObject.SetActive(false);
+            this.DialogObject.SetActive(false);
         else
             ((System.IDisposable) this).Dispose();
     }
@@ -20,7 +20,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     /// while the dialog was hidden.
     /// </summary>
     public Mineria.GUI.IHostedDialog GoBack(Mineria.GUI.IHostingDialog host_dialog, Mineria.GUI.IHostedDialog hosted_dialog) {
-        ((Mineria.GUI.UIDialog) this).DialogObject.SetActive(true);
+        this.DialogObject.SetActive(true);
         this._host.Title = Localization.Get(MessageFactory.LookupString(1648924736));
         this.Refresh();
         return this;
@@ -39,14 +39,14 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     protected void _InitializeDialog(Hero info) {
         this.hero = info;
         this._host.Title = Localization.Get(MessageFactory.LookupString(1648924736));
-        this.bonusList = new BonusList(MineriaExtensions.GetChild<UIWidget>(((Mineria.GUI.UIDialog) this).DialogObject, new object[4]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648896041)}), MessageFactory.LookupString(1648924786));
+        this.bonusList = new BonusList(MineriaExtensions.GetChild<UIWidget>(this.DialogObject, new object[4]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648896041)}), MessageFactory.LookupString(1648924786));
         this.bonusList.fhz(new BonusList.ti(this.UpdateBonusColor));
-        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924703)})).onClick = new UIEventListener.VoidDelegate(this.OnPvpPointsClicked);
-        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924681)})).onClick = new UIEventListener.VoidDelegate(this.OnMonsterPointsClicked);
-        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)})).onClick = new UIEventListener.VoidDelegate(this.OnExperienceClicked);
-        UIEventListener energy_listener = MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648947252), MessageFactory.LookupString(1648890988)}));
+        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(this.DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924703)})).onClick = new UIEventListener.VoidDelegate(this.OnPvpPointsClicked);
+        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(this.DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924681)})).onClick = new UIEventListener.VoidDelegate(this.OnMonsterPointsClicked);
+        MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(this.DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)})).onClick = new UIEventListener.VoidDelegate(this.OnExperienceClicked);
+        UIEventListener energy_listener = MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(this.DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648947252), MessageFactory.LookupString(1648890988)}));
         // Cached static delegate, so every instance shares one handler.
-        if ((object) HeroInfoDialog.energyClickHandler == null)
+        if (HeroInfoDialog.energyClickHandler == null)
             HeroInfoDialog.energyClickHandler = new UIEventListener.VoidDelegate(HeroInfoDialog.OnEnergyClicked);
         energy_listener.onClick = HeroInfoDialog.energyClickHandler;
         this.Refresh();
@@ -93,17 +93,17 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     }
     private void Refresh() {
         UIProgressBar exp_bar;
-        UIWidget hero_view = MineriaExtensions.GetChild<UIWidget>(((Mineria.GUI.UIDialog) this).DialogObject, new object[3]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401)});
+        UIWidget hero_view = MineriaExtensions.GetChild<UIWidget>(this.DialogObject, new object[3]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401)});
         long max_exp;
         UIWidget bottom_ui;
         long cur_exp;
         UIProgressBar energy_bar;
-        ((UnityEngine.Component) hero_view).transform.localPosition = new UnityEngine.Vector3(0.0f, this._host.ViewRect.height / 2f, 0.0f);
-        ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) hero_view, new object[3]{MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924703), MessageFactory.LookupString(1648895549)})).text = Localization.Format(MessageFactory.LookupString(1648925647), new object[1]{(object) this.hero.PvPPoints});
-        ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) hero_view, new object[3]{MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924681), MessageFactory.LookupString(1648895549)})).text = Localization.Format(MessageFactory.LookupString(1648925647), new object[1]{(object) this.hero.MonsterPoints});
-        exp_bar = MineriaExtensions.GetChild<UIProgressBar>((UnityEngine.MonoBehaviour) hero_view, new object[2]{MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648886668)});
+        hero_view.transform.localPosition = new UnityEngine.Vector3(0.0f, this._host.ViewRect.height / 2f, 0.0f);
+        MineriaExtensions.GetChild<UILabel>(hero_view, new object[3]{MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924703), MessageFactory.LookupString(1648895549)}).text = Localization.Format(MessageFactory.LookupString(1648925647), new object[1]{this.hero.PvPPoints});
+        MineriaExtensions.GetChild<UILabel>(hero_view, new object[3]{MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924681), MessageFactory.LookupString(1648895549)}).text = Localization.Format(MessageFactory.LookupString(1648925647), new object[1]{this.hero.MonsterPoints});
+        exp_bar = MineriaExtensions.GetChild<UIProgressBar>(hero_view, new object[2]{MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648886668)});
         exp_bar.value = System.Math.Min(1f, (float) this.hero.CurrentLevelExperience / (float) this.hero.NextLevelExperience);
-        ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) exp_bar, new object[1]{MessageFactory.LookupString(1648912454)})).text = this.hero.Level.ToString();
+        MineriaExtensions.GetChild<UILabel>(exp_bar, new object[1]{MessageFactory.LookupString(1648912454)}).text = this.hero.Level.ToString();
         // Progress is measured within the current level. With Experience 1500,
         // CurrentLevelExperience 1000 and NextLevelExperience 2000, the bar shows 500/1000, or
         // 0.5.
@@ -113,22 +113,22 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         // instead.
         if (max_exp > 0L) {
             exp_bar.value = (float) cur_exp / (float) max_exp;
-            ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) exp_bar, new object[1]{MessageFactory.LookupString(1648890882)})).text = string.Format(MessageFactory.LookupString(1648925670), (object) cur_exp, (object) max_exp);
+            MineriaExtensions.GetChild<UILabel>(exp_bar, new object[1]{MessageFactory.LookupString(1648890882)}).text = string.Format(MessageFactory.LookupString(1648925670), cur_exp, max_exp);
         } else {
             exp_bar.value = 1f;
-            ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) exp_bar, new object[1]{MessageFactory.LookupString(1648890882)})).text = string.Format(MessageFactory.LookupString(1648939120), (object) this.hero.Experience);
+            MineriaExtensions.GetChild<UILabel>(exp_bar, new object[1]{MessageFactory.LookupString(1648890882)}).text = string.Format(MessageFactory.LookupString(1648939120), this.hero.Experience);
         }
-        energy_bar = MineriaExtensions.GetChild<UIProgressBar>((UnityEngine.MonoBehaviour) hero_view, new object[2]{MessageFactory.LookupString(1648947252), MessageFactory.LookupString(1648886668)});
+        energy_bar = MineriaExtensions.GetChild<UIProgressBar>(hero_view, new object[2]{MessageFactory.LookupString(1648947252), MessageFactory.LookupString(1648886668)});
         // Min caps the bar at full. 120 energy against a maximum of 100 fills the bar, while the
         // label still reads 120/100.
         energy_bar.value = System.Math.Min(1f, (float) this.hero.Energy / (float) this.hero.LevelInfo.jhc);
-        ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) energy_bar, new object[1]{MessageFactory.LookupString(1648890882)})).text = string.Format(MessageFactory.LookupString(1648925670), (object) this.hero.Energy, (object) this.hero.LevelInfo.jhc);
-        bottom_ui = MineriaExtensions.GetChild<UIWidget>(((Mineria.GUI.UIDialog) this).DialogObject, new object[2]{MessageFactory.LookupString(1648925596), MessageFactory.LookupString(1648945608)});
-        ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912409)})).text = Localization.Get(MessageFactory.LookupString(1648924736));
-        ((UILabel) MineriaExtensions.GetChild<UILabel>((UnityEngine.MonoBehaviour) bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912454)})).text = TimeFormatter.fxj(MessageFactory.LookupString(1648943427), new object[1]{(object) this.hero.Level});
-        MineriaExtensions.GetChild<Mineria.GUI.UIPrefabLoader>((UnityEngine.MonoBehaviour) bottom_ui, new object[1]{MessageFactory.LookupString(1648925580)}).Prefab = this.hero.HeroTroopInfo.ArmyViewInfo.PrefabName;
+        MineriaExtensions.GetChild<UILabel>(energy_bar, new object[1]{MessageFactory.LookupString(1648890882)}).text = string.Format(MessageFactory.LookupString(1648925670), this.hero.Energy, this.hero.LevelInfo.jhc);
+        bottom_ui = MineriaExtensions.GetChild<UIWidget>(this.DialogObject, new object[2]{MessageFactory.LookupString(1648925596), MessageFactory.LookupString(1648945608)});
+        MineriaExtensions.GetChild<UILabel>(bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912409)}).text = Localization.Get(MessageFactory.LookupString(1648924736));
+        MineriaExtensions.GetChild<UILabel>(bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912454)}).text = TimeFormatter.fxj(MessageFactory.LookupString(1648943427), new object[1]{this.hero.Level});
+        MineriaExtensions.GetChild<Mineria.GUI.UIPrefabLoader>(bottom_ui, new object[1]{MessageFactory.LookupString(1648925580)}).Prefab = this.hero.HeroTroopInfo.ArmyViewInfo.PrefabName;
         // Grays the experience button under the same level test that ShowExperienceItems uses.
-        MineriaExtensions.Grayscale(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)}), PlayerState.Current.MainHero.Level >= Maintenance.Current.ghi.Length);
+        MineriaExtensions.Grayscale(MineriaExtensions.GetChild(this.DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)}), PlayerState.Current.MainHero.Level >= Maintenance.Current.ghi.Length);
         this.RefreshBonuses(PlayerState.Current.MainHero.HeroBonus);
     }
     /// <summary>
@@ -187,7 +187,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         // new one.
         if (host_dialog == null)
             host_dialog = Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog)) as Mineria.GUI.IHostingDialog ?? ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
-        HeroInfoDialog dialog = Mineria.GUI.UIDialog.CreateDialog<HeroInfoDialog>(host_dialog, MessageFactory.LookupString(1648925614), (object) info);
+        HeroInfoDialog dialog = Mineria.GUI.UIDialog.CreateDialog<HeroInfoDialog>(host_dialog, MessageFactory.LookupString(1648925614), info);
         host_dialog.HostDialog((Mineria.GUI.IHostedDialog) dialog);
         return dialog;
     }
@@ -201,7 +201,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     private void OnExperienceClicked(UnityEngine.GameObject button) {
         // The picker is 100 by 100, placed 50 to the right of the button's scaled screen point and
         // 120 lower in y.
-        UnityEngine.Vector3 point = ((UnityEngine.Component) UICamera.current).GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.pdo();
+        UnityEngine.Vector3 point = UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.pdo();
         this.ShowExperienceItems(new UnityEngine.Rect(point.x + 50f, point.y - 120f, 100f, 100f));
     }
 
