@@ -13,22 +13,22 @@ public sealed class LevelInfoDialog : ItemDialogBase
         if (lvl_info != null) {
             // The upgrade time is the base requirement times 1 plus bonus 22, rounded up. A base
             // of 100 with a 0.254 bonus gives 125.4, shown as 126.
-            text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968786)), (object) TimeFormatter.fxj((float) System.Math.Ceiling((double) (lvl_info.Requirements.costTime * (1f + BonusCalculator.pef(22, PlayerState.Current.Bonus))))));
+            text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968786)), TimeFormatter.fxj((float) System.Math.Ceiling((double) (lvl_info.Requirements.costTime * (1f + BonusCalculator.pef(22, PlayerState.Current.Bonus))))));
             text_buf.AppendLine();
         }
-        text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968782)), (object) skill_ctx.Level, (object) skill_ctx.MaxLevel);
+        text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968782)), skill_ctx.Level, skill_ctx.MaxLevel);
         // The current description appears only from level 1 up.
         if (skill_ctx.Level > 0)
-            text_buf.AppendFormat(MessageFactory.LookupString(1648968810), (object) skill_ctx.Info.Description);
+            text_buf.AppendFormat(MessageFactory.LookupString(1648968810), skill_ctx.Info.Description);
         // The next-level block is omitted when NextLevelInfo is null.
         if (lvl_info != null) {
             text_buf.AppendLine();
-            text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968707)), (object) (skill_ctx.Level + 1), (object) skill_ctx.MaxLevel);
-            text_buf.AppendFormat(MessageFactory.LookupString(1648968810), (object) lvl_info.Description);
+            text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968707)), skill_ctx.Level + 1, skill_ctx.MaxLevel);
+            text_buf.AppendFormat(MessageFactory.LookupString(1648968810), lvl_info.Description);
         }
 
-        this.ShowTooltip(clicked_rect, skill_ctx.Info.Name, ((object) text_buf).ToString());
+        this.ShowTooltip(clicked_rect, skill_ctx.Info.Name, text_buf.ToString());
     }
 
-    public static LevelInfoDialog Create(UnityEngine.Rect clicked_rect, BuildingState skill_ctx) { return Mineria.GUI.UIDialog.CreateDialog<LevelInfoDialog>(DialogHelper.GetRootObject(), MessageFactory.LookupString(1648924837), (object) clicked_rect, (object) skill_ctx); }
+    public static LevelInfoDialog Create(UnityEngine.Rect clicked_rect, BuildingState skill_ctx) { return Mineria.GUI.UIDialog.CreateDialog<LevelInfoDialog>(DialogHelper.GetRootObject(), MessageFactory.LookupString(1648924837), clicked_rect, skill_ctx); }
 }

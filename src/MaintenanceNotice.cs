@@ -11,7 +11,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
         noticeObject = container;
 
         UIEventListener listener = MineriaExtensions.GetEventListener(container);
-        if ((object) MaintenanceNotice.clickHandler == null)
+        if (MaintenanceNotice.clickHandler == null)
             MaintenanceNotice.clickHandler = new UIEventListener.VoidDelegate(MaintenanceNotice.OnClicked);
         listener.onClick = MaintenanceNotice.clickHandler;
         Mineria.Utils.UpdateManager.RegisterCallback(this, Mineria.Utils.UpdateManager.UpdateGroup.Low);
@@ -34,7 +34,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
             if (maintenance != null) {
                 // The notice stays hidden when no maintenance entry is found.
                 noticeObject.SetActive(true);
-                ((UILabel) MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465))).text = TimeFormatter.fxj(maintenance.StartTime - ServerClock.osi());
+                MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465)).text = TimeFormatter.fxj(maintenance.StartTime - ServerClock.osi());
             } else
                 noticeObject.SetActive(false);
         } else
