@@ -188,7 +188,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         if (host_dialog == null)
             host_dialog = Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog)) as Mineria.GUI.IHostingDialog ?? ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
         HeroInfoDialog dialog = Mineria.GUI.UIDialog.CreateDialog<HeroInfoDialog>(host_dialog, MessageFactory.LookupString(1648925614), info);
-        host_dialog.HostDialog((Mineria.GUI.IHostedDialog) dialog);
+        host_dialog.HostDialog(dialog);
         return dialog;
     }
 
