@@ -6,13 +6,16 @@ public static class HelpSystem
     private static int helpCount;
 
     /// <summary>
-    /// Starts over for a player just logged in: no help counted yet.
+    /// The help counted for the logged-in player.
     /// </summary>
     public static int GetHelpCount()
     {
         return helpCount;
     }
 
+    /// <summary>
+    /// Starts over for a player just logged in: no help counted yet.
+    /// </summary>
     public static void ResetHelpCount()
     {
         helpCount = 0;
