@@ -58,16 +58,16 @@ public sealed class GuildJoinDialog : ButtonDialog
     /// <summary>
     /// Receives the arguments packed by Open in order: rect, guild data, host dialog.
     /// </summary>
-    protected void _InitializeDialog(Rect a, ContinentData b, UIDialog c)
+    protected void _InitializeDialog(Rect area, ContinentData guild, UIDialog host)
     {
         base._backgroundMode = UIDialog.BackgroundMode.LightDismiss;
         base._fullScreenEffect = UIDialog.FullScreenEffect.Disabled;
-        this.hostDialog = c;
-        this.guildData = b;
+        this.hostDialog = host;
+        this.guildData = guild;
         this.lpb(Localization.Get("GuildDialogInvitePageSubjectText"));
         List<ButtonEntry> list = new List<ButtonEntry>();
         // JoinType 0 adds Join and 1 adds Apply. Any other value leaves only Inspect.
-        switch (b.JoinType)
+        switch (guild.JoinType)
         {
             case 0:
                 list.Add(new ButtonEntry { 
@@ -90,14 +90,14 @@ public sealed class GuildJoinDialog : ButtonDialog
             lpi = "SG_Inspect",
             lpk = new System.Action(this.OnInspectClicked)
         } });
-        this.lpb(a, ButtonDialog.lpb(base.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonLayout.Vertical);
+        this.lpb(area, ButtonDialog.lpb(base.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonLayout.Vertical);
     }
 
-    public static GuildJoinDialog Open(Rect a, ContinentData b, UIDialog c)
+    public static GuildJoinDialog Open(Rect area, ContinentData guild, UIDialog host)
     {
         // The object array order must match the _InitializeDialog parameters (Rect, ContinentData,
         // UIDialog).
-        return UIDialog.CreateDialog<GuildJoinDialog>(DialogHelper.GetRootObject(), "Guild_Dialog_Base_v7", new object[] { a, b, c });
+        return UIDialog.CreateDialog<GuildJoinDialog>(DialogHelper.GetRootObject(), "Guild_Dialog_Base_v7", new object[] { area, guild, host });
     }
 
     private void SetupJoinButton(GameObject a)
