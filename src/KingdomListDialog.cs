@@ -116,11 +116,11 @@ public sealed class EventsDialog
         // dataArray is the same array as events, so this sorts the caller's array in place,
         // including the cached array passed in by OpenWithSelection. The list items and the
         // default focus below follow this order.
-        Array.Sort(dataArray, _CompareDataReversly);
+        Array.Sort(dataArray, _CompareByPriority);
         _kingdoms = new Dictionary<string, TimedEventInfo>();
         _stats = new Dictionary<string, StatEntry>();
 
-        _ReInititializeData(events, stats);
+        _MergeData(events, stats);
 
         if (events.Length > 0)
         {
@@ -185,7 +185,7 @@ public sealed class EventsDialog
     /// Merges by id. Later entries overwrite earlier ones, nulls are skipped, and ids missing from
     /// the new data are kept.
     /// </summary>
-    private void _ReInititializeData(TimedEventInfo[] events,
+    private void _MergeData(TimedEventInfo[] events,
         StatEntry[] stats)
     {
         if (events != null)
@@ -372,7 +372,7 @@ public sealed class EventsDialog
     /// <summary>
     /// Sorts ascending by PriorityId. For example, 3 against 7 gives -4, so priority 3 comes first.
     /// </summary>
-    private static int _CompareDataReversly(TimedEventInfo a, TimedEventInfo b)
+    private static int _CompareByPriority(TimedEventInfo a, TimedEventInfo b)
     {
         return a.Rules.PriorityId - b.Rules.PriorityId;
     }
@@ -393,7 +393,7 @@ public sealed class EventsDialog
         if(IsDisposed == true)
             return;
 
-        _ReInititializeData(response.gpi, response.gpj);
+        _MergeData(response.gpi, response.gpj);
     }
 
     private void _OnGuildEditContinue()
