@@ -364,13 +364,13 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
             }
         }
 
-        this._UpdateActivateBlock();
+        this._ClearActiveBlocks();
     }
 
     /// <summary>
     /// Disposes all the loaded blocks and clears the objects in view.
     /// </summary>
-    private void _UpdateActivateBlock()
+    private void _ClearActiveBlocks()
     {
         lock (this._activeBlocks) {
             foreach (BlockLoader block in this._activeBlocks.Values) {
@@ -906,7 +906,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
     /// <summary>
     /// Creates a new map cell at the given location.
     /// </summary>
-    private MapCell _GetMapCellAt(
+    private MapCell _CreateMapCellAt(
         Vector2 a_location,
         int a_type,
         int a_level,
@@ -954,7 +954,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
     /// </summary>
     public void AddCellAt(Vector2 a_location, int a_type, int a_level, string a_objectId)
     {
-        MapCell mapCell = this._GetMapCellAt(a_location, a_type, a_level, a_objectId);
+        MapCell mapCell = this._CreateMapCellAt(a_location, a_type, a_level, a_objectId);
         if (mapCell != null) {
             this.UpdateCellState(mapCell, 1);
         }
@@ -965,7 +965,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
     /// </summary>
     public void AddTimedCellAt(Vector2 a_location, int a_type, int a_level, string a_objectId)
     {
-        MapCell mapCell = this._GetMapCellAt(a_location, a_type, a_level, a_objectId);
+        MapCell mapCell = this._CreateMapCellAt(a_location, a_type, a_level, a_objectId);
         if (mapCell != null) {
             mapCell.LastUpdate = System.DateTime.UtcNow.AddSeconds(1d);
             this.UpdateCellState(mapCell, 3);
@@ -985,7 +985,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
         );
         // Blocks are disposed with their handlers detached before the view collections they write
         // into are released.
-        this._UpdateActivateBlock();
+        this._ClearActiveBlocks();
         PrefabUtils.ReleaseObject(ref this._armiesInView);
         PrefabUtils.ReleaseObject(ref this._mapCellsInView);
         base._DisposeInternal();
@@ -994,7 +994,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
     /// <summary>
     /// Adds the registered location marks in view.
     /// </summary>
-    private void _UpdateMapCellsWithTestData(Dictionary<string, MapCell> a_mapCellsToAdd)
+    private void _UpdateMapCellsWithGuildPlots(Dictionary<string, MapCell> a_mapCellsToAdd)
     {
         string testId;
         
@@ -1775,7 +1775,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
             }
             
             // Update map cells.
-            this._UpdateMapCellsWithTestData(mapCellsToAdd);
+            this._UpdateMapCellsWithGuildPlots(mapCellsToAdd);
             // Each pass only adds to mapCellsToAdd, and all of them walk _continentsInView.
             // _UpdateMapContinents must therefore have run first, as RebuildView and IsEnabled
             // ensure.
@@ -1919,7 +1919,7 @@ public sealed partial class MapViewManager : ObservableEntity, IUpdatable
                     block.AddMapCellsHandler(new System.EventHandler<CollectionChangedEventArgs>(this._MapCellItemChanged));
                     block.AddArmiesHandler(new System.EventHandler<CollectionChangedEventArgs>(this._ArmyItemChanged));
                     // Loaders are never evicted one by one while their continent is in view. They
-                    // go only in _UpdateMapContinents and _UpdateActivateBlock.
+                    // go only in _UpdateMapContinents and _ClearActiveBlocks.
                     this._activeBlocks.Add(key, block);
                 }
             }
