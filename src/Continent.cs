@@ -258,7 +258,7 @@ public sealed class Continent
     public MapObjectData GetMapObjectData(int x, int y)
     {
         int landmark = System.Array.FindIndex(Landmarks, area => area.Contains(x, y));
-        return landmark < 0 ? null : MapObjectData.FindByTierAndLevel(8, landmark == 0 && cco != null ? cco.eyu : 3);
+        return landmark < 0 ? null : MapObjectData.FindByTypeAndSubType(8, landmark == 0 && cco != null ? cco.eyu : 3);
     }
 
     /// <summary>The map position of the world point.</summary>

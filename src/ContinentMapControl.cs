@@ -21,11 +21,11 @@ public sealed partial class ContinentMapControl : UIControl
 		this.mMaxScale = 4.0f;
 		this.mMinScale = 0.5f;
 
-		this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 4 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mTempleIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mHideoutIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mMercenaryCampIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mFortIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 4 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mTempleIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mHideoutIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mMercenaryCampIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mFortIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
 
 		// mZoomLevel starts at 0, so this call always differs from it and runs RefreshMarkers.
 		this.SetZoomLevel( 1 );
@@ -44,7 +44,7 @@ public sealed partial class ContinentMapControl : UIControl
 			// The shrine icon is replaced so that it matches the level eyu. It is released first
 			// so the old child object is not left under the mask.
 			PrefabUtils.ReleaseObject( ref this.mShrineIcon );
-			this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, this.mContinent.cco.eyu ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+			this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, this.mContinent.cco.eyu ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
 
 			// The saved overlay preference is used only during a guild war. If cco is null, the
 			// previous setting is kept.

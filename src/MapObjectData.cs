@@ -251,7 +251,7 @@ public sealed class MapObjectData {
   /// <returns>The target data.</returns>
   /// <param name="typeID">Type ID.</param>
   /// <param name="subType">Sub type.</param>
-  public static MapObjectData FindByTierAndLevel( int typeID, int subType ) {
+  public static MapObjectData FindByTypeAndSubType( int typeID, int subType ) {
     MapObjectData target = null;
 
     // An out-of-range typeID returns null. subType is 1-based and clamped to the row length: with

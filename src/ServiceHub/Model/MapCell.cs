@@ -154,7 +154,7 @@ namespace ServiceHub.Model
 
         public MapObjectData Info
         {
-            get { return MapObjectData.FindByTierAndLevel(Type, Tier); }
+            get { return MapObjectData.FindByTypeAndSubType(Type, Tier); }
         }
 
         /// <summary>The side of the square the cell covers, in cells.</summary>
