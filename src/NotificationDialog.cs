@@ -4,7 +4,7 @@ using Mineria.Utils;
 using UnityEngine;
 
 /// <summary>
-///     对话框
+/// A short notice that slides in, stays for 2 s and fades out.
 /// </summary>
 public sealed partial class NotificationDialog : UIDialog, ServiceHub.GUI.IPersistentNotificationDialog
 {
@@ -32,7 +32,7 @@ public sealed partial class NotificationDialog : UIDialog, ServiceHub.GUI.IPersi
 
 		// The coroutine runs on the label, so Unity stops it if the label's object is destroyed or
 		// deactivated first.
-		label.StartCoroutine(MyCoroutine());
+		label.StartCoroutine(FadeOutAndClose());
 
         state.screenSize = ScreenInfo.GetSize();
 
@@ -49,7 +49,7 @@ public sealed partial class NotificationDialog : UIDialog, ServiceHub.GUI.IPersi
 		// The delegate is cached in a static field, so every dialog passes the same instance.
 		if (_changeCallback == null)
 		{
-			_changeCallback = MyUpdateNotifier;
+			_changeCallback = RaiseMessageBox;
 		}
 		
 		UpdateManager.BeginInvoke(_changeCallback);
@@ -59,22 +59,16 @@ public sealed partial class NotificationDialog : UIDialog, ServiceHub.GUI.IPersi
     /// Keeps the notice for 2 s, then fades it out over 0.5 s, then closes it. The fade is skipped
     /// if the dialog is already gone, but CloseDialog still runs.
     /// </summary>
-    private IEnumerator MyCoroutine()
+    private IEnumerator FadeOutAndClose()
     {
-        {
-            WaitForSeconds _rvalue_9 = new WaitForSeconds(2.0f);
-            yield return _rvalue_9;
-        }
+        yield return new WaitForSeconds(2.0f);
 
         if(!IsDisposed && DialogObject)
         {
 			TweenAlpha.Begin(DialogObject, 0.5f, 0);
         }
 
-        {
-            WaitForSeconds _rvalue_10 = new WaitForSeconds(0.5f);
-            yield return _rvalue_10;
-        }
+        yield return new WaitForSeconds(0.5f);
 
         CloseDialog();
     }
@@ -89,7 +83,7 @@ public sealed partial class NotificationDialog : UIDialog, ServiceHub.GUI.IPersi
 		return UIDialog.CreateDialog<NotificationDialog>(DialogHelper.GetRootObject(), MessageFactory.LookupString(1648968686), message, null);
 	}
 
-	private static void MyUpdateNotifier()
+	private static void RaiseMessageBox()
 	{
 		MessageBox2.Refresh();
 	}
