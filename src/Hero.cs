@@ -180,19 +180,19 @@ public sealed class Hero : ObservableEntity, IAssignable
 			// Starts from the level's PvP allowance and subtracts points spent in every node index
 			// listed in ghk. Indices outside Units are skipped. The checked arithmetic throws
 			// OverflowException instead of wrapping.
-			int num = this.LevelInfo.jha;
+			int points = this.LevelInfo.jha;
 			for (int i = 0; i < Maintenance.Current.ghk.Length; i = checked(i + 1))
 			{
 				for (int j = 0; j < Maintenance.Current.ghk[i].Length; j = checked(j + 1))
 				{
-					int num2 = Maintenance.Current.ghk[i][j];
-					if (0 <= num2 && num2 < this.Units.Length)
+					int talent = Maintenance.Current.ghk[i][j];
+					if (0 <= talent && talent < this.Units.Length)
 					{
-						num = checked(num - this.Units[num2].CurrentPoints);
+						points = checked(points - this.Units[talent].CurrentPoints);
 					}
 				}
 			}
-			return num;
+			return points;
 		}
 	}
 
@@ -202,19 +202,19 @@ public sealed class Hero : ObservableEntity, IAssignable
 		get
 		{
 			// Same rule as PvPPoints, but starts from jhb and uses the node lists in ghl.
-			int num = this.LevelInfo.jhb;
+			int points = this.LevelInfo.jhb;
 			for (int i = 0; i < Maintenance.Current.ghl.Length; i = checked(i + 1))
 			{
 				for (int j = 0; j < Maintenance.Current.ghl[i].Length; j = checked(j + 1))
 				{
-					int num2 = Maintenance.Current.ghl[i][j];
-					if (0 <= num2 && num2 < this.Units.Length)
+					int talent = Maintenance.Current.ghl[i][j];
+					if (0 <= talent && talent < this.Units.Length)
 					{
-						num = checked(num - this.Units[num2].CurrentPoints);
+						points = checked(points - this.Units[talent].CurrentPoints);
 					}
 				}
 			}
-			return num;
+			return points;
 		}
 	}
 
