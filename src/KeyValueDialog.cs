@@ -21,16 +21,16 @@ public class KeyValueDialog : UIDialog
         this.values = versions;
         this.inputs = new List<TextInputControl>();
         // Rows start at y = -100 and step down 120 each, so the third row sits at -340.
-        int num = -100;
+        int y = -100;
         UIWidget child = DialogObject.GetChild<UIWidget>(MessageFactory.LookupString(1648945608));
         foreach (string text in this.values.Keys)
         {
             TextInputControl item = new TextInputControl(child.gameObject);
             item.SetText(text);
             item.SetValue(this.values[text]);
-            item.UIObject.transform.localPosition = new UnityEngine.Vector3(160f, (float)num, 0f);
+            item.UIObject.transform.localPosition = new UnityEngine.Vector3(160f, y, 0f);
             this.inputs.Add(item);
-            num -= 120;
+            y -= 120;
         }
         // Height is rows × 120 + 80, e.g. 3 rows give 440 and an empty dictionary gives 80.
         child.height = ((this.inputs.Count * 120) + 80);
