@@ -120,14 +120,14 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 	private void _RefreshVisibleState()
 	{
 		// Only ContinentData drives the display. Any other data leaves the row as it is.
-		if (!(_data is ContinentData norestGuildInfo))
+		if (!(_data is ContinentData guild))
 		{
 			return;
 		}
-		bool flag = norestGuildInfo.IsSelected;
+		bool selected = guild.IsSelected;
 		// Values 1 and 2 hide the rank and member widgets, show a single popup label and force the
 		// unselected look. Any value besides 0, 1 and 2 changes no widgets.
-		switch (norestGuildInfo.gcw)
+		switch (guild.gcw)
 		{
 		case 2:
 			UIObject.GetComponent<UISprite>().enabled = false;
@@ -138,7 +138,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)).SetActive(value: false);
 			MineriaExtensions.GetChild(UIObject, "Label_PopupBattle").SetActive(value: false);
 			MineriaExtensions.GetChild(UIObject, "Label_PopupDestroy").SetActive(value: true);
-			flag = false;
+			selected = false;
 			break;
 		case 1:
 			UIObject.GetComponent<UISprite>().enabled = false;
@@ -149,7 +149,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)).SetActive(value: false);
 			MineriaExtensions.GetChild(UIObject, "Label_PopupBattle").SetActive(value: true);
 			MineriaExtensions.GetChild(UIObject, "Label_PopupDestroy").SetActive(value: false);
-			flag = false;
+			selected = false;
 			break;
 		case 0:
 			UIObject.GetComponent<UISprite>().enabled = true;
@@ -164,19 +164,19 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			_labelToSetRank.text = $"#{Index + 1}";
 			// The rank background appears only for #1 through #99, that is Index 0 to 98.
 			_bgLabelRank.enabled = Index < 99;
-			_labelToSetGuildJoinRequirement.text = norestGuildInfo.GuildStatsValue.ToString("F0");
-			_rankTexture.dvh(CoatOfArms.Unpack(norestGuildInfo.CoA));
-			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), norestGuildInfo.Name, norestGuildInfo.ShortCode);
-			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { norestGuildInfo.Leader, norestGuildInfo.MemberCount, norestGuildInfo.Continent.GuildMaxSize, norestGuildInfo.GiftLevel });
+			_labelToSetGuildJoinRequirement.text = guild.GuildStatsValue.ToString("F0");
+			_rankTexture.dvh(CoatOfArms.Unpack(guild.CoA));
+			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), guild.Name, guild.ShortCode);
+			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { guild.Leader, guild.MemberCount, guild.Continent.GuildMaxSize, guild.GiftLevel });
 			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
 			MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
 			// A reference comparison. Guilds on another continent get its cch as a prefix.
-			if ((object)norestGuildInfo.Continent != (object)PlayerState.Current.Continent)
+			if ((object)guild.Continent != (object)PlayerState.Current.Continent)
 			{
-				_labelToSetGuildInfo.text = $"[{norestGuildInfo.Continent.cch}] {_labelToSetGuildInfo.text}";
+				_labelToSetGuildInfo.text = $"[{guild.Continent.cch}] {_labelToSetGuildInfo.text}";
 			}
 			// Both entry markers are hidden above, then at most one is shown according to gcx.
-			string entryCondition = norestGuildInfo.gcx;
+			string entryCondition = guild.gcx;
 			if (entryCondition == "Label_Password")
 			{
 				MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: true);
@@ -191,7 +191,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			else if (entryCondition == "LabelRank" || entryCondition == "Label_Badge")
 			{
 				// These two conditions replace the plain "F0" number with TimeFormatter output.
-				_labelToSetGuildJoinRequirement.text = TimeFormatter.fxj((float)norestGuildInfo.GuildStatsValue);
+				_labelToSetGuildJoinRequirement.text = TimeFormatter.fxj((float)guild.GuildStatsValue);
 			}
 			else if (entryCondition == "Label_Badge_Icon")
 			{
@@ -202,7 +202,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			DepthSorter.gko(MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)));
 			break;
 		}
-		if (flag)
+		if (selected)
 		{
 			// A selected row copies its pressed sprite into normal and hover so it stays
 			// highlighted.
