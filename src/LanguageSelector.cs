@@ -31,12 +31,12 @@ public sealed class LanguageSelector : UIControl
         // With no current language, no button is highlighted.
         if (key != null)
         {
-            int num;
+            int index;
             // Built once on first use and shared by every instance. The indices 0–9 only drive the
             // switch below.
             if (languageIndices == null)
             {
-                Dictionary<string, int> dictionary = new Dictionary<string, int>(10) {
+                languageIndices = new Dictionary<string, int>(10) {
                     { 
                         "Czech",
                         0
@@ -78,12 +78,11 @@ public sealed class LanguageSelector : UIControl
                         9
                     }
                 };
-                languageIndices = dictionary;
             }
             // A language name not in the table matches no case, so nothing is highlighted.
-            if (languageIndices.TryGetValue(key, out num))
+            if (languageIndices.TryGetValue(key, out index))
             {
-                switch (num)
+                switch (index)
                 {
                     case 0:
                         // Here the name equals the current language, so SelectLanguage only moves
