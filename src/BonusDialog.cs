@@ -47,7 +47,7 @@ public sealed class BonusDialog : ItemDialogBase
                 for (var i = 0; i < ng.lag.Length; i++)
                 {
                     sb.Append(Localization.Format(MessageFactory.LookupString(1648924808), Maintenance.Current.GetLevelLabel(ng.lag[i].PrimaryColumn,
-                        ng.lag[i].SecondaryColumn), Maintenance.Current.ghn(ng.lag[i].PrimaryColumn,
+                        ng.lag[i].SecondaryColumn), Maintenance.Current.GetTalentLevel(ng.lag[i].PrimaryColumn,
                         ng.lag[i].SecondaryColumn).Name));
                     sb.Append(' ');
                 }
@@ -62,7 +62,7 @@ public sealed class BonusDialog : ItemDialogBase
             AppendSeparator(sb);
             sb.AppendFormat(MessageFactory.LookupString(1648936983), grade.Info.Description);
         }
-        fly(absRect, grade.Info.Name, sb.ToString());
+        ShowTooltip(absRect, grade.Info.Name, sb.ToString());
     }
 
     public static BonusDialog Open(Rect absRect, TalentNode grade, int layer)

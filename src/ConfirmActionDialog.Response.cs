@@ -10,10 +10,10 @@ public sealed partial class ConfirmActionDialog
         account.CloseDialog();
         if (!BaseResponse.SUCCESS(response))
         {
-            MessageBox2.cfz(response);
+            MessageBox2.ShowBriefly(response);
             return;
         }
-        PlayerState.Current = response.ddc;
+        PlayerState.Current = response.Player;
         ServiceHub.Scene.SplashScene.Restart();
     }
 }

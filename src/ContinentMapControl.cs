@@ -21,11 +21,11 @@ public sealed partial class ContinentMapControl : UIControl
 		this.mMaxScale = 4.0f;
 		this.mMinScale = 0.5f;
 
-		this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 4 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mTempleIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mHideoutIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mMercenaryCampIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
-		this.mFortIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 4 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mTempleIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mHideoutIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mMercenaryCampIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+		this.mFortIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, 3 ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
 
 		// mZoomLevel starts at 0, so this call always differs from it and runs RefreshMarkers.
 		this.SetZoomLevel( 1 );
@@ -44,7 +44,7 @@ public sealed partial class ContinentMapControl : UIControl
 			// The shrine icon is replaced so that it matches the level eyu. It is released first
 			// so the old child object is not left under the mask.
 			PrefabUtils.ReleaseObject( ref this.mShrineIcon );
-			this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTierAndLevel( 8, this.mContinent.cco.eyu ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
+			this.mShrineIcon = PrefabUtils.AddPrefabChild( MapObjectData.FindByTypeAndSubType( 8, this.mContinent.cco.eyu ).MiniMapIconForCurrentVersion, this.mMapMask.gameObject );
 
 			// The saved overlay preference is used only during a guild war. If cco is null, the
 			// previous setting is kept.
@@ -171,15 +171,15 @@ public sealed partial class ContinentMapControl : UIControl
 		{
 			for ( int i = 0; i < this.mMarkers.Count; ++i )
 			{
-				this.mMarkers[ i ].ouc();
-				// A marker shows only when its level from fht() is at or below the current zoom.
+				this.mMarkers[ i ].UpdatePosition();
+				// A marker shows only when its level from GetMinZoomLevel() is at or below the current zoom.
 				// Outlines set level 1 or 2.
-				this.mMarkers[ i ].UIObject.SetActive( this.mMarkers[ i ].fht() <= this.GetZoomLevel() );
+				this.mMarkers[ i ].UIObject.SetActive( this.mMarkers[ i ].GetMinZoomLevel() <= this.GetZoomLevel() );
 
 				// Level 2 markers at zoom 2 are resized with the scale, as in RefreshMarkers.
-				if ( this.GetZoomLevel() == 2 && this.mMarkers[ i ].fht() == 2 )
+				if ( this.GetZoomLevel() == 2 && this.mMarkers[ i ].GetMinZoomLevel() == 2 )
 				{
-					this.mMarkers[ i ].fht( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
+					this.mMarkers[ i ].SetScale( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
 				}
 			}
 		}
@@ -283,18 +283,18 @@ public sealed partial class ContinentMapControl : UIControl
 						{
 							if ( !lCell.IsArenaEnabled )
 							{
-								MessageBox2.cga( Localization.Get( "ArenaDisabledPopupMessage" ) );
+								MessageBox2.ShowUntilTapped( Localization.Get( "ArenaDisabledPopupMessage" ) );
 								return;
 							}
                             else if ( !lCell.IsArenaOpen ) 
                             {
 								if ( PlayerState.Current.Level > lCell.cop )
                                 {
-									MessageBox2.cga( Localization.Get( "GenericArenaClosedMaxLevelMessage" ) );
+									MessageBox2.ShowUntilTapped( Localization.Get( "GenericArenaClosedMaxLevelMessage" ) );
                                 }
 								else if (PlayerState.Current.Level < lCell.coo) 
                                 {
-									MessageBox2.cga( Localization.Get( MessageFactory.LookupString( 1648936290 ) ) );
+									MessageBox2.ShowUntilTapped( Localization.Get( MessageFactory.LookupString( 1648936290 ) ) );
                                 }
 
 								return;
@@ -384,27 +384,27 @@ public sealed partial class ContinentMapControl : UIControl
 								// rectangle's anchor cell rather than their own.
 								if ( lTemple.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lTemple.X, ( int )lTemple.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lTemple.X, ( int )lTemple.Y ) );
 								}
 								else if ( lHideout.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lHideout.X, ( int )lHideout.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lHideout.X, ( int )lHideout.Y ) );
 								}
 								else if ( lFort.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lFort.X, ( int )lFort.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lFort.X, ( int )lFort.Y ) );
 								}
 								else if ( lMercenaryCamp.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lMercenaryCamp.X, ( int )lMercenaryCamp.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lMercenaryCamp.X, ( int )lMercenaryCamp.Y ) );
 								}
 								else if ( lShrine.Contains( x, y ) )
 								{
-									lMapObject.fht( this.GetCell( ( int )lShrine.X, ( int )lShrine.Y ) );
+									lMapObject.SetRegion( this.GetCell( ( int )lShrine.X, ( int )lShrine.Y ) );
 								}
 								else
 								{
-									lMapObject.fht( lCell );
+									lMapObject.SetRegion( lCell );
 								}
 
 								this.mComplexMarkers.Add( lCell.ComplexMapCellID, lMapObject );
@@ -415,11 +415,11 @@ public sealed partial class ContinentMapControl : UIControl
 							{
 								if ( aUpdatePosition || lIsNew )
 								{
-									lMapObject.ouc();
-									lMapObject.UIObject.SetActive( lMapObject.fht() <= this.GetZoomLevel() );
+									lMapObject.UpdatePosition();
+									lMapObject.UIObject.SetActive( lMapObject.GetMinZoomLevel() <= this.GetZoomLevel() );
 									// At zoom 2, complex markers grow with the map scale. For
 									// example, scale 2 of max 4 gives 0.75, and scale 4 gives 1.5.
-									lMapObject.fht( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
+									lMapObject.SetScale( (this.GetCurrentScale() / this.GetMaxScale()) * 1.5f );
 								}
 							}
 						}
@@ -479,7 +479,7 @@ public sealed partial class ContinentMapControl : UIControl
                 id = BundleOffer.Current.Default.cce;
             }
 
-            lCell = MapCell2.cow( id, aX, aY );
+            lCell = MapCell2.CreateEmpty( id, aX, aY );
 		}
 
 		return lCell;
@@ -510,7 +510,7 @@ public sealed partial class ContinentMapControl : UIControl
 		{
 			if ( aCell.SectionOwnedByRivalKingdom )
 			{
-				aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 13 : 12);
+				aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 13 : 12);
 			}
 			else if ( this.GetContinent().IsUnderGuildWar )
 			{
@@ -551,19 +551,19 @@ public sealed partial class ContinentMapControl : UIControl
 				switch ( aCell.coh )
 				{
 					case 0:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 7 : 1);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 7 : 1);
 					break;
 					case 1:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 9 : 5);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 9 : 5);
 					break;
 					case 2:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 6 : 0);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 6 : 0);
 					break;
 					case 3:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 8 : 4);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 8 : 4);
 					break;
 					case -1:
-						aTile.TileID = ( byte )((aCell.cow( PlayerState.Current.GuildInfo )) ? 10 : 2);
+						aTile.TileID = ( byte )((aCell.IsHomelandOf( PlayerState.Current.GuildInfo )) ? 10 : 2);
 					break;
 					default:
 					break;
@@ -597,7 +597,7 @@ public sealed partial class ContinentMapControl : UIControl
 	{
 		var lMap = new MapMarker( aPrefab, this.UIObject.GetChild( "MiniMapIcons" ), this.mMapMask, new Vector2( this.GetWidthInSections() * 128, this.GetHeightInSections() * 128 ), this.GetContinent() );
 
-		lMap.fht( aOffset );
+		lMap.SetMapPosition( aOffset );
 
 		// The y scale is divided by the parent's vertical scale so icons are not squashed with the
 		// map. For example, a parent y scale of 0.5 gives a y scale of 2.
@@ -652,19 +652,19 @@ public sealed partial class ContinentMapControl : UIControl
 				MapMarker lMapObject = null;
 
 				// A yellow border marks cells where ovt returns 1 and the player's guild does not
-				// pass both cox and cow. When it is drawn, the contested border is skipped.
+				// pass both IsHeldBy and IsHomelandOf. When it is drawn, the contested border is skipped.
 				if ( PlayerState.Current.CurrentGuild != null && PlayerState.Current.CurrentGuild.ovt(aCell.ComplexMapCellID) == 1)
                 {
-					if ( !aCell.cox( PlayerState.Current.GuildInfo ) || !aCell.cow( PlayerState.Current.GuildInfo ) )
+					if ( !aCell.IsHeldBy( PlayerState.Current.GuildInfo ) || !aCell.IsHomelandOf( PlayerState.Current.GuildInfo ) )
 					{
 						lMapObject = this.AddMarker( "Outlines/BorderYellow.png", aOffset );
-						lMapObject.fht( 1 );
+						lMapObject.SetMinZoomLevel( 1 );
 					}
 				}
 
 				if ( aCell.IsContested && lMapObject == null )
 				{
-					this.AddMarker( this.GetContestedBorderPath( aCell.coi ), aOffset ).fht( 1 );
+					this.AddMarker( this.GetContestedBorderPath( aCell.coi ), aOffset ).SetMinZoomLevel( 1 );
 				}
 			}
 			else if ( aCell.IsContested )
@@ -680,13 +680,13 @@ public sealed partial class ContinentMapControl : UIControl
 					lResourceName = this.GetContestedBorderPath( aCell.coi );
 				}
 
-				this.AddMarker( lResourceName, aOffset ).fht( 1 );
+				this.AddMarker( lResourceName, aOffset ).SetMinZoomLevel( 1 );
 			}
 
 			if ( aCell.IsArena && !aCell.IsArenaOpen )
 			{
 				// Closed arenas get a grey outline at level 2, so it shows only at zoom 2.
-				this.AddMarker( "GreyOutline.png", aOffset ).fht( 2 );
+				this.AddMarker( "GreyOutline.png", aOffset ).SetMinZoomLevel( 2 );
 			}
 		}
 	}
@@ -833,7 +833,7 @@ public sealed partial class ContinentMapControl : UIControl
 			{
 				for ( int lY = 0; lY < this.GetHeightInSections(); ++lY )
 				{
-					if ( this.mTileMap.Tiles[ lX, lY ] != null && this.GetCell( lX, lY ).cow( PlayerState.Current.GuildInfo ) )
+					if ( this.mTileMap.Tiles[ lX, lY ] != null && this.GetCell( lX, lY ).IsHomelandOf( PlayerState.Current.GuildInfo ) )
 					{
 						if ( this.mCapitalTileMap.Tiles[ lX, lY ] == null )
 						{
@@ -962,7 +962,7 @@ public sealed partial class ContinentMapControl : UIControl
 		lContext.ContinentName = aContinentName;
 		lContext.Owner = this;
 
-		new MailRequest().fob( new GammaRecord() { cem = lContext.ContinentName } ).foa( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.dre ) );
+		new MailRequest().fob( new GammaRecord() { ContinentName = lContext.ContinentName } ).foa( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.dre ) );
 	}
 
 	private void DrawGuildBorders( Color aGuildColour, Color aEnemyColour )
@@ -973,7 +973,7 @@ public sealed partial class ContinentMapControl : UIControl
 			{
 				if ( this.mContinent.ccv.mft( x, y ) )
 				{
-					Color lColor = (this.mContinent.ccv.mfr[ x ][ y ].cox( PlayerState.Current.GuildInfo )) ? aGuildColour : aEnemyColour;
+					Color lColor = (this.mContinent.ccv.mfr[ x ][ y ].IsHeldBy( PlayerState.Current.GuildInfo )) ? aGuildColour : aEnemyColour;
 
 					// A segment is drawn on each side whose neighbour does not pass mft, which
 					// traces the outline of the region.

@@ -33,7 +33,7 @@ public sealed class ItemListDialog2 : aol
 	{
 		// Any other argument type leaves _args null, and the next line throws.
 		_args = args as ItemListDialog2.ItemListArgs;
-		iwf(ItemAttribute.kzz(_args.ItemType));
+		iwf(ItemAttribute.GetTypeTitle(_args.ItemType));
 		iwe.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
 		iwe.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
 		iwd = true;
@@ -124,21 +124,21 @@ public sealed class ItemListDialog2 : aol
 		{
 			// Types 2 and 6 are keyed by item type, type 9 by sub-type.
 			case 2:
-				if (GameContext.Current.epi(2) > 0)
+				if (GameContext.Current.CountUnseenOfType(2) > 0)
 				{
-					GameContext.Current.orq(2);
+					GameContext.Current.MarkTypeSeen(2);
 				}
 				break;
 			case 6:
-				if (GameContext.Current.epi(6) > 0)
+				if (GameContext.Current.CountUnseenOfType(6) > 0)
 				{
-					GameContext.Current.orq(6);
+					GameContext.Current.MarkTypeSeen(6);
 				}
 				break;
 			case 9:
-				if (GameContext.Current.epg(_args.SubType) > 0)
+				if (GameContext.Current.CountUnseenOfKind(_args.SubType) > 0)
 				{
-					GameContext.Current.oro(_args.SubType);
+					GameContext.Current.MarkKindSeen(_args.SubType);
 				}
 				break;
 		}
@@ -148,24 +148,24 @@ public sealed class ItemListDialog2 : aol
 	}
 
 	// Opens the item list dialog
-	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog queen, int itemType, int itemSubType, ServiceHub.Model.LordInfo king, DialogType.avu initialView)
+	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog host, int itemType, int itemSubType, ServiceHub.Model.LordInfo lord, DialogType.avu initialView)
 	{
-		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
+		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(host, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
 		{
 			ItemType = itemType,
-			Lord = king,
+			Lord = lord,
 			SubType = itemSubType,
 			View = initialView
 		});
 		// The caller's host takes the new dialog in before it is returned.
-		queen.HostDialog(dialog);
+		host.HostDialog(dialog);
 		return dialog;
 	}
 
 	// Recreates this dialog with the same arguments
-	private Mineria.GUI.IHostedDialog _createDialog(Mineria.GUI.IHostingDialog queen, Mineria.GUI.IHostedDialog child)
+	private Mineria.GUI.IHostedDialog _createDialog(Mineria.GUI.IHostingDialog host, Mineria.GUI.IHostedDialog child)
 	{
-		return Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", _args);
+		return Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(host, "Dialog/Resource/InventorySelector", _args);
 	}
 
 	// Handles the on-close event

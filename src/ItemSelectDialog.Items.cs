@@ -17,12 +17,12 @@ public sealed partial class ItemSelectDialog
     void _openItem(Item item)
     {
         SetActiveDialog(null);
-        new UnitTrainingMessage().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = item.Type }).foa((reply, connection) =>
+        new UnitTrainingMessage().fob(new MoveRequest { PlayerId = PlayerState.Current.coy, mpl = item.Type }).foa((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
                 PlayerState.Current.UseItem(item.Type, 1);
             else
-                MessageBox2.cfz(ast.jnc(reply.Error));
+                MessageBox2.ShowBriefly(ast.jnc(reply.Error));
         });
     }
 }

@@ -116,11 +116,11 @@ public sealed class EventsDialog
         // dataArray is the same array as events, so this sorts the caller's array in place,
         // including the cached array passed in by OpenWithSelection. The list items and the
         // default focus below follow this order.
-        Array.Sort(dataArray, _CompareDataReversly);
+        Array.Sort(dataArray, _CompareByPriority);
         _kingdoms = new Dictionary<string, TimedEventInfo>();
         _stats = new Dictionary<string, StatEntry>();
 
-        _ReInititializeData(events, stats);
+        _MergeData(events, stats);
 
         if (events.Length > 0)
         {
@@ -185,7 +185,7 @@ public sealed class EventsDialog
     /// Merges by id. Later entries overwrite earlier ones, nulls are skipped, and ids missing from
     /// the new data are kept.
     /// </summary>
-    private void _ReInititializeData(TimedEventInfo[] events,
+    private void _MergeData(TimedEventInfo[] events,
         StatEntry[] stats)
     {
         if (events != null)
@@ -245,7 +245,7 @@ public sealed class EventsDialog
         // itself selected.
         if (data.ItemId == "TK_DIALOG_KINGDOM_LIST_DIALOG_SUMMARY")
         {
-            MessageBox2.cfz(Localization.Get(
+            MessageBox2.ShowBriefly(Localization.Get(
                 "Summaries of all VisibleKingdoms"));
 
             item.SetSelected(data.ItemId);
@@ -268,7 +268,7 @@ public sealed class EventsDialog
                     _OnGuildEditReturn,
                     _OnGuildEditContinue);
                 DepthSorter.gko(_guildEditDialog.UIObject);
-                MessageBox2.cfz(
+                MessageBox2.ShowBriefly(
                     Localization.Get(
                         "You must have a Guild to view Guild Power details!"));
                 return;
@@ -372,7 +372,7 @@ public sealed class EventsDialog
     /// <summary>
     /// Sorts ascending by PriorityId. For example, 3 against 7 gives -4, so priority 3 comes first.
     /// </summary>
-    private static int _CompareDataReversly(TimedEventInfo a, TimedEventInfo b)
+    private static int _CompareByPriority(TimedEventInfo a, TimedEventInfo b)
     {
         return a.Rules.PriorityId - b.Rules.PriorityId;
     }
@@ -382,7 +382,7 @@ public sealed class EventsDialog
         // On failure the data already shown stays on screen.
         if (!BaseResponse.SUCCESS(response))
         {
-            MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648921896)));
+            MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648921896)));
             return;
         }
 
@@ -393,7 +393,7 @@ public sealed class EventsDialog
         if(IsDisposed == true)
             return;
 
-        _ReInititializeData(response.gpi, response.gpj);
+        _MergeData(response.gpi, response.gpj);
     }
 
     private void _OnGuildEditContinue()
@@ -661,7 +661,7 @@ public sealed class ClientVersion
     /// Seconds left before the switch enters the decision period, and zero unless decided. For
     /// example, a switch 10 days out with a 7-day period gives 259200.
     /// </summary>
-    public double GetSecondsPastDecision(int sid)
+    public double GetSecondsBeforeDecisionPeriod(int sid)
     {
         double result = 0;
         if (IsSwitchDecided(sid))

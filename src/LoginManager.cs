@@ -226,8 +226,8 @@ public sealed class LoginManager : DisposableObject
 		new bah().fob(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			DeviceId = ScreenInfo.pdx(),
+			AdvertisingId = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
 	}
@@ -241,13 +241,13 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.7f, 1f);
 		new fv().fob(new MoveRequest
 		{
-			mpg = vn.fqs,
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			Kingdom = vn.fqs,
+			DeviceId = ScreenInfo.pdx(),
+			AdvertisingId = ScreenInfo.pdw(),
 			mpm = vn.fqt,
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			mpr = ScreenInfo.pdt()
+			PushToken = ScreenInfo.pdt()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
 	}
 
@@ -260,11 +260,11 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.7f, 1f);
 		new ze().fob(new MoveRequest
 		{
-			mpd = PlayerState.Current.coy,
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			PlayerId = PlayerState.Current.coy,
+			DeviceId = ScreenInfo.pdx(),
+			AdvertisingId = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture(),
-			mpr = ScreenInfo.pdt()
+			PushToken = ScreenInfo.pdt()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
 	}
 
@@ -339,7 +339,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				message = ast.jnc(ServerErrorCode.ERROR_UNKNOWN);
 			}
-			MessageBox.mzn(text, message, false, true);
+			MessageBox.Show(text, message, false, true);
 		}
 	}
 
@@ -410,13 +410,13 @@ public sealed class LoginManager : DisposableObject
 			// A tutorial reply marks the PlayerPrefs flag, sets a local faction and name, and
 			// resets every building's harvest time to now. A non-tutorial reply means an account
 			// exists, so the device key is stored and the splash scene takes over.
-			if (response.ddc.Continent.IsTutorial)
+			if (response.Player.Continent.IsTutorial)
 			{
 				if (PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0) == 0)
 				{
 					PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				}
-				PlayerState.Current = response.ddc;
+				PlayerState.Current = response.Player;
 				PlayerState.Current.Faction = vn.fqt;
 				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
 				aeb.oxu();
@@ -428,15 +428,15 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				PlayerState.Current = response.ddc;
-				vn.DeviceKey = response.ddi;
-				PropertyChange.pgp().kkz(response.ddi);
+				PlayerState.Current = response.Player;
+				vn.DeviceKey = response.DeviceKey;
+				PropertyChange.pgp().kkz(response.DeviceKey);
 				ServiceHub.Scene.SplashScene.pon();
 			}
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 
@@ -449,7 +449,7 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(1f, 1f);
 		if (BaseResponse.SUCCESS(response))
 		{
-			if (response.ddc != null)
+			if (response.Player != null)
 			{
 				// Any previous player's data is flushed before the new account replaces it.
 				if (PlayerState.Current != null)
@@ -458,12 +458,12 @@ public sealed class LoginManager : DisposableObject
 					ajq.ozw();
 					MessageMarks.SaveNew();
 				}
-				PlayerState.Current = response.ddc;
+				PlayerState.Current = response.Player;
 				ass.Current = response.ddm;
 				aeb.hee(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
-				vn.DeviceKey = response.ddi;
-				PropertyChange.pgp().kkz(response.ddi);
+				vn.DeviceKey = response.DeviceKey;
+				PropertyChange.pgp().kkz(response.DeviceKey);
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
 				AnalyticsTracker.GetInstance().TrackSessionDuration();
@@ -478,12 +478,12 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
+				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
 			}
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 
@@ -496,18 +496,18 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(1f, 1f);
 		if (BaseResponse.SUCCESS(response))
 		{
-			if (response.ddc != null)
+			if (response.Player != null)
 			{
-				PlayerState.Current = response.ddc;
+				PlayerState.Current = response.Player;
 				ass.Current = response.ddm;
 				// For a tombstoned player, coy is replaced by cpp. Reassigning Current to itself
 				// runs its setter with the new value, then the splash scene restarts the flow.
 				if (!PlayerState.Current.IsTombstone)
 				{
-					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
+					PlayerState.Current.Report.OwnedArmiesArray = response.Armies;
 					PlayerState.Current.Report.ldf();
 					PropertyChange.pgp().kkz(vn.DeviceKey);
-					HelpSystem.ibm();
+					HelpSystem.ResetHelpCount();
 					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
 					this.sessionEvent.Invoke(true);
 				}
@@ -520,7 +520,7 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
+				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
 			}
 		}
 		else if (response.Error.Id == 132)
@@ -530,7 +530,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 
@@ -565,7 +565,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartE = Continent.Current.cce;
 		bool versionValid = vn.IsVersionValid;
-		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.ljt : null;
+		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.Version : null;
 		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;
 		request.DataPartH = (versionValid && SeasonPass.Current != null) ? SeasonPass.Current.fgd : null;
 		request.DataPartI = (versionValid && CurrencyList.Current != null) ? CurrencyList.Current.eeu : null;
@@ -673,7 +673,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
 		}
 	}
 }

@@ -11,7 +11,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
         noticeObject = container;
 
         UIEventListener listener = MineriaExtensions.GetEventListener(container);
-        if ((object) MaintenanceNotice.clickHandler == null)
+        if (MaintenanceNotice.clickHandler == null)
             MaintenanceNotice.clickHandler = new UIEventListener.VoidDelegate(MaintenanceNotice.OnClicked);
         listener.onClick = MaintenanceNotice.clickHandler;
         Mineria.Utils.UpdateManager.RegisterCallback(this, Mineria.Utils.UpdateManager.UpdateGroup.Low);
@@ -28,13 +28,13 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
         if (PlayerState.Current.ContinentUnderMaintenance != null) {
             // Unregisters first so the message box is raised only once per instance.
             Mineria.Utils.UpdateManager.UnregisterCallback(this, Mineria.Utils.UpdateManager.UpdateGroup.Low);
-            MessageBox.mzn(Localization.Get(MessageFactory.LookupString(1648937947)), Localization.Get(MessageFactory.LookupString(1648937976)), false, false);
+            MessageBox.Show(Localization.Get(MessageFactory.LookupString(1648937947)), Localization.Get(MessageFactory.LookupString(1648937976)), false, false);
         } else if (PlayerState.Current.ContinentNearMaintenance != null) {
-            MaintenanceInfo maintenance = GiftTable.ljw(PlayerState.Current.ContinentNearMaintenance.cce);
+            MaintenanceInfo maintenance = GiftTable.FindMaintenance(PlayerState.Current.ContinentNearMaintenance.cce);
             if (maintenance != null) {
                 // The notice stays hidden when no maintenance entry is found.
                 noticeObject.SetActive(true);
-                ((UILabel) MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465))).text = TimeFormatter.fxj(maintenance.nal - ServerClock.osi());
+                MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465)).text = TimeFormatter.fxj(maintenance.StartTime - ServerClock.osi());
             } else
                 noticeObject.SetActive(false);
         } else

@@ -244,18 +244,18 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     {
         ze query = new ze();
         query.SetBlocking(false);
-        query.fob(new MoveRequest { mpd = coy, mpl = part }).foa((reply, connection) =>
+        query.fob(new MoveRequest { PlayerId = coy, mpl = part }).foa((reply, connection) =>
         {
-            bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
+            bool received = BaseResponse.SUCCESS(reply) && reply.Player != null;
             if (received)
             {
-                PlayerState state = reply.ddc;
+                PlayerState state = reply.Player;
                 if (Current != null && Current.MainCity != null)
                 {
                     state.Keep(Current);
                     state = Current;
                 }
-                state.Report.OwnedArmiesArray = reply.ddj;
+                state.Report.OwnedArmiesArray = reply.Armies;
                 state.Report.ldf();
                 Current = state;
             }
@@ -294,7 +294,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
                 // A level that the server's tick finished rises as one the lab's check finds.
                 if (risen)
                 {
-                    MessageBox2.cfz(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), kept.Info.Name, kept.Level));
+                    MessageBox2.ShowBriefly(string.Format(Localization.Get("BLD_TECH_PROMPT_UPGRADE_FINISH"), kept.Info.Name, kept.Level));
                     held.MainCity.TechnologyStateUpdated(kept, 1, 0);
                 }
             }

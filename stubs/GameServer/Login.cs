@@ -22,15 +22,15 @@ namespace GameServer
                 reply.Bundles = new BundleOffer { kxt = version, Continents = new[] { world.Continent }.Concat(world.Kingdoms).Select(Listed).ToArray() };
                 return;
             }
-            MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, nal = world.MaintenanceStart.Value } };
-            reply.Gifts = new GiftTable { ljt = version, Maintenances = maintenances };
+            MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, StartTime = world.MaintenanceStart.Value } };
+            reply.Gifts = new GiftTable { Version = version, Maintenances = maintenances };
             (reply.Chests = world.Chests ?? new ChestList()).ljp = version;
             reply.Season = new SeasonPass { fgd = version, ObjectTable = Enumerable.Range(0, world.MapObjects.Max(data => data.typeId) + 1).Select(type => world.MapObjects.Where(data => data.typeId == type).OrderBy(data => data.tier).ToArray()).ToArray() };
             (reply.Currencies = world.Troops ?? new CurrencyList()).eeu = version;
             reply.Events = new EventSchedule { mfn = version };
             reply.Rewards = new RewardTable { lhf = version, items = world.ItemTable.Select(row => new ItemDefinition { id = row.Id, nameKey = row.Name }).ToArray() };
             (reply.Stats = world.Stats ?? new PlayerStats()).dcv = version;
-            reply.Stats.Info = world.ItemTable.Where(row => row.Attributes.ContainsKey(0)).Select(row => new ItemData2 { ItemId = row.Id, NameKey = row.Name, Effects = row.Attributes.Select(pair => new ItemAttribute { kzw = pair.Key, kzx = pair.Value }).ToArray() }).ToList();
+            reply.Stats.Info = world.ItemTable.Where(row => row.Attributes.ContainsKey(0)).Select(row => new ItemData2 { ItemId = row.Id, NameKey = row.Name, Effects = row.Attributes.Select(pair => new ItemAttribute { Id = pair.Key, Value = pair.Value }).ToArray() }).ToList();
             reply.Matches = new MatchHistory { itc = version, itd = world.Store ?? new StoreProduct[0] };
             reply.Friends = new FriendList { jck = version };
             (reply.Notices = world.Research ?? new NotificationList()).chq = version;

@@ -36,7 +36,7 @@ namespace GameServer
                 {
                     Cell city = world.Continent.Cells.Find(cell => cell.Type == 1 && cell.Owner != null && cell.X / size == x && cell.Y / size == y);
                     ServiceHub.Model.LordInfo lord = city == null ? null : LordInfo(city.Owner);
-                    regions[x][y] = MapCell2.cow(continent, x, y);
+                    regions[x][y] = MapCell2.CreateEmpty(continent, x, y);
                     regions[x][y].coh = lord == null ? -1 : lord.Faction;
                     regions[x][y].cov = lord == null ? null : lord.GuildInfo;
                     regions[x][y].IsGuildHomeland = city != null && city.Owner == world.Account.PlayerId;
@@ -103,7 +103,7 @@ namespace GameServer
         private int[] Relocate(GammaRecord place, DeltaRecord reply)
         {
             City city = world.City;
-            if (place.cem != world.Continent.Name || place.cen < 0 || place.ceo < 0 || place.cen >= world.Continent.Width || place.ceo >= world.Continent.Height || world.GetCell(place.cen, place.ceo) != null)
+            if (place.ContinentName != world.Continent.Name || place.cen < 0 || place.ceo < 0 || place.cen >= world.Continent.Width || place.ceo >= world.Continent.Height || world.GetCell(place.cen, place.ceo) != null)
                 return Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
             if (city.Gems < world.Tables["RelocateGems"])
                 return Fail(reply, ServerErrorCode.ERROR_NOT_ENOUGH_GEM);

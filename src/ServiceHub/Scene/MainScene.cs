@@ -192,7 +192,7 @@ namespace ServiceHub.Scene
                 return;
             if (PlayerState.Current.Marks.Marks.Count >= PlayerState.Current.MaxMarks)
             {
-                MessageBox2.cfz(ServerErrorCode.ERROR_MARK_SLOTS_MAX_OUT);
+                MessageBox2.ShowBriefly(ServerErrorCode.ERROR_MARK_SLOTS_MAX_OUT);
                 return;
             }
             PlayerState.Current.Marks.Marks.Add(new MapLocationLink { Id = selectedCell.MapCellID, ContinentCode = selectedCell.ContinentID, X = selectedCell.X, Y = selectedCell.Y, IsRead = true });
@@ -273,10 +273,10 @@ namespace ServiceHub.Scene
                 return;
             QuestDialog dialog = QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0);
             dialog.OnConfirm = dialog.OnCancel = index =>
-                new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
+                new Request118Handler().fob(new MoveRequest { PlayerId = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
                 {
                     if (!BaseResponse.SUCCESS(reply))
-                        MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
+                        MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);
                 });
         }
 
