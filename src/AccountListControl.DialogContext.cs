@@ -11,7 +11,7 @@ public sealed partial class AccountListControl
             if (dialog.SelectedIndex < 0)
                 return;
             SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
-            new fv().fob(new MoveRequest
+            new CreateAccountCommand().fob(new MoveRequest
             {
                 mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
                 mpf = ScreenInfo.pdx(),

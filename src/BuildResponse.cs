@@ -7,7 +7,7 @@ public sealed class BuildResponse : BaseResponse
 {
     public PlayerStats2 SelfStats;
     public OpponentStats TargetStats;
-    /// <summary>The players the player referred (aao).</summary>
+    /// <summary>The players the player referred (ReferredPlayersCommand).</summary>
     public PlayerState[] dde;
     /// <summary>The reward a claim gave.</summary>
     public RewardKind Reward;

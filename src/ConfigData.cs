@@ -1363,7 +1363,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 
 	private void RequestReferrals()
 	{
-		new aao().fob(new BuildRequest()).foa(this.OnReferralsReceived);
+		new ReferredPlayersCommand().fob(new BuildRequest()).foa(this.OnReferralsReceived);
 	}
 
 	protected override void _DisposeInternal()
@@ -1483,7 +1483,7 @@ public sealed partial class ReferralInfoDialog : fn
 		// server reply can reach it.
 		this.CloseDialog();
 		context.target = ItemListDialog3.Open((RewardKind)null);
-		var command = new bkh();
+		var command = new ClaimContinentRewardCommand();
 		var request = new BuildRequest();
 		request.mpv(PlayerState.Current.Continent.cco.eyt);
 		command.fob(request).foa(context.eov);

@@ -10,7 +10,7 @@ public sealed class ContinentData : ObservableEntity
     public string ShortCode;
     public string Leader;
     public int MemberCount;
-    /// <summary>The entries of a ranking (awr), as its reply carries them.</summary>
+    /// <summary>The entries of a ranking (RankingCommand), as its reply carries them.</summary>
     public ListEntry[] MembersArray;
     /// <summary>How a player gets in: 0 joins at once, 1 applies and waits for the guild's answer.</summary>
     public int JoinType;

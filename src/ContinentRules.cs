@@ -8,7 +8,7 @@ public sealed class ContinentRules
     /// <summary>How faction-war technology levels are checked there (Server.Continent's constants).</summary>
     public int eyl;
 
-    /// <summary>The continent's reward for referred players, claimed with bkh.</summary>
+    /// <summary>The continent's reward for referred players, claimed with ClaimContinentRewardCommand.</summary>
     public long eyt;
 
     /// <summary>The level of the continent's shrine.</summary>

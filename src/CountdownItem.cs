@@ -353,7 +353,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
 
             // The whole NotificationSetting is sent on each change. No response handler is
             // attached, so the local value stays flipped whatever the server answers.
-            var command = new bai(); 
+            var command = new SaveNotificationSettingsCommand(); 
             
             var request = new BuildRequest(); 
             request.mpv(PlayerState.Current.NotificationSetting); 
@@ -435,7 +435,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         widget.transform.localPosition = new Vector3(4f,
             (ScreenInfo.GetSize().y - 208f) / 2f - 48f, 0f);
         // 랭킹 요청
-        var command = new awr();
+        var command = new RankingCommand();
         
         var request = new AlphaRecord();
         request.kiy = rankingName; 
@@ -653,7 +653,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
 
                     // The account is captured at tap time for use in the callback.
                     context.source = Account.GetCurrent();
-                    var command = new bju();
+                    var command = new ClaimReferralRewardCommand();
                     // 패킷에 보낼 객체
                     var request = new BuildRequest();
                     request.mpv(this.model.gkc);

@@ -119,7 +119,7 @@ public sealed class LoginManager : DisposableObject
 		// Progress advances through the chain: 0.2–0.4 session, 0.4–0.5 setup, 0.5–0.7 game data,
 		// 0.7–1 final request, 1 done.
 		this.progressEvent.Invoke(0.2f, 0.4f);
-		ya command = new ya();
+		SessionCommand command = new SessionCommand();
 		BulkDataRequest request = new BulkDataRequest();
 		request.DataPartA = vn.Platform;
 		request.DataPartX = SystemInfo.operatingSystem;
@@ -223,7 +223,7 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new bah().fob(new MoveRequest
+		new StartTutorialCommand().fob(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
 			mpf = ScreenInfo.pdx(),
@@ -239,7 +239,7 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new fv().fob(new MoveRequest
+		new CreateAccountCommand().fob(new MoveRequest
 		{
 			mpg = vn.fqs,
 			mpf = ScreenInfo.pdx(),
@@ -258,7 +258,7 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new ze().fob(new MoveRequest
+		new LoginCommand().fob(new MoveRequest
 		{
 			mpd = PlayerState.Current.coy,
 			mpf = ScreenInfo.pdx(),
@@ -552,7 +552,7 @@ public sealed class LoginManager : DisposableObject
 	private void RequestGameData()
 	{
 		this.progressEvent.Invoke(0.5f, 0.7f);
-		aph command = new aph();
+		GameDataCommand command = new GameDataCommand();
 		BulkDataRequest request = new BulkDataRequest();
 		request.DataPartA = vn.Platform;
 		request.DataPartB = vn.BuildVersion;

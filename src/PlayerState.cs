@@ -242,7 +242,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// </summary>
     public void crp(int part, Action<bool> done)
     {
-        ze query = new ze();
+        LoginCommand query = new LoginCommand();
         query.SetBlocking(false);
         query.fob(new MoveRequest { mpd = coy, mpl = part }).foa((reply, connection) =>
         {

@@ -128,7 +128,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The ranking of the event kiy names (awr): who joined its group, with their points.
+        /// The ranking of the event kiy names (RankingCommand): who joined its group, with their points.
         /// </summary>
         private int[] Ranking(AlphaRecord request, BetaRecord reply)
         {

@@ -2,9 +2,9 @@
 /// Opens the session: the client's build and cached table versions go up, the account and the
 /// continents come back. Not resent, so that a failed session shows the splash message.
 /// </summary>
-public sealed class ya : CommandBase<BulkDataRequest, SessionResponse>
+public sealed class SessionCommand : CommandBase<BulkDataRequest, SessionResponse>
 {
-    public ya() : base(100, "ya")
+    public SessionCommand() : base(100, "ya")
     {
         fnx(false);
     }

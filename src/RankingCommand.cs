@@ -1,9 +1,9 @@
 /// <summary>
 /// Fetches a ranking: the entries of the ranking kiy names (an event's id), with the kind of ranking kjc gives.
 /// </summary>
-public sealed class awr : CommandBase<AlphaRecord, BetaRecord>
+public sealed class RankingCommand : CommandBase<AlphaRecord, BetaRecord>
 {
-    public awr() : base(1304, "awr")
+    public RankingCommand() : base(1304, "awr")
     {
     }
 }

@@ -1,9 +1,9 @@
 /// <summary>
 /// Fetches the game data tables of the current continent whose cached versions are out of date.
 /// </summary>
-public sealed class aph : CommandBase<BulkDataRequest, SessionResponse>
+public sealed class GameDataCommand : CommandBase<BulkDataRequest, SessionResponse>
 {
-    public aph() : base(101, "aph")
+    public GameDataCommand() : base(101, "aph")
     {
     }
 }

@@ -1,0 +1,9 @@
+/// <summary>
+/// Fetches the players the player referred.
+/// </summary>
+public sealed class ReferredPlayersCommand : CommandBase<BuildRequest, BuildResponse>
+{
+    public ReferredPlayersCommand() : base(141, "aao")
+    {
+    }
+}
