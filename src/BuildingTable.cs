@@ -1,4 +1,4 @@
-public sealed class BuildingTable : CommandBase<vq, aoe>
+public sealed class BuildingTable : CommandBase<BuildingTableRequest, BuildingTableResponse>
 {
     /// <summary>
     /// Supplies only command number 304 and its name to CommandBase.

@@ -1,4 +1,4 @@
-public sealed class ContinentSyncRequest : CommandBase<ReadRequest, bgq>
+public sealed class ContinentSyncRequest : CommandBase<ReadRequest, ContinentSyncResponse>
 {
     /// <summary>
     /// Command 1002. Only the id and the looked-up name reach the base class.

@@ -3,6 +3,6 @@ using Mineria.Network;
 /// <summary>
 /// The reply of the continent sync command.
 /// </summary>
-public sealed class bgq : BaseResponse
+public sealed class ContinentSyncResponse : BaseResponse
 {
 }

@@ -3,6 +3,6 @@ using Mineria.Network;
 /// <summary>
 /// The reply of the building table command.
 /// </summary>
-public sealed class aoe : BaseResponse
+public sealed class BuildingTableResponse : BaseResponse
 {
 }

@@ -3,6 +3,6 @@ using Mineria.Network;
 /// <summary>
 /// The request of the building table command.
 /// </summary>
-public sealed class vq : BaseRequest
+public sealed class BuildingTableRequest : BaseRequest
 {
 }
