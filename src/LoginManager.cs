@@ -360,37 +360,37 @@ public sealed class LoginManager : DisposableObject
 
 	private static IChangeNotifier CreateHandler700()
 	{
-		return new nl();
+		return new CityPushHandler();
 	}
 
 	private static IChangeNotifier CreateHandler701()
 	{
-		return new bhk();
+		return new ArmiesPushHandler();
 	}
 
 	private static IChangeNotifier CreateHandler702()
 	{
-		return new fw();
+		return new Push702Handler();
 	}
 
 	private static IChangeNotifier CreateHandler703()
 	{
-		return new ayw();
+		return new GuildPushHandler();
 	}
 
 	private static IChangeNotifier CreateHandler704()
 	{
-		return new wv();
+		return new Push704Handler();
 	}
 
 	private static IChangeNotifier CreateHandler705()
 	{
-		return new apg();
+		return new Push705Handler();
 	}
 
 	private static IChangeNotifier CreateHandler706()
 	{
-		return new afz();
+		return new ItemsPushHandler();
 	}
 
 	private void ScheduleGameDataRequest()

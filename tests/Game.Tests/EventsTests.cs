@@ -153,7 +153,7 @@ public class EventsTests
         {
             TestHost.Connect("events-arena", port);
             // Signed in as the login chain does, so that the server's push 704 reaches this connection.
-            PropertyChange.pgp().kky(704, () => new wv());
+            PropertyChange.pgp().kky(704, () => new Push704Handler());
             PlayerState.Current = null;
             new LoginCommand().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) =>
             {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Handles push 704 (a part of the player's state changed): asks the server for the player's state again.
 /// </summary>
-public sealed class wv : IChangeNotifier
+public sealed class Push704Handler : IChangeNotifier
 {
     public void Notify(PropertyChange change)
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Handles push 703 (the player's guild changed): asks the server for the player's state again.
 /// </summary>
-public sealed class ayw : IChangeNotifier
+public sealed class GuildPushHandler : IChangeNotifier
 {
     public void Notify(PropertyChange change)
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Handles push 700 (the player's city changed): asks the server for the player's state again.
 /// </summary>
-public sealed class nl : IChangeNotifier
+public sealed class CityPushHandler : IChangeNotifier
 {
     public void Notify(PropertyChange change)
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Handles push 706 (the player's items changed): asks the server for the player's state again.
 /// </summary>
-public sealed class afz : IChangeNotifier
+public sealed class ItemsPushHandler : IChangeNotifier
 {
     public void Notify(PropertyChange change)
     {

@@ -1,7 +1,7 @@
 /// <summary>
 /// Handles push 701 (the player's armies changed): asks the server for the player's state again.
 /// </summary>
-public sealed class bhk : IChangeNotifier
+public sealed class ArmiesPushHandler : IChangeNotifier
 {
     public void Notify(PropertyChange change)
     {
