@@ -7,7 +7,7 @@ public sealed class ArmiesPushHandler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(701, null);
+            PlayerState.Current.RefreshState(701, null);
         }
     }
 }

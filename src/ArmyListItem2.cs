@@ -91,15 +91,15 @@ public sealed class ArmyListItem2 : UIControl, IVirtualizedListItem
         if (this.army != null && this.army.Lord != null)
         {
             UIObject.GetChild(MessageFactory.LookupString(1648912817)).SetActive(true);
-            // Depending on crp for this lord, the exact count is formatted directly or the text
-            // comes from omo.
-            if (PlayerState.Current.crp(this.army.Lord))
+            // Depending on SeesExactCounts for this lord, the exact count is formatted directly or the text
+            // comes from FormatRoundedCount.
+            if (PlayerState.Current.SeesExactCounts(this.army.Lord))
             {
                 UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648912817)).text = string.Format(MessageFactory.LookupString(1648891252), this.army.TotalUnitCount);
             }
             else
             {
-                UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648912817)).text = PlayerState.Current.omo(this.army.TotalUnitCount);
+                UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648912817)).text = PlayerState.Current.FormatRoundedCount(this.army.TotalUnitCount);
             }
             UIObject.GetComponent<UIPrefabLoader>().Prefab = this.army.Lord.PortraitPrefab;
             // Names longer than 10 characters are shortened by LimitLengthTo.

@@ -730,7 +730,7 @@ public sealed class Building : ObservableEntity
 		var item = upgradeData.Cost.costItem;
 		if (item != null)
 		{
-			var amount = PlayerState.Current.omg(item.Type);
+			var amount = PlayerState.Current.GetItemCount(item.Type);
 			haveItems = amount < item.Amount;
 		}
 		return haveItems;
@@ -2205,7 +2205,7 @@ public sealed class Building : ObservableEntity
 				if (!IsAlmightyCappedByBuildingDependency)
 				{
 					var costAmount = SeasonData.Current.GetAlmightyCostAmount(BuildingTypeId, AlmightyLevel);
-					if (PlayerState.Current.omg(257) >= costAmount)
+					if (PlayerState.Current.GetItemCount(257) >= costAmount)
 					{
 						var command = new StatusQuery().fob(new StatusRequest
 						{

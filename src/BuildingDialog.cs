@@ -503,7 +503,7 @@ public sealed partial class BuildingDialog : UIDialog {
 	/// </summary>
 	/// <returns>The user city center level.</returns>
 	private int getUserCityCenterLevel() {
-		return PlayerState.Current.omg(257);
+		return PlayerState.Current.GetItemCount(257);
 	}
 
 	/// <summary>
@@ -829,7 +829,7 @@ public sealed partial class BuildingDialog : UIDialog {
 						icon.enabled = false;
 						UILabel amountLabel = MineriaExtensions.GetChild<UILabel>(resources, new object[] { slotName, MessageFactory.LookupString(1648890882) });
 						amountLabel.text = upgradeCost.costItem.Amount.ToString(numberFormat);
-						int curQuantity = PlayerState.Current.omg(upgradeCost.costItem.Type);
+						int curQuantity = PlayerState.Current.GetItemCount(upgradeCost.costItem.Type);
 						// Lacking the item blocks both buttons, while a short resource above only
 						// blocks the time button.
 						if (upgradeCost.costItem.Amount > curQuantity) {

@@ -32,11 +32,11 @@ public sealed class CityActionDialog : ButtonDialog {
     void ToggleFriend() {
         // Add/Remove from friend list
         CloseDialog();
-        // omv is checked again at click time. The button label was chosen when the menu was built.
-        if (PlayerState.Current.omv(targetPlayer.coy)) {
-            PlayerState.Current.crq(targetPlayer.Name, targetPlayer.coy);
+        // IsFavourite is checked again at click time. The button label was chosen when the menu was built.
+        if (PlayerState.Current.IsFavourite(targetPlayer.coy)) {
+            PlayerState.Current.RemoveFavourite(targetPlayer.Name, targetPlayer.coy);
         } else {
-            PlayerState.Current.crp(targetPlayer.Name, targetPlayer.coy);
+            PlayerState.Current.AddFavourite(targetPlayer.Name, targetPlayer.coy);
         }
     }
     /// <summary>
@@ -66,7 +66,7 @@ public sealed class CityActionDialog : ButtonDialog {
                 lpk = SendGift
             },
             new ButtonDialog.ButtonEntry {
-                lpi = PlayerState.Current.omv(targetPlayer.coy) ? "UserOptionDialog.BTN_REMOVE_TO" :  "UserOptionDialog.BTN_ADD_TO",
+                lpi = PlayerState.Current.IsFavourite(targetPlayer.coy) ? "UserOptionDialog.BTN_REMOVE_TO" :  "UserOptionDialog.BTN_ADD_TO",
                 lpk = ToggleFriend
             }
         });

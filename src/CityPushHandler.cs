@@ -7,7 +7,7 @@ public sealed class CityPushHandler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(700, null);
+            PlayerState.Current.RefreshState(700, null);
         }
     }
 }

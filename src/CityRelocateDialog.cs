@@ -21,8 +21,8 @@ public sealed partial class CityRelocateDialog : ButtonDialog
     }
     private void RelocateCity()
     {
-        // Relocation needs omk(8192) to pass; otherwise an error message is shown instead.
-        if (PlayerState.Current.omk(8192))
+        // Relocation needs IsAllowed(8192) to pass; otherwise an error message is shown instead.
+        if (PlayerState.Current.IsAllowed(8192))
         {
             CityRelocateDialog.CityRelocateContext context = new CityRelocateDialog.CityRelocateContext();
             context.owner = this;

@@ -519,7 +519,7 @@ public sealed partial class ContinentMapControl : UIControl
 					if ( aCell.cot >= 0 && aCell.cou > 0 )
 					{
 						aTile.TileID = 14;
-						aTile.Color = PlayerState.omc( aCell.cot );
+						aTile.Color = PlayerState.GetGuildColor( aCell.cot );
 
 						if ( this.mMinOccupation < this.mMaxOccupation )
 						{

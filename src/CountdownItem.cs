@@ -340,15 +340,15 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         private void ToggleNotification(GameObject toggle,
             int index, bool inverted) {
             // 알림 설정
-            PlayerState.Current.crp(index, !PlayerState.Current.ome(index));
+            PlayerState.Current.SetNotification(index, !PlayerState.Current.IsNotificationOn(index));
             // The setting is flipped first and then read back, so the toggle always shows the
             // stored state. inverted is for toggles whose on-screen "on" means the stored setting
             // is off.
             if (inverted) {
-                this.SetToggleState(toggle, !PlayerState.Current.ome(index));
+                this.SetToggleState(toggle, !PlayerState.Current.IsNotificationOn(index));
             }
             else {
-                this.SetToggleState(toggle, PlayerState.Current.ome(index));
+                this.SetToggleState(toggle, PlayerState.Current.IsNotificationOn(index));
             }
 
             // The whole NotificationSetting is sent on each change. No response handler is

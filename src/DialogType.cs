@@ -31,7 +31,7 @@ public sealed class DialogType : ButtonDialog
         new ShopRequest().fob(new AlphaRecord { Type = item.ItemId }).foa((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
-                PlayerState.Current.crp(0, null);
+                PlayerState.Current.RefreshState(0, null);
             else
                 MessageBox2.cfz(reply);
         });

@@ -7,7 +7,7 @@ public sealed class GuildPushHandler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(703, null);
+            PlayerState.Current.RefreshState(703, null);
         }
     }
 }

@@ -22,7 +22,7 @@ public sealed partial class ItemApplyDialog
                     return;
                 }
                 PlayerState.Current.UseItem(state.item.Type, 1);
-                PlayerState.Current.crp(0, null);
+                PlayerState.Current.RefreshState(0, null);
                 state.parentContext.owner.RootDialog.CloseDialog();
             });
         }

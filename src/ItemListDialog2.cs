@@ -51,7 +51,7 @@ public sealed class ItemListDialog2 : aol
 				}
 				// && binds tighter than ||: shop items are always listed, and other items only
 				// when the view is not Default and the player owns at least one.
-				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.omg(entry.ItemId) > 0)
+				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.GetItemCount(entry.ItemId) > 0)
 				{
 					_items.Add(entry);
 				}
@@ -100,7 +100,7 @@ public sealed class ItemListDialog2 : aol
 		// still checked.
 		for (var i = 0; i < _items.Count;)
 		{
-			if (!_items[i].IsShopItem && PlayerState.Current.omg(_items[i].ItemId) == 0)
+			if (!_items[i].IsShopItem && PlayerState.Current.GetItemCount(_items[i].ItemId) == 0)
 			{
 				_items.RemoveAt(i);
 				expired = true;

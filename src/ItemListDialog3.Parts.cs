@@ -11,7 +11,7 @@ public sealed partial class ItemListDialog3
         {
             selection.CloseDialog();
             if (BaseResponse.SUCCESS(response))
-                PlayerState.Current.crp(0, null);
+                PlayerState.Current.RefreshState(0, null);
             else
                 MessageBox2.cfz(response);
         }

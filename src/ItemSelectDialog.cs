@@ -40,7 +40,7 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                 {
                     // With none of item 49 the chest tab shows the disabled sprite. The click
                     // still reaches _showChestContent, which then shows a notice.
-                    if (PlayerState.Current.omg(49) == 0)
+                    if (PlayerState.Current.GetItemCount(49) == 0)
                     {
                         obj.GetComponent<UISprite>().spriteName = "BtnAlter-X";
                     }
@@ -69,7 +69,7 @@ public sealed partial class ItemSelectDialog : ButtonDialog
 
     void _showChestContent()
     {
-        if (PlayerState.Current.omg(49) > 0)
+        if (PlayerState.Current.GetItemCount(49) > 0)
         {
             ItemOffer[] offers = new ItemOffer[]
             {

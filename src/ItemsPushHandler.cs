@@ -7,7 +7,7 @@ public sealed class ItemsPushHandler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(706, null);
+            PlayerState.Current.RefreshState(706, null);
         }
     }
 }

@@ -588,7 +588,7 @@ public sealed class LoginManager : DisposableObject
 
 	private static void RefreshPlayerData()
 	{
-		PlayerState.Current.crp(0, (Action<bool>)null);
+		PlayerState.Current.RefreshState(0, null);
 		MatchHistory.Current.itl((Action)null);
 	}
 

@@ -40,7 +40,7 @@ public sealed class MapCell2
 
     public UnityEngine.Color SectionColor
     {
-        get { return PlayerState.omc(cot); }
+        get { return PlayerState.GetGuildColor(cot); }
     }
 
     /// <summary>An empty region at the place given.</summary>

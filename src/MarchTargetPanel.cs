@@ -66,11 +66,11 @@ public sealed class MarchTargetPanel : UIControl
 			{
 				if (kingdom != null)
 				{
-					moveDuration = (float)PlayerState.Current.crp(armyPlace.CenterMapPoint, kingdom.MapPoint, !stationed).TotalSeconds;
+					moveDuration = (float)PlayerState.Current.GetMarchTime(armyPlace.CenterMapPoint, kingdom.MapPoint, !stationed).TotalSeconds;
 				}
 				else if (army != null)
 				{
-					moveDuration = (float)PlayerState.Current.crp(armyPlace.CenterMapPoint, army.CurrentDisplayMapPoint, !stationed).TotalSeconds;
+					moveDuration = (float)PlayerState.Current.GetMarchTime(armyPlace.CenterMapPoint, army.CurrentDisplayMapPoint, !stationed).TotalSeconds;
 				}
 			}
 		}
@@ -88,7 +88,7 @@ public sealed class MarchTargetPanel : UIControl
 				X = BundleOffer.Current.kxw,
 				Y = BundleOffer.Current.kxx
 			};
-			moveDuration = (float)PlayerState.Current.crp(from, to, !stationed).TotalSeconds;
+			moveDuration = (float)PlayerState.Current.GetMarchTime(from, to, !stationed).TotalSeconds;
 		}
 		return moveDuration;
 	}

@@ -58,10 +58,10 @@ public sealed partial class MessageDialog
             if (Message.sender.IsSystemAccount)
                 return;
             string id = Message.sender.UserID.ToString();
-            if (PlayerState.Current.omv(id))
-                PlayerState.Current.crq(Message.sender.Name, id);
+            if (PlayerState.Current.IsFavourite(id))
+                PlayerState.Current.RemoveFavourite(Message.sender.Name, id);
             else
-                PlayerState.Current.crp(Message.sender.Name, id);
+                PlayerState.Current.AddFavourite(Message.sender.Name, id);
             Owner._UpdateStarButton();
         }
 

@@ -42,7 +42,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
         return CurrencyList.Current.eex(type, level);
     }
 
-    public ServiceHub.Model.Troop[] omd(int tier)
+    public ServiceHub.Model.Troop[] GetTierTroops(int tier)
     {
         return TierTroops[tier];
     }
@@ -80,7 +80,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     public ServiceHub.Model.Item GetItemInfoById(int type) { return cpm.Find(item => item.Type == type); }
 
     /// <summary>How many items of the type the player holds.</summary>
-    public int omg(int type) { ServiceHub.Model.Item item = GetItemInfoById(type); return item == null ? 0 : item.Amount; }
+    public int GetItemCount(int type) { ServiceHub.Model.Item item = GetItemInfoById(type); return item == null ? 0 : item.Amount; }
 
     /// <summary>Takes count items of the type from the player's (the server has taken them already).</summary>
     public void UseItem(int type, int count) { ServiceHub.Model.Item item = GetItemInfoById(type); if (item != null) item.Amount -= count; }
@@ -183,9 +183,9 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     [Column("J")]
     public long NotificationSetting;
 
-    public bool ome(int kind) { return (NotificationSetting >> kind & 1) != 0; }
+    public bool IsNotificationOn(int kind) { return (NotificationSetting >> kind & 1) != 0; }
 
-    public void crp(int kind, bool on) { NotificationSetting = on ? NotificationSetting | 1L << kind : NotificationSetting & ~(1L << kind); }
+    public void SetNotification(int kind, bool on) { NotificationSetting = on ? NotificationSetting | 1L << kind : NotificationSetting & ~(1L << kind); }
 
     /// <summary>
     /// The player's continent as the last session reply lists it, when it is under maintenance; else null.
@@ -213,25 +213,25 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     }
 
     /// <summary>Whether the player with that id is a favourite.</summary>
-    public bool omv(string id)
+    public bool IsFavourite(string id)
     {
         return Friends.Contains(id);
     }
 
     public bool IsFavourite(long id)
     {
-        return omv(id.ToString());
+        return IsFavourite(id.ToString());
     }
 
     /// <summary>Adds the player (name, id) to the favourites.</summary>
-    public void crp(string name, string id)
+    public void AddFavourite(string name, string id)
     {
-        if (!omv(id))
+        if (!IsFavourite(id))
             Friends.Add(id);
     }
 
     /// <summary>Takes the player (name, id) off the favourites.</summary>
-    public void crq(string name, string id)
+    public void RemoveFavourite(string name, string id)
     {
         Friends.Remove(id);
     }
@@ -240,7 +240,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// Logs in again for the player's state (part names what changed, 0 for all) and takes the reply as
     /// Current; done, if given, learns whether it came. The screen is not blocked meanwhile.
     /// </summary>
-    public void crp(int part, Action<bool> done)
+    public void RefreshState(int part, Action<bool> done)
     {
         LoginCommand query = new LoginCommand();
         query.SetBlocking(false);
@@ -355,19 +355,19 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// How long a march takes between two points of a continent: the distance in cells times the seconds a cell
     /// of the first row of the march time table.
     /// </summary>
-    public TimeSpan crp(LocatedPointF to, LocatedPointF from, bool attack)
+    public TimeSpan GetMarchTime(LocatedPointF to, LocatedPointF from, bool attack)
     {
         return TimeSpan.FromSeconds(DimensionHelper.ddx(to, from) * ConfigData.Current.MarchTimeTable[0][1]);
     }
 
     /// <summary>Whether the player sees the lord's armies' exact counts: the player's own.</summary>
-    public bool crp(ServiceHub.Model.LordInfo lord)
+    public bool SeesExactCounts(ServiceHub.Model.LordInfo lord)
     {
         return lord.UserID == lid;
     }
 
     /// <summary>A count shown to others: rounded to a hundred.</summary>
-    public string omo(long count)
+    public string FormatRoundedCount(long count)
     {
         return string.Format("~{0:N0}", System.Math.Round(count / 100d) * 100);
     }
@@ -376,7 +376,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     [Column("PF")]
     public int Permissions;
 
-    public bool omk(int flag)
+    public bool IsAllowed(int flag)
     {
         return (Permissions & flag) != 0;
     }
@@ -467,7 +467,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     }
 
     /// <summary>The colour a guild's colour index shows in on the map.</summary>
-    public static UnityEngine.Color omc(int index)
+    public static UnityEngine.Color GetGuildColor(int index)
     {
         return new UnityEngine.Color(index * 67 % 256 / 255f, index * 137 % 256 / 255f, index * 199 % 256 / 255f);
     }

@@ -7,7 +7,7 @@ public sealed class Push702Handler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(702, null);
+            PlayerState.Current.RefreshState(702, null);
         }
     }
 }

@@ -7,7 +7,7 @@ public sealed class Push704Handler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(704, null);
+            PlayerState.Current.RefreshState(704, null);
         }
     }
 }

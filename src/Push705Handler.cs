@@ -7,7 +7,7 @@ public sealed class Push705Handler : IChangeNotifier
     {
         if (PlayerState.Current != null)
         {
-            PlayerState.Current.crp(705, null);
+            PlayerState.Current.RefreshState(705, null);
         }
     }
 }

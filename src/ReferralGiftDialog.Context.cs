@@ -9,7 +9,7 @@ public sealed partial class ReferralGiftDialog
         {
             source.CloseDialog();
             if (BaseResponse.SUCCESS(response))
-                PlayerState.Current.crp(0, null);
+                PlayerState.Current.RefreshState(0, null);
             else
                 MessageBox2.cfz(response);
         }

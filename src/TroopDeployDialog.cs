@@ -54,7 +54,7 @@ public sealed class TroopDeployDialog : ButtonDialog
 		{
 			// A non-null result for this barracks means the player confirms first; otherwise
 			// training starts at once.
-			if (PlayerState.Current.omd(barracks) != null)
+			if (PlayerState.Current.GetTierTroops(barracks) != null)
 			{
 				// Barracks is zero-based, but the text shows it one-based: index 0 appears as 1.
 				ConfirmDialog2.dfl(Localization.Get("Educate_Barracks"), Localization.Format("Will_Erase_Items_Barracks_X", barracks + 1)).dfl((i) =>
@@ -85,7 +85,7 @@ public sealed class TroopDeployDialog : ButtonDialog
 				lap = barracks,
 				lal = troops
 			});
-			PlayerState.Current.crp(barracks, ServiceHub.Model.Troop.CopyTroops(troops).ToArray());
+			PlayerState.Current.SetTierTroops(barracks, ServiceHub.Model.Troop.CopyTroops(troops).ToArray());
 			// Uses the same one-based tier number as the confirmation text.
 			MessageBox2.cfz(Localization.Format("Dialog_TroopTraining_TierX_Success", barracks + 1));
 		}

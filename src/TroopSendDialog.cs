@@ -63,9 +63,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         var seconds = 0f;
 
         if(sourceSlot != null) {
-            seconds = (float)PlayerState.Current.crp(targetCell.CenterMapPoint, sourceSlot.MapPoint, !isReinforce).TotalSeconds;
+            seconds = (float)PlayerState.Current.GetMarchTime(targetCell.CenterMapPoint, sourceSlot.MapPoint, !isReinforce).TotalSeconds;
         }else if(sourceArmy != null) {
-            seconds = (float)PlayerState.Current.crp(targetCell.CenterMapPoint, sourceArmy.CurrentDisplayMapPoint, !isReinforce).TotalSeconds;
+            seconds = (float)PlayerState.Current.GetMarchTime(targetCell.CenterMapPoint, sourceArmy.CurrentDisplayMapPoint, !isReinforce).TotalSeconds;
         }
 
         return seconds;
@@ -258,7 +258,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private void ApplyFormation(int formation) {
-        var formationTroops = PlayerState.Current.omd(formation);
+        var formationTroops = PlayerState.Current.GetTierTroops(formation);
 
         // When no formation is saved in that slot, nothing changes and the cards are not laid out
         // again.
@@ -659,7 +659,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private void UpdateFormationButton(int formation, UISprite button) {
-        Troop[] formationTroops = PlayerState.Current.omd(formation);
+        Troop[] formationTroops = PlayerState.Current.GetTierTroops(formation);
 
         // An empty formation slot uses a smaller 110x100 sprite, and a saved one uses 116x106.
         if(formationTroops == null) {

@@ -39,7 +39,7 @@ public sealed class uk : atd, IVirtualizedListItem2
     /// <summary>The count held follows the player's items.</summary>
     private void OnPlayerChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
     {
-        UIObject.GetChild<UILabel>("Amount").text = player.omg(pev().ItemId).ToString();
+        UIObject.GetChild<UILabel>("Amount").text = player.GetItemCount(pev().ItemId).ToString();
     }
 
     protected override void _DisposeInternal()

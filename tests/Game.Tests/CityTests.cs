@@ -183,7 +183,7 @@ public class CityTests
             badge.PropertyChanged += (sender, e) => shown = badge.MailCount;
             world.Mail.Add(new GameServer.Mail { Id = 2, From = "p2", To = "p1", Title = "Again", Text = "News.", Sent = DateTime.UtcNow });
             bool received = false;
-            PlayerState.Current.crp(700, done => received = done);
+            PlayerState.Current.RefreshState(700, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.Same(city, PlayerState.Current.MainCity);
             Assert.Same(hero, PlayerState.Current.MainHero);
@@ -193,7 +193,7 @@ public class CityTests
             // The server's tick finishes the research and the refresh brings the level: the node and the finish prompt show it.
             TestHost.RunFramesUntil(() => ServerClock.GetNow() > technology.UpgradeReady.AddSeconds(1), 3000);
             received = false;
-            PlayerState.Current.crp(700, done => received = done);
+            PlayerState.Current.RefreshState(700, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.Equal("1/2", tree.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.name == "Level").text);
             Assert.NotNull(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));

@@ -31,13 +31,13 @@ public class EventsTests
                 TestHost.Click(((QuestDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(QuestDialog))).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
             };
             claimFirst();
-            TestHost.RunFramesUntil(() => TestHost.TakeState().omg(300) == 4);
-            Assert.Equal(4, PlayerState.Current.omg(300));
+            TestHost.RunFramesUntil(() => TestHost.TakeState().GetItemCount(300) == 4);
+            Assert.Equal(4, PlayerState.Current.GetItemCount(300));
             Assert.False(Assert.Single(PlayerState.Current.Quests.Quests).IsCompleted);
             claimFirst();
             TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
             Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
-            Assert.Equal(4, TestHost.TakeState().omg(300));
+            Assert.Equal(4, TestHost.TakeState().GetItemCount(300));
         }
         finally
         {

@@ -30,9 +30,9 @@ public class ItemsTests
 
             Use();
             Use();
-            Assert.Equal(1, PlayerState.Current.omg(1003));
+            Assert.Equal(1, PlayerState.Current.GetItemCount(1003));
             Use();
-            Assert.Equal(0, PlayerState.Current.omg(1003));
+            Assert.Equal(0, PlayerState.Current.GetItemCount(1003));
 
             // With none held the dialog refuses by itself: an error box, and nothing is sent.
             ItemListDialog3 list = ItemListDialog3.Open(new RewardKind { Items = new[] { PlayerState.Current.GetItemInfoById(1003) } });
@@ -69,14 +69,14 @@ public class ItemsTests
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 23, kzx = 1 }, new ItemAttribute { kzw = 11, kzx = 200 } } });
             TestHost.TakeState();
             long gold = PlayerState.Current.MainCity.Gold;
-            int held = PlayerState.Current.omg(1001);
+            int held = PlayerState.Current.GetItemCount(1001);
 
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
             ShopDialog2 shop = ShopDialog2.Open(host, null);
             TestHost.Click(shop.DialogObject.GetChild("ScrollArea", "fullarea").transform.GetChild(0).gameObject);
             Transform grid = host.DialogObject.GetComponentInChildren<VirtualizedListView2>().transform;
             Buy(grid.GetChild(1).gameObject);
-            Assert.Equal(held + 1, PlayerState.Current.omg(1001));
+            Assert.Equal(held + 1, PlayerState.Current.GetItemCount(1001));
             Assert.Equal((held + 1).ToString(), grid.GetChild(1).gameObject.GetChild<UILabel>("Amount").text);
             Assert.Equal(gold - 200, PlayerState.Current.MainCity.Gold);
 
@@ -123,7 +123,7 @@ public class ItemsTests
             TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(gh)).DialogObject.GetChild("Item0"));
             TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Crystal == crystal + 1000);
             Assert.Equal(crystal + 1000, TestHost.Login().MainCity.Crystal);
-            Assert.Equal(0, PlayerState.Current.omg(49));
+            Assert.Equal(0, PlayerState.Current.GetItemCount(49));
             TestHost.Click(chestTab);
             MessageBox2 notice = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
             Assert.Equal("_REWARDCHEST_EXCEPTION_NOITEM", notice.DialogObject.GetChild<UILabel>("Message").text);
@@ -176,7 +176,7 @@ public class ItemsTests
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
             Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Same(before, PlayerState.Current);
-            Assert.Equal(2, before.omg(1001));
+            Assert.Equal(2, before.GetItemCount(1001));
         }
         finally
         {
@@ -297,8 +297,8 @@ public class ItemsTests
             TestHost.Click(picker.DialogObject.GetChild("Item0"));
             TestHost.RunFramesUntil(() => PlayerState.Current.cpm != items);
             Assert.True(actions.IsDisposed);
-            Assert.Equal(0, before.omg(1004));
-            Assert.Equal(0, PlayerState.Current.omg(1004));
+            Assert.Equal(0, before.GetItemCount(1004));
+            Assert.Equal(0, PlayerState.Current.GetItemCount(1004));
         }
         finally
         {

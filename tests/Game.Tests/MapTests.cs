@@ -138,13 +138,13 @@ public class MapTests
             // A refresh of the player's state (its city's buildings read against the game data) keeps them, as it
             // keeps the favourites, which the device holds too.
             ChestList.Current = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json")).Chests;
-            PlayerState.Current.crp("Neighbour", "2");
+            PlayerState.Current.AddFavourite("Neighbour", "2");
             bool received = false;
-            PlayerState.Current.crp(0, done => received = done);
+            PlayerState.Current.RefreshState(0, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.True(received);
             Assert.Single(PlayerState.Current.Marks.Marks);
-            Assert.True(PlayerState.Current.omv("2"));
+            Assert.True(PlayerState.Current.IsFavourite("2"));
         }
         finally
         {
@@ -226,7 +226,7 @@ public class MapTests
     private static bool Refresh()
     {
         bool received = false;
-        PlayerState.Current.crp(0, done => received = done);
+        PlayerState.Current.RefreshState(0, done => received = done);
         TestHost.RunFramesUntil(() => received);
         return received;
     }

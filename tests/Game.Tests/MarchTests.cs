@@ -170,7 +170,7 @@ public class MarchTests
     {
         PlayerState player = null;
         PlayerState.Current = PlayerState.Current ?? new PlayerState { coy = "p1" };
-        PlayerState.Current.crp(0, received => player = PlayerState.Current);
+        PlayerState.Current.RefreshState(0, received => player = PlayerState.Current);
         TestHost.RunFramesUntil(() => player != null);
         return player;
     }

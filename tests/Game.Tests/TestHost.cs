@@ -42,12 +42,12 @@ public static class TestHost
         return player;
     }
 
-    /// <summary>A new player's state, taken from the server stand-in as the program takes it (PlayerState.crp); it is Current.</summary>
+    /// <summary>A new player's state, taken from the server stand-in as the program takes it (PlayerState.RefreshState); it is Current.</summary>
     public static PlayerState TakeState()
     {
         bool? received = null;
         PlayerState.Current = new PlayerState { coy = "p1" };
-        PlayerState.Current.crp(0, done => received = done);
+        PlayerState.Current.RefreshState(0, done => received = done);
         RunFramesUntil(() => received != null);
         Xunit.Assert.True(received);
         return PlayerState.Current;

@@ -54,10 +54,10 @@ public class TroopsResearchTests
             TestHost.TakeState();
             TroopDeployDialog dialog = TroopDeployDialog.Open(new Rect(0f, 0f, 220f, 100f), new[] { new ServiceHub.Model.Troop { Type = 1, Amount = 30 } });
             UICamera.Notify(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject, "OnClick", null);
-            Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
-            Assert.Null(PlayerState.Current.omd(0));
-            TestHost.RunFramesUntil(() => { TestHost.TakeState(); return PlayerState.Current.omd(1) != null; });
-            Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
+            Assert.Equal(30, PlayerState.Current.GetTierTroops(1)[0].Amount);
+            Assert.Null(PlayerState.Current.GetTierTroops(0));
+            TestHost.RunFramesUntil(() => { TestHost.TakeState(); return PlayerState.Current.GetTierTroops(1) != null; });
+            Assert.Equal(30, PlayerState.Current.GetTierTroops(1)[0].Amount);
             ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).CloseDialog();
         }
         finally

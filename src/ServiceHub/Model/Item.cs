@@ -59,7 +59,7 @@ namespace ServiceHub.Model
                     return;
                 }
                 state.UseItem(type, count);
-                state.crp(0, null);
+                state.RefreshState(0, null);
             });
         }
     }
