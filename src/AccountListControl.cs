@@ -13,7 +13,7 @@ public sealed partial class AccountListControl : UIControl
     private UISprite m_addButton;
 
     /// <summary>
-    /// When cpn is set, the accounts are requested and the arrow stays visible until the reply.
+    /// When BoundEmail is set, the accounts are requested and the arrow stays visible until the reply.
     /// Otherwise the list holds just the current player.
     /// </summary>
     public AccountListControl(GameObject parent, ViewContext context)
@@ -32,12 +32,12 @@ public sealed partial class AccountListControl : UIControl
         m_list.Data = m_accounts;
 
         m_addButton = MineriaExtensions.GetChild<UISprite>(UIObject, new object[] { MessageFactory.LookupString(1648885806), MessageFactory.LookupString(1648886657) });
-        m_addButton.spriteName = PlayerState.Current.cpn != null ? MessageFactory.LookupString(1648886079) : MessageFactory.LookupString(1648886043);
+        m_addButton.spriteName = PlayerState.Current.BoundEmail != null ? MessageFactory.LookupString(1648886079) : MessageFactory.LookupString(1648886043);
         MineriaExtensions.GetEventListener(m_addButton).onClick = new UIEventListener.VoidDelegate(OnAddClicked);
 
         m_arrow = MineriaExtensions.GetChild<UISprite>(m_list, new object[] { MessageFactory.LookupString(1648886668) });
-        m_arrow.gameObject.SetActive(PlayerState.Current.cpn != null);
-        if (PlayerState.Current.cpn != null)
+        m_arrow.gameObject.SetActive(PlayerState.Current.BoundEmail != null);
+        if (PlayerState.Current.BoundEmail != null)
         {
             new ResourceRequestHandler().fob(new MoveRequest()).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(OnAccountsReceived));
         }
@@ -56,7 +56,7 @@ public sealed partial class AccountListControl : UIControl
 
     /// <summary>
     /// Selection is exclusive: the chosen account is marked and every other one cleared, compared
-    /// by reference. The confirm dialog opens only for an account whose coy differs from the
+    /// by reference. The confirm dialog opens only for an account whose PlayerId differs from the
     /// current player's.
     /// </summary>
     private void OnItemSelected(ListItemContext item)
@@ -74,7 +74,7 @@ public sealed partial class AccountListControl : UIControl
                 }
             }
 
-            if (account.coy != PlayerState.Current.coy)
+            if (account.PlayerId != PlayerState.Current.PlayerId)
             {
                 Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
                 ConfirmActionDialog.Open(new Rect(screenPoint.x - item.Item.width / 2, screenPoint.y - item.Item.height / 2, (float)item.Item.width, (float)item.Item.height), item.Data as PlayerState);
@@ -83,11 +83,11 @@ public sealed partial class AccountListControl : UIControl
     }
 
     /// <summary>
-    /// Without cpn, this shows the no-registered-email error. An empty account list does nothing.
+    /// Without BoundEmail, this shows the no-registered-email error. An empty account list does nothing.
     /// </summary>
     private void OnAddClicked(GameObject sender)
     {
-        if (PlayerState.Current.cpn != null)
+        if (PlayerState.Current.BoundEmail != null)
         {
             if (m_accounts.Count > 0)
             {

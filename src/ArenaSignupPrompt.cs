@@ -12,7 +12,7 @@ public static class ArenaSignupPrompt
             if (button != 0)
                 return;
             PlayerState player = PlayerState.Current;
-            string id = player.GuildInfo == null && player.IsArenaSignupEnabled ? player.coy : player.CurrentGuild.gid.ToString();
+            string id = player.GuildInfo == null && player.IsArenaSignupEnabled ? player.PlayerId : player.CurrentGuild.gid.ToString();
             new TroopTable().fob(new EventsRequest { TargetId = id }).foa((reply, change) =>
             {
                 if (!BaseResponse.SUCCESS(reply) && reply != null)

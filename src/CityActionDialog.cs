@@ -33,10 +33,10 @@ public sealed class CityActionDialog : ButtonDialog {
         // Add/Remove from friend list
         CloseDialog();
         // IsFavourite is checked again at click time. The button label was chosen when the menu was built.
-        if (PlayerState.Current.IsFavourite(targetPlayer.coy)) {
-            PlayerState.Current.RemoveFavourite(targetPlayer.Name, targetPlayer.coy);
+        if (PlayerState.Current.IsFavourite(targetPlayer.PlayerId)) {
+            PlayerState.Current.RemoveFavourite(targetPlayer.Name, targetPlayer.PlayerId);
         } else {
-            PlayerState.Current.AddFavourite(targetPlayer.Name, targetPlayer.coy);
+            PlayerState.Current.AddFavourite(targetPlayer.Name, targetPlayer.PlayerId);
         }
     }
     /// <summary>
@@ -66,7 +66,7 @@ public sealed class CityActionDialog : ButtonDialog {
                 lpk = SendGift
             },
             new ButtonDialog.ButtonEntry {
-                lpi = PlayerState.Current.IsFavourite(targetPlayer.coy) ? "UserOptionDialog.BTN_REMOVE_TO" :  "UserOptionDialog.BTN_ADD_TO",
+                lpi = PlayerState.Current.IsFavourite(targetPlayer.PlayerId) ? "UserOptionDialog.BTN_REMOVE_TO" :  "UserOptionDialog.BTN_ADD_TO",
                 lpk = ToggleFriend
             }
         });

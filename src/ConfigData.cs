@@ -1409,18 +1409,18 @@ internal sealed partial class ReferralRewardsControl : UIControl
 			for (var i = 0; i < players.Length; i++)
 			{
 				// Copies the first reward's gkf into the player so the sort can use it. Players
-				// with no rewards keep their existing cqg.
-				var rewards = PlayerState.Current.Gifts.pdi(players[i].coy);
+				// with no rewards keep their existing ReferredTime.
+				var rewards = PlayerState.Current.Gifts.pdi(players[i].PlayerId);
 
 				if (rewards != null && rewards.Length > 0)
 				{
-					players[i].cqg = rewards[0].gkf;
+					players[i].ReferredTime = rewards[0].gkf;
 				}
 			}
 
 			// Sorts the response array in place before it is added to the list. The comparison
 			// delegate is created once and cached in a static field. Array.Sort is not stable, so
-			// entries with equal cqg have no fixed order.
+			// entries with equal ReferredTime have no fixed order.
 			Array.Sort<PlayerState>(players, ReferralRewardsControl.sortComparison ?? (ReferralRewardsControl.sortComparison = new Comparison<PlayerState>(CompareByReferDate)));
 			this.referrals.AddRange(players);
 
@@ -1445,11 +1445,11 @@ internal sealed partial class ReferralRewardsControl : UIControl
 	}
 
 	/// <summary>
-	/// Arguments are compared in reverse, which orders by descending cqg.
+	/// Arguments are compared in reverse, which orders by descending ReferredTime.
 	/// </summary>
 	private static int CompareByReferDate(PlayerState first, PlayerState second)
 	{
-		return second.cqg.CompareTo(first.cqg);
+		return second.ReferredTime.CompareTo(first.ReferredTime);
 	}
 
 	private sealed partial class SortArgs

@@ -13,7 +13,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 	{
 		_backgroundMode = Mineria.GUI.UIDialog.BackgroundMode.LightDismiss;
 		_fullScreenEffect = Mineria.GUI.UIDialog.FullScreenEffect.Disabled;
-		// Kept so the confirmation callback can read coy after the dialog's setup has finished.
+		// Kept so the confirmation callback can read PlayerId after the dialog's setup has finished.
 		_data = data;
 		var buttons = new ButtonDialog.ButtonEntry[]{
 			new ButtonDialog.ButtonEntry()
@@ -51,7 +51,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 			var account = Account.GetCurrent();
 			var handler = new ProfileQuery().fob(new MoveRequest
 			{
-				mpd = _data.coy,
+				mpd = _data.PlayerId,
 				mpf = ScreenInfo.pdx(),
 				mpo = DeviceInfo.Capture()
 			});

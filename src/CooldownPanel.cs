@@ -149,7 +149,7 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             // the cleaned value.
             input.GetInput().value = MineriaExtensions.RemoveWhitespace(input.GetInput().value);
             // The player's own current address is refused, ignoring case.
-            if (string.Equals(PlayerState.Current.cpn, input.GetInput().value, StringComparison.OrdinalIgnoreCase))
+            if (string.Equals(PlayerState.Current.BoundEmail, input.GetInput().value, StringComparison.OrdinalIgnoreCase))
             {
                 input.SetState(UIConfirmInput.InputState.Invalid);
                 MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887010)));

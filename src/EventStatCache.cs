@@ -179,7 +179,7 @@ public sealed class EventStatCache {
             // True only after LoadFromResponse ran for the same user id, compared ignoring case.
             // After a user switch it stays false until the next load.
             if (!String.IsNullOrEmpty(initializedUserId) && PlayerState.Current != null &&
-            String.Equals(initializedUserId, PlayerState.Current.coy, StringComparison.OrdinalIgnoreCase)) {
+            String.Equals(initializedUserId, PlayerState.Current.PlayerId, StringComparison.OrdinalIgnoreCase)) {
                 return true;
             }
             return false;
@@ -214,7 +214,7 @@ public sealed class EventStatCache {
         // Pruned before the user id is recorded and listeners are notified.
         RemoveExpired();
         // PlayerState.Current must be set here.
-        initializedUserId = PlayerState.Current.coy;
+        initializedUserId = PlayerState.Current.PlayerId;
         RaiseChanged();
     }
     /// <summary>

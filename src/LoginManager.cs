@@ -127,8 +127,8 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartB = vn.BuildVersion;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartAE = Application.identifier;
-		// A tutorial player's coy is not sent.
-		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
+		// A tutorial player's PlayerId is not sent.
+		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
 		// Cached versions are sent only when vn.IsVersionValid is true and the table exists;
 		// otherwise null.
 		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
@@ -260,7 +260,7 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.7f, 1f);
 		new LoginCommand().fob(new MoveRequest
 		{
-			mpd = PlayerState.Current.coy,
+			mpd = PlayerState.Current.PlayerId,
 			mpf = ScreenInfo.pdx(),
 			mpq = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture(),
@@ -269,7 +269,7 @@ public sealed class LoginManager : DisposableObject
 	}
 
 	/// <summary>
-	/// Pings the continent URL with coy in the User-Agent header. The response is never read. An
+	/// Pings the continent URL with PlayerId in the User-Agent header. The response is never read. An
 	/// empty URL just yields once.
 	/// </summary>
 	private IEnumerator RequestContinentUrl(string url)
@@ -277,7 +277,7 @@ public sealed class LoginManager : DisposableObject
 		if (!string.IsNullOrEmpty(url))
 		{
 			Dictionary<string, string> headers = new Dictionary<string, string>();
-			headers.Add("User-Agent", hd.dbm<string>(PlayerState.Current.coy, MessageFactory.LookupString(1648953105)));
+			headers.Add("User-Agent", hd.dbm<string>(PlayerState.Current.PlayerId, MessageFactory.LookupString(1648953105)));
 			WWW request = new WWW(url, null, headers);
 			yield return request;
 		}
@@ -500,7 +500,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				PlayerState.Current = response.ddc;
 				ass.Current = response.ddm;
-				// For a tombstoned player, coy is replaced by cpp. Reassigning Current to itself
+				// For a tombstoned player, PlayerId is replaced by ReplacementId. Reassigning Current to itself
 				// runs its setter with the new value, then the splash scene restarts the flow.
 				if (!PlayerState.Current.IsTombstone)
 				{
@@ -513,7 +513,7 @@ public sealed class LoginManager : DisposableObject
 				}
 				else
 				{
-					PlayerState.Current.coy = PlayerState.Current.cpp;
+					PlayerState.Current.PlayerId = PlayerState.Current.ReplacementId;
 					PlayerState.Current = PlayerState.Current;
 					ServiceHub.Scene.SplashScene.pon();
 				}
@@ -557,7 +557,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartA = vn.Platform;
 		request.DataPartB = vn.BuildVersion;
 		request.DataPartAE = Application.identifier;
-		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
+		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartE = Continent.Current.cce;
 		bool versionValid = vn.IsVersionValid;

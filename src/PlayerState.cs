@@ -7,11 +7,11 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 {
     /// <summary>The player's id on the server.</summary>
     [Column("A")]
-    public string coy;
+    public string PlayerId;
 
-    /// <summary>The id that replaces coy once the server tombstoned the player (IsTombstone).</summary>
+    /// <summary>The id that replaces PlayerId once the server tombstoned the player (IsTombstone).</summary>
     [Column("B")]
-    public string cpp;
+    public string ReplacementId;
 
     [Column("C")]
     public bool IsTombstone;
@@ -113,7 +113,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>When this player (as one the player referred) was referred.</summary>
     [Column("T")]
-    public DateTime cqg;
+    public DateTime ReferredTime;
 
     /// <summary>The referral gifts waiting to be claimed.</summary>
     [Column("U")]
@@ -171,7 +171,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     /// <summary>The address the account is bound to; null while it is bound to none.</summary>
     [Column("I")]
-    public string cpn;
+    public string BoundEmail;
 
     /// <summary>The units in the main city, and the room they take.</summary>
     public long AvailableTroopCount { get { return ServiceHub.Model.Troop.CalculateUnitCount(MainCity.Troops); } }
@@ -244,7 +244,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     {
         LoginCommand query = new LoginCommand();
         query.SetBlocking(false);
-        query.fob(new MoveRequest { mpd = coy, mpl = part }).foa((reply, connection) =>
+        query.fob(new MoveRequest { mpd = PlayerId, mpl = part }).foa((reply, connection) =>
         {
             bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
             if (received)

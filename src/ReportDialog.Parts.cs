@@ -11,7 +11,7 @@ public sealed partial class ReportDialog
             if (!BaseResponse.SUCCESS(reply))
                 MessageBox2.cfz(reply);
             else
-                Mineria.GUI.SceneManager.Load(new BattleScene(reply.Armies[0], PlayerState.Current.coy));
+                Mineria.GUI.SceneManager.Load(new BattleScene(reply.Armies[0], PlayerState.Current.PlayerId));
         }
     }
 
@@ -23,7 +23,7 @@ public sealed partial class ReportDialog
             if (!BaseResponse.SUCCESS(reply))
                 MessageBox2.cfz(reply);
             else
-                BattleResultDialog.ShowBattleResult(reply.Armies[0].hzm, null, PlayerState.Current.coy);
+                BattleResultDialog.ShowBattleResult(reply.Armies[0].hzm, null, PlayerState.Current.PlayerId);
         }
     }
 }

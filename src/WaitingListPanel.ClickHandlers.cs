@@ -9,7 +9,7 @@ public partial class WaitingListPanel
         /// </summary>
         internal void OnInfoButtonClick(GameObject button)
         {
-            GroupPickerDialog.Open(PlayerState.Current.coy, owner.status.Id);
+            GroupPickerDialog.Open(PlayerState.Current.PlayerId, owner.status.Id);
         }
 
         /// <summary>

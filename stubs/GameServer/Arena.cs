@@ -15,7 +15,7 @@ namespace GameServer
             player.Continent.Arena = new global::Arena { CycleId = arena.CycleId, DayId = arena.DayId, TournamentFactions = arena.TournamentFactions, TournamentSignupEnd = world.Started.AddSeconds(arena.TournamentSignupSeconds), TournamentEnd = world.Started.AddSeconds(arena.TournamentSeconds) };
             player.ArenaSignupEnd = world.Started.AddSeconds(arena.SignupSeconds);
             player.IsArenaSignupEnabled = player.ArenaSignupEnd > DateTime.UtcNow;
-            player.IsArenaSignedUp = arena.Signed.Contains(player.coy);
+            player.IsArenaSignedUp = arena.Signed.Contains(player.PlayerId);
         }
 
         /// <summary>

@@ -163,7 +163,7 @@ namespace GameServer
 
         private static PlayerState AsPlayer(Lord lord)
         {
-            return new PlayerState { coy = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction };
+            return new PlayerState { PlayerId = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction };
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace GameServer
             reply.Players = world.Lords.Where(lord => lord.PlayerId != world.Account.PlayerId).Select(lord =>
             {
                 Cell city = world.CityOf(lord.PlayerId);
-                return new PlayerState { coy = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction, Continent = Listed(), GuildInfo = Info(GuildOf(lord.PlayerId)), create = city != null, MainCity = new SlotInfo { X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y, ContinentID = world.Continent.Name } };
+                return new PlayerState { PlayerId = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction, Continent = Listed(), GuildInfo = Info(GuildOf(lord.PlayerId)), create = city != null, MainCity = new SlotInfo { X = city == null ? 0 : city.X, Y = city == null ? 0 : city.Y, ContinentID = world.Continent.Name } };
             }).ToArray();
             return None;
         }
@@ -182,9 +182,9 @@ namespace GameServer
         /// </summary>
         private void Profile(PlayerState player)
         {
-            Lord self = world.Lords.Find(lord => lord.PlayerId == player.coy);
+            Lord self = world.Lords.Find(lord => lord.PlayerId == player.PlayerId);
             player.lid = self == null ? 0 : self.Lid;
-            player.GuildInfo = Info(GuildOf(player.coy));
+            player.GuildInfo = Info(GuildOf(player.PlayerId));
             player.IsGiftPassEnabled = true;
             player.LastGuildDonation = self == null ? default(DateTime) : self.LastDonation;
             player.Continent.GuildDonateMaxCount = world.Tables["GuildDonateMaxCount"];

@@ -300,7 +300,7 @@ namespace GameServer
         /// </summary>
         private void Player(MoveResponse reply)
         {
-            reply.ddc = new PlayerState { Technologies = Technologies(), coy = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, cpn = world.Account.Email, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
+            reply.ddc = new PlayerState { Technologies = Technologies(), PlayerId = world.Account.PlayerId, Name = world.Account.Name, Faction = world.Account.Faction, BoundEmail = world.Account.Email, Continent = Listed(), MainCity = MainCity(), MainHero = MainHero(), TierTroops = world.City.TierTroops, MaxMarks = world.Tables["MaxMarks"], Permissions = world.Tables["Permissions"] };
             reply.ddc.cpm = Items();
             Profile(reply.ddc);
             reply.ddc.MainCity.ID = reply.ddc.lid;
@@ -347,7 +347,7 @@ namespace GameServer
         /// <summary>An account as the account list shows it: its player and kingdom.</summary>
         private PlayerState Listed(Account each)
         {
-            return new PlayerState { coy = each.PlayerId, lid = Lid(each.PlayerId), Name = each.Name, Faction = each.Faction, Continent = Listed(each == world.Account ? world.Continent : world.Kingdoms.Find(kingdom => kingdom.Name == each.Kingdom)) };
+            return new PlayerState { PlayerId = each.PlayerId, lid = Lid(each.PlayerId), Name = each.Name, Faction = each.Faction, Continent = Listed(each == world.Account ? world.Continent : world.Kingdoms.Find(kingdom => kingdom.Name == each.Kingdom)) };
         }
 
         /// <summary>

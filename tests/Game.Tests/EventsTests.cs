@@ -116,7 +116,7 @@ public class EventsTests
         try
         {
             TestHost.Connect("events-group", port);
-            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current = new PlayerState { PlayerId = "p1" };
             // The player is not in event e1's group yet, so the dialog asks to join it (mode 0).
             GroupPickerDialog.Open("p1", "e1");
             TestHost.RunFramesUntil(() => EventStatCache.Instance.GetEvent("e1") != null && EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
@@ -131,7 +131,7 @@ public class EventsTests
     [Fact]
     public void MailBadgeFollowsTheUnreadMailCount()
     {
-        PlayerState player = new PlayerState { coy = "p1" };
+        PlayerState player = new PlayerState { PlayerId = "p1" };
         NotificationBadgeModel model = new NotificationBadgeModel(player);
         BadgeCounter badge = new BadgeCounter(PrefabUtils.LoadInstance("Badge"));
         model.PropertyChanged += (sender, e) => badge.SetCount(model.MailCount);

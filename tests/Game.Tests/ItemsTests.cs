@@ -25,7 +25,7 @@ public class ItemsTests
             // The stand-in's city holds three speed-ups (item 1003, 300 seconds each).
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, NameKey = "item_1003", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 6 }, new ItemAttribute { kzw = 17, kzx = 300 } } });
-            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current = new PlayerState { PlayerId = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1003, Amount = 3 });
 
             Use();
@@ -164,7 +164,7 @@ public class ItemsTests
             // The stand-in's city holds one crystal item (1001); the player's state, out of date, two.
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 19, kzx = 1 }, new ItemAttribute { kzw = 18, kzx = 500 } } });
-            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current = new PlayerState { PlayerId = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1001, Amount = 2 });
             PlayerState before = PlayerState.Current;
 
@@ -284,7 +284,7 @@ public class ItemsTests
             BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1004, NameKey = "item_1004", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 28, kzx = 1 } } });
-            PlayerState before = new PlayerState { coy = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
+            PlayerState before = new PlayerState { PlayerId = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
             before.cpm.Add(new Item { Type = 1004, Amount = 1 });
             PlayerState.Current = before;
             System.Collections.Generic.List<Item> items = before.cpm;

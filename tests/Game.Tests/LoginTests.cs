@@ -28,7 +28,7 @@ public class LoginTests
         Run(world => { }, (world, port) =>
         {
             Assert.Equal(false, Login(true));
-            Assert.Equal("p1", PlayerState.Current.coy);
+            Assert.Equal("p1", PlayerState.Current.PlayerId);
             Assert.Equal(world.Account.DeviceKey, vn.DeviceKey);
             Assert.Equal("k1", Continent.Current.cce);
             Assert.Equal("ws://127.0.0.1:" + port + "/", PlayerPrefs.GetString(MessageFactory.LookupString(1648953133) + "k1"));
@@ -56,7 +56,7 @@ public class LoginTests
                 Console.SetOut(TextWriter.Synchronized(log));
                 Mineria.GUI.SceneManager.Load(new ServiceHub.Scene.SplashScene());
                 TestHost.RunFramesUntil(() => Mineria.GUI.SceneManager.CurrentScene is ServiceHub.Scene.MainScene);
-                Assert.Equal("p1", PlayerState.Current.coy);
+                Assert.Equal("p1", PlayerState.Current.PlayerId);
                 Assert.Contains("\n102 ", "\n" + log);
                 Assert.DoesNotContain("\n103 ", "\n" + log);
             });

@@ -269,7 +269,7 @@ public class MapTests
         Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
         BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1, miniMapIcon = "MiniMap/Icon" + type } }).ToArray() };
-        PlayerState.Current = new PlayerState { coy = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };
+        PlayerState.Current = new PlayerState { PlayerId = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };
         MapViewManager.ResetInstance();
         return continent;
     }

@@ -169,7 +169,7 @@ public class MarchTests
     private static PlayerState Login()
     {
         PlayerState player = null;
-        PlayerState.Current = PlayerState.Current ?? new PlayerState { coy = "p1" };
+        PlayerState.Current = PlayerState.Current ?? new PlayerState { PlayerId = "p1" };
         PlayerState.Current.RefreshState(0, received => player = PlayerState.Current);
         TestHost.RunFramesUntil(() => player != null);
         return player;

@@ -21,7 +21,7 @@ public class SocialTests
         try
         {
             TestHost.Connect("social-join", port);
-            PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
+            PlayerState.Current = new PlayerState { PlayerId = "p1", Name = "Player", Faction = 1 };
             // The stand-in's guild 7 lets players in at once (join type 0).
             GuildJoinDialog dialog = GuildJoinDialog.Open(new Rect(0f, 0f, 100f, 40f), new ContinentData { gid = 7, JoinType = 0, Faction = 1 }, null);
             TestHost.Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
@@ -43,7 +43,7 @@ public class SocialTests
         try
         {
             TestHost.Connect("social-stats", port);
-            PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
+            PlayerState.Current = new PlayerState { PlayerId = "p1", Name = "Player", Faction = 1 };
             ArenaMessageBuilder dialog = ArenaMessageBuilder.jbq(null, new PlayerState { lid = 2, Name = "Neighbour" });
             Func<UILabel[]> labels = () => dialog.DialogObject.GetComponentsInChildren<UILabel>();
             TestHost.RunFramesUntil(() => Array.Exists(labels(), label => label.name == "CompareValue" && label.text.Length > 0));

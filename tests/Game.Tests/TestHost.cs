@@ -46,7 +46,7 @@ public static class TestHost
     public static PlayerState TakeState()
     {
         bool? received = null;
-        PlayerState.Current = new PlayerState { coy = "p1" };
+        PlayerState.Current = new PlayerState { PlayerId = "p1" };
         PlayerState.Current.RefreshState(0, done => received = done);
         RunFramesUntil(() => received != null);
         Xunit.Assert.True(received);

@@ -150,7 +150,7 @@ namespace ServiceHub.Scene
             if (DailyDeals.Current != null)
             {
                 // The device keeps the emblem picked, for each player: the server's state brings none.
-                string emblemKey = "CoA_" + PlayerState.Current.coy;
+                string emblemKey = "CoA_" + PlayerState.Current.PlayerId;
                 PlayerState.Current.CoA = PlayerPrefs.GetInt(emblemKey, PlayerState.Current.CoA);
                 EmblemPreview emblem = new EmblemPreview(hud.GetChild("Emblem"));
                 emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
@@ -273,7 +273,7 @@ namespace ServiceHub.Scene
                 return;
             QuestDialog dialog = QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0);
             dialog.OnConfirm = dialog.OnCancel = index =>
-                new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
+                new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.PlayerId, mpl = index }).foa((reply, change) =>
                 {
                     if (!BaseResponse.SUCCESS(reply))
                         MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
