@@ -87,7 +87,7 @@ public sealed class ResearchCostButton : ActionControlBase
 	{
 		if (PlayerState.Current.TechnologyInResearch != null)
 		{
-			gzy().ilf(PlayerState.Current, oxn(), PlayerState.Current.TechnologyInResearch.TypeId);
+			gzy().FinishResearchWithGems(PlayerState.Current, oxn(), PlayerState.Current.TechnologyInResearch.TypeId);
 		}
 	}
 }

@@ -199,7 +199,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (value && troopGroup == null)
         {
             troopGroup = TroopGroup.gge(building.Info.Model.TileSize, view.transform.parent);
-            troopGroup.gge(slotInfo.pbj(building));
+            troopGroup.gge(slotInfo.IsPlacementValid(building));
             troopGroup.ggf(building.IsMoving);
             TroopGroup group = troopGroup;
             int range;
@@ -632,7 +632,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         {
             vector = troopGroup.gge().transform.localPosition;
             troopGroup.gge().transform.localPosition = new UnityEngine.Vector3(num, this.troopGroup.gge().transform.position.y, num2);
-            troopGroup.gge(slotInfo.pbj(building));
+            troopGroup.gge(slotInfo.IsPlacementValid(building));
             troopGroup.ggf(building.IsMoving);
             if (autoMove)
             {
@@ -1557,8 +1557,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         buildings = null;
     }
     /// <summary>
-    /// Confirming, or cancelling while owa() is true, goes through ild. The preview is released
-    /// only when ild returns true. Cancelling otherwise shows the invalid-position error and keeps
+    /// Confirming, or cancelling while owa() is true, goes through EndPlacing. The preview is released
+    /// only when EndPlacing returns true. Cancelling otherwise shows the invalid-position error and keeps
     /// the preview.
     /// </summary>
     private void OnPlacementConfirmed(bool cancel)
@@ -1567,7 +1567,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         {
             if ((troopGroup != null && troopGroup.owa()) || !cancel)
             {
-                if (slotInfo.ild(PlayerState.Current, building, cancel))
+                if (slotInfo.EndPlacing(PlayerState.Current, building, cancel))
                 {
                     PrefabUtils.ReleaseObject(ref placementPreview);
                 }
@@ -1597,7 +1597,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         PrefabUtils.ReleaseObject(ref actionButton);
         prefabLoader.Prefab = null;
-        slotInfo.ilk(building);
+        slotInfo.Harvest(building);
     }
     /// <summary>
     /// A parameterless wrapper so it can be passed to BeginInvoke as an Action.

@@ -56,7 +56,7 @@ public sealed class CityStatusWidget : ActionControlBase
     {
         // Collect runs first. The IsDisposed check then skips refreshing a widget that was
         // disposed during collection.
-        gzy().ilk(oxn());
+        gzy().Harvest(oxn());
         if (!IsDisposed)
         {
             __n7140236648578439ca8302fe();

@@ -891,7 +891,7 @@ public sealed partial class ContinentMapControl : UIControl
 			if ( this.mContinent.cce == PlayerState.Current.MainCity.Continent.cce )
 			{
 				// Player Kingdom
-				this.AddMarker( "KingdomSection", new Vector2( PlayerState.Current.MainCity.ije, PlayerState.Current.MainCity.ijf ) );
+				this.AddMarker( "KingdomSection", new Vector2( PlayerState.Current.MainCity.MapX, PlayerState.Current.MainCity.MapY ) );
 			}
 
 			if ( this.mContinent.cco != null && this.mContinent.cco.ezj != null )

@@ -67,6 +67,6 @@ public sealed class Cost : ICloneable
     /// </summary>
     public void BuyShortfall(SlotInfo city)
     {
-        city.ild(PlayerState.Current, Math.Max(0, costMetal - city.CrystalAvailable), Math.Max(0, costMineral - city.MithrilAvailable), Math.Max(0, costEnergy - city.GoldAvailable));
+        city.BuyResources(PlayerState.Current, Math.Max(0, costMetal - city.CrystalAvailable), Math.Max(0, costMineral - city.MithrilAvailable), Math.Max(0, costEnergy - city.GoldAvailable));
     }
 }

@@ -122,7 +122,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public bool IsUnderAttack { get { return IsUnderAttackOrInvasion; } }
 
     /// <summary>The city's troops as a list; the entries are the city's own.</summary>
-    public System.Collections.Generic.List<ServiceHub.Model.Troop> iji { get { return new System.Collections.Generic.List<ServiceHub.Model.Troop>(Troops); } }
+    public System.Collections.Generic.List<ServiceHub.Model.Troop> TroopList { get { return new System.Collections.Generic.List<ServiceHub.Model.Troop>(Troops); } }
 
     public long WorldX { get { return X; } }
     public long WorldY { get { return Y; } }
@@ -185,7 +185,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
         get { return Builders - System.Linq.Enumerable.Count(Buildings, building => building.IsUpgrading); }
     }
 
-    public Building CityHall { get { return pbn(0); } }
+    public Building CityHall { get { return FindBuilding(0); } }
 
     /// <summary>Whether a building of the type stands at the level or above; type -1 needs none.</summary>
     public bool HasResource(long type, long level)
@@ -241,15 +241,15 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     /// <summary>Buys the resources for the player's gems, on the server too (batch action 204, the resources in Loot).</summary>
-    public void ild(PlayerState player, long crystal, long mithril, long gold)
+    public void BuyResources(PlayerState player, long crystal, long mithril, long gold)
     {
         UserBatchCommand.Execute(204, new BattleReport { Name = ID.ToString(), Loot = new ResourceLoot { Crystal = crystal, Mithril = mithril, Gold = gold } }, ServerClock.GetTime());
         player.Gem -= (long)System.Math.Ceiling((crystal + mithril + gold) * PlayerStats.Current.GemsPerResource);
         Crystal += crystal; Mithril += mithril; Gold += gold;
     }
 
-    public void ild(CityEventHandler handler) { cityEvent += handler; }
-    public void ile(CityEventHandler handler) { cityEvent -= handler; }
+    public void AddListener(CityEventHandler handler) { cityEvent += handler; }
+    public void RemoveListener(CityEventHandler handler) { cityEvent -= handler; }
     public void AddListener(StateHandler handler) { stateEvent += handler; }
     public void RemoveListener(StateHandler handler) { stateEvent -= handler; }
     public void AddListener(TroopsHandler handler) { troopsEvent += handler; }
@@ -299,10 +299,10 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public void InstantUpgradeBuilding(PlayerState user, Building building) { building.TryUpgrade(user, ServerClock.GetNow()); }
 
     /// <summary>Harvests what the building made.</summary>
-    public void ilk(Building building) { building.Harvest(ServerClock.GetNow()); }
+    public void Harvest(Building building) { building.Harvest(ServerClock.GetNow()); }
 
     /// <summary>Finishes the technology's research at once for gems.</summary>
-    public void ilf(PlayerState user, Building building, int technology) { building.FinishTechnologyWithGems(user, technology, ServerClock.GetNow()); }
+    public void FinishResearchWithGems(PlayerState user, Building building, int technology) { building.FinishTechnologyWithGems(user, technology, ServerClock.GetNow()); }
 
     /// <summary>Stops the building's upgrade; the building stays at its level.</summary>
     public void CancelUpgrade(Building building)
@@ -317,7 +317,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     /// <summary>Whether the building may stand where it is: inside the city and over no other building.</summary>
-    public bool pbj(Building building)
+    public bool IsPlacementValid(Building building)
     {
         Mineria.Data.Rectangle box = building.BoundingBox;
         return box.Left >= 0 && box.Top >= 0 && box.Right <= CitySize && box.Bottom <= CitySize && !System.Linq.Enumerable.Any(Buildings, other => other != building
@@ -325,7 +325,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     /// <summary>Ends placing a new building: cancelled, it goes; else it is built where it stands. True once placing is over.</summary>
-    public bool ild(PlayerState user, Building building, bool cancel)
+    public bool EndPlacing(PlayerState user, Building building, bool cancel)
     {
         if (cancel)
         {
@@ -354,7 +354,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     /// <summary>The city's first building of the type; null without one.</summary>
-    public Building pbn(long type) { return System.Linq.Enumerable.FirstOrDefault(Buildings, building => building.BuildingTypeId == type); }
+    public Building FindBuilding(long type) { return System.Linq.Enumerable.FirstOrDefault(Buildings, building => building.BuildingTypeId == type); }
 
     /// <summary>Queues the troops for training in the building; false if any was refused.</summary>
     public bool BeginTroopRecruitment(Building building, ServiceHub.Model.Troop[] troops)
@@ -398,6 +398,6 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     public void DropBuilding(Building building) { if (SelectedBuilding == building) SelectedBuilding = null; }
 
     /// <summary>The city's map position.</summary>
-    public int ije { get { return X; } }
-    public int ijf { get { return Y; } }
+    public int MapX { get { return X; } }
+    public int MapY { get { return Y; } }
 }

@@ -303,9 +303,9 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 		treePanel.height = ( Math.Abs( rowOffset ) + 40 );
 		treePanel.transform.localPosition = new Vector3( ( treePanel.width / -2 ), ( _host.ViewRect.height / 2 ), 0 );
 
-		// The handler is registered with ild here and removed with ile in _DestroyDialog using the
+		// The handler is registered with AddListener here and removed with RemoveListener in _DestroyDialog using the
 		// same method, so the two must stay paired.
-		building.Parent.ild( new SlotInfo.CityEventHandler( OnTechnologyChanged ) );
+		building.Parent.AddListener( new SlotInfo.CityEventHandler( OnTechnologyChanged ) );
 		RefreshConnectors();
 	}
 
@@ -397,7 +397,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 			}
 		}
 
-		building.Parent.ile( new SlotInfo.CityEventHandler( OnTechnologyChanged ) );
+		building.Parent.RemoveListener( new SlotInfo.CityEventHandler( OnTechnologyChanged ) );
 		base._DestroyDialog();
 	}
 
@@ -698,8 +698,8 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	public static TechnologyTreeDialog OpenForTechnology( IHostingDialog host, int[][] layout, int technologyId )
 	{
 		TechnologyTreeDialog dialog = null;
-		// Returns null and shows a message when pbn(10) finds no building.
-		Building lab = PlayerState.Current.MainCity.pbn( 10 );
+		// Returns null and shows a message when FindBuilding(10) finds no building.
+		Building lab = PlayerState.Current.MainCity.FindBuilding( 10 );
 
 		if( lab != null )
 		{

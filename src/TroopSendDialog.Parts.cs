@@ -18,7 +18,7 @@ public sealed partial class TroopSendDialog
             PlayerState.Current.MainCity.Gold -= cost;
             for (int i = 0; garrison != null && i < troops.Length; i++)
             {
-                Troop.RemoveTroop(garrison.iji, troops[i], true);
+                Troop.RemoveTroop(garrison.TroopList, troops[i], true);
             }
         }
     }

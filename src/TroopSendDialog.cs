@@ -150,10 +150,10 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 });
             }
 
-            for(var i = 0; i < sourceSlot.iji.Count; i++) {
+            for(var i = 0; i < sourceSlot.TroopList.Count; i++) {
                 // Clone() entries are added here. The slot's own list is reduced only in
                 // HandleMarchResponse after a successful reply.
-                availableTroops.Add((Troop)sourceSlot.iji[i].Clone());
+                availableTroops.Add((Troop)sourceSlot.TroopList[i].Clone());
             }
 
             // Deferred so that the picker opens after this dialog is set up. OpenTroopSelect
@@ -858,9 +858,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private void OnGoldPurchased() {
-        // Applies the shortfall through ild before retrying, so the gold check in TrySend can pass
+        // Applies the shortfall through BuyResources before retrying, so the gold check in TrySend can pass
         // this time.
-        PlayerState.Current.MainCity.ild(PlayerState.Current, 0, 0, goldCost - PlayerState.Current.MainCity.GoldAvailable);
+        PlayerState.Current.MainCity.BuyResources(PlayerState.Current, 0, 0, goldCost - PlayerState.Current.MainCity.GoldAvailable);
         TrySend();
     }
 
@@ -910,7 +910,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 PlayerState.Current.MainCity.Gold -= dialog.goldCost;
 
                 for(var i = 0; i < troops.Length; i++) {
-                    Troop.RemoveTroop(dialog.sourceSlot.iji, troops[i], true);
+                    Troop.RemoveTroop(dialog.sourceSlot.TroopList, troops[i], true);
                 }
             }
         }

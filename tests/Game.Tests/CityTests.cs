@@ -189,7 +189,7 @@ public class CityTests
             Assert.Same(hero, PlayerState.Current.MainHero);
             Assert.Equal(unread + 1, shown);
             badge.Dispose();
-            Assert.Same(lab, PlayerState.Current.MainCity.pbn(10));
+            Assert.Same(lab, PlayerState.Current.MainCity.FindBuilding(10));
             // The server's tick finishes the research and the refresh brings the level: the node and the finish prompt show it.
             TestHost.RunFramesUntil(() => ServerClock.GetNow() > technology.UpgradeReady.AddSeconds(1), 3000);
             received = false;
