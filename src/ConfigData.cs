@@ -1197,7 +1197,7 @@ public sealed partial class GuildSelectionControl : UIControl
 		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
 		// Anchors the popup to a rectangle the size of the item, centred on the item's screen
 		// position.
-		avp.kbt(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
+		GuildMemberProfile.Open(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
 	}
 
 	private void OnApplicationSelected(ListItemContext item)
@@ -1218,7 +1218,7 @@ public sealed partial class GuildSelectionControl : UIControl
 		}
 
 		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
-		bcs.lje(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
+		GuildApplicantProfile.Open(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
 	}
 
 	private void ShowPlayers(PlayerState[] players)

@@ -24,7 +24,7 @@ public sealed class GoldPurchaseDialog : UIDialog
     {
         this.gems = gems;
         _fullScreenEffect = FullScreenEffect.Disabled;
-        DialogObject.GetChild<UILabel>("Message").text = ast.jnc(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
+        DialogObject.GetChild<UILabel>("Message").text = ServerErrorText.Get(ServerErrorCode.ERROR_NOT_ENOUGH_RESOURCE);
         DialogObject.GetChild<UILabel>("Price").text = gems.ToString();
         UIEventListener.Get(DialogObject.GetChild("Yes")).onClick = go => _OnBuy();
         UIEventListener.Get(DialogObject.GetChild("No")).onClick = go => CloseDialog();

@@ -22,7 +22,7 @@ public sealed partial class ItemSelectDialog
             if (BaseResponse.SUCCESS(reply))
                 PlayerState.Current.UseItem(item.Type, 1);
             else
-                MessageBox2.cfz(ast.jnc(reply.Error));
+                MessageBox2.cfz(ServerErrorText.Get(reply.Error));
         });
     }
 }

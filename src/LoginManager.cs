@@ -63,8 +63,8 @@ public sealed class LoginManager : DisposableObject
 		// before the session request goes out.
 		PropertyChange.kky(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
 		{
-			ur.fmp(),
-			ur.fmq()
+			ServerAddress.GetPrimary(),
+			ServerAddress.GetBackup()
 		}));
 		PropertyChange.pgx(MessageFactory.LookupString(1648953147));
 		this.RequestSession();
@@ -123,7 +123,7 @@ public sealed class LoginManager : DisposableObject
 		BulkDataRequest request = new BulkDataRequest();
 		request.DataPartA = vn.Platform;
 		request.DataPartX = SystemInfo.operatingSystem;
-		request.DataPartY = hd.dbm<DeviceInfo>(DeviceInfo.Capture(), MessageFactory.LookupString(1648953105));
+		request.DataPartY = ServerSeal.Seal<DeviceInfo>(DeviceInfo.Capture(), MessageFactory.LookupString(1648953105));
 		request.DataPartB = vn.BuildVersion;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartAE = Application.identifier;
@@ -188,7 +188,7 @@ public sealed class LoginManager : DisposableObject
 		{
 			position = label.transform.localPosition + new Vector3(0f, (float)(-20 - label.height), 0f);
 		}
-		yj.gfg(continent, position, false);
+		MaintenanceNoticePopup.Show(continent, position, false);
 	}
 
 	private void InitializeSession()
@@ -212,8 +212,8 @@ public sealed class LoginManager : DisposableObject
 		PropertyChange.pgp().kky(705, CreateHandler705);
 		PropertyChange.pgp().kky(706, CreateHandler706);
 		this.progressEvent.Invoke(0.4f, 0.5f);
-		// The game data request is deferred twice, through av.bwh and then ke.dpq.
-		av.bwh(new Action(this.ScheduleGameDataRequest));
+		// The game data request is deferred twice, through NextFrame.Run and then AfterReplies.Run.
+		NextFrame.Run(new Action(this.ScheduleGameDataRequest));
 	}
 
 	private void RequestTutorialSession()
@@ -277,7 +277,7 @@ public sealed class LoginManager : DisposableObject
 		if (!string.IsNullOrEmpty(url))
 		{
 			Dictionary<string, string> headers = new Dictionary<string, string>();
-			headers.Add("User-Agent", hd.dbm<string>(PlayerState.Current.PlayerId, MessageFactory.LookupString(1648953105)));
+			headers.Add("User-Agent", ServerSeal.Seal<string>(PlayerState.Current.PlayerId, MessageFactory.LookupString(1648953105)));
 			WWW request = new WWW(url, null, headers);
 			yield return request;
 		}
@@ -318,7 +318,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				// Without Shop data the chain stops here. The dialog button calls
 				// OpenDownloadPage.
-				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ast.jnc(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
+				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ServerErrorText.Get(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
 				content.dfl(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
 			}
 		}
@@ -333,11 +333,11 @@ public sealed class LoginManager : DisposableObject
 			string message;
 			if (response != null && response.Error != null)
 			{
-				message = ast.jnc(response.Error);
+				message = ServerErrorText.Get(response.Error);
 			}
 			else
 			{
-				message = ast.jnc(ServerErrorCode.ERROR_UNKNOWN);
+				message = ServerErrorText.Get(ServerErrorCode.ERROR_UNKNOWN);
 			}
 			MessageBox.mzn(text, message, false, true);
 		}
@@ -395,7 +395,7 @@ public sealed class LoginManager : DisposableObject
 
 	private void ScheduleGameDataRequest()
 	{
-		ke.dpq(new Action(this.RequestGameData));
+		AfterReplies.Run(new Action(this.RequestGameData));
 	}
 
 	private void OnTutorialSession(MoveResponse response, PropertyChange connection)
@@ -419,7 +419,7 @@ public sealed class LoginManager : DisposableObject
 				PlayerState.Current = response.ddc;
 				PlayerState.Current.Faction = vn.fqt;
 				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
-				aeb.oxu();
+				TutorialProgress.Start();
 				foreach (Building building in PlayerState.Current.MainCity.ijh)
 				{
 					building.LastHarvest = ServerClock.osi();
@@ -436,7 +436,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 
@@ -454,13 +454,13 @@ public sealed class LoginManager : DisposableObject
 				// Any previous player's data is flushed before the new account replaces it.
 				if (PlayerState.Current != null)
 				{
-					bbm.pif();
-					ajq.ozw();
+					SavedSettings.Flush();
+					ReplacedPlayer.DropArmies();
 					MessageMarks.SaveNew();
 				}
 				PlayerState.Current = response.ddc;
 				ass.Current = response.ddm;
-				aeb.hee(0);
+				TutorialProgress.Finish(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				vn.DeviceKey = response.ddi;
 				PropertyChange.pgp().kkz(response.ddi);
@@ -478,12 +478,12 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
+				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
 			}
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 
@@ -520,17 +520,17 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
+				MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
 			}
 		}
 		else if (response.Error.Id == 132)
 		{
-			ayq.kov();
+			DeviceNotFound.Handle();
 			Mineria.GUI.UIDialog.ClearLightDismissDialogs();
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 
@@ -669,7 +669,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.mzn(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 }

@@ -170,22 +170,22 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
     
     private void BuildingInfo(GameObject dialog)
     {
-        apq.jbf(_host, 1);
+        CityTabs.Open(_host, 1);
     }
     
     private void HeroInfo(GameObject dialog)
     {
-        apq.jbf(_host, 2);
+        CityTabs.Open(_host, 2);
     }
     
     private void OfficerInfo(GameObject dialog)
     {
-        apq.jbf(_host, 0);
+        CityTabs.Open(_host, 0);
     }
     
     private void OffenseTacticSetting(GameObject dialog)
     {
-        li.dup(_host, _targetInfo);
+        OffenseTactics.Open(_host, _targetInfo);
     }
     
     private void ResourceSpeedUpItemInfo(GameObject dialog)
@@ -200,7 +200,7 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
     
     private void DevelopmentBookInfo(GameObject dialog)
     {
-        ayn.koo(_host, _targetInfo, DialogType.avu.Shop);
+        DevelopmentBooks.Open(_host, _targetInfo, DialogType.avu.Shop);
     }
     
     private sealed class LordBadgeArgs

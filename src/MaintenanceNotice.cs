@@ -44,6 +44,6 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
     private static void OnClicked(UnityEngine.GameObject sender) {
         // A click does nothing unless maintenance is near.
         if (PlayerState.Current.ContinentNearMaintenance != null)
-            yj.gfg(PlayerState.Current.ContinentNearMaintenance, new UnityEngine.Vector3(0.0f, ScreenInfo.GetSize().y / 2f - 200f, 0.0f), true);
+            MaintenanceNoticePopup.Show(PlayerState.Current.ContinentNearMaintenance, new UnityEngine.Vector3(0.0f, ScreenInfo.GetSize().y / 2f - 200f, 0.0f), true);
     }
 }

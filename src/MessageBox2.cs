@@ -17,7 +17,7 @@ public sealed class MessageBox2 : UIDialog
 
     public static MessageBox2 cfz(ServerErrorCode error)
     {
-        return cfz(ast.jnc(error));
+        return cfz(ServerErrorText.Get(error));
     }
 
     public static MessageBox2 cfz(BaseResponse response)

@@ -36,7 +36,7 @@ public class EventsTests
             Assert.False(Assert.Single(PlayerState.Current.Quests.Quests).IsCompleted);
             claimFirst();
             TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
             Assert.Equal(4, TestHost.TakeState().GetItemCount(300));
         }
         finally
@@ -63,7 +63,7 @@ public class EventsTests
             Assert.Null(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
             TestHost.Click(ReferralInfoDialog.Open().DialogObject.GetChild("Confirm"));
             TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
         }
         finally
         {

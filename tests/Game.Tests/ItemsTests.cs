@@ -40,7 +40,7 @@ public class ItemsTests
             ItemAmountDialog amount = (ItemAmountDialog)UIDialog.GetFirstDialogOfType(typeof(ItemAmountDialog));
             UICamera.Notify(amount.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject, "OnClick", null);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.False(amount.IsDisposed);
             amount.CloseDialog();
             list.CloseDialog();
@@ -83,7 +83,7 @@ public class ItemsTests
             System.Collections.Generic.List<Item> before = PlayerState.Current.cpm;
             Buy(grid.GetChild(0).gameObject);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Same(before, PlayerState.Current.cpm);
         }
         finally
@@ -174,7 +174,7 @@ public class ItemsTests
             TestHost.Click(menu.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject);
             TestHost.RunFramesUntil(() => UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Same(before, PlayerState.Current);
             Assert.Equal(2, before.GetItemCount(1001));
         }
@@ -263,7 +263,7 @@ public class ItemsTests
 
             TestHost.Click(button);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_PAYMENT_INVALID), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Equal("200", shop.DialogObject.GetChild<UILabel>("currency area/currency_button/label").text);
         }
         finally

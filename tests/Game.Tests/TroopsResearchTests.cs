@@ -141,7 +141,7 @@ public class TroopsResearchTests
             Assert.False(technology.IsUpgradable);
             UICamera.Notify(tree.DialogObject.GetChild(Hidden(1648894722), Hidden(1648886767), Hidden(1648938401), Hidden(1648947449), Hidden(1648892845)), "OnClick", null);
             MessageBox2 message = (MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING), message.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING), message.DialogObject.GetChild<UILabel>("Message").text);
             Assert.False(technology.IsResearching);
             Assert.Equal(crystal, PlayerState.Current.MainCity.Crystal);
             tree.Host.Dialog.CloseDialog();

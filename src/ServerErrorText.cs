@@ -3,15 +3,15 @@ using Mineria.Network;
 /// <summary>
 /// The text shown for a server error: the localized text of its code's name.
 /// </summary>
-public static class ast
+public static class ServerErrorText
 {
-    public static string jnc(ServerErrorCode code)
+    public static string Get(ServerErrorCode code)
     {
         return Localization.Get(code.ToString());
     }
 
-    public static string jnc(ResponseError error)
+    public static string Get(ResponseError error)
     {
-        return jnc((ServerErrorCode)error.Id);
+        return Get((ServerErrorCode)error.Id);
     }
 }

@@ -4,9 +4,9 @@ using Mineria.Utils;
 /// <summary>
 /// Runs an action after the network's waiting replies of this frame have been handled: on the next frame.
 /// </summary>
-public static class ke
+public static class AfterReplies
 {
-    public static void dpq(Action action)
+    public static void Run(Action action)
     {
         UpdateManager.BeginInvoke(action);
     }

@@ -4,11 +4,11 @@ using UnityEngine;
 /// Shows the notice of a continent's maintenance at a place of the UI root, one at a time: the continent
 /// and the time left until its maintenance starts. A notice that may be dismissed goes away when tapped.
 /// </summary>
-public static class yj
+public static class MaintenanceNoticePopup
 {
     private const string NoticeName = "MaintenanceNotice";
 
-    public static void gfg(Continent continent, Vector3 position, bool dismissable)
+    public static void Show(Continent continent, Vector3 position, bool dismissable)
     {
         GameObject root = DialogHelper.GetRootObject();
         GameObject notice = MineriaExtensions.GetChild(root, NoticeName);

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// What a tap on a member in a guild's member list opens: the member's profile.
 /// </summary>
-public static class avp
+public static class GuildMemberProfile
 {
-    public static void kbt(Rect area, PlayerState member, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
+    public static void Open(Rect area, PlayerState member, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
     {
         ArenaMessageBuilder.jbq(guildDialog == null ? null : guildDialog.Host, member);
     }

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// What a tap on an applicant in a guild's application list opens: the applicant's profile.
 /// </summary>
-public static class bcs
+public static class GuildApplicantProfile
 {
-    public static void lje(Rect area, PlayerState applicant, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
+    public static void Open(Rect area, PlayerState applicant, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
     {
         ArenaMessageBuilder.jbq(guildDialog == null ? null : guildDialog.Host, applicant);
     }

@@ -4,9 +4,9 @@ using Mineria.Utils;
 /// <summary>
 /// Runs an action on the next frame, once the frame that asked has been drawn.
 /// </summary>
-public static class av
+public static class NextFrame
 {
-    public static void bwh(Action action)
+    public static void Run(Action action)
     {
         UpdateManager.BeginInvoke(action);
     }

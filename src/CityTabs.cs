@@ -5,9 +5,9 @@ using Mineria.GUI;
 /// 2 heroes. The player's one hero is the city's officer, so 0 and 2 show it; buildings open the city
 /// hall's info.
 /// </summary>
-public static class apq
+public static class CityTabs
 {
-    public static void jbf(IHostingDialog host, int tab)
+    public static void Open(IHostingDialog host, int tab)
     {
         SlotInfo city = PlayerState.Current.MainCity;
         if (tab == 1)

@@ -1,19 +1,19 @@
 /// <summary>
-/// The tutorial's progress: oxu starts it for a tutorial player, hee sets the step it stands at (0 once a
+/// The tutorial's progress: Start starts it for a tutorial player, Finish sets the step it stands at (0 once a
 /// real account exists).
 /// </summary>
-public static class aeb
+public static class TutorialProgress
 {
     public static bool Running;
     public static int Step;
 
-    public static void oxu()
+    public static void Start()
     {
         Running = true;
         Step = 0;
     }
 
-    public static void hee(int step)
+    public static void Finish(int step)
     {
         Running = false;
         Step = step;

@@ -5,9 +5,9 @@ using ServiceHub.Model;
 /// Opens the development books: the item list of item type 9, the third kind ItemListDialog2 keeps
 /// badges for beside 2 and 6.
 /// </summary>
-public static class ayn
+public static class DevelopmentBooks
 {
-    public static ItemListDialog2 koo(IHostingDialog host, LordInfo lord, DialogType.avu view)
+    public static ItemListDialog2 Open(IHostingDialog host, LordInfo lord, DialogType.avu view)
     {
         return ItemListDialog2.Open(host, 9, -1, lord, view);
     }

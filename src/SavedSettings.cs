@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// Writes the saved settings out at once, before another player's data replaces them.
 /// </summary>
-public static class bbm
+public static class SavedSettings
 {
-    public static void pif()
+    public static void Flush()
     {
         PlayerPrefs.Save();
     }

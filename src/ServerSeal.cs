@@ -5,9 +5,9 @@ using Mineria.Network;
 /// <summary>
 /// Seals a value for the server: its data as text, mixed with a key (XOR over the UTF-8 bytes), in base64.
 /// </summary>
-public static class hd
+public static class ServerSeal
 {
-    public static string dbm<T>(T value, string key)
+    public static string Seal<T>(T value, string key)
     {
         byte[] text = Encoding.UTF8.GetBytes(DataSerializer.Serialize(value));
         byte[] mask = Encoding.UTF8.GetBytes(key);
