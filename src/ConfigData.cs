@@ -1023,7 +1023,7 @@ public sealed class ConfigData
 			PropertyChange.kju = ConfigData.instance.PollIntervalSeconds;
 			PropertyChange.kjv = ConfigData.instance.ReconnectDelaySeconds;
 			PropertyChange.kjw = ConfigData.instance.WorldChatCooldown;
-			vn.fqy();
+			ClientSettings.Save();
 		}
 	}
 }

@@ -275,8 +275,8 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             UpdateBatteryLabel();
             // A tap on the battery row moves on to the next of its three options and keeps it.
             this.UIObject.GetEventListener(MessageFactory.LookupString(1648943741)).onClick = go => {
-                vn.BatteryOption = (vn.BatteryOption + 1) % 3;
-                vn.fqy();
+                ClientSettings.BatteryOption = (ClientSettings.BatteryOption + 1) % 3;
+                ClientSettings.Save();
                 UpdateBatteryLabel();
             };
         }
@@ -293,7 +293,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     // Each row holds a language code at [0] and a localization key at [1]. The
                     // loop does not break, so the last matching row wins. With no config, no table
                     // or no match, the default name from above stays.
-                    if (vn.TranslationLanguage==ConfigData.Current.ItemNameTable[index][0]) {
+                    if (ClientSettings.TranslationLanguage==ConfigData.Current.ItemNameTable[index][0]) {
                         languageName = Localization.Get(ConfigData.Current.ItemNameTable[index][1]);
                     }
                 }
@@ -309,7 +309,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         /// </summary>
         private void UpdateBatteryLabel() {
             // Values other than 0, 1 and 2 leave the label as it was.
-            switch (vn.BatteryOption) {
+            switch (ClientSettings.BatteryOption) {
                 case 0:
                     this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648943741),
                             MessageFactory.LookupString(1648896981))

@@ -133,7 +133,7 @@ public sealed class GameVersion : IComparable
         if (!string.IsNullOrEmpty(mod_according_version))
         {
             GameVersion target_version = new GameVersion(mod_according_version);
-            GameVersion current_version = new GameVersion(vn.BuildVersion);
+            GameVersion current_version = new GameVersion(ClientSettings.BuildVersion);
             if (target_version <= current_version)
             {
                 valid_address = modified_address;

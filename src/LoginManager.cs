@@ -121,18 +121,18 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.2f, 0.4f);
 		SessionCommand command = new SessionCommand();
 		BulkDataRequest request = new BulkDataRequest();
-		request.DataPartA = vn.Platform;
+		request.DataPartA = ClientSettings.Platform;
 		request.DataPartX = SystemInfo.operatingSystem;
 		request.DataPartY = ServerSeal.Seal<DeviceInfo>(DeviceInfo.Capture(), MessageFactory.LookupString(1648953105));
-		request.DataPartB = vn.BuildVersion;
+		request.DataPartB = ClientSettings.BuildVersion;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartAE = Application.identifier;
 		// A tutorial player's PlayerId is not sent.
 		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
-		// Cached versions are sent only when vn.IsVersionValid is true and the table exists;
+		// Cached versions are sent only when ClientSettings.IsVersionValid is true and the table exists;
 		// otherwise null.
-		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
-		request.DataPartO = (vn.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
+		request.DataPartF = (ClientSettings.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
+		request.DataPartO = (ClientSettings.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
 		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
 	}
 
@@ -172,8 +172,8 @@ public sealed class LoginManager : DisposableObject
 		}
 		if (PlayerState.Current == null)
 		{
-			// Only a client with no player state picks the default continent, using vn.fqs.
-			BundleOffer.Current.Default = BundleOffer.Current.kyt(vn.fqs);
+			// Only a client with no player state picks the default continent, using ClientSettings.SuggestedContinent.
+			BundleOffer.Current.Default = BundleOffer.Current.kyt(ClientSettings.SuggestedContinent);
 		}
 		this.InitializeSession();
 	}
@@ -241,10 +241,10 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.7f, 1f);
 		new CreateAccountCommand().fob(new MoveRequest
 		{
-			mpg = vn.fqs,
+			mpg = ClientSettings.SuggestedContinent,
 			mpf = ScreenInfo.pdx(),
 			mpq = ScreenInfo.pdw(),
-			mpm = vn.fqt,
+			mpm = ClientSettings.SuggestedFaction,
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
 			mpr = ScreenInfo.pdt()
@@ -301,12 +301,12 @@ public sealed class LoginManager : DisposableObject
 			this.SaveLastUsed(connection.klb(), connection.kky());
 			AccountInfo.Current = response.Account;
 			AchievementList.Current = response.Achievements;
-			// vn.fqs and vn.fqt are filled only from the first session response that arrives while
-			// fqs is still empty.
-			if (string.IsNullOrEmpty(vn.fqs))
+			// ClientSettings.SuggestedContinent and ClientSettings.SuggestedFaction are filled only from the first session response that arrives while
+			// SuggestedContinent is still empty.
+			if (string.IsNullOrEmpty(ClientSettings.SuggestedContinent))
 			{
-				vn.fqs = response.ServerMessage;
-				vn.fqt = response.Revision;
+				ClientSettings.SuggestedContinent = response.ServerMessage;
+				ClientSettings.SuggestedFaction = response.Revision;
 			}
 			if (response.Shop != null)
 			{
@@ -417,7 +417,7 @@ public sealed class LoginManager : DisposableObject
 					PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				}
 				PlayerState.Current = response.ddc;
-				PlayerState.Current.Faction = vn.fqt;
+				PlayerState.Current.Faction = ClientSettings.SuggestedFaction;
 				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
 				TutorialProgress.Start();
 				foreach (Building building in PlayerState.Current.MainCity.ijh)
@@ -429,7 +429,7 @@ public sealed class LoginManager : DisposableObject
 			else
 			{
 				PlayerState.Current = response.ddc;
-				vn.DeviceKey = response.ddi;
+				ClientSettings.DeviceKey = response.ddi;
 				PropertyChange.pgp().kkz(response.ddi);
 				ServiceHub.Scene.SplashScene.pon();
 			}
@@ -462,7 +462,7 @@ public sealed class LoginManager : DisposableObject
 				ass.Current = response.ddm;
 				TutorialProgress.Finish(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
-				vn.DeviceKey = response.ddi;
+				ClientSettings.DeviceKey = response.ddi;
 				PropertyChange.pgp().kkz(response.ddi);
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
@@ -506,7 +506,7 @@ public sealed class LoginManager : DisposableObject
 				{
 					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
 					PlayerState.Current.Report.ldf();
-					PropertyChange.pgp().kkz(vn.DeviceKey);
+					PropertyChange.pgp().kkz(ClientSettings.DeviceKey);
 					HelpSystem.ibm();
 					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
 					this.sessionEvent.Invoke(true);
@@ -554,13 +554,13 @@ public sealed class LoginManager : DisposableObject
 		this.progressEvent.Invoke(0.5f, 0.7f);
 		GameDataCommand command = new GameDataCommand();
 		BulkDataRequest request = new BulkDataRequest();
-		request.DataPartA = vn.Platform;
-		request.DataPartB = vn.BuildVersion;
+		request.DataPartA = ClientSettings.Platform;
+		request.DataPartB = ClientSettings.BuildVersion;
 		request.DataPartAE = Application.identifier;
 		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartE = Continent.Current.cce;
-		bool versionValid = vn.IsVersionValid;
+		bool versionValid = ClientSettings.IsVersionValid;
 		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.ljt : null;
 		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;
 		request.DataPartH = (versionValid && SeasonPass.Current != null) ? SeasonPass.Current.fgd : null;
@@ -624,12 +624,12 @@ public sealed class LoginManager : DisposableObject
 			Banners.Current = response.Banner;
 			Maintenance.Current = response.Downtime;
 			Rankings.Current = response.Standings;
-			vn.fqu = response.ErrorCode;
+			ClientSettings.GameDataCode = response.ErrorCode;
 			SeasonData.Current = response.SeasonList;
 			Mailbox.Current = response.Mail;
 			// Recorded only after all tables are stored, so a failed response leaves the old local
 			// version.
-			vn.LocalVersion = vn.BuildVersion;
+			ClientSettings.LocalVersion = ClientSettings.BuildVersion;
 			if (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial)
 			{
 				// Active maintenance shows the notice and stops the chain. Upcoming maintenance

@@ -4,14 +4,14 @@ using UnityEngine;
 /// <summary>
 /// The client's own settings and facts about this build.
 /// </summary>
-public static class vn
+public static class ClientSettings
 {
-    /// <summary>The continent code (fqs) and faction (fqt) that the first session reply suggested.</summary>
-    public static string fqs;
-    public static int fqt;
+    /// <summary>The continent code and faction that the first session reply suggested.</summary>
+    public static string SuggestedContinent;
+    public static int SuggestedFaction;
 
     /// <summary>The code that the last game data reply came with.</summary>
-    public static int fqu;
+    public static int GameDataCode;
 
     /// <summary>The build whose game data tables the client holds.</summary>
     public static string LocalVersion;
@@ -19,7 +19,7 @@ public static class vn
     /// <summary>The version of this build of the client.</summary>
     public static string BuildVersion
     {
-        get { return typeof(vn).Assembly.GetName().Version.ToString(3); }
+        get { return typeof(ClientSettings).Assembly.GetName().Version.ToString(3); }
     }
 
     /// <summary>The platform the client runs on.</summary>
@@ -55,7 +55,7 @@ public static class vn
     }
 
     /// <summary>Writes the settings just stored (the game's settings among them) to the device.</summary>
-    public static void fqy()
+    public static void Save()
     {
         PlayerPrefs.Save();
     }
