@@ -81,11 +81,11 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
                     });
             }
             if (equips.Count > 0) {
-                gh item_picker = gh.cxe(gh.gk.Left, equips.ToArray(), 0, r);
+                ItemPickerPopup item_picker = ItemPickerPopup.Show(ItemPickerPopup.Kind.Left, equips.ToArray(), 0, r);
                 // The callback is created once and shared by every picker.
                 if (HeroInfoDialog.useItemCallback == null)
                     HeroInfoDialog.useItemCallback = new Callback<ServiceHub.Model.Item>(HeroInfoDialog.UseItem);
-                item_picker.cxe(HeroInfoDialog.useItemCallback);
+                item_picker.SetPickedHandler(HeroInfoDialog.useItemCallback);
             }
             else
                 MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648925654)));

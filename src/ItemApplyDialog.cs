@@ -63,8 +63,8 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
                     {
                         itemsArr[i] = new ItemOffer { Item = foodBagData[i] };
                     }
-                    context.itemDialog = gh.cxe(gh.gk.ItemList, itemsArr, RootDialog.LightDismissLayer, default(Rect));
-                    context.itemDialog.cxe(new Callback<Item>(context.OnItemSelected));
+                    context.itemDialog = ItemPickerPopup.Show(ItemPickerPopup.Kind.ItemList, itemsArr, RootDialog.LightDismissLayer, default(Rect));
+                    context.itemDialog.SetPickedHandler(new Callback<Item>(context.OnItemSelected));
                     // Registering the picker as the root's secondary dialog ties it to the root's
                     // light-dismiss layer.
                     RootDialog.SecondaryDialog = context.itemDialog;
@@ -84,7 +84,7 @@ public sealed partial class ItemApplyDialog : MapActionDialogItem
 
     private sealed partial class ItemSelectionContext
     {
-        internal gh itemDialog;
+        internal ItemPickerPopup itemDialog;
         internal ItemApplyDialog owner;
 
         private sealed class ItemSelectionState

@@ -4,12 +4,12 @@ using ServiceHub.Model;
 public sealed partial class ItemSelectDialog
 {
     /// <summary>Opens the picked chest (one item used); the list closes.</summary>
-    void _chestItemSelected(gh list, Item item)
+    void _chestItemSelected(ItemPickerPopup list, Item item)
     {
         _openItem(item);
     }
 
-    void _trophyItemSelected(gh list, Item item)
+    void _trophyItemSelected(ItemPickerPopup list, Item item)
     {
         _openItem(item);
     }

@@ -78,13 +78,13 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                     Item = PlayerState.Current.GetItemInfoById(49)
                 }
             };
-            gh itemDialog =
-                gh.cxe(
-                    gh.gk.ItemList,
+            ItemPickerPopup itemDialog =
+                ItemPickerPopup.Show(
+                    ItemPickerPopup.Kind.ItemList,
                     offers,
                     LightDismissLayer,
                     _contentRect);
-            itemDialog.cxe(item => _chestItemSelected(itemDialog, item));
+            itemDialog.SetPickedHandler(item => _chestItemSelected(itemDialog, item));
             SetActiveDialog(itemDialog);
         }
         else
@@ -103,13 +103,13 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                 Item = PlayerState.Current.GetItemInfoById(50)
             }
         };
-        gh dialog =
-            gh.cxe(
-                gh.gk.ItemList,
+        ItemPickerPopup dialog =
+            ItemPickerPopup.Show(
+                ItemPickerPopup.Kind.ItemList,
                 offers,
                 LightDismissLayer,
                 _contentRect);
-        dialog.cxe(item => _trophyItemSelected(dialog, item));
+        dialog.SetPickedHandler(item => _trophyItemSelected(dialog, item));
 
         SetActiveDialog(dialog);
     }

@@ -659,8 +659,8 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 			Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint( click.sender.transform.position ) / ScreenInfo.pdo();
 			// The popup is 256x160, offset by -120 and -74 from the button's scaled screen point.
 			// Example: a point at (500, 300) gives a rect at (380, 226).
-			popupContext.popup = gh.cxe( gh.gk.ItemList, -1, new Rect( screenPoint.x - 120, screenPoint.y - 74, 256, 160 ), selectedNode.pir().UpgradeReady );
-			popupContext.popup.cxe( new Callback<Item>( popupContext.gvs ) );
+			popupContext.popup = ItemPickerPopup.Show( ItemPickerPopup.Kind.ItemList, -1, new Rect( screenPoint.x - 120, screenPoint.y - 74, 256, 160 ), selectedNode.pir().UpgradeReady );
+			popupContext.popup.SetPickedHandler( new Callback<Item>( popupContext.gvs ) );
 		}
 	}
 
@@ -725,7 +725,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	private sealed partial class UpgradePopupContext
 	{
-		internal gh popup;
+		internal ItemPickerPopup popup;
 		internal ClickContext context;
 	}
 

@@ -10,7 +10,7 @@ public sealed partial class TroopTrainingDialog
     }
 
     /// <summary>Each picked speed-up item takes its time off the training; the list then closes.</summary>
-    void _speedUpItemSelected(gh dialog, GameObject obj, ServiceHub.Model.Item item)
+    void _speedUpItemSelected(ItemPickerPopup dialog, GameObject obj, ServiceHub.Model.Item item)
     {
         _building.ReduceTroopTrainingTime(PlayerState.Current, item.Type, 1, ServerClock.GetTime());
         dialog.CloseDialog();

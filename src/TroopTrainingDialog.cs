@@ -309,13 +309,13 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 ScreenInfo.pdo();
             Vector2 screenSize = ScreenInfo.GetSize();
 
-            gh dialog =
-                gh.cxe(
-                    gh.gk.ItemList,
+            ItemPickerPopup dialog =
+                ItemPickerPopup.Show(
+                    ItemPickerPopup.Kind.ItemList,
                     LightDismissLayer + 1,
                     new Rect(screenPosition.x - screenSize.x / 2f, screenPosition.y - 10f, screenSize.x, 120f),
                     _building.TotalTrainingReady);
-            dialog.cxe(item => _speedUpItemSelected(dialog, obj, item));
+            dialog.SetPickedHandler(item => _speedUpItemSelected(dialog, obj, item));
             // Assigning through the property closes any popup already open.
             BackgroundDismissDialog = dialog;
         }

@@ -120,7 +120,7 @@ public class ItemsTests
             ItemSelectDialog chests = ItemSelectDialog.CreateItemSelectDialog(new Rect(0f, 0f, 300f, 200f));
             GameObject chestTab = chests.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject;
             TestHost.Click(chestTab);
-            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(gh)).DialogObject.GetChild("Item0"));
+            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(ItemPickerPopup)).DialogObject.GetChild("Item0"));
             TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Crystal == crystal + 1000);
             Assert.Equal(crystal + 1000, TestHost.Login().MainCity.Crystal);
             Assert.Equal(0, PlayerState.Current.GetItemCount(49));
@@ -293,7 +293,7 @@ public class ItemsTests
             GameObject apply = actions.DialogObject.transform.GetChild(0).gameObject;
             Assert.True(apply.activeSelf);
             TestHost.Click(apply);
-            gh picker = (gh)UIDialog.GetFirstDialogOfType(typeof(gh));
+            ItemPickerPopup picker = (ItemPickerPopup)UIDialog.GetFirstDialogOfType(typeof(ItemPickerPopup));
             TestHost.Click(picker.DialogObject.GetChild("Item0"));
             TestHost.RunFramesUntil(() => PlayerState.Current.cpm != items);
             Assert.True(actions.IsDisposed);

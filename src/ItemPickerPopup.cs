@@ -3,29 +3,29 @@ using UnityEngine;
 
 /// <summary>
 /// A light-dismiss popup of items to pick at a place on the screen, a button an item showing its amount;
-/// a pick closes it and goes to the handler given to cxe.
+/// a pick closes it and goes to the handler given to SetPickedHandler.
 /// </summary>
-public sealed class gh : UIDialog
+public sealed class ItemPickerPopup : UIDialog
 {
-    public enum gk { Left, ItemList }
+    public enum Kind { Left, ItemList }
 
     private Callback<ServiceHub.Model.Item> picked;
 
-    public static gh cxe(gk side, ItemOffer[] offers, int layer, Rect rect)
+    public static ItemPickerPopup Show(Kind side, ItemOffer[] offers, int layer, Rect rect)
     {
-        return CreateDialog<gh>(DialogHelper.GetRootObject(), "Dialog/ItemPicker", offers, layer, rect);
+        return CreateDialog<ItemPickerPopup>(DialogHelper.GetRootObject(), "Dialog/ItemPicker", offers, layer, rect);
     }
 
     /// <summary>The player's speed-up items (attribute 17), offered against a timer that ends then.</summary>
-    public static gh cxe(gk kind, int layer, Rect rect, System.DateTime ends)
+    public static ItemPickerPopup Show(Kind kind, int layer, Rect rect, System.DateTime ends)
     {
         System.Collections.Generic.List<ItemOffer> offers = new System.Collections.Generic.List<ItemOffer>();
         foreach (ServiceHub.Model.Item item in PlayerState.Current.GetItemsByType(17))
             offers.Add(new ItemOffer { Item = item, ExpireTime = ends });
-        return cxe(kind, offers.ToArray(), layer, rect);
+        return Show(kind, offers.ToArray(), layer, rect);
     }
 
-    public void cxe(Callback<ServiceHub.Model.Item> handler)
+    public void SetPickedHandler(Callback<ServiceHub.Model.Item> handler)
     {
         picked = handler;
     }
