@@ -1460,13 +1460,13 @@ internal sealed partial class ReferralRewardsControl : UIControl
 	}
 }
 
-public sealed partial class ReferralInfoDialog : fn
+public sealed partial class ReferralInfoDialog : TitledConfirmDialog
 {
 	private void Initialize()
 	{
-		this.cts(Localization.Get(MessageFactory.LookupString(1648918548)));
-		this.cto.gameObject.SetActive(true);
-		MineriaExtensions.GetEventListener(this.cto).onClick = this.OnConfirmClicked;
+		this.SetTitle(Localization.Get(MessageFactory.LookupString(1648918548)));
+		this.confirmButton.gameObject.SetActive(true);
+		MineriaExtensions.GetEventListener(this.confirmButton).onClick = this.OnConfirmClicked;
 	}
 
 	public static ReferralInfoDialog Open()

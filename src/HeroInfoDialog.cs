@@ -193,10 +193,10 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     }
 
     private void OnPvpPointsClicked(UnityEngine.GameObject _) {
-        awj.keb(this._host, Maintenance.Current.ghk, this.hero, 1);
+        TalentTreeDialog.Show(this._host, Maintenance.Current.ghk, this.hero, 1);
     }
     private void OnMonsterPointsClicked(UnityEngine.GameObject _) {
-        awj.keb(this._host, Maintenance.Current.ghl, this.hero, 2);
+        TalentTreeDialog.Show(this._host, Maintenance.Current.ghl, this.hero, 2);
     }
     private void OnExperienceClicked(UnityEngine.GameObject button) {
         // The picker is 100 by 100, placed 50 to the right of the button's scaled screen point and

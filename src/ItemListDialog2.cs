@@ -1,7 +1,7 @@
 /// <summary>
 /// Displays a list of valid items for a specific slot
 /// </summary>
-public sealed class ItemListDialog2 : aol
+public sealed class ItemListDialog2 : BadgeGridDialog
 {
 	// The arguments this dialog was opened with
 	private ItemListDialog2.ItemListArgs _args;
@@ -33,11 +33,11 @@ public sealed class ItemListDialog2 : aol
 	{
 		// Any other argument type leaves _args null, and the next line throws.
 		_args = args as ItemListDialog2.ItemListArgs;
-		iwf(ItemAttribute.kzz(_args.ItemType));
-		iwe.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
-		iwe.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
-		iwd = true;
-		iwc = true;
+		SetTitle(ItemAttribute.kzz(_args.ItemType));
+		grid.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
+		grid.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
+		tapToDismiss = true;
+		hideHeader = true;
 		_items = new Mineria.Data.ObservableList<ItemData2>();
 		foreach (ItemData2 entry in PlayerStats.Current.Info)
 		{
@@ -65,8 +65,8 @@ public sealed class ItemListDialog2 : aol
 		}));
 
 		// Populate the control's view
-		iwe.Factory = new anc(rm.rn.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
-		iwe.Data = _items;
+		grid.Factory = new anc(rm.rn.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
+		grid.Data = _items;
 	}
 
 	// Handles the on-click event on a button within the user interface
@@ -113,7 +113,7 @@ public sealed class ItemListDialog2 : aol
 		// Redraws only when something was removed.
 		if (expired)
 		{
-			iwe.UpdateView();
+			grid.UpdateView();
 		}
 	}
 

@@ -4,7 +4,7 @@ using UnityEngine;
 using Mineria.GUI;
 using ServiceHub.Model;
 
-public sealed partial class ItemSelectionDialog : aol
+public sealed partial class ItemSelectionDialog : BadgeGridDialog
 {
 	//data
 	private List<Item> _items = new List<Item>();
@@ -23,10 +23,10 @@ public sealed partial class ItemSelectionDialog : aol
 	//inherited
 	protected override void InitializeView(GameObject root, object param)
 	{
-		iwd = true;
-		iwc = true;
-		iwe.BadgeSize = new Vector2(580, 600);
-		iwe.BadgeMargin = new Vector2(24, 24);
+		tapToDismiss = true;
+		hideHeader = true;
+		grid.BadgeSize = new Vector2(580, 600);
+		grid.BadgeMargin = new Vector2(24, 24);
 		var items = param as List<Item>;
 		if (items != null && items.Count > 0)
 		{
@@ -38,13 +38,13 @@ public sealed partial class ItemSelectionDialog : aol
 			// drawn with that one factory.
 			if (_items[0].Info.IsBuff)
 			{
-				iwe.Factory = new PropertyDisplayFactory(rm.rn.Full, false, _OnEntryClick);
+				grid.Factory = new PropertyDisplayFactory(rm.rn.Full, false, _OnEntryClick);
 			}
 			else
 			{
-				iwe.Factory = new anc(rm.rn.Full, false, _OnCraftItemClick);
+				grid.Factory = new anc(rm.rn.Full, false, _OnCraftItemClick);
 			}
-			iwe.Data = _items;
+			grid.Data = _items;
 		}
 		
 		// Any change to a player property re-checks the amounts. The handler is removed again in
@@ -85,7 +85,7 @@ public sealed partial class ItemSelectionDialog : aol
 		}
 		if (refreshView)
 		{
-			iwe.UpdateView();
+			grid.UpdateView();
 		}
 	}
 

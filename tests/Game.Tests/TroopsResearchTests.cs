@@ -29,7 +29,7 @@ public class TroopsResearchTests
             // Talent 2 needs talent 0 at level 1: locked until that point is spent.
             Assert.True(hero.Units[2].IsNextLevelLocked);
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
-            awj tree = awj.keb(host, Maintenance.Current.ghk, hero, 1);
+            TalentTreeDialog tree = TalentTreeDialog.Show(host, Maintenance.Current.ghk, hero, 1);
             UICamera.Notify(tree.DialogObject.GetChild("Row0", "Talent0"), "OnClick", null);
             TestHost.RunFramesUntil(() => hero.Units[0].Level == 1);
             Assert.Equal(free - 1, hero.PvPPoints);

@@ -3,17 +3,17 @@ using Mineria.GUI;
 /// <summary>
 /// A dialog with a title and a confirm button, which stays hidden until the dialog shows it.
 /// </summary>
-public class fn : UIDialog
+public class TitledConfirmDialog : UIDialog
 {
-    protected UIWidget cto;
+    protected UIWidget confirmButton;
 
     private void _InitializeDialog()
     {
-        cto = DialogObject.GetChild<UIWidget>("Confirm");
-        cto.gameObject.SetActive(false);
+        confirmButton = DialogObject.GetChild<UIWidget>("Confirm");
+        confirmButton.gameObject.SetActive(false);
     }
 
-    protected void cts(string title)
+    protected void SetTitle(string title)
     {
         DialogObject.GetChild<UILabel>("Title").text = title;
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Hosted dialog of one talent tree of the hero (kind 1: PvP, 2: monster points): a button a talent, in
 /// the table's rows. A tap spends the tree's free points on the talent's next level (AddSkillPoints).
 /// </summary>
-public sealed class awj : UIDialog, IHostedDialog, IHostedDialogBackAction
+public sealed class TalentTreeDialog : UIDialog, IHostedDialog, IHostedDialogBackAction
 {
     private int[][] rows;
     private Hero hero;
@@ -31,9 +31,9 @@ public sealed class awj : UIDialog, IHostedDialog, IHostedDialogBackAction
         return this;
     }
 
-    public static awj keb(IHostingDialog host, int[][] rows, Hero hero, int kind)
+    public static TalentTreeDialog Show(IHostingDialog host, int[][] rows, Hero hero, int kind)
     {
-        awj dialog = CreateDialog<awj>(host, "Dialog/TalentTree", rows, hero, kind);
+        TalentTreeDialog dialog = CreateDialog<TalentTreeDialog>(host, "Dialog/TalentTree", rows, hero, kind);
         host.HostDialog(dialog);
         return dialog;
     }
