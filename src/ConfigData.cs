@@ -1295,7 +1295,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 		content.transform.localPosition = new Vector3(0f, (size.y / 2f) - 120f - 500f - 120f, 0f);
 		this.referrals = new ObservableList<PlayerState>();
 		this.listView = this.UIObject.GetChild<VirtualizedListView>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648918057));
-		this.listView.Factory = new agf(this.OnItemSelected);
+		this.listView.Factory = new ReferredPlayerRowFactory(this.OnItemSelected);
 		this.listView.Data = this.referrals;
 		this.titleLabel = this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648894379), MessageFactory.LookupString(1648886201));
 		this.loadingSprite = this.listView.GetChild<UISprite>(MessageFactory.LookupString(1648886668));

@@ -1,7 +1,7 @@
 /// <summary>
 /// Provides a badge for <see cref="ServiceHub.Model.Item" /> objects
 /// </summary>
-public sealed class ItemBadge : atd, Mineria.GUI.IVirtualizedBadge
+public sealed class ItemBadge : ItemBadgeBase, Mineria.GUI.IVirtualizedBadge
 {
 	// The sizeable frame for this badge
 	private UIWidget _frame;
@@ -27,15 +27,15 @@ public sealed class ItemBadge : atd, Mineria.GUI.IVirtualizedBadge
 	{
 		set
 		{
-			// Other value types skip jrb; the name lookup below still runs against whatever pev()
+			// Other value types skip ShowItem; the name lookup below still runs against whatever pev()
 			// holds.
 			if (value is ItemData2)
 			{
-				jrb(value as ItemData2);
+				ShowItem(value as ItemData2);
 			}
 			else if (value is ServiceHub.Model.Item)
 			{
-				jrb(value as ServiceHub.Model.Item);
+				ShowItem(value as ServiceHub.Model.Item);
 			}
 			if (pev() != null)
 			{

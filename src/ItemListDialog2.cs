@@ -65,12 +65,12 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 		}));
 
 		// Populate the control's view
-		grid.Factory = new anc(rm.rn.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
+		grid.Factory = new ItemGridBadgeFactory(ItemBadgeStyle.Kind.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
 		grid.Data = _items;
 	}
 
 	// Handles the on-click event on a button within the user interface
-	private void _openCostsDialog(uk button)
+	private void _openCostsDialog(ItemGridBadge button)
 	{
 		// Fallback when no UI camera is active: center the popup on the screen.
 		var centerPos = ScreenInfo.GetSize() / 2.0f;
@@ -86,9 +86,9 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 	}
 
 	// Handles the on-click event on a button within the user interface
-	private void _openCostsDialog(uk button, UnityEngine.Rect source)
+	private void _openCostsDialog(ItemGridBadge button, UnityEngine.Rect source)
 	{
-		var dialog = DialogType.kby(source, button.pjb(), _args.Lord, _args.View);
+		var dialog = DialogType.kby(source, button.GetItemInfo(), _args.Lord, _args.View);
 		dialog.OnDialogClosed += _dialog_OnDialogClosed;
 	}
 

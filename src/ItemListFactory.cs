@@ -4,10 +4,10 @@
 public sealed class ItemListFactory : Mineria.GUI.IVirtualizedItemFactory2
 {
 	// The default callback used to update the display
-	private Callback<bef> _updater;
+	private Callback<ItemListRow> _updater;
 
 	// Constructor
-	public ItemListFactory(Callback<bef> updater)
+	public ItemListFactory(Callback<ItemListRow> updater)
 	{
 		_updater = updater;
 	}
@@ -16,6 +16,6 @@ public sealed class ItemListFactory : Mineria.GUI.IVirtualizedItemFactory2
 	public Mineria.GUI.IVirtualizedListItem2 Create(UnityEngine.GameObject prefab)
 	{
 		// Every item made by this factory shares the one updater given to the constructor.
-		return new bef(prefab, _updater);
+		return new ItemListRow(prefab, _updater);
 	}
 }

@@ -38,11 +38,11 @@ public sealed partial class ItemSelectionDialog : BadgeGridDialog
 			// drawn with that one factory.
 			if (_items[0].Info.IsBuff)
 			{
-				grid.Factory = new PropertyDisplayFactory(rm.rn.Full, false, _OnEntryClick);
+				grid.Factory = new PropertyDisplayFactory(ItemBadgeStyle.Kind.Full, false, _OnEntryClick);
 			}
 			else
 			{
-				grid.Factory = new anc(rm.rn.Full, false, _OnCraftItemClick);
+				grid.Factory = new ItemGridBadgeFactory(ItemBadgeStyle.Kind.Full, false, _OnCraftItemClick);
 			}
 			grid.Data = _items;
 		}
@@ -138,11 +138,11 @@ public sealed partial class ItemSelectionDialog : BadgeGridDialog
 	}
 
 	//event handler
-	private void _OnCraftItemClick(uk ent)
+	private void _OnCraftItemClick(ItemGridBadge ent)
 	{
 		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
 		this._ShowHintMenu(
-			PlayerState.Current.GetItemInfoById(ent.pjb().ItemId),
+			PlayerState.Current.GetItemInfoById(ent.GetItemInfo().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));
 	}
 	

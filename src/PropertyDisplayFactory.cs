@@ -9,7 +9,7 @@ public sealed class PropertyDisplayFactory : IVirtualizedItemFactory2
 {
     private Callback<ItemBadge> clicked;
 
-    public PropertyDisplayFactory(rm.rn style, bool forLord, Callback<ItemBadge> clicked)
+    public PropertyDisplayFactory(ItemBadgeStyle.Kind style, bool forLord, Callback<ItemBadge> clicked)
     {
         this.clicked = clicked;
     }

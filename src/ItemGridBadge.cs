@@ -5,11 +5,11 @@ using UnityEngine;
 /// A badge of an item kind (or of an item held) in a grid: its icon and name, the count the player holds and, for a shop
 /// item, its gold price; a tap goes to the handler given.
 /// </summary>
-public sealed class uk : atd, IVirtualizedListItem2
+public sealed class ItemGridBadge : ItemBadgeBase, IVirtualizedListItem2
 {
     private PlayerState player;
 
-    public uk(GameObject container, Callback<uk> clicked) : base(container)
+    public ItemGridBadge(GameObject container, Callback<ItemGridBadge> clicked) : base(container)
     {
         UIObject.GetEventListener().onClick = sender => clicked(this);
     }
@@ -25,7 +25,7 @@ public sealed class uk : atd, IVirtualizedListItem2
         set
         {
             ItemData2 info = value as ItemData2 ?? ((ServiceHub.Model.Item)value).Info;
-            jrb(info);
+            ShowItem(info);
             UIObject.GetChild<UILabel>("Price").text = info.IsShopItem ? info.Price.ToString() : string.Empty;
             if (player == null)
             {
@@ -49,7 +49,7 @@ public sealed class uk : atd, IVirtualizedListItem2
         base._DisposeInternal();
     }
 
-    public ItemData2 pjb()
+    public ItemData2 GetItemInfo()
     {
         return pev();
     }

@@ -4,11 +4,11 @@ using UnityEngine;
 /// <summary>
 /// Makes the rows of the referred players' list, each tap going to the handler given.
 /// </summary>
-public sealed class agf : IVirtualizedItemFactory
+public sealed class ReferredPlayerRowFactory : IVirtualizedItemFactory
 {
     private readonly Callback<ListItemEvent> _onSelected;
 
-    public agf(Callback<ListItemEvent> onSelected)
+    public ReferredPlayerRowFactory(Callback<ListItemEvent> onSelected)
     {
         _onSelected = onSelected;
     }

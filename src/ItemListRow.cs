@@ -4,11 +4,11 @@ using UnityEngine;
 /// <summary>
 /// A list cell whose display its owner's updater draws, each time its data is set.
 /// </summary>
-public sealed class bef : ListRow
+public sealed class ItemListRow : ListRow
 {
-    private readonly Callback<bef> updater;
+    private readonly Callback<ItemListRow> updater;
 
-    public bef(GameObject container, Callback<bef> updater) : base("List/Item", container)
+    public ItemListRow(GameObject container, Callback<ItemListRow> updater) : base("List/Item", container)
     {
         this.updater = updater;
     }

@@ -5,11 +5,11 @@ using UnityEngine;
 /// <summary>
 /// A badge of an item: its icon, name and the count held.
 /// </summary>
-public class atd : UIControl
+public class ItemBadgeBase : UIControl
 {
     private ItemData2 info;
 
-    public atd(GameObject container) : base("Badge/Item", container)
+    public ItemBadgeBase(GameObject container) : base("Badge/Item", container)
     {
     }
 
@@ -18,16 +18,16 @@ public class atd : UIControl
         return info;
     }
 
-    public void jrb(ItemData2 item)
+    public void ShowItem(ItemData2 item)
     {
         info = item;
         UIObject.GetChild<UISprite>("Icon").spriteName = item.IconName;
         fbf(item.NameInPackage);
     }
 
-    public void jrb(Item item)
+    public void ShowItem(Item item)
     {
-        jrb(item.Info);
+        ShowItem(item.Info);
         UIObject.GetChild<UILabel>("Amount").text = item.Amount.ToString();
     }
 
