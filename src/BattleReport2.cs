@@ -20,7 +20,7 @@ public sealed class BattleReport2
     public Troop[] jkm, jkn;
     public Troop[] jkv = new Troop[0], jkw = new Troop[0];
     public BuildingInfo[] jkt;
-    public fs jla, jlb;
+    public ReportHero jla, jlb;
     public int[] jkr, jks;
     public long jkg, jkh, jki, jkc, jkj;
     public int jky, jld, jle;

@@ -352,7 +352,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		return row;
 	}
 
-	private UnityEngine.GameObject CreateHeroSection(UnityEngine.GameObject parent, fs hero, IGridSource gridSource, bool showExperience) {
+	private UnityEngine.GameObject CreateHeroSection(UnityEngine.GameObject parent, ReportHero hero, IGridSource gridSource, bool showExperience) {
 		UnityEngine.GameObject section = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648947027), parent);
 		if (hero != null && hero.cux != null) {
 			section.GetChild<UILabel>(MessageFactory.LookupString(1648912454)).text = Localization.Format(MessageFactory.LookupString(1648947060), hero.cux.Level);
@@ -488,7 +488,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		return found;
 	}
 
-	private bool HasHero(fs hero) {
+	private bool HasHero(ReportHero hero) {
 		bool result = ( (hero != null) && (hero.cux != null) );
 		return result;
 	}
@@ -509,8 +509,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			this.leftColumn.GetComponent<UIWidget>().topAnchor.Set(1f, -310f);
 			this.rightColumn.GetComponent<UIWidget>().topAnchor.Set(1f, -310f);
 		}
-		IGridSource leftSource = new wt(CurrencyList.Current, this.report.jkr);
-		IGridSource rightSource = new wt(CurrencyList.Current, this.report.jks);
+		IGridSource leftSource = new ReportSideTroops(CurrencyList.Current, this.report.jkr);
+		IGridSource rightSource = new ReportSideTroops(CurrencyList.Current, this.report.jks);
 		this.heroCards = new System.Collections.Generic.List<HeroCard>();
 		int targetX = 0;
 		int targetY = 1;

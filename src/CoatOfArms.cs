@@ -35,7 +35,7 @@ public sealed class CoatOfArms
     }
     public UnityEngine.Color32 Color {
         get {
-            un tv_clr = DailyDeals.Current.kew[0];
+            CoatOfArmsColor tv_clr = DailyDeals.Current.kew[0];
             if (0 <= (int) this.colorId && (int) this.colorId < DailyDeals.Current.kew.Length)
                 tv_clr = DailyDeals.Current.kew[(int) this.colorId];
             // fmc, fmd and fme become red, green and blue, and fmb becomes alpha. Each is cast to

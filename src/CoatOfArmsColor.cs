@@ -1,7 +1,7 @@
 /// <summary>
 /// One colour of the coat of arms table: alpha, red, green, blue.
 /// </summary>
-public sealed class un
+public sealed class CoatOfArmsColor
 {
     public int fmb;
     public int fmc;

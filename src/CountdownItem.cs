@@ -563,7 +563,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                         .text = Localization.Get(
                         MessageFactory.LookupString(1648938953));
                     if (!string.IsNullOrEmpty(this.model.gki)) {
-                        bfg deal = WeeklyDeals.Current.kfk(this.model.gki);
+                        WeeklyDeal deal = WeeklyDeals.Current.kfk(this.model.gki);
                         if (deal != null) {
                             this.DialogObject.GetChild<UILabel>(
                                     MessageFactory.LookupString(1648887588),

@@ -9,7 +9,7 @@ public sealed class DailyDeals
     public string ket;
     public string[] keu;
     public string[] kev;
-    public un[] kew;
+    public CoatOfArmsColor[] kew;
     public Symbol[] SymbolsArray;
 
     public sealed class Symbol

@@ -459,7 +459,7 @@ public sealed class LoginManager : DisposableObject
 					MessageMarks.SaveNew();
 				}
 				PlayerState.Current = response.ddc;
-				ass.Current = response.ddm;
+				LoginExtras.Current = response.ddm;
 				TutorialProgress.Finish(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				ClientSettings.DeviceKey = response.ddi;
@@ -499,7 +499,7 @@ public sealed class LoginManager : DisposableObject
 			if (response.ddc != null)
 			{
 				PlayerState.Current = response.ddc;
-				ass.Current = response.ddm;
+				LoginExtras.Current = response.ddm;
 				// For a tombstoned player, PlayerId is replaced by ReplacementId. Reassigning Current to itself
 				// runs its setter with the new value, then the splash scene restarts the flow.
 				if (!PlayerState.Current.IsTombstone)

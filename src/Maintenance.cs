@@ -16,7 +16,7 @@ public sealed class Maintenance
     public int[][] ghl;
 
     /// <summary>Each talent's levels, from level 0 on.</summary>
-    public bau[][] Talents;
+    public TalentLevelInfo[][] Talents;
 
     /// <summary>The hero's level at that experience: the last level it reaches, at least 1.</summary>
     public int ghn(long experience)
@@ -38,7 +38,7 @@ public sealed class Maintenance
         return ghi[ghn(experience) - 1];
     }
 
-    public bau ghn(int talent, int level)
+    public TalentLevelInfo ghn(int talent, int level)
     {
         return Talents[talent][level];
     }

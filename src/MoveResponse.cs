@@ -20,7 +20,7 @@ public sealed class MoveResponse : BaseResponse
     public ServiceHub.Model.Army[] ddj;
 
     [Column("E")]
-    public ass ddm;
+    public LoginExtras ddm;
 
     /// <summary>The players of the bound address.</summary>
     [Column("F")]

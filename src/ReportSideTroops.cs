@@ -1,12 +1,12 @@
 /// <summary>
 /// The troop kinds of a side in a battle report: the troop table's entries, with the side's bonuses.
 /// </summary>
-public sealed class wt : IGridSource
+public sealed class ReportSideTroops : IGridSource
 {
     private readonly CurrencyList table;
     private readonly int[] bonuses;
 
-    public wt(CurrencyList table, int[] bonuses)
+    public ReportSideTroops(CurrencyList table, int[] bonuses)
     {
         this.table = table;
         this.bonuses = bonuses;

@@ -2,7 +2,7 @@
 /// One level of a talent: its name and description keys, its bonus, the talent points it costs and
 /// the talent levels it needs (lag: talent index, minimum level); its bonus kind is BonusInfo.
 /// </summary>
-public sealed class bau
+public sealed class TalentLevelInfo
 {
     public string Name;
     public string Description;

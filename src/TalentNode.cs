@@ -13,7 +13,7 @@ public sealed class TalentNode : ObservableEntity
     }
 
     [Exposed]
-    public bau Info
+    public TalentLevelInfo Info
     {
         get { return Maintenance.Current.ghn(TalentIndex, level); }
     }
@@ -40,11 +40,11 @@ public sealed class TalentNode : ObservableEntity
     /// Null at MaxLevel, which makes IsNextLevelLocked report false for a maxed talent.
     /// </summary>
     [Exposed]
-    public bau NextLevelInfo
+    public TalentLevelInfo NextLevelInfo
     {
         get
         {
-            bau info = null;
+            TalentLevelInfo info = null;
             if (Level < MaxLevel)
                 info = Maintenance.Current.ghn(TalentIndex, Level + 1);
             return info;
@@ -57,7 +57,7 @@ public sealed class TalentNode : ObservableEntity
         get
         {
             bool locked = false;
-            bau nextLevelInfo = NextLevelInfo;
+            TalentLevelInfo nextLevelInfo = NextLevelInfo;
             if (nextLevelInfo != null)
             {
                 locked = !AreAllRequirementsMet(PlayerState.Current.MainHero.Units, nextLevelInfo.lag);

@@ -64,7 +64,7 @@ public sealed class TalentTreeDialog : UIDialog, IHostedDialog, IHostedDialogBac
 
     private bool CanSpend(TalentNode node)
     {
-        bau next = node.NextLevelInfo;
+        TalentLevelInfo next = node.NextLevelInfo;
         return next != null && !node.IsNextLevelLocked && next.Points <= FreePoints;
     }
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// A deal of the weekly deals table.
 /// </summary>
-public sealed class bfg
+public sealed class WeeklyDeal
 {
     public string Id;
     public string Name;

@@ -8,8 +8,8 @@ public sealed class WeeklyDeals
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     public string kfd;
 
-    public bfg[] Deals = new bfg[0];
+    public WeeklyDeal[] Deals = new WeeklyDeal[0];
 
     /// <summary>The deal of the id; null if there is none.</summary>
-    public bfg kfk(string id) { return System.Array.Find(Deals, deal => deal.Id == id); }
+    public WeeklyDeal kfk(string id) { return System.Array.Find(Deals, deal => deal.Id == id); }
 }

@@ -115,7 +115,7 @@ namespace GameServer
             int[] talents = world.City.Hero.Talents;
             for (int i = 0; i < talents.Length; i++)
             {
-                global::bau level = world.HeroTables.Talents[i][talents[i]];
+                global::TalentLevelInfo level = world.HeroTables.Talents[i][talents[i]];
                 bonus[level.BonusId] += (int)level.BonusValue;
             }
             return bonus;
