@@ -16,7 +16,7 @@ public sealed class ItemDetailControl : Mineria.GUI.UIControl
 	private UILabel _topLabel;
 
 	// Data stored within this control
-	private acx _data;
+	private ItemDetailContent _data;
 
 	// Constructor
 	public ItemDetailControl(UnityEngine.GameObject prefab)
@@ -31,13 +31,13 @@ public sealed class ItemDetailControl : Mineria.GUI.UIControl
 	}
 
 	// Gets the underlying data stored within this control
-	public acx GetItem()
+	public ItemDetailContent GetItem()
 	{
 		return _data;
 	}
 
 	// Sets the underlying data stored within this control
-	public void SetItem(acx data)
+	public void SetItem(ItemDetailContent data)
 	{
 		_data = data;
 		_updateView();
@@ -49,11 +49,11 @@ public sealed class ItemDetailControl : Mineria.GUI.UIControl
 		// A null item leaves the previous contents on screen.
 		if (_data != null)
 		{
-			_mainLoader.Prefab = _data.gzf;
-			_contentLoader.Prefab = _data.gze;
+			_mainLoader.Prefab = _data.MainPrefab;
+			_contentLoader.Prefab = _data.ContentPrefab;
 			// A missing text shows as an empty label rather than keeping old text.
-			_bottomLabel.text = (_data.gzg != null ? _data.gzg.Localize() : string.Empty);
-			_topLabel.text = (_data.gzh != null ? _data.gzh.Localize() : string.Empty);
+			_bottomLabel.text = (_data.BottomTextKey != null ? _data.BottomTextKey.Localize() : string.Empty);
+			_topLabel.text = (_data.TopTextKey != null ? _data.TopTextKey.Localize() : string.Empty);
 		}
 	}
 
@@ -61,13 +61,13 @@ public sealed class ItemDetailControl : Mineria.GUI.UIControl
 	private void _onClick(UnityEngine.GameObject prefab)
 	{
 		// Nothing happens on click without an item or without a click message.
-		if (_data != null && _data.gzi != null)
+		if (_data != null && _data.ClickMessageKey != null)
 		{
-			var message = _data.gzi.Localize();
+			var message = _data.ClickMessageKey.Localize();
 			// A message that localizes to empty or null shows no box.
 			if (!string.IsNullOrEmpty(message))
 			{
-				MessageBox2.cfz(_data.gzi.Localize());
+				MessageBox2.cfz(_data.ClickMessageKey.Localize());
 			}
 		}
 	}
