@@ -13,19 +13,19 @@ public sealed partial class RegionMapDialog
     private sealed partial class DialogBindings
     {
         /// <summary>Brings the map back to the region fitted to the screen.</summary>
-        internal void ckk()
+        internal void FitRegion()
         {
             if (!Owner.IsDisposed)
                 Mineria.Utils.UpdateManager.BeginCoroutine(Owner.ZoomTween(Owner.fitScale));
         }
 
-        internal void ckk(GameObject button)
+        internal void FitRegion(GameObject button)
         {
-            ckk();
+            FitRegion();
         }
 
         /// <summary>Closes the region map.</summary>
-        internal void ckl(GameObject button)
+        internal void CloseMap(GameObject button)
         {
             Owner.CloseDialog();
             if (Callback != null)
@@ -33,25 +33,25 @@ public sealed partial class RegionMapDialog
         }
 
         /// <summary>Shows the player's own region.</summary>
-        internal void ckm(GameObject button)
+        internal void ShowOwnRegion(GameObject button)
         {
             Owner.SetCurrentRegion(PlayerState.Current.Continent);
         }
 
         /// <summary>Jumps the view to typed coordinates of the region.</summary>
-        internal void ckn(GameObject button)
+        internal void OpenTeleport(GameObject button)
         {
             TeleportDialog.CreateTeleportDialog(Owner.GetCurrentRegion());
         }
 
         /// <summary>Zooms out to the continents' overview.</summary>
-        internal void cko(GameObject button)
+        internal void ZoomOutToOverview(GameObject button)
         {
             Mineria.Utils.UpdateManager.BeginCoroutine(Owner.ZoomTween(Owner.mapControl.GetMinScale()));
         }
 
         /// <summary>Shows or hides the guilds' overlay.</summary>
-        internal void ckp(GameObject button)
+        internal void ToggleOverlay(GameObject button)
         {
             Owner.SetOverlayVisible(!Owner.IsOverlayVisible());
         }

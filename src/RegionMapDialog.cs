@@ -300,12 +300,12 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         }
         // Cream when cdg holds for the player's continent, otherwise orange.
         uilabel.color = ((bindings.Region.cdg(PlayerState.Current.Continent)) ? DialogHelper.GetCreamColor() : DialogHelper.GetOrangeColor());
-        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648947693)).onClick = new UIEventListener.VoidDelegate(bindings.ckk);
-        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648926229)).onClick = new UIEventListener.VoidDelegate(bindings.ckl);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckm);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648923267), MessageFactory.LookupString(1648945380), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckn);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648935345), MessageFactory.LookupString(1648923088)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.cko);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648926340)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckp);
+        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648947693)).onClick = new UIEventListener.VoidDelegate(bindings.FitRegion);
+        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648926229)).onClick = new UIEventListener.VoidDelegate(bindings.CloseMap);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ShowOwnRegion);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648923267), MessageFactory.LookupString(1648945380), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.OpenTeleport);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648935345), MessageFactory.LookupString(1648923088)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ZoomOutToOverview);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648926340)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ToggleOverlay);
         // Scale at which the map's pixel height fills the screen. A 720 screen and a 1440 map give
         // 0.5.
         this.fitScale = ScreenInfo.GetSize().y / this.mapControl.GetMapPixelHeight();
@@ -338,7 +338,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         Mineria.HumanInput.TouchGestureListener.ListenToEventsFromUI(new Mineria.HumanInput.TouchGestureListener.DragHandler(this.OnDrag), true);
         Mineria.HumanInput.TouchGestureListener.ListenToEventsFromUI(new Mineria.HumanInput.TouchGestureListener.PinchHandler(this.OnPinch), true);
         // Runs the same bindings handler as the first click listener above, 0.1 s after opening.
-        Mineria.Utils.UpdateManager.BeginInvoke(new Action(bindings.ckk), 0.1f);
+        Mineria.Utils.UpdateManager.BeginInvoke(new Action(bindings.FitRegion), 0.1f);
         // All four faction labels start orange. Only the player's own faction label is restyled
         // below.
         this.DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648921600), MessageFactory.LookupString(1648912409)).color = DialogHelper.GetOrangeColor();

@@ -25,7 +25,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class ArmyMarchState
     {
-        internal void czh(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, cell, cost, null, null);
         }
@@ -33,7 +33,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class GarrisonDispatchState
     {
-        internal void czr(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             Army.ClearNextArmySendingTime();
             OnMarchReply(response, PlayerState.Current.MainCity.MapLocation, cell, cost, garrison, troops);
@@ -42,7 +42,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class ArmyScoutState
     {
-        internal void czu(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, dialog.targetCell, 0, null, null);
         }
@@ -50,7 +50,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class ArmyRecallState
     {
-        internal void czx(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, dialog.targetCell, 0, null, null);
         }
@@ -58,7 +58,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class GatherMarchState
     {
-        internal void daa(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             Army.ClearNextArmySendingTime();
             OnMarchReply(response, PlayerState.Current.MainCity.MapLocation, dialog.targetCell, dialog.goldCost, dialog.sourceSlot, troops);
@@ -67,7 +67,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class AttackMarchState
     {
-        internal void dad(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             Army.ClearNextArmySendingTime();
             OnMarchReply(response, PlayerState.Current.MainCity.MapLocation, dialog.targetCell, dialog.goldCost, dialog.sourceSlot, troops);
@@ -76,7 +76,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class RaidMarchState
     {
-        internal void dag(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, dialog.targetCell, 0, null, null);
         }

@@ -466,7 +466,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lar = state.hero,
             lam = Army.GetRandomName(),
             laq = state.isPriority ? 2 : 0
-        }).foa(state.czr);
+        }).foa(state.OnReply);
     }
 
     private void SendAttack() {
@@ -485,7 +485,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         });
         // The state's handler is combined with the command's existing callback, so both run when
         // the reply arrives.
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dad));
+        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -503,7 +503,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lar = hero,
             lam = Army.GetRandomName()
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.daa));
+        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -545,7 +545,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             laj = state.cell.X,
             lak = state.cell.Y,
             laq = state.isPriority ? 2 : 0
-        }).foa(state.czh);
+        }).foa(state.OnReply);
     }
 
     private void RecallArmy() {
@@ -558,7 +558,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y
-        }).foa(state.czx);
+        }).foa(state.OnReply);
         CloseDialog();
     }
 
@@ -572,7 +572,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y
-        }).foa(state.czu);
+        }).foa(state.OnReply);
         CloseDialog();
     }
 
@@ -588,7 +588,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lan = sourceArmy.ArmyID,
             laq = isRally ? 1 : 0
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dag));
+        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
