@@ -198,9 +198,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         if (value && troopGroup == null)
         {
-            troopGroup = TroopGroup.gge(building.Info.Model.TileSize, view.transform.parent);
-            troopGroup.gge(slotInfo.IsPlacementValid(building));
-            troopGroup.ggf(building.IsMoving);
+            troopGroup = TroopGroup.Create(building.Info.Model.TileSize, view.transform.parent);
+            troopGroup.SetPlaceable(slotInfo.IsPlacementValid(building));
+            troopGroup.ShowArrows(building.IsMoving);
             TroopGroup group = troopGroup;
             int range;
             // The range is half of hpw using integer division, so hpw 7 gives 3. Type 60 always
@@ -213,11 +213,11 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             {
                 range = 0;
             }
-            group.ggf(range);
+            group.ShowRange(range);
             // The group sits on the building's tile origin, which is the view position minus its
             // offset. For example, a view at (12.5, y, 8.5) with offset (0.5, y, 0.5) gives (12,
             // 0, 8).
-            troopGroup.gge().transform.localPosition = new UnityEngine.Vector3(view.transform.localPosition.x - viewOffset.x, 0f, view.transform.localPosition.z - viewOffset.z);
+            troopGroup.GetRoot().transform.localPosition = new UnityEngine.Vector3(view.transform.localPosition.x - viewOffset.x, 0f, view.transform.localPosition.z - viewOffset.z);
             BumpSelection.Bump(view, 0.3f);
             Mineria.Audio.AudioManager.PlaySound(building.Info.Display.huv);
             // Status widgets are refreshed only when a real model view exists.
@@ -229,7 +229,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         if (!value && troopGroup != null)
         {
-            if (!troopGroup.owa())
+            if (!troopGroup.IsPlaceable())
             {
                 building.RestorePosition();
             }
@@ -613,32 +613,32 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         if (progressWidget != null)
         {
-            vector = progressWidget.bwo().transform.localPosition;
+            vector = progressWidget.GetWidget().transform.localPosition;
             // Progress widget offset is (kpk + 0.5) * iac / 2. For example, kpk 4 and iac 1 gives
             // 2.25 on x and z.
-            progressWidget.bwo().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
-            this.progressWidget.bwo().transform.localPosition -= progressWidget.bwo().transform.forward * 5f;
+            progressWidget.GetWidget().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
+            this.progressWidget.GetWidget().transform.localPosition -= progressWidget.GetWidget().transform.forward * 5f;
             // This uses the same level 12 threshold as the level label choice for bum 10.
             if (building.BuildingTypeId == 10L && building.Level < 12L)
             {
-                this.progressWidget.bwo().transform.localPosition -= UnityEngine.Vector3.up * 0.35f;
+                this.progressWidget.GetWidget().transform.localPosition -= UnityEngine.Vector3.up * 0.35f;
             }
             if (autoMove)
             {
-                AnimateMove(vector, progressWidget.bwo());
+                AnimateMove(vector, progressWidget.GetWidget());
             }
         }
         if (troopGroup != null)
         {
-            vector = troopGroup.gge().transform.localPosition;
-            troopGroup.gge().transform.localPosition = new UnityEngine.Vector3(num, this.troopGroup.gge().transform.position.y, num2);
-            troopGroup.gge(slotInfo.IsPlacementValid(building));
-            troopGroup.ggf(building.IsMoving);
+            vector = troopGroup.GetRoot().transform.localPosition;
+            troopGroup.GetRoot().transform.localPosition = new UnityEngine.Vector3(num, this.troopGroup.GetRoot().transform.position.y, num2);
+            troopGroup.SetPlaceable(slotInfo.IsPlacementValid(building));
+            troopGroup.ShowArrows(building.IsMoving);
             if (autoMove)
             {
-                AnimateMove(vector, this.troopGroup.gge());
+                AnimateMove(vector, this.troopGroup.GetRoot());
                 // The move sound plays only on animated moves.
-                Mineria.Audio.AudioManager.PlaySound((this.troopGroup.owa() ? MessageFactory.LookupString(1648959797) : MessageFactory.LookupString(1648959788)));
+                Mineria.Audio.AudioManager.PlaySound((this.troopGroup.IsPlaceable() ? MessageFactory.LookupString(1648959797) : MessageFactory.LookupString(1648959788)));
             }
         }
     }
@@ -675,14 +675,14 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         {
                             total = this.building.NextLevelInfo.Cost.costTime;
                         }
-                        this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / total), 1f, (float)this.building.BuildingTime.TotalSeconds);
-                        this.progressWidget.bwo(TimeFormatter.fxj(this.building.BuildingTime));
+                        this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / total), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                        this.progressWidget.SetTimeLeft(TimeFormatter.fxj(this.building.BuildingTime));
                         break;
                     }
                 case 2:
                     {
-                        this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / (this.building.UpgradeReady - this.building.LastHarvest).TotalSeconds), 1f, (float)this.building.BuildingTime.TotalSeconds);
-                        this.progressWidget.bwo(TimeFormatter.fxj(this.building.BuildingTime));
+                        this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / (this.building.UpgradeReady - this.building.LastHarvest).TotalSeconds), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                        this.progressWidget.SetTimeLeft(TimeFormatter.fxj(this.building.BuildingTime));
                         break;
                     }
                 case 1:
@@ -694,8 +694,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                 case 7:
                                 case 17:
                                     {
-                                        this.progressWidget.oiy().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
-                                        this.progressWidget.bwo(TimeFormatter.fxj(this.building.TotalTrainingTime));
+                                        this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
+                                        this.progressWidget.SetTimeLeft(TimeFormatter.fxj(this.building.TotalTrainingTime));
                                         break;
                                     }
                                 case 10:
@@ -703,8 +703,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                         BuildingState techInResearch = PlayerState.Current.TechnologyInResearch;
                                         if (techInResearch != null)
                                         {
-                                            this.progressWidget.oiy().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
-                                            this.progressWidget.bwo(TimeFormatter.fxj(techInResearch.ResearchTime));
+                                            this.progressWidget.GetBar().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
+                                            this.progressWidget.SetTimeLeft(TimeFormatter.fxj(techInResearch.ResearchTime));
                                         }
                                         break;
                                     }
@@ -757,7 +757,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         progressWidget = new ProgressWidget(text, container);
                         this.ReleaseExcept(progressWidget);
                     }
-                    this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / this.building.NextLevelInfo.Cost.costTime), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                    this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / this.building.NextLevelInfo.Cost.costTime), 1f, (float)this.building.BuildingTime.TotalSeconds);
                     this.UpdateProgress();
                     break;
                 }
@@ -810,7 +810,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                                 this.progressWidget = new ProgressWidget(MessageFactory.LookupString(1648959654), container);
                                                 this.ReleaseExcept(progressWidget);
                                             }
-                                            this.progressWidget.oiy().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
+                                            this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
                                             this.UpdateProgress();
                                             // Per-tick refresh starts here. OnUpdate drops the
                                             // callback once the boost or training ends.
@@ -850,7 +850,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                                 this.progressWidget = new ProgressWidget(MessageFactory.LookupString(1648959563), container);
                                                 this.ReleaseExcept(progressWidget);
                                             }
-                                            this.progressWidget.oiy().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
+                                            this.progressWidget.GetBar().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
                                             this.UpdateProgress();
                                         }
                                         else
@@ -871,7 +871,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                                 progressWidget = new ProgressWidget(MessageFactory.LookupString(1648959622), container);
                                                 this.ReleaseExcept(progressWidget);
                                             }
-                                            this.progressWidget.oiy().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
+                                            this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
                                             this.UpdateProgress();
                                             UpdateHealButton();
                                         }
@@ -1266,10 +1266,10 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             {
                 SetSortingLayer(view.transform, building.IsMoving ? MessageFactory.LookupString(1648937786) : MessageFactory.LookupString(1648960380));
             }
-            // The flag is true whenever owa() is false, and otherwise it follows IsMoving.
+            // The flag is true whenever IsPlaceable() is false, and otherwise it follows IsMoving.
             if (troopGroup != null && building != null)
             {
-                troopGroup.ggf(!troopGroup.owa() || building.IsMoving);
+                troopGroup.ShowArrows(!troopGroup.IsPlaceable() || building.IsMoving);
             }
         }
         if (thisChangeSignature.Contains(MessageFactory.LookupString(1648975419)))
@@ -1557,7 +1557,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         buildings = null;
     }
     /// <summary>
-    /// Confirming, or cancelling while owa() is true, goes through EndPlacing. The preview is released
+    /// Confirming, or cancelling while IsPlaceable() is true, goes through EndPlacing. The preview is released
     /// only when EndPlacing returns true. Cancelling otherwise shows the invalid-position error and keeps
     /// the preview.
     /// </summary>
@@ -1565,7 +1565,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         if (placementPreview != null)
         {
-            if ((troopGroup != null && troopGroup.owa()) || !cancel)
+            if ((troopGroup != null && troopGroup.IsPlaceable()) || !cancel)
             {
                 if (slotInfo.EndPlacing(PlayerState.Current, building, cancel))
                 {

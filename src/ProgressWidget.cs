@@ -14,17 +14,17 @@ public sealed class ProgressWidget : DisposableObject
         widget.transform.parent = container;
     }
 
-    public GameObject bwo()
+    public GameObject GetWidget()
     {
         return widget;
     }
 
-    public void bwo(string timeLeft)
+    public void SetTimeLeft(string timeLeft)
     {
         widget.GetChild<UILabel>("Time").text = timeLeft;
     }
 
-    public UISmoothSlider oiy()
+    public UISmoothSlider GetBar()
     {
         GameObject bar = widget.GetChild("Bar");
         return bar.GetComponent<UISmoothSlider>() ?? bar.AddComponent<UISmoothSlider>();

@@ -16,33 +16,33 @@ public sealed class TechNode : UIControl
         this.kind = kind;
     }
 
-    public int lgt()
+    public int GetKind()
     {
         return kind;
     }
 
-    public void lgt(BuildingState technology)
+    public void SetTechnology(BuildingState technology)
     {
         state = technology;
-        pis();
+        Refresh();
     }
 
-    public void lgt(bool lit)
+    public void SetLit(bool lit)
     {
         UIObject.Grayscale(!lit);
     }
 
-    public BuildingState pir()
+    public BuildingState GetTechnology()
     {
         return state;
     }
 
-    public bool piq()
+    public bool HasLevel()
     {
         return state != null && state.Level > 0;
     }
 
-    public void pis()
+    public void Refresh()
     {
         if (state == null)
             return;

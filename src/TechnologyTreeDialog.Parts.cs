@@ -13,13 +13,13 @@ public sealed partial class TechnologyTreeDialog
 		internal void gvz( GameObject sender )
 		{
 			Vector3 point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint( sender.transform.position ) / ScreenInfo.pdo();
-			LevelInfoDialog.Create( new Rect( point.x, point.y, 256, 160 ), node.pir() );
+			LevelInfoDialog.Create( new Rect( point.x, point.y, 256, 160 ), node.GetTechnology() );
 		}
 	}
 
 	private sealed partial class UpgradePopupContext
 	{
 		// Each picked item takes its time off the research that is selected then.
-		internal void gvs( Item item ) { context.owner.building.ReduceTechnologyTime( PlayerState.Current, context.owner.selectedNode.pir().TypeId, item.Type, 1, ServerClock.osi() ); }
+		internal void gvs( Item item ) { context.owner.building.ReduceTechnologyTime( PlayerState.Current, context.owner.selectedNode.GetTechnology().TypeId, item.Type, 1, ServerClock.osi() ); }
 	}
 }

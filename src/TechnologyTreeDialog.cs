@@ -37,12 +37,12 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 		{
 			// Detach from the old node before switching, or its property changes would keep
 			// refreshing the details of the new selection.
-			if( selectedNode != null && selectedNode.pir() != null ) { selectedNode.pir().PropertyChanged -= new PropertyChangedEventHandler( OnNodePropertyChanged ); }
+			if( selectedNode != null && selectedNode.GetTechnology() != null ) { selectedNode.GetTechnology().PropertyChanged -= new PropertyChangedEventHandler( OnNodePropertyChanged ); }
 
 			bool hadSelection = ( selectedNode != null );
 			selectedNode = node;
 
-			if( selectedNode != null && selectedNode.pir() != null ) { selectedNode.pir().PropertyChanged += new PropertyChangedEventHandler( OnNodePropertyChanged ); }
+			if( selectedNode != null && selectedNode.GetTechnology() != null ) { selectedNode.GetTechnology().PropertyChanged += new PropertyChangedEventHandler( OnNodePropertyChanged ); }
 			if( selectedNode != null )
 			{
 				// When moving between nodes the marker tweens from its old spot; the first
@@ -58,10 +58,10 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	public int GetSelectedTechnologyId()
 	{
-		// Stays -1 when nothing is selected or the selected node has no pir().
+		// Stays -1 when nothing is selected or the selected node has no GetTechnology().
 		int id = -1;
 
-		if( selectedNode != null && selectedNode.pir() != null ) { id = selectedNode.pir().TypeId; }
+		if( selectedNode != null && selectedNode.GetTechnology() != null ) { id = selectedNode.GetTechnology().TypeId; }
 
 		return id;
 	}
@@ -78,7 +78,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					// one in row order ends up selected and scrolled to.
 					for( int column = 0; column < nodes[ row ].Length; column++ )
 					{
-						if( nodes[ row ][ column ] != null && nodes[ row ][ column ].pir() != null && nodes[ row ][ column ].pir().TypeId == technologyId )
+						if( nodes[ row ][ column ] != null && nodes[ row ][ column ].GetTechnology() != null && nodes[ row ][ column ].GetTechnology().TypeId == technologyId )
 						{
 							SetSelectedNode( nodes[ row ][ column ] );
 							UIScrollView scrollView = DialogObject.GetChild<UIScrollView>( MessageFactory.LookupString( 1648894796 ), MessageFactory.LookupString( 1648886767 ) );
@@ -182,20 +182,20 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 						context.owner = this;
 						context.node = new TechNode( treePanel.gameObject, 0 );
 
-						context.node.lgt( PlayerState.Current.Technologies[ layout[ row ][ column ] ] );
+						context.node.SetTechnology( PlayerState.Current.Technologies[ layout[ row ][ column ] ] );
 						context.node.UIObject.GetEventListener().onClick = context.gvx;
 
-						if( context.node.pir() != null )
+						if( context.node.GetTechnology() != null )
 						{
 							// Troop-level technologies and TypeId 31 both show the shield child,
 							// each with a different click handler.
-							if( context.node.pir().Info.IsTroopLevelTech )
+							if( context.node.GetTechnology().Info.IsTroopLevelTech )
 							{
 								GameObject shield = context.node.UIObject.GetChild( MessageFactory.LookupString( 1648890905 ) );
 								shield.SetActive( true );
 								shield.GetEventListener().onClick = context.gvy;
 							}
-							else if( context.node.pir().TypeId == 31 )
+							else if( context.node.GetTechnology().TypeId == 31 )
 							{
 								GameObject shield = context.node.UIObject.GetChild( MessageFactory.LookupString( 1648890905 ) );
 								shield.SetActive( true );
@@ -246,9 +246,9 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					{
 						nodes[ row ][ column ].UIObject.transform.localPosition = new Vector3( columnX[ column ], rowY[ row ], 0 );
 
-						switch( nodes[ row ][ column ].lgt() )
+						switch( nodes[ row ][ column ].GetKind() )
 						{
-							// Cells whose lgt() is -1 or -2 sit 24 units below the row centre.
+							// Cells whose GetKind() is -1 or -2 sit 24 units below the row centre.
 							case -2: case -1:
 							{
 								nodes[ row ][ column ].UIObject.transform.localPosition += ( Vector3.up * -24f );
@@ -271,10 +271,10 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 			{
 				for( int column = 0; column < nodes[ row ].Length; column++ )
 				{
-					if( nodes[ row ][ column ] != null && nodes[ row ][ column ].pir() != null )
+					if( nodes[ row ][ column ] != null && nodes[ row ][ column ].GetTechnology() != null )
 					{
-						if( nodes[ row ][ column ].pir().IsResearching ) { initial = nodes[ row ][ column ]; }
-						else if( !nodes[ row ][ column ].pir().IsNextLevelLocked && ( initial == null ) ) { initial = nodes[ row ][ column ]; }
+						if( nodes[ row ][ column ].GetTechnology().IsResearching ) { initial = nodes[ row ][ column ]; }
+						else if( !nodes[ row ][ column ].GetTechnology().IsNextLevelLocked && ( initial == null ) ) { initial = nodes[ row ][ column ]; }
 					}
 				}
 			}
@@ -290,7 +290,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				{
 					for( int column = 0; column < nodes[ row ].Length && initial == null; column++ )
 					{
-						if( nodes[ row ][ column ] != null && nodes[ row ][ column ].pir() != null ) { initial = nodes[ row ][ column ]; }
+						if( nodes[ row ][ column ] != null && nodes[ row ][ column ].GetTechnology() != null ) { initial = nodes[ row ][ column ]; }
 					}
 				}
 			}
@@ -323,10 +323,10 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 			{
 				for( int column = 0; column < nodes[ row ].Length; column++ )
 				{
-					// Only nodes whose lgt() is 0 act as sources.
-					if( nodes[ row ][ column ] != null && nodes[ row ][ column ].lgt() == 0 )
+					// Only nodes whose GetKind() is 0 act as sources.
+					if( nodes[ row ][ column ] != null && nodes[ row ][ column ].GetKind() == 0 )
 					{
-						nodes[ row ][ column ].pis();
+						nodes[ row ][ column ].Refresh();
 						PropagateConnectors( row, column );
 					}
 				}
@@ -335,8 +335,8 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	}
 
 	/// <summary>
-	/// Walks outward from one node in each direction: up while cells have lgt() -1, down while -2,
-	/// left while -3 and right while -4, giving each of those cells piq() of the source node. A
+	/// Walks outward from one node in each direction: up while cells have GetKind() -1, down while -2,
+	/// left while -3 and right while -4, giving each of those cells HasLevel() of the source node. A
 	/// null or non-matching cell ends that direction. Every row the walk crosses must be non-null
 	/// and wide enough to hold column.
 	/// </summary>
@@ -346,7 +346,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 		for( ; index >= 0; index-- )
 		{
-			if( nodes[ index ][ column ] != null && nodes[ index ][ column ].lgt() == -1 ) { nodes[ index ][ column ].lgt( nodes[ row ][ column ].piq() ); }
+			if( nodes[ index ][ column ] != null && nodes[ index ][ column ].GetKind() == -1 ) { nodes[ index ][ column ].SetLit( nodes[ row ][ column ].HasLevel() ); }
 			else { break; }
 		}
 
@@ -354,7 +354,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 		for( ; index < nodes.Length; index++ )
 		{
-			if( nodes[ index ][ column ] != null && nodes[ index ][ column ].lgt() == -2 ) { nodes[ index ][ column ].lgt( nodes[ row ][ column ].piq() ); }
+			if( nodes[ index ][ column ] != null && nodes[ index ][ column ].GetKind() == -2 ) { nodes[ index ][ column ].SetLit( nodes[ row ][ column ].HasLevel() ); }
 			else { break; }
 		}
 
@@ -362,7 +362,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 		for( ; index >= 0; index-- )
 		{
-			if( nodes[ row ][ index ] != null && nodes[ row ][ index ].lgt() == -3 ) { nodes[ row ][ index ].lgt( nodes[ row ][ column ].piq() ); }
+			if( nodes[ row ][ index ] != null && nodes[ row ][ index ].GetKind() == -3 ) { nodes[ row ][ index ].SetLit( nodes[ row ][ column ].HasLevel() ); }
 			else { break; }
 		}
 
@@ -370,7 +370,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 		for( ; index < nodes[ row ].Length; index++ )
 		{
-			if( nodes[ row ][ index ] != null && nodes[ row ][ index ].lgt() == -4 ) { nodes[ row ][ index ].lgt( nodes[ row ][ column ].piq() ); }
+			if( nodes[ row ][ index ] != null && nodes[ row ][ index ].GetKind() == -4 ) { nodes[ row ][ index ].SetLit( nodes[ row ][ column ].HasLevel() ); }
 			else { break; }
 		}
 	}
@@ -403,19 +403,19 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	private void RefreshDetails()
 	{
-		if( selectedNode != null && selectedNode.pir() != null )
+		if( selectedNode != null && selectedNode.GetTechnology() != null )
 		{
 			details.gameObject.SetActive( true );
 
 			// There are three layouts: researching, upgradable (a next level exists) and maxed.
 			// Troop-level technologies above level 0 show the troop panel in place of the bonus
 			// panel.
-			if( selectedNode.pir().IsResearching )
+			if( selectedNode.GetTechnology().IsResearching )
 			{
 				mainPanel.gameObject.SetActive( false );
 				researchingPanel.gameObject.SetActive( true );
 				// Guild help and speed-up share one slot, and only one of them is shown.
-				if( selectedNode.pir().IsGuildHelpAvailable )
+				if( selectedNode.GetTechnology().IsGuildHelpAvailable )
 				{
 					researchingPanel.GetChild( MessageFactory.LookupString( 1648967779 ) ).SetActive( false );
 					researchingPanel.GetChild( MessageFactory.LookupString( 1648894734 ) ).SetActive( true );
@@ -426,23 +426,23 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					researchingPanel.GetChild( MessageFactory.LookupString( 1648894734 ) ).SetActive( false );
 				}
 
-				Technology next = selectedNode.pir().NextLevelInfo;
+				Technology next = selectedNode.GetTechnology().NextLevelInfo;
 
 				costList.GetContainer().gameObject.SetActive( false );
 
 				statsPanel.ply().gameObject.SetActive( true );
 				// Current-level info is passed only from level 1 up; at level 0 it is null.
-				statsPanel.jlw( ( selectedNode.pir().Level > 0 ? selectedNode.pir().Info : null ), next );
+				statsPanel.jlw( ( selectedNode.GetTechnology().Level > 0 ? selectedNode.GetTechnology().Info : null ), next );
 				// The cost list is hidden while researching, so the stats panel takes its
 				// position.
 				statsPanel.ply().transform.localPosition = costList.GetContainer().transform.localPosition;
 
-				if( selectedNode.pir().Info.IsTroopLevelTech && ( selectedNode.pir().Level > 0 ) )
+				if( selectedNode.GetTechnology().Info.IsTroopLevelTech && ( selectedNode.GetTechnology().Level > 0 ) )
 				{
 					bonusPanel.ply().gameObject.SetActive( false );
 
 					troopPanel.gup().gameObject.SetActive( true );
-					troopPanel.gup( selectedNode.pir().Info.TargetTroopInfo );
+					troopPanel.gup( selectedNode.GetTechnology().Info.TargetTroopInfo );
 					troopPanel.gup().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( statsPanel.ply().height + 40 ) ) );
 
 					details.height = ( mainPanel.height + statsPanel.ply().height + troopPanel.gup().height + 80 );
@@ -452,7 +452,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					troopPanel.gup().gameObject.SetActive( false );
 
 					bonusPanel.ply().gameObject.SetActive( true );
-					bonusPanel.dew( selectedNode.pir() );
+					bonusPanel.dew( selectedNode.GetTechnology() );
 					bonusPanel.ply().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( statsPanel.ply().height + 40 ) ) );
 
 					details.height = ( mainPanel.height + statsPanel.ply().height + bonusPanel.ply().height + 80 );
@@ -465,13 +465,13 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				mainPanel.gameObject.SetActive( true );
 				researchingPanel.gameObject.SetActive( false );
 
-				Technology next = selectedNode.pir().NextLevelInfo;
+				Technology next = selectedNode.GetTechnology().NextLevelInfo;
 
 				if( next != null )
 				{
 					// The title shows the level to be researched next (current + 1) and is cut to
 					// 26 characters.
-					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.fxj( MessageFactory.LookupString( 1648967697 ), selectedNode.pir().Info.Name, ( selectedNode.pir().Level + 1 ) ).LimitLengthTo( 26 );
+					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.fxj( MessageFactory.LookupString( 1648967697 ), selectedNode.GetTechnology().Info.Name, ( selectedNode.GetTechnology().Level + 1 ) ).LimitLengthTo( 26 );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648890445 ) ).SetActive( true );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).SetActive( true );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648967692 ) ).SetActive( false );
@@ -481,15 +481,15 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					costList.SetEntry( next );
 
 					statsPanel.ply().gameObject.SetActive( true );
-					statsPanel.jlw( ( selectedNode.pir().Level > 0 ? selectedNode.pir().Info : null ), next );
+					statsPanel.jlw( ( selectedNode.GetTechnology().Level > 0 ? selectedNode.GetTechnology().Info : null ), next );
 					statsPanel.ply().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + 20 ) ) );
 
-					if( selectedNode.pir().Info.IsTroopLevelTech && ( selectedNode.pir().Level > 0 ) )
+					if( selectedNode.GetTechnology().Info.IsTroopLevelTech && ( selectedNode.GetTechnology().Level > 0 ) )
 					{
 						bonusPanel.ply().gameObject.SetActive( false );
 
 						troopPanel.gup().gameObject.SetActive( true );
-						troopPanel.gup( selectedNode.pir().Info.TargetTroopInfo );
+						troopPanel.gup( selectedNode.GetTechnology().Info.TargetTroopInfo );
 						troopPanel.gup().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + statsPanel.ply().height + 40 ) ) );
 
 						details.height = ( mainPanel.height + costList.GetContainer().height + statsPanel.ply().height + troopPanel.gup().height + 80 );
@@ -499,7 +499,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 						troopPanel.gup().gameObject.SetActive( false );
 
 						bonusPanel.ply().gameObject.SetActive( true );
-						bonusPanel.dew( selectedNode.pir() );
+						bonusPanel.dew( selectedNode.GetTechnology() );
 						bonusPanel.ply().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + statsPanel.ply().height + 40 ) ) );
 
 						// Panels stack downward from the cost list with gaps of 20 and 40, and the
@@ -513,7 +513,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				else
 				{
 					// At max level the title shows the current level instead.
-					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.fxj( MessageFactory.LookupString( 1648967697 ), selectedNode.pir().Info.Name, selectedNode.pir().Level ).LimitLengthTo( 26 );
+					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.fxj( MessageFactory.LookupString( 1648967697 ), selectedNode.GetTechnology().Info.Name, selectedNode.GetTechnology().Level ).LimitLengthTo( 26 );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648890445 ) ).SetActive( false );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).SetActive( false );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648967692 ) ).SetActive( true );
@@ -521,7 +521,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					costList.GetContainer().gameObject.SetActive( false );
 					statsPanel.ply().gameObject.SetActive( false );
 
-					if( selectedNode.pir().Info.IsTroopLevelTech && ( selectedNode.pir().Level > 0 ) )
+					if( selectedNode.GetTechnology().Info.IsTroopLevelTech && ( selectedNode.GetTechnology().Level > 0 ) )
 					{
 						bonusPanel.ply().gameObject.SetActive( false );
 
@@ -534,7 +534,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 						troopPanel.gup().gameObject.SetActive( false );
 
 						bonusPanel.ply().gameObject.SetActive( true );
-						bonusPanel.dew( selectedNode.pir() );
+						bonusPanel.dew( selectedNode.GetTechnology() );
 						bonusPanel.ply().transform.localPosition = costList.GetContainer().transform.localPosition;
 
 						details.height = ( mainPanel.height + bonusPanel.ply().height + 60 );
@@ -555,40 +555,40 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	private void RefreshProgress()
 	{
 		// Progress is written only while researching and below max level.
-		if( selectedNode != null && selectedNode.pir() != null && selectedNode.pir().IsResearching && selectedNode.pir().Level < selectedNode.pir().MaxLevel )
+		if( selectedNode != null && selectedNode.GetTechnology() != null && selectedNode.GetTechnology().IsResearching && selectedNode.GetTechnology().Level < selectedNode.GetTechnology().MaxLevel )
 		{
-			researchingPanel.GetChild<UISlider>( MessageFactory.LookupString( 1648892845 ) ).value = selectedNode.pir().ResearchProgress;
-			researchingPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.fxj( selectedNode.pir().ResearchTime );
+			researchingPanel.GetChild<UISlider>( MessageFactory.LookupString( 1648892845 ) ).value = selectedNode.GetTechnology().ResearchProgress;
+			researchingPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.fxj( selectedNode.GetTechnology().ResearchTime );
 		}
 	}
 
 	private void RefreshUpgradeCost()
 	{
-		if( selectedNode != null && selectedNode.pir() != null )
+		if( selectedNode != null && selectedNode.GetTechnology() != null )
 		{
 			GameObject buyButton = mainPanel.GetChild( MessageFactory.LookupString( 1648890445 ) );
-			buyButton.GetChild<UILabel>( MessageFactory.LookupString( 1648890882 ) ).text = selectedNode.pir().GetUpgradeCost( building.Parent ).ToString( MessageFactory.LookupString( 1648886847 ) );
+			buyButton.GetChild<UILabel>( MessageFactory.LookupString( 1648890882 ) ).text = selectedNode.GetTechnology().GetUpgradeCost( building.Parent ).ToString( MessageFactory.LookupString( 1648886847 ) );
 			// Grayscale only marks the buttons; the click handlers make their own checks.
-			buyButton.Grayscale( !selectedNode.pir().IsUpgradable );
-			mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).Grayscale( !selectedNode.pir().IsReadyForUpgrade );
+			buyButton.Grayscale( !selectedNode.GetTechnology().IsUpgradable );
+			mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).Grayscale( !selectedNode.GetTechnology().IsReadyForUpgrade );
 		}
 	}
 
 	//Event Helpers
 	private void OnGuildHelpClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.pir() != null && selectedNode.pir().IsGuildHelpAvailable )
+		if( selectedNode != null && selectedNode.GetTechnology() != null && selectedNode.GetTechnology().IsGuildHelpAvailable )
 		{
-			building.RequestTechnologyGuildHelp( selectedNode.pir(), ServerClock.osi() );
+			building.RequestTechnologyGuildHelp( selectedNode.GetTechnology(), ServerClock.osi() );
 			RefreshDetails();
 		}
 	}
 
 	private void OnBuyUpgradeClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.pir() != null )
+		if( selectedNode != null && selectedNode.GetTechnology() != null )
 		{
-			Technology next = selectedNode.pir().NextLevelInfo;
+			Technology next = selectedNode.GetTechnology().NextLevelInfo;
 
 			if( next != null )
 			{
@@ -596,9 +596,9 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				// failure shows its server error code and sends no request.
 				if( !next.IsUsableIn( PlayerState.Current.Continent ) )
 				{
-					if( selectedNode.pir().IsUpgradable )
+					if( selectedNode.GetTechnology().IsUpgradable )
 					{
-						long cost = selectedNode.pir().GetUpgradeCost( building.Parent );
+						long cost = selectedNode.GetTechnology().GetUpgradeCost( building.Parent );
 						ConfirmDialog.Show( Localization.Get( MessageFactory.LookupString( 1648947431 ) ), Localization.Get( MessageFactory.LookupString( 1648947328 ) ), MessageFactory.LookupString( 1648947386 ), cost ).OnConfirm( new Action( OnPayConfirmed ) );
 					}
 					else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
@@ -611,18 +611,18 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	private void OnUpgradeClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.pir() != null )
+		if( selectedNode != null && selectedNode.GetTechnology() != null )
 		{
 			// Research can start only from state 0; any other state reports ERROR_TECH_NOT_READY.
-			if( selectedNode.pir().State == 0 )
+			if( selectedNode.GetTechnology().State == 0 )
 			{
-				Technology next = selectedNode.pir().NextLevelInfo;
+				Technology next = selectedNode.GetTechnology().NextLevelInfo;
 
 				if( next != null )
 				{
 					if( !next.IsUsableIn( PlayerState.Current.Continent ) )
 					{
-						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
+						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() ); }
 						else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
 					}
 					else { MessageBox2.cfz( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
@@ -635,12 +635,12 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	private void OnFinishClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.pir() != null ) { building.FinishTechnologyWithGems( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
+		if( selectedNode != null && selectedNode.GetTechnology() != null ) { building.FinishTechnologyWithGems( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() ); }
 	}
 
 	private void OnCancelClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.pir() != null )
+		if( selectedNode != null && selectedNode.GetTechnology() != null )
 		{
 			ConfirmDialog2.dfl( Localization.Get( MessageFactory.LookupString( 1648888773 ) ), Localization.Get( MessageFactory.LookupString( 1648967741 ) ) ).dfl( new ConfirmDialog2.ButtonCallback( OnCancelConfirmed ) );
 		}
@@ -652,14 +652,14 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 		click.sender = sender;
 		click.owner = this;
 
-		if( selectedNode != null && selectedNode.pir() != null )
+		if( selectedNode != null && selectedNode.GetTechnology() != null )
 		{
 			UpgradePopupContext popupContext = new UpgradePopupContext();
 			popupContext.context = click;
 			Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint( click.sender.transform.position ) / ScreenInfo.pdo();
 			// The popup is 256x160, offset by -120 and -74 from the button's scaled screen point.
 			// Example: a point at (500, 300) gives a rect at (380, 226).
-			popupContext.popup = ItemPickerPopup.Show( ItemPickerPopup.Kind.ItemList, -1, new Rect( screenPoint.x - 120, screenPoint.y - 74, 256, 160 ), selectedNode.pir().UpgradeReady );
+			popupContext.popup = ItemPickerPopup.Show( ItemPickerPopup.Kind.ItemList, -1, new Rect( screenPoint.x - 120, screenPoint.y - 74, 256, 160 ), selectedNode.GetTechnology().UpgradeReady );
 			popupContext.popup.SetPickedHandler( new Callback<Item>( popupContext.gvs ) );
 		}
 	}
@@ -714,13 +714,13 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	private void OnPayConfirmed()
 	{
 		// Acts on whichever node is selected at the moment of confirmation.
-		building.StartTechnologyUpgrade( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() );
+		building.StartTechnologyUpgrade( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() );
 	}
 
 	private void OnCancelConfirmed( int button )
 	{
 		// Only button 0 cancels, and it acts on the node selected at that moment.
-		if( button == 0 ) { building.RequestTechnologyHelp( PlayerState.Current, selectedNode.pir().TypeId, ServerClock.osi() ); }
+		if( button == 0 ) { building.RequestTechnologyHelp( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() ); }
 	}
 
 	private sealed partial class UpgradePopupContext

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The marks around a building of the city view while it is selected or moved: its footprint, green
-/// where it may stand and red where it may not (owa), the arrows of a move, and its attack range.
+/// where it may stand and red where it may not (IsPlaceable), the arrows of a move, and its attack range.
 /// </summary>
 public sealed class TroopGroup : DisposableObject
 {
@@ -16,36 +16,36 @@ public sealed class TroopGroup : DisposableObject
         root.GetChild("Footprint").transform.localScale = new Vector3(tileSize, 1f, tileSize);
     }
 
-    public static TroopGroup gge(int tileSize, Transform parent)
+    public static TroopGroup Create(int tileSize, Transform parent)
     {
         return new TroopGroup(tileSize, parent);
     }
 
-    public GameObject gge()
+    public GameObject GetRoot()
     {
         return root;
     }
 
     /// <summary>Whether the building may stand where it is now.</summary>
-    public void gge(bool placeable)
+    public void SetPlaceable(bool placeable)
     {
         this.placeable = placeable;
         root.GetChild<UISprite>("Footprint").spriteName = placeable ? "TileGreen" : "TileRed";
     }
 
-    public bool owa()
+    public bool IsPlaceable()
     {
         return placeable;
     }
 
     /// <summary>Shows the arrows of a move.</summary>
-    public void ggf(bool moving)
+    public void ShowArrows(bool moving)
     {
         root.GetChild("Arrows").SetActive(moving);
     }
 
     /// <summary>Shows the attack range, in tiles; 0 hides it.</summary>
-    public void ggf(int range)
+    public void ShowRange(int range)
     {
         GameObject ring = root.GetChild("Range");
         ring.SetActive(range > 0);
