@@ -12,12 +12,12 @@ public sealed class TechBonusPanel : DisposableObject
         this.root = root;
     }
 
-    public UIWidget ply()
+    public UIWidget GetContainer()
     {
         return root;
     }
 
-    public void dew(BuildingState technology)
+    public void ShowBonus(BuildingState technology)
     {
         BonusCalculator bonus = BonusCalculator.peh(technology.Info.TypeId);
         root.GetChild<UILabel>("Name").text = bonus == null ? string.Empty : bonus.Name;

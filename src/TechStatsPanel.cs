@@ -12,13 +12,13 @@ public sealed class TechStatsPanel : DisposableObject
         this.root = root;
     }
 
-    public UIWidget ply()
+    public UIWidget GetContainer()
     {
         return root;
     }
 
     /// <summary>current is null below level 1; next is null at the top level.</summary>
-    public void jlw(Technology current, Technology next)
+    public void ShowStats(Technology current, Technology next)
     {
         root.GetChild<UILabel>("Current").text = current == null ? string.Empty : current.Description;
         root.GetChild<UILabel>("Next").text = next == null ? string.Empty : next.Description;

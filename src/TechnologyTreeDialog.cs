@@ -430,32 +430,32 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 				costList.GetContainer().gameObject.SetActive( false );
 
-				statsPanel.ply().gameObject.SetActive( true );
+				statsPanel.GetContainer().gameObject.SetActive( true );
 				// Current-level info is passed only from level 1 up; at level 0 it is null.
-				statsPanel.jlw( ( selectedNode.GetTechnology().Level > 0 ? selectedNode.GetTechnology().Info : null ), next );
+				statsPanel.ShowStats( ( selectedNode.GetTechnology().Level > 0 ? selectedNode.GetTechnology().Info : null ), next );
 				// The cost list is hidden while researching, so the stats panel takes its
 				// position.
-				statsPanel.ply().transform.localPosition = costList.GetContainer().transform.localPosition;
+				statsPanel.GetContainer().transform.localPosition = costList.GetContainer().transform.localPosition;
 
 				if( selectedNode.GetTechnology().Info.IsTroopLevelTech && ( selectedNode.GetTechnology().Level > 0 ) )
 				{
-					bonusPanel.ply().gameObject.SetActive( false );
+					bonusPanel.GetContainer().gameObject.SetActive( false );
 
-					troopPanel.gup().gameObject.SetActive( true );
-					troopPanel.gup( selectedNode.GetTechnology().Info.TargetTroopInfo );
-					troopPanel.gup().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( statsPanel.ply().height + 40 ) ) );
+					troopPanel.GetContainer().gameObject.SetActive( true );
+					troopPanel.ShowTroop( selectedNode.GetTechnology().Info.TargetTroopInfo );
+					troopPanel.GetContainer().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( statsPanel.GetContainer().height + 40 ) ) );
 
-					details.height = ( mainPanel.height + statsPanel.ply().height + troopPanel.gup().height + 80 );
+					details.height = ( mainPanel.height + statsPanel.GetContainer().height + troopPanel.GetContainer().height + 80 );
 				}
 				else
 				{
-					troopPanel.gup().gameObject.SetActive( false );
+					troopPanel.GetContainer().gameObject.SetActive( false );
 
-					bonusPanel.ply().gameObject.SetActive( true );
-					bonusPanel.dew( selectedNode.GetTechnology() );
-					bonusPanel.ply().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( statsPanel.ply().height + 40 ) ) );
+					bonusPanel.GetContainer().gameObject.SetActive( true );
+					bonusPanel.ShowBonus( selectedNode.GetTechnology() );
+					bonusPanel.GetContainer().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( statsPanel.GetContainer().height + 40 ) ) );
 
-					details.height = ( mainPanel.height + statsPanel.ply().height + bonusPanel.ply().height + 80 );
+					details.height = ( mainPanel.height + statsPanel.GetContainer().height + bonusPanel.GetContainer().height + 80 );
 				}
 
 				RefreshProgress();
@@ -480,32 +480,32 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					costList.GetContainer().gameObject.SetActive( true );
 					costList.SetEntry( next );
 
-					statsPanel.ply().gameObject.SetActive( true );
-					statsPanel.jlw( ( selectedNode.GetTechnology().Level > 0 ? selectedNode.GetTechnology().Info : null ), next );
-					statsPanel.ply().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + 20 ) ) );
+					statsPanel.GetContainer().gameObject.SetActive( true );
+					statsPanel.ShowStats( ( selectedNode.GetTechnology().Level > 0 ? selectedNode.GetTechnology().Info : null ), next );
+					statsPanel.GetContainer().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + 20 ) ) );
 
 					if( selectedNode.GetTechnology().Info.IsTroopLevelTech && ( selectedNode.GetTechnology().Level > 0 ) )
 					{
-						bonusPanel.ply().gameObject.SetActive( false );
+						bonusPanel.GetContainer().gameObject.SetActive( false );
 
-						troopPanel.gup().gameObject.SetActive( true );
-						troopPanel.gup( selectedNode.GetTechnology().Info.TargetTroopInfo );
-						troopPanel.gup().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + statsPanel.ply().height + 40 ) ) );
+						troopPanel.GetContainer().gameObject.SetActive( true );
+						troopPanel.ShowTroop( selectedNode.GetTechnology().Info.TargetTroopInfo );
+						troopPanel.GetContainer().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + statsPanel.GetContainer().height + 40 ) ) );
 
-						details.height = ( mainPanel.height + costList.GetContainer().height + statsPanel.ply().height + troopPanel.gup().height + 80 );
+						details.height = ( mainPanel.height + costList.GetContainer().height + statsPanel.GetContainer().height + troopPanel.GetContainer().height + 80 );
 					}
 					else
 					{
-						troopPanel.gup().gameObject.SetActive( false );
+						troopPanel.GetContainer().gameObject.SetActive( false );
 
-						bonusPanel.ply().gameObject.SetActive( true );
-						bonusPanel.dew( selectedNode.GetTechnology() );
-						bonusPanel.ply().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + statsPanel.ply().height + 40 ) ) );
+						bonusPanel.GetContainer().gameObject.SetActive( true );
+						bonusPanel.ShowBonus( selectedNode.GetTechnology() );
+						bonusPanel.GetContainer().transform.localPosition = ( costList.GetContainer().transform.localPosition - ( Vector3.up * ( costList.GetContainer().height + statsPanel.GetContainer().height + 40 ) ) );
 
 						// Panels stack downward from the cost list with gaps of 20 and 40, and the
 						// height adds 80 of padding. Example: main 100, cost 120, stats 80 and
 						// bonus 60 give a height of 440.
-						details.height = ( mainPanel.height + costList.GetContainer().height + statsPanel.ply().height + bonusPanel.ply().height + 80 );
+						details.height = ( mainPanel.height + costList.GetContainer().height + statsPanel.GetContainer().height + bonusPanel.GetContainer().height + 80 );
 					}
 
 					RefreshUpgradeCost();
@@ -519,25 +519,25 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 					mainPanel.GetChild( MessageFactory.LookupString( 1648967692 ) ).SetActive( true );
 
 					costList.GetContainer().gameObject.SetActive( false );
-					statsPanel.ply().gameObject.SetActive( false );
+					statsPanel.GetContainer().gameObject.SetActive( false );
 
 					if( selectedNode.GetTechnology().Info.IsTroopLevelTech && ( selectedNode.GetTechnology().Level > 0 ) )
 					{
-						bonusPanel.ply().gameObject.SetActive( false );
+						bonusPanel.GetContainer().gameObject.SetActive( false );
 
-						troopPanel.gup().gameObject.SetActive( false );
+						troopPanel.GetContainer().gameObject.SetActive( false );
 
 						details.height = ( mainPanel.height + 20 );
 					}
 					else
 					{
-						troopPanel.gup().gameObject.SetActive( false );
+						troopPanel.GetContainer().gameObject.SetActive( false );
 
-						bonusPanel.ply().gameObject.SetActive( true );
-						bonusPanel.dew( selectedNode.GetTechnology() );
-						bonusPanel.ply().transform.localPosition = costList.GetContainer().transform.localPosition;
+						bonusPanel.GetContainer().gameObject.SetActive( true );
+						bonusPanel.ShowBonus( selectedNode.GetTechnology() );
+						bonusPanel.GetContainer().transform.localPosition = costList.GetContainer().transform.localPosition;
 
-						details.height = ( mainPanel.height + bonusPanel.ply().height + 60 );
+						details.height = ( mainPanel.height + bonusPanel.GetContainer().height + 60 );
 					}
 				}
 			}

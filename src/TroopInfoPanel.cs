@@ -12,12 +12,12 @@ public sealed class TroopInfoPanel : DisposableObject
         this.root = root;
     }
 
-    public UIWidget gup()
+    public UIWidget GetContainer()
     {
         return root;
     }
 
-    public void gup(GridCell troop)
+    public void ShowTroop(GridCell troop)
     {
         root.GetChild<UILabel>("Name").text = troop == null ? string.Empty : troop.Name;
         root.GetChild<UILabel>("Power").text = troop == null ? string.Empty : troop.Power.ToString();
