@@ -1088,7 +1088,7 @@ public sealed class ArmyUnit : ObservableEntity, IUnitRecord, IBattleUnit, IMove
     {
         if (unitInfo.MoveSpeed > 0 && Target != null)
         {
-            _SetProperty<float>(MessageFactory.LookupString(1648974738), ref arrivalDeadline, ServerClock.osh()
+            _SetProperty<float>(MessageFactory.LookupString(1648974738), ref arrivalDeadline, ServerClock.GetSecondsSinceStart()
                                + 0.1f
                                + (float)Fix64.Ceiling(Fix64Point.Distance(Position, Target.Position) / (Fix64)unitInfo.MoveSpeed * (Fix64)10) / 10f);
         }

@@ -17,7 +17,7 @@ public sealed partial class ArmyView2
             Vector2 target = (Vector2)changeInfo.Target.Position;
             owner.OrientateToTarget(target);
             Transform parent = owner._upwardView.transform.parent;
-            UpdateManager.BeginInvoke(() => ExplosionView.NotifyExplosion(CoordinateHelper.ToIso(target), EventSchedule.Current.GetEffectName(changeInfo.AttackInfo.AttackType), AmmoEmitter.AmmoPool, parent), Mathf.Max(0f, changeInfo.ArrivalTime - ServerClock.osh()));
+            UpdateManager.BeginInvoke(() => ExplosionView.NotifyExplosion(CoordinateHelper.ToIso(target), EventSchedule.Current.GetEffectName(changeInfo.AttackInfo.AttackType), AmmoEmitter.AmmoPool, parent), Mathf.Max(0f, changeInfo.ArrivalTime - ServerClock.GetSecondsSinceStart()));
         }
     }
 }

@@ -22,7 +22,7 @@ public sealed class AttackEvent : IAttackEvent
         AttackSegment = new Fix64Segment { Start = source.Position, End = target.Position };
         long flight = projectile.Speed > 0 ? (long)(Fix64Point.Distance(source.Position, target.Position) * (Fix64)1000 / (Fix64)projectile.Speed) : 0;
         HitTime = time + flight;
-        ArrivalTime = ServerClock.osh() + flight / 1000f;
+        ArrivalTime = ServerClock.GetSecondsSinceStart() + flight / 1000f;
     }
 
     public UnitInfo Info { get; }

@@ -44,7 +44,7 @@ public abstract class MobileUnit : ObservableEntity, IPositioned
         {
             if (action != UnitAction.Walk || ArrivalTime <= walkStart)
                 return ffx;
-            float done = Math.Min(1f, (ServerClock.osh() - walkStart) / (ArrivalTime - walkStart));
+            float done = Math.Min(1f, (ServerClock.GetSecondsSinceStart() - walkStart) / (ArrivalTime - walkStart));
             return Fix64Point.Lerp(ffx, walkTarget, (Fix64)done);
         }
     }
@@ -61,7 +61,7 @@ public abstract class MobileUnit : ObservableEntity, IPositioned
         {
             walkTarget = ffy[0];
             ffy.RemoveAt(0);
-            walkStart = ServerClock.osh();
+            walkStart = ServerClock.GetSecondsSinceStart();
             float speed = stats == null || stats.MoveSpeed <= 0 ? 1f : stats.MoveSpeed;
             ArrivalTime = walkStart + (float)Fix64Point.Distance(ffx, walkTarget) / speed;
             _SetProperty("Action", ref action, UnitAction.Walk);

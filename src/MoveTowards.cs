@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Moves its object (in its parent's space) to a point, arriving at a time of ServerClock.osh, a
+/// Moves its object (in its parent's space) to a point, arriving at a time of ServerClock.GetSecondsSinceStart, a
 /// step each frame; OnArrival is raised when it gets there.
 /// </summary>
 public sealed class MoveTowards : MonoBehaviour
@@ -21,7 +21,7 @@ public sealed class MoveTowards : MonoBehaviour
 
     private void Update()
     {
-        float left = arrival - ServerClock.osh();
+        float left = arrival - ServerClock.GetSecondsSinceStart();
         Vector3 from = transform.localPosition;
         transform.localPosition = left <= Time.deltaTime ? target : from + (target - from) * (Time.deltaTime / left);
         if (transform.localPosition == target)

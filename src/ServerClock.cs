@@ -30,7 +30,7 @@ public static class ServerClock
     /// <summary>
     /// Seconds of server time since the program started, for short deadlines kept as float.
     /// </summary>
-    public static float osh()
+    public static float GetSecondsSinceStart()
     {
         return (float)(GetTime() - _started).TotalSeconds;
     }

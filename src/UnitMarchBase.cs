@@ -74,7 +74,7 @@ public abstract class UnitMarchBase : MobileUnit {
     case UnitAction.Walk:
       if ( targetObject != null && !HasValidTarget() ) {
         ClearTarget();
-      } else if ( ArrivalTime <= ServerClock.osh() ) {
+      } else if ( ArrivalTime <= ServerClock.GetSecondsSinceStart() ) {
         fga();
       }
       break;

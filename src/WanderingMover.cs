@@ -31,7 +31,7 @@ public sealed class WanderingMover : MobileUnit
 				return false;
 			case UnitAction.Walk:
 				// Arrival is measured against the server clock, not the local frame time.
-				if (ArrivalTime <= ServerClock.osh())
+				if (ArrivalTime <= ServerClock.GetSecondsSinceStart())
 				{
 					fga();
 				}

@@ -51,7 +51,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
                 break;
 
             case UnitAction.Walk:
-                if (ArrivalTime <= ServerClock.osh())
+                if (ArrivalTime <= ServerClock.GetSecondsSinceStart())
                 {
                     fga();
                 }
