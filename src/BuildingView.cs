@@ -259,7 +259,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         // This keeps refreshing only while the building is boosted and still training troops.
         // Otherwise it unregisters itself, so callers only ever need to register.
-        DateTime now = ServerClock.osi();
+        DateTime now = ServerClock.GetTime();
         if (!IsDisposed && building != null && building.IsBoostedAt(now) && building.TotalTroopsInTraining > 0L)
         {
             building.Refresh(now);
@@ -1330,7 +1330,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         // This registers only if the boost is active now, because OnUpdate would drop the callback
         // on its first tick anyway.
-        if (thisChangeSignature.Contains(MessageFactory.LookupString(1648975436)) && this.building.IsBoostedAt(ServerClock.osi()))
+        if (thisChangeSignature.Contains(MessageFactory.LookupString(1648975436)) && this.building.IsBoostedAt(ServerClock.GetTime()))
         {
             UpdateManager.RegisterCallback(this, UpdateManager.UpdateGroup.tik);
         }

@@ -963,7 +963,7 @@ public sealed class ConfigData
 	{
 		// Both sides are in seconds. At level 3 this becomes true once 170 s have passed since
 		// `since`.
-		return (ServerClock.osi() - since).TotalSeconds >= ConfigData.GetClampedValue(this.TravelTimeTable, level);
+		return (ServerClock.GetTime() - since).TotalSeconds >= ConfigData.GetClampedValue(this.TravelTimeTable, level);
 	}
 
 	public int GetScaledValue(int row, int column)

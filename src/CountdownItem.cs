@@ -189,14 +189,14 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         if (this.item != null) {
             // Once the end time has passed, this returns false without touching the label, so the
             // label keeps whatever text and visibility it last had.
-            if (this.endTime >= ServerClock.osi()) {
+            if (this.endTime >= ServerClock.GetTime()) {
                 this.countdownLabel.gameObject.SetActive(this.isShown);
                 if (this.isShown) {
                     // Truncated to whole seconds, so 60.9 s left gives 60. The message box opens
                     // on every refresh that lands in that one-second window. It opens not at all
                     // if refreshes skip the window, and more than once if several fall inside it.
                     var remaining =
-                        (int) (this.endTime - ServerClock.osi()).TotalSeconds;
+                        (int) (this.endTime - ServerClock.GetTime()).TotalSeconds;
                     if (remaining == 60) {
                         MessageBox2.cfz(TimeFormatter.fxj(
                             MessageFactory.LookupString(1648916484),
@@ -205,7 +205,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
 
                     // The clock is read again here, so the shown time can be a fraction later than
                     // the value checked above.
-                    this.countdownLabel.text = TimeFormatter.fxj(this.endTime - ServerClock.osi(),
+                    this.countdownLabel.text = TimeFormatter.fxj(this.endTime - ServerClock.GetTime(),
                         TimeFormatter.FormatKind.Short);
                 }
 
@@ -215,11 +215,11 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             }
         }
         else if (this.temple != null) {
-            if (this.endTime >= ServerClock.osi()) {
+            if (this.endTime >= ServerClock.GetTime()) {
                 this.countdownLabel.gameObject.SetActive(this.isShown);
                 if (this.isShown) {
                     this.countdownLabel.text = TimeFormatter.fxj(
-                        this.endTime - ServerClock.osi(),
+                        this.endTime - ServerClock.GetTime(),
                         TimeFormatter.FormatKind.Short);
                 }
 
@@ -260,7 +260,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             // full remaining time.
             MessageBox2.cfz(Localization.Format(this.item.category,
                 this.item.Name,
-                TimeFormatter.fxj(this.endTime - ServerClock.osi(),
+                TimeFormatter.fxj(this.endTime - ServerClock.GetTime(),
                     TimeFormatter.FormatKind.Full)));
         }
     }

@@ -71,7 +71,7 @@ public sealed class Hero : ObservableEntity, IAssignable
 			// Energy regenerates from BaseEnergy at jhd per hour since LastUpdate and is capped at
 			// jhc. The cast truncates the result. For example, base 10, 2.5 hours at 4 per hour,
 			// cap 30 gives 20.
-			return (int)Math.Min((double)this.LevelInfo.jhc, (double)this.BaseEnergy + (ServerClock.osi() - this.LastUpdate).TotalHours * this.LevelInfo.jhd);
+			return (int)Math.Min((double)this.LevelInfo.jhc, (double)this.BaseEnergy + (ServerClock.GetTime() - this.LastUpdate).TotalHours * this.LevelInfo.jhd);
 		}
 	}
 

@@ -422,7 +422,7 @@ public sealed class LoginManager : DisposableObject
 				TutorialProgress.Start();
 				foreach (Building building in PlayerState.Current.MainCity.ijh)
 				{
-					building.LastHarvest = ServerClock.osi();
+					building.LastHarvest = ServerClock.GetTime();
 				}
 				this.sessionEvent.Invoke(false);
 			}

@@ -376,7 +376,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         {
             uilabel2.color = DialogHelper.GetCreamColor();
         }
-        DateTime dateTime = ServerClock.osi();
+        DateTime dateTime = ServerClock.GetTime();
         // The per-frame timer runs only while server time is before eyw or eyx. The direct
         // OnUpdate call shows it right away.
         if (bindings.Region.cco != null && (dateTime < bindings.Region.cco.eyw || dateTime < bindings.Region.cco.eyx))
@@ -536,7 +536,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                 this.timerSprites = this.timerSprite.GetComponent<UISpriteArray>();
                 this.timerObject.GetEventListener().onClick = new UIEventListener.VoidDelegate(this.OnTimerClicked);
             }
-            DateTime dateTime = ServerClock.osi();
+            DateTime dateTime = ServerClock.GetTime();
             if (this.mapControl.GetContinent() != null && this.mapControl.GetContinent().cco != null)
             {
                 // Before eyw it counts down to eyw with sprite 1, then to eyx with sprite 0. After
@@ -578,7 +578,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
     /// </summary>
     void OnTimerClicked(GameObject sender)
     {
-        DateTime dateTime = ServerClock.osi();
+        DateTime dateTime = ServerClock.GetTime();
         if (this.mapControl.GetContinent() != null && this.mapControl.GetContinent().cco != null)
         {
             if (dateTime < this.mapControl.GetContinent().cco.eyw)

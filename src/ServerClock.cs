@@ -25,7 +25,6 @@ public static class ServerClock
     public static DateTime GetCurrentTime() { return GetTime(); }
     public static DateTime Now() { return GetTime(); }
     public static DateTime UtcNow() { return GetTime(); }
-    public static DateTime osi() { return GetTime(); }
 
     /// <summary>
     /// Seconds of server time since the program started, for short deadlines kept as float.

@@ -20,6 +20,6 @@ public sealed partial class TechnologyTreeDialog
 	private sealed partial class UpgradePopupContext
 	{
 		// Each picked item takes its time off the research that is selected then.
-		internal void gvs( Item item ) { context.owner.building.ReduceTechnologyTime( PlayerState.Current, context.owner.selectedNode.GetTechnology().TypeId, item.Type, 1, ServerClock.osi() ); }
+		internal void gvs( Item item ) { context.owner.building.ReduceTechnologyTime( PlayerState.Current, context.owner.selectedNode.GetTechnology().TypeId, item.Type, 1, ServerClock.GetTime() ); }
 	}
 }

@@ -579,7 +579,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	{
 		if( selectedNode != null && selectedNode.GetTechnology() != null && selectedNode.GetTechnology().IsGuildHelpAvailable )
 		{
-			building.RequestTechnologyGuildHelp( selectedNode.GetTechnology(), ServerClock.osi() );
+			building.RequestTechnologyGuildHelp( selectedNode.GetTechnology(), ServerClock.GetTime() );
 			RefreshDetails();
 		}
 	}
@@ -622,7 +622,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				{
 					if( !next.IsUsableIn( PlayerState.Current.Continent ) )
 					{
-						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() ); }
+						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.GetTime() ); }
 						else { MessageBox2.cfz( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
 					}
 					else { MessageBox2.cfz( ServerErrorCode.ERROR_FACTION_WAR_TECHNOLOGY ); }
@@ -635,7 +635,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 	private void OnFinishClick( GameObject sender )
 	{
-		if( selectedNode != null && selectedNode.GetTechnology() != null ) { building.FinishTechnologyWithGems( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() ); }
+		if( selectedNode != null && selectedNode.GetTechnology() != null ) { building.FinishTechnologyWithGems( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.GetTime() ); }
 	}
 
 	private void OnCancelClick( GameObject sender )
@@ -714,13 +714,13 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	private void OnPayConfirmed()
 	{
 		// Acts on whichever node is selected at the moment of confirmation.
-		building.StartTechnologyUpgrade( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() );
+		building.StartTechnologyUpgrade( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.GetTime() );
 	}
 
 	private void OnCancelConfirmed( int button )
 	{
 		// Only button 0 cancels, and it acts on the node selected at that moment.
-		if( button == 0 ) { building.RequestTechnologyHelp( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.osi() ); }
+		if( button == 0 ) { building.RequestTechnologyHelp( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.GetTime() ); }
 	}
 
 	private sealed partial class UpgradePopupContext
