@@ -77,7 +77,7 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
             badgeList.fbf(Localization.Get("S_09_014_003"));
             badgeList.UIObject.GetComponent<UIPrefabLoader>().Scale = Vector3.one * 0.46f;
             badgeList.fbg("Tree");
-            badgeList.mza.SetCount(GameContext.Current.epg(PlayerState.Current.MainCity));
+            badgeList.Badge.SetCount(GameContext.Current.epg(PlayerState.Current.MainCity));
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = BuildingInfo;
             Controls.Add(badgeList);
         }
@@ -86,7 +86,7 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
             badgeList = new ShopButton(prefab_ui);
             badgeList.fbf(Localization.Get("S_05_004_002"));
             badgeList.fbg("People");
-            badgeList.mza.SetCount(GameContext.Current.eph(PlayerState.Current.MainCity));
+            badgeList.Badge.SetCount(GameContext.Current.eph(PlayerState.Current.MainCity));
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = HeroInfo;
             Controls.Add(badgeList);
         }
@@ -95,7 +95,7 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
             badgeList = new ShopButton(prefab_ui);
             badgeList.fbf(Localization.Get("S_09_014_008"));
             badgeList.fbg("OfficialAppointment");
-            badgeList.mza.SetCount(GameContext.Current.epj(PlayerState.Current.MainCity));
+            badgeList.Badge.SetCount(GameContext.Current.epj(PlayerState.Current.MainCity));
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = OfficerInfo;
             Controls.Add(badgeList);
         }
@@ -104,7 +104,7 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
             badgeList = new ShopButton(prefab_ui);
             badgeList.fbf(Localization.Get("S_09_014_010"));
             badgeList.fbg("Tactic_Icon_Setting");
-            badgeList.mza.SetCount(GameContext.Current.orf());
+            badgeList.Badge.SetCount(GameContext.Current.orf());
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = OffenseTacticSetting;
             Controls.Add(badgeList);
         }
@@ -115,13 +115,13 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
             badgeList = new ShopButton(prefab_ui);
             badgeList.fbf(Localization.Get("S_09_018_003"));
             badgeList.fbg("AmountSpeed");
-            badgeList.mza.SetCount(GameContext.Current.epi(2));
+            badgeList.Badge.SetCount(GameContext.Current.epi(2));
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = ResourceSpeedUpItemInfo;
             Controls.Add(badgeList);
             badgeList = new ShopButton(prefab_ui);
             badgeList.fbf(Localization.Get("S_09_018_004"));
             badgeList.fbg("AmountBoost");
-            badgeList.mza.SetCount(GameContext.Current.epi(6));
+            badgeList.Badge.SetCount(GameContext.Current.epi(6));
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = SpeedUpItemInfo;
             Controls.Add(badgeList);
         }
@@ -130,7 +130,7 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
             badgeList = new ShopButton(prefab_ui);
             badgeList.fbf(Localization.Get("S_09_018_009"));
             badgeList.fbg("Book");
-            badgeList.mza.SetCount(GameContext.Current.orj());
+            badgeList.Badge.SetCount(GameContext.Current.orj());
             MineriaExtensions.GetEventListener(badgeList.UIObject).onClick = DevelopmentBookInfo;
             Controls.Add(badgeList);
         }

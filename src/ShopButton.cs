@@ -6,11 +6,11 @@ using UnityEngine;
 /// </summary>
 public sealed class ShopButton : UIControl
 {
-    public readonly BadgeCounter mza;
+    public readonly BadgeCounter Badge;
 
     public ShopButton(GameObject parent) : base("Button/Shop", parent)
     {
-        mza = new BadgeCounter(UIObject.GetChild("Badge"));
+        Badge = new BadgeCounter(UIObject.GetChild("Badge"));
     }
 
     public void fbf(string title)
@@ -25,7 +25,7 @@ public sealed class ShopButton : UIControl
 
     protected override void _DisposeInternal()
     {
-        mza.Dispose();
+        Badge.Dispose();
         base._DisposeInternal();
     }
 }

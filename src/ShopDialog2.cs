@@ -35,7 +35,7 @@ public sealed class ShopDialog2 : ScrollableGridDialog
             view.fbf(Localization.Get(Desc_ID.Text_Equip));
             view.fbg(MineriaExtensions_IconTexture.Pattern_Texture_用具圖示170x);
             // Badge category 2 matches the category OnButtonEquipClick opens; keep them in step.
-            view.mza.SetCount(GameContext.Current.epi(2));
+            view.Badge.SetCount(GameContext.Current.epi(2));
             MineriaExtensions.GetEventListener(view.UIObject).onClick = OnButtonEquipClick;
 
             Controls.Add(view);
@@ -44,7 +44,7 @@ public sealed class ShopDialog2 : ScrollableGridDialog
             view.fbf(Localization.Get(Desc_ID.Quest_Treasuere));
             view.fbg(MineriaExtensions_IconTexture.Pattern_Texture_物件圖示170x);
             // Category 6 matches OnButtonTreasuereClick.
-            view.mza.SetCount(GameContext.Current.epi(6));
+            view.Badge.SetCount(GameContext.Current.epi(6));
             MineriaExtensions.GetEventListener(view.UIObject).onClick = OnButtonTreasuereClick;
 
             Controls.Add(view);
