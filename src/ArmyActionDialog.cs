@@ -144,7 +144,7 @@ public sealed partial class ArmyActionDialog : ButtonDialog
         {
             MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648890270)));
             MapViewManager.Instance.RefreshArmyContinent(response.Army);
-            PlayerState.Current.Report.lde(response.Army);
+            PlayerState.Current.Report.PutArmy(response.Army);
             CloseDialog();
         }
     }

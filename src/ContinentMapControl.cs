@@ -925,9 +925,9 @@ public sealed partial class ContinentMapControl : UIControl
 				this.AddMarker( "PlayerLocation", kingdom.cdg( ServiceHub.Scene.MainScene.nwd() ) );
 			}
 
-			for ( int i = 0; i < PlayerState.Current.Report.lcx.Count; ++i )
+			for ( int i = 0; i < PlayerState.Current.Report.Spies.Count; ++i )
 			{
-				LocatedPointF bookmark = PlayerState.Current.Report.lcx[ i ].CurrentMapPoint;
+				LocatedPointF bookmark = PlayerState.Current.Report.Spies[ i ].CurrentMapPoint;
 
 				if ( this.mContinent.cce == bookmark.Map.cce )
 				{

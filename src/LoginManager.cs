@@ -505,7 +505,7 @@ public sealed class LoginManager : DisposableObject
 				if (!PlayerState.Current.IsTombstone)
 				{
 					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
-					PlayerState.Current.Report.ldf();
+					PlayerState.Current.Report.ReloadArmies();
 					PropertyChange.pgp().kkz(ClientSettings.DeviceKey);
 					HelpSystem.ibm();
 					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));

@@ -35,7 +35,7 @@ public sealed class MarchQueueItem : UIControl, IUpdatable
         new Request514Handler().fob(new BattleRequestPayload { lan = _army.ArmyID, lao = city.ContinentID, laj = city.X, lak = city.Y }).foa((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply) && reply.Army != null)
-                PlayerState.Current.Report.lde(reply.Army);
+                PlayerState.Current.Report.PutArmy(reply.Army);
         });
     }
 

@@ -256,7 +256,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
                     state = Current;
                 }
                 state.Report.OwnedArmiesArray = reply.ddj;
-                state.Report.ldf();
+                state.Report.ReloadArmies();
                 Current = state;
             }
             if (done != null)

@@ -3,7 +3,7 @@ using ServiceHub.Model;
 
 /// <summary>
 /// The player's armies: OwnedArmiesArray as the server last sent them, Armies as the views watch them
-/// (ldf brings them in line); its other members come with the jobs that use them.
+/// (ReloadArmies brings them in line); its other members come with the jobs that use them.
 /// </summary>
 public sealed class ReportData : ObservableEntity
 {
@@ -28,7 +28,7 @@ public sealed class ReportData : ObservableEntity
     public long OwnedArmyUnitCount { get { long count = 0; foreach (Army army in Armies) count += Troop.CalculateUnitCount(army.Troops); return count; } }
     public long OwnedArmyUnitSpace { get { long space = 0; foreach (Army army in Armies) space += Troop.CalculateUnitSpace(army.Troops, PlayerState.Current.MainCity); return space; } }
 
-    public void ldf()
+    public void ReloadArmies()
     {
         Armies.Clear();
         Armies.AddRange(OwnedArmiesArray);
@@ -41,7 +41,7 @@ public sealed class ReportData : ObservableEntity
     }
 
     /// <summary>Puts the army into the list, in place of the one with its id.</summary>
-    public void lde(Army army)
+    public void PutArmy(Army army)
     {
         for (int i = 0; i < Armies.Count; i++)
         {
@@ -56,7 +56,7 @@ public sealed class ReportData : ObservableEntity
 
     public void UpdateArmyReport()
     {
-        ldf();
+        ReloadArmies();
     }
 
     /// <summary>Takes out the armies whose way home has ended.</summary>
@@ -71,5 +71,5 @@ public sealed class ReportData : ObservableEntity
 
     /// <summary>The player's armies as the mini map follows them, and those of them out scouting (spies).</summary>
     public ObservableList<Army> ArmyStatuses { get { return Armies; } }
-    public System.Collections.Generic.List<Army> lcx { get { return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(Armies, army => army.State == ArmyState.Scouting)); } }
+    public System.Collections.Generic.List<Army> Spies { get { return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(Armies, army => army.State == ArmyState.Scouting)); } }
 }

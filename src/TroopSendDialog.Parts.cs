@@ -14,7 +14,7 @@ public sealed partial class TroopSendDialog
         if (response.Error == null)
         {
             MapViewManager.Instance.RefreshArmyContinent(response.Army);
-            PlayerState.Current.Report.lde(response.Army);
+            PlayerState.Current.Report.PutArmy(response.Army);
             PlayerState.Current.MainCity.Gold -= cost;
             for (int i = 0; garrison != null && i < troops.Length; i++)
             {

@@ -904,7 +904,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             if(response.Error == null) {
                 MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648890270)));
                 MapViewManager.Instance.RefreshArmyContinent(response.Army);
-                PlayerState.Current.Report.lde(response.Army);
+                PlayerState.Current.Report.PutArmy(response.Army);
                 // Gold and slot troops are deducted locally only when the reply carries no error.
                 // The route guides and the cleared sending time apply either way.
                 PlayerState.Current.MainCity.Gold -= dialog.goldCost;

@@ -174,8 +174,8 @@ public class MapTests
             // The stand-in's march queue holds two armies.
             Assert.NotNull(Send(new GatherMarchClient(), 6, 5, 10).Error);
             // The march queue lists both; the second's row recalls it.
-            PlayerState.Current.Report.lde(first.Army);
-            PlayerState.Current.Report.lde(second.Army);
+            PlayerState.Current.Report.PutArmy(first.Army);
+            PlayerState.Current.Report.PutArmy(second.Army);
             MarchQueueDialog queue = MarchQueueDialog.Open(PlayerState.Current);
             GameObject row = queue.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.text.StartsWith(second.Army.ArmyID + " ")).transform.parent.gameObject;
             UICamera.Notify(row.GetChild("Recall"), "OnClick", null);
