@@ -129,7 +129,7 @@ public sealed partial class AccountListControl : UIControl
                         dialogContext.names[i] = kingdomCandidates.candidates[i].KingdomNameWithID;
                     }
 
-                    dialogContext.dialog = SelectionDialog.iyg(Localization.Get(MessageFactory.LookupString(1648886717)), dialogContext.names, 800, 128, -1);
+                    dialogContext.dialog = SelectionDialog.Show(Localization.Get(MessageFactory.LookupString(1648886717)), dialogContext.names, 800, 128, -1);
                     dialogContext.dialog.OnDialogClosed += new UIDialog.OnDialogClosedHandler(dialogContext.OnSelectionClosed);
                 }
                 else

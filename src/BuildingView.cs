@@ -600,15 +600,15 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         if (placementPreview != null)
         {
-            vector = placementPreview.lwg().transform.localPosition;
+            vector = placementPreview.GetPreview().transform.localPosition;
             // This centres the preview on a footprint of kpk + 1 cells. For example, with kpk 4
             // and iac 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
             // along its own forward axis.
-            placementPreview.lwg().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
-            this.placementPreview.lwg().transform.localPosition -= placementPreview.lwg().transform.forward * 5f;
+            placementPreview.GetPreview().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
+            this.placementPreview.GetPreview().transform.localPosition -= placementPreview.GetPreview().transform.forward * 5f;
             if (autoMove)
             {
-                AnimateMove(vector, placementPreview.lwg());
+                AnimateMove(vector, placementPreview.GetPreview());
             }
         }
         if (progressWidget != null)
@@ -735,7 +735,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     if (placementPreview == null)
                     {
                         placementPreview = new PlacementPreview(container);
-                        placementPreview.lwg(new PlacementPreview.bfa(OnPlacementConfirmed));
+                        placementPreview.SetAnswerHandler(new PlacementPreview.AnswerHandler(OnPlacementConfirmed));
                         this.ReleaseExcept(placementPreview);
                     }
                     break;

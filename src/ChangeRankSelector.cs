@@ -12,7 +12,7 @@ public sealed class ChangeRankSelector
     {
         ChangeRankSelector selector = new ChangeRankSelector();
         string[] choices = System.Array.ConvertAll(ranks, rank => rank.ToString());
-        SelectionDialog dialog = SelectionDialog.iyg(Localization.Get("GUI_BTN_CHANGE_RANK"), choices, 240, 60, selectedIndex);
+        SelectionDialog dialog = SelectionDialog.Show(Localization.Get("GUI_BTN_CHANGE_RANK"), choices, 240, 60, selectedIndex);
         dialog.OnDialogClosed += closed =>
         {
             if (selector.OnDialogClosed != null)

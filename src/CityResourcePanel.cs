@@ -26,14 +26,14 @@ public sealed class CityResourcePanel : Mineria.GUI.UIControl
         mithrilPanel = new ResourcePanel(MineriaExtensions.GetChild<UIWidget>((UnityEngine.MonoBehaviour) total_ui, new object[1]{MessageFactory.LookupString(1648915665)}));
         goldPanel = new ResourcePanel(MineriaExtensions.GetChild<UIWidget>((UnityEngine.MonoBehaviour) total_ui, new object[1]{MessageFactory.LookupString(1648915679)}));
 
-        UIWidget loot_widget = lootPanel.lvw();
+        UIWidget loot_widget = lootPanel.GetContainer();
         // Each inner panel is 70 narrower than the container, so 700 gives 630.
         int width = total_ui.width - 70;
-        goldPanel.lvw().width = width;
-        mithrilPanel.lvw().width = width;
-        crystalPanel.lvw().width = width;
+        goldPanel.GetContainer().width = width;
+        mithrilPanel.GetContainer().width = width;
+        crystalPanel.GetContainer().width = width;
         loot_widget.width = width;
-        UIEventListener info_listener = MineriaExtensions.GetEventListener(MineriaExtensions.GetChild((UnityEngine.MonoBehaviour) lootPanel.lvw(), new object[1]{MessageFactory.LookupString(1648890905)}));
+        UIEventListener info_listener = MineriaExtensions.GetEventListener(MineriaExtensions.GetChild((UnityEngine.MonoBehaviour) lootPanel.GetContainer(), new object[1]{MessageFactory.LookupString(1648890905)}));
         // The handler is cached in a static field so every instance assigns the same delegate
         // instead of allocating a new one.
         if ((object) CityResourcePanel.infoClickHandler == null)
@@ -58,35 +58,35 @@ public sealed class CityResourcePanel : Mineria.GUI.UIControl
         info.Add(Localization.Get(MessageFactory.LookupString(1648895376)), loot_info.CrystalProductionRate.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895413)), loot_info.CrystalStorage.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895321)), loot_info.CrystalStorageProtected.ToString(MessageFactory.LookupString(1648886847)));
-        crystalPanel.lvw(info);
+        crystalPanel.SetFigures(info);
         info.Clear();
         info.Add(Localization.Get(MessageFactory.LookupString(1648895376)), loot_info.MithrilProductionRate.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895413)), loot_info.MithrilStorage.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895321)), loot_info.MithrilStorageProtected.ToString(MessageFactory.LookupString(1648886847)));
-        mithrilPanel.lvw(info);
+        mithrilPanel.SetFigures(info);
         info.Clear();
         info.Add(Localization.Get(MessageFactory.LookupString(1648895376)), loot_info.GoldProductionRate.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895413)), loot_info.GoldStorage.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895321)), loot_info.GoldStorageProtected.ToString(MessageFactory.LookupString(1648886847)));
-        goldPanel.lvw(info);
+        goldPanel.SetFigures(info);
         info.Clear();
         info.Add(Localization.Get(MessageFactory.LookupString(1648895310)), all_cash.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895342)), all_mineral.ToString(MessageFactory.LookupString(1648886847)));
         info.Add(Localization.Get(MessageFactory.LookupString(1648895246)), all_gold.ToString(MessageFactory.LookupString(1648886847)));
-        lootPanel.lvw(info);
+        lootPanel.SetFigures(info);
 
         // Layout
         int offset_y = -56;
-        ((UnityEngine.Component) lootPanel.lvw()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
+        ((UnityEngine.Component) lootPanel.GetContainer()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
         // Each panel sits 20 below the one above it. With a loot panel 100 high, the crystal panel
         // goes to -56 - 120 = -176.
-        offset_y -= lootPanel.lvw().height + 20;
-        ((UnityEngine.Component) crystalPanel.lvw()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
-        offset_y -= crystalPanel.lvw().height + 20;
-        ((UnityEngine.Component) mithrilPanel.lvw()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
-        offset_y -= mithrilPanel.lvw().height + 20;
-        ((UnityEngine.Component) goldPanel.lvw()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
-        offset_y -= goldPanel.lvw().height + 20;
+        offset_y -= lootPanel.GetContainer().height + 20;
+        ((UnityEngine.Component) crystalPanel.GetContainer()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
+        offset_y -= crystalPanel.GetContainer().height + 20;
+        ((UnityEngine.Component) mithrilPanel.GetContainer()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
+        offset_y -= mithrilPanel.GetContainer().height + 20;
+        ((UnityEngine.Component) goldPanel.GetContainer()).transform.localPosition = new UnityEngine.Vector3(0.0f, (float) offset_y, 0.0f);
+        offset_y -= goldPanel.GetContainer().height + 20;
         // Four panels 100 high leave offset_y at -56 - 480 = -536, which gives a height of 568.
         total_ui.height = 32 - offset_y;
     }

@@ -13,8 +13,8 @@ public sealed class DialogButtonsControl : UIControl
 		context = dialog as ViewContext;
 
 		// Both handlers read context when clicked, and each forwards a fixed looked-up string to
-		// context.caz.
-		UIObject.GetEventListener( MessageFactory.LookupString( 1648918340 ) ).onClick = delegate( GameObject sender ) { context.caz( MessageFactory.LookupString( 1648918386 ) ); };
-		UIObject.GetEventListener( MessageFactory.LookupString( 1648912544 ) ).onClick = delegate( GameObject sender ) { context.caz( MessageFactory.LookupString( 1648918376 ) ); };
+		// context.ShowPage.
+		UIObject.GetEventListener( MessageFactory.LookupString( 1648918340 ) ).onClick = delegate( GameObject sender ) { context.ShowPage( MessageFactory.LookupString( 1648918386 ) ); };
+		UIObject.GetEventListener( MessageFactory.LookupString( 1648912544 ) ).onClick = delegate( GameObject sender ) { context.ShowPage( MessageFactory.LookupString( 1648918376 ) ); };
 	}
 }

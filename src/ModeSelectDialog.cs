@@ -22,12 +22,12 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
     /// <param name="host">The host calling this method.</param>
     public bool OnBack(IHostingDialog host)
     {
-        // Returns false after calling lrd() on the tabs when pkh() is above 1. Returns true only
+        // Returns false after calling GoBack() on the tabs when GetHistoryCount() is above 1. Returns true only
         // otherwise.
         bool result = true;
-        if (m_tabs.pkh() > 1)
+        if (m_tabs.GetHistoryCount() > 1)
         {
-            m_tabs.lrd();
+            m_tabs.GoBack();
             result = false;
         }
 
@@ -68,7 +68,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
         m_mapPanel = MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648894722));
         m_tabs = new ScrollList(MineriaExtensions.GetChild(DialogObject, new object[] { MessageFactory.LookupString(1648894796), MessageFactory.LookupString(1648938401) }));
         m_tabs.AddItemClickCallback(new ScrollList.SelectionHandler(_TabSelectionChanged));
-        m_tabs.lrc(new EventHandler(_CenterPanel));
+        m_tabs.AddLaidOutHandler(new EventHandler(_CenterPanel));
 
         // Tab 0 shows the button control and tab 1 the popup control. The saved preference below
         // uses the same indices.
@@ -122,7 +122,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
     private void ShowPopupControl()
     {
         PopupControl popupControl = new PopupControl(m_mapPanel, true, false);
-        popupControl.kzh(new Callback<GuildListItem>(OnCellSelected));
+        popupControl.AddSelectedHandler(new Callback<GuildListItem>(OnCellSelected));
         ShowControl(popupControl);
     }
 

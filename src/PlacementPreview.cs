@@ -7,10 +7,10 @@ using UnityEngine;
 /// </summary>
 public sealed class PlacementPreview : DisposableObject
 {
-    public delegate void bfa(bool cancel);
+    public delegate void AnswerHandler(bool cancel);
 
     GameObject preview;
-    bfa callback;
+    AnswerHandler callback;
 
     public PlacementPreview(Transform container)
     {
@@ -20,12 +20,12 @@ public sealed class PlacementPreview : DisposableObject
         UIEventListener.Get(preview.GetChild("Cancel")).onClick = sender => Answer(true);
     }
 
-    public GameObject lwg()
+    public GameObject GetPreview()
     {
         return preview;
     }
 
-    public void lwg(bfa callback)
+    public void SetAnswerHandler(AnswerHandler callback)
     {
         this.callback = callback;
     }

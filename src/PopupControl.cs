@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The guilds of the continent, one GuildListItem row each, as the server lists them (the player's own
-/// guild only when includeOwnGuild); a tap on a row goes to the handler given to kzh, and marks that guild
+/// guild only when includeOwnGuild); a tap on a row goes to the handler given to AddSelectedHandler, and marks that guild
 /// the only one selected when the list is selectable.
 /// </summary>
 public sealed class PopupControl : UIControl
@@ -25,7 +25,7 @@ public sealed class PopupControl : UIControl
         new GuildSyncMessage().fob(new AlphaRecord()).foa(OnGuildsReceived);
     }
 
-    public void kzh(Callback<GuildListItem> handler)
+    public void AddSelectedHandler(Callback<GuildListItem> handler)
     {
         onSelected += handler;
     }

@@ -29,13 +29,13 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                     if (this.zoomedView != null)
                     {
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 0f);
-                        // Converts the dialog origin into the zoomed view's child space so kdo can
+                        // Converts the dialog origin into the zoomed view's child space so FindContinentAt can
                         // return the region under the screen centre.
                         Vector3 vector = base.DialogObject.transform.TransformPoint(Vector3.zero);
                         vector = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.InverseTransformPoint(vector);
                         // SetCurrentRegion reads zoomedView, so this call stays inside the null
                         // check.
-                        this.SetCurrentRegion(this.zoomedView.kdo((Vector2)vector));
+                        this.SetCurrentRegion(this.zoomedView.FindContinentAt((Vector2)vector));
                     }
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648926455)), 0.5f, 0f);
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)), 0.5f, 0f);
@@ -50,7 +50,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 0f);
                         Vector3 vector2 = base.DialogObject.transform.TransformPoint(Vector3.zero);
                         vector2 = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.InverseTransformPoint(vector2);
-                        this.SetCurrentRegion(this.zoomedView.kdo((Vector2)vector2));
+                        this.SetCurrentRegion(this.zoomedView.FindContinentAt((Vector2)vector2));
                     }
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648926455)), 0.5f, 1f);
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)), 0.5f, 1f);
@@ -67,11 +67,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                         // Uses the same 0.75 vertical squash as mapControl, so positions copied by
                         // SyncZoomedView line up.
                         this.zoomedView.UIObject.transform.localScale = new Vector3(1f, 0.75f, 1f);
-                        this.zoomedView.kdo(new ZoomedRegionView.awi(this.OnRegionSelected));
+                        this.zoomedView.SetSelectedHandler(new ZoomedRegionView.RegionSelectedHandler(this.OnRegionSelected));
                     }
                     if (this.zoomedView != null)
                     {
-                        this.zoomedView.kdo(this.mapControl.GetContinent());
+                        this.zoomedView.MarkRegion(this.mapControl.GetContinent());
                         // Forcing from = 0 makes the fade start fully transparent, even if a
                         // fade-out was still running.
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 1f).from = 0f;
@@ -150,18 +150,18 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         if (this.mapControl.GetContinent() != region && region != null)
         {
             // Pixels per section step are the default section count times 128. A width of 4 gives
-            // 512, so a region two columns from pfx() lands 1024 units across in the zoomed view's
+            // 512, so a region two columns from GetOrigin() lands 1024 units across in the zoomed view's
             // child space.
             int num = BundleOffer.Current.DefaultContinentSectionWidth * 128;
             int num2 = BundleOffer.Current.DefaultContinentSectionHeight * 128;
             this.mapControl.UIObject.transform.position = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.TransformPoint(
-                (float)((region.cck - this.zoomedView.pfx().cck) * num),
-                (float)((region.ccl - this.zoomedView.pfx().ccl) * num2),
+                (float)((region.cck - this.zoomedView.GetOrigin().cck) * num),
+                (float)((region.ccl - this.zoomedView.GetOrigin().ccl) * num2),
                 0f);
             // The map is moved first, then given the region, then the zoomed view, overlay sync
             // and war panels follow it.
             this.mapControl.SetContinent(region);
-            this.zoomedView.kdo(region);
+            this.zoomedView.MarkRegion(region);
             this.SyncZoomedView();
             this.RefreshWarOptions();
         }
@@ -509,7 +509,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         if (this.zoomedView != null)
         {
             this.zoomedView.UIObject.transform.localPosition = this.mapControl.UIObject.transform.localPosition;
-            this.zoomedView.kdo(this.mapControl.GetCurrentScale());
+            this.zoomedView.SetScale(this.mapControl.GetCurrentScale());
         }
     }
 

@@ -16,12 +16,12 @@ public sealed class ResourcePanel : DisposableObject
         this.panel = panel;
     }
 
-    public UIWidget lvw()
+    public UIWidget GetContainer()
     {
         return panel;
     }
 
-    public void lvw(Dictionary<string, string> figures)
+    public void SetFigures(Dictionary<string, string> figures)
     {
         foreach (GameObject row in rows)
             Object.Destroy(row);

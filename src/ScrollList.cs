@@ -123,20 +123,20 @@ public sealed class ScrollList : DisposableObject
     /// <summary>
     /// Called each time the tabs are laid out anew.
     /// </summary>
-    public void lrc(System.EventHandler handler)
+    public void AddLaidOutHandler(System.EventHandler handler)
     {
         _onLaidOut += handler;
     }
 
     /// <summary>
-    /// How many tabs were made active, one after the other, up to the current one (lrd goes back one).
+    /// How many tabs were made active, one after the other, up to the current one (GoBack goes back one).
     /// </summary>
-    public int pkh()
+    public int GetHistoryCount()
     {
         return _history.Count;
     }
 
-    public void lrd()
+    public void GoBack()
     {
         _history.RemoveAt(_history.Count - 1);
         string previous = _history[_history.Count - 1];

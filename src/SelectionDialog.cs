@@ -9,7 +9,7 @@ public sealed class SelectionDialog : UIDialog
 {
     public int SelectedIndex { get; private set; }
 
-    public static SelectionDialog iyg(string title, string[] choices, int width, int itemHeight, int selected)
+    public static SelectionDialog Show(string title, string[] choices, int width, int itemHeight, int selected)
     {
         return CreateDialog<SelectionDialog>(DialogHelper.GetRootObject(), "Dialog/Selection", title, choices, width, itemHeight, selected);
     }

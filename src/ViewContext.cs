@@ -5,7 +5,7 @@ using Mineria.GUI;
 /// </summary>
 public abstract class ViewContext : UIDialog
 {
-    public void caz(string page)
+    public void ShowPage(string page)
     {
         foreach (UnityEngine.Transform child in DialogObject.transform)
             child.gameObject.SetActive(child.name == page);

@@ -8,11 +8,11 @@ using UnityEngine;
 /// </summary>
 public sealed class ZoomedRegionView : UIControl
 {
-    public delegate void awi(Continent region);
+    public delegate void RegionSelectedHandler(Continent region);
 
     private readonly Continent origin;
     private readonly float tileWidth, tileHeight;
-    private awi selected;
+    private RegionSelectedHandler selected;
 
     public ZoomedRegionView(GameObject parent, Continent region) : base("ZoomedRegionView", parent)
     {
@@ -34,29 +34,29 @@ public sealed class ZoomedRegionView : UIControl
                     selected(shown);
             };
         }
-        kdo(region);
+        MarkRegion(region);
     }
 
     /// <summary>The continent the grid is placed around.</summary>
-    public Continent pfx()
+    public Continent GetOrigin()
     {
         return origin;
     }
 
     /// <summary>The continent whose tile holds the point (in the grid's space); null for none.</summary>
-    public Continent kdo(Vector2 point)
+    public Continent FindContinentAt(Vector2 point)
     {
         int column = Mathf.FloorToInt(point.x / tileWidth + 0.5f) + origin.cck, row = Mathf.FloorToInt(point.y / tileHeight + 0.5f) + origin.ccl;
         return System.Array.Find(BundleOffer.Current.Continents, continent => !continent.IsSystem && continent.cck == column && continent.ccl == row);
     }
 
-    public void kdo(awi handler)
+    public void SetSelectedHandler(RegionSelectedHandler handler)
     {
         selected = handler;
     }
 
     /// <summary>Marks the continent shown in the region map.</summary>
-    public void kdo(Continent region)
+    public void MarkRegion(Continent region)
     {
         foreach (Continent continent in BundleOffer.Current.Continents)
         {
@@ -67,7 +67,7 @@ public sealed class ZoomedRegionView : UIControl
     }
 
     /// <summary>Scales the grid with the region map.</summary>
-    public void kdo(float scale)
+    public void SetScale(float scale)
     {
         UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.localScale = Vector3.one * scale;
     }
