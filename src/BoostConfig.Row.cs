@@ -117,6 +117,6 @@ public sealed class ItemDefinition
 
     public static ItemDefinition FindById(int id)
     {
-        return RewardTable.Current.lhi(id);
+        return RewardTable.Current.GetItem(id);
     }
 }

@@ -1351,7 +1351,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 				// after the list has emptied.
 				sortArgs.Items = this.referrals.ToArray();
 				this.referrals.Clear();
-				UpdateManager.BeginInvoke(sortArgs.eos);
+				UpdateManager.BeginInvoke(sortArgs.Restore);
 			}
 
 			if (names.Contains(MessageFactory.LookupString(1648902138), MessageFactory.LookupString(1648941374)))
@@ -1410,7 +1410,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 			{
 				// Copies the first reward's gkf into the player so the sort can use it. Players
 				// with no rewards keep their existing ReferredTime.
-				var rewards = PlayerState.Current.Gifts.pdi(players[i].PlayerId);
+				var rewards = PlayerState.Current.Gifts.GetPlayerGifts(players[i].PlayerId);
 
 				if (rewards != null && rewards.Length > 0)
 				{
@@ -1486,7 +1486,7 @@ public sealed partial class ReferralInfoDialog : TitledConfirmDialog
 		var command = new ClaimContinentRewardCommand();
 		var request = new BuildRequest();
 		request.mpv(PlayerState.Current.Continent.cco.eyt);
-		command.fob(request).foa(context.eov);
+		command.fob(request).foa(context.OnClaimReply);
 	}
 
 	private sealed partial class ClickContext

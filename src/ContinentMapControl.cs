@@ -871,7 +871,7 @@ public sealed partial class ContinentMapControl : UIControl
 				{
 					Rectangle lRect = this.mContinent.ccv.FactionBorders[ i ];
 
-					Color lColour = (PlayerState.Current.Faction == this.mContinent.ccv.mft( i )) ? lFriendStartColour : lEnemyStartColour;
+					Color lColour = (PlayerState.Current.Faction == this.mContinent.ccv.GetBorderFaction( i )) ? lFriendStartColour : lEnemyStartColour;
 
 					this.DrawFactionBorder( lRect, lColour );
 				}
@@ -955,28 +955,28 @@ public sealed partial class ContinentMapControl : UIControl
 		{
 			for ( int y = 0; y < this.mContinent.ccv.mfr[ x ].Length; ++y )
 			{
-				if ( this.mContinent.ccv.mft( x, y ) )
+				if ( this.mContinent.ccv.IsGuildHeld( x, y ) )
 				{
 					Color lColor = (this.mContinent.ccv.mfr[ x ][ y ].cox( PlayerState.Current.GuildInfo )) ? aGuildColour : aEnemyColour;
 
-					// A segment is drawn on each side whose neighbour does not pass mft, which
+					// A segment is drawn on each side whose neighbour does not pass IsGuildHeld, which
 					// traces the outline of the region.
-					if ( this.mContinent.ccv.mft( x - 1, y ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x - 1, y ) == false )
 					{
 						this.AddBorderSegment( x, y + 0.5f, lColor, true );
 					}
 
-					if ( this.mContinent.ccv.mft( x + 1, y ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x + 1, y ) == false )
 					{
 						this.AddBorderSegment( x + 1, y + 0.5f, lColor, true );
 					}
 
-					if ( this.mContinent.ccv.mft( x, y - 1 ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x, y - 1 ) == false )
 					{
 						this.AddBorderSegment( x + 0.5f, y, lColor, false );
 					}
 
-					if ( this.mContinent.ccv.mft( x, y + 1 ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x, y + 1 ) == false )
 					{
 						this.AddBorderSegment( x + 0.5f, y + 1, lColor, false );
 					}

@@ -563,7 +563,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                         .text = Localization.Get(
                         MessageFactory.LookupString(1648938953));
                     if (!string.IsNullOrEmpty(this.model.gki)) {
-                        WeeklyDeal deal = WeeklyDeals.Current.kfk(this.model.gki);
+                        WeeklyDeal deal = WeeklyDeals.Current.FindDeal(this.model.gki);
                         if (deal != null) {
                             this.DialogObject.GetChild<UILabel>(
                                     MessageFactory.LookupString(1648887588),
@@ -660,7 +660,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
 
                     // 패킷 요청
                     command.fob(request)
-                        .foa(context.lno);
+                        .foa(context.OnClaimReply);
                 }
                 else {
                     AudioManager.PlaySound(MessageFactory.LookupString(1648941749));

@@ -307,7 +307,7 @@ public sealed class EventStatCache {
         if (!(DialogHelper.IsLoadingOrBattle()) && events.ContainsKey(stat.hpq)) {
             TimedEventInfo timedEvent = events[stat.hpq];
             if (timedEvent != null && Array.IndexOf(timedEvent.Timing.hnn, stat.hpr) >= 0) {
-                StatActivator.jma(timedEvent, stat.hpr);
+                StatActivator.NotifyStage(timedEvent, stat.hpr);
             }
         }
     }

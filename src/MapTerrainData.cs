@@ -114,7 +114,7 @@ public sealed class MapTerrainData
                         cellY = block.bvf * 32 + column;
                         if (!block.Parent.oke(cellX, cellY))
                         {
-                            objectData = SeasonPass.Current.fgh(tile);
+                            objectData = SeasonPass.Current.GetObjectForTile(tile);
                             // Type 2 objects are skipped entirely when cco has NoLake set.
                             if (block.Parent.cco != null && block.Parent.cco.NoLake && objectData.typeId == 2)
                             {

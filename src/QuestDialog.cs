@@ -17,7 +17,7 @@ public sealed class QuestDialog : ButtonDialog
 	/// <summary>
 	/// Runs the confirm callback with the quest index if one is set, then always closes.
 	/// </summary>
-	private void fix()
+	private void confirm()
 	{
 		if (OnConfirm != null)
 		{
@@ -50,7 +50,7 @@ public sealed class QuestDialog : ButtonDialog
 		{
 			buttons = new ButtonEntry[]
 			{
-				new ButtonEntry { lpi = MessageFactory.LookupString(1648932494), lpk = fix }
+				new ButtonEntry { lpi = MessageFactory.LookupString(1648932494), lpk = confirm }
 			};
 		}
 		else

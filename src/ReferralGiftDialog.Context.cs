@@ -5,7 +5,7 @@ public sealed partial class ReferralGiftDialog
     private sealed partial class ReferralCallbackContext
     {
         // The busy mark taken at the tap goes; the claimed gift reaches the player with the player's state read again.
-        internal void lno(BuildResponse response, PropertyChange connection)
+        internal void OnClaimReply(BuildResponse response, PropertyChange connection)
         {
             source.CloseDialog();
             if (BaseResponse.SUCCESS(response))

@@ -22,7 +22,7 @@ public sealed class ReferralGifts : ObservableEntity
     /// <summary>
     /// The gifts that referring the player of that id gave; null for none.
     /// </summary>
-    public RewardKind[] pdi(string playerId)
+    public RewardKind[] GetPlayerGifts(string playerId)
     {
         RewardKind[] gifts;
         return ByPlayer.TryGetValue(playerId, out gifts) ? gifts : null;

@@ -5,7 +5,7 @@ public sealed partial class ReferralInfoDialog
         /// <summary>
         /// Shows the claimed reward in the list dialog opened for it, or the reply's error.
         /// </summary>
-        internal void eov(BuildResponse response, PropertyChange change)
+        internal void OnClaimReply(BuildResponse response, PropertyChange change)
         {
             if (!BaseResponse.SUCCESS(response))
                 MessageBox2.cfz(response);

@@ -7,7 +7,7 @@ internal sealed partial class ReferralRewardsControl
         /// <summary>
         /// Puts the snapshot back into the emptied list, in the order of referral.
         /// </summary>
-        internal void eos()
+        internal void Restore()
         {
             if (owner.IsDisposed)
                 return;

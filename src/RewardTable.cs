@@ -10,7 +10,7 @@ public sealed class RewardTable
     public ItemDefinition[] items;
     public Range[] ranges;
 
-    public ItemDefinition lhi(int id)
+    public ItemDefinition GetItem(int id)
     {
         return items == null ? null : System.Array.Find(items, item => item.id == id);
     }

@@ -13,7 +13,7 @@ public sealed class SeasonPass
     public MapObjectData[][] ObjectTable;
 
     /// <summary>The map object of a terrain tile value.</summary>
-    public MapObjectData fgh(byte tile)
+    public MapObjectData GetObjectForTile(byte tile)
     {
         foreach (MapObjectData[] tiers in ObjectTable)
             foreach (MapObjectData data in tiers)

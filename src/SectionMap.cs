@@ -30,13 +30,13 @@ public sealed class SectionMap
     }
 
     /// <summary>The faction of the faction border given.</summary>
-    public int mft(int border)
+    public int GetBorderFaction(int border)
     {
         return BorderFactions[border];
     }
 
     /// <summary>Whether a guild holds the region at the place given.</summary>
-    public bool mft(int x, int y)
+    public bool IsGuildHeld(int x, int y)
     {
         return GetCell(x, y).cov != null;
     }

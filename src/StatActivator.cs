@@ -3,7 +3,7 @@
 /// </summary>
 public static class StatActivator
 {
-    public static void jma(TimedEventInfo timedEvent, int stage)
+    public static void NotifyStage(TimedEventInfo timedEvent, int stage)
     {
         NotificationDialog.Show(Localization.Get(timedEvent.Rules.Name));
     }

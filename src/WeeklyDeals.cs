@@ -11,5 +11,5 @@ public sealed class WeeklyDeals
     public WeeklyDeal[] Deals = new WeeklyDeal[0];
 
     /// <summary>The deal of the id; null if there is none.</summary>
-    public WeeklyDeal kfk(string id) { return System.Array.Find(Deals, deal => deal.Id == id); }
+    public WeeklyDeal FindDeal(string id) { return System.Array.Find(Deals, deal => deal.Id == id); }
 }
