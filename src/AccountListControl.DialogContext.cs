@@ -14,7 +14,7 @@ public sealed partial class AccountListControl
             new CreateAccountCommand().fob(new MoveRequest
             {
                 mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
-                mpf = ScreenInfo.pdx(),
+                mpf = ScreenInfo.GetDeviceId(),
                 mpo = DeviceInfo.Capture()
             }).foa((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
         }

@@ -76,7 +76,7 @@ public sealed partial class AccountListControl : UIControl
 
             if (account.PlayerId != PlayerState.Current.PlayerId)
             {
-                Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
+                Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
                 ConfirmActionDialog.Open(new Rect(screenPoint.x - item.Item.width / 2, screenPoint.y - item.Item.height / 2, (float)item.Item.width, (float)item.Item.height), item.Data as PlayerState);
             }
         }

@@ -1194,7 +1194,7 @@ public sealed partial class GuildSelectionControl : UIControl
 			}
 		}
 
-		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
+		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		// Anchors the popup to a rectangle the size of the item, centred on the item's screen
 		// position.
 		GuildMemberProfile.Open(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
@@ -1217,7 +1217,7 @@ public sealed partial class GuildSelectionControl : UIControl
 			}
 		}
 
-		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
+		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		GuildApplicantProfile.Open(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
 	}
 

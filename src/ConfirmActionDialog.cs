@@ -52,7 +52,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 			var handler = new ProfileQuery().fob(new MoveRequest
 			{
 				mpd = _data.PlayerId,
-				mpf = ScreenInfo.pdx(),
+				mpf = ScreenInfo.GetDeviceId(),
 				mpo = DeviceInfo.Capture()
 			});
 			// The callback is combined with those already registered rather than replacing them.

@@ -201,7 +201,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     private void OnExperienceClicked(UnityEngine.GameObject button) {
         // The picker is 100 by 100, placed 50 to the right of the button's scaled screen point and
         // 120 lower in y.
-        UnityEngine.Vector3 point = ((UnityEngine.Component) UICamera.current).GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.pdo();
+        UnityEngine.Vector3 point = ((UnityEngine.Component) UICamera.current).GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.GetPixelsPerUnit();
         this.ShowExperienceItems(new UnityEngine.Rect(point.x + 50f, point.y - 120f, 100f, 100f));
     }
 

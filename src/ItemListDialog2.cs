@@ -76,9 +76,9 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 		var centerPos = ScreenInfo.GetSize() / 2.0f;
 		if (UICamera.current != null)
 		{
-			// Converts the button's world position to screen pixels and divides by pdo() to get UI
+			// Converts the button's world position to screen pixels and divides by GetPixelsPerUnit() to get UI
 			// units.
-			centerPos = (UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.UIObject.transform.position) / ScreenInfo.pdo());
+			centerPos = (UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit());
 		}
 		// A 200×200 rect centered on the button: a center of (500, 300) gives (400, 200, 200,
 		// 200).

@@ -131,7 +131,7 @@ public sealed partial class ItemSelectionDialog : BadgeGridDialog
 	{
 		// Screen position divided by the ratio gives UI units. The hint rect is 200x200 and
 		// centred on the badge, so a badge at (300,400) gives a rect starting at (200,300).
-		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
+		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		this._ShowHintMenu(
 			PlayerState.Current.GetItemInfoById(ent.pev().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));
@@ -140,7 +140,7 @@ public sealed partial class ItemSelectionDialog : BadgeGridDialog
 	//event handler
 	private void _OnCraftItemClick(ItemGridBadge ent)
 	{
-		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
+		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		this._ShowHintMenu(
 			PlayerState.Current.GetItemInfoById(ent.GetItemInfo().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));

@@ -226,8 +226,8 @@ public sealed class LoginManager : DisposableObject
 		new StartTutorialCommand().fob(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			mpf = ScreenInfo.GetDeviceId(),
+			mpq = ScreenInfo.GetAdvertisingId(),
 			mpo = DeviceInfo.Capture()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
 	}
@@ -242,12 +242,12 @@ public sealed class LoginManager : DisposableObject
 		new CreateAccountCommand().fob(new MoveRequest
 		{
 			mpg = ClientSettings.SuggestedContinent,
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			mpf = ScreenInfo.GetDeviceId(),
+			mpq = ScreenInfo.GetAdvertisingId(),
 			mpm = ClientSettings.SuggestedFaction,
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			mpr = ScreenInfo.pdt()
+			mpr = ScreenInfo.GetPushToken()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
 	}
 
@@ -261,10 +261,10 @@ public sealed class LoginManager : DisposableObject
 		new LoginCommand().fob(new MoveRequest
 		{
 			mpd = PlayerState.Current.PlayerId,
-			mpf = ScreenInfo.pdx(),
-			mpq = ScreenInfo.pdw(),
+			mpf = ScreenInfo.GetDeviceId(),
+			mpq = ScreenInfo.GetAdvertisingId(),
 			mpo = DeviceInfo.Capture(),
-			mpr = ScreenInfo.pdt()
+			mpr = ScreenInfo.GetPushToken()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
 	}
 

@@ -189,15 +189,15 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
 
     private void OnItemSelected(ListItemContext item)
     {
-        // The rectangle is centred on the item's screen point divided by ScreenInfo.pdo(). A point
+        // The rectangle is centred on the item's screen point divided by ScreenInfo.GetPixelsPerUnit(). A point
         // of (400, 300) and a 200x100 item give (300, 250, 200, 100).
-        Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
+        Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
         CityActionDialog.Show(new Rect(screenPoint.x - item.Item.width / 2, screenPoint.y - item.Item.height / 2, (float)item.Item.width, (float)item.Item.height), item.Data as PlayerState, this);
     }
 
     private void OnCellSelected(GuildListItem cell)
     {
-        Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(cell.UIObject.transform.position) / ScreenInfo.pdo();
+        Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(cell.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
         GuildJoinDialog.Open(new Rect(screenPoint.x - cell.Item.width / 2, screenPoint.y - cell.Item.height / 2, (float)cell.Item.width, (float)cell.Item.height), cell.Data as ContinentData, this);
     }
 

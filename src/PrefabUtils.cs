@@ -7,7 +7,7 @@ using UObject = UnityEngine.Object;
 
 public static class PrefabUtils {
   /// <summary>
-  /// When set, GetOrCreateSingleton returns null unless ScreenInfo.pdr() equals this id; null means
+  /// When set, GetOrCreateSingleton returns null unless ScreenInfo.GetThreadId() equals this id; null means
   /// no restriction.
   /// </summary>
   public static int? ActiveSessionId;
@@ -89,7 +89,7 @@ public static class PrefabUtils {
   /// </summary>
   public static T GetOrCreateSingleton<T>() where T : MonoBehaviour {
     T t = null;
-    if (ActiveSessionId == null || ScreenInfo.pdr() == ActiveSessionId.Value) {
+    if (ActiveSessionId == null || ScreenInfo.GetThreadId() == ActiveSessionId.Value) {
       try {  //请不要删除try...catch
         t = UObject.FindObjectOfType(typeof(T)) as T;
         // Creates a host object that persists across scene loads when none exists, so later calls

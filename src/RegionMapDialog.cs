@@ -434,7 +434,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                     this.dragStartPosition = this.mapControl.UIObject.transform.localPosition;
                     // The screen-to-UI ratio captured at drag start. A 100 px drag at ratio 2
                     // moves the map 50 units.
-                    this.dragScale = ScreenInfo.pdo();
+                    this.dragScale = ScreenInfo.GetPixelsPerUnit();
                     Vector3 vector = this.mapControl.UIObject.GetChild(MessageFactory.LookupString(1648910359)).transform.InverseTransformPoint(UICamera.currentCamera.ScreenToWorldPoint(start));
                     // HighlightTileAt and OnTileClicked take the z component as their second
                     // coordinate.

@@ -3,11 +3,11 @@ using UnityEngine;
 
 /// <summary>
 /// The screen as the UI sees it: the UI root scales the screen's height into its allowed range, so one UI
-/// unit takes pdo() pixels.
+/// unit takes GetPixelsPerUnit() pixels.
 /// </summary>
 public static class ScreenInfo
 {
-    public static float pdo()
+    public static float GetPixelsPerUnit()
     {
         UIRoot uiRoot = Object.FindObjectOfType<UIRoot>();
         if (uiRoot == null)
@@ -20,13 +20,13 @@ public static class ScreenInfo
     /// </summary>
     public static Vector2 GetSize()
     {
-        return new Vector2(Screen.width, Screen.height) / pdo();
+        return new Vector2(Screen.width, Screen.height) / GetPixelsPerUnit();
     }
 
     /// <summary>
     /// The id of the thread this runs on.
     /// </summary>
-    public static int pdr()
+    public static int GetThreadId()
     {
         return Thread.CurrentThread.ManagedThreadId;
     }
@@ -48,7 +48,7 @@ public static class ScreenInfo
     /// <summary>
     /// This device's id, made on first use and kept in PlayerPrefs.
     /// </summary>
-    public static string pdx()
+    public static string GetDeviceId()
     {
         string id = PlayerPrefs.GetString("DeviceId");
         if (id.Length == 0)
@@ -61,7 +61,7 @@ public static class ScreenInfo
     /// <summary>
     /// The device's advertising id, which this platform does not have: empty.
     /// </summary>
-    public static string pdw()
+    public static string GetAdvertisingId()
     {
         return string.Empty;
     }
@@ -69,7 +69,7 @@ public static class ScreenInfo
     /// <summary>
     /// The token for push notifications to this device, which this platform does not give: empty.
     /// </summary>
-    public static string pdt()
+    public static string GetPushToken()
     {
         return string.Empty;
     }

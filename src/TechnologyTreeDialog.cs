@@ -183,7 +183,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 						context.node = new TechNode( treePanel.gameObject, 0 );
 
 						context.node.SetTechnology( PlayerState.Current.Technologies[ layout[ row ][ column ] ] );
-						context.node.UIObject.GetEventListener().onClick = context.gvx;
+						context.node.UIObject.GetEventListener().onClick = context.SelectNode;
 
 						if( context.node.GetTechnology() != null )
 						{
@@ -193,13 +193,13 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 							{
 								GameObject shield = context.node.UIObject.GetChild( MessageFactory.LookupString( 1648890905 ) );
 								shield.SetActive( true );
-								shield.GetEventListener().onClick = context.gvy;
+								shield.GetEventListener().onClick = context.ShowTroopLevelInfo;
 							}
 							else if( context.node.GetTechnology().TypeId == 31 )
 							{
 								GameObject shield = context.node.UIObject.GetChild( MessageFactory.LookupString( 1648890905 ) );
 								shield.SetActive( true );
-								shield.GetEventListener().onClick = context.gvz;
+								shield.GetEventListener().onClick = context.ShowLevelInfo;
 							}
 						}
 
@@ -656,11 +656,11 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 		{
 			UpgradePopupContext popupContext = new UpgradePopupContext();
 			popupContext.context = click;
-			Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint( click.sender.transform.position ) / ScreenInfo.pdo();
+			Vector3 screenPoint = UICamera.current.GetComponent<Camera>().WorldToScreenPoint( click.sender.transform.position ) / ScreenInfo.GetPixelsPerUnit();
 			// The popup is 256x160, offset by -120 and -74 from the button's scaled screen point.
 			// Example: a point at (500, 300) gives a rect at (380, 226).
 			popupContext.popup = ItemPickerPopup.Show( ItemPickerPopup.Kind.ItemList, -1, new Rect( screenPoint.x - 120, screenPoint.y - 74, 256, 160 ), selectedNode.GetTechnology().UpgradeReady );
-			popupContext.popup.SetPickedHandler( new Callback<Item>( popupContext.gvs ) );
+			popupContext.popup.SetPickedHandler( new Callback<Item>( popupContext.OnItemPicked ) );
 		}
 	}
 

@@ -93,7 +93,7 @@ public sealed partial class TroopSelectDialog : GridDialog {
             UnityEngine.Vector3 screenPosition;
             // Screen point divided by the UI scale, so the slider rect is centred on the card's
             // background.
-            screenPosition = UICamera.currentCamera.WorldToScreenPoint(context.button.UIObject.transform.position) / ScreenInfo.pdo();
+            screenPosition = UICamera.currentCamera.WorldToScreenPoint(context.button.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
             slider = SliderDialog.Create(new UnityEngine.Rect(screenPosition.x - ((UIWidget)context.button.GetBackground()).width / 2, screenPosition.y - ((UIWidget)context.button.GetBackground()).height / 2, (float)((UIWidget)context.button.GetBackground()).width, (float)((UIWidget)context.button.GetBackground()).height), SliderDialog.SliderPosition.SLIDER_TOP, context.button.GetTroop().Type, maxAmount, selectedTroops);
             slider.AddValueChangedHandler(new SliderDialog.ValueChangedHandler(context.OnSliderUpdate));
             slider.OnDialogClosed += new Mineria.GUI.UIDialog.OnDialogClosedHandler(context.OnSliderUpdate);

@@ -831,7 +831,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
 
     private void OnShowFormationClicked(GameObject button) {
         if(selectedTroops.Count > 0) {
-            var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.pdo();
+            var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.GetPixelsPerUnit();
             // The rectangle is 220 by 100, centered on the button's screen point.
             TroopDeployDialog.Open(new Rect(point.x - 110, point.y - 50, 220, 100), selectedTroops.ToArray()).OnDialogClosed += OnDeployDialogClosed;
         }

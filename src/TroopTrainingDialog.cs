@@ -306,7 +306,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             // half the screen width.
             Vector3 screenPosition =
                 UICamera.current.GetComponent<Camera>().WorldToScreenPoint(obj.transform.position) /
-                ScreenInfo.pdo();
+                ScreenInfo.GetPixelsPerUnit();
             Vector2 screenSize = ScreenInfo.GetSize();
 
             ItemPickerPopup dialog =

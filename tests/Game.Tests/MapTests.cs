@@ -100,7 +100,7 @@ public class MapTests
             UICamera.Notify(tiles, "OnPress", true);
             UICamera.Notify(tiles, "OnDrag", new Vector2(100f, 0f));
             UICamera.Notify(tiles, "OnPress", false);
-            Assert.Equal(x + 100f / ScreenInfo.pdo(), dialog.GetMapView().UIObject.transform.localPosition.x, 3);
+            Assert.Equal(x + 100f / ScreenInfo.GetPixelsPerUnit(), dialog.GetMapView().UIObject.transform.localPosition.x, 3);
         }
         finally
         {
