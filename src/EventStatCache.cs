@@ -306,8 +306,8 @@ public sealed class EventStatCache {
         // Skipped during loading or battle, and when the stat's event is not cached.
         if (!(DialogHelper.IsLoadingOrBattle()) && events.ContainsKey(stat.hpq)) {
             TimedEventInfo timedEvent = events[stat.hpq];
-            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.hnn, stat.hpr) >= 0) {
-                StatActivator.NotifyStage(timedEvent, stat.hpr);
+            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.hnn, stat.Stage) >= 0) {
+                StatActivator.NotifyStage(timedEvent, stat.Stage);
             }
         }
     }

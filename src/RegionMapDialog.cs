@@ -35,7 +35,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                         vector = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.InverseTransformPoint(vector);
                         // SetCurrentRegion reads zoomedView, so this call stays inside the null
                         // check.
-                        this.SetCurrentRegion(this.zoomedView.FindContinentAt((Vector2)vector));
+                        this.SetCurrentRegion(this.zoomedView.FindContinentAt(vector));
                     }
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648926455)), 0.5f, 0f);
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)), 0.5f, 0f);
@@ -50,7 +50,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 0f);
                         Vector3 vector2 = base.DialogObject.transform.TransformPoint(Vector3.zero);
                         vector2 = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.InverseTransformPoint(vector2);
-                        this.SetCurrentRegion(this.zoomedView.FindContinentAt((Vector2)vector2));
+                        this.SetCurrentRegion(this.zoomedView.FindContinentAt(vector2));
                     }
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648926455)), 0.5f, 1f);
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)), 0.5f, 1f);
@@ -152,11 +152,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
             // Pixels per section step are the default section count times 128. A width of 4 gives
             // 512, so a region two columns from GetOrigin() lands 1024 units across in the zoomed view's
             // child space.
-            int num = BundleOffer.Current.DefaultContinentSectionWidth * 128;
-            int num2 = BundleOffer.Current.DefaultContinentSectionHeight * 128;
+            int tileWidth = BundleOffer.Current.DefaultContinentSectionWidth * 128;
+            int tileHeight = BundleOffer.Current.DefaultContinentSectionHeight * 128;
             this.mapControl.UIObject.transform.position = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.TransformPoint(
-                (float)((region.cck - this.zoomedView.GetOrigin().cck) * num),
-                (float)((region.ccl - this.zoomedView.GetOrigin().ccl) * num2),
+                (region.cck - this.zoomedView.GetOrigin().cck) * tileWidth,
+                (region.ccl - this.zoomedView.GetOrigin().ccl) * tileHeight,
                 0f);
             // The map is moved first, then given the region, then the zoomed view, overlay sync
             // and war panels follow it.

@@ -6,7 +6,7 @@ public sealed class StatEntry
     [Column("A")]
     public string hpq;
     [Column("B")]
-    public int hpr;
+    public int Stage;
     [Column("C")]
     public long RankingUploadCost;
 }
