@@ -25,7 +25,7 @@ public sealed partial class AccountListControl : UIControl
         // Same sizing as the card in BonusPanel, placed 360 lower.
         cardList.transform.localPosition = new Vector3(0f, (screenSize.y - 128f) / 2f - 360f, 0f);
 
-        MineriaExtensions.GetChild<UILabel>(UIObject, new object[] { MessageFactory.LookupString(1648885806), MessageFactory.LookupString(1648886748) }).text = TimeFormatter.fxj(MessageFactory.LookupString(1648886730), new object[] { ConfigData.Current.HeroSkillCap });
+        MineriaExtensions.GetChild<UILabel>(UIObject, new object[] { MessageFactory.LookupString(1648885806), MessageFactory.LookupString(1648886748) }).text = TimeFormatter.Format(MessageFactory.LookupString(1648886730), new object[] { ConfigData.Current.HeroSkillCap });
         m_accounts = new ObservableList<PlayerState>();
         m_list = MineriaExtensions.GetChild<VirtualizedListView>(UIObject, new object[] { MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648918057) });
         m_list.Factory = new ItemFactory(new ListItemContext.ItemSelectHandler(OnItemSelected));

@@ -404,10 +404,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		UnityEngine.GameObject section = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648947141), parent);
 		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).color = DialogHelper.GetAmberColor();
 		section.GetChild<UILocalize>(MessageFactory.LookupString(1648895112)).enabled = false;
-		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648947006), (flaggedCount + otherCount));
+		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.Format(MessageFactory.LookupString(1648947006), (flaggedCount + otherCount));
 		int y = -96;
 		UnityEngine.GameObject row = this.CreateBonusRow(section);
-		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648946908), flaggedCount, otherCount);
+		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.Format(MessageFactory.LookupString(1648946908), flaggedCount, otherCount);
 		row.transform.localPosition = new UnityEngine.Vector3(32f, (float)y, 0f);
 		y -= 48;
 		UIWidget widget = section.GetComponent<UIWidget>();
@@ -435,10 +435,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		UnityEngine.GameObject section = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648947141), parent);
 		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).color = DialogHelper.GetAmberColor();
 		section.GetChild<UILocalize>(MessageFactory.LookupString(1648895112)).enabled = false;
-		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648946942), (flaggedCount + otherCount));
+		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.Format(MessageFactory.LookupString(1648946942), (flaggedCount + otherCount));
 		int y = -96;
 		UnityEngine.GameObject row = this.CreateBonusRow(section);
-		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648946842), flaggedCount, -total);
+		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.Format(MessageFactory.LookupString(1648946842), flaggedCount, -total);
 		row.transform.localPosition = new UnityEngine.Vector3(32f, (float)y, 0f);
 		y -= 48;
 		UIWidget widget = section.GetComponent<UIWidget>();

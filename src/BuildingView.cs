@@ -676,13 +676,13 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                             total = this.building.NextLevelInfo.Cost.costTime;
                         }
                         this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / total), 1f, (float)this.building.BuildingTime.TotalSeconds);
-                        this.progressWidget.SetTimeLeft(TimeFormatter.fxj(this.building.BuildingTime));
+                        this.progressWidget.SetTimeLeft(TimeFormatter.Format(this.building.BuildingTime));
                         break;
                     }
                 case 2:
                     {
                         this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / (this.building.UpgradeReady - this.building.LastHarvest).TotalSeconds), 1f, (float)this.building.BuildingTime.TotalSeconds);
-                        this.progressWidget.SetTimeLeft(TimeFormatter.fxj(this.building.BuildingTime));
+                        this.progressWidget.SetTimeLeft(TimeFormatter.Format(this.building.BuildingTime));
                         break;
                     }
                 case 1:
@@ -695,7 +695,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                 case 17:
                                     {
                                         this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
-                                        this.progressWidget.SetTimeLeft(TimeFormatter.fxj(this.building.TotalTrainingTime));
+                                        this.progressWidget.SetTimeLeft(TimeFormatter.Format(this.building.TotalTrainingTime));
                                         break;
                                     }
                                 case 10:
@@ -704,7 +704,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                         if (techInResearch != null)
                                         {
                                             this.progressWidget.GetBar().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
-                                            this.progressWidget.SetTimeLeft(TimeFormatter.fxj(techInResearch.ResearchTime));
+                                            this.progressWidget.SetTimeLeft(TimeFormatter.Format(techInResearch.ResearchTime));
                                         }
                                         break;
                                     }

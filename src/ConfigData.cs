@@ -1302,7 +1302,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 		this.noResultLabel = this.listView.GetChild<UILabel>(MessageFactory.LookupString(1648896866));
 		this.loadingSprite.gameObject.SetActive(true);
 		this.noResultLabel.gameObject.SetActive(false);
-		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648892232)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648941500), new object[] { ConfigData.Current.ReferralQuotaPerDay });
+		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648892232)).text = TimeFormatter.Format(MessageFactory.LookupString(1648941500), new object[] { ConfigData.Current.ReferralQuotaPerDay });
 		this.titleLabel.text = Localization.Get(MessageFactory.LookupString(1648941377));
 		PlayerState.Current.PropertyChanged += this.OnPlayerPropertyChanged;
 		PlayerState.Current.Gifts.PropertyChanged += this.OnPlayerPropertyChanged;
@@ -1324,7 +1324,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 
 	private void UpdateStats()
 	{
-		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648941430), MessageFactory.LookupString(1648896981)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648941412), new object[] { PlayerState.Current.ReferredUserCount, ConfigData.Current.ReferralQuotaPerDay });
+		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648941430), MessageFactory.LookupString(1648896981)).text = TimeFormatter.Format(MessageFactory.LookupString(1648941412), new object[] { PlayerState.Current.ReferredUserCount, ConfigData.Current.ReferralQuotaPerDay });
 		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648895549), MessageFactory.LookupString(1648896981)).text = PlayerState.Current.Gifts.ReferralPoints.ToString(MessageFactory.LookupString(1648886847));
 	}
 

@@ -198,14 +198,14 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     var remaining =
                         (int) (this.endTime - ServerClock.GetTime()).TotalSeconds;
                     if (remaining == 60) {
-                        MessageBox2.cfz(TimeFormatter.fxj(
+                        MessageBox2.cfz(TimeFormatter.Format(
                             MessageFactory.LookupString(1648916484),
                             this.item.Name));
                     }
 
                     // The clock is read again here, so the shown time can be a fraction later than
                     // the value checked above.
-                    this.countdownLabel.text = TimeFormatter.fxj(this.endTime - ServerClock.GetTime(),
+                    this.countdownLabel.text = TimeFormatter.Format(this.endTime - ServerClock.GetTime(),
                         TimeFormatter.FormatKind.Short);
                 }
 
@@ -218,7 +218,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             if (this.endTime >= ServerClock.GetTime()) {
                 this.countdownLabel.gameObject.SetActive(this.isShown);
                 if (this.isShown) {
-                    this.countdownLabel.text = TimeFormatter.fxj(
+                    this.countdownLabel.text = TimeFormatter.Format(
                         this.endTime - ServerClock.GetTime(),
                         TimeFormatter.FormatKind.Short);
                 }
@@ -260,7 +260,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             // full remaining time.
             MessageBox2.cfz(Localization.Format(this.item.category,
                 this.item.Name,
-                TimeFormatter.fxj(this.endTime - ServerClock.GetTime(),
+                TimeFormatter.Format(this.endTime - ServerClock.GetTime(),
                     TimeFormatter.FormatKind.Full)));
         }
     }

@@ -167,7 +167,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			_labelToSetGuildJoinRequirement.text = norestGuildInfo.GuildStatsValue.ToString("F0");
 			_rankTexture.dvh(CoatOfArms.Unpack(norestGuildInfo.CoA));
 			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), norestGuildInfo.Name, norestGuildInfo.ShortCode);
-			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { norestGuildInfo.Leader, norestGuildInfo.MemberCount, norestGuildInfo.Continent.GuildMaxSize, norestGuildInfo.GiftLevel });
+			_labelToSetLeaderInfo.text = TimeFormatter.Format(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { norestGuildInfo.Leader, norestGuildInfo.MemberCount, norestGuildInfo.Continent.GuildMaxSize, norestGuildInfo.GiftLevel });
 			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
 			MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
 			// A reference comparison. Guilds on another continent get its cch as a prefix.
@@ -191,7 +191,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			else if (entryCondition == "LabelRank" || entryCondition == "Label_Badge")
 			{
 				// These two conditions replace the plain "F0" number with TimeFormatter output.
-				_labelToSetGuildJoinRequirement.text = TimeFormatter.fxj((float)norestGuildInfo.GuildStatsValue);
+				_labelToSetGuildJoinRequirement.text = TimeFormatter.Format((float)norestGuildInfo.GuildStatsValue);
 			}
 			else if (entryCondition == "Label_Badge_Icon")
 			{

@@ -21,7 +21,7 @@ public sealed class ItemAttribute
         if (kzw == 0)
             return string.Empty;
         if (kzw == 9 || kzw == 17)
-            return TimeFormatter.fxj(kzx, TimeFormatter.FormatKind.xrt);
+            return TimeFormatter.Format(kzx, TimeFormatter.FormatKind.xrt);
         return kzy ?? kzx.ToString();
     }
 

@@ -28,11 +28,11 @@ public sealed class ItemData2 {
 /// shows as 2.5.
 /// </summary>
 [Exposed]
-public string Name{get { string l=Localization.Get(this.NameKey);switch(AttributeType){case 1: l=string.Format(l,TimeFormatter.fxj(GetAttributeValue(9),TimeFormatter.FormatKind.xrt),ItemDefinition.FindById(GetAttributeValue(8)).Name,GetAttributeValue(15)/1000f);break;case 6: if(HasAttribute(16)){l=string.Format(l,GetAttributeValue(16));}else if(HasAttribute(17)){l=string.Format(l,TimeFormatter.fxj(GetAttributeValue(17),TimeFormatter.FormatKind.xrt));}break;case 9: l=string.Format(l,GetAttributeValue(18));break;case 2: if(HasAttribute(20)){l=string.Format(l,GetAttributeValue(20));}else if(HasAttribute(18)){l=string.Format(l,GetAttributeValue(18));}break;}return l; }}
+public string Name{get { string l=Localization.Get(this.NameKey);switch(AttributeType){case 1: l=string.Format(l,TimeFormatter.Format(GetAttributeValue(9),TimeFormatter.FormatKind.xrt),ItemDefinition.FindById(GetAttributeValue(8)).Name,GetAttributeValue(15)/1000f);break;case 6: if(HasAttribute(16)){l=string.Format(l,GetAttributeValue(16));}else if(HasAttribute(17)){l=string.Format(l,TimeFormatter.Format(GetAttributeValue(17),TimeFormatter.FormatKind.xrt));}break;case 9: l=string.Format(l,GetAttributeValue(18));break;case 2: if(HasAttribute(20)){l=string.Format(l,GetAttributeValue(20));}else if(HasAttribute(18)){l=string.Format(l,GetAttributeValue(18));}break;}return l; }}
 
 
 [Exposed]
-public string NameInPackage{get { string l=Name;if(HasAttribute(22)){l=TimeFormatter.fxj(GetAttributeString(22),new object[]{l});}return l; }}
+public string NameInPackage{get { string l=Name;if(HasAttribute(22)){l=TimeFormatter.Format(GetAttributeString(22),new object[]{l});}return l; }}
 
 
 [Exposed]

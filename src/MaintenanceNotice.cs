@@ -34,7 +34,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
             if (maintenance != null) {
                 // The notice stays hidden when no maintenance entry is found.
                 noticeObject.SetActive(true);
-                ((UILabel) MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465))).text = TimeFormatter.fxj(maintenance.nal - ServerClock.GetTime());
+                ((UILabel) MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465))).text = TimeFormatter.Format(maintenance.nal - ServerClock.GetTime());
             } else
                 noticeObject.SetActive(false);
         } else

@@ -18,7 +18,7 @@ public static class MaintenanceNoticePopup
         notice.transform.localPosition = position;
         MaintenanceInfo maintenance = GiftTable.ljw(continent.cce);
         MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.cce;
-        MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.fxj(maintenance.nal - ServerClock.GetTime());
+        MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.Format(maintenance.nal - ServerClock.GetTime());
         if (dismissable)
         {
             MineriaExtensions.GetEventListener(notice).onClick = tapped => PrefabUtils.ReleaseObject(ref tapped);

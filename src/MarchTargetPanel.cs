@@ -157,7 +157,7 @@ public sealed class MarchTargetPanel : UIControl
 			// A zero travel time shows a localized text instead of a formatted duration.
 			if (moveDuration > 0f)
 			{
-				text = TimeFormatter.fxj(TimeSpan.FromSeconds(moveDuration));
+				text = TimeFormatter.Format(TimeSpan.FromSeconds(moveDuration));
 			}
 			else
 			{

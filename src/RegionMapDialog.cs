@@ -545,13 +545,13 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                 if (dateTime < this.mapControl.GetContinent().cco.eyw)
                 {
                     this.timerObject.SetActive(true);
-                    this.timerLabel.text = TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyw - dateTime);
+                    this.timerLabel.text = TimeFormatter.Format(this.mapControl.GetContinent().cco.eyw - dateTime);
                     this.timerSprite.sprite2D = this.timerSprites.Sprites[1];
                 }
                 else if (dateTime < this.mapControl.GetContinent().cco.eyx)
                 {
                     this.timerObject.SetActive(true);
-                    this.timerLabel.text = TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyx - dateTime);
+                    this.timerLabel.text = TimeFormatter.Format(this.mapControl.GetContinent().cco.eyx - dateTime);
                     this.timerSprite.sprite2D = this.timerSprites.Sprites[0];
                 }
                 else
@@ -583,11 +583,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         {
             if (dateTime < this.mapControl.GetContinent().cco.eyw)
             {
-                MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648927169), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyw - dateTime)));
+                MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648927169), TimeFormatter.Format(this.mapControl.GetContinent().cco.eyw - dateTime)));
             }
             else if (dateTime < this.mapControl.GetContinent().cco.eyx)
             {
-                MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648927200), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyx - dateTime)));
+                MessageBox2.cfz(Localization.Format(MessageFactory.LookupString(1648927200), TimeFormatter.Format(this.mapControl.GetContinent().cco.eyx - dateTime)));
             }
         }
     }

@@ -471,11 +471,11 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				{
 					// The title shows the level to be researched next (current + 1) and is cut to
 					// 26 characters.
-					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.fxj( MessageFactory.LookupString( 1648967697 ), selectedNode.GetTechnology().Info.Name, ( selectedNode.GetTechnology().Level + 1 ) ).LimitLengthTo( 26 );
+					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.Format( MessageFactory.LookupString( 1648967697 ), selectedNode.GetTechnology().Info.Name, ( selectedNode.GetTechnology().Level + 1 ) ).LimitLengthTo( 26 );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648890445 ) ).SetActive( true );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).SetActive( true );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648967692 ) ).SetActive( false );
-					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.fxj( next.Requirements.costTime );
+					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.Format( next.Requirements.costTime );
 
 					costList.GetContainer().gameObject.SetActive( true );
 					costList.SetEntry( next );
@@ -513,7 +513,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 				else
 				{
 					// At max level the title shows the current level instead.
-					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.fxj( MessageFactory.LookupString( 1648967697 ), selectedNode.GetTechnology().Info.Name, selectedNode.GetTechnology().Level ).LimitLengthTo( 26 );
+					mainPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648912409 ) ).text = TimeFormatter.Format( MessageFactory.LookupString( 1648967697 ), selectedNode.GetTechnology().Info.Name, selectedNode.GetTechnology().Level ).LimitLengthTo( 26 );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648890445 ) ).SetActive( false );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648892845 ) ).SetActive( false );
 					mainPanel.GetChild( MessageFactory.LookupString( 1648967692 ) ).SetActive( true );
@@ -558,7 +558,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 		if( selectedNode != null && selectedNode.GetTechnology() != null && selectedNode.GetTechnology().IsResearching && selectedNode.GetTechnology().Level < selectedNode.GetTechnology().MaxLevel )
 		{
 			researchingPanel.GetChild<UISlider>( MessageFactory.LookupString( 1648892845 ) ).value = selectedNode.GetTechnology().ResearchProgress;
-			researchingPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.fxj( selectedNode.GetTechnology().ResearchTime );
+			researchingPanel.GetChild<UILabel>( MessageFactory.LookupString( 1648892845 ), MessageFactory.LookupString( 1648890882 ) ).text = TimeFormatter.Format( selectedNode.GetTechnology().ResearchTime );
 		}
 	}
 

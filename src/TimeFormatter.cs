@@ -90,21 +90,6 @@ public static class TimeFormatter
         return Localization.Format(key, args);
     }
 
-    public static string fxj(TimeSpan time, FormatKind kind = FormatKind.Default)
-    {
-        return Format(time, kind);
-    }
-
-    public static string fxj(float seconds, FormatKind kind = FormatKind.Default)
-    {
-        return Format(TimeSpan.FromSeconds(seconds), kind);
-    }
-
-    public static string fxj(string format, params object[] args)
-    {
-        return Localization.Format(format, args);
-    }
-
     public static bool IsValidAddress(string address)
     {
         return Address.IsMatch(address);

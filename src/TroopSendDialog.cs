@@ -127,7 +127,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // troop count.
         if(IsGuildTemple()) {
             guildContainer.gameObject.SetActive(true);
-            guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648928326), targetCell.Name);
+            guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.Format(MessageFactory.LookupString(1648928326), targetCell.Name);
             new UnitTable().fob(new GammaRecord {
                 cem = targetCell.Continent.cce,
                 cen = targetCell.X,
@@ -233,9 +233,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             var seconds = GetTravelSeconds();
             // With a travel bonus, the label shows the base time and the time multiplied by 1 +
             // bonus. Example: 600 s with a bonus of 0.25 shows 10 min and 12.5 min.
-            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = string.Format(MessageFactory.LookupString(1648929173), TimeFormatter.fxj(TimeSpan.FromSeconds((double)seconds)), TimeFormatter.fxj(TimeSpan.FromSeconds((double)(seconds * (1f + bonus)))));
+            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = string.Format(MessageFactory.LookupString(1648929173), TimeFormatter.Format(TimeSpan.FromSeconds((double)seconds)), TimeFormatter.Format(TimeSpan.FromSeconds((double)(seconds * (1f + bonus)))));
         }else {
-            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = TimeFormatter.fxj(TimeSpan.FromSeconds(GetTravelSeconds()));
+            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = TimeFormatter.Format(TimeSpan.FromSeconds(GetTravelSeconds()));
         }
 
         DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648951185), MessageFactory.LookupString(1648886201)).text = buttonText;
@@ -312,7 +312,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                             SendFromCity();
                         }
                     }else {
-                        MessageBox2.cga(TimeFormatter.fxj(MessageFactory.LookupString(1648928509), PlayerState.Current.MainCity.MaxArmySize));
+                        MessageBox2.cga(TimeFormatter.Format(MessageFactory.LookupString(1648928509), PlayerState.Current.MainCity.MaxArmySize));
                     }
                 }else {
                     MessageBox2.cga(Localization.Get(MessageFactory.LookupString(1648929093)));
@@ -358,7 +358,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 // For type 8 targets, a confirmation runs first and RecallArmy is called only
                 // after it is accepted.
                 if(targetCell.Type == 8) {
-                    ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
+                    ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
                 }else {
                     RaidWithArmy();
                 }
@@ -383,7 +383,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     // For type 8 targets, a confirmation runs first and SendAttack is called only
                     // after it is accepted.
                     if(targetCell.Type == 8) {
-                        ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
+                        ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
                     }else {
                         SendGarrison();
                     }
@@ -395,7 +395,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     SendMarch();
                 }
             }else {
-                MessageBox2.cga(TimeFormatter.fxj(MessageFactory.LookupString(1648928912), PlayerState.Current.MainCity.MaxMarchQueue));
+                MessageBox2.cga(TimeFormatter.Format(MessageFactory.LookupString(1648928912), PlayerState.Current.MainCity.MaxMarchQueue));
             }
         }else {
             MessageBox2.cfz(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
