@@ -116,9 +116,9 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
             }
             // The scale before ApplyScale. The position is multiplied by new/old so the map grows
             // about its parent origin. Going from 1 to 2 moves (100,0) to (200,0).
-            float num = this.mapControl.GetCurrentScale();
+            float oldScale = this.mapControl.GetCurrentScale();
             this.mapControl.ApplyScale(zoom);
-            this.mapControl.UIObject.transform.localPosition *= this.mapControl.GetCurrentScale() / num;
+            this.mapControl.UIObject.transform.localPosition *= this.mapControl.GetCurrentScale() / oldScale;
             // State bands differ from level tiers. Normal covers overviewScale up to and including
             // fitScale, and anything larger is ZoomedIn.
             if (zoom < this.overviewScale)
@@ -325,11 +325,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         {
             // The factor is the tighter of the section ratios, trimmed by ContinentSectionWidth /
             // (ccq.Width * 10). An 8x8 map, a 4x4 ccq and a section width of 4 give 2 * 0.9 = 1.8.
-            float num = Math.Min((float)this.mapControl.GetWidthInSections() / (float)bindings.Region.ccq.Width, (float)this.mapControl.GetHeightInSections() / (float)bindings.Region.ccq.Height) *
+            float factor = Math.Min((float)this.mapControl.GetWidthInSections() / (float)bindings.Region.ccq.Width, (float)this.mapControl.GetHeightInSections() / (float)bindings.Region.ccq.Height) *
                         (1f - bindings.Region.ContinentSectionWidth / (bindings.Region.ccq.Width * 10f));
-            this.SetZoom(this.GetZoom() * num);
+            this.SetZoom(this.GetZoom() * factor);
             // Min scale shrinks by the same factor so the adjusted zoom stays reachable.
-            this.mapControl.SetMinScale(this.mapControl.GetMinScale() * num);
+            this.mapControl.SetMinScale(this.mapControl.GetMinScale() * factor);
         }
         // All three handlers are unregistered in _DestroyDialog with matching delegates.
         Mineria.HumanInput.TouchGestureListener.RegisterDragHandler(100, new Mineria.HumanInput.TouchGestureListener.DragHandler(this.OnDrag));
@@ -491,11 +491,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
     {
         if (!this._isDisposed)
         {
-            float num = this.GetZoom();
+            float zoom = this.GetZoom();
             // A fixed 0.05 step whatever the magnitude. A delta of exactly 0 counts as zooming
             // out.
-            float num2 = ((delta > 0f) ? 0.05f : -0.05f);
-            this.SetZoom(num + num2);
+            float step = ((delta > 0f) ? 0.05f : -0.05f);
+            this.SetZoom(zoom + step);
         }
         return !this._isDisposed;
     }
