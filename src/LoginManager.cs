@@ -420,7 +420,7 @@ public sealed class LoginManager : DisposableObject
 				PlayerState.Current.Faction = ClientSettings.SuggestedFaction;
 				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
 				TutorialProgress.Start();
-				foreach (Building building in PlayerState.Current.MainCity.ijh)
+				foreach (Building building in PlayerState.Current.MainCity.Buildings)
 				{
 					building.LastHarvest = ServerClock.GetTime();
 				}

@@ -3,10 +3,6 @@
 /// </summary>
 public sealed class SlotInfo : Mineria.Data.ObservableEntity
 {
-    /// <summary>The city's buildings.</summary>
-    [Exposed]
-    public Mineria.Data.ObservableList<Building> ijh { get { return Buildings; } }
-
     /// <summary>The city's number and its cell on the map.</summary>
     [Column("MI")]
     public long ID;

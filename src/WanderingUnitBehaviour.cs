@@ -18,7 +18,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
     }
 
     /// <summary>
-    /// Idle: once m_waitSeconds has passed since ffq, the unit walks to a random entry of ffp.ijh
+    /// Idle: once m_waitSeconds has passed since ffq, the unit walks to a random entry of ffp.Buildings
     /// and waits 3 to 5 seconds. After a wait longer than zero it may instead head home, and then
     /// returns false from every later idle tick. Walk: fga() runs once the arrival time is reached.
     /// </summary>
@@ -43,7 +43,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
                     }
                     else
                     {
-                        fga(ffp.ijh[UnityEngine.Random.Range(0, ffp.ijh.Count)]);
+                        fga(ffp.Buildings[UnityEngine.Random.Range(0, ffp.Buildings.Count)]);
                         m_waitSeconds = UnityEngine.Random.Range(3f, 5f);
                     }
                 }
