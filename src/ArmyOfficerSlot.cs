@@ -78,7 +78,7 @@ public sealed class ResearchCostButton : ActionControlBase
 		// dialog is of Default type and a research is running.
 		if (oxn() != null && oxn().BuildingTypeId == 10L && !oxn().IsUpgrading)
 		{
-			return gzy().ijo == SlotInfo.None2.Own && PlayerState.Current.TechnologyInResearch != null;
+			return gzy().ijo == SlotInfo.CityMode.Own && PlayerState.Current.TechnologyInResearch != null;
 		}
 		return false;
 	}

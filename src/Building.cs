@@ -284,7 +284,7 @@ public sealed class Building : ObservableEntity
 		bool result = false;
 		// Ready requires the local city, a free builder, a level below max, and the unlock plus
 		// crystal, mithril and gold covered. Gem and item costs are not checked here.
-		if (Parent.State == SlotInfo.None2.Local && Parent.AvailableBuilderCount > 0 && Level < NextLevel)
+		if (Parent.State == SlotInfo.CityMode.Local && Parent.AvailableBuilderCount > 0 && Level < NextLevel)
 		{
 			var Next = NextLevelInfo;
 			if (Parent.HasResource(Next.Cost.unlockType, Next.Cost.unlockLevel) && Parent.CrystalAvailable >= Next.Cost.costMetal && Parent.MithrilAvailable >= Next.Cost.costMineral && Parent.GoldAvailable >= Next.Cost.costEnergy)
@@ -1463,7 +1463,7 @@ public sealed class Building : ObservableEntity
 				Health = Info.Model.Health;
 			// Research completion is driven from the type 10 building in the local city. That
 			// building counts as working while any research runs.
-			if (BuildingTypeId == 10 && Parent.State == SlotInfo.None2.Local)
+			if (BuildingTypeId == 10 && Parent.State == SlotInfo.CityMode.Local)
 			{
 				var hasRearching = false;
 				var bds = PlayerState.Current.Technologies;
@@ -1646,14 +1646,14 @@ public sealed class Building : ObservableEntity
 			// an int with the world position.
 			switch (Parent.State)
 			{
-				case SlotInfo.None2.Local:
+				case SlotInfo.CityMode.Local:
 					UserBatchCommand.Execute(203, new BattleReport
 					{
 						Name = Parent.ID.ToString(),
 						StartTicks = BuildingId
 					}, now);
 					break;
-				case SlotInfo.None2.War:
+				case SlotInfo.CityMode.War:
 					new ProduceResourcesQuery().fob(new GammaRecord
 					{
 						StageId = Parent.Continent.cch,

@@ -23,7 +23,7 @@ public sealed class BuildingActionControl : ActionControlBase
     /// </summary>
     protected override bool __n7140236648578439ca8302fe()
     {
-        return base.oxn() != null && (base.oxn().State == Structure.StructureState.Complete || base.oxn().State == Structure.StructureState.Upgrading) && base.gzy().ijo == SlotInfo.None2.Own;
+        return base.oxn() != null && (base.oxn().State == Structure.StructureState.Complete || base.oxn().State == Structure.StructureState.Upgrading) && base.gzy().ijo == SlotInfo.CityMode.Own;
     }
 
     protected override void __n089e137d8473cf24c73e4bb5()

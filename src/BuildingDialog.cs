@@ -1033,7 +1033,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				if (d_type == DialogMode.Info) {
 					// Only the owner sees available over total troops with a fill; other views
 					// show the capacity number alone.
-					if (al_data.ijo == SlotInfo.None2.Own) {
+					if (al_data.ijo == SlotInfo.CityMode.Own) {
 						GameObject container = MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648949716));
 						string troopString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), PlayerState.Current.AvailableTroopCount, al_data.TotalTroopCapacity);
 						float ratio = (float)PlayerState.Current.AvailableTroopCount / (float)al_data.TotalTroopCapacity;
@@ -1051,7 +1051,7 @@ public sealed partial class BuildingDialog : UIDialog {
 					}
 					// Visitors see a formatted space figure and a fixed text instead of the
 					// counts.
-					if (al_data.ijo != SlotInfo.None2.Visit) {
+					if (al_data.ijo != SlotInfo.CityMode.Visit) {
 						MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949705), MessageFactory.LookupString(1648890882) }).text = string.Format(MessageFactory.LookupString(1648949752), al_data.TotalTroopSpace, Localization.Format(MessageFactory.LookupString(1648949654), new object[] { al_data.TotalTroopCount }));
 						UILabel woundedLabel = MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949685), MessageFactory.LookupString(1648890882) });
 						string woundedCount;
@@ -1070,7 +1070,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			break;
 			default:
 				if (bld_data.Info.Model.IsArmyStation) {
-					if (al_data.ijo == SlotInfo.None2.Visit) {
+					if (al_data.ijo == SlotInfo.CityMode.Visit) {
 						generateValue(MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648949599)), PlayerState.Current.FormatCount(al_data.TotalTroopCount), 0f, 0f, null, null);
 					}
 					else {
@@ -1086,7 +1086,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		string numberFormat = MessageFactory.LookupString(1648886847);
 		GameObject container = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648949528), background_sprite.gameObject);
 		UIWidget returnValue = container.GetComponent<UIWidget>();
-		if (al_data.ijo == SlotInfo.None2.Own) {
+		if (al_data.ijo == SlotInfo.CityMode.Own) {
 			GameObject capacity = MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949716));
 			string troopString = string.Format(Localization.Get(MessageFactory.LookupString(1648948432)), PlayerState.Current.AvailableTroopSpace, al_data.TotalTroopCapacity);
 			float ratio = (float)PlayerState.Current.AvailableTroopSpace / (float)al_data.TotalTroopCapacity;
@@ -1103,7 +1103,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			generateValue(MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949716)), Localization.Get(MessageFactory.LookupString(1648942065)), 0f, 0f, null, null);
 			MineriaExtensions.GetChild<UILabel>(container, new object[] { MessageFactory.LookupString(1648949539), MessageFactory.LookupString(1648890882) }).text = Localization.Get(MessageFactory.LookupString(1648942065));
 		}
-		if (al_data.ijo != SlotInfo.None2.Visit) {
+		if (al_data.ijo != SlotInfo.CityMode.Visit) {
 			MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949705), MessageFactory.LookupString(1648890882) }).text = string.Format(MessageFactory.LookupString(1648949752), al_data.TotalTroopSpace, Localization.Format(MessageFactory.LookupString(1648949654), new object[] { al_data.TotalTroopCount }));
 			UILabel woundedLabel = MineriaExtensions.GetChild<UILabel>(DialogObject, new object[] { MessageFactory.LookupString(1648949685), MessageFactory.LookupString(1648890882) });
 			string woundedCount;
@@ -1372,7 +1372,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			if (bld_data.BuildingTypeId == 7L) {
 				MineriaExtensions.GetChild<UILocalize>(container, new object[] { MessageFactory.LookupString(1648949599), MessageFactory.LookupString(1648935345) }).key = MessageFactory.LookupString(1648949953);
 				MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(container, new object[] { MessageFactory.LookupString(1648947252), MessageFactory.LookupString(1648890905) })).onClick += showRechargeInfo;
-				if (al_data.ijo == SlotInfo.None2.Own && d_type == DialogMode.Info) {
+				if (al_data.ijo == SlotInfo.CityMode.Own && d_type == DialogMode.Info) {
 					todos.Add(generateValue(
 						MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648950143)),
 						string.Format(MessageFactory.LookupString(1648949993), cur_asset.Output, TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648949141), new object[] { al_data.TotalTroopCapacity })),
@@ -1440,7 +1440,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			break;
 		default:
 			if (bld_data.Info.Model.IsArmyStation) {
-				if (al_data.ijo == SlotInfo.None2.Visit) {
+				if (al_data.ijo == SlotInfo.CityMode.Visit) {
 					todos.Add(generateValue(MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949599)), PlayerState.Current.FormatCount(al_data.TotalTroopCount), 0f, 0f, null, null));
 				} else {
 					todos.Add(generateValue(MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648949599)), al_data.TotalTroopCount.ToString(numberFormat), 0f, 0f, null, null));

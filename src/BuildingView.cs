@@ -252,7 +252,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         // In this state the view is only a type marker. Every model and slot handler returns at
         // once, and only a rebuild leaves the state.
-        return slotInfo.ijo == SlotInfo.None2.qal && building.IsDamaged;
+        return slotInfo.ijo == SlotInfo.CityMode.qal && building.IsDamaged;
     }
 
     public void OnUpdate()
@@ -289,7 +289,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
 
             // In a qal slot the label appears only when the level is open to spying. In other
             // slots it always appears.
-            if (slotInfo.ijo != SlotInfo.None2.qal || building.IsLevelInfoAvailableToSpy)
+            if (slotInfo.ijo != SlotInfo.CityMode.qal || building.IsLevelInfoAvailableToSpy)
             {
                 levelLabel = CreateLevelLabel(view.transform, building.Info, building.Level);
             }
@@ -770,7 +770,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     {
                         if (building.Info.Category != 3)
                         {
-                            if (slotInfo.ijo == SlotInfo.None2.qal)
+                            if (slotInfo.ijo == SlotInfo.CityMode.qal)
                             {
                                 if (building.IsHealthAvailableToSpy)
                                 {
@@ -913,7 +913,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         // The harvest, heal and repair buttons share one prefabLoader and one actionButton.
         // Whichever update runs last replaces the others' button. Repair appears only on defense
         // buildings in an Own slot.
-        if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.None2.Own && prefabLoader != null)
+        if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.CityMode.Own && prefabLoader != null)
         {
             string prefab;
             if (building.State == 1L && building.Health < building.Info.Model.Health)
@@ -992,8 +992,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         {
                             switch (this.building.Parent.ijo)
                             {
-                                case SlotInfo.None2.Own:
-                                case SlotInfo.None2.sao:
+                                case SlotInfo.CityMode.Own:
+                                case SlotInfo.CityMode.sao:
                                     {
                                         if (ConfigData.Current.HasElapsed(building.LastHarvest, (int)building.Level))
                                         {

@@ -40,7 +40,7 @@ public sealed class CityStatusWidget : ActionControlBase
         bool isActive = false;
         // Active requires a building, a Normal or Boosted slot, State 1, and one of the six kinds
         // handled above.
-        if (oxn() != null && (gzy().ijo == SlotInfo.None2.Own) && oxn().State == 1L)
+        if (oxn() != null && (gzy().ijo == SlotInfo.CityMode.Own) && oxn().State == 1L)
         {
             isActive = oxn().BuildingTypeId == 1L || oxn().BuildingTypeId == 2L || oxn().BuildingTypeId == 58L || oxn().BuildingTypeId == 59L || oxn().BuildingTypeId == 61L || oxn().BuildingTypeId == 0L;
         }

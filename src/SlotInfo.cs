@@ -33,11 +33,11 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     /// <summary>How the city is seen (ijo), and where it stands (State).</summary>
-    public enum None2 { Own, Visit, qal, sao, Local, War }
+    public enum CityMode { Own, Visit, qal, sao, Local, War }
 
-    public None2 ijo;
+    public CityMode ijo;
     [Column("MS")]
-    public None2 State;
+    public CityMode State;
     [Column("MV")]
     public int CityType;
     [Column("MB")]

@@ -22,7 +22,7 @@ public sealed class TroopTotalsDialog : ActionControlBase
 	protected override bool __n7140236648578439ca8302fe()
 	{
 		// Shown only for building type 9 while its slot is idle.
-		return oxn() != null && oxn().BuildingTypeId == 9 && gzy().ijo == SlotInfo.None2.Own;
+		return oxn() != null && oxn().BuildingTypeId == 9 && gzy().ijo == SlotInfo.CityMode.Own;
 	}
 
 	protected override void __n089e137d8473cf24c73e4bb5()

@@ -13,7 +13,7 @@ namespace GameServer
             City city = world.City;
             return new global::SlotInfo
             {
-                X = city.X, Y = city.Y, ContinentID = world.Continent.Name, MaxMarchQueue = world.Tables["MaxMarchQueue"], MaxArmySize = world.Tables["MaxArmySize"], State = global::SlotInfo.None2.Local, Builders = city.Builders,
+                X = city.X, Y = city.Y, ContinentID = world.Continent.Name, MaxMarchQueue = world.Tables["MaxMarchQueue"], MaxArmySize = world.Tables["MaxArmySize"], State = global::SlotInfo.CityMode.Local, Builders = city.Builders,
                 Crystal = city.Crystal, Mithril = city.Mithril, Gold = city.Gold, TotalTroopCapacity = city.TroopCapacity, CrystalStorage = city.Storage, MithrilStorage = city.Storage, GoldStorage = city.Storage,
                 Troops = city.Troops.Select(each => new ServiceHub.Model.Troop { Type = each.Type, Level = each.Level, Amount = each.Amount }).ToArray(),
                 BuildingArray = city.Buildings.Select(each => new global::Building
