@@ -11,10 +11,10 @@ public sealed partial class AccountListControl
             if (dialog.SelectedIndex < 0)
                 return;
             SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
-            new fv().fob(new MoveRequest
+            new CreateAccountCommand().fob(new MoveRequest
             {
                 Kingdom = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
-                DeviceId = ScreenInfo.pdx(),
+                DeviceId = ScreenInfo.GetDeviceId(),
                 mpo = DeviceInfo.Capture()
             }).foa((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
         }

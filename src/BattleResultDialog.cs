@@ -354,7 +354,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		return row;
 	}
 
-	private UnityEngine.GameObject CreateHeroSection(UnityEngine.GameObject parent, fs hero, IGridSource gridSource, bool showExperience) {
+	private UnityEngine.GameObject CreateHeroSection(UnityEngine.GameObject parent, ReportHero hero, IGridSource gridSource, bool showExperience) {
 		UnityEngine.GameObject section = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648947027), parent);
 		if (hero != null && hero.cux != null) {
 			section.GetChild<UILabel>(MessageFactory.LookupString(1648912454)).text = Localization.Format(MessageFactory.LookupString(1648947060), hero.cux.Level);
@@ -406,10 +406,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		UnityEngine.GameObject section = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648947141), parent);
 		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).color = DialogHelper.GetAmberColor();
 		section.GetChild<UILocalize>(MessageFactory.LookupString(1648895112)).enabled = false;
-		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648947006), (flaggedCount + otherCount));
+		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.Format(MessageFactory.LookupString(1648947006), (flaggedCount + otherCount));
 		int y = -96;
 		UnityEngine.GameObject row = this.CreateBonusRow(section);
-		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648946908), flaggedCount, otherCount);
+		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.Format(MessageFactory.LookupString(1648946908), flaggedCount, otherCount);
 		row.transform.localPosition = new UnityEngine.Vector3(32f, (float)y, 0f);
 		y -= 48;
 		UIWidget widget = section.GetComponent<UIWidget>();
@@ -437,10 +437,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		UnityEngine.GameObject section = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648947141), parent);
 		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).color = DialogHelper.GetAmberColor();
 		section.GetChild<UILocalize>(MessageFactory.LookupString(1648895112)).enabled = false;
-		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648946942), (flaggedCount + otherCount));
+		section.GetChild<UILabel>(MessageFactory.LookupString(1648895112)).text = TimeFormatter.Format(MessageFactory.LookupString(1648946942), (flaggedCount + otherCount));
 		int y = -96;
 		UnityEngine.GameObject row = this.CreateBonusRow(section);
-		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648946842), flaggedCount, -total);
+		row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = TimeFormatter.Format(MessageFactory.LookupString(1648946842), flaggedCount, -total);
 		row.transform.localPosition = new UnityEngine.Vector3(32f, (float)y, 0f);
 		y -= 48;
 		UIWidget widget = section.GetComponent<UIWidget>();
@@ -490,7 +490,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		return found;
 	}
 
-	private bool HasHero(fs hero) {
+	private bool HasHero(ReportHero hero) {
 		bool result = ( (hero != null) && (hero.cux != null) );
 		return result;
 	}
@@ -511,8 +511,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			this.leftColumn.GetComponent<UIWidget>().topAnchor.Set(1f, -310f);
 			this.rightColumn.GetComponent<UIWidget>().topAnchor.Set(1f, -310f);
 		}
-		IGridSource leftSource = new wt(CurrencyList.Current, this.report.jkr);
-		IGridSource rightSource = new wt(CurrencyList.Current, this.report.jks);
+		IGridSource leftSource = new ReportSideTroops(CurrencyList.Current, this.report.jkr);
+		IGridSource rightSource = new ReportSideTroops(CurrencyList.Current, this.report.jks);
 		this.heroCards = new System.Collections.Generic.List<HeroCard>();
 		int targetX = 0;
 		int targetY = 1;

@@ -198,9 +198,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         if (value && troopGroup == null)
         {
-            troopGroup = TroopGroup.gge(building.Info.Model.TileSize, view.transform.parent);
-            troopGroup.gge(slotInfo.pbj(building));
-            troopGroup.ggf(building.IsMoving);
+            troopGroup = TroopGroup.Create(building.Info.Model.TileSize, view.transform.parent);
+            troopGroup.SetPlaceable(slotInfo.IsPlacementValid(building));
+            troopGroup.ShowArrows(building.IsMoving);
             TroopGroup group = troopGroup;
             int range;
             // The range is half of hpw using integer division, so hpw 7 gives 3. Type 60 always
@@ -213,11 +213,11 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             {
                 range = 0;
             }
-            group.ggf(range);
+            group.ShowRange(range);
             // The group sits on the building's tile origin, which is the view position minus its
             // offset. For example, a view at (12.5, y, 8.5) with offset (0.5, y, 0.5) gives (12,
             // 0, 8).
-            troopGroup.gge().transform.localPosition = new UnityEngine.Vector3(view.transform.localPosition.x - viewOffset.x, 0f, view.transform.localPosition.z - viewOffset.z);
+            troopGroup.GetRoot().transform.localPosition = new UnityEngine.Vector3(view.transform.localPosition.x - viewOffset.x, 0f, view.transform.localPosition.z - viewOffset.z);
             BumpSelection.Bump(view, 0.3f);
             Mineria.Audio.AudioManager.PlaySound(building.Info.Display.huv);
             // Status widgets are refreshed only when a real model view exists.
@@ -229,7 +229,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         if (!value && troopGroup != null)
         {
-            if (!troopGroup.owa())
+            if (!troopGroup.IsPlaceable())
             {
                 building.RestorePosition();
             }
@@ -252,14 +252,14 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         // In this state the view is only a type marker. Every model and slot handler returns at
         // once, and only a rebuild leaves the state.
-        return slotInfo.ijo == SlotInfo.None2.qal && building.IsDamaged;
+        return slotInfo.ijo == SlotInfo.CityMode.qal && building.IsDamaged;
     }
 
     public void OnUpdate()
     {
         // This keeps refreshing only while the building is boosted and still training troops.
         // Otherwise it unregisters itself, so callers only ever need to register.
-        DateTime now = ServerClock.osi();
+        DateTime now = ServerClock.GetTime();
         if (!IsDisposed && building != null && building.IsBoostedAt(now) && building.TotalTroopsInTraining > 0L)
         {
             building.Refresh(now);
@@ -289,7 +289,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
 
             // In a qal slot the label appears only when the level is open to spying. In other
             // slots it always appears.
-            if (slotInfo.ijo != SlotInfo.None2.qal || building.IsLevelInfoAvailableToSpy)
+            if (slotInfo.ijo != SlotInfo.CityMode.qal || building.IsLevelInfoAvailableToSpy)
             {
                 levelLabel = CreateLevelLabel(view.transform, building.Info, building.Level);
             }
@@ -600,45 +600,45 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         if (placementPreview != null)
         {
-            vector = placementPreview.lwg().transform.localPosition;
+            vector = placementPreview.GetPreview().transform.localPosition;
             // This centres the preview on a footprint of kpk + 1 cells. For example, with kpk 4
             // and iac 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
             // along its own forward axis.
-            placementPreview.lwg().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
-            this.placementPreview.lwg().transform.localPosition -= placementPreview.lwg().transform.forward * 5f;
+            placementPreview.GetPreview().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
+            this.placementPreview.GetPreview().transform.localPosition -= placementPreview.GetPreview().transform.forward * 5f;
             if (autoMove)
             {
-                AnimateMove(vector, placementPreview.lwg());
+                AnimateMove(vector, placementPreview.GetPreview());
             }
         }
         if (progressWidget != null)
         {
-            vector = progressWidget.bwo().transform.localPosition;
+            vector = progressWidget.GetWidget().transform.localPosition;
             // Progress widget offset is (kpk + 0.5) * iac / 2. For example, kpk 4 and iac 1 gives
             // 2.25 on x and z.
-            progressWidget.bwo().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
-            this.progressWidget.bwo().transform.localPosition -= progressWidget.bwo().transform.forward * 5f;
+            progressWidget.GetWidget().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
+            this.progressWidget.GetWidget().transform.localPosition -= progressWidget.GetWidget().transform.forward * 5f;
             // This uses the same level 12 threshold as the level label choice for bum 10.
             if (building.BuildingTypeId == 10L && building.Level < 12L)
             {
-                this.progressWidget.bwo().transform.localPosition -= UnityEngine.Vector3.up * 0.35f;
+                this.progressWidget.GetWidget().transform.localPosition -= UnityEngine.Vector3.up * 0.35f;
             }
             if (autoMove)
             {
-                AnimateMove(vector, progressWidget.bwo());
+                AnimateMove(vector, progressWidget.GetWidget());
             }
         }
         if (troopGroup != null)
         {
-            vector = troopGroup.gge().transform.localPosition;
-            troopGroup.gge().transform.localPosition = new UnityEngine.Vector3(num, this.troopGroup.gge().transform.position.y, num2);
-            troopGroup.gge(slotInfo.pbj(building));
-            troopGroup.ggf(building.IsMoving);
+            vector = troopGroup.GetRoot().transform.localPosition;
+            troopGroup.GetRoot().transform.localPosition = new UnityEngine.Vector3(num, this.troopGroup.GetRoot().transform.position.y, num2);
+            troopGroup.SetPlaceable(slotInfo.IsPlacementValid(building));
+            troopGroup.ShowArrows(building.IsMoving);
             if (autoMove)
             {
-                AnimateMove(vector, this.troopGroup.gge());
+                AnimateMove(vector, this.troopGroup.GetRoot());
                 // The move sound plays only on animated moves.
-                Mineria.Audio.AudioManager.PlaySound((this.troopGroup.owa() ? MessageFactory.LookupString(1648959797) : MessageFactory.LookupString(1648959788)));
+                Mineria.Audio.AudioManager.PlaySound((this.troopGroup.IsPlaceable() ? MessageFactory.LookupString(1648959797) : MessageFactory.LookupString(1648959788)));
             }
         }
     }
@@ -675,14 +675,14 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         {
                             total = this.building.NextLevelInfo.Cost.costTime;
                         }
-                        this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / total), 1f, (float)this.building.BuildingTime.TotalSeconds);
-                        this.progressWidget.bwo(TimeFormatter.fxj(this.building.BuildingTime));
+                        this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / total), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                        this.progressWidget.SetTimeLeft(TimeFormatter.Format(this.building.BuildingTime));
                         break;
                     }
                 case 2:
                     {
-                        this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / (this.building.UpgradeReady - this.building.LastHarvest).TotalSeconds), 1f, (float)this.building.BuildingTime.TotalSeconds);
-                        this.progressWidget.bwo(TimeFormatter.fxj(this.building.BuildingTime));
+                        this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / (this.building.UpgradeReady - this.building.LastHarvest).TotalSeconds), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                        this.progressWidget.SetTimeLeft(TimeFormatter.Format(this.building.BuildingTime));
                         break;
                     }
                 case 1:
@@ -694,8 +694,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                 case 7:
                                 case 17:
                                     {
-                                        this.progressWidget.oiy().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
-                                        this.progressWidget.bwo(TimeFormatter.fxj(this.building.TotalTrainingTime));
+                                        this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
+                                        this.progressWidget.SetTimeLeft(TimeFormatter.Format(this.building.TotalTrainingTime));
                                         break;
                                     }
                                 case 10:
@@ -703,8 +703,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                         BuildingState techInResearch = PlayerState.Current.TechnologyInResearch;
                                         if (techInResearch != null)
                                         {
-                                            this.progressWidget.oiy().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
-                                            this.progressWidget.bwo(TimeFormatter.fxj(techInResearch.ResearchTime));
+                                            this.progressWidget.GetBar().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
+                                            this.progressWidget.SetTimeLeft(TimeFormatter.Format(techInResearch.ResearchTime));
                                         }
                                         break;
                                     }
@@ -735,7 +735,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     if (placementPreview == null)
                     {
                         placementPreview = new PlacementPreview(container);
-                        placementPreview.lwg(new PlacementPreview.bfa(OnPlacementConfirmed));
+                        placementPreview.SetAnswerHandler(new PlacementPreview.AnswerHandler(OnPlacementConfirmed));
                         this.ReleaseExcept(placementPreview);
                     }
                     break;
@@ -757,7 +757,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         progressWidget = new ProgressWidget(text, container);
                         this.ReleaseExcept(progressWidget);
                     }
-                    this.progressWidget.oiy().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / this.building.NextLevelInfo.Cost.costTime), 1f, (float)this.building.BuildingTime.TotalSeconds);
+                    this.progressWidget.GetBar().EnableCountdown((float)(1.0 - this.building.BuildingTime.TotalSeconds / this.building.NextLevelInfo.Cost.costTime), 1f, (float)this.building.BuildingTime.TotalSeconds);
                     this.UpdateProgress();
                     break;
                 }
@@ -770,7 +770,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     {
                         if (building.Info.Category != 3)
                         {
-                            if (slotInfo.ijo == SlotInfo.None2.qal)
+                            if (slotInfo.ijo == SlotInfo.CityMode.qal)
                             {
                                 if (building.IsHealthAvailableToSpy)
                                 {
@@ -810,7 +810,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                                 this.progressWidget = new ProgressWidget(MessageFactory.LookupString(1648959654), container);
                                                 this.ReleaseExcept(progressWidget);
                                             }
-                                            this.progressWidget.oiy().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
+                                            this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
                                             this.UpdateProgress();
                                             // Per-tick refresh starts here. OnUpdate drops the
                                             // callback once the boost or training ends.
@@ -850,7 +850,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                                 this.progressWidget = new ProgressWidget(MessageFactory.LookupString(1648959563), container);
                                                 this.ReleaseExcept(progressWidget);
                                             }
-                                            this.progressWidget.oiy().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
+                                            this.progressWidget.GetBar().EnableCountdown(techInResearch.ResearchProgress, 1f, (float)techInResearch.ResearchTime.TotalSeconds);
                                             this.UpdateProgress();
                                         }
                                         else
@@ -871,7 +871,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                                                 progressWidget = new ProgressWidget(MessageFactory.LookupString(1648959622), container);
                                                 this.ReleaseExcept(progressWidget);
                                             }
-                                            this.progressWidget.oiy().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
+                                            this.progressWidget.GetBar().EnableCountdown(1f - (float)(this.building.TotalTrainingTime.TotalSeconds / this.building.TotalWorkTime.TotalSeconds), 1f, (float)this.building.TotalTrainingTime.TotalSeconds);
                                             this.UpdateProgress();
                                             UpdateHealButton();
                                         }
@@ -913,7 +913,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         // The harvest, heal and repair buttons share one prefabLoader and one actionButton.
         // Whichever update runs last replaces the others' button. Repair appears only on defense
         // buildings in an Own slot.
-        if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.None2.Own && prefabLoader != null)
+        if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.CityMode.Own && prefabLoader != null)
         {
             string prefab;
             if (building.State == 1L && building.Health < building.Info.Model.Health)
@@ -992,8 +992,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                         {
                             switch (this.building.Parent.ijo)
                             {
-                                case SlotInfo.None2.Own:
-                                case SlotInfo.None2.sao:
+                                case SlotInfo.CityMode.Own:
+                                case SlotInfo.CityMode.sao:
                                     {
                                         if (ConfigData.Current.HasElapsed(building.LastHarvest, (int)building.Level))
                                         {
@@ -1266,10 +1266,10 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             {
                 SetSortingLayer(view.transform, building.IsMoving ? MessageFactory.LookupString(1648937786) : MessageFactory.LookupString(1648960380));
             }
-            // The flag is true whenever owa() is false, and otherwise it follows IsMoving.
+            // The flag is true whenever IsPlaceable() is false, and otherwise it follows IsMoving.
             if (troopGroup != null && building != null)
             {
-                troopGroup.ggf(!troopGroup.owa() || building.IsMoving);
+                troopGroup.ShowArrows(!troopGroup.IsPlaceable() || building.IsMoving);
             }
         }
         if (thisChangeSignature.Contains(MessageFactory.LookupString(1648975419)))
@@ -1330,7 +1330,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         }
         // This registers only if the boost is active now, because OnUpdate would drop the callback
         // on its first tick anyway.
-        if (thisChangeSignature.Contains(MessageFactory.LookupString(1648975436)) && this.building.IsBoostedAt(ServerClock.osi()))
+        if (thisChangeSignature.Contains(MessageFactory.LookupString(1648975436)) && this.building.IsBoostedAt(ServerClock.GetTime()))
         {
             UpdateManager.RegisterCallback(this, UpdateManager.UpdateGroup.tik);
         }
@@ -1557,17 +1557,17 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         buildings = null;
     }
     /// <summary>
-    /// Confirming, or cancelling while owa() is true, goes through ild. The preview is released
-    /// only when ild returns true. Cancelling otherwise shows the invalid-position error and keeps
+    /// Confirming, or cancelling while IsPlaceable() is true, goes through EndPlacing. The preview is released
+    /// only when EndPlacing returns true. Cancelling otherwise shows the invalid-position error and keeps
     /// the preview.
     /// </summary>
     private void OnPlacementConfirmed(bool cancel)
     {
         if (placementPreview != null)
         {
-            if ((troopGroup != null && troopGroup.owa()) || !cancel)
+            if ((troopGroup != null && troopGroup.IsPlaceable()) || !cancel)
             {
-                if (slotInfo.ild(PlayerState.Current, building, cancel))
+                if (slotInfo.EndPlacing(PlayerState.Current, building, cancel))
                 {
                     PrefabUtils.ReleaseObject(ref placementPreview);
                 }
@@ -1597,7 +1597,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     {
         PrefabUtils.ReleaseObject(ref actionButton);
         prefabLoader.Prefab = null;
-        slotInfo.ilk(building);
+        slotInfo.Harvest(building);
     }
     /// <summary>
     /// A parameterless wrapper so it can be passed to BeginInvoke as an Action.

@@ -40,7 +40,7 @@ public sealed class CityStatusWidget : ActionControlBase
         bool isActive = false;
         // Active requires a building, a Normal or Boosted slot, State 1, and one of the six kinds
         // handled above.
-        if (oxn() != null && (gzy().ijo == SlotInfo.None2.Own) && oxn().State == 1L)
+        if (oxn() != null && (gzy().ijo == SlotInfo.CityMode.Own) && oxn().State == 1L)
         {
             isActive = oxn().BuildingTypeId == 1L || oxn().BuildingTypeId == 2L || oxn().BuildingTypeId == 58L || oxn().BuildingTypeId == 59L || oxn().BuildingTypeId == 61L || oxn().BuildingTypeId == 0L;
         }
@@ -56,7 +56,7 @@ public sealed class CityStatusWidget : ActionControlBase
     {
         // Collect runs first. The IsDisposed check then skips refreshing a widget that was
         // disposed during collection.
-        gzy().ilk(oxn());
+        gzy().Harvest(oxn());
         if (!IsDisposed)
         {
             __n7140236648578439ca8302fe();

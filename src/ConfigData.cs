@@ -963,7 +963,7 @@ public sealed class ConfigData
 	{
 		// Both sides are in seconds. At level 3 this becomes true once 170 s have passed since
 		// `since`.
-		return (ServerClock.osi() - since).TotalSeconds >= ConfigData.GetClampedValue(this.TravelTimeTable, level);
+		return (ServerClock.GetTime() - since).TotalSeconds >= ConfigData.GetClampedValue(this.TravelTimeTable, level);
 	}
 
 	public int GetScaledValue(int row, int column)
@@ -1023,7 +1023,7 @@ public sealed class ConfigData
 			PropertyChange.kju = ConfigData.instance.PollIntervalSeconds;
 			PropertyChange.kjv = ConfigData.instance.ReconnectDelaySeconds;
 			PropertyChange.kjw = ConfigData.instance.WorldChatCooldown;
-			vn.fqy();
+			ClientSettings.Save();
 		}
 	}
 }
@@ -1194,10 +1194,10 @@ public sealed partial class GuildSelectionControl : UIControl
 			}
 		}
 
-		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
+		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		// Anchors the popup to a rectangle the size of the item, centred on the item's screen
 		// position.
-		avp.kbt(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
+		GuildMemberProfile.Open(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
 	}
 
 	private void OnApplicationSelected(ListItemContext item)
@@ -1217,8 +1217,8 @@ public sealed partial class GuildSelectionControl : UIControl
 			}
 		}
 
-		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.pdo();
-		bcs.lje(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
+		var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(item.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
+		GuildApplicantProfile.Open(new Rect(point.x - (item.Item.width / 2), point.y - (item.Item.height / 2), item.Item.width, item.Item.height), item.Data as PlayerState, this.guildDialog);
 	}
 
 	private void ShowPlayers(PlayerState[] players)
@@ -1295,14 +1295,14 @@ internal sealed partial class ReferralRewardsControl : UIControl
 		content.transform.localPosition = new Vector3(0f, (size.y / 2f) - 120f - 500f - 120f, 0f);
 		this.referrals = new ObservableList<PlayerState>();
 		this.listView = this.UIObject.GetChild<VirtualizedListView>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648918057));
-		this.listView.Factory = new agf(this.OnItemSelected);
+		this.listView.Factory = new ReferredPlayerRowFactory(this.OnItemSelected);
 		this.listView.Data = this.referrals;
 		this.titleLabel = this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648894379), MessageFactory.LookupString(1648886201));
 		this.loadingSprite = this.listView.GetChild<UISprite>(MessageFactory.LookupString(1648886668));
 		this.noResultLabel = this.listView.GetChild<UILabel>(MessageFactory.LookupString(1648896866));
 		this.loadingSprite.gameObject.SetActive(true);
 		this.noResultLabel.gameObject.SetActive(false);
-		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648892232)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648941500), new object[] { ConfigData.Current.ReferralQuotaPerDay });
+		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648892232)).text = TimeFormatter.Format(MessageFactory.LookupString(1648941500), new object[] { ConfigData.Current.ReferralQuotaPerDay });
 		this.titleLabel.text = Localization.Get(MessageFactory.LookupString(1648941377));
 		PlayerState.Current.PropertyChanged += this.OnPlayerPropertyChanged;
 		PlayerState.Current.Gifts.PropertyChanged += this.OnPlayerPropertyChanged;
@@ -1324,7 +1324,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 
 	private void UpdateStats()
 	{
-		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648941430), MessageFactory.LookupString(1648896981)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648941412), new object[] { PlayerState.Current.ReferredUserCount, ConfigData.Current.ReferralQuotaPerDay });
+		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648941430), MessageFactory.LookupString(1648896981)).text = TimeFormatter.Format(MessageFactory.LookupString(1648941412), new object[] { PlayerState.Current.ReferredUserCount, ConfigData.Current.ReferralQuotaPerDay });
 		this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648935475), MessageFactory.LookupString(1648895549), MessageFactory.LookupString(1648896981)).text = PlayerState.Current.Gifts.ReferralPoints.ToString(MessageFactory.LookupString(1648886847));
 	}
 
@@ -1351,7 +1351,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 				// after the list has emptied.
 				sortArgs.Items = this.referrals.ToArray();
 				this.referrals.Clear();
-				UpdateManager.BeginInvoke(sortArgs.eos);
+				UpdateManager.BeginInvoke(sortArgs.Restore);
 			}
 
 			if (names.Contains(MessageFactory.LookupString(1648902138), MessageFactory.LookupString(1648941374)))
@@ -1363,7 +1363,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 
 	private void RequestReferrals()
 	{
-		new aao().fob(new BuildRequest()).foa(this.OnReferralsReceived);
+		new ReferredPlayersCommand().fob(new BuildRequest()).foa(this.OnReferralsReceived);
 	}
 
 	protected override void _DisposeInternal()
@@ -1409,18 +1409,18 @@ internal sealed partial class ReferralRewardsControl : UIControl
 			for (var i = 0; i < players.Length; i++)
 			{
 				// Copies the first reward's gkf into the player so the sort can use it. Players
-				// with no rewards keep their existing cqg.
-				var rewards = PlayerState.Current.Gifts.pdi(players[i].coy);
+				// with no rewards keep their existing ReferredTime.
+				var rewards = PlayerState.Current.Gifts.GetPlayerGifts(players[i].PlayerId);
 
 				if (rewards != null && rewards.Length > 0)
 				{
-					players[i].cqg = rewards[0].gkf;
+					players[i].ReferredTime = rewards[0].gkf;
 				}
 			}
 
 			// Sorts the response array in place before it is added to the list. The comparison
 			// delegate is created once and cached in a static field. Array.Sort is not stable, so
-			// entries with equal cqg have no fixed order.
+			// entries with equal ReferredTime have no fixed order.
 			Array.Sort<PlayerState>(players, ReferralRewardsControl.sortComparison ?? (ReferralRewardsControl.sortComparison = new Comparison<PlayerState>(CompareByReferDate)));
 			this.referrals.AddRange(players);
 
@@ -1445,11 +1445,11 @@ internal sealed partial class ReferralRewardsControl : UIControl
 	}
 
 	/// <summary>
-	/// Arguments are compared in reverse, which orders by descending cqg.
+	/// Arguments are compared in reverse, which orders by descending ReferredTime.
 	/// </summary>
 	private static int CompareByReferDate(PlayerState first, PlayerState second)
 	{
-		return second.cqg.CompareTo(first.cqg);
+		return second.ReferredTime.CompareTo(first.ReferredTime);
 	}
 
 	private sealed partial class SortArgs
@@ -1460,13 +1460,13 @@ internal sealed partial class ReferralRewardsControl : UIControl
 	}
 }
 
-public sealed partial class ReferralInfoDialog : fn
+public sealed partial class ReferralInfoDialog : TitledConfirmDialog
 {
 	private void Initialize()
 	{
-		this.cts(Localization.Get(MessageFactory.LookupString(1648918548)));
-		this.cto.gameObject.SetActive(true);
-		MineriaExtensions.GetEventListener(this.cto).onClick = this.OnConfirmClicked;
+		this.SetTitle(Localization.Get(MessageFactory.LookupString(1648918548)));
+		this.confirmButton.gameObject.SetActive(true);
+		MineriaExtensions.GetEventListener(this.confirmButton).onClick = this.OnConfirmClicked;
 	}
 
 	public static ReferralInfoDialog Open()
@@ -1483,10 +1483,10 @@ public sealed partial class ReferralInfoDialog : fn
 		// server reply can reach it.
 		this.CloseDialog();
 		context.target = ItemListDialog3.Open((RewardKind)null);
-		var command = new bkh();
+		var command = new ClaimContinentRewardCommand();
 		var request = new BuildRequest();
 		request.mpv(PlayerState.Current.Continent.cco.eyt);
-		command.fob(request).foa(context.eov);
+		command.fob(request).foa(context.OnClaimReply);
 	}
 
 	private sealed partial class ClickContext

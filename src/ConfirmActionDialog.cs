@@ -13,7 +13,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 	{
 		_backgroundMode = Mineria.GUI.UIDialog.BackgroundMode.LightDismiss;
 		_fullScreenEffect = Mineria.GUI.UIDialog.FullScreenEffect.Disabled;
-		// Kept so the confirmation callback can read coy after the dialog's setup has finished.
+		// Kept so the confirmation callback can read PlayerId after the dialog's setup has finished.
 		_data = data;
 		var buttons = new ButtonDialog.ButtonEntry[]{
 			new ButtonDialog.ButtonEntry()
@@ -51,8 +51,8 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 			var account = Account.GetCurrent();
 			var handler = new ProfileQuery().fob(new MoveRequest
 			{
-				PlayerId = _data.coy,
-				DeviceId = ScreenInfo.pdx(),
+				PlayerId = _data.PlayerId,
+				DeviceId = ScreenInfo.GetDeviceId(),
 				mpo = DeviceInfo.Capture()
 			});
 			// The callback is combined with those already registered rather than replacing them.

@@ -519,7 +519,7 @@ public sealed partial class ContinentMapControl : UIControl
 					if ( aCell.cot >= 0 && aCell.cou > 0 )
 					{
 						aTile.TileID = 14;
-						aTile.Color = PlayerState.omc( aCell.cot );
+						aTile.Color = PlayerState.GetGuildColor( aCell.cot );
 
 						if ( this.mMinOccupation < this.mMaxOccupation )
 						{
@@ -887,7 +887,7 @@ public sealed partial class ContinentMapControl : UIControl
 				{
 					Rectangle lRect = this.mContinent.ccv.FactionBorders[ i ];
 
-					Color lColour = (PlayerState.Current.Faction == this.mContinent.ccv.mft( i )) ? lFriendStartColour : lEnemyStartColour;
+					Color lColour = (PlayerState.Current.Faction == this.mContinent.ccv.GetBorderFaction( i )) ? lFriendStartColour : lEnemyStartColour;
 
 					this.DrawFactionBorder( lRect, lColour );
 				}
@@ -907,7 +907,7 @@ public sealed partial class ContinentMapControl : UIControl
 			if ( this.mContinent.cce == PlayerState.Current.MainCity.Continent.cce )
 			{
 				// Player Kingdom
-				this.AddMarker( "KingdomSection", new Vector2( PlayerState.Current.MainCity.ije, PlayerState.Current.MainCity.ijf ) );
+				this.AddMarker( "KingdomSection", new Vector2( PlayerState.Current.MainCity.MapX, PlayerState.Current.MainCity.MapY ) );
 			}
 
 			if ( this.mContinent.cco != null && this.mContinent.cco.ezj != null )
@@ -941,9 +941,9 @@ public sealed partial class ContinentMapControl : UIControl
 				this.AddMarker( "PlayerLocation", kingdom.cdg( ServiceHub.Scene.MainScene.nwd() ) );
 			}
 
-			for ( int i = 0; i < PlayerState.Current.Report.lcx.Count; ++i )
+			for ( int i = 0; i < PlayerState.Current.Report.Spies.Count; ++i )
 			{
-				LocatedPointF bookmark = PlayerState.Current.Report.lcx[ i ].CurrentMapPoint;
+				LocatedPointF bookmark = PlayerState.Current.Report.Spies[ i ].CurrentMapPoint;
 
 				if ( this.mContinent.cce == bookmark.Map.cce )
 				{
@@ -971,28 +971,28 @@ public sealed partial class ContinentMapControl : UIControl
 		{
 			for ( int y = 0; y < this.mContinent.ccv.mfr[ x ].Length; ++y )
 			{
-				if ( this.mContinent.ccv.mft( x, y ) )
+				if ( this.mContinent.ccv.IsGuildHeld( x, y ) )
 				{
 					Color lColor = (this.mContinent.ccv.mfr[ x ][ y ].IsHeldBy( PlayerState.Current.GuildInfo )) ? aGuildColour : aEnemyColour;
 
-					// A segment is drawn on each side whose neighbour does not pass mft, which
+					// A segment is drawn on each side whose neighbour does not pass IsGuildHeld, which
 					// traces the outline of the region.
-					if ( this.mContinent.ccv.mft( x - 1, y ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x - 1, y ) == false )
 					{
 						this.AddBorderSegment( x, y + 0.5f, lColor, true );
 					}
 
-					if ( this.mContinent.ccv.mft( x + 1, y ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x + 1, y ) == false )
 					{
 						this.AddBorderSegment( x + 1, y + 0.5f, lColor, true );
 					}
 
-					if ( this.mContinent.ccv.mft( x, y - 1 ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x, y - 1 ) == false )
 					{
 						this.AddBorderSegment( x + 0.5f, y, lColor, false );
 					}
 
-					if ( this.mContinent.ccv.mft( x, y + 1 ) == false )
+					if ( this.mContinent.ccv.IsGuildHeld( x, y + 1 ) == false )
 					{
 						this.AddBorderSegment( x + 0.5f, y + 1, lColor, false );
 					}

@@ -189,23 +189,23 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         if (this.item != null) {
             // Once the end time has passed, this returns false without touching the label, so the
             // label keeps whatever text and visibility it last had.
-            if (this.endTime >= ServerClock.osi()) {
+            if (this.endTime >= ServerClock.GetTime()) {
                 this.countdownLabel.gameObject.SetActive(this.isShown);
                 if (this.isShown) {
                     // Truncated to whole seconds, so 60.9 s left gives 60. The message box opens
                     // on every refresh that lands in that one-second window. It opens not at all
                     // if refreshes skip the window, and more than once if several fall inside it.
                     var remaining =
-                        (int) (this.endTime - ServerClock.osi()).TotalSeconds;
+                        (int) (this.endTime - ServerClock.GetTime()).TotalSeconds;
                     if (remaining == 60) {
-                        MessageBox2.ShowBriefly(TimeFormatter.fxj(
+                        MessageBox2.ShowBriefly(TimeFormatter.Format(
                             MessageFactory.LookupString(1648916484),
                             this.item.Name));
                     }
 
                     // The clock is read again here, so the shown time can be a fraction later than
                     // the value checked above.
-                    this.countdownLabel.text = TimeFormatter.fxj(this.endTime - ServerClock.osi(),
+                    this.countdownLabel.text = TimeFormatter.Format(this.endTime - ServerClock.GetTime(),
                         TimeFormatter.FormatKind.Short);
                 }
 
@@ -215,11 +215,11 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             }
         }
         else if (this.temple != null) {
-            if (this.endTime >= ServerClock.osi()) {
+            if (this.endTime >= ServerClock.GetTime()) {
                 this.countdownLabel.gameObject.SetActive(this.isShown);
                 if (this.isShown) {
-                    this.countdownLabel.text = TimeFormatter.fxj(
-                        this.endTime - ServerClock.osi(),
+                    this.countdownLabel.text = TimeFormatter.Format(
+                        this.endTime - ServerClock.GetTime(),
                         TimeFormatter.FormatKind.Short);
                 }
 
@@ -260,7 +260,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             // full remaining time.
             MessageBox2.ShowBriefly(Localization.Format(this.item.category,
                 this.item.Name,
-                TimeFormatter.fxj(this.endTime - ServerClock.osi(),
+                TimeFormatter.Format(this.endTime - ServerClock.GetTime(),
                     TimeFormatter.FormatKind.Full)));
         }
     }
@@ -275,8 +275,8 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             UpdateBatteryLabel();
             // A tap on the battery row moves on to the next of its three options and keeps it.
             this.UIObject.GetEventListener(MessageFactory.LookupString(1648943741)).onClick = go => {
-                vn.BatteryOption = (vn.BatteryOption + 1) % 3;
-                vn.fqy();
+                ClientSettings.BatteryOption = (ClientSettings.BatteryOption + 1) % 3;
+                ClientSettings.Save();
                 UpdateBatteryLabel();
             };
         }
@@ -293,7 +293,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     // Each row holds a language code at [0] and a localization key at [1]. The
                     // loop does not break, so the last matching row wins. With no config, no table
                     // or no match, the default name from above stays.
-                    if (vn.TranslationLanguage==ConfigData.Current.ItemNameTable[index][0]) {
+                    if (ClientSettings.TranslationLanguage==ConfigData.Current.ItemNameTable[index][0]) {
                         languageName = Localization.Get(ConfigData.Current.ItemNameTable[index][1]);
                     }
                 }
@@ -309,7 +309,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         /// </summary>
         private void UpdateBatteryLabel() {
             // Values other than 0, 1 and 2 leave the label as it was.
-            switch (vn.BatteryOption) {
+            switch (ClientSettings.BatteryOption) {
                 case 0:
                     this.UIObject.GetChild<UILabel>(MessageFactory.LookupString(1648943741),
                             MessageFactory.LookupString(1648896981))
@@ -340,20 +340,20 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         private void ToggleNotification(GameObject toggle,
             int index, bool inverted) {
             // 알림 설정
-            PlayerState.Current.crp(index, !PlayerState.Current.ome(index));
+            PlayerState.Current.SetNotification(index, !PlayerState.Current.IsNotificationOn(index));
             // The setting is flipped first and then read back, so the toggle always shows the
             // stored state. inverted is for toggles whose on-screen "on" means the stored setting
             // is off.
             if (inverted) {
-                this.SetToggleState(toggle, !PlayerState.Current.ome(index));
+                this.SetToggleState(toggle, !PlayerState.Current.IsNotificationOn(index));
             }
             else {
-                this.SetToggleState(toggle, PlayerState.Current.ome(index));
+                this.SetToggleState(toggle, PlayerState.Current.IsNotificationOn(index));
             }
 
             // The whole NotificationSetting is sent on each change. No response handler is
             // attached, so the local value stays flipped whatever the server answers.
-            var command = new bai(); 
+            var command = new SaveNotificationSettingsCommand(); 
             
             var request = new BuildRequest(); 
             request.mpv(PlayerState.Current.NotificationSetting); 
@@ -435,7 +435,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         widget.transform.localPosition = new Vector3(4f,
             (ScreenInfo.GetSize().y - 208f) / 2f - 48f, 0f);
         // 랭킹 요청
-        var command = new awr();
+        var command = new RankingCommand();
         
         var request = new AlphaRecord();
         request.kiy = rankingName; 
@@ -563,7 +563,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                         .text = Localization.Get(
                         MessageFactory.LookupString(1648938953));
                     if (!string.IsNullOrEmpty(this.model.gki)) {
-                        bfg deal = WeeklyDeals.Current.kfk(this.model.gki);
+                        WeeklyDeal deal = WeeklyDeals.Current.FindDeal(this.model.gki);
                         if (deal != null) {
                             this.DialogObject.GetChild<UILabel>(
                                     MessageFactory.LookupString(1648887588),
@@ -653,14 +653,14 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
 
                     // The account is captured at tap time for use in the callback.
                     context.source = Account.GetCurrent();
-                    var command = new bju();
+                    var command = new ClaimReferralRewardCommand();
                     // 패킷에 보낼 객체
                     var request = new BuildRequest();
                     request.mpv(this.model.gkc);
 
                     // 패킷 요청
                     command.fob(request)
-                        .foa(context.lno);
+                        .foa(context.OnClaimReply);
                 }
                 else {
                     AudioManager.PlaySound(MessageFactory.LookupString(1648941749));

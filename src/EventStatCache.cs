@@ -182,7 +182,7 @@ public sealed class EventStatCache {
             // True only after LoadFromResponse ran for the same user id, compared ignoring case.
             // After a user switch it stays false until the next load.
             if (!String.IsNullOrEmpty(initializedUserId) && PlayerState.Current != null &&
-            String.Equals(initializedUserId, PlayerState.Current.coy, StringComparison.OrdinalIgnoreCase)) {
+            String.Equals(initializedUserId, PlayerState.Current.PlayerId, StringComparison.OrdinalIgnoreCase)) {
                 return true;
             }
             return false;
@@ -217,7 +217,7 @@ public sealed class EventStatCache {
         // Pruned before the user id is recorded and listeners are notified.
         RemoveExpired();
         // PlayerState.Current must be set here.
-        initializedUserId = PlayerState.Current.coy;
+        initializedUserId = PlayerState.Current.PlayerId;
         RaiseChanged();
     }
     /// <summary>
@@ -309,8 +309,8 @@ public sealed class EventStatCache {
         // Skipped during loading or battle, and when the stat's event is not cached.
         if (!(DialogHelper.IsLoadingOrBattle()) && events.ContainsKey(stat.hpq)) {
             TimedEventInfo timedEvent = events[stat.hpq];
-            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.StatStages, stat.hpr) >= 0) {
-                StatActivator.jma(timedEvent, stat.hpr);
+            if (timedEvent != null && Array.IndexOf(timedEvent.Timing.StatStages, stat.Stage) >= 0) {
+                StatActivator.NotifyStage(timedEvent, stat.Stage);
             }
         }
     }

@@ -167,7 +167,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			_labelToSetGuildJoinRequirement.text = guild.GuildStatsValue.ToString("F0");
 			_rankTexture.dvh(CoatOfArms.Unpack(guild.CoA));
 			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), guild.Name, guild.ShortCode);
-			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { guild.Leader, guild.MemberCount, guild.Continent.GuildMaxSize, guild.GiftLevel });
+			_labelToSetLeaderInfo.text = TimeFormatter.Format(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { guild.Leader, guild.MemberCount, guild.Continent.GuildMaxSize, guild.GiftLevel });
 			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
 			MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
 			// A reference comparison. Guilds on another continent get its cch as a prefix.
@@ -191,7 +191,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			else if (entryCondition == "LabelRank" || entryCondition == "Label_Badge")
 			{
 				// These two conditions replace the plain "F0" number with TimeFormatter output.
-				_labelToSetGuildJoinRequirement.text = TimeFormatter.fxj((float)guild.GuildStatsValue);
+				_labelToSetGuildJoinRequirement.text = TimeFormatter.Format((float)guild.GuildStatsValue);
 			}
 			else if (entryCondition == "Label_Badge_Icon")
 			{

@@ -81,11 +81,11 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
                     });
             }
             if (equips.Count > 0) {
-                gh item_picker = gh.cxe(gh.gk.Left, equips.ToArray(), 0, r);
+                ItemPickerPopup item_picker = ItemPickerPopup.Show(ItemPickerPopup.Kind.Left, equips.ToArray(), 0, r);
                 // The callback is created once and shared by every picker.
                 if (HeroInfoDialog.useItemCallback == null)
                     HeroInfoDialog.useItemCallback = new Callback<ServiceHub.Model.Item>(HeroInfoDialog.UseItem);
-                item_picker.cxe(HeroInfoDialog.useItemCallback);
+                item_picker.SetPickedHandler(HeroInfoDialog.useItemCallback);
             }
             else
                 MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648925654)));
@@ -125,7 +125,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         MineriaExtensions.GetChild<UILabel>(energy_bar, new object[1]{MessageFactory.LookupString(1648890882)}).text = string.Format(MessageFactory.LookupString(1648925670), this.hero.Energy, this.hero.LevelInfo.jhc);
         bottom_ui = MineriaExtensions.GetChild<UIWidget>(this.DialogObject, new object[2]{MessageFactory.LookupString(1648925596), MessageFactory.LookupString(1648945608)});
         MineriaExtensions.GetChild<UILabel>(bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912409)}).text = Localization.Get(MessageFactory.LookupString(1648924736));
-        MineriaExtensions.GetChild<UILabel>(bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912454)}).text = TimeFormatter.fxj(MessageFactory.LookupString(1648943427), new object[1]{this.hero.Level});
+        MineriaExtensions.GetChild<UILabel>(bottom_ui, new object[2]{MessageFactory.LookupString(1648925580), MessageFactory.LookupString(1648912454)}).text = TimeFormatter.Format(MessageFactory.LookupString(1648943427), new object[1]{this.hero.Level});
         MineriaExtensions.GetChild<Mineria.GUI.UIPrefabLoader>(bottom_ui, new object[1]{MessageFactory.LookupString(1648925580)}).Prefab = this.hero.HeroTroopInfo.ArmyViewInfo.PrefabName;
         // Grays the experience button under the same level test that ShowExperienceItems uses.
         MineriaExtensions.Grayscale(MineriaExtensions.GetChild(this.DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)}), PlayerState.Current.MainHero.Level >= Maintenance.Current.ghi.Length);
@@ -193,15 +193,15 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     }
 
     private void OnPvpPointsClicked(UnityEngine.GameObject _) {
-        awj.keb(this._host, Maintenance.Current.ghk, this.hero, 1);
+        TalentTreeDialog.Show(this._host, Maintenance.Current.ghk, this.hero, 1);
     }
     private void OnMonsterPointsClicked(UnityEngine.GameObject _) {
-        awj.keb(this._host, Maintenance.Current.ghl, this.hero, 2);
+        TalentTreeDialog.Show(this._host, Maintenance.Current.ghl, this.hero, 2);
     }
     private void OnExperienceClicked(UnityEngine.GameObject button) {
         // The picker is 100 by 100, placed 50 to the right of the button's scaled screen point and
         // 120 lower in y.
-        UnityEngine.Vector3 point = UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.pdo();
+        UnityEngine.Vector3 point = UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.GetPixelsPerUnit();
         this.ShowExperienceItems(new UnityEngine.Rect(point.x + 50f, point.y - 120f, 100f, 100f));
     }
 

@@ -21,7 +21,7 @@ public sealed class ItemAttribute
         if (Id == 0)
             return string.Empty;
         if (Id == 9 || Id == 17)
-            return TimeFormatter.fxj(Value, TimeFormatter.FormatKind.xrt);
+            return TimeFormatter.Format(Value, TimeFormatter.FormatKind.xrt);
         return Text ?? Value.ToString();
     }
 

@@ -1,7 +1,7 @@
 /// <summary>
 /// Displays a list of valid items for a specific slot
 /// </summary>
-public sealed class ItemListDialog2 : aol
+public sealed class ItemListDialog2 : BadgeGridDialog
 {
 	// The arguments this dialog was opened with
 	private ItemListDialog2.ItemListArgs _args;
@@ -33,11 +33,11 @@ public sealed class ItemListDialog2 : aol
 	{
 		// Any other argument type leaves _args null, and the next line throws.
 		_args = args as ItemListDialog2.ItemListArgs;
-		iwf(ItemAttribute.GetTypeTitle(_args.ItemType));
-		iwe.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
-		iwe.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
-		iwd = true;
-		iwc = true;
+		SetTitle(ItemAttribute.GetTypeTitle(_args.ItemType));
+		grid.BadgeSize = new UnityEngine.Vector2(580.0f, 600.0f);
+		grid.BadgeMargin = new UnityEngine.Vector2(24.0f, 24.0f);
+		tapToDismiss = true;
+		hideHeader = true;
 		_items = new Mineria.Data.ObservableList<ItemData2>();
 		foreach (ItemData2 entry in PlayerStats.Current.Info)
 		{
@@ -51,7 +51,7 @@ public sealed class ItemListDialog2 : aol
 				}
 				// && binds tighter than ||: shop items are always listed, and other items only
 				// when the view is not Default and the player owns at least one.
-				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.omg(entry.ItemId) > 0)
+				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.GetItemCount(entry.ItemId) > 0)
 				{
 					_items.Add(entry);
 				}
@@ -65,20 +65,20 @@ public sealed class ItemListDialog2 : aol
 		}));
 
 		// Populate the control's view
-		iwe.Factory = new anc(rm.rn.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
-		iwe.Data = _items;
+		grid.Factory = new ItemGridBadgeFactory(ItemBadgeStyle.Kind.Default, _args.Lord != null, (l) => { _openCostsDialog(l); });
+		grid.Data = _items;
 	}
 
 	// Handles the on-click event on a button within the user interface
-	private void _openCostsDialog(uk button)
+	private void _openCostsDialog(ItemGridBadge button)
 	{
 		// Fallback when no UI camera is active: center the popup on the screen.
 		var centerPos = ScreenInfo.GetSize() / 2.0f;
 		if (UICamera.current != null)
 		{
-			// Converts the button's world position to screen pixels and divides by pdo() to get UI
+			// Converts the button's world position to screen pixels and divides by GetPixelsPerUnit() to get UI
 			// units.
-			centerPos = (UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.UIObject.transform.position) / ScreenInfo.pdo());
+			centerPos = (UICamera.current.GetComponent<UnityEngine.Camera>().WorldToScreenPoint(button.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit());
 		}
 		// A 200×200 rect centered on the button: a center of (500, 300) gives (400, 200, 200,
 		// 200).
@@ -86,9 +86,9 @@ public sealed class ItemListDialog2 : aol
 	}
 
 	// Handles the on-click event on a button within the user interface
-	private void _openCostsDialog(uk button, UnityEngine.Rect source)
+	private void _openCostsDialog(ItemGridBadge button, UnityEngine.Rect source)
 	{
-		var dialog = DialogType.kby(source, button.pjb(), _args.Lord, _args.View);
+		var dialog = DialogType.kby(source, button.GetItemInfo(), _args.Lord, _args.View);
 		dialog.OnDialogClosed += _dialog_OnDialogClosed;
 	}
 
@@ -100,7 +100,7 @@ public sealed class ItemListDialog2 : aol
 		// still checked.
 		for (var i = 0; i < _items.Count;)
 		{
-			if (!_items[i].IsShopItem && PlayerState.Current.omg(_items[i].ItemId) == 0)
+			if (!_items[i].IsShopItem && PlayerState.Current.GetItemCount(_items[i].ItemId) == 0)
 			{
 				_items.RemoveAt(i);
 				expired = true;
@@ -113,7 +113,7 @@ public sealed class ItemListDialog2 : aol
 		// Redraws only when something was removed.
 		if (expired)
 		{
-			iwe.UpdateView();
+			grid.UpdateView();
 		}
 	}
 

@@ -4,12 +4,12 @@ using ServiceHub.Model;
 public sealed partial class ItemSelectDialog
 {
     /// <summary>Opens the picked chest (one item used); the list closes.</summary>
-    void _chestItemSelected(gh list, Item item)
+    void _chestItemSelected(ItemPickerPopup list, Item item)
     {
         _openItem(item);
     }
 
-    void _trophyItemSelected(gh list, Item item)
+    void _trophyItemSelected(ItemPickerPopup list, Item item)
     {
         _openItem(item);
     }
@@ -17,12 +17,12 @@ public sealed partial class ItemSelectDialog
     void _openItem(Item item)
     {
         SetActiveDialog(null);
-        new UnitTrainingMessage().fob(new MoveRequest { PlayerId = PlayerState.Current.coy, mpl = item.Type }).foa((reply, connection) =>
+        new UnitTrainingMessage().fob(new MoveRequest { PlayerId = PlayerState.Current.PlayerId, mpl = item.Type }).foa((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
                 PlayerState.Current.UseItem(item.Type, 1);
             else
-                MessageBox2.ShowBriefly(ast.jnc(reply.Error));
+                MessageBox2.ShowBriefly(ServerErrorText.Get(reply.Error));
         });
     }
 }

@@ -40,7 +40,7 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                 {
                     // With none of item 49 the chest tab shows the disabled sprite. The click
                     // still reaches _showChestContent, which then shows a notice.
-                    if (PlayerState.Current.omg(49) == 0)
+                    if (PlayerState.Current.GetItemCount(49) == 0)
                     {
                         obj.GetComponent<UISprite>().spriteName = "BtnAlter-X";
                     }
@@ -69,7 +69,7 @@ public sealed partial class ItemSelectDialog : ButtonDialog
 
     void _showChestContent()
     {
-        if (PlayerState.Current.omg(49) > 0)
+        if (PlayerState.Current.GetItemCount(49) > 0)
         {
             ItemOffer[] offers = new ItemOffer[]
             {
@@ -78,13 +78,13 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                     Item = PlayerState.Current.GetItemInfoById(49)
                 }
             };
-            gh itemDialog =
-                gh.cxe(
-                    gh.gk.ItemList,
+            ItemPickerPopup itemDialog =
+                ItemPickerPopup.Show(
+                    ItemPickerPopup.Kind.ItemList,
                     offers,
                     LightDismissLayer,
                     _contentRect);
-            itemDialog.cxe(item => _chestItemSelected(itemDialog, item));
+            itemDialog.SetPickedHandler(item => _chestItemSelected(itemDialog, item));
             SetActiveDialog(itemDialog);
         }
         else
@@ -103,13 +103,13 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                 Item = PlayerState.Current.GetItemInfoById(50)
             }
         };
-        gh dialog =
-            gh.cxe(
-                gh.gk.ItemList,
+        ItemPickerPopup dialog =
+            ItemPickerPopup.Show(
+                ItemPickerPopup.Kind.ItemList,
                 offers,
                 LightDismissLayer,
                 _contentRect);
-        dialog.cxe(item => _trophyItemSelected(dialog, item));
+        dialog.SetPickedHandler(item => _trophyItemSelected(dialog, item));
 
         SetActiveDialog(dialog);
     }

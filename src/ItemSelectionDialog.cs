@@ -4,7 +4,7 @@ using UnityEngine;
 using Mineria.GUI;
 using ServiceHub.Model;
 
-public sealed partial class ItemSelectionDialog : aol
+public sealed partial class ItemSelectionDialog : BadgeGridDialog
 {
 	//data
 	private List<Item> _items = new List<Item>();
@@ -23,10 +23,10 @@ public sealed partial class ItemSelectionDialog : aol
 	//inherited
 	protected override void InitializeView(GameObject root, object param)
 	{
-		iwd = true;
-		iwc = true;
-		iwe.BadgeSize = new Vector2(580, 600);
-		iwe.BadgeMargin = new Vector2(24, 24);
+		tapToDismiss = true;
+		hideHeader = true;
+		grid.BadgeSize = new Vector2(580, 600);
+		grid.BadgeMargin = new Vector2(24, 24);
 		var items = param as List<Item>;
 		if (items != null && items.Count > 0)
 		{
@@ -38,13 +38,13 @@ public sealed partial class ItemSelectionDialog : aol
 			// drawn with that one factory.
 			if (_items[0].Info.IsBuff)
 			{
-				iwe.Factory = new PropertyDisplayFactory(rm.rn.Full, false, _OnEntryClick);
+				grid.Factory = new PropertyDisplayFactory(ItemBadgeStyle.Kind.Full, false, _OnEntryClick);
 			}
 			else
 			{
-				iwe.Factory = new anc(rm.rn.Full, false, _OnCraftItemClick);
+				grid.Factory = new ItemGridBadgeFactory(ItemBadgeStyle.Kind.Full, false, _OnCraftItemClick);
 			}
-			iwe.Data = _items;
+			grid.Data = _items;
 		}
 		
 		// Any change to a player property re-checks the amounts. The handler is removed again in
@@ -85,7 +85,7 @@ public sealed partial class ItemSelectionDialog : aol
 		}
 		if (refreshView)
 		{
-			iwe.UpdateView();
+			grid.UpdateView();
 		}
 	}
 
@@ -131,18 +131,18 @@ public sealed partial class ItemSelectionDialog : aol
 	{
 		// Screen position divided by the ratio gives UI units. The hint rect is 200x200 and
 		// centred on the badge, so a badge at (300,400) gives a rect starting at (200,300).
-		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
+		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		this._ShowHintMenu(
 			PlayerState.Current.GetItemInfoById(ent.pev().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));
 	}
 
 	//event handler
-	private void _OnCraftItemClick(uk ent)
+	private void _OnCraftItemClick(ItemGridBadge ent)
 	{
-		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.pdo();
+		Vector3 screenpos = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(ent.UIObject.transform.position) / ScreenInfo.GetPixelsPerUnit();
 		this._ShowHintMenu(
-			PlayerState.Current.GetItemInfoById(ent.pjb().ItemId),
+			PlayerState.Current.GetItemInfoById(ent.GetItemInfo().ItemId),
 			new Rect(screenpos.x - 100, screenpos.y - 100, 200, 200));
 	}
 	

@@ -63,8 +63,8 @@ public sealed class LoginManager : DisposableObject
 		// before the session request goes out.
 		PropertyChange.kky(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
 		{
-			ur.fmp(),
-			ur.fmq()
+			ServerAddress.GetPrimary(),
+			ServerAddress.GetBackup()
 		}));
 		PropertyChange.pgx(MessageFactory.LookupString(1648953147));
 		this.RequestSession();
@@ -119,20 +119,20 @@ public sealed class LoginManager : DisposableObject
 		// Progress advances through the chain: 0.2–0.4 session, 0.4–0.5 setup, 0.5–0.7 game data,
 		// 0.7–1 final request, 1 done.
 		this.progressEvent.Invoke(0.2f, 0.4f);
-		ya command = new ya();
+		SessionCommand command = new SessionCommand();
 		BulkDataRequest request = new BulkDataRequest();
-		request.DataPartA = vn.Platform;
+		request.DataPartA = ClientSettings.Platform;
 		request.DataPartX = SystemInfo.operatingSystem;
-		request.DataPartY = hd.dbm<DeviceInfo>(DeviceInfo.Capture(), MessageFactory.LookupString(1648953105));
-		request.DataPartB = vn.BuildVersion;
+		request.DataPartY = ServerSeal.Seal<DeviceInfo>(DeviceInfo.Capture(), MessageFactory.LookupString(1648953105));
+		request.DataPartB = ClientSettings.BuildVersion;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartAE = Application.identifier;
-		// A tutorial player's coy is not sent.
-		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
-		// Cached versions are sent only when vn.IsVersionValid is true and the table exists;
+		// A tutorial player's PlayerId is not sent.
+		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
+		// Cached versions are sent only when ClientSettings.IsVersionValid is true and the table exists;
 		// otherwise null.
-		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
-		request.DataPartO = (vn.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
+		request.DataPartF = (ClientSettings.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
+		request.DataPartO = (ClientSettings.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
 		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
 	}
 
@@ -172,8 +172,8 @@ public sealed class LoginManager : DisposableObject
 		}
 		if (PlayerState.Current == null)
 		{
-			// Only a client with no player state picks the default continent, using vn.fqs.
-			BundleOffer.Current.Default = BundleOffer.Current.kyt(vn.fqs);
+			// Only a client with no player state picks the default continent, using ClientSettings.SuggestedContinent.
+			BundleOffer.Current.Default = BundleOffer.Current.kyt(ClientSettings.SuggestedContinent);
 		}
 		this.InitializeSession();
 	}
@@ -188,7 +188,7 @@ public sealed class LoginManager : DisposableObject
 		{
 			position = label.transform.localPosition + new Vector3(0f, (float)(-20 - label.height), 0f);
 		}
-		yj.gfg(continent, position, false);
+		MaintenanceNoticePopup.Show(continent, position, false);
 	}
 
 	private void InitializeSession()
@@ -212,8 +212,8 @@ public sealed class LoginManager : DisposableObject
 		PropertyChange.pgp().kky(705, CreateHandler705);
 		PropertyChange.pgp().kky(706, CreateHandler706);
 		this.progressEvent.Invoke(0.4f, 0.5f);
-		// The game data request is deferred twice, through av.bwh and then ke.dpq.
-		av.bwh(new Action(this.ScheduleGameDataRequest));
+		// The game data request is deferred twice, through NextFrame.Run and then AfterReplies.Run.
+		NextFrame.Run(new Action(this.ScheduleGameDataRequest));
 	}
 
 	private void RequestTutorialSession()
@@ -223,11 +223,11 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new bah().fob(new MoveRequest
+		new StartTutorialCommand().fob(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			DeviceId = ScreenInfo.pdx(),
-			AdvertisingId = ScreenInfo.pdw(),
+			DeviceId = ScreenInfo.GetDeviceId(),
+			AdvertisingId = ScreenInfo.GetAdvertisingId(),
 			mpo = DeviceInfo.Capture()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
 	}
@@ -239,15 +239,15 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new fv().fob(new MoveRequest
+		new CreateAccountCommand().fob(new MoveRequest
 		{
-			Kingdom = vn.fqs,
-			DeviceId = ScreenInfo.pdx(),
-			AdvertisingId = ScreenInfo.pdw(),
-			mpm = vn.fqt,
+			Kingdom = ClientSettings.SuggestedContinent,
+			DeviceId = ScreenInfo.GetDeviceId(),
+			AdvertisingId = ScreenInfo.GetAdvertisingId(),
+			mpm = ClientSettings.SuggestedFaction,
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
-			PushToken = ScreenInfo.pdt()
+			PushToken = ScreenInfo.GetPushToken()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
 	}
 
@@ -258,18 +258,18 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new ze().fob(new MoveRequest
+		new LoginCommand().fob(new MoveRequest
 		{
-			PlayerId = PlayerState.Current.coy,
-			DeviceId = ScreenInfo.pdx(),
-			AdvertisingId = ScreenInfo.pdw(),
+			PlayerId = PlayerState.Current.PlayerId,
+			DeviceId = ScreenInfo.GetDeviceId(),
+			AdvertisingId = ScreenInfo.GetAdvertisingId(),
 			mpo = DeviceInfo.Capture(),
-			PushToken = ScreenInfo.pdt()
+			PushToken = ScreenInfo.GetPushToken()
 		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
 	}
 
 	/// <summary>
-	/// Pings the continent URL with coy in the User-Agent header. The response is never read. An
+	/// Pings the continent URL with PlayerId in the User-Agent header. The response is never read. An
 	/// empty URL just yields once.
 	/// </summary>
 	private IEnumerator RequestContinentUrl(string url)
@@ -277,7 +277,7 @@ public sealed class LoginManager : DisposableObject
 		if (!string.IsNullOrEmpty(url))
 		{
 			Dictionary<string, string> headers = new Dictionary<string, string>();
-			headers.Add("User-Agent", hd.dbm<string>(PlayerState.Current.coy, MessageFactory.LookupString(1648953105)));
+			headers.Add("User-Agent", ServerSeal.Seal<string>(PlayerState.Current.PlayerId, MessageFactory.LookupString(1648953105)));
 			WWW request = new WWW(url, null, headers);
 			yield return request;
 		}
@@ -301,12 +301,12 @@ public sealed class LoginManager : DisposableObject
 			this.SaveLastUsed(connection.klb(), connection.kky());
 			AccountInfo.Current = response.Account;
 			AchievementList.Current = response.Achievements;
-			// vn.fqs and vn.fqt are filled only from the first session response that arrives while
-			// fqs is still empty.
-			if (string.IsNullOrEmpty(vn.fqs))
+			// ClientSettings.SuggestedContinent and ClientSettings.SuggestedFaction are filled only from the first session response that arrives while
+			// SuggestedContinent is still empty.
+			if (string.IsNullOrEmpty(ClientSettings.SuggestedContinent))
 			{
-				vn.fqs = response.ServerMessage;
-				vn.fqt = response.Revision;
+				ClientSettings.SuggestedContinent = response.ServerMessage;
+				ClientSettings.SuggestedFaction = response.Revision;
 			}
 			if (response.Shop != null && response.Bundles != null)
 			{
@@ -318,7 +318,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				// Without Shop data the chain stops here. The dialog button calls
 				// OpenDownloadPage.
-				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ast.jnc(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
+				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ServerErrorText.Get(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
 				content.dfl(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
 			}
 		}
@@ -333,11 +333,11 @@ public sealed class LoginManager : DisposableObject
 			string message;
 			if (response != null && response.Error != null)
 			{
-				message = ast.jnc(response.Error);
+				message = ServerErrorText.Get(response.Error);
 			}
 			else
 			{
-				message = ast.jnc(ServerErrorCode.ERROR_UNKNOWN);
+				message = ServerErrorText.Get(ServerErrorCode.ERROR_UNKNOWN);
 			}
 			MessageBox.Show(text, message, false, true);
 		}
@@ -360,42 +360,42 @@ public sealed class LoginManager : DisposableObject
 
 	private static IChangeNotifier CreateHandler700()
 	{
-		return new nl();
+		return new CityPushHandler();
 	}
 
 	private static IChangeNotifier CreateHandler701()
 	{
-		return new bhk();
+		return new ArmiesPushHandler();
 	}
 
 	private static IChangeNotifier CreateHandler702()
 	{
-		return new fw();
+		return new Push702Handler();
 	}
 
 	private static IChangeNotifier CreateHandler703()
 	{
-		return new ayw();
+		return new GuildPushHandler();
 	}
 
 	private static IChangeNotifier CreateHandler704()
 	{
-		return new wv();
+		return new Push704Handler();
 	}
 
 	private static IChangeNotifier CreateHandler705()
 	{
-		return new apg();
+		return new Push705Handler();
 	}
 
 	private static IChangeNotifier CreateHandler706()
 	{
-		return new afz();
+		return new ItemsPushHandler();
 	}
 
 	private void ScheduleGameDataRequest()
 	{
-		ke.dpq(new Action(this.RequestGameData));
+		AfterReplies.Run(new Action(this.RequestGameData));
 	}
 
 	private void OnTutorialSession(MoveResponse response, PropertyChange connection)
@@ -417,26 +417,26 @@ public sealed class LoginManager : DisposableObject
 					PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				}
 				PlayerState.Current = response.Player;
-				PlayerState.Current.Faction = vn.fqt;
+				PlayerState.Current.Faction = ClientSettings.SuggestedFaction;
 				PlayerState.Current.Name = Localization.Get("lobbymain.Tutorial.ifvt");
-				aeb.oxu();
-				foreach (Building building in PlayerState.Current.MainCity.ijh)
+				TutorialProgress.Start();
+				foreach (Building building in PlayerState.Current.MainCity.Buildings)
 				{
-					building.LastHarvest = ServerClock.osi();
+					building.LastHarvest = ServerClock.GetTime();
 				}
 				this.sessionEvent.Invoke(false);
 			}
 			else
 			{
 				PlayerState.Current = response.Player;
-				vn.DeviceKey = response.DeviceKey;
+				ClientSettings.DeviceKey = response.DeviceKey;
 				PropertyChange.pgp().kkz(response.DeviceKey);
 				ServiceHub.Scene.SplashScene.pon();
 			}
 		}
 		else
 		{
-			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 
@@ -454,15 +454,15 @@ public sealed class LoginManager : DisposableObject
 				// Any previous player's data is flushed before the new account replaces it.
 				if (PlayerState.Current != null)
 				{
-					bbm.pif();
-					ajq.ozw();
+					SavedSettings.Flush();
+					ReplacedPlayer.DropArmies();
 					MessageMarks.SaveNew();
 				}
 				PlayerState.Current = response.Player;
-				ass.Current = response.ddm;
-				aeb.hee(0);
+				LoginExtras.Current = response.ddm;
+				TutorialProgress.Finish(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
-				vn.DeviceKey = response.DeviceKey;
+				ClientSettings.DeviceKey = response.DeviceKey;
 				PropertyChange.pgp().kkz(response.DeviceKey);
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
@@ -478,12 +478,12 @@ public sealed class LoginManager : DisposableObject
 			}
 			else
 			{
-				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
+				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(ServerErrorCode.ERROR_USER_CANNOT_CREATE), false, true);
 			}
 		}
 		else
 		{
-			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 
@@ -499,38 +499,38 @@ public sealed class LoginManager : DisposableObject
 			if (response.Player != null)
 			{
 				PlayerState.Current = response.Player;
-				ass.Current = response.ddm;
-				// For a tombstoned player, coy is replaced by cpp. Reassigning Current to itself
+				LoginExtras.Current = response.ddm;
+				// For a tombstoned player, PlayerId is replaced by ReplacementId. Reassigning Current to itself
 				// runs its setter with the new value, then the splash scene restarts the flow.
 				if (!PlayerState.Current.IsTombstone)
 				{
 					PlayerState.Current.Report.OwnedArmiesArray = response.Armies;
-					PlayerState.Current.Report.ldf();
-					PropertyChange.pgp().kkz(vn.DeviceKey);
+					PlayerState.Current.Report.ReloadArmies();
+					PropertyChange.pgp().kkz(ClientSettings.DeviceKey);
 					HelpSystem.ResetHelpCount();
 					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
 					this.sessionEvent.Invoke(true);
 				}
 				else
 				{
-					PlayerState.Current.coy = PlayerState.Current.cpp;
+					PlayerState.Current.PlayerId = PlayerState.Current.ReplacementId;
 					PlayerState.Current = PlayerState.Current;
 					ServiceHub.Scene.SplashScene.pon();
 				}
 			}
 			else
 			{
-				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
+				MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(ServerErrorCode.ERROR_USER_CANNOT_LOGIN), false, true);
 			}
 		}
 		else if (response.Error.Id == 132)
 		{
-			ayq.kov();
+			DeviceNotFound.Handle();
 			Mineria.GUI.UIDialog.ClearLightDismissDialogs();
 		}
 		else
 		{
-			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 
@@ -556,15 +556,15 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.5f, 0.7f);
-		aph command = new aph();
+		GameDataCommand command = new GameDataCommand();
 		BulkDataRequest request = new BulkDataRequest();
-		request.DataPartA = vn.Platform;
-		request.DataPartB = vn.BuildVersion;
+		request.DataPartA = ClientSettings.Platform;
+		request.DataPartB = ClientSettings.BuildVersion;
 		request.DataPartAE = Application.identifier;
-		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
+		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
 		request.DataPartE = Continent.Current.cce;
-		bool versionValid = vn.IsVersionValid;
+		bool versionValid = ClientSettings.IsVersionValid;
 		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.Version : null;
 		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;
 		request.DataPartH = (versionValid && SeasonPass.Current != null) ? SeasonPass.Current.fgd : null;
@@ -592,7 +592,7 @@ public sealed class LoginManager : DisposableObject
 
 	private static void RefreshPlayerData()
 	{
-		PlayerState.Current.crp(0, (Action<bool>)null);
+		PlayerState.Current.RefreshState(0, null);
 		MatchHistory.Current.itl((Action)null);
 	}
 
@@ -628,12 +628,12 @@ public sealed class LoginManager : DisposableObject
 			Banners.Current = response.Banner;
 			Maintenance.Current = response.Downtime;
 			Rankings.Current = response.Standings;
-			vn.fqu = response.ErrorCode;
+			ClientSettings.GameDataCode = response.ErrorCode;
 			SeasonData.Current = response.SeasonList;
 			Mailbox.Current = response.Mail;
 			// Recorded only after all tables are stored, so a failed response leaves the old local
 			// version.
-			vn.LocalVersion = vn.BuildVersion;
+			ClientSettings.LocalVersion = ClientSettings.BuildVersion;
 			if (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial)
 			{
 				// Active maintenance shows the notice and stops the chain. Upcoming maintenance
@@ -673,7 +673,7 @@ public sealed class LoginManager : DisposableObject
 		}
 		else
 		{
-			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ast.jnc(response.Error), false, true);
+			MessageBox.Show(Localization.Get("common.dlg.tvsgbe"), ServerErrorText.Get(response.Error), false, true);
 		}
 	}
 }

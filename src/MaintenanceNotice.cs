@@ -34,7 +34,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
             if (maintenance != null) {
                 // The notice stays hidden when no maintenance entry is found.
                 noticeObject.SetActive(true);
-                MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465)).text = TimeFormatter.fxj(maintenance.StartTime - ServerClock.osi());
+                MineriaExtensions.GetChild<UILabel>(noticeObject, MessageFactory.LookupString(1648912465)).text = TimeFormatter.Format(maintenance.StartTime - ServerClock.GetTime());
             } else
                 noticeObject.SetActive(false);
         } else
@@ -44,6 +44,6 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
     private static void OnClicked(UnityEngine.GameObject sender) {
         // A click does nothing unless maintenance is near.
         if (PlayerState.Current.ContinentNearMaintenance != null)
-            yj.gfg(PlayerState.Current.ContinentNearMaintenance, new UnityEngine.Vector3(0.0f, ScreenInfo.GetSize().y / 2f - 200f, 0.0f), true);
+            MaintenanceNoticePopup.Show(PlayerState.Current.ContinentNearMaintenance, new UnityEngine.Vector3(0.0f, ScreenInfo.GetSize().y / 2f - 200f, 0.0f), true);
     }
 }

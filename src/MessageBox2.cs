@@ -17,7 +17,7 @@ public sealed class MessageBox2 : UIDialog
 
     public static MessageBox2 ShowBriefly(ServerErrorCode error)
     {
-        return ShowBriefly(ast.jnc(error));
+        return ShowBriefly(ServerErrorText.Get(error));
     }
 
     public static MessageBox2 ShowBriefly(BaseResponse response)

@@ -29,13 +29,13 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                     if (this.zoomedView != null)
                     {
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 0f);
-                        // Converts the dialog origin into the zoomed view's child space so kdo can
+                        // Converts the dialog origin into the zoomed view's child space so FindContinentAt can
                         // return the region under the screen centre.
                         Vector3 vector = base.DialogObject.transform.TransformPoint(Vector3.zero);
                         vector = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.InverseTransformPoint(vector);
                         // SetCurrentRegion reads zoomedView, so this call stays inside the null
                         // check.
-                        this.SetCurrentRegion(this.zoomedView.kdo((Vector2)vector));
+                        this.SetCurrentRegion(this.zoomedView.FindContinentAt(vector));
                     }
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648926455)), 0.5f, 0f);
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)), 0.5f, 0f);
@@ -50,7 +50,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 0f);
                         Vector3 vector2 = base.DialogObject.transform.TransformPoint(Vector3.zero);
                         vector2 = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.InverseTransformPoint(vector2);
-                        this.SetCurrentRegion(this.zoomedView.kdo((Vector2)vector2));
+                        this.SetCurrentRegion(this.zoomedView.FindContinentAt(vector2));
                     }
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648926455)), 0.5f, 1f);
                     TweenAlpha.Begin(this.DialogObject.GetChild(MessageFactory.LookupString(1648923267)), 0.5f, 1f);
@@ -67,11 +67,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                         // Uses the same 0.75 vertical squash as mapControl, so positions copied by
                         // SyncZoomedView line up.
                         this.zoomedView.UIObject.transform.localScale = new Vector3(1f, 0.75f, 1f);
-                        this.zoomedView.kdo(new ZoomedRegionView.awi(this.OnRegionSelected));
+                        this.zoomedView.SetSelectedHandler(new ZoomedRegionView.RegionSelectedHandler(this.OnRegionSelected));
                     }
                     if (this.zoomedView != null)
                     {
-                        this.zoomedView.kdo(this.mapControl.GetContinent());
+                        this.zoomedView.MarkRegion(this.mapControl.GetContinent());
                         // Forcing from = 0 makes the fade start fully transparent, even if a
                         // fade-out was still running.
                         TweenAlpha.Begin(this.zoomedView.UIObject, 0.5f, 1f).from = 0f;
@@ -116,9 +116,9 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
             }
             // The scale before ApplyScale. The position is multiplied by new/old so the map grows
             // about its parent origin. Going from 1 to 2 moves (100,0) to (200,0).
-            float num = this.mapControl.GetCurrentScale();
+            float oldScale = this.mapControl.GetCurrentScale();
             this.mapControl.ApplyScale(zoom);
-            this.mapControl.UIObject.transform.localPosition *= this.mapControl.GetCurrentScale() / num;
+            this.mapControl.UIObject.transform.localPosition *= this.mapControl.GetCurrentScale() / oldScale;
             // State bands differ from level tiers. Normal covers overviewScale up to and including
             // fitScale, and anything larger is ZoomedIn.
             if (zoom < this.overviewScale)
@@ -150,18 +150,18 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         if (this.mapControl.GetContinent() != region && region != null)
         {
             // Pixels per section step are the default section count times 128. A width of 4 gives
-            // 512, so a region two columns from pfx() lands 1024 units across in the zoomed view's
+            // 512, so a region two columns from GetOrigin() lands 1024 units across in the zoomed view's
             // child space.
-            int num = BundleOffer.Current.DefaultContinentSectionWidth * 128;
-            int num2 = BundleOffer.Current.DefaultContinentSectionHeight * 128;
+            int tileWidth = BundleOffer.Current.DefaultContinentSectionWidth * 128;
+            int tileHeight = BundleOffer.Current.DefaultContinentSectionHeight * 128;
             this.mapControl.UIObject.transform.position = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.TransformPoint(
-                (float)((region.cck - this.zoomedView.pfx().cck) * num),
-                (float)((region.ccl - this.zoomedView.pfx().ccl) * num2),
+                (region.cck - this.zoomedView.GetOrigin().cck) * tileWidth,
+                (region.ccl - this.zoomedView.GetOrigin().ccl) * tileHeight,
                 0f);
             // The map is moved first, then given the region, then the zoomed view, overlay sync
             // and war panels follow it.
             this.mapControl.SetContinent(region);
-            this.zoomedView.kdo(region);
+            this.zoomedView.MarkRegion(region);
             this.SyncZoomedView();
             this.RefreshWarOptions();
         }
@@ -300,12 +300,12 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         }
         // Cream when cdg holds for the player's continent, otherwise orange.
         uilabel.color = ((bindings.Region.cdg(PlayerState.Current.Continent)) ? DialogHelper.GetCreamColor() : DialogHelper.GetOrangeColor());
-        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648947693)).onClick = new UIEventListener.VoidDelegate(bindings.ckk);
-        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648926229)).onClick = new UIEventListener.VoidDelegate(bindings.ckl);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckm);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648923267), MessageFactory.LookupString(1648945380), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckn);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648935345), MessageFactory.LookupString(1648923088)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.cko);
-        base.DialogObject.GetChild(MessageFactory.LookupString(1648926340)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckp);
+        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648947693)).onClick = new UIEventListener.VoidDelegate(bindings.FitRegion);
+        base.DialogObject.GetEventListener(MessageFactory.LookupString(1648926229)).onClick = new UIEventListener.VoidDelegate(bindings.CloseMap);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ShowOwnRegion);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648923267), MessageFactory.LookupString(1648945380), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.OpenTeleport);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648935345), MessageFactory.LookupString(1648923088)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ZoomOutToOverview);
+        base.DialogObject.GetChild(MessageFactory.LookupString(1648926340)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ToggleOverlay);
         // Scale at which the map's pixel height fills the screen. A 720 screen and a 1440 map give
         // 0.5.
         this.fitScale = ScreenInfo.GetSize().y / this.mapControl.GetMapPixelHeight();
@@ -325,11 +325,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         {
             // The factor is the tighter of the section ratios, trimmed by ContinentSectionWidth /
             // (ccq.Width * 10). An 8x8 map, a 4x4 ccq and a section width of 4 give 2 * 0.9 = 1.8.
-            float num = Math.Min((float)this.mapControl.GetWidthInSections() / (float)bindings.Region.ccq.Width, (float)this.mapControl.GetHeightInSections() / (float)bindings.Region.ccq.Height) *
+            float factor = Math.Min((float)this.mapControl.GetWidthInSections() / (float)bindings.Region.ccq.Width, (float)this.mapControl.GetHeightInSections() / (float)bindings.Region.ccq.Height) *
                         (1f - bindings.Region.ContinentSectionWidth / (bindings.Region.ccq.Width * 10f));
-            this.SetZoom(this.GetZoom() * num);
+            this.SetZoom(this.GetZoom() * factor);
             // Min scale shrinks by the same factor so the adjusted zoom stays reachable.
-            this.mapControl.SetMinScale(this.mapControl.GetMinScale() * num);
+            this.mapControl.SetMinScale(this.mapControl.GetMinScale() * factor);
         }
         // All three handlers are unregistered in _DestroyDialog with matching delegates.
         Mineria.HumanInput.TouchGestureListener.RegisterDragHandler(100, new Mineria.HumanInput.TouchGestureListener.DragHandler(this.OnDrag));
@@ -338,7 +338,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         Mineria.HumanInput.TouchGestureListener.ListenToEventsFromUI(new Mineria.HumanInput.TouchGestureListener.DragHandler(this.OnDrag), true);
         Mineria.HumanInput.TouchGestureListener.ListenToEventsFromUI(new Mineria.HumanInput.TouchGestureListener.PinchHandler(this.OnPinch), true);
         // Runs the same bindings handler as the first click listener above, 0.1 s after opening.
-        Mineria.Utils.UpdateManager.BeginInvoke(new Action(bindings.ckk), 0.1f);
+        Mineria.Utils.UpdateManager.BeginInvoke(new Action(bindings.FitRegion), 0.1f);
         // All four faction labels start orange. Only the player's own faction label is restyled
         // below.
         this.DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648921600), MessageFactory.LookupString(1648912409)).color = DialogHelper.GetOrangeColor();
@@ -376,7 +376,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         {
             uilabel2.color = DialogHelper.GetCreamColor();
         }
-        DateTime dateTime = ServerClock.osi();
+        DateTime dateTime = ServerClock.GetTime();
         // The per-frame timer runs only while server time is before eyw or eyx. The direct
         // OnUpdate call shows it right away.
         if (bindings.Region.cco != null && (dateTime < bindings.Region.cco.eyw || dateTime < bindings.Region.cco.eyx))
@@ -434,7 +434,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                     this.dragStartPosition = this.mapControl.UIObject.transform.localPosition;
                     // The screen-to-UI ratio captured at drag start. A 100 px drag at ratio 2
                     // moves the map 50 units.
-                    this.dragScale = ScreenInfo.pdo();
+                    this.dragScale = ScreenInfo.GetPixelsPerUnit();
                     Vector3 vector = this.mapControl.UIObject.GetChild(MessageFactory.LookupString(1648910359)).transform.InverseTransformPoint(UICamera.currentCamera.ScreenToWorldPoint(start));
                     // HighlightTileAt and OnTileClicked take the z component as their second
                     // coordinate.
@@ -491,11 +491,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
     {
         if (!this._isDisposed)
         {
-            float num = this.GetZoom();
+            float zoom = this.GetZoom();
             // A fixed 0.05 step whatever the magnitude. A delta of exactly 0 counts as zooming
             // out.
-            float num2 = ((delta > 0f) ? 0.05f : -0.05f);
-            this.SetZoom(num + num2);
+            float step = ((delta > 0f) ? 0.05f : -0.05f);
+            this.SetZoom(zoom + step);
         }
         return !this._isDisposed;
     }
@@ -509,7 +509,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
         if (this.zoomedView != null)
         {
             this.zoomedView.UIObject.transform.localPosition = this.mapControl.UIObject.transform.localPosition;
-            this.zoomedView.kdo(this.mapControl.GetCurrentScale());
+            this.zoomedView.SetScale(this.mapControl.GetCurrentScale());
         }
     }
 
@@ -536,7 +536,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                 this.timerSprites = this.timerSprite.GetComponent<UISpriteArray>();
                 this.timerObject.GetEventListener().onClick = new UIEventListener.VoidDelegate(this.OnTimerClicked);
             }
-            DateTime dateTime = ServerClock.osi();
+            DateTime dateTime = ServerClock.GetTime();
             if (this.mapControl.GetContinent() != null && this.mapControl.GetContinent().cco != null)
             {
                 // Before eyw it counts down to eyw with sprite 1, then to eyx with sprite 0. After
@@ -545,13 +545,13 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                 if (dateTime < this.mapControl.GetContinent().cco.eyw)
                 {
                     this.timerObject.SetActive(true);
-                    this.timerLabel.text = TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyw - dateTime);
+                    this.timerLabel.text = TimeFormatter.Format(this.mapControl.GetContinent().cco.eyw - dateTime);
                     this.timerSprite.sprite2D = this.timerSprites.Sprites[1];
                 }
                 else if (dateTime < this.mapControl.GetContinent().cco.eyx)
                 {
                     this.timerObject.SetActive(true);
-                    this.timerLabel.text = TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyx - dateTime);
+                    this.timerLabel.text = TimeFormatter.Format(this.mapControl.GetContinent().cco.eyx - dateTime);
                     this.timerSprite.sprite2D = this.timerSprites.Sprites[0];
                 }
                 else
@@ -578,16 +578,16 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
     /// </summary>
     void OnTimerClicked(GameObject sender)
     {
-        DateTime dateTime = ServerClock.osi();
+        DateTime dateTime = ServerClock.GetTime();
         if (this.mapControl.GetContinent() != null && this.mapControl.GetContinent().cco != null)
         {
             if (dateTime < this.mapControl.GetContinent().cco.eyw)
             {
-                MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648927169), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyw - dateTime)));
+                MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648927169), TimeFormatter.Format(this.mapControl.GetContinent().cco.eyw - dateTime)));
             }
             else if (dateTime < this.mapControl.GetContinent().cco.eyx)
             {
-                MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648927200), TimeFormatter.fxj(this.mapControl.GetContinent().cco.eyx - dateTime)));
+                MessageBox2.ShowBriefly(Localization.Format(MessageFactory.LookupString(1648927200), TimeFormatter.Format(this.mapControl.GetContinent().cco.eyx - dateTime)));
             }
         }
     }

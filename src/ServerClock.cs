@@ -25,12 +25,11 @@ public static class ServerClock
     public static DateTime GetCurrentTime() { return GetTime(); }
     public static DateTime Now() { return GetTime(); }
     public static DateTime UtcNow() { return GetTime(); }
-    public static DateTime osi() { return GetTime(); }
 
     /// <summary>
     /// Seconds of server time since the program started, for short deadlines kept as float.
     /// </summary>
-    public static float osh()
+    public static float GetSecondsSinceStart()
     {
         return (float)(GetTime() - _started).TotalSeconds;
     }

@@ -14,18 +14,18 @@ public sealed partial class TroopSendDialog
         if (response.Error == null)
         {
             MapViewManager.Instance.RefreshArmyContinent(response.Army);
-            PlayerState.Current.Report.lde(response.Army);
+            PlayerState.Current.Report.PutArmy(response.Army);
             PlayerState.Current.MainCity.Gold -= cost;
             for (int i = 0; garrison != null && i < troops.Length; i++)
             {
-                Troop.RemoveTroop(garrison.iji, troops[i], true);
+                Troop.RemoveTroop(garrison.TroopList, troops[i], true);
             }
         }
     }
 
     private sealed partial class ArmyMarchState
     {
-        internal void czh(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, cell, cost, null, null);
         }
@@ -33,7 +33,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class GarrisonDispatchState
     {
-        internal void czr(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             Army.ClearNextArmySendingTime();
             OnMarchReply(response, PlayerState.Current.MainCity.MapLocation, cell, cost, garrison, troops);
@@ -42,7 +42,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class ArmyScoutState
     {
-        internal void czu(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, dialog.targetCell, 0, null, null);
         }
@@ -50,7 +50,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class ArmyRecallState
     {
-        internal void czx(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, dialog.targetCell, 0, null, null);
         }
@@ -58,7 +58,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class GatherMarchState
     {
-        internal void daa(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             Army.ClearNextArmySendingTime();
             OnMarchReply(response, PlayerState.Current.MainCity.MapLocation, dialog.targetCell, dialog.goldCost, dialog.sourceSlot, troops);
@@ -67,7 +67,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class AttackMarchState
     {
-        internal void dad(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             Army.ClearNextArmySendingTime();
             OnMarchReply(response, PlayerState.Current.MainCity.MapLocation, dialog.targetCell, dialog.goldCost, dialog.sourceSlot, troops);
@@ -76,7 +76,7 @@ public sealed partial class TroopSendDialog
 
     private sealed partial class RaidMarchState
     {
-        internal void dag(BattleResponsePayload response, PropertyChange change)
+        internal void OnReply(BattleResponsePayload response, PropertyChange change)
         {
             OnMarchReply(response, startPosition, dialog.targetCell, 0, null, null);
         }

@@ -63,9 +63,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         var seconds = 0f;
 
         if(sourceSlot != null) {
-            seconds = (float)PlayerState.Current.crp(targetCell.CenterMapPoint, sourceSlot.MapPoint, !isReinforce).TotalSeconds;
+            seconds = (float)PlayerState.Current.GetMarchTime(targetCell.CenterMapPoint, sourceSlot.MapPoint, !isReinforce).TotalSeconds;
         }else if(sourceArmy != null) {
-            seconds = (float)PlayerState.Current.crp(targetCell.CenterMapPoint, sourceArmy.CurrentDisplayMapPoint, !isReinforce).TotalSeconds;
+            seconds = (float)PlayerState.Current.GetMarchTime(targetCell.CenterMapPoint, sourceArmy.CurrentDisplayMapPoint, !isReinforce).TotalSeconds;
         }
 
         return seconds;
@@ -127,7 +127,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // troop count.
         if(IsGuildTemple()) {
             guildContainer.gameObject.SetActive(true);
-            guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648928326), targetCell.Name);
+            guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.Format(MessageFactory.LookupString(1648928326), targetCell.Name);
             new UnitTable().fob(new GammaRecord {
                 ContinentName = targetCell.Continent.cce,
                 cen = targetCell.X,
@@ -150,10 +150,10 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 });
             }
 
-            for(var i = 0; i < sourceSlot.iji.Count; i++) {
+            for(var i = 0; i < sourceSlot.TroopList.Count; i++) {
                 // Clone() entries are added here. The slot's own list is reduced only in
                 // HandleMarchResponse after a successful reply.
-                availableTroops.Add((Troop)sourceSlot.iji[i].Clone());
+                availableTroops.Add((Troop)sourceSlot.TroopList[i].Clone());
             }
 
             // Deferred so that the picker opens after this dialog is set up. OpenTroopSelect
@@ -233,9 +233,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             var seconds = GetTravelSeconds();
             // With a travel bonus, the label shows the base time and the time multiplied by 1 +
             // bonus. Example: 600 s with a bonus of 0.25 shows 10 min and 12.5 min.
-            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = string.Format(MessageFactory.LookupString(1648929173), TimeFormatter.fxj(TimeSpan.FromSeconds((double)seconds)), TimeFormatter.fxj(TimeSpan.FromSeconds((double)(seconds * (1f + bonus)))));
+            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = string.Format(MessageFactory.LookupString(1648929173), TimeFormatter.Format(TimeSpan.FromSeconds((double)seconds)), TimeFormatter.Format(TimeSpan.FromSeconds((double)(seconds * (1f + bonus)))));
         }else {
-            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = TimeFormatter.fxj(TimeSpan.FromSeconds(GetTravelSeconds()));
+            DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648928311), MessageFactory.LookupString(1648912465)).text = TimeFormatter.Format(TimeSpan.FromSeconds(GetTravelSeconds()));
         }
 
         DialogObject.GetChild<UILabel>(MessageFactory.LookupString(1648951185), MessageFactory.LookupString(1648886201)).text = buttonText;
@@ -258,7 +258,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private void ApplyFormation(int formation) {
-        var formationTroops = PlayerState.Current.omd(formation);
+        var formationTroops = PlayerState.Current.GetTierTroops(formation);
 
         // When no formation is saved in that slot, nothing changes and the cards are not laid out
         // again.
@@ -312,7 +312,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                             SendFromCity();
                         }
                     }else {
-                        MessageBox2.ShowUntilTapped(TimeFormatter.fxj(MessageFactory.LookupString(1648928509), PlayerState.Current.MainCity.MaxArmySize));
+                        MessageBox2.ShowUntilTapped(TimeFormatter.Format(MessageFactory.LookupString(1648928509), PlayerState.Current.MainCity.MaxArmySize));
                     }
                 }else {
                     MessageBox2.ShowUntilTapped(Localization.Get(MessageFactory.LookupString(1648929093)));
@@ -358,7 +358,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 // For type 8 targets, a confirmation runs first and RecallArmy is called only
                 // after it is accepted.
                 if(targetCell.Type == 8) {
-                    ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
+                    ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
                 }else {
                     RaidWithArmy();
                 }
@@ -383,7 +383,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     // For type 8 targets, a confirmation runs first and SendAttack is called only
                     // after it is accepted.
                     if(targetCell.Type == 8) {
-                        ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
+                        ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
                     }else {
                         SendGarrison();
                     }
@@ -395,7 +395,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     SendMarch();
                 }
             }else {
-                MessageBox2.ShowUntilTapped(TimeFormatter.fxj(MessageFactory.LookupString(1648928912), PlayerState.Current.MainCity.MaxMarchQueue));
+                MessageBox2.ShowUntilTapped(TimeFormatter.Format(MessageFactory.LookupString(1648928912), PlayerState.Current.MainCity.MaxMarchQueue));
             }
         }else {
             MessageBox2.ShowBriefly(ServerErrorCode.ERROR_ATTACK_SOURCE_UNDER_ATTACK);
@@ -466,7 +466,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lar = state.hero,
             lam = Army.GetRandomName(),
             laq = state.isPriority ? 2 : 0
-        }).foa(state.czr);
+        }).foa(state.OnReply);
     }
 
     private void SendAttack() {
@@ -485,7 +485,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         });
         // The state's handler is combined with the command's existing callback, so both run when
         // the reply arrives.
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dad));
+        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -503,7 +503,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lar = hero,
             lam = Army.GetRandomName()
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.daa));
+        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -545,7 +545,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             laj = state.cell.X,
             lak = state.cell.Y,
             laq = state.isPriority ? 2 : 0
-        }).foa(state.czh);
+        }).foa(state.OnReply);
     }
 
     private void RecallArmy() {
@@ -558,7 +558,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y
-        }).foa(state.czx);
+        }).foa(state.OnReply);
         CloseDialog();
     }
 
@@ -572,7 +572,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y
-        }).foa(state.czu);
+        }).foa(state.OnReply);
         CloseDialog();
     }
 
@@ -588,7 +588,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lan = sourceArmy.ArmyID,
             laq = isRally ? 1 : 0
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dag));
+        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -659,7 +659,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private void UpdateFormationButton(int formation, UISprite button) {
-        Troop[] formationTroops = PlayerState.Current.omd(formation);
+        Troop[] formationTroops = PlayerState.Current.GetTierTroops(formation);
 
         // An empty formation slot uses a smaller 110x100 sprite, and a saved one uses 116x106.
         if(formationTroops == null) {
@@ -831,7 +831,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
 
     private void OnShowFormationClicked(GameObject button) {
         if(selectedTroops.Count > 0) {
-            var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.pdo();
+            var point = UICamera.current.GetComponent<Camera>().WorldToScreenPoint(button.transform.position) / ScreenInfo.GetPixelsPerUnit();
             // The rectangle is 220 by 100, centered on the button's screen point.
             TroopDeployDialog.Open(new Rect(point.x - 110, point.y - 50, 220, 100), selectedTroops.ToArray()).OnDialogClosed += OnDeployDialogClosed;
         }
@@ -858,9 +858,9 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
     }
 
     private void OnGoldPurchased() {
-        // Applies the shortfall through ild before retrying, so the gold check in TrySend can pass
+        // Applies the shortfall through BuyResources before retrying, so the gold check in TrySend can pass
         // this time.
-        PlayerState.Current.MainCity.ild(PlayerState.Current, 0, 0, goldCost - PlayerState.Current.MainCity.GoldAvailable);
+        PlayerState.Current.MainCity.BuyResources(PlayerState.Current, 0, 0, goldCost - PlayerState.Current.MainCity.GoldAvailable);
         TrySend();
     }
 
@@ -904,13 +904,13 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             if(response.Error == null) {
                 MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648890270)));
                 MapViewManager.Instance.RefreshArmyContinent(response.Army);
-                PlayerState.Current.Report.lde(response.Army);
+                PlayerState.Current.Report.PutArmy(response.Army);
                 // Gold and slot troops are deducted locally only when the reply carries no error.
                 // The route guides and the cleared sending time apply either way.
                 PlayerState.Current.MainCity.Gold -= dialog.goldCost;
 
                 for(var i = 0; i < troops.Length; i++) {
-                    Troop.RemoveTroop(dialog.sourceSlot.iji, troops[i], true);
+                    Troop.RemoveTroop(dialog.sourceSlot.TroopList, troops[i], true);
                 }
             }
         }

@@ -18,7 +18,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
     }
 
     /// <summary>
-    /// Idle: once m_waitSeconds has passed since idleSince, the unit walks to a random entry of city.ijh
+    /// Idle: once m_waitSeconds has passed since idleSince, the unit walks to a random entry of city.Buildings
     /// and waits 3 to 5 seconds. After a wait longer than zero it may instead head home, and then
     /// returns false from every later idle tick. Walk: NextWaypoint() runs once the arrival time is reached.
     /// </summary>
@@ -43,7 +43,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
                     }
                     else
                     {
-                        WalkTo(city.ijh[UnityEngine.Random.Range(0, city.ijh.Count)]);
+                        WalkTo(city.Buildings[UnityEngine.Random.Range(0, city.Buildings.Count)]);
                         m_waitSeconds = UnityEngine.Random.Range(3f, 5f);
                     }
                 }
@@ -51,7 +51,7 @@ public sealed class WanderingUnitBehaviour : MobileUnit
                 break;
 
             case UnitAction.Walk:
-                if (ArrivalTime <= ServerClock.osh())
+                if (ArrivalTime <= ServerClock.GetSecondsSinceStart())
                 {
                     NextWaypoint();
                 }

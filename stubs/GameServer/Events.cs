@@ -128,7 +128,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The ranking of the event kiy names (awr): who joined its group, with their points.
+        /// The ranking of the event kiy names (RankingCommand): who joined its group, with their points.
         /// </summary>
         private int[] Ranking(AlphaRecord request, BetaRecord reply)
         {
@@ -163,7 +163,7 @@ namespace GameServer
 
         private static PlayerState AsPlayer(Lord lord)
         {
-            return new PlayerState { coy = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction };
+            return new PlayerState { PlayerId = lord.PlayerId, lid = lord.Lid, Name = lord.Name, Faction = lord.Faction };
         }
 
         /// <summary>

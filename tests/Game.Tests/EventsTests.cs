@@ -31,13 +31,13 @@ public class EventsTests
                 TestHost.Click(((QuestDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(QuestDialog))).DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject);
             };
             claimFirst();
-            TestHost.RunFramesUntil(() => TestHost.TakeState().omg(300) == 4);
-            Assert.Equal(4, PlayerState.Current.omg(300));
+            TestHost.RunFramesUntil(() => TestHost.TakeState().GetItemCount(300) == 4);
+            Assert.Equal(4, PlayerState.Current.GetItemCount(300));
             Assert.False(Assert.Single(PlayerState.Current.Quests.Quests).IsCompleted);
             claimFirst();
             TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
-            Assert.Equal(4, TestHost.TakeState().omg(300));
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(4, TestHost.TakeState().GetItemCount(300));
         }
         finally
         {
@@ -63,7 +63,7 @@ public class EventsTests
             Assert.Null(Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)));
             TestHost.Click(ReferralInfoDialog.Open().DialogObject.GetChild("Confirm"));
             TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_UNKNOWN), ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).DialogObject.GetChild<UILabel>("Message").text);
         }
         finally
         {
@@ -116,7 +116,7 @@ public class EventsTests
         try
         {
             TestHost.Connect("events-group", port);
-            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current = new PlayerState { PlayerId = "p1" };
             // The player is not in event e1's group yet, so the dialog asks to join it (mode 0).
             GroupPickerDialog.Open("p1", "e1");
             TestHost.RunFramesUntil(() => EventStatCache.Instance.GetEvent("e1") != null && EventStatCache.Instance.GetEvent("e1").ContainsTag("p1"));
@@ -131,7 +131,7 @@ public class EventsTests
     [Fact]
     public void MailBadgeFollowsTheUnreadMailCount()
     {
-        PlayerState player = new PlayerState { coy = "p1" };
+        PlayerState player = new PlayerState { PlayerId = "p1" };
         NotificationBadgeModel model = new NotificationBadgeModel(player);
         BadgeCounter badge = new BadgeCounter(PrefabUtils.LoadInstance("Badge"));
         model.PropertyChanged += (sender, e) => badge.SetCount(model.MailCount);
@@ -153,9 +153,9 @@ public class EventsTests
         {
             TestHost.Connect("events-arena", port);
             // Signed in as the login chain does, so that the server's push 704 reaches this connection.
-            PropertyChange.pgp().kky(704, () => new wv());
+            PropertyChange.pgp().kky(704, () => new Push704Handler());
             PlayerState.Current = null;
-            new ze().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) =>
+            new LoginCommand().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) =>
             {
                 PlayerState.Current = reply.Player;
                 PropertyChange.pgp().kkz(reply.DeviceKey);

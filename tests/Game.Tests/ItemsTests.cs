@@ -25,14 +25,14 @@ public class ItemsTests
             // The stand-in's city holds three speed-ups (item 1003, 300 seconds each).
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1003, NameKey = "item_1003", Effects = new[] { new ItemAttribute { Id = 0, Value = 6 }, new ItemAttribute { Id = 17, Value = 300 } } });
-            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current = new PlayerState { PlayerId = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1003, Amount = 3 });
 
             Use();
             Use();
-            Assert.Equal(1, PlayerState.Current.omg(1003));
+            Assert.Equal(1, PlayerState.Current.GetItemCount(1003));
             Use();
-            Assert.Equal(0, PlayerState.Current.omg(1003));
+            Assert.Equal(0, PlayerState.Current.GetItemCount(1003));
 
             // With none held the dialog refuses by itself: an error box, and nothing is sent.
             ItemListDialog3 list = ItemListDialog3.Open(new RewardKind { Items = new[] { PlayerState.Current.GetItemInfoById(1003) } });
@@ -40,7 +40,7 @@ public class ItemsTests
             ItemAmountDialog amount = (ItemAmountDialog)UIDialog.GetFirstDialogOfType(typeof(ItemAmountDialog));
             UICamera.Notify(amount.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject, "OnClick", null);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.False(amount.IsDisposed);
             amount.CloseDialog();
             list.CloseDialog();
@@ -69,21 +69,21 @@ public class ItemsTests
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { Id = 0, Value = 2 }, new ItemAttribute { Id = 23, Value = 1 }, new ItemAttribute { Id = 11, Value = 200 } } });
             TestHost.TakeState();
             long gold = PlayerState.Current.MainCity.Gold;
-            int held = PlayerState.Current.omg(1001);
+            int held = PlayerState.Current.GetItemCount(1001);
 
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowBlue();
             ShopDialog2 shop = ShopDialog2.Open(host, null);
             TestHost.Click(shop.DialogObject.GetChild("ScrollArea", "fullarea").transform.GetChild(0).gameObject);
             Transform grid = host.DialogObject.GetComponentInChildren<VirtualizedListView2>().transform;
             Buy(grid.GetChild(1).gameObject);
-            Assert.Equal(held + 1, PlayerState.Current.omg(1001));
+            Assert.Equal(held + 1, PlayerState.Current.GetItemCount(1001));
             Assert.Equal((held + 1).ToString(), grid.GetChild(1).gameObject.GetChild<UILabel>("Amount").text);
             Assert.Equal(gold - 200, PlayerState.Current.MainCity.Gold);
 
             System.Collections.Generic.List<Item> before = PlayerState.Current.cpm;
             Buy(grid.GetChild(0).gameObject);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_PAYMENT_INVALID_ITEM), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Same(before, PlayerState.Current.cpm);
         }
         finally
@@ -120,10 +120,10 @@ public class ItemsTests
             ItemSelectDialog chests = ItemSelectDialog.CreateItemSelectDialog(new Rect(0f, 0f, 300f, 200f));
             GameObject chestTab = chests.DialogObject.GetChild("Buttons").transform.GetChild(0).gameObject;
             TestHost.Click(chestTab);
-            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(gh)).DialogObject.GetChild("Item0"));
+            TestHost.Click(UIDialog.GetFirstDialogOfType(typeof(ItemPickerPopup)).DialogObject.GetChild("Item0"));
             TestHost.RunFramesUntil(() => TestHost.Login().MainCity.Crystal == crystal + 1000);
             Assert.Equal(crystal + 1000, TestHost.Login().MainCity.Crystal);
-            Assert.Equal(0, PlayerState.Current.omg(49));
+            Assert.Equal(0, PlayerState.Current.GetItemCount(49));
             TestHost.Click(chestTab);
             MessageBox2 notice = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
             Assert.Equal("_REWARDCHEST_EXCEPTION_NOITEM", notice.DialogObject.GetChild<UILabel>("Message").text);
@@ -164,7 +164,7 @@ public class ItemsTests
             // The stand-in's city holds one crystal item (1001); the player's state, out of date, two.
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1001, NameKey = "item_1001", Effects = new[] { new ItemAttribute { Id = 0, Value = 2 }, new ItemAttribute { Id = 19, Value = 1 }, new ItemAttribute { Id = 18, Value = 500 } } });
-            PlayerState.Current = new PlayerState { coy = "p1" };
+            PlayerState.Current = new PlayerState { PlayerId = "p1" };
             PlayerState.Current.cpm.Add(new Item { Type = 1001, Amount = 2 });
             PlayerState before = PlayerState.Current;
 
@@ -174,9 +174,9 @@ public class ItemsTests
             TestHost.Click(menu.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject);
             TestHost.RunFramesUntil(() => UIDialog.GetFirstDialogOfType(typeof(MessageBox2)) != null);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_BAG_NOT_ENOUGH_AMOUNT), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Same(before, PlayerState.Current);
-            Assert.Equal(2, before.omg(1001));
+            Assert.Equal(2, before.GetItemCount(1001));
         }
         finally
         {
@@ -263,7 +263,7 @@ public class ItemsTests
 
             TestHost.Click(button);
             MessageBox2 refused = (MessageBox2)UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_PAYMENT_INVALID), refused.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_PAYMENT_INVALID), refused.DialogObject.GetChild<UILabel>("Message").text);
             Assert.Equal("200", shop.DialogObject.GetChild<UILabel>("currency area/currency_button/label").text);
 
             PlayerState.Current.MainCity.Gold = 900;
@@ -287,7 +287,7 @@ public class ItemsTests
             BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1004, NameKey = "item_1004", Effects = new[] { new ItemAttribute { Id = 0, Value = 2 }, new ItemAttribute { Id = 28, Value = 1 } } });
-            PlayerState before = new PlayerState { coy = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
+            PlayerState before = new PlayerState { PlayerId = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };
             before.cpm.Add(new Item { Type = 1004, Amount = 1 });
             PlayerState.Current = before;
             System.Collections.Generic.List<Item> items = before.cpm;
@@ -296,12 +296,12 @@ public class ItemsTests
             GameObject apply = actions.DialogObject.transform.GetChild(0).gameObject;
             Assert.True(apply.activeSelf);
             TestHost.Click(apply);
-            gh picker = (gh)UIDialog.GetFirstDialogOfType(typeof(gh));
+            ItemPickerPopup picker = (ItemPickerPopup)UIDialog.GetFirstDialogOfType(typeof(ItemPickerPopup));
             TestHost.Click(picker.DialogObject.GetChild("Item0"));
             TestHost.RunFramesUntil(() => PlayerState.Current.cpm != items);
             Assert.True(actions.IsDisposed);
-            Assert.Equal(0, before.omg(1004));
-            Assert.Equal(0, PlayerState.Current.omg(1004));
+            Assert.Equal(0, before.GetItemCount(1004));
+            Assert.Equal(0, PlayerState.Current.GetItemCount(1004));
         }
         finally
         {

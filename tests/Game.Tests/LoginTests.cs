@@ -28,8 +28,8 @@ public class LoginTests
         Run(world => { }, (world, port) =>
         {
             Assert.Equal(false, Login(true));
-            Assert.Equal("p1", PlayerState.Current.coy);
-            Assert.Equal(world.Account.DeviceKey, vn.DeviceKey);
+            Assert.Equal("p1", PlayerState.Current.PlayerId);
+            Assert.Equal(world.Account.DeviceKey, ClientSettings.DeviceKey);
             Assert.Equal("k1", Continent.Current.cce);
             Assert.Equal("ws://127.0.0.1:" + port + "/", PlayerPrefs.GetString(MessageFactory.LookupString(1648953133) + "k1"));
             string[] versions = { GiftTable.Current.Version, ChestList.Current.ljp, SeasonPass.Current.fgd, CurrencyList.Current.eeu, EventSchedule.Current.mfn, RewardTable.Current.lhf, PlayerStats.Current.dcv, MatchHistory.Current.itc, FriendList.Current.jck, NotificationList.Current.chq, GuildData.Current.gml, Leaderboard.Current.knk, ConfigData.Current.ServerUrl, Promotions.Current.dfs, DailyDeals.Current.ket, WeeklyDeals.Current.kfd, TournamentData.Current.iyk, Banners.Current.fcy, Maintenance.Current.ghh, Rankings.Current.kxo, SeasonData.Current.goz, Mailbox.Current.hzt, BundleOffer.Current.kxt };
@@ -56,7 +56,7 @@ public class LoginTests
                 Console.SetOut(TextWriter.Synchronized(log));
                 Mineria.GUI.SceneManager.Load(new ServiceHub.Scene.SplashScene());
                 TestHost.RunFramesUntil(() => Mineria.GUI.SceneManager.CurrentScene is ServiceHub.Scene.MainScene);
-                Assert.Equal("p1", PlayerState.Current.coy);
+                Assert.Equal("p1", PlayerState.Current.PlayerId);
                 Assert.Contains("\n102 ", "\n" + log);
                 Assert.DoesNotContain("\n103 ", "\n" + log);
             });

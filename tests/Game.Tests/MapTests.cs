@@ -100,7 +100,7 @@ public class MapTests
             UICamera.Notify(tiles, "OnPress", true);
             UICamera.Notify(tiles, "OnDrag", new Vector2(100f, 0f));
             UICamera.Notify(tiles, "OnPress", false);
-            Assert.Equal(x + 100f / ScreenInfo.pdo(), dialog.GetMapView().UIObject.transform.localPosition.x, 3);
+            Assert.Equal(x + 100f / ScreenInfo.GetPixelsPerUnit(), dialog.GetMapView().UIObject.transform.localPosition.x, 3);
         }
         finally
         {
@@ -138,13 +138,13 @@ public class MapTests
             // A refresh of the player's state (its city's buildings read against the game data) keeps them, as it
             // keeps the favourites, which the device holds too.
             ChestList.Current = GameServer.World.Load(System.IO.Path.Combine(AppContext.BaseDirectory, "world.json")).Chests;
-            PlayerState.Current.crp("Neighbour", "2");
+            PlayerState.Current.AddFavourite("Neighbour", "2");
             bool received = false;
-            PlayerState.Current.crp(0, done => received = done);
+            PlayerState.Current.RefreshState(0, done => received = done);
             TestHost.RunFramesUntil(() => received);
             Assert.True(received);
             Assert.Single(PlayerState.Current.Marks.Marks);
-            Assert.True(PlayerState.Current.omv("2"));
+            Assert.True(PlayerState.Current.IsFavourite("2"));
         }
         finally
         {
@@ -174,8 +174,8 @@ public class MapTests
             // The stand-in's march queue holds two armies.
             Assert.NotNull(Send(new GatherMarchClient(), 6, 5, 10).Error);
             // The march queue lists both; the second's row recalls it.
-            PlayerState.Current.Report.lde(first.Army);
-            PlayerState.Current.Report.lde(second.Army);
+            PlayerState.Current.Report.PutArmy(first.Army);
+            PlayerState.Current.Report.PutArmy(second.Army);
             MarchQueueDialog queue = MarchQueueDialog.Open(PlayerState.Current);
             GameObject row = queue.DialogObject.GetComponentsInChildren<UILabel>().First(label => label.text.StartsWith(second.Army.ArmyID + " ")).transform.parent.gameObject;
             UICamera.Notify(row.GetChild("Recall"), "OnClick", null);
@@ -226,7 +226,7 @@ public class MapTests
     private static bool Refresh()
     {
         bool received = false;
-        PlayerState.Current.crp(0, done => received = done);
+        PlayerState.Current.RefreshState(0, done => received = done);
         TestHost.RunFramesUntil(() => received);
         return received;
     }
@@ -269,7 +269,7 @@ public class MapTests
         Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
         BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1, miniMapIcon = "MiniMap/Icon" + type } }).ToArray() };
-        PlayerState.Current = new PlayerState { coy = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };
+        PlayerState.Current = new PlayerState { PlayerId = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };
         MapViewManager.ResetInstance();
         return continent;
     }

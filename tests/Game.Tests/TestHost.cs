@@ -37,17 +37,17 @@ public static class TestHost
     public static PlayerState Login()
     {
         PlayerState player = null;
-        new ze().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) => player = reply.Player);
+        new LoginCommand().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) => player = reply.Player);
         RunFramesUntil(() => player != null);
         return player;
     }
 
-    /// <summary>A new player's state, taken from the server stand-in as the program takes it (PlayerState.crp); it is Current.</summary>
+    /// <summary>A new player's state, taken from the server stand-in as the program takes it (PlayerState.RefreshState); it is Current.</summary>
     public static PlayerState TakeState()
     {
         bool? received = null;
-        PlayerState.Current = new PlayerState { coy = "p1" };
-        PlayerState.Current.crp(0, done => received = done);
+        PlayerState.Current = new PlayerState { PlayerId = "p1" };
+        PlayerState.Current.RefreshState(0, done => received = done);
         RunFramesUntil(() => received != null);
         Xunit.Assert.True(received);
         return PlayerState.Current;
@@ -85,7 +85,7 @@ public static class TestHost
     {
         Connect("k1", port);
         SessionResponse data = null;
-        new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
+        new GameDataCommand().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
         RunFramesUntil(() => data != null);
         CurrencyList.Current = data.Currencies;
         ChestList.Current = data.Chests;

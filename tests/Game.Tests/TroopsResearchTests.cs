@@ -29,7 +29,7 @@ public class TroopsResearchTests
             // Talent 2 needs talent 0 at level 1: locked until that point is spent.
             Assert.True(hero.Units[2].IsNextLevelLocked);
             ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
-            awj tree = awj.keb(host, Maintenance.Current.ghk, hero, 1);
+            TalentTreeDialog tree = TalentTreeDialog.Show(host, Maintenance.Current.ghk, hero, 1);
             UICamera.Notify(tree.DialogObject.GetChild("Row0", "Talent0"), "OnClick", null);
             TestHost.RunFramesUntil(() => hero.Units[0].Level == 1);
             Assert.Equal(free - 1, hero.PvPPoints);
@@ -54,10 +54,10 @@ public class TroopsResearchTests
             TestHost.TakeState();
             TroopDeployDialog dialog = TroopDeployDialog.Open(new Rect(0f, 0f, 220f, 100f), new[] { new ServiceHub.Model.Troop { Type = 1, Amount = 30 } });
             UICamera.Notify(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject, "OnClick", null);
-            Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
-            Assert.Null(PlayerState.Current.omd(0));
-            TestHost.RunFramesUntil(() => { TestHost.TakeState(); return PlayerState.Current.omd(1) != null; });
-            Assert.Equal(30, PlayerState.Current.omd(1)[0].Amount);
+            Assert.Equal(30, PlayerState.Current.GetTierTroops(1)[0].Amount);
+            Assert.Null(PlayerState.Current.GetTierTroops(0));
+            TestHost.RunFramesUntil(() => { TestHost.TakeState(); return PlayerState.Current.GetTierTroops(1) != null; });
+            Assert.Equal(30, PlayerState.Current.GetTierTroops(1)[0].Amount);
             ((MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2))).CloseDialog();
         }
         finally
@@ -141,7 +141,7 @@ public class TroopsResearchTests
             Assert.False(technology.IsUpgradable);
             UICamera.Notify(tree.DialogObject.GetChild(Hidden(1648894722), Hidden(1648886767), Hidden(1648938401), Hidden(1648947449), Hidden(1648892845)), "OnClick", null);
             MessageBox2 message = (MessageBox2)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(MessageBox2));
-            Assert.Equal(ast.jnc(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING), message.DialogObject.GetChild<UILabel>("Message").text);
+            Assert.Equal(ServerErrorText.Get(ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING), message.DialogObject.GetChild<UILabel>("Message").text);
             Assert.False(technology.IsResearching);
             Assert.Equal(crystal, PlayerState.Current.MainCity.Crystal);
             tree.Host.Dialog.CloseDialog();

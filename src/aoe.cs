@@ -1,8 +1,0 @@
-using Mineria.Network;
-
-/// <summary>
-/// The reply of the building table command.
-/// </summary>
-public sealed class aoe : BaseResponse
-{
-}

@@ -1,8 +1,0 @@
-/// <summary>
-/// A deal of the weekly deals table.
-/// </summary>
-public sealed class bfg
-{
-    public string Id;
-    public string Name;
-}

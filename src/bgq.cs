@@ -1,8 +1,0 @@
-using Mineria.Network;
-
-/// <summary>
-/// The reply of the continent sync command.
-/// </summary>
-public sealed class bgq : BaseResponse
-{
-}

@@ -1,8 +1,0 @@
-using Mineria.Network;
-
-/// <summary>
-/// The request of the building table command.
-/// </summary>
-public sealed class vq : BaseRequest
-{
-}
