@@ -11,12 +11,12 @@ public sealed partial class AccountListControl
             if (dialog.SelectedIndex < 0)
                 return;
             SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
-            new fv().fob(new MoveRequest
+            new fv().Send(new MoveRequest
             {
                 mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
                 mpf = ScreenInfo.pdx(),
                 mpo = DeviceInfo.Capture()
-            }).foa((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
+            }).SetCallback((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
         }
     }
 }

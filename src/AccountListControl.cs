@@ -39,7 +39,7 @@ public sealed partial class AccountListControl : UIControl
         m_arrow.gameObject.SetActive(PlayerState.Current.cpn != null);
         if (PlayerState.Current.cpn != null)
         {
-            new ResourceRequestHandler().fob(new MoveRequest()).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(OnAccountsReceived));
+            new ResourceRequestHandler().Send(new MoveRequest()).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(OnAccountsReceived));
         }
         else
         {

@@ -35,7 +35,7 @@ public sealed class ActivityListPanel : DisposableObject
         e.width = b;
         otherPlayerRow = new BadgeRow(e, TimeFormatter.Format(MessageFactory.LookupString(1648939783), new object[] { Localization.Get(MessageFactory.LookupString(1648896768)), Localization.Get(MessageFactory.LookupString(1648901323)) }), MessageFactory.LookupString(1648915951), this);
         // The response handler refreshes the rows and lays them out again when the data arrives.
-        new RequestSender().fob(new BaseRequest()).foa(OnListsReceived);
+        new RequestSender().Send(new BaseRequest()).SetCallback(OnListsReceived);
         this.LayoutRows();
     }
 

@@ -13,7 +13,7 @@ public static class ArenaSignupPrompt
                 return;
             PlayerState player = PlayerState.Current;
             string id = player.GuildInfo == null && player.IsArenaSignupEnabled ? player.coy : player.CurrentGuild.gid.ToString();
-            new TroopTable().fob(new EventsRequest { TargetId = id }).foa((reply, change) =>
+            new TroopTable().Send(new EventsRequest { TargetId = id }).SetCallback((reply, change) =>
             {
                 if (!BaseResponse.SUCCESS(reply) && reply != null)
                     MessageBox2.cfz((ServerErrorCode)reply.Error.Id);

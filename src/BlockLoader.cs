@@ -47,7 +47,7 @@ public sealed class BlockLoader : IDisposable
         _pending = true;
         ServerRequest1001 command = new ServerRequest1001();
         command.SetBlocking(false);
-        command.fob(new ReadRequest { ContinentID = Block.Parent.ID, BlockX = Block.bve, BlockY = Block.bvf }).foa(_OnLoaded);
+        command.Send(new ReadRequest { ContinentID = Block.Parent.ID, BlockX = Block.bve, BlockY = Block.bvf }).SetCallback(_OnLoaded);
     }
 
     private void _OnLoaded(ReadResponse response, PropertyChange connection)

@@ -6,6 +6,6 @@ public sealed class BuildQueueCommand : CommandBase<BuildRequest, BuildResponse>
 	public BuildQueueCommand() : base(116, MessageFactory.LookupString(1648955623))
 	{
 		// Sets the base option to false, unlike the other commands shown.
-		this.fnx(false);
+		this.SetAutoRetry(false);
 	}
 }

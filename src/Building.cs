@@ -1654,7 +1654,7 @@ public sealed class Building : ObservableEntity
 					}, now);
 					break;
 				case SlotInfo.None2.War:
-					new ProduceResourcesQuery().fob(new GammaRecord
+					new ProduceResourcesQuery().Send(new GammaRecord
 					{
 						StageId = Parent.Continent.cch,
 						X = (int)Parent.WorldX,
@@ -2207,7 +2207,7 @@ public sealed class Building : ObservableEntity
 					var costAmount = SeasonData.Current.GetAlmightyCostAmount(BuildingTypeId, AlmightyLevel);
 					if (PlayerState.Current.omg(257) >= costAmount)
 					{
-						var command = new StatusQuery().fob(new StatusRequest
+						var command = new StatusQuery().Send(new StatusRequest
 						{
 							BuildingId = BuildingId,
 							CurrentLevel = AlmightyLevel
@@ -2215,7 +2215,7 @@ public sealed class Building : ObservableEntity
 						// Appends to the existing callback. Item amounts from the reply are
 						// applied even on failure, the level rises only on retval 0, and errors
 						// show only when arg2 is set.
-						command.foa(command.fnz() + new CommandBase<StatusRequest, Item2>.Callback(delegate(Item2 sc, PropertyChange arg2)
+						command.SetCallback(command.GetCallback() + new CommandBase<StatusRequest, Item2>.Callback(delegate(Item2 sc, PropertyChange arg2)
 						{
 							if (sc.amount != null)
 								for (var i = 0; i < sc.amount.Length; ++i)

@@ -19,7 +19,7 @@ public sealed class ButtonControl : UIControl
         listView = UIObject.GetChild<VirtualizedListView>("List");
         listView.Factory = new ItemFactory(OnItemSelected);
         listView.Data = players;
-        new ContinentInfoRequest().fob(new AlphaRecord { kiy = PlayerState.Current.Continent.cce }).foa(OnPlayersReceived);
+        new ContinentInfoRequest().Send(new AlphaRecord { kiy = PlayerState.Current.Continent.cce }).SetCallback(OnPlayersReceived);
     }
 
     public void mrh(Callback<ListItemContext> handler)

@@ -193,8 +193,8 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 		if (_items == null)
 		{
 			new BuildCommand()
-			.fob(new BuildRequest())
-			.foa(_LoadListFromServerCallback);
+			.Send(new BuildRequest())
+			.SetCallback(_LoadListFromServerCallback);
 		}
 	}
 

@@ -1047,7 +1047,7 @@ public sealed class GuildRequestHandler : CommandBase<Mineria.Network.BaseReques
 {
 	public GuildRequestHandler() : base(0, MessageFactory.LookupString(1648956513))
 	{
-		this.fnx(false);
+		this.SetAutoRetry(false);
 		this.SetBlocking(true);
 	}
 }
@@ -1151,18 +1151,18 @@ public sealed partial class GuildSelectionControl : UIControl
 		{
 			case GuildListMode.Member:
 				this.headerLabel.text = Localization.Get(MessageFactory.LookupString(1648897626));
-				new GuildInfoRequest().fob(new AlphaRecord()
+				new GuildInfoRequest().Send(new AlphaRecord()
 				{
 					kiy = PlayerState.Current.GuildInfo.GuildID
-				}).foa(this.OnMembersReceived);
+				}).SetCallback(this.OnMembersReceived);
 
 				break;
 			case GuildListMode.Application:
 				this.headerLabel.text = Localization.Get(MessageFactory.LookupString(1648897653));
-				new GuildMemberRequest2().fob(new AlphaRecord()
+				new GuildMemberRequest2().Send(new AlphaRecord()
 				{
 					kiy = PlayerState.Current.GuildInfo.GuildID
-				}).foa(this.OnApplicationsReceived);
+				}).SetCallback(this.OnApplicationsReceived);
 
 				break;
 		}
@@ -1363,7 +1363,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 
 	private void RequestReferrals()
 	{
-		new aao().fob(new BuildRequest()).foa(this.OnReferralsReceived);
+		new aao().Send(new BuildRequest()).SetCallback(this.OnReferralsReceived);
 	}
 
 	protected override void _DisposeInternal()
@@ -1486,7 +1486,7 @@ public sealed partial class ReferralInfoDialog : fn
 		var command = new bkh();
 		var request = new BuildRequest();
 		request.mpv(PlayerState.Current.Continent.cco.eyt);
-		command.fob(request).foa(context.eov);
+		command.Send(request).SetCallback(context.eov);
 	}
 
 	private sealed partial class ClickContext

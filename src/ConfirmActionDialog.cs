@@ -49,14 +49,14 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 			// Read before sending so the response is handled with the account that was active when
 			// the request went out.
 			var account = Account.GetCurrent();
-			var handler = new ProfileQuery().fob(new MoveRequest
+			var handler = new ProfileQuery().Send(new MoveRequest
 			{
 				mpd = _data.coy,
 				mpf = ScreenInfo.pdx(),
 				mpo = DeviceInfo.Capture()
 			});
 			// The callback is combined with those already registered rather than replacing them.
-			handler.foa(handler.fnz() + new CommandBase<MoveRequest, MoveResponse>.Callback((response, connection) =>
+			handler.SetCallback(handler.GetCallback() + new CommandBase<MoveRequest, MoveResponse>.Callback((response, connection) =>
 			{
 				_onDisbandResponse(account, response);
 			}));

@@ -946,7 +946,7 @@ public sealed partial class ContinentMapControl : UIControl
 		lContext.ContinentName = aContinentName;
 		lContext.Owner = this;
 
-		new MailRequest().fob( new GammaRecord() { cem = lContext.ContinentName } ).foa( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.dre ) );
+		new MailRequest().Send( new GammaRecord() { cem = lContext.ContinentName } ).SetCallback( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.dre ) );
 	}
 
 	private void DrawGuildBorders( Color aGuildColour, Color aEnemyColour )

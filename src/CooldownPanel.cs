@@ -54,8 +54,8 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
 
         // The sync cooldown comes back later in OnCooldownResponse; until then requestSyncTime is
         // zero and sync stays enabled.
-        CommandBase<MoveRequest, MoveResponse> command = new CooldownQueryCommand().fob(new MoveRequest { UserId = PlayerState.Current.lid });
-        command.foa(OnCooldownResponse);
+        CommandBase<MoveRequest, MoveResponse> command = new CooldownQueryCommand().Send(new MoveRequest { UserId = PlayerState.Current.lid });
+        command.SetCallback(OnCooldownResponse);
 
         // Fills the labels at once, before any per-second tick.
         OnUpdate();
@@ -209,11 +209,11 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
         // Only response 0 goes on; any other value drops the request.
         if (response == 0)
         {
-            CommandBase<MoveRequest, MoveResponse> command = new IssueCodeCommand().fob(new MoveRequest
+            CommandBase<MoveRequest, MoveResponse> command = new IssueCodeCommand().Send(new MoveRequest
             {
                 Address = confirmInput.GetInput().value.Trim().ToLower()
             });
-            command.foa(OnIssueResponse);
+            command.SetCallback(OnIssueResponse);
             // A 120000 ms (2 minute) cooldown starts as the request is sent, before the server
             // answers; OnIssueResponse lifts it on failure.
             SetCooldownEnd(DateTime.UtcNow.AddMilliseconds(120000));
@@ -228,14 +228,14 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             // The state object holds the account current at send time for the response handler.
             RequestState state = new RequestState();
             state.session = Account.GetCurrent();
-            CommandBase<MoveRequest, MoveResponse> command = new SyncCommand().fob(new MoveRequest
+            CommandBase<MoveRequest, MoveResponse> command = new SyncCommand().Send(new MoveRequest
             {
                 UserId = PlayerState.Current.lid,
                 Address = confirmInput.GetInput().value.Trim().ToLower(),
                 Password = passwordInput.value,
                 Device = DeviceInfo.Capture()
             });
-            command.foa(state.OnSyncResponse);
+            command.SetCallback(state.OnSyncResponse);
         }
     }
 

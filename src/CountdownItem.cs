@@ -357,7 +357,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             
             var request = new BuildRequest(); 
             request.mpv(PlayerState.Current.NotificationSetting); 
-            command.fob(request); 
+            command.Send(request); 
         }
 
         /// <summary>
@@ -441,8 +441,8 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         request.kiy = rankingName; 
         request.kjc(rankingType); 
         // 패킷 요청 및 콜백 함수
-        command.fob(request)
-                .foa(this.OnRankingsReceived);
+        command.Send(request)
+                .SetCallback(this.OnRankingsReceived);
     }
 
     /// <summary>
@@ -659,8 +659,8 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     request.mpv(this.model.gkc);
 
                     // 패킷 요청
-                    command.fob(request)
-                        .foa(context.lno);
+                    command.Send(request)
+                        .SetCallback(context.lno);
                 }
                 else {
                     AudioManager.PlaySound(MessageFactory.LookupString(1648941749));

@@ -28,7 +28,7 @@ public sealed class DialogType : ButtonDialog
     private void _Buy()
     {
         CloseDialog();
-        new ShopRequest().fob(new AlphaRecord { Type = item.ItemId }).foa((reply, connection) =>
+        new ShopRequest().Send(new AlphaRecord { Type = item.ItemId }).SetCallback((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
                 PlayerState.Current.crp(0, null);

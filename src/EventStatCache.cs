@@ -297,7 +297,7 @@ public sealed class EventStatCache {
         EventsRequest request = new EventsRequest();
         // The reply goes to OnEventsResponse. Only a successful reply reaches LoadFromResponse, so
         // a failure leaves the cache unchanged.
-        new RequestBuilder().fob(request).foa(OnEventsResponse);
+        new RequestBuilder().Send(request).SetCallback(OnEventsResponse);
     }
     /// <summary>
     /// Activates the stat of its event if allowed.

@@ -80,12 +80,12 @@ public sealed partial class GroupPickerDialog : UIDialog
 		// No request goes out when there is no id to look up.
 		if (!string.IsNullOrEmpty(lookupId))
 		{
-			new EventsCommand().fob(new EventsRequest()
+			new EventsCommand().Send(new EventsRequest()
 			{
 				TargetId = lookupId,
 				Category = category,
 				Mode = state.sendMode,
-			}).foa(new CommandBase<EventsRequest, EventsResponse>.Callback(state.OnResponse));
+			}).SetCallback(new CommandBase<EventsRequest, EventsResponse>.Callback(state.OnResponse));
 		}
 	}
 

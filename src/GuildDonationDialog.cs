@@ -189,7 +189,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
                 nextDonation = earliest;
             }
             PlayerState.Current.LastGuildDonation = nextDonation;
-            new PrimaryRecord().fob(new AlphaRecord(){Type = 0, Ids = donatedIds.ToArray()}).foa(new CommandBase<AlphaRecord, BetaRecord>.Callback(this.OnDonateResponse));
+            new PrimaryRecord().Send(new AlphaRecord(){Type = 0, Ids = donatedIds.ToArray()}).SetCallback(new CommandBase<AlphaRecord, BetaRecord>.Callback(this.OnDonateResponse));
         }
         // Clears the title mirrored onto the profile even when nothing was donated.
         guildProfile.SetDonationText(null);

@@ -64,11 +64,11 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
   void _ChangeRank( int newRank ) {
     // Computed before sending and handed to the reply handler.
     bool isPromotion = newRank > _GuildMemberData.GuildRank;
-    new GuildMemberChangeRankRequest().fob( new AlphaRecord() {
+    new GuildMemberChangeRankRequest().Send( new AlphaRecord() {
       gid = _PrevDialog.Data.gid,
       lordId = _GuildMemberData.lord,
       gRank = newRank
-    } ).foa( ( res_, f ) => _OnChangeRankReply( newRank, isPromotion, res_, f ) );
+    } ).SetCallback( ( res_, f ) => _OnChangeRankReply( newRank, isPromotion, res_, f ) );
   }
 
   void _OnKickMember() {
@@ -107,9 +107,9 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( PlayerState.Current.IsGiftPassEnabled ) {
       // The account is captured at send time and passed to the reply handler.
       Account giftPass = Account.GetCurrent();
-      new GiftPassRequest().fob( new BuildRequest() {
+      new GiftPassRequest().Send( new BuildRequest() {
         lordId = _GuildMemberData.lord
-      } ).foa( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
+      } ).SetCallback( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
     } else {
       MessageBox2.cfz( ServerErrorCode.ERROR_USER_GIFT_PASS_DISABLED );
     }
@@ -125,10 +125,10 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
 
 
   void OnCancelJoinReply2() {
-    new GuildMemberKickRequest().fob( new AlphaRecord() {
+    new GuildMemberKickRequest().Send( new AlphaRecord() {
       gid = _PrevDialog.Data.gid,
       lordId = _GuildMemberData.lord
-    } ).foa( _OnKickMemberReply );
+    } ).SetCallback( _OnKickMemberReply );
   }
   protected void _InitializeDialog( UnityEngine.Rect position, ListEntry data, GuildDialog prevdialog ) {
     _backgroundMode = BackgroundMode.LightDismiss;

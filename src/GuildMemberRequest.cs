@@ -16,6 +16,6 @@ public sealed class GiftPassRequest : CommandBase<BuildRequest, BuildResponse> {
   /// A failed send of this command is not retried.
   /// </summary>
   public GiftPassRequest() : base( 129, MessageFactory.LookupString( 1648956257 ) ) {
-    fnx( false );
+    SetAutoRetry( false );
   }
 }

@@ -67,7 +67,7 @@ public sealed partial class ItemListDialog3 : ItemListDialog
 				// The account current at confirm time is kept in the context that handles the
 				// response.
 				context.selection = Account.GetCurrent();
-				new ServerRequestA().fob( new BuildRequest() ).foa( new CommandBase<BuildRequest, BuildResponse>.Callback( context.OnBuildResponse ) );
+				new ServerRequestA().Send( new BuildRequest() ).SetCallback( new CommandBase<BuildRequest, BuildResponse>.Callback( context.OnBuildResponse ) );
 			}
 			else
 			{

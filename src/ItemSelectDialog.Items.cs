@@ -17,7 +17,7 @@ public sealed partial class ItemSelectDialog
     void _openItem(Item item)
     {
         SetActiveDialog(null);
-        new UnitTrainingMessage().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = item.Type }).foa((reply, connection) =>
+        new UnitTrainingMessage().Send(new MoveRequest { mpd = PlayerState.Current.coy, mpl = item.Type }).SetCallback((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
                 PlayerState.Current.UseItem(item.Type, 1);

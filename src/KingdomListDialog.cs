@@ -172,8 +172,8 @@ public sealed class EventsDialog
         // Fetches fresh data even when cached data was passed in. _OnResponse merges the reply
         // into this dialog.
         new RequestBuilder()
-            .fob(new EventsRequest())
-            .foa(_OnResponse);
+            .Send(new EventsRequest())
+            .SetCallback(_OnResponse);
         // Fills the countdowns now instead of waiting for the first update tick.
         OnUpdate();
 
@@ -336,8 +336,8 @@ public sealed class EventsDialog
         {
             var user = Account.GetCurrent();
             new RequestBuilder()
-                .fob(new EventsRequest())
-                .foa((response, change) =>
+                .Send(new EventsRequest())
+                .SetCallback((response, change) =>
                     CreateInHost(host,
                         EventStatCache.Instance.Events,
                         EventStatCache.Instance.Stats,

@@ -133,7 +133,7 @@ public sealed class LoginManager : DisposableObject
 		// otherwise null.
 		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
 		request.DataPartO = (vn.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
-		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
+		command.Send(request).SetCallback(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
 	}
 
 	private void ApplyContinentPreferences()
@@ -223,13 +223,13 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new bah().fob(new MoveRequest
+		new bah().Send(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
 			mpf = ScreenInfo.pdx(),
 			mpq = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture()
-		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
+		}).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
 	}
 
 	private void RequestNewAccount()
@@ -239,7 +239,7 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new fv().fob(new MoveRequest
+		new fv().Send(new MoveRequest
 		{
 			mpg = vn.fqs,
 			mpf = ScreenInfo.pdx(),
@@ -248,7 +248,7 @@ public sealed class LoginManager : DisposableObject
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
 			mpr = ScreenInfo.pdt()
-		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
+		}).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
 	}
 
 	private void RequestLogin()
@@ -258,14 +258,14 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new ze().fob(new MoveRequest
+		new ze().Send(new MoveRequest
 		{
 			mpd = PlayerState.Current.coy,
 			mpf = ScreenInfo.pdx(),
 			mpq = ScreenInfo.pdw(),
 			mpo = DeviceInfo.Capture(),
 			mpr = ScreenInfo.pdt()
-		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
+		}).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
 	}
 
 	/// <summary>
@@ -583,7 +583,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartAC = (versionValid && Rankings.Current != null) ? Rankings.Current.kxo : null;
 		request.DataPartAF = (versionValid && SeasonData.Current != null) ? SeasonData.Current.goz : null;
 		request.DataPartAG = (versionValid && Mailbox.Current != null) ? Mailbox.Current.hzt : null;
-		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnGameDataReceived));
+		command.Send(request).SetCallback(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnGameDataReceived));
 	}
 
 	private static void RefreshPlayerData()

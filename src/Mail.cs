@@ -43,7 +43,7 @@ public sealed class Mail : ObservableEntity
     /// </summary>
     public void Send(LordInfo to, string title, string text)
     {
-        new MessageCommand().fob(new MessageRequest { Type = MessageRequest.SendType, Id = to.UserID, Title = title, Text = text }).foa((reply, connection) =>
+        new MessageCommand().Send(new MessageRequest { Type = MessageRequest.SendType, Id = to.UserID, Title = title, Text = text }).SetCallback((reply, connection) =>
         {
             if (!BaseResponse.SUCCESS(reply))
                 MessageBox2.cfz(reply);
@@ -57,7 +57,7 @@ public sealed class Mail : ObservableEntity
         MessageEntry message = (MessageEntry)sender;
         if (e.PropertyName == "IsRead" && message.IsRead)
         {
-            new MessageCommand().fob(new MessageRequest { Type = MessageRequest.ReadType, Id = message.id });
+            new MessageCommand().Send(new MessageRequest { Type = MessageRequest.ReadType, Id = message.id });
             MessageMarks marks = MessageMarks.Load();
             if (!marks.items.Any(mark => mark.Id == message.id.ToString()))
             {
@@ -69,7 +69,7 @@ public sealed class Mail : ObservableEntity
         }
         else if (e.PropertyName == "IsStarred")
         {
-            new MessageCommand().fob(new MessageRequest { Type = MessageRequest.StarType, Id = message.id, Starred = message.IsStarred });
+            new MessageCommand().Send(new MessageRequest { Type = MessageRequest.StarType, Id = message.id, Starred = message.IsStarred });
         }
     }
 }

@@ -644,7 +644,7 @@ public sealed partial class MapCellDialog : Mineria.GUI.UIDialog, IUpdatable {
             // This background child is activated before the request is sent. state.OnLordLoaded
             // receives the reply.
             MineriaExtensions.GetChild((UnityEngine.MonoBehaviour)_background, new object[]{MessageFactory.LookupString(1648886668)}).SetActive(true);
-            new LordRequestSender().fob(new GammaRecord(){ContinentId = _cell.Continent.Id, X = _cell.X, Y = _cell.Y, Lord = _cell.Lord.UserID}).foa(new CommandBase<GammaRecord, DeltaRecord>.Callback(state.OnLordLoaded));
+            new LordRequestSender().Send(new GammaRecord(){ContinentId = _cell.Continent.Id, X = _cell.X, Y = _cell.Y, Lord = _cell.Lord.UserID}).SetCallback(new CommandBase<GammaRecord, DeltaRecord>.Callback(state.OnLordLoaded));
         }
         if (_cell.Type == 22 || _cell.IsThrone) {
             if (_cell.Continent.Season != null) {

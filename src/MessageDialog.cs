@@ -120,14 +120,14 @@ public sealed partial class MessageDialog : UIDialog
 				// The label key of the shown dialog is replaced before the request is posted.
 				MineriaExtensions.GetChild<UILocalize>(context.TranslationDialog.DialogObject, MessageFactory.LookupString(1648886201)).key = MessageFactory.LookupString(1648972489);
 				new TranslationCommand()
-				.fob(
+				.Send(
 					new TranslationRequest {
 						message = new MessageEntry {
 							id = _message.id,
 							language = LocalizationLanguage.CurrentLanguage
 						}
 					})
-				.foa(context.OnTranslated);
+				.SetCallback(context.OnTranslated);
 			}
 			else
 			{

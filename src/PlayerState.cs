@@ -244,7 +244,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     {
         ze query = new ze();
         query.SetBlocking(false);
-        query.fob(new MoveRequest { mpd = coy, mpl = part }).foa((reply, connection) =>
+        query.Send(new MoveRequest { mpd = coy, mpl = part }).SetCallback((reply, connection) =>
         {
             bool received = BaseResponse.SUCCESS(reply) && reply.ddc != null;
             if (received)

@@ -44,12 +44,12 @@ public sealed class PlayerStatsControl : UIControl
 
     void RequestLordInfo()
     {
-        new BuildingTable2().fob(
+        new BuildingTable2().Send(
             new BuildRequest()
             {
                 UserId = m_dialog.GetOwner().UserID
             })
-            .foa(OnLordInfoResponse);
+            .SetCallback(OnLordInfoResponse);
     }
 
     #region Attributes

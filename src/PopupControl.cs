@@ -22,7 +22,7 @@ public sealed class PopupControl : UIControl
         listView = UIObject.GetChild<VirtualizedListView>("List");
         listView.Factory = new RowFactory(this);
         listView.Data = guilds;
-        new GuildSyncMessage().fob(new AlphaRecord()).foa(OnGuildsReceived);
+        new GuildSyncMessage().Send(new AlphaRecord()).SetCallback(OnGuildsReceived);
     }
 
     public void kzh(Callback<GuildListItem> handler)

@@ -6,9 +6,9 @@ using Mineria.Network;
 /// </summary>
 public sealed class ProfileRequest : CommandBase<GammaRecord, DeltaRecord> {
     /// <summary>
-    /// fnx(false) is applied to every instance right after the base constructor.
+    /// SetAutoRetry(false) is applied to every instance right after the base constructor.
     /// </summary>
     public ProfileRequest() : base(404, k.chj.bap) {
-        fnx(false);
+        SetAutoRetry(false);
     }
 }

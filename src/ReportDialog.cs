@@ -14,7 +14,7 @@ public sealed partial class ReportDialog : ButtonDialog {
                 ReportDialog.ReplayRequestState state = new ReportDialog.ReplayRequestState();
                 state.owner = this;
                 state.session = Account.GetCurrent();
-                new ReplayService().fob(new UpdateRequest(){Name = report.ReportId}).foa(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnReplayResponse));
+                new ReplayService().Send(new UpdateRequest(){Name = report.ReportId}).SetCallback(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnReplayResponse));
             } else {
                 MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
             }
@@ -29,7 +29,7 @@ public sealed partial class ReportDialog : ButtonDialog {
             ReportDialog.SendReportRequestState state = new ReportDialog.SendReportRequestState();
             state.owner = this;
             state.session = Account.GetCurrent();
-            new ReplayService().fob(new UpdateRequest(){Name = report.ReportId}).foa(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnSendReportResponse));
+            new ReplayService().Send(new UpdateRequest(){Name = report.ReportId}).SetCallback(new CommandBase<UpdateRequest, ArmyListResponse>.Callback(state.OnSendReportResponse));
         } else {
             MessageBox2.cfz(TimeFormatter.Format(MessageFactory.LookupString(1648920259), new object[0]));
         }

@@ -163,10 +163,10 @@ public sealed class RequestBatcher : DisposableObject, IUpdatable
                 // type must be a BatchRequest subclass with a public parameterless constructor, or
                 // this line throws.
                 BatchRequest noBase = (BatchRequest)Activator.CreateInstance(type);
-                noBase.foa(this.OnBatchResponse);
+                noBase.SetCallback(this.OnBatchResponse);
                 noBase.SetBlocking(false);
 
-                noBase.fob(new BatchPayload()
+                noBase.Send(new BatchPayload()
                 {
                     Entries = list.ToArray()
                 });

@@ -6,6 +6,6 @@ public sealed class StatusQuery : CommandBase<StatusRequest, Item2>
     public StatusQuery()
         : base(270, MessageFactory.LookupString(1648951652))
     {
-        fnx(true);
+        SetAutoRetry(true);
     }
 }

@@ -80,7 +80,7 @@ public sealed class TroopDeployDialog : ButtonDialog
 		{
 			// Local state is updated right after the request is issued, without waiting for a
 			// reply.
-			new BattleRequest().fob(new BattleRequestPayload
+			new BattleRequest().Send(new BattleRequestPayload
 			{
 				lap = barracks,
 				lal = troops

@@ -128,11 +128,11 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         if(IsGuildTemple()) {
             guildContainer.gameObject.SetActive(true);
             guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648928326), targetCell.Name);
-            new UnitTable().fob(new GammaRecord {
+            new UnitTable().Send(new GammaRecord {
                 cem = targetCell.Continent.cce,
                 cen = targetCell.X,
                 ceo = targetCell.Y
-            }).foa(OnTempleTroopsLoaded);
+            }).SetCallback(OnTempleTroopsLoaded);
         }else {
             guildContainer.gameObject.SetActive(false);
         }
@@ -458,7 +458,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // Paired with Army.ClearNextArmySendingTime in the reply handler.
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, state.cell.CenterMapLocation);
-        new MarchClient().fob(new BattleRequestPayload {
+        new MarchClient().Send(new BattleRequestPayload {
             lao = state.cell.Continent.cce,
             laj = state.cell.X,
             lak = state.cell.Y,
@@ -466,7 +466,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lar = state.hero,
             lam = Army.GetRandomName(),
             laq = state.isPriority ? 2 : 0
-        }).foa(state.czr);
+        }).SetCallback(state.czr);
     }
 
     private void SendAttack() {
@@ -475,7 +475,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
-        var command = new AttackMarchClient().fob(new BattleRequestPayload {
+        var command = new AttackMarchClient().Send(new BattleRequestPayload {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y,
@@ -485,7 +485,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         });
         // The state's handler is combined with the command's existing callback, so both run when
         // the reply arrives.
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dad));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dad));
         CloseDialog();
     }
 
@@ -495,7 +495,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
-        var command = new GatherMarchClient().fob(new BattleRequestPayload {
+        var command = new GatherMarchClient().Send(new BattleRequestPayload {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y,
@@ -503,7 +503,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lar = hero,
             lam = Army.GetRandomName()
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.daa));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.daa));
         CloseDialog();
     }
 
@@ -513,7 +513,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
-        var command = new TaskRequestHandler().fob(new BattleRequestPayload {
+        var command = new TaskRequestHandler().Send(new BattleRequestPayload {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y,
@@ -522,7 +522,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             lam = Army.GetRandomName(),
             laq = isRally ? 1 : 0
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.HandleMarchResponse));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.HandleMarchResponse));
         CloseDialog();
     }
 
@@ -539,13 +539,13 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.army = army;
         state.startPosition = state.army.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, state.cell.CenterMapLocation);
-        new ArmyMarchClient().fob(new BattleRequestPayload {
+        new ArmyMarchClient().Send(new BattleRequestPayload {
             lan = state.army.ArmyID,
             lao = state.cell.Continent.cce,
             laj = state.cell.X,
             lak = state.cell.Y,
             laq = state.isPriority ? 2 : 0
-        }).foa(state.czh);
+        }).SetCallback(state.czh);
     }
 
     private void RecallArmy() {
@@ -553,12 +553,12 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.dialog = this;
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
-        new Request514Handler().fob(new BattleRequestPayload {
+        new Request514Handler().Send(new BattleRequestPayload {
             lan = sourceArmy.ArmyID,
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y
-        }).foa(state.czx);
+        }).SetCallback(state.czx);
         CloseDialog();
     }
 
@@ -567,12 +567,12 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.dialog = this;
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
-        new ActionRequest().fob(new BattleRequestPayload {
+        new ActionRequest().Send(new BattleRequestPayload {
             lan = sourceArmy.ArmyID,
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y
-        }).foa(state.czu);
+        }).SetCallback(state.czu);
         CloseDialog();
     }
 
@@ -581,14 +581,14 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.dialog = this;
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
-        var command = new AttackRequestBuilder().fob(new BattleRequestPayload {
+        var command = new AttackRequestBuilder().Send(new BattleRequestPayload {
             lao = targetCell.Continent.cce,
             laj = targetCell.X,
             lak = targetCell.Y,
             lan = sourceArmy.ArmyID,
             laq = isRally ? 1 : 0
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dag));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dag));
         CloseDialog();
     }
 

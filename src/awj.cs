@@ -73,7 +73,7 @@ public sealed class awj : UIDialog, IHostedDialog, IHostedDialogBackAction
         TalentNode node = hero.Units[talent];
         if (!CanSpend(node))
             return;
-        new SyncRequest().fob(new ArmyRequestPayload { SkillIndex = talent }).foa((reply, connection) =>
+        new SyncRequest().Send(new ArmyRequestPayload { SkillIndex = talent }).SetCallback((reply, connection) =>
         {
             if (!BaseResponse.SUCCESS(reply))
                 return;

@@ -6,6 +6,6 @@ public sealed class ya : CommandBase<BulkDataRequest, SessionResponse>
 {
     public ya() : base(100, "ya")
     {
-        fnx(false);
+        SetAutoRetry(false);
     }
 }

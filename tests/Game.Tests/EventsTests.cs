@@ -155,7 +155,7 @@ public class EventsTests
             // Signed in as the login chain does, so that the server's push 704 reaches this connection.
             PropertyChange.pgp().kky(704, () => new wv());
             PlayerState.Current = null;
-            new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) =>
+            new ze().Send(new MoveRequest { mpd = "p1" }).SetCallback((reply, connection) =>
             {
                 PlayerState.Current = reply.ddc;
                 PropertyChange.pgp().kkz(reply.ddi);

@@ -154,7 +154,7 @@ public class MarchTests
         TestHost.Connect("k1", port);
         BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SessionResponse data = null;
-        new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
+        new aph().Send(new BulkDataRequest()).SetCallback((reply, change) => data = reply);
         TestHost.RunFramesUntil(() => data != null);
         ConfigData.Current = data.Config;
         CurrencyList.Current = data.Currencies;

@@ -256,7 +256,7 @@ public class SocialTests
     private static ContinentData Listed(long gid)
     {
         ContinentData listed = null;
-        new GuildSyncMessage().fob(new AlphaRecord { kiy = gid.ToString() }).foa((reply, change) => listed = reply.PrimaryTarget);
+        new GuildSyncMessage().Send(new AlphaRecord { kiy = gid.ToString() }).SetCallback((reply, change) => listed = reply.PrimaryTarget);
         TestHost.RunFramesUntil(() => listed != null);
         return listed;
     }

@@ -37,7 +37,7 @@ public static class TestHost
     public static PlayerState Login()
     {
         PlayerState player = null;
-        new ze().fob(new MoveRequest { mpd = "p1" }).foa((reply, connection) => player = reply.ddc);
+        new ze().Send(new MoveRequest { mpd = "p1" }).SetCallback((reply, connection) => player = reply.ddc);
         RunFramesUntil(() => player != null);
         return player;
     }
@@ -85,7 +85,7 @@ public static class TestHost
     {
         Connect("k1", port);
         SessionResponse data = null;
-        new aph().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
+        new aph().Send(new BulkDataRequest()).SetCallback((reply, change) => data = reply);
         RunFramesUntil(() => data != null);
         CurrencyList.Current = data.Currencies;
         ChestList.Current = data.Chests;

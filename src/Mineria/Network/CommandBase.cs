@@ -5,10 +5,10 @@ using System.Text.Json.Nodes;
 namespace Mineria.Network
 {
     /// <summary>
-    /// A command of the game's protocol: fob sends the request under the command's id on the current
-    /// connection, and the reply reaches the callback set with foa on the main thread (null if the
+    /// A command of the game's protocol: Send sends the request under the command's id on the current
+    /// connection, and the reply reaches the callback set with SetCallback on the main thread (null if the
     /// command failed). By default a command is resent when its connection drops before the reply
-    /// (fnx turns that off) and it blocks the screen while pending (SetBlocking turns that off).
+    /// (SetAutoRetry turns that off) and it blocks the screen while pending (SetBlocking turns that off).
     /// </summary>
     public class CommandBase<TRequest, TResponse> : IPendingCommand
     {
@@ -37,7 +37,7 @@ namespace Mineria.Network
             get { return name; }
         }
 
-        public void fnx(bool autoRetry)
+        public void SetAutoRetry(bool autoRetry)
         {
             this.autoRetry = autoRetry;
         }
@@ -47,19 +47,19 @@ namespace Mineria.Network
             this.blocking = blocking;
         }
 
-        public CommandBase<TRequest, TResponse> fob(TRequest request)
+        public CommandBase<TRequest, TResponse> Send(TRequest request)
         {
             this.request = request;
             PropertyChange.pgp().Send(this);
             return this;
         }
 
-        public void foa(Callback callback)
+        public void SetCallback(Callback callback)
         {
             this.callback = callback;
         }
 
-        public Callback fnz()
+        public Callback GetCallback()
         {
             return callback;
         }

@@ -51,7 +51,7 @@ namespace ServiceHub.Model
         /// </summary>
         public static void UseItem(PlayerState state, int type, int count)
         {
-            new InventoryRequest().fob(new GammaRecord { cen = type, Amount = count }).foa((reply, connection) =>
+            new InventoryRequest().Send(new GammaRecord { cen = type, Amount = count }).SetCallback((reply, connection) =>
             {
                 if (!BaseResponse.SUCCESS(reply))
                 {

@@ -273,7 +273,7 @@ namespace ServiceHub.Scene
                 return;
             QuestDialog dialog = QuestDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), 0);
             dialog.OnConfirm = dialog.OnCancel = index =>
-                new Request118Handler().fob(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).foa((reply, change) =>
+                new Request118Handler().Send(new MoveRequest { mpd = PlayerState.Current.coy, mpl = index }).SetCallback((reply, change) =>
                 {
                     if (!BaseResponse.SUCCESS(reply))
                         MessageBox2.cfz((ServerErrorCode)reply.Error.Id);
@@ -294,7 +294,7 @@ namespace ServiceHub.Scene
         /// <summary>Fills the events cache from the server (a refusal leaves it as it is), then goes on.</summary>
         private static void _WithEvents(System.Action then)
         {
-            new RequestBuilder().fob(new EventsRequest()).foa((reply, change) =>
+            new RequestBuilder().Send(new EventsRequest()).SetCallback((reply, change) =>
             {
                 if (BaseResponse.SUCCESS(reply))
                     EventStatCache.Instance.LoadFromResponse(reply);
@@ -304,7 +304,7 @@ namespace ServiceHub.Scene
 
         private static void _OnNotices(GameObject button)
         {
-            new NoticeFetchRequest().fob(new AlphaRecord()).foa((reply, change) =>
+            new NoticeFetchRequest().Send(new AlphaRecord()).SetCallback((reply, change) =>
             {
                 if (BaseResponse.SUCCESS(reply) && !string.IsNullOrEmpty(reply.Message))
                     NotificationDialog.Show(reply.Message);
