@@ -1019,10 +1019,10 @@ public sealed class ConfigData
 			// the multiplier is tunable.
 			CoordinateHelper.iac = 0.15f * ConfigData.instance.ResourceMultiplier;
 			Mineria.HumanInput.TouchGestureListener.IdleThreshold = ConfigData.instance.IdleTimeoutSeconds;
-			PropertyChange.kjt = ConfigData.instance.ReferralRetryLimit;
-			PropertyChange.kju = ConfigData.instance.PollIntervalSeconds;
-			PropertyChange.kjv = ConfigData.instance.ReconnectDelaySeconds;
-			PropertyChange.kjw = ConfigData.instance.WorldChatCooldown;
+			PropertyChange.RetryLimit = ConfigData.instance.ReferralRetryLimit;
+			PropertyChange.PollIntervalSeconds = ConfigData.instance.PollIntervalSeconds;
+			PropertyChange.ReconnectDelaySeconds = ConfigData.instance.ReconnectDelaySeconds;
+			PropertyChange.WorldChatCooldown = ConfigData.instance.WorldChatCooldown;
 			vn.fqy();
 		}
 	}

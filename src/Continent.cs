@@ -53,11 +53,11 @@ public sealed class Continent
     public bool IsNearMaintenance;
 
     /// <summary>
-    /// The continent whose connection commands go out on: the one chosen with PropertyChange.pgx.
+    /// The continent whose connection commands go out on: the one chosen with PropertyChange.SetCurrent.
     /// </summary>
     public static Continent Current
     {
-        get { return BundleOffer.Current == null || PropertyChange.pgp() == null ? null : BundleOffer.Current.kyt(PropertyChange.pgp().klb()); }
+        get { return BundleOffer.Current == null || PropertyChange.GetCurrent() == null ? null : BundleOffer.Current.kyt(PropertyChange.GetCurrent().GetName()); }
     }
 
     /// <summary>The continent's size in cells, its regions' size, and its place in the world (in loading sections).</summary>

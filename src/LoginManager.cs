@@ -61,12 +61,12 @@ public sealed class LoginManager : DisposableObject
 		this.createAccount = createNewAccount;
 		// The two candidates are registered with the last successful one first, then selected
 		// before the session request goes out.
-		PropertyChange.kky(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
+		PropertyChange.Register(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
 		{
 			ur.fmp(),
 			ur.fmq()
 		}));
-		PropertyChange.pgx(MessageFactory.LookupString(1648953147));
+		PropertyChange.SetCurrent(MessageFactory.LookupString(1648953147));
 		this.RequestSession();
 	}
 
@@ -148,19 +148,19 @@ public sealed class LoginManager : DisposableObject
 			{
 				if (continent != null && !continent.IsSystem)
 				{
-					PropertyChange.kky(continent.cce, this.OrderByPreference(continent.cce, continent.ccg, continent.ccf));
+					PropertyChange.Register(continent.cce, this.OrderByPreference(continent.cce, continent.ccg, continent.ccf));
 				}
 			}
 		}
 		if (PlayerState.Current != null && PlayerState.Current.Continent != null && !PlayerState.Current.Continent.IsTutorial)
 		{
-			PropertyChange.pgx(PlayerState.Current.Continent.cce);
+			PropertyChange.SetCurrent(PlayerState.Current.Continent.cce);
 		}
 		else
 		{
 			// BundleOffer.Current.Default must be non-null here. SelectDefaultContinent assigns it
 			// only when PlayerState.Current is null.
-			PropertyChange.pgx(BundleOffer.Current.Default.cce);
+			PropertyChange.SetCurrent(BundleOffer.Current.Default.cce);
 		}
 	}
 
@@ -199,18 +199,18 @@ public sealed class LoginManager : DisposableObject
 		}
 		// Continent preferences are applied before the notification handlers are registered, and
 		// both happen before game data is requested.
-		PropertyChange.kla(true);
+		PropertyChange.SetKeepOpen(true);
 		this.ApplyContinentPreferences();
-		PropertyChange.pgp().kky(-4, CreateBattleSceneNotifier);
-		PropertyChange.pgp().kky(-3, CreatePanelSyncHandler);
-		PropertyChange.pgp().kky(-1, CreateSplashRedirect);
-		PropertyChange.pgp().kky(700, CreateHandler700);
-		PropertyChange.pgp().kky(701, CreateHandler701);
-		PropertyChange.pgp().kky(702, CreateHandler702);
-		PropertyChange.pgp().kky(703, CreateHandler703);
-		PropertyChange.pgp().kky(704, CreateHandler704);
-		PropertyChange.pgp().kky(705, CreateHandler705);
-		PropertyChange.pgp().kky(706, CreateHandler706);
+		PropertyChange.GetCurrent().RegisterHandler(-4, CreateBattleSceneNotifier);
+		PropertyChange.GetCurrent().RegisterHandler(-3, CreatePanelSyncHandler);
+		PropertyChange.GetCurrent().RegisterHandler(-1, CreateSplashRedirect);
+		PropertyChange.GetCurrent().RegisterHandler(700, CreateHandler700);
+		PropertyChange.GetCurrent().RegisterHandler(701, CreateHandler701);
+		PropertyChange.GetCurrent().RegisterHandler(702, CreateHandler702);
+		PropertyChange.GetCurrent().RegisterHandler(703, CreateHandler703);
+		PropertyChange.GetCurrent().RegisterHandler(704, CreateHandler704);
+		PropertyChange.GetCurrent().RegisterHandler(705, CreateHandler705);
+		PropertyChange.GetCurrent().RegisterHandler(706, CreateHandler706);
 		this.progressEvent.Invoke(0.4f, 0.5f);
 		// The game data request is deferred twice, through av.bwh and then ke.dpq.
 		av.bwh(new Action(this.ScheduleGameDataRequest));
@@ -298,7 +298,7 @@ public sealed class LoginManager : DisposableObject
 		// remembered as last used.
 		if (response != null && response.Error == null && response.Account != null)
 		{
-			this.SaveLastUsed(connection.klb(), connection.kky());
+			this.SaveLastUsed(connection.GetName(), connection.GetAddress());
 			AccountInfo.Current = response.Account;
 			AchievementList.Current = response.Achievements;
 			// vn.fqs and vn.fqt are filled only from the first session response that arrives while
@@ -322,7 +322,7 @@ public sealed class LoginManager : DisposableObject
 				content.dfl(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
 			}
 		}
-		else if (connection.pgj() != WebSocketSharp.WebSocketState.Open)
+		else if (connection.GetState() != WebSocketSharp.WebSocketState.Open)
 		{
 			// A closed socket shows the splash message instead of an error box.
 			SplashRedirect.ShowSplashMessage();
@@ -430,7 +430,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				PlayerState.Current = response.ddc;
 				vn.DeviceKey = response.ddi;
-				PropertyChange.pgp().kkz(response.ddi);
+				PropertyChange.GetCurrent().SetDeviceKey(response.ddi);
 				ServiceHub.Scene.SplashScene.pon();
 			}
 		}
@@ -463,7 +463,7 @@ public sealed class LoginManager : DisposableObject
 				aeb.hee(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				vn.DeviceKey = response.ddi;
-				PropertyChange.pgp().kkz(response.ddi);
+				PropertyChange.GetCurrent().SetDeviceKey(response.ddi);
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
 				AnalyticsTracker.GetInstance().TrackSessionDuration();
@@ -506,7 +506,7 @@ public sealed class LoginManager : DisposableObject
 				{
 					PlayerState.Current.Report.OwnedArmiesArray = response.ddj;
 					PlayerState.Current.Report.ldf();
-					PropertyChange.pgp().kkz(vn.DeviceKey);
+					PropertyChange.GetCurrent().SetDeviceKey(vn.DeviceKey);
 					HelpSystem.ibm();
 					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
 					this.sessionEvent.Invoke(true);
@@ -603,7 +603,7 @@ public sealed class LoginManager : DisposableObject
 		{
 			// Every table is replaced, including Maintenance.Current, which Hero's level and
 			// energy values read.
-			this.SaveLastUsed(connection.klb(), connection.kky());
+			this.SaveLastUsed(connection.GetName(), connection.GetAddress());
 			GiftTable.Current = response.Gifts;
 			ChestList.Current = response.Chests;
 			SeasonPass.Current = response.Season;

@@ -67,7 +67,7 @@ public sealed partial class PanelSyncHandler : IChangeNotifier
         {
             // The name is a fixed prefix plus the change name, so each change name maps to at most
             // one panel, which is looked up before one is created.
-            string panelName = MessageFactory.LookupString(1648968856) + change.klb();
+            string panelName = MessageFactory.LookupString(1648968856) + change.GetName();
             GameObject panel = MineriaExtensions.GetChild(DialogHelper.GetRootObject(), panelName);
             if (panel == null && change.IsEnabled())
             {

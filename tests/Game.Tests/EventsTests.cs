@@ -153,12 +153,12 @@ public class EventsTests
         {
             TestHost.Connect("events-arena", port);
             // Signed in as the login chain does, so that the server's push 704 reaches this connection.
-            PropertyChange.pgp().kky(704, () => new wv());
+            PropertyChange.GetCurrent().RegisterHandler(704, () => new wv());
             PlayerState.Current = null;
             new ze().Send(new MoveRequest { mpd = "p1" }).SetCallback((reply, connection) =>
             {
                 PlayerState.Current = reply.ddc;
-                PropertyChange.pgp().kkz(reply.ddi);
+                PropertyChange.GetCurrent().SetDeviceKey(reply.ddi);
             });
             TestHost.RunFramesUntil(() => PlayerState.Current != null);
             GameObject buttonObject = PrefabUtils.LoadInstance("Arena");

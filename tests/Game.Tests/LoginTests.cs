@@ -118,13 +118,13 @@ public class LoginTests
         }
         finally
         {
-            PropertyChange.kla(false);
+            PropertyChange.SetKeepOpen(false);
             server.Stop();
             // The next test starts when the connections to this server are closed.
             foreach (string name in new[] { MessageFactory.LookupString(1648953147), world.Continent.Name })
             {
-                PropertyChange.pgx(name);
-                TestHost.RunFramesUntil(() => PropertyChange.pgp().pgj() == WebSocketSharp.WebSocketState.Closed);
+                PropertyChange.SetCurrent(name);
+                TestHost.RunFramesUntil(() => PropertyChange.GetCurrent().GetState() == WebSocketSharp.WebSocketState.Closed);
             }
         }
     }

@@ -27,8 +27,8 @@ public static class TestHost
     {
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx(name);
+        PropertyChange.Register(name, new[] { "ws://127.0.0.1:" + port + "/" });
+        PropertyChange.SetCurrent(name);
         // Replies are delivered through UpdateManager, whose frame hook is made here, on the test's thread.
         UpdateManager.BeginInvoke(() => { });
     }

@@ -50,7 +50,7 @@ namespace Mineria.Network
         public CommandBase<TRequest, TResponse> Send(TRequest request)
         {
             this.request = request;
-            PropertyChange.pgp().Send(this);
+            PropertyChange.GetCurrent().Send(this);
             return this;
         }
 

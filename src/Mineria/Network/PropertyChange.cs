@@ -19,10 +19,10 @@ namespace Mineria.Network
         /// Server-tuned settings: retry limit, poll interval (s), reconnect delay (s), world chat
         /// cooldown (ms).
         /// </summary>
-        public static int kjt = 30;
-        public static int kju = 60;
-        public static int kjv = 120;
-        public static int kjw = 1000;
+        public static int RetryLimit = 30;
+        public static int PollIntervalSeconds = 60;
+        public static int ReconnectDelaySeconds = 120;
+        public static int WorldChatCooldown = 1000;
 
         private static readonly Dictionary<string, PropertyChange> connections = new Dictionary<string, PropertyChange>();
         private static PropertyChange current;
@@ -48,7 +48,7 @@ namespace Mineria.Network
         /// <summary>
         /// Registers the named connection with its server addresses, the preferred one first.
         /// </summary>
-        public static void kky(string name, string[] addresses)
+        public static void Register(string name, string[] addresses)
         {
             lock (connections)
             {
@@ -65,7 +65,7 @@ namespace Mineria.Network
         /// <summary>
         /// Makes the named connection the one that commands go out on.
         /// </summary>
-        public static void pgx(string name)
+        public static void SetCurrent(string name)
         {
             lock (connections)
             {
@@ -73,7 +73,7 @@ namespace Mineria.Network
             }
         }
 
-        public static PropertyChange pgp()
+        public static PropertyChange GetCurrent()
         {
             return current;
         }
@@ -81,12 +81,12 @@ namespace Mineria.Network
         /// <summary>
         /// While set, a connection that drops is opened again at once, so that pushes keep coming.
         /// </summary>
-        public static void kla(bool keepOpen)
+        public static void SetKeepOpen(bool keepOpen)
         {
             PropertyChange.keepOpen = keepOpen;
         }
 
-        public string klb()
+        public string GetName()
         {
             return name;
         }
@@ -94,12 +94,12 @@ namespace Mineria.Network
         /// <summary>
         /// The address in use.
         /// </summary>
-        public string kky()
+        public string GetAddress()
         {
             return addresses[addressIndex];
         }
 
-        public WebSocketState pgj()
+        public WebSocketState GetState()
         {
             WebSocket open = socket;
             return open == null ? WebSocketState.Closed : open.ReadyState;
@@ -110,7 +110,7 @@ namespace Mineria.Network
             return blockingCount > 0;
         }
 
-        public void kky(int id, Func<IChangeNotifier> factory)
+        public void RegisterHandler(int id, Func<IChangeNotifier> factory)
         {
             lock (handlers)
             {
@@ -121,7 +121,7 @@ namespace Mineria.Network
         /// <summary>
         /// Signs the connection in: every later message carries the device key.
         /// </summary>
-        public void kkz(string deviceKey)
+        public void SetDeviceKey(string deviceKey)
         {
             this.deviceKey = deviceKey;
         }
@@ -156,7 +156,7 @@ namespace Mineria.Network
 
         private void Connect()
         {
-            WebSocket created = new WebSocket(kky());
+            WebSocket created = new WebSocket(GetAddress());
             created.Log.Output = (data, file) => { };
             created.OnOpen += (sender, e) => OnOpen(created);
             created.OnMessage += (sender, e) => OnMessage(e.Data);
@@ -213,7 +213,7 @@ namespace Mineria.Network
         /// <summary>
         /// Commands that may not be resent fail at once. A connection that never opened tries the next
         /// address, and fails every command and raises -1 once all of them have failed; one that was
-        /// open opens again while commands wait or kla holds it open.
+        /// open opens again while commands wait or SetKeepOpen holds it open.
         /// </summary>
         private void OnClose(WebSocket closed)
         {
