@@ -129,8 +129,8 @@ public sealed partial class ArmyActionDialog : ButtonDialog
             buttons[1] = this.CreateActionButton(DialogObject, army, ArmyActionDialog.ArmyAction.ForceAssist).GetComponent<UIWidget>();
             buttons[2] = this.CreateActionButton(DialogObject, army, ArmyActionDialog.ArmyAction.Locate).GetComponent<UIWidget>();
         }
-        this.lpb(Localization.Get(MessageFactory.LookupString(1648944804)));
-        this.lpb(area, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        this.SetTitle(Localization.Get(MessageFactory.LookupString(1648944804)));
+        this.PlaceButtons(area, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
     }
     public static ArmyActionDialog OpenForArmy(UnityEngine.Rect area, ServiceHub.Model.Army army)
     {

@@ -14,19 +14,19 @@ public class ButtonDialog : UIDialog
     public enum ButtonLayout { Default, Vertical, Left, Above, Below, TopCenter, lpo }
 
     /// <summary>
-    /// A button: its label's text key (lpi), what a click does (lpk) and what sets up the new button (lpl).
+    /// A button: its label's text key (TextKey), what a click does (Clicked) and what sets up the new button (Setup).
     /// </summary>
     public sealed class ButtonEntry
     {
-        public string lpi;
-        public Action lpk;
-        public Callback<GameObject> lpl;
+        public string TextKey;
+        public Action Clicked;
+        public Callback<GameObject> Setup;
     }
 
     /// <summary>
     /// Sets the title.
     /// </summary>
-    protected void lpb(string title)
+    protected void SetTitle(string title)
     {
         DialogObject.GetChild<UILabel>("Title").text = title;
     }
@@ -39,7 +39,7 @@ public class ButtonDialog : UIDialog
     /// <summary>
     /// Makes one button per entry under the dialog's "Buttons" object.
     /// </summary>
-    public static UIWidget[] lpb(GameObject dialogObject, ButtonEntry[] entries)
+    public static UIWidget[] CreateButtons(GameObject dialogObject, ButtonEntry[] entries)
     {
         GameObject column = dialogObject.GetChild("Buttons");
         UIWidget[] buttons = new UIWidget[entries.Length];
@@ -47,10 +47,10 @@ public class ButtonDialog : UIDialog
         {
             ButtonEntry entry = entries[i];
             GameObject button = PrefabUtils.AddPrefabChild("Dialog/Button", column);
-            button.GetChild<UILabel>("Label").text = Localization.Get(entry.lpi);
-            UIEventListener.Get(button).onClick = go => { if (entry.lpk != null) entry.lpk(); };
-            if (entry.lpl != null)
-                entry.lpl(button);
+            button.GetChild<UILabel>("Label").text = Localization.Get(entry.TextKey);
+            UIEventListener.Get(button).onClick = go => { if (entry.Clicked != null) entry.Clicked(); };
+            if (entry.Setup != null)
+                entry.Setup(button);
             buttons[i] = button.GetComponent<UIWidget>();
         }
         return buttons;
@@ -61,7 +61,7 @@ public class ButtonDialog : UIDialog
     /// gap away from the anchor (a screen rectangle) as the layout says, inside the screen. Returns the
     /// frame's screen rectangle.
     /// </summary>
-    protected Rect lpb(Rect anchor, UIWidget[] buttons, float paddingX, float paddingY, float gap, float spacing, ButtonLayout layout)
+    protected Rect PlaceButtons(Rect anchor, UIWidget[] buttons, float paddingX, float paddingY, float gap, float spacing, ButtonLayout layout)
     {
         float width = 0f, height = -spacing;
         foreach (UIWidget button in buttons)

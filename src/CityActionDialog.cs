@@ -48,29 +48,29 @@ public sealed class CityActionDialog : ButtonDialog {
         // SendGift uses parentDialog.Host, so parentDialog is set here.
         parentDialog = parent;
         targetPlayer = user;
-        this.lpb(Localization.Get("UserOptionDialog.NAME"));
+        this.SetTitle(Localization.Get("UserOptionDialog.NAME"));
         List<ButtonDialog.ButtonEntry> buttons = new List<ButtonDialog.ButtonEntry>();
         buttons.AddRange(new[] {
             new ButtonDialog.ButtonEntry {
                 // The open-city button is shown only while user.create is true.
-                lpi = "UserOptionDialog.OPEN_CITY",
-                lpk = OpenCity,
-                lpl = (go) => { go.SetActive(user.create); }
+                TextKey = "UserOptionDialog.OPEN_CITY",
+                Clicked = OpenCity,
+                Setup = (go) => { go.SetActive(user.create); }
             },
             new ButtonDialog.ButtonEntry {
-                lpi = "UserOptionDialog.DETAILS",
-                lpk = ShowDetails
+                TextKey = "UserOptionDialog.DETAILS",
+                Clicked = ShowDetails
             },
             new ButtonDialog.ButtonEntry {
-                lpi = "UserOptionDialog.SEND_GIFT",
-                lpk = SendGift
+                TextKey = "UserOptionDialog.SEND_GIFT",
+                Clicked = SendGift
             },
             new ButtonDialog.ButtonEntry {
-                lpi = PlayerState.Current.omv(targetPlayer.coy) ? "UserOptionDialog.BTN_REMOVE_TO" :  "UserOptionDialog.BTN_ADD_TO",
-                lpk = ToggleFriend
+                TextKey = PlayerState.Current.omv(targetPlayer.coy) ? "UserOptionDialog.BTN_REMOVE_TO" :  "UserOptionDialog.BTN_ADD_TO",
+                Clicked = ToggleFriend
             }
         });
-        this.lpb(rect, ButtonDialog.lpb(DialogObject, buttons.ToArray()), 16, 12, 20, 6, ButtonDialog.ButtonLayout.Left);
+        this.PlaceButtons(rect, ButtonDialog.CreateButtons(DialogObject, buttons.ToArray()), 16, 12, 20, 6, ButtonDialog.ButtonLayout.Left);
     }
     /// <summary>
     /// Opens the dialog.

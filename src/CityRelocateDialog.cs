@@ -44,19 +44,19 @@ public sealed partial class CityRelocateDialog : ButtonDialog
         this._fullScreenEffect = Mineria.GUI.UIDialog.FullScreenEffect.Disabled;
 
         this.mapCell = b;
-        this.lpb(Localization.Get("-1003"));
+        this.SetTitle(Localization.Get("-1003"));
         System.Collections.Generic.List<ButtonDialog.ButtonEntry> list = new System.Collections.Generic.List<ButtonDialog.ButtonEntry>();
         // List order sets the button order: go to city first, relocate second.
         list.AddRange(new ButtonDialog.ButtonEntry[]{new ButtonDialog.ButtonEntry
         {
-            lpi="-1002",
-            lpk=this.GoToCity
+            TextKey="-1002",
+            Clicked=this.GoToCity
         },new ButtonDialog.ButtonEntry
         {
-            lpi="-1000",
-            lpk=this.RelocateCity
+            TextKey="-1000",
+            Clicked=this.RelocateCity
         }});
-        this.lpb(a, ButtonDialog.lpb(this.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.lpo);
+        this.PlaceButtons(a, ButtonDialog.CreateButtons(this.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.lpo);
     }
  
     new public static CityRelocateDialog Open(UnityEngine.Rect a, MapCellPlaceholder b)

@@ -1501,7 +1501,7 @@ public sealed partial class ListPickerDialog : ButtonDialog
 	{
 		this._backgroundMode = UIDialog.BackgroundMode.LightDismiss;
 		this._fullScreenEffect = UIDialog.FullScreenEffect.Disabled;
-		this.lpb(Localization.Get(MessageFactory.LookupString(1648886014)));
+		this.SetTitle(Localization.Get(MessageFactory.LookupString(1648886014)));
 		var entries = new List<ButtonDialog.ButtonEntry>();
 
 		// At most five locations become buttons; the rest are ignored. An empty list gives a
@@ -1514,13 +1514,13 @@ public sealed partial class ListPickerDialog : ButtonDialog
 			context.item = locations[i];
 			entries.Add(new ButtonDialog.ButtonEntry
 			{
-				lpi = MessageFactory.LookupString(1648919238),
-				lpk = context.eoy,
-				lpl = context.eoy
+				TextKey = MessageFactory.LookupString(1648919238),
+				Clicked = context.eoy,
+				Setup = context.eoy
 			});
 		}
 
-		this.lpb(area, ButtonDialog.lpb(this.DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.TopCenter);
+		this.PlaceButtons(area, ButtonDialog.CreateButtons(this.DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.TopCenter);
 	}
 
 	public static ListPickerDialog Show(Rect area, List<MapLocationLink> locations)

@@ -18,12 +18,12 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 		var buttons = new ButtonDialog.ButtonEntry[]{
 			new ButtonDialog.ButtonEntry()
 			{
-				lpi = "Dialog/Hostility/Item/ButtonImageBordered",
-				lpk = _disbandTroops
+				TextKey = "Dialog/Hostility/Item/ButtonImageBordered",
+				Clicked = _disbandTroops
 			},
 		};
-		lpb(Localization.Get("Military_Lord_Title"));
-		lpb(bounds, ButtonDialog.lpb(DialogObject, buttons), 16.0f, 12.0f, 20.0f, 6.0f, ButtonDialog.ButtonLayout.Above);
+		SetTitle(Localization.Get("Military_Lord_Title"));
+		PlaceButtons(bounds, ButtonDialog.CreateButtons(DialogObject, buttons), 16.0f, 12.0f, 20.0f, 6.0f, ButtonDialog.ButtonLayout.Above);
 	}
 
 	// Asks for confirmation before sending the request

@@ -19,10 +19,10 @@ public sealed class DialogType : ButtonDialog
         _backgroundMode = BackgroundMode.LightDismiss;
         _fullScreenEffect = FullScreenEffect.Disabled;
         this.item = item;
-        lpb(item.Name);
-        ButtonEntry buy = new ButtonEntry { lpi = MessageFactory.LookupString(1648921082), lpk = _Buy };
-        buy.lpl = button => button.GetChild<UILabel>("Label").text += " " + item.Price;
-        lpb(source, lpb(DialogObject, new[] { buy }), 16f, 12f, 20f, 6f, ButtonLayout.Default);
+        SetTitle(item.Name);
+        ButtonEntry buy = new ButtonEntry { TextKey = MessageFactory.LookupString(1648921082), Clicked = _Buy };
+        buy.Setup = button => button.GetChild<UILabel>("Label").text += " " + item.Price;
+        PlaceButtons(source, CreateButtons(DialogObject, new[] { buy }), 16f, 12f, 20f, 6f, ButtonLayout.Default);
     }
 
     private void _Buy()

@@ -41,22 +41,22 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
             // add the gem button below the switch. Any other value gets no button.
             switch (context.item.Beta) {
             case 0:
-                entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898947), lpl = new Callback<UnityEngine.GameObject>(context.OnCrystal), lpk = new System.Action(context.OnCrystal)});
+                entries.Add(new ButtonDialog.ButtonEntry(){TextKey = MessageFactory.LookupString(1648898947), Setup = new Callback<UnityEngine.GameObject>(context.OnCrystal), Clicked = new System.Action(context.OnCrystal)});
                 continue;
             case 1:
-                entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898991), lpl = new Callback<UnityEngine.GameObject>(context.OnMithril), lpk = new System.Action(context.OnMithril)});
+                entries.Add(new ButtonDialog.ButtonEntry(){TextKey = MessageFactory.LookupString(1648898991), Setup = new Callback<UnityEngine.GameObject>(context.OnMithril), Clicked = new System.Action(context.OnMithril)});
                 continue;
             case 2:
-                entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898939), lpl = new Callback<UnityEngine.GameObject>(context.OnGold), lpk = new System.Action(context.OnGold)});
+                entries.Add(new ButtonDialog.ButtonEntry(){TextKey = MessageFactory.LookupString(1648898939), Setup = new Callback<UnityEngine.GameObject>(context.OnGold), Clicked = new System.Action(context.OnGold)});
                 continue;
             case 3:
                 break;
             default:
                 continue;
             }
-            entries.Add(new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648898818), lpl = new Callback<UnityEngine.GameObject>(context.OnGem), lpk = new System.Action(context.OnGem)});
+            entries.Add(new ButtonDialog.ButtonEntry(){TextKey = MessageFactory.LookupString(1648898818), Setup = new Callback<UnityEngine.GameObject>(context.OnGem), Clicked = new System.Action(context.OnGem)});
         }
-        this.lpb(rect, lpb(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        this.PlaceButtons(rect, CreateButtons(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
         this.UpdateTitle();
     }
     /// <summary>
@@ -123,7 +123,7 @@ public sealed partial class GuildDonationDialog : ButtonDialog {
         pressAndHold.Interval = 0.1f;
     }
     private void UpdateTitle() {
-        this.lpb(string.Format(MessageFactory.LookupString(1648892893), remainingDonations, continentData.Continent.GuildDonateMaxCount));
+        this.SetTitle(string.Format(MessageFactory.LookupString(1648892893), remainingDonations, continentData.Continent.GuildDonateMaxCount));
         guildProfile.SetDonationText(this.GetTitle());
     }
     /// <summary>

@@ -64,33 +64,33 @@ public sealed class GuildJoinDialog : ButtonDialog
         base._fullScreenEffect = UIDialog.FullScreenEffect.Disabled;
         this.hostDialog = c;
         this.guildData = b;
-        this.lpb(Localization.Get("GuildDialogInvitePageSubjectText"));
+        this.SetTitle(Localization.Get("GuildDialogInvitePageSubjectText"));
         List<ButtonEntry> list = new List<ButtonEntry>();
         // JoinType 0 adds Join and 1 adds Apply. Any other value leaves only Inspect.
         switch (b.JoinType)
         {
             case 0:
                 list.Add(new ButtonEntry { 
-                    lpi = "GuildDialogInvitePageJoinButtonText",
-                    lpk = new System.Action(this.OnJoinClicked),
-                    lpl = new Callback<GameObject>(this.SetupJoinButton)
+                    TextKey = "GuildDialogInvitePageJoinButtonText",
+                    Clicked = new System.Action(this.OnJoinClicked),
+                    Setup = new Callback<GameObject>(this.SetupJoinButton)
                 });
                 break;
 
             case 1:
                 list.Add(new ButtonEntry { 
-                    lpi = "GuildDialogInvitePageApplyButtonText",
-                    lpk = new System.Action(this.OnApplyClicked),
-                    lpl = new Callback<GameObject>(this.SetupApplyButton)
+                    TextKey = "GuildDialogInvitePageApplyButtonText",
+                    Clicked = new System.Action(this.OnApplyClicked),
+                    Setup = new Callback<GameObject>(this.SetupApplyButton)
                 });
                 break;
         }
         // Inspect is always added, and always last.
         list.AddRange(new ButtonEntry[] { new ButtonEntry { 
-            lpi = "SG_Inspect",
-            lpk = new System.Action(this.OnInspectClicked)
+            TextKey = "SG_Inspect",
+            Clicked = new System.Action(this.OnInspectClicked)
         } });
-        this.lpb(a, ButtonDialog.lpb(base.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonLayout.Vertical);
+        this.PlaceButtons(a, ButtonDialog.CreateButtons(base.DialogObject, list.ToArray()), 16f, 12f, 20f, 6f, ButtonLayout.Vertical);
     }
 
     public static GuildJoinDialog Open(Rect a, ContinentData b, UIDialog c)

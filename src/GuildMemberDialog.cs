@@ -145,16 +145,16 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
       }
     }
 
-    lpb( _GuildMemberData.Name );
+    SetTitle( _GuildMemberData.Name );
 
     var buttons = new List<ButtonEntry>();
     if ( _LocalGuildMemberData != null && !ConfigData.Current.GuildGiftDisabled ) {
       buttons.AddRange( new ButtonEntry[] {
-        new ButtonEntry { lpi = MessageFactory.LookupString( 1648924602 ), lpk = _OnClickGiftPass }
+        new ButtonEntry { TextKey = MessageFactory.LookupString( 1648924602 ), Clicked = _OnClickGiftPass }
       } );
     }
-    buttons.AddRange( new ButtonEntry[] {        new ButtonEntry { lpi = "GUI_BTN_VIEW_LORD", lpk = _OnClickVisit },new ButtonEntry { 
-        lpi = "GUI_BTN_SEND_MESSAGE", lpk = _OnClickMessage
+    buttons.AddRange( new ButtonEntry[] {        new ButtonEntry { TextKey = "GUI_BTN_VIEW_LORD", Clicked = _OnClickVisit },new ButtonEntry { 
+        TextKey = "GUI_BTN_SEND_MESSAGE", Clicked = _OnClickMessage
       }
     } );
 
@@ -163,22 +163,22 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
         && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionManageMember )
         && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
         buttons.Add( new ButtonEntry {
-          lpi = "GUI_BTN_CHANGE_RANK",
-          lpk = _OnClickChangeRank
+          TextKey = "GUI_BTN_CHANGE_RANK",
+          Clicked = _OnClickChangeRank
         } );
       }
       if ( _LocalGuildMemberData != null
         && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionKickMember )
         && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
         buttons.Add( new ButtonEntry {
-          lpi = "GUI_BTN_KICK_MEMBER", lpk = _OnKickMember
+          TextKey = "GUI_BTN_KICK_MEMBER", Clicked = _OnKickMember
         } );
       }
     }
 
     // Resulting button order is gift, view, message, change rank, kick; each appears only when its
     // condition holds.
-    lpb( position, lpb( DialogObject, buttons.ToArray() ), 18f, 12f, 20f, 6f, ButtonLayout.Vertical );
+    PlaceButtons( position, CreateButtons( DialogObject, buttons.ToArray() ), 18f, 12f, 20f, 6f, ButtonLayout.Vertical );
   }
 
   public static GuildMemberDialog Create( UnityEngine.Rect position, ListEntry data, GuildDialog prevdialog ) {

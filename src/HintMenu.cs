@@ -28,9 +28,9 @@ public sealed class HintMenu : ButtonDialog
         _backgroundMode = BackgroundMode.LightDismiss;
         _fullScreenEffect = FullScreenEffect.Disabled;
         Item = item;
-        lpb(item.Info.Name);
-        ButtonEntry[] entries = Array.ConvertAll(actions, action => new ButtonEntry { lpi = action.ToString(), lpk = () => _OnAction(action) });
-        lpb(rect, lpb(DialogObject, entries), 16f, 12f, 20f, 6f, ButtonLayout.Default);
+        SetTitle(item.Info.Name);
+        ButtonEntry[] entries = Array.ConvertAll(actions, action => new ButtonEntry { TextKey = action.ToString(), Clicked = () => _OnAction(action) });
+        PlaceButtons(rect, CreateButtons(DialogObject, entries), 16f, 12f, 20f, 6f, ButtonLayout.Default);
     }
 
     private void _OnAction(ItemAction action)

@@ -42,14 +42,14 @@ public sealed partial class ItemAmountDialog : ButtonDialog
         // The primary button's text depends on whether the item amount is zero.
         if (_item.Amount == 0)
         {
-            entry.lpi = MessageFactory.LookupString(1648921082);
+            entry.TextKey = MessageFactory.LookupString(1648921082);
         }
         else
         {
-            entry.lpi = MessageFactory.LookupString(1648920991);
+            entry.TextKey = MessageFactory.LookupString(1648920991);
         }
-        entry.lpk = new Action(context.OnPrimaryOption);
-        entry.lpl = new Callback<GameObject>(context.OnPrimaryOption);
+        entry.Clicked = new Action(context.OnPrimaryOption);
+        entry.Setup = new Callback<GameObject>(context.OnPrimaryOption);
         entries.Add(entry);
         // A second amount option is only offered when the offer has an expiry time and the item
         // info carries attribute 17.
@@ -68,16 +68,16 @@ public sealed partial class ItemAmountDialog : ButtonDialog
                 if (option.amount > 1)
                 {
                     entry = new ButtonEntry();
-                    entry.lpi = MessageFactory.LookupString(1648920991);
-                    entry.lpk = new Action(option.OnAmountOption);
-                    entry.lpl = new Callback<GameObject>(option.OnAmountOption);
+                    entry.TextKey = MessageFactory.LookupString(1648920991);
+                    entry.Clicked = new Action(option.OnAmountOption);
+                    entry.Setup = new Callback<GameObject>(option.OnAmountOption);
                     entries.Add(entry);
                 }
             }
         }
-        UIWidget[] buttons = ButtonDialog.lpb(DialogObject, entries.ToArray());
-        lpb(Localization.Get(MessageFactory.LookupString(1648921020)));
-        context.optionsPanel = lpb(anchor, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Default);
+        UIWidget[] buttons = ButtonDialog.CreateButtons(DialogObject, entries.ToArray());
+        SetTitle(Localization.Get(MessageFactory.LookupString(1648921020)));
+        context.optionsPanel = PlaceButtons(anchor, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Default);
         UpdateManager.BeginInvoke(new Action(context.Execute));
     }
 

@@ -34,9 +34,9 @@ public sealed partial class ItemSelectDialog : ButtonDialog
         ButtonEntry[] buttons = new ButtonEntry[] {
             new ButtonEntry
             {
-                lpi = "IconTabClass",
-                lpk = _showChestContent,
-                lpl = obj =>
+                TextKey = "IconTabClass",
+                Clicked = _showChestContent,
+                Setup = obj =>
                 {
                     // With none of item 49 the chest tab shows the disabled sprite. The click
                     // still reaches _showChestContent, which then shows a notice.
@@ -47,19 +47,19 @@ public sealed partial class ItemSelectDialog : ButtonDialog
                 }
             }, new ButtonEntry
             {
-                lpi = "IconTabHonor",
-                lpk = _showTrophyContent
+                TextKey = "IconTabHonor",
+                Clicked = _showTrophyContent
             }
         };
 
-        this.lpb(Localization.Get("_REWARDCHEST_TITLE"));
+        this.SetTitle(Localization.Get("_REWARDCHEST_TITLE"));
 
         // The content area is the screen space left after the vertical button bar and margins.
         // Both item lists open inside it.
         _contentRect =
-            this.lpb(
+            this.PlaceButtons(
                 rect,
-                ButtonDialog.lpb(DialogObject, buttons),
+                ButtonDialog.CreateButtons(DialogObject, buttons),
                 16f,
                 12f,
                 20f,

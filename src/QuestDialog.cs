@@ -50,19 +50,19 @@ public sealed class QuestDialog : ButtonDialog
 		{
 			buttons = new ButtonEntry[]
 			{
-				new ButtonEntry { lpi = MessageFactory.LookupString(1648932494), lpk = fix }
+				new ButtonEntry { TextKey = MessageFactory.LookupString(1648932494), Clicked = fix }
 			};
 		}
 		else
 		{
 			buttons = new ButtonEntry[]
 			{
-				new ButtonEntry { lpi = MessageFactory.LookupString(1648932526), lpk = cancel, lpl = QuestButtonDialogHighlightBehavior }
+				new ButtonEntry { TextKey = MessageFactory.LookupString(1648932526), Clicked = cancel, Setup = QuestButtonDialogHighlightBehavior }
 			};
 		}
 
-		lpb(Localization.Get(MessageFactory.LookupString(1648886014)));
-		lpb(rect, lpb(DialogObject, buttons), 16f, 12f, 20f, 6f, ButtonLayout.Default);
+		SetTitle(Localization.Get(MessageFactory.LookupString(1648886014)));
+		PlaceButtons(rect, CreateButtons(DialogObject, buttons), 16f, 12f, 20f, 6f, ButtonLayout.Default);
 	}
 
 	private Quest GetQuest(int index)

@@ -41,11 +41,11 @@ public sealed partial class ReportDialog : ButtonDialog {
         _backgroundMode = Mineria.GUI.UIDialog.BackgroundMode.LightDismiss;
         _fullScreenEffect = Mineria.GUI.UIDialog.FullScreenEffect.Disabled;
         helpService = service;
-        this.lpb(Localization.Get(MessageFactory.LookupString(1648944804)));
+        this.SetTitle(Localization.Get(MessageFactory.LookupString(1648944804)));
         System.Collections.Generic.List<ButtonDialog.ButtonEntry> entries;
         entries = new System.Collections.Generic.List<ButtonDialog.ButtonEntry>();
-        entries.AddRange(new ButtonDialog.ButtonEntry[]{new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648945823), lpk = new System.Action(this.OnReplayClick), lpl = new Callback<UnityEngine.GameObject>(this.SetupReplayButton)}, new ButtonDialog.ButtonEntry(){lpi = MessageFactory.LookupString(1648945826), lpk = new System.Action(OnSendReportClick), lpl = new Callback<UnityEngine.GameObject>(SetupSendReportButton)}});
-        this.lpb(rect, lpb(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        entries.AddRange(new ButtonDialog.ButtonEntry[]{new ButtonDialog.ButtonEntry(){TextKey = MessageFactory.LookupString(1648945823), Clicked = new System.Action(this.OnReplayClick), Setup = new Callback<UnityEngine.GameObject>(this.SetupReplayButton)}, new ButtonDialog.ButtonEntry(){TextKey = MessageFactory.LookupString(1648945826), Clicked = new System.Action(OnSendReportClick), Setup = new Callback<UnityEngine.GameObject>(SetupSendReportButton)}});
+        this.PlaceButtons(rect, CreateButtons(DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
     }
     public static ReportDialog Create(UnityEngine.Rect rect, GuildHelpService service) {
         return Mineria.GUI.UIDialog.CreateDialog<ReportDialog>(DialogHelper.GetRootObject(), MessageFactory.LookupString(1648885934), rect, service);

@@ -27,26 +27,26 @@ public sealed class TroopDeployDialog : ButtonDialog
 		var buttons = new ButtonDialog.ButtonEntry[] {
 			new ButtonDialog.ButtonEntry()
 			{
-				lpi = "Dialog/Hostility/Item/TroopStationTierButton",
-				lpk = () => { _trainTroops(0, troops); },
-				lpl = BACK_LIST_ITEM_GROUP ?? (BACK_LIST_ITEM_GROUP = (b) => { _setTierItem1(b); })
+				TextKey = "Dialog/Hostility/Item/TroopStationTierButton",
+				Clicked = () => { _trainTroops(0, troops); },
+				Setup = BACK_LIST_ITEM_GROUP ?? (BACK_LIST_ITEM_GROUP = (b) => { _setTierItem1(b); })
 			},
 			new ButtonDialog.ButtonEntry()
 			{
-				lpi = "Dialog/Hostility/Item/TroopStationTierButton",
-				lpk = () => { _trainTroops(1, troops); },
-				lpl = FORE_LIST_ITEM_GROUP ?? (FORE_LIST_ITEM_GROUP = (f) => { _setTierItem2(f); })
+				TextKey = "Dialog/Hostility/Item/TroopStationTierButton",
+				Clicked = () => { _trainTroops(1, troops); },
+				Setup = FORE_LIST_ITEM_GROUP ?? (FORE_LIST_ITEM_GROUP = (f) => { _setTierItem2(f); })
 			},
 			new ButtonDialog.ButtonEntry()
 			{
-				lpi = "Dialog/Hostility/Item/TroopStationTierButton",
-				lpk = () => { _trainTroops(2, troops); },
-				lpl = TIER_LIST_ITEM_GROUP ?? (TIER_LIST_ITEM_GROUP = (l) => { _setTierItem3(l); })
+				TextKey = "Dialog/Hostility/Item/TroopStationTierButton",
+				Clicked = () => { _trainTroops(2, troops); },
+				Setup = TIER_LIST_ITEM_GROUP ?? (TIER_LIST_ITEM_GROUP = (l) => { _setTierItem3(l); })
 			},
 		};
-		var contents = ButtonDialog.lpb(prefab, buttons);
-		lpb(Localization.Get("Training_Station_Choose_Tier"));
-		lpb(bounds, contents, 16.0f, 12.0f, 20.0f, 6.0f, ButtonDialog.ButtonLayout.Below);
+		var contents = ButtonDialog.CreateButtons(prefab, buttons);
+		SetTitle(Localization.Get("Training_Station_Choose_Tier"));
+		PlaceButtons(bounds, contents, 16.0f, 12.0f, 20.0f, 6.0f, ButtonDialog.ButtonLayout.Below);
 	}
 
 	// Trains the specified troops in the specified barracks
