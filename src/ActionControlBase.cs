@@ -13,24 +13,24 @@ public abstract class ActionControlBase : UIControl
         this.context = context;
         UIObject.GetEventListener().onClick = sender =>
         {
-            if (__n7140236648578439ca8302fe())
-                __n089e137d8473cf24c73e4bb5();
+            if (IsAvailable())
+                Execute();
         };
         Refresh();
     }
 
     protected DialogContext DialogManager { get { return context; } }
 
-    protected Building oxn() { return context.Building; }
+    protected Building GetBuilding() { return context.Building; }
 
-    protected SlotInfo gzy() { return context.City; }
+    protected SlotInfo GetCity() { return context.City; }
 
     public void Refresh()
     {
-        UIObject.SetActive(__n7140236648578439ca8302fe());
+        UIObject.SetActive(IsAvailable());
     }
 
-    protected virtual bool __n7140236648578439ca8302fe() { return true; }
+    protected virtual bool IsAvailable() { return true; }
 
-    protected abstract void __n089e137d8473cf24c73e4bb5();
+    protected abstract void Execute();
 }

@@ -72,22 +72,22 @@ public sealed class ResearchCostButton : ActionControlBase
 		uILabel2.color = color;
 	}
 
-	protected override bool __n7140236648578439ca8302fe()
+	protected override bool IsAvailable()
 	{
 		// Available only when the hero's researching tech id is 10, the hero is not upgrading, the
 		// dialog is of Default type and a research is running.
-		if (oxn() != null && oxn().BuildingTypeId == 10L && !oxn().IsUpgrading)
+		if (GetBuilding() != null && GetBuilding().BuildingTypeId == 10L && !GetBuilding().IsUpgrading)
 		{
-			return gzy().ijo == SlotInfo.None2.Own && PlayerState.Current.TechnologyInResearch != null;
+			return GetCity().ijo == SlotInfo.None2.Own && PlayerState.Current.TechnologyInResearch != null;
 		}
 		return false;
 	}
 
-	protected override void __n089e137d8473cf24c73e4bb5()
+	protected override void Execute()
 	{
 		if (PlayerState.Current.TechnologyInResearch != null)
 		{
-			gzy().ilf(PlayerState.Current, oxn(), PlayerState.Current.TechnologyInResearch.TypeId);
+			GetCity().ilf(PlayerState.Current, GetBuilding(), PlayerState.Current.TechnologyInResearch.TypeId);
 		}
 	}
 }

@@ -21,36 +21,36 @@ public sealed class BuildingActionControl : ActionControlBase
     /// Only Complete or Upgrading structures offer the action, and only while the controller is in
     /// Normal mode.
     /// </summary>
-    protected override bool __n7140236648578439ca8302fe()
+    protected override bool IsAvailable()
     {
-        return base.oxn() != null && (base.oxn().State == Structure.StructureState.Complete || base.oxn().State == Structure.StructureState.Upgrading) && base.gzy().ijo == SlotInfo.None2.Own;
+        return base.GetBuilding() != null && (base.GetBuilding().State == Structure.StructureState.Complete || base.GetBuilding().State == Structure.StructureState.Upgrading) && base.GetCity().ijo == SlotInfo.None2.Own;
     }
 
-    protected override void __n089e137d8473cf24c73e4bb5()
+    protected override void Execute()
     {
         // Other states show no dialog.
-        switch (base.oxn().State)
+        switch (base.GetBuilding().State)
         {
             case Structure.StructureState.Complete:
                 {
-                    String message = base.oxn().IsDestroying ?
+                    String message = base.GetBuilding().IsDestroying ?
                         "destroy-obj-message" :
                         "upgrade-obj-message";
 
-                    String levelMessage = base.oxn().IsDestroying ?
+                    String levelMessage = base.GetBuilding().IsDestroying ?
                         "destroy-obj-level-message" :
                         "upgrade-obj-message-level";
 
                     // A level-0 structure that is not destroyed gets the build text. This
                     // overrides the level text even when IsDestroying is set, but the title stays
                     // as chosen above.
-                    if (base.oxn().Level == 0 && !base.oxn().IsDestroyed)
+                    if (base.GetBuilding().Level == 0 && !base.GetBuilding().IsDestroyed)
                     {
                         levelMessage = "build-obj-message-level";
                     }
 
                     // A demolition shows the current Level. An upgrade or build shows NextLevel.
-                    ConfirmDialog2.dfl(Localization.Get(message), String.Format(Localization.Get(levelMessage), base.oxn().Info.Name, base.oxn().IsDestroying ? base.oxn().Level : base.oxn().NextLevel)).dfl(new ConfirmDialog2.ButtonCallback(this.OnUpgradeConfirmed));
+                    ConfirmDialog2.dfl(Localization.Get(message), String.Format(Localization.Get(levelMessage), base.GetBuilding().Info.Name, base.GetBuilding().IsDestroying ? base.GetBuilding().Level : base.GetBuilding().NextLevel)).dfl(new ConfirmDialog2.ButtonCallback(this.OnUpgradeConfirmed));
                     break;
                 }
             case Structure.StructureState.Upgrading:
@@ -70,7 +70,7 @@ public sealed class BuildingActionControl : ActionControlBase
         // Only button index 0 counts as confirming. Any other index does nothing.
         if (a == 0)
         {
-            base.gzy().UpgradeBuilding(PlayerState.Current, base.oxn());
+            base.GetCity().UpgradeBuilding(PlayerState.Current, base.GetBuilding());
         }
     }
 
@@ -78,7 +78,7 @@ public sealed class BuildingActionControl : ActionControlBase
     {
         if (a == 0)
         {
-            base.gzy().CancelUpgrade(base.oxn());
+            base.GetCity().CancelUpgrade(base.GetBuilding());
         }
     }
 

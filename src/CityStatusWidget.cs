@@ -10,13 +10,13 @@ public sealed class CityStatusWidget : ActionControlBase
     /// Kinds 2/59 and 1/58 show one of two icon sprites, and kinds 0/61 show the portrait instead.
     /// Any other kind leaves visibility as it was.
     /// </summary>
-    protected override bool __n7140236648578439ca8302fe()
+    protected override bool IsAvailable()
     {
         UISprite iconSprite = MineriaExtensions.FindChildComponentByName<UISprite>(UIObject, MessageFactory.LookupString(1648887588));
         UI2DSprite portraitSprite = MineriaExtensions.GetChild<UI2DSprite>(UIObject, MessageFactory.LookupString(1648915679));
-        if (oxn() != null)
+        if (GetBuilding() != null)
         {
-            switch (oxn().BuildingTypeId)
+            switch (GetBuilding().BuildingTypeId)
             {
                 case 2L:
                 case 59L:
@@ -40,26 +40,26 @@ public sealed class CityStatusWidget : ActionControlBase
         bool isActive = false;
         // Active requires a building, a Normal or Boosted slot, State 1, and one of the six kinds
         // handled above.
-        if (oxn() != null && (gzy().ijo == SlotInfo.None2.Own) && oxn().State == 1L)
+        if (GetBuilding() != null && (GetCity().ijo == SlotInfo.None2.Own) && GetBuilding().State == 1L)
         {
-            isActive = oxn().BuildingTypeId == 1L || oxn().BuildingTypeId == 2L || oxn().BuildingTypeId == 58L || oxn().BuildingTypeId == 59L || oxn().BuildingTypeId == 61L || oxn().BuildingTypeId == 0L;
+            isActive = GetBuilding().BuildingTypeId == 1L || GetBuilding().BuildingTypeId == 2L || GetBuilding().BuildingTypeId == 58L || GetBuilding().BuildingTypeId == 59L || GetBuilding().BuildingTypeId == 61L || GetBuilding().BuildingTypeId == 0L;
         }
         if (isActive)
         {
             // Grayed out while less than one unit has accumulated.
-            MineriaExtensions.Grayscale(UIObject, oxn().AccumulatedResource < 1f);
+            MineriaExtensions.Grayscale(UIObject, GetBuilding().AccumulatedResource < 1f);
         }
         return isActive;
     }
 
-    protected override void __n089e137d8473cf24c73e4bb5()
+    protected override void Execute()
     {
         // Collect runs first. The IsDisposed check then skips refreshing a widget that was
         // disposed during collection.
-        gzy().ilk(oxn());
+        GetCity().ilk(GetBuilding());
         if (!IsDisposed)
         {
-            __n7140236648578439ca8302fe();
+            IsAvailable();
         }
     }
 }

@@ -1058,16 +1058,16 @@ public sealed class RepairDefenseTask : ActionControlBase
 	{
 	}
 
-	protected override bool __n7140236648578439ca8302fe()
+	protected override bool IsAvailable()
 	{
-		// The prompt is offered only for an existing defence building in state 1, while gzy().ijo
+		// The prompt is offered only for an existing defence building in state 1, while GetCity().ijo
 		// is 0, and with health below its maximum.
-		return (this.oxn() != null && this.oxn().State == 1L && this.oxn().Info.IsDefense && (int)this.gzy().ijo == 0 && this.oxn().Health < this.oxn().Info.Model.Health);
+		return (this.GetBuilding() != null && this.GetBuilding().State == 1L && this.GetBuilding().Info.IsDefense && (int)this.GetCity().ijo == 0 && this.GetBuilding().Health < this.GetBuilding().Info.Model.Health);
 	}
 
-	protected override void __n089e137d8473cf24c73e4bb5()
+	protected override void Execute()
 	{
-		DialogManager.cng(BuildingDialog.CreateRepairAllDialog(this.gzy(), DialogManager.LightDismissLayer));
+		DialogManager.cng(BuildingDialog.CreateRepairAllDialog(this.GetCity(), DialogManager.LightDismissLayer));
 	}
 }
 

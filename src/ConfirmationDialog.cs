@@ -9,8 +9,8 @@ public sealed class ConfirmationDialog : ActionControlBase
     /// <summary>
     /// Opens an info dialog for this control's target on the light-dismiss layer.
     /// </summary>
-    protected override void __n089e137d8473cf24c73e4bb5()
+    protected override void Execute()
     {
-        DialogManager.cng(BuildingDialog.CreateInfoDialog(this.gzy(), this.oxn(), DialogManager.LightDismissLayer));
+        DialogManager.cng(BuildingDialog.CreateInfoDialog(this.GetCity(), this.GetBuilding(), DialogManager.LightDismissLayer));
     }
 }

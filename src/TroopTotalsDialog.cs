@@ -19,13 +19,13 @@ public sealed class TroopTotalsDialog : ActionControlBase
 		uis.text = attkCount.ToString("(0)");
 	}
 
-	protected override bool __n7140236648578439ca8302fe()
+	protected override bool IsAvailable()
 	{
 		// Shown only for building type 9 while its slot is idle.
-		return oxn() != null && oxn().BuildingTypeId == 9 && gzy().ijo == SlotInfo.None2.Own;
+		return GetBuilding() != null && GetBuilding().BuildingTypeId == 9 && GetCity().ijo == SlotInfo.None2.Own;
 	}
 
-	protected override void __n089e137d8473cf24c73e4bb5()
+	protected override void Execute()
 	{
 		// An empty report shows a message instead of the queue.
 		if (PlayerState.Current.Report.Armies.Count > 0)
