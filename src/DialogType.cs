@@ -6,11 +6,11 @@ using UnityEngine;
 /// <summary>
 /// The costs dialog of an item kind tapped in the shop's list, beside it: one button showing the item's
 /// gold price that buys one (ShopRequest: the server spends the gold and adds the item). Every caller
-/// opens it from the shop (avu.Shop), for any lord alike.
+/// opens it from the shop (ViewMode.Shop), for any lord alike.
 /// </summary>
 public sealed class DialogType : ButtonDialog
 {
-    public enum avu { Default, Shop }
+    public enum ViewMode { Default, Shop }
 
     private ItemData2 item;
 
@@ -37,7 +37,7 @@ public sealed class DialogType : ButtonDialog
         });
     }
 
-    public static DialogType kby(Rect source, ItemData2 item, LordInfo lord, avu view)
+    public static DialogType Open(Rect source, ItemData2 item, LordInfo lord, ViewMode view)
     {
         return CreateDialog<DialogType>(DialogHelper.GetRootObject(), "Dialog/ItemCost", source, item);
     }

@@ -51,7 +51,7 @@ public sealed class ItemListDialog2 : aol
 				}
 				// && binds tighter than ||: shop items are always listed, and other items only
 				// when the view is not Default and the player owns at least one.
-				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.omg(entry.ItemId) > 0)
+				if (entry.IsShopItem || _args.View != DialogType.ViewMode.Default && PlayerState.Current.omg(entry.ItemId) > 0)
 				{
 					_items.Add(entry);
 				}
@@ -88,7 +88,7 @@ public sealed class ItemListDialog2 : aol
 	// Handles the on-click event on a button within the user interface
 	private void _openCostsDialog(uk button, UnityEngine.Rect source)
 	{
-		var dialog = DialogType.kby(source, button.pjb(), _args.Lord, _args.View);
+		var dialog = DialogType.Open(source, button.pjb(), _args.Lord, _args.View);
 		dialog.OnDialogClosed += _dialog_OnDialogClosed;
 	}
 
@@ -148,7 +148,7 @@ public sealed class ItemListDialog2 : aol
 	}
 
 	// Opens the item list dialog
-	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog queen, int itemType, int itemSubType, ServiceHub.Model.LordInfo king, DialogType.avu initialView)
+	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog queen, int itemType, int itemSubType, ServiceHub.Model.LordInfo king, DialogType.ViewMode initialView)
 	{
 		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(queen, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
 		{
@@ -179,7 +179,7 @@ public sealed class ItemListDialog2 : aol
 	{
 		public int ItemType;
 		public int SubType;
-		public DialogType.avu View;
+		public DialogType.ViewMode View;
 		public ServiceHub.Model.LordInfo Lord;
 	}
 

@@ -190,17 +190,17 @@ public sealed class LordBadgeDialog : ScrollableGridDialog
     
     private void ResourceSpeedUpItemInfo(GameObject dialog)
     {
-        ItemListDialog2.Open(_host, 2, -1, _targetInfo, DialogType.avu.Shop);
+        ItemListDialog2.Open(_host, 2, -1, _targetInfo, DialogType.ViewMode.Shop);
     }
     
     private void SpeedUpItemInfo(GameObject dialog)
     {
-        ItemListDialog2.Open(_host, 6, -1, _targetInfo, DialogType.avu.Shop);
+        ItemListDialog2.Open(_host, 6, -1, _targetInfo, DialogType.ViewMode.Shop);
     }
     
     private void DevelopmentBookInfo(GameObject dialog)
     {
-        ayn.koo(_host, _targetInfo, DialogType.avu.Shop);
+        ayn.koo(_host, _targetInfo, DialogType.ViewMode.Shop);
     }
     
     private sealed class LordBadgeArgs

@@ -72,12 +72,12 @@ public sealed class ShopDialog2 : ScrollableGridDialog
 
     void OnButtonEquipClick(GameObject sender)
     {
-        ItemListDialog2.Open(_host, 2, -1, _lord, DialogType.avu.Shop);
+        ItemListDialog2.Open(_host, 2, -1, _lord, DialogType.ViewMode.Shop);
     }
 
     void OnButtonTreasuereClick(GameObject sender)
     {
-        ItemListDialog2.Open(_host, 6, -1, _lord, DialogType.avu.Shop);
+        ItemListDialog2.Open(_host, 6, -1, _lord, DialogType.ViewMode.Shop);
     }
 
     #endregion

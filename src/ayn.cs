@@ -7,7 +7,7 @@ using ServiceHub.Model;
 /// </summary>
 public static class ayn
 {
-    public static ItemListDialog2 koo(IHostingDialog host, LordInfo lord, DialogType.avu view)
+    public static ItemListDialog2 koo(IHostingDialog host, LordInfo lord, DialogType.ViewMode view)
     {
         return ItemListDialog2.Open(host, 9, -1, lord, view);
     }
