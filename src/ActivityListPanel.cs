@@ -77,7 +77,7 @@ public sealed class ActivityListPanel : DisposableObject
         b.transform.localPosition = new Vector3(this.width / -2 + 40, a + 60, 0f);
         // Depth sorting and the scroll reset run after repositioning, so the rows draw in order
         // and the view restarts inside its bounds.
-        DepthSorter.gko(this.GetRoot());
+        DepthSorter.UpdateDepths(this.GetRoot());
         this.ResetScroll();
     }
 

@@ -6,8 +6,8 @@ public static class ArenaSignupPrompt
 {
     public static ConfirmDialog2 Show()
     {
-        ConfirmDialog2 prompt = ConfirmDialog2.dfl(Localization.Get("mainmenu_soloarenasignup"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"));
-        prompt.dfl(button =>
+        ConfirmDialog2 prompt = ConfirmDialog2.Open(Localization.Get("mainmenu_soloarenasignup"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"));
+        prompt.SetCallback(button =>
         {
             if (button != 0)
                 return;

@@ -66,8 +66,8 @@ public sealed partial class ArenaStatusButton : DisposableObject, IUpdatable
                         if (PlayerPrefs.GetInt(string.Format("DailyPVP_Bubble_c{0}_s{1}", objArray)) == 0)
                         {
                             this.bubbleShown = true;
-                            ConfirmDialog2.dfl(Localization.Get("mainmenu_new"), Localization.Get("DailyFfaTournaments_NewFfaTournamentsAreAvailableToday"))
-                                .dfl(new ConfirmDialog2.ButtonCallback(context.OnTournamentPromptClosed));
+                            ConfirmDialog2.Open(Localization.Get("mainmenu_new"), Localization.Get("DailyFfaTournaments_NewFfaTournamentsAreAvailableToday"))
+                                .SetCallback(new ConfirmDialog2.ButtonCallback(context.OnTournamentPromptClosed));
                         }
                     }
                     this.buttonObject.SetActive(true);
@@ -99,8 +99,8 @@ public sealed partial class ArenaStatusButton : DisposableObject, IUpdatable
                         if (PlayerPrefs.GetInt(string.Format("DailyPVP_Bubble_c{0}_d{1}", objArray2)) == 0)
                         {
                             this.bubbleShown = true;
-                            ConfirmDialog2.dfl(Localization.Get("mainmenu_new"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"))
-                                .dfl(new ConfirmDialog2.ButtonCallback(context.OnSoloPromptClosed));
+                            ConfirmDialog2.Open(Localization.Get("mainmenu_new"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"))
+                                .SetCallback(new ConfirmDialog2.ButtonCallback(context.OnSoloPromptClosed));
                         }
                     }
                     this.buttonObject.SetActive(true);
@@ -131,8 +131,8 @@ public sealed partial class ArenaStatusButton : DisposableObject, IUpdatable
                         if (PlayerPrefs.GetInt(string.Format("DailyPVP_Bubble_c{0}_d{1}", objArray3)) == 0)
                         {
                             this.bubbleShown = true;
-                            ConfirmDialog2.dfl(Localization.Get("mainmenu_new"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"))
-                                .dfl(new ConfirmDialog2.ButtonCallback(context.OnGuildPromptClosed));
+                            ConfirmDialog2.Open(Localization.Get("mainmenu_new"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"))
+                                .SetCallback(new ConfirmDialog2.ButtonCallback(context.OnGuildPromptClosed));
                         }
                     }
                     this.buttonObject.SetActive(true);

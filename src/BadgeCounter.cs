@@ -40,7 +40,7 @@ public sealed class BadgeCounter : DisposableObject
 
         if (this.view.activeSelf)
         {
-            DepthSorter.gko(this.view);
+            DepthSorter.UpdateDepths(this.view);
         }
     }
 

@@ -100,7 +100,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			widget.topAnchor.Set(1f, (float)offset);
 			widget.bottomAnchor.target = column.transform;
 			widget.bottomAnchor.Set(1f, (float)(offset - widget.height));
-			DepthSorter.gko(widget.gameObject);
+			DepthSorter.UpdateDepths(widget.gameObject);
 			offset -= widget.height;
 		}
 		// offset is the negative sum of the heights. Heights 250 and 160 give offset -410, and the

@@ -2234,8 +2234,8 @@ public sealed class Building : ObservableEntity
 					}
 					else
 					{
-						var prompt = ConfirmDialog2.dfl(Localization.Get("LB_PROMPT_NOT_ENOUGH_ITEM"), string.Format(Localization.Get("LB_PROMPT_ITEM_NOT_ENOUGH"), PlayerStats.Current.GetItem(257).Name));
-						prompt.dfl(delegate
+						var prompt = ConfirmDialog2.Open(Localization.Get("LB_PROMPT_NOT_ENOUGH_ITEM"), string.Format(Localization.Get("LB_PROMPT_ITEM_NOT_ENOUGH"), PlayerStats.Current.GetItem(257).Name));
+						prompt.SetCallback(delegate
 						{
 							// After buying in the shop, the upgrade is retried.
 							BuildingSystemView.instance.onEnterShopBuy(257, 0, delegate() { TryUpgradeAlmighty(next); });

@@ -50,14 +50,14 @@ public sealed class BuildingActionControl : ActionControlBase
                     }
 
                     // A demolition shows the current Level. An upgrade or build shows NextLevel.
-                    ConfirmDialog2.dfl(Localization.Get(message), String.Format(Localization.Get(levelMessage), base.GetBuilding().Info.Name, base.GetBuilding().IsDestroying ? base.GetBuilding().Level : base.GetBuilding().NextLevel)).dfl(new ConfirmDialog2.ButtonCallback(this.OnUpgradeConfirmed));
+                    ConfirmDialog2.Open(Localization.Get(message), String.Format(Localization.Get(levelMessage), base.GetBuilding().Info.Name, base.GetBuilding().IsDestroying ? base.GetBuilding().Level : base.GetBuilding().NextLevel)).SetCallback(new ConfirmDialog2.ButtonCallback(this.OnUpgradeConfirmed));
                     break;
                 }
             case Structure.StructureState.Upgrading:
                 {
-                    ConfirmDialog2.dfl(
+                    ConfirmDialog2.Open(
                         Localization.Get("cancel-upgrade-title"),
-                        Localization.Get("cancel-upgrade-message")).dfl(new ConfirmDialog2.ButtonCallback(this.OnCancelConfirmed));
+                        Localization.Get("cancel-upgrade-message")).SetCallback(new ConfirmDialog2.ButtonCallback(this.OnCancelConfirmed));
                     break;
                 }
         }

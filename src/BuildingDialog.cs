@@ -323,7 +323,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				MineriaExtensions.GetChild<UIWidget>(bonus_list, MessageFactory.LookupString(1648947935)).topAnchor.Set(1f, -89f);
 				listWidget.height = 69 * bonus_rows.Count + 51 + 69;
 			}
-			DepthSorter.gko(bonus_list);
+			DepthSorter.UpdateDepths(bonus_list);
 		}
 
 		if (almighty_upgrade != null) {
@@ -376,7 +376,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				rowWidget.height = 420;
 				button.spriteName = isMPSufficient ? MessageFactory.LookupString(1648887025) : MessageFactory.LookupString(1648886043);
 			}
-			DepthSorter.gko(rowWidget.gameObject);
+			DepthSorter.UpdateDepths(rowWidget.gameObject);
 			// Re-stacks because this row's height may just have changed; RefreshData stacks once
 			// more after this returns.
 			normalizeWidgetPosition();
@@ -718,7 +718,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		// With the cap enabled, a type-0 building at level RankingTierCount shows a notice first.
 		// The upgrade then starts only from BuildingDialogReq_Clicked.
 		if (ConfigData.Current.EnableCityLevelAsReferralCodeCap && bld_data.BuildingTypeId == 0L && bld_data.Level == ConfigData.Current.RankingTierCount) {
-			ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).dfl(BuildingDialogReq_Clicked);
+			ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).SetCallback(BuildingDialogReq_Clicked);
 		}
 		else {
 			startUpgrade();
@@ -733,8 +733,8 @@ public sealed partial class BuildingDialog : UIDialog {
 			CloseDialog();
 		} else {
 			ExecuteConfirmContext context = new ExecuteConfirmContext();
-			context.ConfirmDialog = ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetItem(258).Name, bld_data.Info.Name));
-			context.ConfirmDialog.dfl(context.OnButtonClicked);
+			context.ConfirmDialog = ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetItem(258).Name, bld_data.Info.Name));
+			context.ConfirmDialog.SetCallback(context.OnButtonClicked);
 		}
 	}
 
@@ -745,7 +745,7 @@ public sealed partial class BuildingDialog : UIDialog {
 		context.BuildingType = gemCost;
 		context.Owner = this;
 		if (ConfigData.Current.EnableCityLevelAsReferralCodeCap && bld_data.BuildingTypeId == 0L && bld_data.Level == ConfigData.Current.RankingTierCount) {
-			ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).dfl(context.OnNoticeClosed);
+			ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648888176)), TimeFormatter.FormatLocalized(MessageFactory.LookupString(1648948930), new object[] { ConfigData.Current.RankingTierCount })).SetCallback(context.OnNoticeClosed);
 		}
 		else {
 			instantUpgrade(context.BuildingType);
@@ -760,8 +760,8 @@ public sealed partial class BuildingDialog : UIDialog {
 		}
 		else {
 			UpgradeConfirmContext context = new UpgradeConfirmContext();
-			context.ConfirmDialog = ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetItem(258).Name, bld_data.Info.Name));
-			context.ConfirmDialog.dfl(context.OnButtonClicked);
+			context.ConfirmDialog = ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648948967)), string.Format(Localization.Get(MessageFactory.LookupString(1648948878)), PlayerStats.Current.GetItem(258).Name, bld_data.Info.Name));
+			context.ConfirmDialog.SetCallback(context.OnButtonClicked);
 		}
 	}
 

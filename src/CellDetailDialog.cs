@@ -127,7 +127,7 @@ public sealed class CellDetailDialog : UIDialog, IHostedDialog, IHostedDialogBac
 			MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767)).SetActive(false);
 			var widget = MineriaExtensions.GetChild<UIWidget>(DialogObject, MessageFactory.LookupString(1648894722));
 			widget.leftAnchor.Set(0, 0);
-			DepthSorter.gko(widget.gameObject);
+			DepthSorter.UpdateDepths(widget.gameObject);
 			_area = new AreaForObserver (
 				MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648926668)),
 				new Rect(0, _host.ViewRect.y, _host.ViewRect.width, _host.ViewRect.height), cell);

@@ -31,7 +31,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 	{
 		// The method group resolves to the int overload by signature: the button calls the
 		// parameterless one, and the confirmation calls back with the chosen index.
-		ConfirmDialog2.dfl(Localization.Get("Army_Disband_Confirmation"), Localization.Get("Disband_Troops_Warning")).dfl(_disbandTroops);
+		ConfirmDialog2.Open(Localization.Get("Army_Disband_Confirmation"), Localization.Get("Disband_Troops_Warning")).SetCallback(_disbandTroops);
 	}
 
 	// Factory method for building the dialog

@@ -2,7 +2,7 @@ using Mineria.GUI;
 using UnityEngine;
 
 /// <summary>
-/// A question with two buttons, "Yes" (0) and "No" (1); the callback set with dfl gets the one pressed.
+/// A question with two buttons, "Yes" (0) and "No" (1); the callback set with SetCallback gets the one pressed.
 /// </summary>
 public sealed class ConfirmDialog2 : UIDialog
 {
@@ -10,12 +10,12 @@ public sealed class ConfirmDialog2 : UIDialog
 
     private ButtonCallback callback;
 
-    public static ConfirmDialog2 dfl(string title, string message, string yesText = null)
+    public static ConfirmDialog2 Open(string title, string message, string yesText = null)
     {
         return CreateDialog<ConfirmDialog2>(DialogHelper.GetRootObject(), "ConfirmDialog2", title, message, yesText);
     }
 
-    public void dfl(ButtonCallback callback)
+    public void SetCallback(ButtonCallback callback)
     {
         this.callback = callback;
     }

@@ -170,9 +170,9 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
     {
         // Needs a non-empty value that the validator marked Valid.
         if (!string.IsNullOrEmpty(confirmInput.GetInput().value) && confirmInput.GetState() == UIConfirmInput.InputState.Valid)
-            ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648918252)),
+            ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648918252)),
                 string.Format(Localization.Get(MessageFactory.LookupString(1648918152)), confirmInput.GetInput().value))
-                .dfl(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
+                .SetCallback(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
         else
             MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
@@ -180,9 +180,9 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
     void OnSyncClick(GameObject go)
     {
         if (!string.IsNullOrEmpty(confirmInput.GetInput().value) && confirmInput.GetState() == UIConfirmInput.InputState.Valid)
-            ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648886914)),
+            ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648886914)),
                 string.Format(Localization.Get(MessageFactory.LookupString(1648886974)), confirmInput.GetInput().value))
-                .dfl(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
+                .SetCallback(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
         else
             MessageBox2.cfz(Localization.Get(MessageFactory.LookupString(1648887257)));
     }

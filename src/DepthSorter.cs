@@ -13,10 +13,10 @@ public static class DepthSorter
     /// <summary>Puts the object's panels above its parent's now, and places its anchors.</summary>
     public static void ForceUpdateUI(GameObject go)
     {
-        gko(go, UIRect.AnchorUpdate.OnEnable);
+        UpdateDepths(go, UIRect.AnchorUpdate.OnEnable);
     }
 
-    public static void gko(GameObject go, UIRect.AnchorUpdate anchorUpdate = UIRect.AnchorUpdate.OnUpdate)
+    public static void UpdateDepths(GameObject go, UIRect.AnchorUpdate anchorUpdate = UIRect.AnchorUpdate.OnUpdate)
     {
         Transform parent = go.transform.parent;
         UIPanel parentPanel = parent == null ? null : NGUITools.FindInParents<UIPanel>(parent.gameObject);

@@ -199,7 +199,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 				MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: true);
 				MineriaExtensions.GetChild<UISprite>(_entryConditionObject, "LabelRankSetBg").spriteName = ConfigData.Current.ShopKey;
 			}
-			DepthSorter.gko(MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)));
+			DepthSorter.UpdateDepths(MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)));
 			break;
 		}
 		if (flag)

@@ -77,8 +77,8 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( _LocalGuildMemberData != null
       && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionKickMember )
       && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
-      ConfirmDialog2.dfl( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
-        .dfl( _ConfirmKickMember );
+      ConfirmDialog2.Open( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
+        .SetCallback( _ConfirmKickMember );
     } else {
       MessageBox2.cfz( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
     }
@@ -88,8 +88,8 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( res == 0 ) {
       // A frozen guild asks for a second confirmation before the kick request is sent.
       if ( _PrevDialog.Data.IsGuildFrozen ) {
-        ConfirmDialog2.dfl( Localization.Get( MessageFactory.LookupString( 1648888176 ) ), Localization.Get( MessageFactory.LookupString( 1648924421 ) ) )
-          .dfl( _ConfirmCancelJoin );
+        ConfirmDialog2.Open( Localization.Get( MessageFactory.LookupString( 1648888176 ) ), Localization.Get( MessageFactory.LookupString( 1648924421 ) ) )
+          .SetCallback( _ConfirmCancelJoin );
       } else {
         OnCancelJoinReply2();
       }

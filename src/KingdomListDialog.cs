@@ -267,7 +267,7 @@ public sealed class EventsDialog
                 _guildEditDialog = new GuildWarningPanel(_parentPanel,
                     _OnGuildEditReturn,
                     _OnGuildEditContinue);
-                DepthSorter.gko(_guildEditDialog.UIObject);
+                DepthSorter.UpdateDepths(_guildEditDialog.UIObject);
                 MessageBox2.cfz(
                     Localization.Get(
                         "You must have a Guild to view Guild Power details!"));
@@ -305,7 +305,7 @@ public sealed class EventsDialog
             }
 
             _host.Dialog.AdjustPanelDepth(_peerStatsPanel.UIObject);
-            DepthSorter.gko(_peerStatsPanel.UIObject);
+            DepthSorter.UpdateDepths(_peerStatsPanel.UIObject);
         }
     }
 

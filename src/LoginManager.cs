@@ -318,8 +318,8 @@ public sealed class LoginManager : DisposableObject
 			{
 				// Without Shop data the chain stops here. The dialog button calls
 				// OpenDownloadPage.
-				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ast.jnc(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
-				content.dfl(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
+				ConfirmDialog2 content = ConfirmDialog2.Open(Localization.Get("service.ongfd"), ast.jnc(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
+				content.SetCallback(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
 			}
 		}
 		else if (connection.GetState() != WebSocketSharp.WebSocketState.Open)

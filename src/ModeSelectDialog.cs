@@ -153,7 +153,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
             }
 
             _host.Dialog.AdjustPanelDepth(m_currentControl.UIObject);
-            DepthSorter.gko(m_currentControl.UIObject);
+            DepthSorter.UpdateDepths(m_currentControl.UIObject);
         }
     }
 

@@ -66,7 +66,7 @@ public static class PrefabUtils {
       // Parents the instance under objParent. The method returns null if the resource doesn't
       // load.
       instantiateObj = NGUITools.AddChild(objParent, obj as GameObject);
-      DepthSorter.gko(instantiateObj, UIRect.AnchorUpdate.OnEnable);
+      DepthSorter.UpdateDepths(instantiateObj, UIRect.AnchorUpdate.OnEnable);
     }
 
     return instantiateObj;

@@ -544,7 +544,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 			// details is never shorter than the surrounding panel.
 			details.height = ( int )Math.Max( DialogObject.GetChild<UIPanel>( MessageFactory.LookupString( 1648894722 ), MessageFactory.LookupString( 1648886767 ) ).height, details.height );
-			DepthSorter.gko( details.gameObject );
+			DepthSorter.UpdateDepths( details.gameObject );
 		}
 		else
 		{
@@ -642,7 +642,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 	{
 		if( selectedNode != null && selectedNode.pir() != null )
 		{
-			ConfirmDialog2.dfl( Localization.Get( MessageFactory.LookupString( 1648888773 ) ), Localization.Get( MessageFactory.LookupString( 1648967741 ) ) ).dfl( new ConfirmDialog2.ButtonCallback( OnCancelConfirmed ) );
+			ConfirmDialog2.Open( Localization.Get( MessageFactory.LookupString( 1648888773 ) ), Localization.Get( MessageFactory.LookupString( 1648967741 ) ) ).SetCallback( new ConfirmDialog2.ButtonCallback( OnCancelConfirmed ) );
 		}
 	}
 

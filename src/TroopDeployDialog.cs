@@ -57,7 +57,7 @@ public sealed class TroopDeployDialog : ButtonDialog
 			if (PlayerState.Current.omd(barracks) != null)
 			{
 				// Barracks is zero-based, but the text shows it one-based: index 0 appears as 1.
-				ConfirmDialog2.dfl(Localization.Get("Educate_Barracks"), Localization.Format("Will_Erase_Items_Barracks_X", barracks + 1)).dfl((i) =>
+				ConfirmDialog2.Open(Localization.Get("Educate_Barracks"), Localization.Format("Will_Erase_Items_Barracks_X", barracks + 1)).SetCallback((i) =>
 				{
 					// Only choice 0 goes ahead. Any other answer leaves the barracks untouched.
 					if (i == 0)

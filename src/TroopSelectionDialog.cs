@@ -99,7 +99,7 @@ public sealed class TroopSelectionDialog : UIDialog
         DialogObject.transform.localPosition = new Vector3(0f, ScreenInfo.GetSize().y / -2f + 220f + _uiInfoAssignDialog.height + nOffsetY, DialogObject.transform.localPosition.z);
 
         // Depth is sorted only after every child widget exists.
-        DepthSorter.gko(DialogObject);
+        DepthSorter.UpdateDepths(DialogObject);
     }
 
     protected override void _DestroyDialog()

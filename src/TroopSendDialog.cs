@@ -102,7 +102,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             }
 
             unitCountLabel.text = string.Format(MessageFactory.LookupString(1648892893), Troop.CalculateUnitSpace(troops, PlayerState.Current), PlayerState.Current.MainCity.MaxArmySize);
-            DepthSorter.gko(unitCountObject);
+            DepthSorter.UpdateDepths(unitCountObject);
         }
     }
 
@@ -647,7 +647,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // it grows. Example: a screen height of 1080 and a height of 720 give y = -540 + 280 + 360
         // = 100.
         DialogObject.transform.localPosition = new Vector3(0, ScreenInfo.GetSize().y / -2 + 280 + background.height / 2, DialogObject.transform.localPosition.z);
-        DepthSorter.gko(DialogObject);
+        DepthSorter.UpdateDepths(DialogObject);
     }
 
     private void UpdateFormationButtons() {

@@ -452,8 +452,8 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 _instantTrainBtn.spriteName =
                     cost.costTime > 0 ? "CTButton" : "BtnAlter-X";
 
-                DepthSorter.gko(_recruitBtn.gameObject);
-                DepthSorter.gko(_instantTrainBtn.gameObject);
+                DepthSorter.UpdateDepths(_recruitBtn.gameObject);
+                DepthSorter.UpdateDepths(_instantTrainBtn.gameObject);
             }
             else
             {
@@ -487,7 +487,7 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
                 _recruitTimeLabel.text =
                     TimeFormatter.FormatTime(_building.TotalTrainingTime);
 
-                DepthSorter.gko(_speedUpBtn.gameObject);
+                DepthSorter.UpdateDepths(_speedUpBtn.gameObject);
             }
         }
     }
@@ -825,15 +825,15 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             switch (_building.BuildingTypeId)
             {
                 case 17:
-                    ConfirmDialog2.dfl(
+                    ConfirmDialog2.Open(
                         Localization.Get("_TROOPRECRUITMENT_TERMINATE_TITLE"),
-                        Localization.Get("_ARMY_TRAINING_TERMINATE_MESSAGE")).dfl(_cancelArmyTrainingConfirmed);
+                        Localization.Get("_ARMY_TRAINING_TERMINATE_MESSAGE")).SetCallback(_cancelArmyTrainingConfirmed);
                     break;
 
                 default:
-                    ConfirmDialog2.dfl(
+                    ConfirmDialog2.Open(
                         Localization.Get("_TROOPRECRUITMENT_TERMINATE_TITLE"),
-                        Localization.Get("_TROOPRECRUITMENT_TERMINATE_MESSAGE")).dfl(_cancelRecruitmentConfirmed);
+                        Localization.Get("_TROOPRECRUITMENT_TERMINATE_MESSAGE")).SetCallback(_cancelRecruitmentConfirmed);
                     break;
             }
         }

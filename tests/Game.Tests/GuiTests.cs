@@ -23,8 +23,8 @@ public class GuiTests
     {
         GameObject root = Root();
         int pressed = -1;
-        ConfirmDialog2 dialog = ConfirmDialog2.dfl("title", "question");
-        dialog.dfl(button => pressed = button);
+        ConfirmDialog2 dialog = ConfirmDialog2.Open("title", "question");
+        dialog.SetCallback(button => pressed = button);
         Assert.Same(root, dialog.DialogObject.transform.parent.gameObject);
         Assert.Equal("question", dialog.DialogObject.GetChild<UILabel>("Message").text);
 

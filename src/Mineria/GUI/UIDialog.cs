@@ -190,7 +190,7 @@ namespace Mineria.GUI
         /// </summary>
         public void AdjustPanelDepth(GameObject child)
         {
-            DepthSorter.gko(child);
+            DepthSorter.UpdateDepths(child);
         }
 
         protected virtual void _BeforeCloseDialog()
