@@ -18,9 +18,9 @@ bool countingUp;
 public ResourceBarView(IResourceStatus p0,GameObject p1):base(p1){
 this.SetResourceLoad(p0.ResourceLoad);
 this.SetGoldLoad(p0.GoldLoad);
-this.deh(p0.Crystal);
-this.dej(p0.Mithril);
-this.del(p0.Gold);
+this.SetCrystal(p0.Crystal);
+this.SetMithril(p0.Mithril);
+this.SetGold(p0.Gold);
 honorAnimation=p1.GetChild<ResourceAnimation>("HonorExchange");
 status=p0;
 status.PropertyChanged+=this.OnStatusChanged;
@@ -31,14 +31,14 @@ return resourceLoad;
 }
 public void SetResourceLoad(long p0){
 resourceLoad=p0;
-this.dek(p0);
-this.dei(p0);
+this.SetCrystalLimit(p0);
+this.SetMithrilLimit(p0);
 }
 public long GetGoldLoad(){
 return goldLoad;
 }
 public void SetGoldLoad(long p0){
-this.dem(goldLoad=p0);
+this.SetGoldLimit(goldLoad=p0);
 }
 public long GetHonor(){
 return honor;
@@ -67,7 +67,7 @@ if(countingUp&&(honor*ConfigData.Current.ContinentDecayRate>=1)){
 // Runs on a later update, so ShowHonorExchange checks IsDisposed first.
 Mineria.Utils.UpdateManager.BeginInvoke(this.ShowHonorExchange);
 }else{
-this.deh(honorAnimation,honor,honor);
+this.ShowResource(honorAnimation,honor,honor);
 }
 }
 private void OnStatusChanged(object p0,PropertyChangedEventArgs p1){
@@ -75,13 +75,13 @@ private void OnStatusChanged(object p0,PropertyChangedEventArgs p1){
 // so the stored value and display stay together.
 Mineria.Data.PropertyNameCollection p2=new Mineria.Data.PropertyNameCollection(p1);
 if(p2.Contains("Crystal")){
-this.deh(status.Crystal);
+this.SetCrystal(status.Crystal);
 }
 if(p2.Contains("Mithril")){
-this.dej(status.Mithril);
+this.SetMithril(status.Mithril);
 }
 if(p2.Contains("Gold")){
-this.del(status.Gold);
+this.SetGold(status.Gold);
 }
 if(p2.Contains("Honor")){
 this.SetHonor((long)status.Honor);

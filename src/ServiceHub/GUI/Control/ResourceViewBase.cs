@@ -19,16 +19,16 @@ namespace ServiceHub.GUI.Control
             gold = root.GetChild<ResourceAnimation>("Gold");
         }
 
-        protected void deh(ResourceAnimation animation, long value, long limit)
+        protected void ShowResource(ResourceAnimation animation, long value, long limit)
         {
             animation.UpdateResource(value, limit, 0.5f);
         }
 
-        protected void deh(long value) { deh(crystal, crystalValue = value, crystalLimit); }
-        protected void dek(long limit) { deh(crystal, crystalValue, crystalLimit = limit); }
-        protected void dej(long value) { deh(mithril, mithrilValue = value, mithrilLimit); }
-        protected void dei(long limit) { deh(mithril, mithrilValue, mithrilLimit = limit); }
-        protected void del(long value) { deh(gold, goldValue = value, goldLimit); }
-        protected void dem(long limit) { deh(gold, goldValue, goldLimit = limit); }
+        protected void SetCrystal(long value) { ShowResource(crystal, crystalValue = value, crystalLimit); }
+        protected void SetCrystalLimit(long limit) { ShowResource(crystal, crystalValue, crystalLimit = limit); }
+        protected void SetMithril(long value) { ShowResource(mithril, mithrilValue = value, mithrilLimit); }
+        protected void SetMithrilLimit(long limit) { ShowResource(mithril, mithrilValue, mithrilLimit = limit); }
+        protected void SetGold(long value) { ShowResource(gold, goldValue = value, goldLimit); }
+        protected void SetGoldLimit(long limit) { ShowResource(gold, goldValue, goldLimit = limit); }
     }
 }
