@@ -28,27 +28,27 @@ public sealed class BonusPanel : UIControl
         m_levelBonusList = new BonusList(MineriaExtensions.GetChild<UIWidget>(cardList, new object[] { MessageFactory.LookupString(1648944532) }));
         m_recoveryBonusList = new BonusList(MineriaExtensions.GetChild<UIWidget>(cardList, new object[] { MessageFactory.LookupString(1648944518) }));
 
-        UIWidget myPowerWidget = m_myPowerList.oud();
+        UIWidget myPowerWidget = m_myPowerList.GetRoot();
         // Each list is 70 narrower than the card.
         int width = cardList.width - 70;
-        m_recoveryBonusList.oud().width = width;
-        m_levelBonusList.oud().width = width;
+        m_recoveryBonusList.GetRoot().width = width;
+        m_levelBonusList.GetRoot().width = width;
         myPowerWidget.width = width;
 
         // The lists are filled before the stacking below, which reads each list's widget height.
-        m_myPowerList.fhz(GetBonuses(2));
-        m_levelBonusList.fhz(GetBonuses(1));
-        m_recoveryBonusList.fhz(GetBonuses(0));
+        m_myPowerList.SetBonuses(GetBonuses(2));
+        m_levelBonusList.SetBonuses(GetBonuses(1));
+        m_recoveryBonusList.SetBonuses(GetBonuses(0));
 
         // Lists stack downward from -56 with a gap of 20, and the card grows to fit. With heights
         // 100, 80 and 60, y ends at -356 and the card height is 388.
         int y = -56;
-        m_myPowerList.oud().transform.localPosition = new Vector3(0f, (float)y, 0f);
-        y -= m_myPowerList.oud().height + 20;
-        m_levelBonusList.oud().transform.localPosition = new Vector3(0f, (float)y, 0f);
-        y -= m_levelBonusList.oud().height + 20;
-        m_recoveryBonusList.oud().transform.localPosition = new Vector3(0f, (float)y, 0f);
-        y -= m_recoveryBonusList.oud().height + 20;
+        m_myPowerList.GetRoot().transform.localPosition = new Vector3(0f, (float)y, 0f);
+        y -= m_myPowerList.GetRoot().height + 20;
+        m_levelBonusList.GetRoot().transform.localPosition = new Vector3(0f, (float)y, 0f);
+        y -= m_levelBonusList.GetRoot().height + 20;
+        m_recoveryBonusList.GetRoot().transform.localPosition = new Vector3(0f, (float)y, 0f);
+        y -= m_recoveryBonusList.GetRoot().height + 20;
         cardList.height = 32 - y;
     }
 

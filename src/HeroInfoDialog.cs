@@ -40,7 +40,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
         this.hero = info;
         this._host.Title = Localization.Get(MessageFactory.LookupString(1648924736));
         this.bonusList = new BonusList(MineriaExtensions.GetChild<UIWidget>(((Mineria.GUI.UIDialog) this).DialogObject, new object[4]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648896041)}), MessageFactory.LookupString(1648924786));
-        this.bonusList.fhz(new BonusList.ti(this.UpdateBonusColor));
+        this.bonusList.AddRowHandler(new BonusList.RowFilledHandler(this.UpdateBonusColor));
         MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924703)})).onClick = new UIEventListener.VoidDelegate(this.OnPvpPointsClicked);
         MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648924688), MessageFactory.LookupString(1648924681)})).onClick = new UIEventListener.VoidDelegate(this.OnMonsterPointsClicked);
         MineriaExtensions.GetEventListener(MineriaExtensions.GetChild(((Mineria.GUI.UIDialog) this).DialogObject, new object[5]{MessageFactory.LookupString(1648894722), MessageFactory.LookupString(1648886767), MessageFactory.LookupString(1648938401), MessageFactory.LookupString(1648899219), MessageFactory.LookupString(1648890988)})).onClick = new UIEventListener.VoidDelegate(this.OnExperienceClicked);
@@ -141,13 +141,13 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
             this.CollectBonuses(genetic_traits, bonus, 2);
             this.CollectBonuses(genetic_traits, bonus, 1);
         }
-        this.bonusList.fhz(genetic_traits);
+        this.bonusList.SetBonuses(genetic_traits);
         // The attack row is inserted at index 0 so it always leads the list.
-        LabeledControl attack = this.bonusList.oue();
+        LabeledControl attack = this.bonusList.CreateRow();
         attack.SetSubtitleText(Localization.Get(MessageFactory.LookupString(1648925631)));
         attack.SetLabelText(PlayerState.Current.MainHero.LevelInfo.jgz.ToString(MessageFactory.LookupString(1648886847)));
-        this.bonusList.fhz().Insert(0, attack);
-        this.bonusList.ouf();
+        this.bonusList.GetRows().Insert(0, attack);
+        this.bonusList.LayoutRows();
     }
     private void CollectBonuses(System.Collections.Generic.Dictionary<int, int> genetic_traits, int[] generated_traits, int bonus_type) {
         System.Collections.Generic.IEnumerator<BonusCalculator> enumerator;
@@ -178,7 +178,7 @@ public sealed class HeroInfoDialog : Mineria.GUI.UIDialog, Mineria.GUI.IHostedDi
     /// </summary>
     protected override void _DestroyDialog() {
         this.hero.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.OnHeroPropertyChanged);
-        this.bonusList.fia(new BonusList.ti(this.UpdateBonusColor));
+        this.bonusList.RemoveRowHandler(new BonusList.RowFilledHandler(this.UpdateBonusColor));
         PrefabUtils.ReleaseObject<BonusList>(ref this.bonusList);
         base._DestroyDialog();
     }
