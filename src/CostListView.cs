@@ -45,46 +45,46 @@ this.ClearRows();
 if(entry!=null){
 BuildingDefinition building=ChestList.Current.GetBuilding(entry.Requirements.unlockType,entry.Requirements.unlockLevel);
 CostRow d=new CostRow(container.gameObject);
-d.glt(string.Format(Localization.Get("Plant.exptext_1"),building.Name,entry.Requirements.unlockLevel));
-d.glu(PlayerState.Current.MainCity.HasResource(entry.Requirements.unlockType,entry.Requirements.unlockLevel));
-d.owl().spriteName="mapicon091";
-d.owl().width=88;
-d.owl().height=84;
+d.SetText(string.Format(Localization.Get("Plant.exptext_1"),building.Name,entry.Requirements.unlockLevel));
+d.SetMet(PlayerState.Current.MainCity.HasResource(entry.Requirements.unlockType,entry.Requirements.unlockLevel));
+d.GetIcon().spriteName="mapicon091";
+d.GetIcon().width=88;
+d.GetIcon().height=84;
 rows.Add(d);
 {int i;if(entry.Prerequisites!=null){
 for(i=0;i<=entry.Prerequisites.Length-1;i++){Technology tech=NotificationList.Current.GetTechnology(entry.Prerequisites[i].PrimaryColumn,entry.Prerequisites[i].SecondaryColumn);d=new CostRow(container.gameObject);
-d.glt(string.Format(Localization.Get("Plant.exptext_1"),tech.Name,entry.Prerequisites[i].SecondaryColumn));
-d.glu(BuildingState.IsRequirementMet(PlayerState.Current.Technologies,entry.Prerequisites[i]));
-d.owl().spriteName="mapicon090";
-d.owl().width=64;
-d.owl().height=60;
+d.SetText(string.Format(Localization.Get("Plant.exptext_1"),tech.Name,entry.Prerequisites[i].SecondaryColumn));
+d.SetMet(BuildingState.IsRequirementMet(PlayerState.Current.Technologies,entry.Prerequisites[i]));
+d.GetIcon().spriteName="mapicon090";
+d.GetIcon().width=64;
+d.GetIcon().height=60;
 rows.Add(d);
 }
 }
 }
 // Zero costs get no row.
 if(entry.Requirements.costMetal>0L){d=new CostRow(container.gameObject);
-d.glt(entry.Requirements.costMetal.ToString("N0"));
-d.glu(PlayerState.Current.MainCity.CrystalAvailable>=entry.Requirements.costMetal);
-d.owl().spriteName="icon766";
-d.owl().width=88;
-d.owl().height=84;
+d.SetText(entry.Requirements.costMetal.ToString("N0"));
+d.SetMet(PlayerState.Current.MainCity.CrystalAvailable>=entry.Requirements.costMetal);
+d.GetIcon().spriteName="icon766";
+d.GetIcon().width=88;
+d.GetIcon().height=84;
 rows.Add(d);
 }
 if(entry.Requirements.costMineral>0L){d=new CostRow(container.gameObject);
-d.glt(entry.Requirements.costMineral.ToString("N0"));
-d.glu(PlayerState.Current.MainCity.MithrilAvailable>=entry.Requirements.costMineral);
-d.owl().spriteName="icon365";
-d.owl().width=88;
-d.owl().height=84;
+d.SetText(entry.Requirements.costMineral.ToString("N0"));
+d.SetMet(PlayerState.Current.MainCity.MithrilAvailable>=entry.Requirements.costMineral);
+d.GetIcon().spriteName="icon365";
+d.GetIcon().width=88;
+d.GetIcon().height=84;
 rows.Add(d);
 }
 if(entry.Requirements.costEnergy>0L){d=new CostRow(container.gameObject);
-d.glt(entry.Requirements.costEnergy.ToString("N0"));
-d.glu(PlayerState.Current.MainCity.GoldAvailable>=entry.Requirements.costEnergy);
-d.owl().spriteName="icon532";
-d.owl().width=88;
-d.owl().height=84;
+d.SetText(entry.Requirements.costEnergy.ToString("N0"));
+d.SetMet(PlayerState.Current.MainCity.GoldAvailable>=entry.Requirements.costEnergy);
+d.GetIcon().spriteName="icon532";
+d.GetIcon().width=88;
+d.GetIcon().height=84;
 rows.Add(d);
 }
 {int i;for(i=0;i<=rows.Count-1;i++){rows[i].UIObject.transform.localPosition=new Vector3(0,-164-i*128,0);}

@@ -2,7 +2,7 @@ using Mineria.GUI;
 using UnityEngine;
 
 /// <summary>
-/// One row of a cost list: an icon (owl) and a text (glt), the text red while the requirement is unmet (glu).
+/// One row of a cost list: an icon (GetIcon) and a text (SetText), the text red while the requirement is unmet (SetMet).
 /// </summary>
 public sealed class CostRow : UIControl
 {
@@ -10,17 +10,17 @@ public sealed class CostRow : UIControl
     {
     }
 
-    public void glt(string text)
+    public void SetText(string text)
     {
         UIObject.GetChild<UILabel>("Label").text = text;
     }
 
-    public void glu(bool met)
+    public void SetMet(bool met)
     {
         UIObject.GetChild<UILabel>("Label").color = met ? Color.white : Color.red;
     }
 
-    public UISprite owl()
+    public UISprite GetIcon()
     {
         return UIObject.GetChild<UISprite>("Icon");
     }
