@@ -13,7 +13,7 @@ public sealed partial class AccountListControl
             SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
             new fv().Send(new MoveRequest
             {
-                mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
+                mpg = selection.selectedCandidates.candidates[dialog.SelectedIndex].Code,
                 mpf = ScreenInfo.pdx(),
                 mpo = DeviceInfo.Capture()
             }).SetCallback((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));

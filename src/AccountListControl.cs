@@ -96,14 +96,14 @@ public sealed partial class AccountListControl : UIControl
                 foreach (Continent continent in BundleOffer.Current.Continents)
                 {
                     // A candidate is a ready kingdom not under maintenance and not already held by
-                    // a listed account, matched on cce. If none remain, the max-accounts error is
+                    // a listed account, matched on Code. If none remain, the max-accounts error is
                     // shown.
                     if (continent.IsKingdom && !continent.IsUnderMaintenance && continent.IsReady)
                     {
                         bool taken = false;
                         foreach (PlayerState account in m_accounts)
                         {
-                            if (account.Continent.cce == continent.cce)
+                            if (account.Continent.Code == continent.Code)
                             {
                                 taken = true;
                                 break;

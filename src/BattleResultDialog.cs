@@ -518,7 +518,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		// An empty cell id falls back to the id of cell 0,0 on the current continent. Both
 		// location cells use position 0,1 and jkd as the lord.
 		if (string.IsNullOrEmpty(this.report.jko)) {
-			targetCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.cce, 0, 0);
+			targetCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.Code, 0, 0);
 		}else {
 			targetCellId = this.report.jko;
 		}
@@ -528,7 +528,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		int originY = 1;
 		System.String originCellId;
 		if (string.IsNullOrEmpty(this.report.jkx)) {
-			originCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.cce, 0, 0);
+			originCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.Code, 0, 0);
 		}else {
 			originCellId = this.report.jkx;
 		}

@@ -1656,7 +1656,7 @@ public sealed class Building : ObservableEntity
 				case SlotInfo.None2.War:
 					new ProduceResourcesQuery().Send(new GammaRecord
 					{
-						StageId = Parent.Continent.cch,
+						StageId = Parent.Continent.Number,
 						X = (int)Parent.WorldX,
 						Y = (int)Parent.WorldY,
 						Amount = (int)amount

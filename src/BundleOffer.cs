@@ -28,7 +28,7 @@ public sealed class BundleOffer
         byCode = new Dictionary<string, Continent>();
         foreach (Continent continent in Continents)
         {
-            byCode[continent.cce] = continent;
+            byCode[continent.Code] = continent;
         }
     }
 
@@ -76,7 +76,7 @@ public sealed class BundleOffer
     {
         foreach (Continent continent in Continents)
         {
-            if (continent.cch == number)
+            if (continent.Number == number)
                 return continent;
         }
         return null;

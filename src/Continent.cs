@@ -1,13 +1,13 @@
 using Mineria.Network;
 
 /// <summary>
-/// A continent (kingdom) of the world, as the session reply lists them in BundleOffer. Its code cce also
+/// A continent (kingdom) of the world, as the session reply lists them in BundleOffer. Its Code also
 /// names the connection to its server; its other members come with the jobs that use them.
 /// </summary>
 public sealed class Continent
 {
     [Column("A")]
-    public string cce;
+    public string Code;
 
     /// <summary>The continent's name as players see it.</summary>
     public string Name;
@@ -18,16 +18,16 @@ public sealed class Continent
     /// <summary>How many members a guild may have.</summary>
     public int GuildMaxSize;
 
-    /// <summary>The address of the continent's server, tried first; ccf holds the others.</summary>
+    /// <summary>The address of the continent's server, tried first; OtherAddresses holds the others.</summary>
     [Column("B")]
-    public string ccg;
+    public string Address;
 
     [Column("C")]
-    public string[] ccf;
+    public string[] OtherAddresses;
 
     /// <summary>The address the client pings once the player is in.</summary>
     [Column("D")]
-    public string ccu;
+    public string PingAddress;
 
     public ContinentRules cco;
 
@@ -47,7 +47,7 @@ public sealed class Continent
     /// <summary>A kingdom players hold: neither a system nor a tutorial continent.</summary>
     public bool IsKingdom { get { return !IsSystem && !IsTutorial; } }
 
-    public string KingdomNameWithID { get { return Name + " #" + cch; } }
+    public string KingdomNameWithID { get { return Name + " #" + Number; } }
 
     [Column("H")]
     public bool IsNearMaintenance;
@@ -76,7 +76,7 @@ public sealed class Continent
 
     /// <summary>The continent's number, as players name it.</summary>
     [Column("P")]
-    public int cch;
+    public int Number;
 
     public SectionMap BorderMap;
     public GuildArea GuildArea;
@@ -92,12 +92,12 @@ public sealed class Continent
 
     public string ID
     {
-        get { return cce; }
+        get { return Code; }
     }
 
     public int Id
     {
-        get { return cch; }
+        get { return Number; }
     }
 
     public Mineria.Data.Point MapOffset
@@ -116,7 +116,7 @@ public sealed class Continent
         return new UnityEngine.Vector2(world.x - MapOffset.X, world.y - MapOffset.Y);
     }
 
-    public UnityEngine.Vector2 ojw(UnityEngine.Vector2 world)
+    public UnityEngine.Vector2 WorldToMap(UnityEngine.Vector2 world)
     {
         return GetMapPosition(world);
     }
@@ -202,12 +202,12 @@ public sealed class Continent
     }
 
     /// <summary>The continent's place in the grid of continents.</summary>
-    public int cck
+    public int GridX
     {
         get { return StartSectionX; }
     }
 
-    public int ccl
+    public int GridY
     {
         get { return StartSectionY; }
     }
@@ -218,26 +218,26 @@ public sealed class Continent
     /// <summary>The landmarks, in regions: shrine, temple, hideout, mercenary camp, fort; empty where there is none.</summary>
     public Mineria.Data.Rectangle[] Landmarks = { new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle(), new Mineria.Data.Rectangle() };
 
-    public Mineria.Data.Rectangle cdn() { return Landmarks[0]; }
-    public Mineria.Data.Rectangle cdo() { return Landmarks[1]; }
-    public Mineria.Data.Rectangle cdp() { return Landmarks[2]; }
-    public Mineria.Data.Rectangle cdq() { return Landmarks[3]; }
-    public Mineria.Data.Rectangle cdr() { return Landmarks[4]; }
+    public Mineria.Data.Rectangle GetShrine() { return Landmarks[0]; }
+    public Mineria.Data.Rectangle GetTemple() { return Landmarks[1]; }
+    public Mineria.Data.Rectangle GetHideout() { return Landmarks[2]; }
+    public Mineria.Data.Rectangle GetMercenaryCamp() { return Landmarks[3]; }
+    public Mineria.Data.Rectangle GetFort() { return Landmarks[4]; }
 
     /// <summary>The region given, in regions.</summary>
-    public Mineria.Data.Rectangle cdf(int x, int y)
+    public Mineria.Data.Rectangle GetSectionRectangle(int x, int y)
     {
         return new Mineria.Data.Rectangle(x, y, 1, 1);
     }
 
     /// <summary>Whether the map position lies within that many cells of the continent's edge.</summary>
-    public bool cdf(int x, int y, int distance)
+    public bool IsNearEdge(int x, int y, int distance)
     {
         return x < distance || y < distance || x >= ContinentWidth - distance || y >= ContinentHeight - distance;
     }
 
     /// <summary>Whether a landmark stands on the map position.</summary>
-    public bool oke(int x, int y)
+    public bool HasLandmark(int x, int y)
     {
         return GetAreaRect(x / SectionWidth, y / SectionHeight) != null;
     }
@@ -245,7 +245,7 @@ public sealed class Continent
     /// <summary>Whether the map position lies in a landmark's area (the well's among them).</summary>
     public bool LandNearWell(int x, int y)
     {
-        return oke(x, y);
+        return HasLandmark(x, y);
     }
 
     /// <summary>The landmark area that holds the region given, in regions; null for none.</summary>
@@ -262,15 +262,15 @@ public sealed class Continent
     }
 
     /// <summary>The map position of the world point.</summary>
-    public UnityEngine.Vector2 cdg(UnityEngine.Vector2 world)
+    public UnityEngine.Vector2 ToMapPosition(UnityEngine.Vector2 world)
     {
         return GetMapPosition(world);
     }
 
     /// <summary>Whether it is the same continent.</summary>
-    public bool cdg(Continent other)
+    public bool IsSame(Continent other)
     {
-        return other != null && other.cce == cce;
+        return other != null && other.Code == Code;
     }
 
     /// <summary>The world point of the map position, as the mini map places it.</summary>

@@ -21,7 +21,7 @@ public sealed class ContinentData : ObservableEntity
     public Continent Continent
     {
         get { return continent; }
-        set { continent = value != null && PlayerState.Current != null && value.cdg(PlayerState.Current.Continent) ? PlayerState.Current.Continent : value; }
+        set { continent = value != null && PlayerState.Current != null && value.IsSame(PlayerState.Current.Continent) ? PlayerState.Current.Continent : value; }
     }
     /// <summary>The guild's arena signup and faction selection, open until their ends.</summary>
     public bool IsArenaSignupEnabled, IsArenaSignedUp, IsArenaFactionSelectionEnabled;

@@ -7,7 +7,7 @@ public sealed partial class ContinentMapControl
         /// <summary>Takes the continent's regions from the reply and draws the map again with them.</summary>
         internal void dre(DeltaRecord response, PropertyChange connection)
         {
-            if (Owner.IsDisposed || !BaseResponse.SUCCESS(response) || response.Map == null || Owner.mContinent == null || Owner.mContinent.cce != ContinentName)
+            if (Owner.IsDisposed || !BaseResponse.SUCCESS(response) || response.Map == null || Owner.mContinent == null || Owner.mContinent.Code != ContinentName)
                 return;
             Owner.mContinent.ccv = response.Map;
             Owner.Rebuild();

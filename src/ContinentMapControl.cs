@@ -303,7 +303,7 @@ public sealed partial class ContinentMapControl : UIControl
 
 						// The travel target is the centre of the section rectangle, scaled to
 						// world units.
-						Rectangle lRect = this.GetContinent().cdf( x, y ).Scale( this.GetContinent().SectionWidth, this.GetContinent().SectionHeight );
+						Rectangle lRect = this.GetContinent().GetSectionRectangle( x, y ).Scale( this.GetContinent().SectionWidth, this.GetContinent().SectionHeight );
 
 						if ( lRect != null )
 						{
@@ -338,11 +338,11 @@ public sealed partial class ContinentMapControl : UIControl
 			int lWidth = Screen.width;
 			int lHeight = Screen.height;
 
-			Rectangle lTemple = this.GetContinent().cdo();
-			Rectangle lHideout = this.GetContinent().cdp();
-			Rectangle lMercenaryCamp = this.GetContinent().cdq();
-			Rectangle lFort = this.GetContinent().cdr();
-			Rectangle lShrine = this.GetContinent().cdn();
+			Rectangle lTemple = this.GetContinent().GetTemple();
+			Rectangle lHideout = this.GetContinent().GetHideout();
+			Rectangle lMercenaryCamp = this.GetContinent().GetMercenaryCamp();
+			Rectangle lFort = this.GetContinent().GetFort();
+			Rectangle lShrine = this.GetContinent().GetShrine();
 
 			for ( int x = 0; x < this.GetWidthInSections(); ++x )
 			{
@@ -378,7 +378,7 @@ public sealed partial class ContinentMapControl : UIControl
 							}
 							else
 							{
-								lMapObject = this.CreateMarker( "ComplexTempleObject", ( Vector2 )this.GetContinent().cdf( x, y ).Scale( this.GetContinent().SectionWidth, this.GetContinent().SectionHeight ).Center, 1.0f );
+								lMapObject = this.CreateMarker( "ComplexTempleObject", ( Vector2 )this.GetContinent().GetSectionRectangle( x, y ).Scale( this.GetContinent().SectionWidth, this.GetContinent().SectionHeight ).Center, 1.0f );
 
 								// Sections inside a landmark rectangle bind the marker to the
 								// rectangle's anchor cell rather than their own.
@@ -472,11 +472,11 @@ public sealed partial class ContinentMapControl : UIControl
 
             if ( this.mContinent != null )
             {
-                id = this.mContinent.cce;
+                id = this.mContinent.Code;
             }
             else
             {
-                id = BundleOffer.Current.Default.cce;
+                id = BundleOffer.Current.Default.Code;
             }
 
             lCell = MapCell2.cow( id, aX, aY );
@@ -737,11 +737,11 @@ public sealed partial class ContinentMapControl : UIControl
 		bool lHaveFort = false;
 		bool lHaveShrine = false;
 
-		Rectangle lTemple = this.GetContinent().cdo();
-		Rectangle lHideout = this.GetContinent().cdp();
-		Rectangle lMercenaryCamp = this.GetContinent().cdq();
-		Rectangle lFort = this.GetContinent().cdr();
-		Rectangle lShrine = this.GetContinent().cdn();
+		Rectangle lTemple = this.GetContinent().GetTemple();
+		Rectangle lHideout = this.GetContinent().GetHideout();
+		Rectangle lMercenaryCamp = this.GetContinent().GetMercenaryCamp();
+		Rectangle lFort = this.GetContinent().GetFort();
+		Rectangle lShrine = this.GetContinent().GetShrine();
 
 		this.mShrineIcon.SetActive( false );
 		this.mTempleIcon.SetActive( false );
@@ -808,7 +808,7 @@ public sealed partial class ContinentMapControl : UIControl
 
 					this.mTileMap.Tiles[ lX, lY ] = this.UpdateTile( this.mTileMap.Tiles[ lX, lY ], lCell );
 
-					Rectangle lRect = this.GetContinent().cdf( lX, lY ).Scale( this.GetContinent().SectionWidth, this.GetContinent().SectionHeight );
+					Rectangle lRect = this.GetContinent().GetSectionRectangle( lX, lY ).Scale( this.GetContinent().SectionWidth, this.GetContinent().SectionHeight );
 					this.AddCellOutlines( ( Vector2 )lRect.Center, lX, lY, lCell );
 				}
 			}
@@ -885,10 +885,10 @@ public sealed partial class ContinentMapControl : UIControl
 			// GetCell.
 			if ( this.mContinent.ccv == null )
 			{
-				this.RequestContinentData( this.mContinent.cce );
+				this.RequestContinentData( this.mContinent.Code );
 			}
 
-			if ( this.mContinent.cce == PlayerState.Current.MainCity.Continent.cce )
+			if ( this.mContinent.Code == PlayerState.Current.MainCity.Continent.Code )
 			{
 				// Player Kingdom
 				this.AddMarker( "KingdomSection", new Vector2( PlayerState.Current.MainCity.ije, PlayerState.Current.MainCity.ijf ) );
@@ -919,17 +919,17 @@ public sealed partial class ContinentMapControl : UIControl
 			// The player marker is added only when the camera's world point lies on this
 			// continent.
 			Continent kingdom = BundleOffer.Current.kys( ( int )lWorldMapPoint.x, ( int )lWorldMapPoint.y );
-			if ( kingdom != null && kingdom.cce == this.mContinent.cce )
+			if ( kingdom != null && kingdom.Code == this.mContinent.Code )
 			{
 				// Player look-atee point
-				this.AddMarker( "PlayerLocation", kingdom.cdg( ServiceHub.Scene.MainScene.nwd() ) );
+				this.AddMarker( "PlayerLocation", kingdom.ToMapPosition( ServiceHub.Scene.MainScene.nwd() ) );
 			}
 
 			for ( int i = 0; i < PlayerState.Current.Report.lcx.Count; ++i )
 			{
 				LocatedPointF bookmark = PlayerState.Current.Report.lcx[ i ].CurrentMapPoint;
 
-				if ( this.mContinent.cce == bookmark.Map.cce )
+				if ( this.mContinent.Code == bookmark.Map.Code )
 				{
 					// Spies
 					this.AddMarker( "Spy", ( Vector2 )( PointF )bookmark );

@@ -170,10 +170,10 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { norestGuildInfo.Leader, norestGuildInfo.MemberCount, norestGuildInfo.Continent.GuildMaxSize, norestGuildInfo.GiftLevel });
 			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
 			MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
-			// A reference comparison. Guilds on another continent get its cch as a prefix.
+			// A reference comparison. Guilds on another continent get its Number as a prefix.
 			if ((object)norestGuildInfo.Continent != (object)PlayerState.Current.Continent)
 			{
-				_labelToSetGuildInfo.text = $"[{norestGuildInfo.Continent.cch}] {_labelToSetGuildInfo.text}";
+				_labelToSetGuildInfo.text = $"[{norestGuildInfo.Continent.Number}] {_labelToSetGuildInfo.text}";
 			}
 			// Both entry markers are hidden above, then at most one is shown according to gcx.
 			string entryCondition = norestGuildInfo.gcx;

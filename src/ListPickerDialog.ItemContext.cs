@@ -10,7 +10,7 @@ public sealed partial class ListPickerDialog
         internal void eoy()
         {
             Continent continent = PlayerState.Current.Continent;
-            if (continent != null && continent.cce == item.ContinentCode)
+            if (continent != null && continent.Code == item.ContinentCode)
                 ServiceHub.Scene.MainScene.JumpTo(continent, new Vector2(item.X, item.Y));
         }
 

@@ -17,7 +17,7 @@ public sealed class LocatedPointF : Mineria.Data.PointF
 		get
 		{
 			// Map must be set before this is read, or a NullReferenceException is thrown.
-			return (Mineria.Data.PointF)Map.ojw((UnityEngine.Vector2)(Mineria.Data.PointF)this);
+			return (Mineria.Data.PointF)Map.WorldToMap((UnityEngine.Vector2)(Mineria.Data.PointF)this);
 		}
 	}
 }

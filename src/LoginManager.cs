@@ -148,19 +148,19 @@ public sealed class LoginManager : DisposableObject
 			{
 				if (continent != null && !continent.IsSystem)
 				{
-					PropertyChange.Register(continent.cce, this.OrderByPreference(continent.cce, continent.ccg, continent.ccf));
+					PropertyChange.Register(continent.Code, this.OrderByPreference(continent.Code, continent.Address, continent.OtherAddresses));
 				}
 			}
 		}
 		if (PlayerState.Current != null && PlayerState.Current.Continent != null && !PlayerState.Current.Continent.IsTutorial)
 		{
-			PropertyChange.SetCurrent(PlayerState.Current.Continent.cce);
+			PropertyChange.SetCurrent(PlayerState.Current.Continent.Code);
 		}
 		else
 		{
 			// BundleOffer.Current.Default must be non-null here. SelectDefaultContinent assigns it
 			// only when PlayerState.Current is null.
-			PropertyChange.SetCurrent(BundleOffer.Current.Default.cce);
+			PropertyChange.SetCurrent(BundleOffer.Current.Default.Code);
 		}
 	}
 
@@ -467,7 +467,7 @@ public sealed class LoginManager : DisposableObject
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
 				AnalyticsTracker.GetInstance().TrackSessionDuration();
-				Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
+				Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.PingAddress));
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				// The tutorial-completion event always reports the platform as "ios".
 				dictionary.Add("platform", "ios");
@@ -508,7 +508,7 @@ public sealed class LoginManager : DisposableObject
 					PlayerState.Current.Report.ldf();
 					PropertyChange.GetCurrent().SetDeviceKey(vn.DeviceKey);
 					HelpSystem.ibm();
-					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
+					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.PingAddress));
 					this.sessionEvent.Invoke(true);
 				}
 				else
@@ -559,7 +559,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartAE = Application.identifier;
 		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
-		request.DataPartE = Continent.Current.cce;
+		request.DataPartE = Continent.Current.Code;
 		bool versionValid = vn.IsVersionValid;
 		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.ljt : null;
 		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;

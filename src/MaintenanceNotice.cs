@@ -30,7 +30,7 @@ public sealed class MaintenanceNotice : Mineria.Data.DisposableObject, IUpdatabl
             Mineria.Utils.UpdateManager.UnregisterCallback(this, Mineria.Utils.UpdateManager.UpdateGroup.Low);
             MessageBox.mzn(Localization.Get(MessageFactory.LookupString(1648937947)), Localization.Get(MessageFactory.LookupString(1648937976)), false, false);
         } else if (PlayerState.Current.ContinentNearMaintenance != null) {
-            MaintenanceInfo maintenance = GiftTable.ljw(PlayerState.Current.ContinentNearMaintenance.cce);
+            MaintenanceInfo maintenance = GiftTable.ljw(PlayerState.Current.ContinentNearMaintenance.Code);
             if (maintenance != null) {
                 // The notice stays hidden when no maintenance entry is found.
                 noticeObject.SetActive(true);

@@ -112,7 +112,7 @@ public sealed class MapTerrainData
                     {
                         cellX = block.bve * 32 + row;
                         cellY = block.bvf * 32 + column;
-                        if (!block.Parent.oke(cellX, cellY))
+                        if (!block.Parent.HasLandmark(cellX, cellY))
                         {
                             objectData = SeasonPass.Current.fgh(tile);
                             // Type 2 objects are skipped entirely when cco has NoLake set.
@@ -121,11 +121,11 @@ public sealed class MapTerrainData
                                 continue;
                             }
 
-                            // Type 2 is also dropped where cdf(cellX, cellY, 10) holds. Other
+                            // Type 2 is also dropped where IsNearEdge(cellX, cellY, 10) holds. Other
                             // types are unaffected.
-                            if (!block.Parent.cdf(cellX, cellY, 10) || objectData.typeId != 2)
+                            if (!block.Parent.IsNearEdge(cellX, cellY, 10) || objectData.typeId != 2)
                             {
-                                cell = MapCell.Create(objectData.typeId, cellX, cellY, objectData.tier, block.Parent.cce);
+                                cell = MapCell.Create(objectData.typeId, cellX, cellY, objectData.tier, block.Parent.Code);
                                 cell.MapCellID = cell.MapCellID + MessageFactory.LookupString(1648981246);
                                 cells.Add(cell);
                             }

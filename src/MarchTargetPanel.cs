@@ -34,7 +34,7 @@ public sealed class MarchTargetPanel : UIControl
 		_Initialize();
 	}
 	/// <summary>
-	/// The &amp;&amp; binds tighter than ||. A target is reachable when cdg accepts the source
+	/// The &amp;&amp; binds tighter than ||. A target is reachable when IsSame accepts the source
 	/// continent, or when this continent is open for war and cross-kingdom operation is enabled.
 	/// </summary>
 	public bool CanReachTarget()
@@ -44,11 +44,11 @@ public sealed class MarchTargetPanel : UIControl
 		{
 			if (kingdom != null)
 			{
-				isClickable = (armyPlace.Continent.cdg(kingdom.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
+				isClickable = (armyPlace.Continent.IsSame(kingdom.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
 			}
 			else if (army != null)
 			{
-				isClickable = (armyPlace.Continent.cdg(army.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
+				isClickable = (armyPlace.Continent.IsSame(army.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
 			}
 		}
 		return isClickable;

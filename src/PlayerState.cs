@@ -92,7 +92,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     public int GetFunctionOpenTotalValue(int function) { int total = 0; foreach (ServiceHub.Model.Item item in GetItemsByType(function)) total += item.Amount; return total; }
 
     /// <summary>Whether the player may act on the continent: the main city's own, or one open for war.</summary>
-    public bool WhetherOpen(Continent continent) { return continent.cdg(MainCity.Continent) || continent.IsCurrentlyOpenForWar; }
+    public bool WhetherOpen(Continent continent) { return continent.IsSame(MainCity.Continent) || continent.IsCurrentlyOpenForWar; }
 
     [Column("Q")]
     public QuestList Quests;
@@ -202,7 +202,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     private Continent ListedContinent()
     {
-        return BundleOffer.Current == null ? null : BundleOffer.Current.kyt(Continent.cce);
+        return BundleOffer.Current == null ? null : BundleOffer.Current.kyt(Continent.Code);
     }
 
     /// <summary>Whether the player's rank in that guild allows the action (a bit of its RankPermissions).</summary>

@@ -155,8 +155,8 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
             int num = BundleOffer.Current.DefaultContinentSectionWidth * 128;
             int num2 = BundleOffer.Current.DefaultContinentSectionHeight * 128;
             this.mapControl.UIObject.transform.position = this.zoomedView.UIObject.GetChild(MessageFactory.LookupString(1648936409)).transform.TransformPoint(
-                (float)((region.cck - this.zoomedView.pfx().cck) * num),
-                (float)((region.ccl - this.zoomedView.pfx().ccl) * num2),
+                (float)((region.GridX - this.zoomedView.pfx().GridX) * num),
+                (float)((region.GridY - this.zoomedView.pfx().GridY) * num2),
                 0f);
             // The map is moved first, then given the region, then the zoomed view, overlay sync
             // and war panels follow it.
@@ -295,11 +295,11 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
             uilabel.text = string.Format(
                 Localization.Get(MessageFactory.LookupString(1648926329)),
                 bindings.Region.Name,
-                bindings.Region.cch,
+                bindings.Region.Number,
                 Localization.Get(MessageFactory.LookupString(1648926278)));
         }
-        // Cream when cdg holds for the player's continent, otherwise orange.
-        uilabel.color = ((bindings.Region.cdg(PlayerState.Current.Continent)) ? DialogHelper.GetCreamColor() : DialogHelper.GetOrangeColor());
+        // Cream when IsSame holds for the player's continent, otherwise orange.
+        uilabel.color = ((bindings.Region.IsSame(PlayerState.Current.Continent)) ? DialogHelper.GetCreamColor() : DialogHelper.GetOrangeColor());
         base.DialogObject.GetEventListener(MessageFactory.LookupString(1648947693)).onClick = new UIEventListener.VoidDelegate(bindings.ckk);
         base.DialogObject.GetEventListener(MessageFactory.LookupString(1648926229)).onClick = new UIEventListener.VoidDelegate(bindings.ckl);
         base.DialogObject.GetChild(MessageFactory.LookupString(1648926455), MessageFactory.LookupString(1648890905)).GetEventListener().onClick = new UIEventListener.VoidDelegate(bindings.ckm);
@@ -362,7 +362,7 @@ public sealed partial class RegionMapDialog : UIDialog, IUpdatable
                 break;
         }
         // uilabel2 stays null for any faction outside the four cases, so this needs one of them.
-        if (bindings.Region.cce == PlayerState.Current.Continent.cce)
+        if (bindings.Region.Code == PlayerState.Current.Continent.Code)
         {
             // Disabling UILocalize keeps it from replacing the custom text.
             uilabel2.GetComponent<UILocalize>().enabled = false;

@@ -25,7 +25,7 @@ public sealed class TeleportDialog : UIDialog
 		yInput = MineriaExtensions.GetChild<UIInput>(DialogObject, "Input_LocationY");
 		xInput.value = PlayerPrefs.GetString("UI_MapJump_X", string.Empty);
 		yInput.value = PlayerPrefs.GetString("UI_MapJump_Y", string.Empty);
-		continentInput.value = continent.cch.ToString();
+		continentInput.value = continent.Number.ToString();
 		MineriaExtensions.GetEventListener(DialogObject, "Button_Apply").onClick = Go;
 	}
 	protected override void _DestroyDialog()
@@ -43,13 +43,13 @@ public sealed class TeleportDialog : UIDialog
 	}
 	private void Go(GameObject listener)
 	{
-		// All three fields must parse. The jump goes to the first non-system continent whose cch
+		// All three fields must parse. The jump goes to the first non-system continent whose Number
 		// matches and whose bounds hold the point, so a width of 1200 accepts X from 0 to 1199.
 		if (int.TryParse(xInput.value, out var result) && int.TryParse(yInput.value, out var result2) && int.TryParse(continentInput.value, out var result3))
 		{
 			for (int i = 0; i < BundleOffer.Current.Continents.Length; i++)
 			{
-				if (!BundleOffer.Current.Continents[i].IsSystem && BundleOffer.Current.Continents[i].cch == result3 && result >= 0 && result < BundleOffer.Current.Continents[i].ContinentWidth && result2 >= 0 && result2 < BundleOffer.Current.Continents[i].ContinentHeight)
+				if (!BundleOffer.Current.Continents[i].IsSystem && BundleOffer.Current.Continents[i].Number == result3 && result >= 0 && result < BundleOffer.Current.Continents[i].ContinentWidth && result2 >= 0 && result2 < BundleOffer.Current.Continents[i].ContinentHeight)
 				{
 					MainScene.nwd(BundleOffer.Current.Continents[i], new Vector2(result, result2));
 					return;

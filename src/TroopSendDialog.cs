@@ -129,7 +129,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             guildContainer.gameObject.SetActive(true);
             guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.fxj(MessageFactory.LookupString(1648928326), targetCell.Name);
             new UnitTable().Send(new GammaRecord {
-                cem = targetCell.Continent.cce,
+                cem = targetCell.Continent.Code,
                 cen = targetCell.X,
                 ceo = targetCell.Y
             }).SetCallback(OnTempleTroopsLoaded);
@@ -459,7 +459,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, state.cell.CenterMapLocation);
         new MarchClient().Send(new BattleRequestPayload {
-            lao = state.cell.Continent.cce,
+            lao = state.cell.Continent.Code,
             laj = state.cell.X,
             lak = state.cell.Y,
             lal = state.troops,
@@ -476,7 +476,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
         var command = new AttackMarchClient().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
+            lao = targetCell.Continent.Code,
             laj = targetCell.X,
             lak = targetCell.Y,
             lal = state.troops,
@@ -496,7 +496,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
         var command = new GatherMarchClient().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
+            lao = targetCell.Continent.Code,
             laj = targetCell.X,
             lak = targetCell.Y,
             lal = state.troops,
@@ -514,7 +514,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
         var command = new TaskRequestHandler().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
+            lao = targetCell.Continent.Code,
             laj = targetCell.X,
             lak = targetCell.Y,
             lal = state.troops,
@@ -541,7 +541,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(state.startPosition, state.cell.CenterMapLocation);
         new ArmyMarchClient().Send(new BattleRequestPayload {
             lan = state.army.ArmyID,
-            lao = state.cell.Continent.cce,
+            lao = state.cell.Continent.Code,
             laj = state.cell.X,
             lak = state.cell.Y,
             laq = state.isPriority ? 2 : 0
@@ -555,7 +555,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
         new Request514Handler().Send(new BattleRequestPayload {
             lan = sourceArmy.ArmyID,
-            lao = targetCell.Continent.cce,
+            lao = targetCell.Continent.Code,
             laj = targetCell.X,
             lak = targetCell.Y
         }).SetCallback(state.czx);
@@ -569,7 +569,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
         new ActionRequest().Send(new BattleRequestPayload {
             lan = sourceArmy.ArmyID,
-            lao = targetCell.Continent.cce,
+            lao = targetCell.Continent.Code,
             laj = targetCell.X,
             lak = targetCell.Y
         }).SetCallback(state.czu);
@@ -582,7 +582,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
         var command = new AttackRequestBuilder().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
+            lao = targetCell.Continent.Code,
             laj = targetCell.X,
             lak = targetCell.Y,
             lan = sourceArmy.ArmyID,

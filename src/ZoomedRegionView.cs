@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The overview of the world's continents shown when the region map is zoomed out: one tile per
-/// continent, placed by its place in the grid of continents (cck, ccl) around the first one; a tap
+/// continent, placed by its place in the grid of continents (GridX, GridY) around the first one; a tap
 /// on a tile selects that continent.
 /// </summary>
 public sealed class ZoomedRegionView : UIControl
@@ -27,7 +27,7 @@ public sealed class ZoomedRegionView : UIControl
             Continent shown = continent;
             GameObject tile = PrefabUtils.AddPrefabChild("ZoomedRegion", grid);
             tile.name = continent.KingdomNameWithID;
-            tile.transform.localPosition = new Vector3((continent.cck - origin.cck) * tileWidth, (continent.ccl - origin.ccl) * tileHeight, 0f);
+            tile.transform.localPosition = new Vector3((continent.GridX - origin.GridX) * tileWidth, (continent.GridY - origin.GridY) * tileHeight, 0f);
             tile.GetEventListener().onClick = sender =>
             {
                 if (selected != null)
@@ -46,8 +46,8 @@ public sealed class ZoomedRegionView : UIControl
     /// <summary>The continent whose tile holds the point (in the grid's space); null for none.</summary>
     public Continent kdo(Vector2 point)
     {
-        int column = Mathf.FloorToInt(point.x / tileWidth + 0.5f) + origin.cck, row = Mathf.FloorToInt(point.y / tileHeight + 0.5f) + origin.ccl;
-        return System.Array.Find(BundleOffer.Current.Continents, continent => !continent.IsSystem && continent.cck == column && continent.ccl == row);
+        int column = Mathf.FloorToInt(point.x / tileWidth + 0.5f) + origin.GridX, row = Mathf.FloorToInt(point.y / tileHeight + 0.5f) + origin.GridY;
+        return System.Array.Find(BundleOffer.Current.Continents, continent => !continent.IsSystem && continent.GridX == column && continent.GridY == row);
     }
 
     public void kdo(awi handler)

@@ -16,8 +16,8 @@ public static class yj
         notice = PrefabUtils.AddPrefabChild("Dialog/" + NoticeName, root);
         notice.name = NoticeName;
         notice.transform.localPosition = position;
-        MaintenanceInfo maintenance = GiftTable.ljw(continent.cce);
-        MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.cce;
+        MaintenanceInfo maintenance = GiftTable.ljw(continent.Code);
+        MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.Code;
         MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.fxj(maintenance.nal - ServerClock.osi());
         if (dismissable)
         {

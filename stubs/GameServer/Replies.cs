@@ -61,7 +61,7 @@ namespace GameServer
                         }
                         else
                         {
-                            account.ddc = new PlayerState { Continent = new global::Continent { cce = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
+                            account.ddc = new PlayerState { Continent = new global::Continent { Code = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
                             return None;
                         }
                     }
@@ -341,7 +341,7 @@ namespace GameServer
         {
             DateTime now = DateTime.UtcNow;
             bool signedIn = kingdom == world.Continent;
-            return new global::Continent { cce = kingdom.Name, Name = kingdom.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = signedIn && world.IsUnderMaintenance(now), IsNearMaintenance = signedIn && world.IsNearMaintenance(now), IsReady = kingdom.City != null, cch = kingdom.Id, ContinentWidth = kingdom.Width, ContinentHeight = kingdom.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
+            return new global::Continent { Code = kingdom.Name, Name = kingdom.Name, Address = address, OtherAddresses = new string[0], IsUnderMaintenance = signedIn && world.IsUnderMaintenance(now), IsNearMaintenance = signedIn && world.IsNearMaintenance(now), IsReady = kingdom.City != null, Number = kingdom.Id, ContinentWidth = kingdom.Width, ContinentHeight = kingdom.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
         }
 
         /// <summary>An account as the account list shows it: its player and kingdom.</summary>

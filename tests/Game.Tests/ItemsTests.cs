@@ -281,7 +281,7 @@ public class ItemsTests
         {
             TestHost.Connect("apply-test", port);
             // The stand-in's city holds one item 1004 (attribute 28); the cell 7,2 is a city without a lord.
-            BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
+            BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { Code = "k1", ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } } };
             PlayerStats.Current = new PlayerStats();
             PlayerStats.Current.Info.Add(new ItemData2 { ItemId = 1004, NameKey = "item_1004", Effects = new[] { new ItemAttribute { kzw = 0, kzx = 2 }, new ItemAttribute { kzw = 28, kzx = 1 } } });
             PlayerState before = new PlayerState { coy = "p1", MainCity = new SlotInfo { ContinentID = "k1" } };

@@ -244,7 +244,7 @@ public class MapTests
     {
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
+        Continent continent = new Continent { Code = "k1", Number = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
         BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         TeleportDialog dialog = TeleportDialog.CreateTeleportDialog(continent);
         dialog.DialogObject.GetChild<UIInput>("Input_LocationX").value = "70";
@@ -266,7 +266,7 @@ public class MapTests
     private static Continent Enter(int port)
     {
         TestHost.Connect("k1", port);
-        Continent continent = new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
+        Continent continent = new Continent { Code = "k1", Number = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 };
         BundleOffer.Current = new BundleOffer { Continents = new[] { continent }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SeasonPass.Current = new SeasonPass { ObjectTable = Enumerable.Range(0, 23).Select(type => new[] { new MapObjectData { typeId = type, tier = 1, miniMapIcon = "MiniMap/Icon" + type } }).ToArray() };
         PlayerState.Current = new PlayerState { coy = "p1", lid = 1, Continent = continent, MainCity = new SlotInfo { ID = 1, X = 4, Y = 5, ContinentID = "k1" } };

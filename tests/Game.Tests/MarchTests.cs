@@ -152,7 +152,7 @@ public class MarchTests
     private static void Enter(int port)
     {
         TestHost.Connect("k1", port);
-        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
+        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { Code = "k1", Number = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         SessionResponse data = null;
         new aph().Send(new BulkDataRequest()).SetCallback((reply, change) => data = reply);
         TestHost.RunFramesUntil(() => data != null);

@@ -94,7 +94,7 @@ public static class TestHost
         SeasonPass.Current = data.Season;
         RewardTable.Current = data.Rewards;
         PlayerStats.Current = data.Stats;
-        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
+        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { Code = "k1", Number = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         PlayerState.Current = Login();
         scene._Load();
         return DialogHelper.GetRootObject().GetChild("MainHUD(Clone)");
