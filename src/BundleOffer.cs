@@ -10,7 +10,7 @@ public sealed class BundleOffer
 
     /// <summary>The version of this table, sent back when asking for newer data.</summary>
     [Column("A")]
-    public string kxt;
+    public string Version;
 
     [Column("B")]
     public Continent[] Continents;
@@ -23,7 +23,7 @@ public sealed class BundleOffer
     /// <summary>
     /// Indexes the continents by their code.
     /// </summary>
-    public void kyt()
+    public void BuildIndex()
     {
         byCode = new Dictionary<string, Continent>();
         foreach (Continent continent in Continents)
@@ -35,11 +35,11 @@ public sealed class BundleOffer
     /// <summary>
     /// The continent of that code, or null.
     /// </summary>
-    public Continent kyt(string code)
+    public Continent FindByCode(string code)
     {
         if (byCode == null)
         {
-            kyt();
+            BuildIndex();
         }
         Continent continent;
         return byCode.TryGetValue(code, out continent) ? continent : null;
@@ -57,7 +57,7 @@ public sealed class BundleOffer
 
     public Continent GetContinentBy(string code)
     {
-        return code == null ? null : kyt(code);
+        return code == null ? null : FindByCode(code);
     }
 
     /// <summary>The continent whose cells hold the world position, or null.</summary>

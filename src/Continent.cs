@@ -57,7 +57,7 @@ public sealed class Continent
     /// </summary>
     public static Continent Current
     {
-        get { return BundleOffer.Current == null || PropertyChange.GetCurrent() == null ? null : BundleOffer.Current.kyt(PropertyChange.GetCurrent().GetName()); }
+        get { return BundleOffer.Current == null || PropertyChange.GetCurrent() == null ? null : BundleOffer.Current.FindByCode(PropertyChange.GetCurrent().GetName()); }
     }
 
     /// <summary>The continent's size in cells, its regions' size, and its place in the world (in loading sections).</summary>

@@ -131,7 +131,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.coy : null;
 		// Cached versions are sent only when vn.IsVersionValid is true and the table exists;
 		// otherwise null.
-		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
+		request.DataPartF = (vn.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.Version : null;
 		request.DataPartO = (vn.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
 		command.Send(request).SetCallback(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
 	}
@@ -173,7 +173,7 @@ public sealed class LoginManager : DisposableObject
 		if (PlayerState.Current == null)
 		{
 			// Only a client with no player state picks the default continent, using vn.fqs.
-			BundleOffer.Current.Default = BundleOffer.Current.kyt(vn.fqs);
+			BundleOffer.Current.Default = BundleOffer.Current.FindByCode(vn.fqs);
 		}
 		this.InitializeSession();
 	}
@@ -311,7 +311,7 @@ public sealed class LoginManager : DisposableObject
 			if (response.Shop != null)
 			{
 				BundleOffer.Current = response.Bundles;
-				BundleOffer.Current.kyt();
+				BundleOffer.Current.BuildIndex();
 				this.SelectDefaultContinent();
 			}
 			else

@@ -202,7 +202,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     private Continent ListedContinent()
     {
-        return BundleOffer.Current == null ? null : BundleOffer.Current.kyt(Continent.Code);
+        return BundleOffer.Current == null ? null : BundleOffer.Current.FindByCode(Continent.Code);
     }
 
     /// <summary>Whether the player's rank in that guild allows the action (a bit of its RankPermissions).</summary>

@@ -19,7 +19,7 @@ namespace GameServer
                 reply.ServerMessage = world.Continent.Name;
                 reply.Revision = world.Account.Faction;
                 reply.Shop = new ShopState();
-                reply.Bundles = new BundleOffer { kxt = version, Continents = new[] { world.Continent }.Concat(world.Kingdoms).Select(Listed).ToArray() };
+                reply.Bundles = new BundleOffer { Version = version, Continents = new[] { world.Continent }.Concat(world.Kingdoms).Select(Listed).ToArray() };
                 return;
             }
             MaintenanceInfo[] maintenances = world.MaintenanceStart == null ? new MaintenanceInfo[0] : new[] { new MaintenanceInfo { Continent = world.Continent.Name, nal = world.MaintenanceStart.Value } };

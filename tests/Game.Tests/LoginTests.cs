@@ -32,7 +32,7 @@ public class LoginTests
             Assert.Equal(world.Account.DeviceKey, vn.DeviceKey);
             Assert.Equal("k1", Continent.Current.Code);
             Assert.Equal("ws://127.0.0.1:" + port + "/", PlayerPrefs.GetString(MessageFactory.LookupString(1648953133) + "k1"));
-            string[] versions = { GiftTable.Current.ljt, ChestList.Current.ljp, SeasonPass.Current.fgd, CurrencyList.Current.eeu, EventSchedule.Current.mfn, RewardTable.Current.lhf, PlayerStats.Current.dcv, MatchHistory.Current.itc, FriendList.Current.jck, NotificationList.Current.chq, GuildData.Current.gml, Leaderboard.Current.knk, ConfigData.Current.ServerUrl, Promotions.Current.dfs, DailyDeals.Current.ket, WeeklyDeals.Current.kfd, TournamentData.Current.iyk, Banners.Current.fcy, Maintenance.Current.ghh, Rankings.Current.kxo, SeasonData.Current.goz, Mailbox.Current.hzt, BundleOffer.Current.kxt };
+            string[] versions = { GiftTable.Current.ljt, ChestList.Current.ljp, SeasonPass.Current.fgd, CurrencyList.Current.eeu, EventSchedule.Current.mfn, RewardTable.Current.lhf, PlayerStats.Current.dcv, MatchHistory.Current.itc, FriendList.Current.jck, NotificationList.Current.chq, GuildData.Current.gml, Leaderboard.Current.knk, ConfigData.Current.ServerUrl, Promotions.Current.dfs, DailyDeals.Current.ket, WeeklyDeals.Current.kfd, TournamentData.Current.iyk, Banners.Current.fcy, Maintenance.Current.ghh, Rankings.Current.kxo, SeasonData.Current.goz, Mailbox.Current.hzt, BundleOffer.Current.Version };
             Assert.All(versions, version => Assert.Equal(world.TableVersion, version));
         });
     }
