@@ -27,23 +27,23 @@ public sealed class BattleReport2
     public bool IsRevivable;
 
     /// <summary>Whether the lord is the attacker, whose side the report shows on the left.</summary>
-    public bool pec(string lordId)
+    public bool IsAttacker(string lordId)
     {
         return lordId == Attacker;
     }
 
     /// <summary>The outcome for the lord: 1 won, 2 lost.</summary>
-    public int jlg(string lordId)
+    public int GetOutcome(string lordId)
     {
-        return (Winner == 1) == pec(lordId) ? 1 : 2;
+        return (Winner == 1) == IsAttacker(lordId) ? 1 : 2;
     }
 
-    public static string jlh(int outcome)
+    public static string GetOutcomeText(int outcome)
     {
         return Localization.Get(outcome == 1 ? "BattleResult_Victory" : "BattleResult_Defeat");
     }
 
-    public static Color pee(int outcome)
+    public static Color GetOutcomeColor(int outcome)
     {
         return outcome == 1 ? DialogHelper.GetGreenColor() : DialogHelper.GetRedColor();
     }

@@ -537,10 +537,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		// Entries are created in left/right pairs. CreateEmptyEntry fills the side that has
 		// nothing to show so the pairs keep their index alignment.
 		this.MatchHeights(this.CreateLocationEntry(this.leftColumn, originCell, targetCell), this.CreateLocationEntry(this.rightColumn, this.report.jka, (ServiceHub.Model.MapCell)null));
-		// When pec holds for the viewer, jkm is shown as-is on the left and the right merges jkn
+		// When IsAttacker holds for the viewer, jkm is shown as-is on the left and the right merges jkn
 		// with jkw. Otherwise the merge is on the left. The extra-troops row appears only on the
 		// unmerged side, with an empty filler opposite.
-		if (this.report.pec(this.lordId)) {
+		if (this.report.IsAttacker(this.lordId)) {
 			System.Collections.Generic.List<ServiceHub.Model.Troop> rightTroops = new System.Collections.Generic.List<ServiceHub.Model.Troop>();
 			// If jkn is null the list stays empty, and the section shows its empty text.
 			if (this.report.jkn != null) {
@@ -572,24 +572,24 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		// The right side of this row prefers a hero, then building losses, then an empty hero
 		// section. This keeps a pair even when only the left side has content.
 		if (this.HasHero(this.report.jla) || this.HasHero(this.report.jlb) || this.HasFlaggedBuildings(this.report.jkt)) {
-			UnityEngine.GameObject leftEntry = this.CreateHeroSection(this.leftColumn, this.report.jla, leftSource, this.report.pec(this.lordId));
+			UnityEngine.GameObject leftEntry = this.CreateHeroSection(this.leftColumn, this.report.jla, leftSource, this.report.IsAttacker(this.lordId));
 			UnityEngine.GameObject rightEntry;
 			if (this.HasHero(this.report.jlb)) {
-				// Experience is shown on the left when pec holds and on the right when it does
+				// Experience is shown on the left when IsAttacker holds and on the right when it does
 				// not.
-				rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.pec(this.lordId))));
+				rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.IsAttacker(this.lordId))));
 			}else {
 				if (this.HasFlaggedBuildings(this.report.jkt)) {
 					rightEntry = this.CreateBuildingLossesSection(this.rightColumn, this.report.jkt);
 				}else {
-					rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.pec(this.lordId))));
+					rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.IsAttacker(this.lordId))));
 				}
 			}
 			this.MatchHeights(leftEntry, rightEntry);
 		}
-		if (this.report.pec(this.lordId)) {
+		if (this.report.IsAttacker(this.lordId)) {
 			// Only the right column lists ModifierIds. The compare markers go on the left column
-			// when pec holds and on the right when it does not.
+			// when IsAttacker holds and on the right when it does not.
 			this.MatchHeights(this.CreateBonusSection(this.leftColumn, StatLabelIds, (int[])null, this.report.jkr, this.report.jks, true), this.CreateBonusSection(this.rightColumn, StatLabelIds, ModifierIds, this.report.jks, this.report.jkr, false));
 		}else {
 			this.MatchHeights(this.CreateBonusSection(this.leftColumn, StatLabelIds, (int[])null, this.report.jkr, this.report.jks, false), this.CreateBonusSection(this.rightColumn, StatLabelIds, ModifierIds, this.report.jks, this.report.jkr, true));
@@ -599,9 +599,9 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	}
 
 	private void RefreshSummary() {
-		_host.Title = BattleReport2.jlh(this.report.jlg(this.lordId));
-		_host.TitleColor = BattleReport2.pee(this.report.jlg(this.lordId));
-		if (this.report.pec(this.lordId)) {
+		_host.Title = BattleReport2.GetOutcomeText(this.report.GetOutcome(this.lordId));
+		_host.TitleColor = BattleReport2.GetOutcomeColor(this.report.GetOutcome(this.lordId));
+		if (this.report.IsAttacker(this.lordId)) {
 			this.SetSummary(this.report.jkg, this.report.jkh, this.report.jki, this.report.jkc, (long)this.report.jky, (long)this.report.jld);
 		}else {
 			// The other side's view negates the three values, uses jkj instead of jkc, shows no

@@ -95,7 +95,7 @@ public class BattleTests
             TestHost.RunFramesUntil(() => Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(BattleResultDialog)) != null);
 
             ServiceHub.GUI.Dialog.FullScreenDialog host = (ServiceHub.GUI.Dialog.FullScreenDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(ServiceHub.GUI.Dialog.FullScreenDialog));
-            Assert.Equal(BattleReport2.jlh(2), host.Title);
+            Assert.Equal(BattleReport2.GetOutcomeText(2), host.Title);
             // Each side's losses head its column: all 50 attackers, and 50 of the defenders.
             string[] counts = host.DialogObject.GetComponentsInChildren<UILabel>().Where(label => label.name == "Amount").Select(label => label.text).ToArray();
             Assert.Equal(new[] { "50", "50" }, counts);
@@ -107,7 +107,7 @@ public class BattleTests
             ArmyListResponse replay = null;
             new ReplayService().Send(new UpdateRequest { Name = PlayerState.Current.Report.Reports[1].ReportInfo.ReportId }).SetCallback((reply, change) => replay = reply);
             TestHost.RunFramesUntil(() => replay != null);
-            Assert.Equal(1, replay.Armies[0].hzm.jlg("p1"));
+            Assert.Equal(1, replay.Armies[0].hzm.GetOutcome("p1"));
             Assert.Equal(new long[] { 66, 33 }, replay.Armies[0].hzm.jkm.Select(troop => troop.Amount));
             Assert.Equal(crystal + 201, PlayerState.Current.MainCity.Crystal);
         }
