@@ -272,8 +272,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		if (bonuses != null && this.HasAnyBonus(bonusIds, bonuses)) {
 			int y = -88;
 			for (int i = 0; i < bonusIds.Length; i++) {
-				float value = BonusCalculator.pef(bonusIds[i], bonuses);
-				float otherValue = BonusCalculator.pef(bonusIds[i], otherBonuses);
+				float value = BonusCalculator.ReadFraction(bonusIds[i], bonuses);
+				float otherValue = BonusCalculator.ReadFraction(bonusIds[i], otherBonuses);
 				// Negatives are clamped to 0 both for display and for the comparison. A row
 				// appears only if at least one side is positive.
 				if (value < 0f) {
@@ -284,7 +284,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 				}
 				if (value > 0f || otherValue > 0f) {
 					UnityEngine.GameObject row = this.CreateBonusRow(section);
-					row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.peh(bonusIds[i]).Name);
+					row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.FindById(bonusIds[i]).Name);
 					UILabel valueLabel = row.GetChild<UILabel>(MessageFactory.LookupString(1648895112));
 					valueLabel.gameObject.SetActive(true);
 					// Values are fractions and are shown multiplied by 100, so 0.15 is formatted
@@ -315,10 +315,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			// Extra ids are listed only for this side, only when positive, and never compared.
 			if (extraBonusIds != null) {
 				for (int i = 0; i < extraBonusIds.Length; i++) {
-					float value = BonusCalculator.pef(extraBonusIds[i], bonuses);
+					float value = BonusCalculator.ReadFraction(extraBonusIds[i], bonuses);
 					if (value > 0f) {
 						UnityEngine.GameObject row = this.CreateBonusRow(section);
-						row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.peh(extraBonusIds[i]).Name);
+						row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.FindById(extraBonusIds[i]).Name);
 						UILabel valueLabel = row.GetChild<UILabel>(MessageFactory.LookupString(1648895112));
 						valueLabel.gameObject.SetActive(true);
 						valueLabel.text = System.String.Format(MessageFactory.LookupString(1648943992), (value * 100f));
@@ -449,7 +449,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	private bool HasAnyBonus(int[] bonusIds, int[] bonuses) {
 		bool found = false;
 		for (int i = 0; i < bonusIds.Length && !found; i++) {
-			found = BonusCalculator.pef(bonusIds[i], bonuses) > 0f;
+			found = BonusCalculator.ReadFraction(bonusIds[i], bonuses) > 0f;
 		}
 		return found;
 	}

@@ -17,23 +17,23 @@ public sealed class BonusCalculator
         get { return Localization.Get(NameKey); }
     }
 
-    public static BonusCalculator peh(int id)
+    public static BonusCalculator FindById(int id)
     {
         return GuildData.Current.gmm.Find(bonus => bonus.jmj == id);
     }
 
-    public static float pef(int id, int[] bonuses)
+    public static float ReadFraction(int id, int[] bonuses)
     {
         return bonuses != null && id >= 0 && id < bonuses.Length ? bonuses[id] / 1000f : 0f;
     }
 
     public static float GetValue(int id, int[] bonuses)
     {
-        return pef(id, bonuses);
+        return ReadFraction(id, bonuses);
     }
 
     public static bool HasBonus(int id, int[] bonuses)
     {
-        return pef(id, bonuses) > 0f;
+        return ReadFraction(id, bonuses) > 0f;
     }
 }

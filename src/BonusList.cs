@@ -52,7 +52,7 @@ public sealed class BonusList : DisposableObject
         foreach (KeyValuePair<int, int> bonus in bonuses)
         {
             LabeledControl row = CreateRow();
-            row.SetTarget(BonusCalculator.peh(bonus.Key));
+            row.SetTarget(BonusCalculator.FindById(bonus.Key));
             row.SetSubtitleText(row.GetTarget().Name);
             row.SetLabelText(bonus.Value.ToString());
             handlers?.Invoke(row, bonus.Value);

@@ -13,7 +13,7 @@ public sealed class LevelInfoDialog : ItemDialogBase
         if (lvl_info != null) {
             // The upgrade time is the base requirement times 1 plus bonus 22, rounded up. A base
             // of 100 with a 0.254 bonus gives 125.4, shown as 126.
-            text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968786)), (object) TimeFormatter.fxj((float) System.Math.Ceiling((double) (lvl_info.Requirements.costTime * (1f + BonusCalculator.pef(22, PlayerState.Current.Bonus))))));
+            text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968786)), (object) TimeFormatter.fxj((float) System.Math.Ceiling((double) (lvl_info.Requirements.costTime * (1f + BonusCalculator.ReadFraction(22, PlayerState.Current.Bonus))))));
             text_buf.AppendLine();
         }
         text_buf.AppendFormat(Localization.Get(MessageFactory.LookupString(1648968782)), (object) skill_ctx.Level, (object) skill_ctx.MaxLevel);

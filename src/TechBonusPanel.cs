@@ -19,7 +19,7 @@ public sealed class TechBonusPanel : DisposableObject
 
     public void dew(BuildingState technology)
     {
-        BonusCalculator bonus = BonusCalculator.peh(technology.Info.TypeId);
+        BonusCalculator bonus = BonusCalculator.FindById(technology.Info.TypeId);
         root.GetChild<UILabel>("Name").text = bonus == null ? string.Empty : bonus.Name;
         root.GetChild<UILabel>("Value").text = technology.Level > 0 ? technology.Info.BonusValue.ToString("P0") : string.Empty;
     }

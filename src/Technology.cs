@@ -82,7 +82,7 @@ public sealed class Technology {
     [Exposed]
     public float BonusValue {
         // For example, dwv 1500 and jmp 500 give 2.0.
-        get { return (Level.dwv + (BonusCalculator.peh(TypeId).jmp)) / 1000f; }
+        get { return (Level.dwv + (BonusCalculator.FindById(TypeId).jmp)) / 1000f; }
     }
     /// <summary>
     /// Gets the icon link for the target buff.
@@ -129,7 +129,7 @@ public sealed class Technology {
                 gain -= NotificationList.Current.GetTechnology(GroupId, CurrentLevel - 1).BonusValue;
             }
             return String.Format(Localization.Get(DescriptionKey),
-            BonusCalculator.peh(TypeId).Name, BonusValue, gain);
+            BonusCalculator.FindById(TypeId).Name, BonusValue, gain);
         }
     }
     /// <summary>

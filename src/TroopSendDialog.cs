@@ -227,7 +227,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             DialogObject.GetChild(MessageFactory.LookupString(1648951185), MessageFactory.LookupString(1648886201)).transform.localPosition = new Vector3(0, 0, 0);
         }
 
-        var bonus = BonusCalculator.pef(19, PlayerState.Current.Bonus);
+        var bonus = BonusCalculator.ReadFraction(19, PlayerState.Current.Bonus);
 
         if(bonus > 0f) {
             var seconds = GetTravelSeconds();

@@ -13,6 +13,6 @@ public sealed class bau
 
     public BonusCalculator BonusInfo
     {
-        get { return BonusCalculator.peh(BonusId); }
+        get { return BonusCalculator.FindById(BonusId); }
     }
 }
