@@ -6,7 +6,7 @@ using Mineria.Network;
 public sealed class AlphaRecord : BaseRequest
 {
     [Column("A")]
-    public string kiy;
+    public string Key;
 
     [Column("B")]
     public string Ranking;
@@ -26,7 +26,7 @@ public sealed class AlphaRecord : BaseRequest
     [Column("G")]
     public int gRank;
 
-    public void kjc(string ranking)
+    public void SetRanking(string ranking)
     {
         Ranking = ranking;
     }

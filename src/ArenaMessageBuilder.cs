@@ -31,7 +31,7 @@ public sealed class ArenaMessageBuilder : UIDialog
     /// <summary>
     /// Opens the profile of that player inside the host's dialog, or on the UI root without one.
     /// </summary>
-    public static ArenaMessageBuilder jbq(IHostingDialog host, PlayerState player)
+    public static ArenaMessageBuilder Open(IHostingDialog host, PlayerState player)
     {
         return CreateDialog<ArenaMessageBuilder>(host == null ? DialogHelper.GetRootObject() : host.Dialog.DialogObject, Prefab, LordInfo.FromUser(player));
     }

@@ -211,7 +211,7 @@ public sealed partial class ArenaStatusButton : DisposableObject, IUpdatable
                     {
                         // Solo faction selection opens the player's own arena pages rather than
                         // the guild dialog.
-                        ArenaMessageBuilder.jbq(null, PlayerState.Current).SelectPage("GuildDialogChangeFactionSelectPage");
+                        ArenaMessageBuilder.Open(null, PlayerState.Current).SelectPage("GuildDialogChangeFactionSelectPage");
                     }
                     else if ((PlayerState.Current.CurrentGuild != null) && PlayerState.Current.CurrentGuild.IsArenaFactionSelectionEnabled)
                     {
@@ -228,7 +228,7 @@ public sealed partial class ArenaStatusButton : DisposableObject, IUpdatable
                     }
                     else
                     {
-                        ArenaMessageBuilder.jbq(null, PlayerState.Current).SelectPage("GuildDialogArenaSignupPage");
+                        ArenaMessageBuilder.Open(null, PlayerState.Current).SelectPage("GuildDialogArenaSignupPage");
                     }
                 }
             }

@@ -19,7 +19,7 @@ public sealed class ButtonControl : UIControl
         listView = UIObject.GetChild<VirtualizedListView>("List");
         listView.Factory = new ItemFactory(OnItemSelected);
         listView.Data = players;
-        new ContinentInfoRequest().Send(new AlphaRecord { kiy = PlayerState.Current.Continent.Code }).SetCallback(OnPlayersReceived);
+        new ContinentInfoRequest().Send(new AlphaRecord { Key = PlayerState.Current.Continent.Code }).SetCallback(OnPlayersReceived);
     }
 
     public void mrh(Callback<ListItemContext> handler)

@@ -27,7 +27,7 @@ public sealed class CityActionDialog : ButtonDialog {
     void SendGift() {
         // Send the target a gift message
         CloseDialog();
-        ArenaMessageBuilder.jbq(parentDialog.Host, targetPlayer);
+        ArenaMessageBuilder.Open(parentDialog.Host, targetPlayer);
     }
     void ToggleFriend() {
         // Add/Remove from friend list

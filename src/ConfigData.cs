@@ -1153,7 +1153,7 @@ public sealed partial class GuildSelectionControl : UIControl
 				this.headerLabel.text = Localization.Get(MessageFactory.LookupString(1648897626));
 				new GuildInfoRequest().Send(new AlphaRecord()
 				{
-					kiy = PlayerState.Current.GuildInfo.GuildID
+					Key = PlayerState.Current.GuildInfo.GuildID
 				}).SetCallback(this.OnMembersReceived);
 
 				break;
@@ -1161,7 +1161,7 @@ public sealed partial class GuildSelectionControl : UIControl
 				this.headerLabel.text = Localization.Get(MessageFactory.LookupString(1648897653));
 				new GuildMemberRequest2().Send(new AlphaRecord()
 				{
-					kiy = PlayerState.Current.GuildInfo.GuildID
+					Key = PlayerState.Current.GuildInfo.GuildID
 				}).SetCallback(this.OnApplicationsReceived);
 
 				break;

@@ -88,7 +88,7 @@ public sealed class ContinentData : ObservableEntity
     // A reply with the guild makes the player its member; a refusal shows the server's reason.
     private static void Send(ContinentData guild, int type, CommandBase<AlphaRecord, BetaRecord>.Callback done)
     {
-        new GuildMemberRequest().Send(new AlphaRecord { kiy = guild.gid.ToString(), Type = type }).SetCallback((reply, connection) =>
+        new GuildMemberRequest().Send(new AlphaRecord { Key = guild.gid.ToString(), Type = type }).SetCallback((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
             {

@@ -438,8 +438,8 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         var command = new awr();
         
         var request = new AlphaRecord();
-        request.kiy = rankingName; 
-        request.kjc(rankingType); 
+        request.Key = rankingName; 
+        request.SetRanking(rankingType); 
         // 패킷 요청 및 콜백 함수
         command.Send(request)
                 .SetCallback(this.OnRankingsReceived);

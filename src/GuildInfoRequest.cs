@@ -1,5 +1,5 @@
 /// <summary>
-/// Fetches the members of the guild kiy names, as players.
+/// Fetches the members of the guild Key names, as players.
 /// </summary>
 public sealed class GuildInfoRequest : CommandBase<AlphaRecord, BetaRecord>
 {

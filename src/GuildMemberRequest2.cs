@@ -1,5 +1,5 @@
 /// <summary>
-/// Fetches the players applying to the guild kiy names.
+/// Fetches the players applying to the guild Key names.
 /// </summary>
 public sealed class GuildMemberRequest2 : CommandBase<AlphaRecord, BetaRecord>
 {

@@ -7,6 +7,6 @@ public static class avp
 {
     public static void kbt(Rect area, PlayerState member, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
     {
-        ArenaMessageBuilder.jbq(guildDialog == null ? null : guildDialog.Host, member);
+        ArenaMessageBuilder.Open(guildDialog == null ? null : guildDialog.Host, member);
     }
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Fetches a ranking: the entries of the ranking kiy names (an event's id), with the kind of ranking kjc gives.
+/// Fetches a ranking: the entries of the ranking Key names (an event's id), with the kind of ranking SetRanking gives.
 /// </summary>
 public sealed class awr : CommandBase<AlphaRecord, BetaRecord>
 {

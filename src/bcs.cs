@@ -7,6 +7,6 @@ public static class bcs
 {
     public static void lje(Rect area, PlayerState applicant, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
     {
-        ArenaMessageBuilder.jbq(guildDialog == null ? null : guildDialog.Host, applicant);
+        ArenaMessageBuilder.Open(guildDialog == null ? null : guildDialog.Host, applicant);
     }
 }

@@ -128,11 +128,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The ranking of the event kiy names (awr): who joined its group, with their points.
+        /// The ranking of the event Key names (awr): who joined its group, with their points.
         /// </summary>
         private int[] Ranking(AlphaRecord request, BetaRecord reply)
         {
-            Event found = world.Events.Find(each => each.Id == request.kiy);
+            Event found = world.Events.Find(each => each.Id == request.Key);
             if (found == null)
             {
                 return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
@@ -147,11 +147,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The members (966) or the applicants (967) of the guild kiy names, as players.
+        /// The members (966) or the applicants (967) of the guild Key names, as players.
         /// </summary>
         private int[] GuildPlayers(int id, AlphaRecord request, BetaRecord reply)
         {
-            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.kiy);
+            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.Key);
             if (guild == null)
             {
                 return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);

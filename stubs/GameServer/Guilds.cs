@@ -66,7 +66,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The guild commands on guild kiy or gid: join or apply (927), the guild itself (923), a member's new
+        /// The guild commands on guild Key or gid: join or apply (927), the guild itself (923), a member's new
         /// rank (964), a member's removal (965). Ranks and removals need the permission of the account's rank
         /// and a higher rank than the member's.
         /// </summary>
@@ -76,12 +76,12 @@ namespace GameServer
             {
                 return Join(request, reply);
             }
-            if (id == 923 && string.IsNullOrEmpty(request.kiy))
+            if (id == 923 && string.IsNullOrEmpty(request.Key))
             {
                 reply.Targets = AllGuilds.Select(Listed).ToArray();
                 return None;
             }
-            long gid = string.IsNullOrEmpty(request.kiy) ? request.gid : long.Parse(request.kiy);
+            long gid = string.IsNullOrEmpty(request.Key) ? request.gid : long.Parse(request.Key);
             Guild guild = AllGuilds.FirstOrDefault(each => each.Id == gid);
             if (guild == null)
             {
@@ -126,12 +126,12 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Joins (Type 0) or applies to (Type 1) the guild whose id kiy holds, for the account's player.
+        /// Joins (Type 0) or applies to (Type 1) the guild whose id Key holds, for the account's player.
         /// </summary>
         private int[] Join(AlphaRecord request, BetaRecord reply)
         {
             string player = world.Account.PlayerId;
-            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.kiy);
+            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.Key);
             if (guild == null)
             {
                 return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);

@@ -253,7 +253,7 @@ namespace GameServer
                     {
                         return BuyItem(guild.Type, response);
                     }
-                    if (!string.IsNullOrEmpty(guild.kiy) && guild.kiy != world.Guild.Id.ToString())
+                    if (!string.IsNullOrEmpty(guild.Key) && guild.Key != world.Guild.Id.ToString())
                     {
                         return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
                     }

@@ -44,7 +44,7 @@ public class SocialTests
         {
             TestHost.Connect("social-stats", port);
             PlayerState.Current = new PlayerState { coy = "p1", Name = "Player", Faction = 1 };
-            ArenaMessageBuilder dialog = ArenaMessageBuilder.jbq(null, new PlayerState { lid = 2, Name = "Neighbour" });
+            ArenaMessageBuilder dialog = ArenaMessageBuilder.Open(null, new PlayerState { lid = 2, Name = "Neighbour" });
             Func<UILabel[]> labels = () => dialog.DialogObject.GetComponentsInChildren<UILabel>();
             TestHost.RunFramesUntil(() => Array.Exists(labels(), label => label.name == "CompareValue" && label.text.Length > 0));
             // The first row pairs the lord levels: 3 for the player, 5 for player 2 in the stand-in's world.
@@ -256,7 +256,7 @@ public class SocialTests
     private static ContinentData Listed(long gid)
     {
         ContinentData listed = null;
-        new GuildSyncMessage().Send(new AlphaRecord { kiy = gid.ToString() }).SetCallback((reply, change) => listed = reply.PrimaryTarget);
+        new GuildSyncMessage().Send(new AlphaRecord { Key = gid.ToString() }).SetCallback((reply, change) => listed = reply.PrimaryTarget);
         TestHost.RunFramesUntil(() => listed != null);
         return listed;
     }

@@ -26,7 +26,7 @@ namespace ServiceHub.GUI.Dialog
             GameObject donate = DialogObject.GetChild("Profile", "Donate");
             donate.SetActive(PlayerState.Current.GuildInfo != null && PlayerState.Current.GuildInfo.gid == guild.gid);
             UIEventListener.Get(donate).onClick = go => GuildDonationDialog.Create(new Rect(Screen.width / 2f, Screen.height / 2f, 200f, 60f), profile);
-            new GuildSyncMessage().Send(new AlphaRecord { kiy = guild.gid.ToString() }).SetCallback(OnGuildReceived);
+            new GuildSyncMessage().Send(new AlphaRecord { Key = guild.gid.ToString() }).SetCallback(OnGuildReceived);
         }
 
         protected void _InitializeDialog(ContinentData guild, string messageKey)
@@ -84,7 +84,7 @@ namespace ServiceHub.GUI.Dialog
         /// </summary>
         public void ShowPlayerPublicProfile(ListEntry member)
         {
-            ArenaMessageBuilder.jbq(Host, new PlayerState { lid = member.lord, Name = member.Name });
+            ArenaMessageBuilder.Open(Host, new PlayerState { lid = member.lord, Name = member.Name });
         }
 
         /// <summary>
