@@ -6,31 +6,31 @@ using Mineria.Network;
 public sealed class BattleRequestPayload : BaseRequest
 {
     [Column("A")]
-    public string lao;
+    public string ContinentCode;
 
     [Column("B")]
-    public int laj;
+    public int TargetX;
 
     [Column("C")]
-    public int lak;
+    public int TargetY;
 
     [Column("D")]
-    public string lan;
+    public string SourceArmyId;
 
     [Column("E")]
-    public string lam;
+    public string ArmyName;
 
     [Column("F")]
-    public int lap;
+    public int BarracksTier;
 
-    /// <summary>The troops saved at training-station tier lap.</summary>
+    /// <summary>The troops saved at training-station tier BarracksTier.</summary>
     public ServiceHub.Model.Troop[] lal;
 
     /// <summary>The hero that leads the march, if any.</summary>
     public ServiceHub.Model.Troop lar;
 
     [Column("G")]
-    public int laq;
+    public int MarchType;
 
     [Column("H")]
     public int ChannelId;

@@ -32,7 +32,7 @@ public sealed class MarchQueueItem : UIControl, IUpdatable
     private void OnRecall(GameObject button)
     {
         SlotInfo city = PlayerState.Current.MainCity;
-        new Request514Handler().Send(new BattleRequestPayload { lan = _army.ArmyID, lao = city.ContinentID, laj = city.X, lak = city.Y }).SetCallback((reply, connection) =>
+        new Request514Handler().Send(new BattleRequestPayload { SourceArmyId = _army.ArmyID, ContinentCode = city.ContinentID, TargetX = city.X, TargetY = city.Y }).SetCallback((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply) && reply.Army != null)
                 PlayerState.Current.Report.lde(reply.Army);

@@ -82,7 +82,7 @@ public sealed class TroopDeployDialog : ButtonDialog
 			// reply.
 			new BattleRequest().Send(new BattleRequestPayload
 			{
-				lap = barracks,
+				BarracksTier = barracks,
 				lal = troops
 			});
 			PlayerState.Current.crp(barracks, ServiceHub.Model.Troop.CopyTroops(troops).ToArray());

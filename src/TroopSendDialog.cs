@@ -459,13 +459,13 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, state.cell.CenterMapLocation);
         new MarchClient().Send(new BattleRequestPayload {
-            lao = state.cell.Continent.Code,
-            laj = state.cell.X,
-            lak = state.cell.Y,
+            ContinentCode = state.cell.Continent.Code,
+            TargetX = state.cell.X,
+            TargetY = state.cell.Y,
             lal = state.troops,
             lar = state.hero,
-            lam = Army.GetRandomName(),
-            laq = state.isPriority ? 2 : 0
+            ArmyName = Army.GetRandomName(),
+            MarchType = state.isPriority ? 2 : 0
         }).SetCallback(state.czr);
     }
 
@@ -476,12 +476,12 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
         var command = new AttackMarchClient().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.Code,
-            laj = targetCell.X,
-            lak = targetCell.Y,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
             lal = state.troops,
             lar = hero,
-            lam = Army.GetRandomName()
+            ArmyName = Army.GetRandomName()
         });
         // The state's handler is combined with the command's existing callback, so both run when
         // the reply arrives.
@@ -496,12 +496,12 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
         var command = new GatherMarchClient().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.Code,
-            laj = targetCell.X,
-            lak = targetCell.Y,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
             lal = state.troops,
             lar = hero,
-            lam = Army.GetRandomName()
+            ArmyName = Army.GetRandomName()
         });
         command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.daa));
         CloseDialog();
@@ -514,13 +514,13 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
         var command = new TaskRequestHandler().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.Code,
-            laj = targetCell.X,
-            lak = targetCell.Y,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
             lal = state.troops,
             lar = hero,
-            lam = Army.GetRandomName(),
-            laq = isRally ? 1 : 0
+            ArmyName = Army.GetRandomName(),
+            MarchType = isRally ? 1 : 0
         });
         command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.HandleMarchResponse));
         CloseDialog();
@@ -540,11 +540,11 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.startPosition = state.army.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, state.cell.CenterMapLocation);
         new ArmyMarchClient().Send(new BattleRequestPayload {
-            lan = state.army.ArmyID,
-            lao = state.cell.Continent.Code,
-            laj = state.cell.X,
-            lak = state.cell.Y,
-            laq = state.isPriority ? 2 : 0
+            SourceArmyId = state.army.ArmyID,
+            ContinentCode = state.cell.Continent.Code,
+            TargetX = state.cell.X,
+            TargetY = state.cell.Y,
+            MarchType = state.isPriority ? 2 : 0
         }).SetCallback(state.czh);
     }
 
@@ -554,10 +554,10 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
         new Request514Handler().Send(new BattleRequestPayload {
-            lan = sourceArmy.ArmyID,
-            lao = targetCell.Continent.Code,
-            laj = targetCell.X,
-            lak = targetCell.Y
+            SourceArmyId = sourceArmy.ArmyID,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y
         }).SetCallback(state.czx);
         CloseDialog();
     }
@@ -568,10 +568,10 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
         new ActionRequest().Send(new BattleRequestPayload {
-            lan = sourceArmy.ArmyID,
-            lao = targetCell.Continent.Code,
-            laj = targetCell.X,
-            lak = targetCell.Y
+            SourceArmyId = sourceArmy.ArmyID,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y
         }).SetCallback(state.czu);
         CloseDialog();
     }
@@ -582,11 +582,11 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
         var command = new AttackRequestBuilder().Send(new BattleRequestPayload {
-            lao = targetCell.Continent.Code,
-            laj = targetCell.X,
-            lak = targetCell.Y,
-            lan = sourceArmy.ArmyID,
-            laq = isRally ? 1 : 0
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
+            SourceArmyId = sourceArmy.ArmyID,
+            MarchType = isRally ? 1 : 0
         });
         command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.dag));
         CloseDialog();

@@ -92,7 +92,7 @@ namespace GameServer
             foreach (ServiceHub.Model.Troop troop in troops)
                 city.Troops.First(held => held.Type == troop.Type && held.Level == troop.Level).Amount -= troop.Amount;
             int kind = id == 502 ? ArmyState.Gathering : id == 506 ? ArmyState.Reinforcing : ArmyState.Marching;
-            Army army = new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Hero = march.lar, Name = march.lam };
+            Army army = new Army { Id = ++lastArmyId, X = city.X, Y = city.Y, FromX = city.X, FromY = city.Y, Departs = DateTime.UtcNow, Kind = kind, State = ArmyState.Marching, Troops = troops, Hero = march.lar, Name = march.ArmyName };
             world.Armies.Add(army);
             return army;
         }

@@ -100,22 +100,22 @@ namespace GameServer
                 case BattleRequestPayload march:
                     if (id == 519)
                     {
-                        city.TierTroops[march.lap] = march.lal;
+                        city.TierTroops[march.BarracksTier] = march.lal;
                         return None;
                     }
-                    if (march.lao == null && march.ArmyId != 0)
+                    if (march.ContinentCode == null && march.ArmyId != 0)
                     {
                         return Combat(march.ArmyId, (BattleResponsePayload)response);
                     }
-                    if (march.lao == null)
+                    if (march.ContinentCode == null)
                     {
                         return None;
                     }
-                    if (march.lao != world.Continent.Name || march.laj < 0 || march.lak < 0 || march.laj >= world.Continent.Width || march.lak >= world.Continent.Height)
+                    if (march.ContinentCode != world.Continent.Name || march.TargetX < 0 || march.TargetY < 0 || march.TargetX >= world.Continent.Width || march.TargetY >= world.Continent.Height)
                     {
                         return Fail(response, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
                     }
-                    Army army = world.Armies.Find(moving => moving.Id.ToString() == march.lan);
+                    Army army = world.Armies.Find(moving => moving.Id.ToString() == march.SourceArmyId);
                     if (army == null)
                     {
                         army = Depart(id, march, (BattleResponsePayload)response);
@@ -137,9 +137,9 @@ namespace GameServer
                         army.Kind = ArmyState.Reinforcing;
                         army.State = id == 509 ? ArmyState.Scouting : ArmyState.Marching;
                     }
-                    double seconds = MarchSeconds(army.X, army.Y, march.laj, march.lak);
-                    army.X = march.laj;
-                    army.Y = march.lak;
+                    double seconds = MarchSeconds(army.X, army.Y, march.TargetX, march.TargetY);
+                    army.X = march.TargetX;
+                    army.Y = march.TargetY;
                     army.Arrives = DateTime.UtcNow.AddSeconds(seconds);
                     ((BattleResponsePayload)response).Army = ArmyOf(army);
                     return new[] { 701 };

@@ -88,7 +88,7 @@ public class BattleTests
             TestHost.Connect("battle-test", port);
             CurrencyList.Current = world.Troops;
             // 50 troops against the 150 of the city at 9,2.
-            new AttackMarchClient().Send(new BattleRequestPayload { lao = "k1", laj = 9, lak = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 50 } } });
+            new AttackMarchClient().Send(new BattleRequestPayload { ContinentCode = "k1", TargetX = 9, TargetY = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 50 } } });
             TestHost.RunFramesUntil(() => (PlayerState.Current = TestHost.Login()).Report.Reports.Length > 0);
             ReportDialog dialog = ReportDialog.Create(new Rect(0f, 0f, 0f, 0f), PlayerState.Current.Report.Reports[0]);
             TestHost.Click(dialog.DialogObject.GetChild("Buttons").transform.GetChild(1).gameObject);
@@ -102,7 +102,7 @@ public class BattleTests
 
             // 300 against the 100 left: the attacker wins, losing a third, and brings a crystal a survivor home.
             long crystal = PlayerState.Current.MainCity.Crystal;
-            new AttackMarchClient().Send(new BattleRequestPayload { lao = "k1", laj = 9, lak = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 200 }, new Troop { Type = 2, Level = 1, Amount = 100 } } });
+            new AttackMarchClient().Send(new BattleRequestPayload { ContinentCode = "k1", TargetX = 9, TargetY = 2, lal = new[] { new Troop { Type = 1, Level = 1, Amount = 200 }, new Troop { Type = 2, Level = 1, Amount = 100 } } });
             TestHost.RunFramesUntil(() => (PlayerState.Current = TestHost.Login()).MainCity.Crystal > crystal);
             ArmyListResponse replay = null;
             new ReplayService().Send(new UpdateRequest { Name = PlayerState.Current.Report.Reports[1].ReportInfo.ReportId }).SetCallback((reply, change) => replay = reply);

@@ -234,7 +234,7 @@ public class MapTests
     private static BattleResponsePayload Send(CommandBase<BattleRequestPayload, BattleResponsePayload> command, int x, int y, long troops)
     {
         BattleResponsePayload result = null;
-        command.Send(new BattleRequestPayload { lao = "k1", laj = x, lak = y, lal = new[] { new Troop { Type = 1, Level = 1, Amount = troops } } }).SetCallback((reply, change) => result = reply);
+        command.Send(new BattleRequestPayload { ContinentCode = "k1", TargetX = x, TargetY = y, lal = new[] { new Troop { Type = 1, Level = 1, Amount = troops } } }).SetCallback((reply, change) => result = reply);
         TestHost.RunFramesUntil(() => result != null);
         return result;
     }
