@@ -62,7 +62,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             Vector2 position = (Vector2)unit.Position;
             GameObject walker = new GameObject("Walker", typeof(UILabel));
             walker.transform.SetParent(walkerRoot.transform, false);
-            walker.transform.localPosition = new Vector3(position.x, 0f, position.y) * CoordinateHelper.iac;
+            walker.transform.localPosition = new Vector3(position.x, 0f, position.y) * CoordinateHelper.CellWorldSize;
             walker.GetComponent<UILabel>().text = position.x.ToString("0.0") + "," + position.y.ToString("0.0");
         }
     }
@@ -136,7 +136,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
         {
             GameObject place = new GameObject("Building" + building.BuildingId, typeof(UIWidget));
             place.transform.SetParent(root.transform, false);
-            place.transform.localPosition = new Vector3(building.X, 0f, building.Y) * CoordinateHelper.iac;
+            place.transform.localPosition = new Vector3(building.X, 0f, building.Y) * CoordinateHelper.CellWorldSize;
             Building tapped = building;
             UIEventListener.Get(place).onClick = sender =>
             {

@@ -469,12 +469,12 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             if (boostEffect == null)
             {
                 // The effect is first offset by the tile position under the container, for example
-                // X 3 with iac 2 gives +6 on x. It is then parented to the view; the world pose is
+                // X 3 with CellWorldSize 2 gives +6 on x. It is then parented to the view; the world pose is
                 // kept, so it follows the view from then on. It is created only once while the
                 // boost lasts.
                 this.boostEffect = PrefabUtils.LoadInstance(MessageFactory.LookupString(1648959819));
                 boostEffect.transform.parent = container;
-                this.boostEffect.transform.localPosition += new UnityEngine.Vector3((float)building.X * CoordinateHelper.iac, 0f, (float)building.Y * CoordinateHelper.iac);
+                this.boostEffect.transform.localPosition += new UnityEngine.Vector3((float)building.X * CoordinateHelper.CellWorldSize, 0f, (float)building.Y * CoordinateHelper.CellWorldSize);
                 this.boostEffect.transform.parent = view.transform;
                 return;
             }
@@ -560,8 +560,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     private void UpdatePositions(bool autoMove)
     {
         UnityEngine.Vector3 vector;
-        float num = (float)building.X * CoordinateHelper.iac;
-        float num2 = (float)building.Y * CoordinateHelper.iac;
+        float num = (float)building.X * CoordinateHelper.CellWorldSize;
+        float num2 = (float)building.Y * CoordinateHelper.CellWorldSize;
         if (construction != null)
         {
             vector = construction.transform.localPosition;
@@ -602,9 +602,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         {
             vector = placementPreview.lwg().transform.localPosition;
             // This centres the preview on a footprint of kpk + 1 cells. For example, with kpk 4
-            // and iac 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
+            // and CellWorldSize 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
             // along its own forward axis.
-            placementPreview.lwg().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
+            placementPreview.lwg().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.CellWorldSize / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.CellWorldSize / 2f);
             this.placementPreview.lwg().transform.localPosition -= placementPreview.lwg().transform.forward * 5f;
             if (autoMove)
             {
@@ -614,9 +614,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (progressWidget != null)
         {
             vector = progressWidget.bwo().transform.localPosition;
-            // Progress widget offset is (kpk + 0.5) * iac / 2. For example, kpk 4 and iac 1 gives
+            // Progress widget offset is (kpk + 0.5) * CellWorldSize / 2. For example, kpk 4 and CellWorldSize 1 gives
             // 2.25 on x and z.
-            progressWidget.bwo().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
+            progressWidget.bwo().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.CellWorldSize / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.CellWorldSize / 2f);
             this.progressWidget.bwo().transform.localPosition -= progressWidget.bwo().transform.forward * 5f;
             // This uses the same level 12 threshold as the level label choice for bum 10.
             if (building.BuildingTypeId == 10L && building.Level < 12L)

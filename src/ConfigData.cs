@@ -1017,7 +1017,7 @@ public sealed class ConfigData
 		{
 			// The default ResourceMultiplier of 1 gives 0.15; the base factor stays fixed and only
 			// the multiplier is tunable.
-			CoordinateHelper.iac = 0.15f * ConfigData.instance.ResourceMultiplier;
+			CoordinateHelper.CellWorldSize = 0.15f * ConfigData.instance.ResourceMultiplier;
 			Mineria.HumanInput.TouchGestureListener.IdleThreshold = ConfigData.instance.IdleTimeoutSeconds;
 			PropertyChange.RetryLimit = ConfigData.instance.ReferralRetryLimit;
 			PropertyChange.PollIntervalSeconds = ConfigData.instance.PollIntervalSeconds;

@@ -2,21 +2,21 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The city and battle field's coordinates: a cell is iac world units wide, and a cell (x, y) lies
+/// The city and battle field's coordinates: a cell is CellWorldSize world units wide, and a cell (x, y) lies
 /// at (x, 0, y) scaled by it.
 /// </summary>
 public static class CoordinateHelper
 {
     /// <summary>The world size of one cell; ConfigData sets it from its ResourceMultiplier.</summary>
-    public static float iac = 0.15f;
+    public static float CellWorldSize = 0.15f;
     /// <summary>How far a character's feet sit below its model's origin.</summary>
     public const float CHAR_GROUND_Y = 0.1f;
 
-    public static float CellSize { get { return iac; } }
+    public static float CellSize { get { return CellWorldSize; } }
 
     public static Vector3 ToIso(Vector2 cell)
     {
-        return new Vector3(cell.x * iac, 0f, cell.y * iac);
+        return new Vector3(cell.x * CellWorldSize, 0f, cell.y * CellWorldSize);
     }
 
     /// <summary>
