@@ -15,7 +15,7 @@ public sealed class CurrencyList
     /// A troop kind at a level; null past the table. The row takes its level, and its battle figures
     /// as a battle fields them (they do not come with the game data).
     /// </summary>
-    public GridCell eex(int type, int level)
+    public GridCell GetTroop(int type, int level)
     {
         GridCell cell = eev != null && type >= 0 && type < eev.Length && level >= 0 && level < eev[type].Length ? eev[type][level] : null;
         if (cell != null && cell.Stats == null)

@@ -111,7 +111,7 @@ public sealed class Hero : ObservableEntity, IAssignable
 	{
 		get
 		{
-			return CurrencyList.Current.eex(this.HeroId, this.Level);
+			return CurrencyList.Current.GetTroop(this.HeroId, this.Level);
 		}
 	}
 

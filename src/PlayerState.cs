@@ -39,7 +39,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>A troop kind at a level, from the troop table.</summary>
     public GridCell GetCell(int type, int level)
     {
-        return CurrencyList.Current.eex(type, level);
+        return CurrencyList.Current.GetTroop(type, level);
     }
 
     public ServiceHub.Model.Troop[] omd(int tier)

@@ -220,7 +220,7 @@ public sealed class SlotInfo : Mineria.Data.ObservableEntity
     }
 
     /// <summary>A troop kind at a level, from the troop table.</summary>
-    public GridCell GetCell(int type, int level) { return CurrencyList.Current.eex(type, level); }
+    public GridCell GetCell(int type, int level) { return CurrencyList.Current.GetTroop(type, level); }
 
     /// <summary>Follows every change of the city.</summary>
     public void AddChangedHandler(System.ComponentModel.PropertyChangedEventHandler handler) { PropertyChanged += handler; }

@@ -150,9 +150,9 @@ public sealed class Technology {
             // scans again.
             if (CurrencyList.Current != null && CurrencyList.Current.eev != null) {
                 for (int b = 0; b < CurrencyList.Current.eev.Length; b++) {
-                    GridCell cell = CurrencyList.Current.eex(b, 1);
+                    GridCell cell = CurrencyList.Current.GetTroop(b, 1);
                     if (cell != null && cell.ize == TypeId) {
-                        troop = CurrencyList.Current.eex(cell.TypeId, (Level.dwv / 1000));
+                        troop = CurrencyList.Current.GetTroop(cell.TypeId, (Level.dwv / 1000));
                         break;
                     }
                 }

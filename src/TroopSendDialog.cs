@@ -734,7 +734,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             guildContainer.GetChild(MessageFactory.LookupString(1648896786)).SetActive(false);
             // Remains 0 until this reply arrives, so cap checks made earlier count only the
             // selected troops.
-            templeTroopCount = result.dxd;
+            templeTroopCount = result.Value;
             UpdateTempleCapacity();
         }
     }

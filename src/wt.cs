@@ -14,6 +14,6 @@ public sealed class wt : IGridSource
 
     public GridCell GetCell(int type, int level)
     {
-        return table.eex(type, level);
+        return table.GetTroop(type, level);
     }
 }
