@@ -6,7 +6,7 @@ using Mineria.Network;
 public sealed class DeltaRecord : BaseResponse
 {
     [Column("A")]
-    public long dxd;
+    public long Value;
 
     /// <summary>A continent's regions (the continent data command, 410).</summary>
     [Column("B")]

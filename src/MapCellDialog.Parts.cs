@@ -23,7 +23,7 @@ public sealed partial class MapCellDialog
             MineriaExtensions.GetChild((UnityEngine.MonoBehaviour)Owner._background, new object[] { MessageFactory.LookupString(1648886668) }).SetActive(false);
             if (BaseResponse.SUCCESS(response))
             {
-                Owner._cell.Lord.Power = response.dxd;
+                Owner._cell.Lord.Power = response.Value;
                 Owner._cell.Lord.IsCached = true;
                 Owner.Refresh();
             }

@@ -24,7 +24,7 @@ namespace GameServer
             held.Amount -= count;
             if (reply is DeltaRecord used)
             {
-                used.dxd = held.Amount;
+                used.Value = held.Amount;
             }
             int value;
             if (row.Attributes.TryGetValue(19, out value))

@@ -189,7 +189,7 @@ namespace GameServer
                     if (id == 412)
                     {
                         Cell cell = place.cem == world.Continent.Name ? world.GetCell(place.cen, place.ceo) : null;
-                        found.dxd = cell == null ? 0 : cell.Troops;
+                        found.Value = cell == null ? 0 : cell.Troops;
                     }
                     else if (id == 423)
                     {
@@ -205,12 +205,12 @@ namespace GameServer
                     }
                     else if (id == 406)
                     {
-                        found.dxd = city.Items.Sum(item => item.Amount);
+                        found.Value = city.Items.Sum(item => item.Amount);
                     }
                     else if (id == 420)
                     {
                         Lord lord = world.Lords.Find(each => each.Lid == place.Lord);
-                        found.dxd = lord == null ? 0 : lord.Power;
+                        found.Value = lord == null ? 0 : lord.Power;
                     }
                     else if (place.Amount > 0)
                     {
@@ -220,7 +220,7 @@ namespace GameServer
                     else
                     {
                         Cell cell = world.GetCell(place.X, place.Y);
-                        found.dxd = cell == null ? 0 : cell.Level;
+                        found.Value = cell == null ? 0 : cell.Level;
                     }
                     return None;
                 case AlphaRecord guild:
