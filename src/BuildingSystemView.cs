@@ -140,13 +140,13 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             Building tapped = building;
             UIEventListener.Get(place).onClick = sender =>
             {
-                DialogContext menu = DialogContext.cng(city, tapped, true);
+                DialogContext menu = DialogContext.Open(city, tapped, true);
                 // The lab opens its research with the menu, and a finished training building its training dialog, as
                 // the dialog reopens itself.
                 if (tapped.BuildingTypeId == 10)
-                    menu.cng(ResearchBadgesDialog.ShowFor(tapped));
+                    menu.Attach(ResearchBadgesDialog.ShowFor(tapped));
                 else if (tapped.State == 1 && (tapped.BuildingTypeId == 7 || tapped.BuildingTypeId == 8 || tapped.BuildingTypeId == 17))
-                    menu.cng(TroopTrainingDialog.Show(city, tapped));
+                    menu.Attach(TroopTrainingDialog.Show(city, tapped));
             };
             GameObject label = new GameObject("Label", typeof(UILabel));
             label.transform.SetParent(place.transform, false);

@@ -1581,8 +1581,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     private void OnRepairClicked(object sender, EventArgs e)
     {
         UIDialog.ClearLightDismissDialogs();
-        DialogContext dialog = DialogContext.cng(slotInfo, building, false);
-        dialog.cng(BuildingDialog.CreateRepairDialog(slotInfo, building, dialog.LightDismissLayer));
+        DialogContext dialog = DialogContext.Open(slotInfo, building, false);
+        dialog.Attach(BuildingDialog.CreateRepairDialog(slotInfo, building, dialog.LightDismissLayer));
     }
     private void OnHealClicked(object sender, EventArgs e)
     {

@@ -1067,7 +1067,7 @@ public sealed class RepairDefenseTask : ActionControlBase
 
 	protected override void Execute()
 	{
-		DialogManager.cng(BuildingDialog.CreateRepairAllDialog(this.GetCity(), DialogManager.LightDismissLayer));
+		DialogManager.Attach(BuildingDialog.CreateRepairAllDialog(this.GetCity(), DialogManager.LightDismissLayer));
 	}
 }
 

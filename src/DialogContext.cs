@@ -12,7 +12,7 @@ public sealed class DialogContext : UIDialog
     readonly List<UIDialog> attached = new List<UIDialog>();
     readonly List<ActionControlBase> actions = new List<ActionControlBase>();
 
-    public static DialogContext cng(SlotInfo city, Building building, bool showActions)
+    public static DialogContext Open(SlotInfo city, Building building, bool showActions)
     {
         return CreateDialog<DialogContext>(DialogHelper.GetRootObject(), DialogManager.UIDialogWildMenu, city, building, showActions);
     }
@@ -35,7 +35,7 @@ public sealed class DialogContext : UIDialog
         }
     }
 
-    public void cng(UIDialog dialog)
+    public void Attach(UIDialog dialog)
     {
         attached.Add(dialog);
         AdjustPanelDepth(dialog.DialogObject);

@@ -922,8 +922,8 @@ public sealed partial class TroopTrainingDialog : UIDialog, IUpdatable
             else
             {
                 DialogContext
-                    .cng(_gameCore, _building, false)
-                    .cng(Show(_gameCore, _building));
+                    .Open(_gameCore, _building, false)
+                    .Attach(Show(_gameCore, _building));
             }
         }
     }

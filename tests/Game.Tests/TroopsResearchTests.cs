@@ -106,13 +106,13 @@ public class TroopsResearchTests
         {
             TestHost.Connect("research-gems-test", port);
             Building lab = TestHost.StartCity();
-            DialogContext idle = DialogContext.cng(PlayerState.Current.MainCity, lab, true);
+            DialogContext idle = DialogContext.Open(PlayerState.Current.MainCity, lab, true);
             Assert.False(idle.DialogObject.GetChild(Hidden(1648888603) + "(Clone)").activeSelf);
             idle.CloseDialog();
             TechnologyTreeDialog tree = TechnologyTreeDialog.Open(null, NotificationList.Current.PrimaryTechTree, lab);
             UICamera.Notify(tree.DialogObject.GetChild(Hidden(1648894722), Hidden(1648886767), Hidden(1648938401), Hidden(1648947449), Hidden(1648892845)), "OnClick", null);
             long gems = PlayerState.Current.Gem;
-            DialogContext menu = DialogContext.cng(PlayerState.Current.MainCity, lab, true);
+            DialogContext menu = DialogContext.Open(PlayerState.Current.MainCity, lab, true);
             TestHost.Click(menu.DialogObject.GetChild(Hidden(1648888603) + "(Clone)"));
             Assert.Equal(1, PlayerState.Current.Technologies[0].Level);
             Assert.True(PlayerState.Current.Gem < gems);
