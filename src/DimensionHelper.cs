@@ -17,7 +17,7 @@ public static class DimensionHelper
     /// <summary>
     /// A widget size made even, as NGUI places odd sizes half a pixel off.
     /// </summary>
-    public static int ddx(int size)
+    public static int MakeEven(int size)
     {
         return size - (size & 1);
     }
@@ -36,7 +36,7 @@ public static class DimensionHelper
     }
 
     /// <summary>The distance between two points.</summary>
-    public static double ddx(Mineria.Data.PointF a, Mineria.Data.PointF b)
+    public static double Distance(Mineria.Data.PointF a, Mineria.Data.PointF b)
     {
         return Distance((UnityEngine.Vector2)a, (UnityEngine.Vector2)b);
     }

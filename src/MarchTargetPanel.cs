@@ -101,11 +101,11 @@ public sealed class MarchTargetPanel : UIControl
 			{
 				if (kingdom != null)
 				{
-					distance = (float)DimensionHelper.ddx((PointF)armyPlace.CenterMapLocation, (PointF)kingdom.MapLocation);
+					distance = (float)DimensionHelper.Distance((PointF)armyPlace.CenterMapLocation, (PointF)kingdom.MapLocation);
 				}
 				else if (army != null)
 				{
-					distance = (float)DimensionHelper.ddx((PointF)armyPlace.CenterMapLocation, (PointF)army.CurrentDisplayLocation);
+					distance = (float)DimensionHelper.Distance((PointF)armyPlace.CenterMapLocation, (PointF)army.CurrentDisplayLocation);
 					// A type-8 place less than one unit from the army snaps to zero distance.
 					if (armyPlace.Type == 8 && distance < 1f)
 					{
@@ -116,7 +116,7 @@ public sealed class MarchTargetPanel : UIControl
 		}
 		else
 		{
-			distance = (float)DimensionHelper.ddx(new PointF(0f, 0f), new PointF((float)BundleOffer.Current.kxw, (float)BundleOffer.Current.kxx));
+			distance = (float)DimensionHelper.Distance(new PointF(0f, 0f), new PointF((float)BundleOffer.Current.kxw, (float)BundleOffer.Current.kxx));
 		}
 		return distance;
 	}

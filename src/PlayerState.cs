@@ -357,7 +357,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// </summary>
     public TimeSpan crp(LocatedPointF to, LocatedPointF from, bool attack)
     {
-        return TimeSpan.FromSeconds(DimensionHelper.ddx(to, from) * ConfigData.Current.MarchTimeTable[0][1]);
+        return TimeSpan.FromSeconds(DimensionHelper.Distance(to, from) * ConfigData.Current.MarchTimeTable[0][1]);
     }
 
     /// <summary>Whether the player sees the lord's armies' exact counts: the player's own.</summary>

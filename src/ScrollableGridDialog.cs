@@ -258,8 +258,8 @@ public abstract class ScrollableGridDialog : UIDialog, IHostedDialog {
         {
             UIWidget widget = cell.GetComponent<UIWidget>();
             if ((widget != null)) {
-                widget.width = DimensionHelper.ddx((int)size.x);
-                widget.height = DimensionHelper.ddx((int)size.y);
+                widget.width = DimensionHelper.MakeEven((int)size.x);
+                widget.height = DimensionHelper.MakeEven((int)size.y);
             }
         }
         {
