@@ -19,7 +19,7 @@ public sealed partial class CityRelocateDialog
                 {
                     PlayerState.Current.Gem -= pending.context.cost;
                     MapViewManager.Instance.RefreshContinentStates();
-                    ServiceHub.Scene.MainScene.nwd(cell.Continent, cell.Center);
+                    ServiceHub.Scene.MainScene.CenterOn(cell.Continent, cell.Center);
                 }
                 else
                 {

@@ -17,7 +17,7 @@ public sealed partial class CityRelocateDialog : ButtonDialog
     {
         // Moves the main scene to the cell's continent and center.
         ServiceHub.Model.MapCell MapCellPlaceHolder = mapCell.MapCellPlaceHolder;
-		ServiceHub.Scene.MainScene.nwd(MapCellPlaceHolder.Continent, MapCellPlaceHolder.Center);
+		ServiceHub.Scene.MainScene.CenterOn(MapCellPlaceHolder.Continent, MapCellPlaceHolder.Center);
     }
     private void RelocateCity()
     {

@@ -307,7 +307,7 @@ public sealed partial class ContinentMapControl : UIControl
 
 						if ( lRect != null )
 						{
-							ServiceHub.Scene.MainScene.nwd( this.mContinent, new Vector2( (float)lRect.Center.X, (float)lRect.Center.Y ) );
+							ServiceHub.Scene.MainScene.CenterOn( this.mContinent, new Vector2( (float)lRect.Center.X, (float)lRect.Center.Y ) );
 						}
 
 						return;
@@ -915,14 +915,14 @@ public sealed partial class ContinentMapControl : UIControl
 				this.mMapMask.height = ( int )(this.mContinent.ccq.Height * 128);
 			}
 
-			Vector2 lWorldMapPoint = ServiceHub.Scene.MainScene.nwd();
+			Vector2 lWorldMapPoint = ServiceHub.Scene.MainScene.GetWorldPoint();
 			// The player marker is added only when the camera's world point lies on this
 			// continent.
 			Continent kingdom = BundleOffer.Current.kys( ( int )lWorldMapPoint.x, ( int )lWorldMapPoint.y );
 			if ( kingdom != null && kingdom.Code == this.mContinent.Code )
 			{
 				// Player look-atee point
-				this.AddMarker( "PlayerLocation", kingdom.ToMapPosition( ServiceHub.Scene.MainScene.nwd() ) );
+				this.AddMarker( "PlayerLocation", kingdom.ToMapPosition( ServiceHub.Scene.MainScene.GetWorldPoint() ) );
 			}
 
 			for ( int i = 0; i < PlayerState.Current.Report.lcx.Count; ++i )

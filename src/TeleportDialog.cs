@@ -51,7 +51,7 @@ public sealed class TeleportDialog : UIDialog
 			{
 				if (!BundleOffer.Current.Continents[i].IsSystem && BundleOffer.Current.Continents[i].Number == result3 && result >= 0 && result < BundleOffer.Current.Continents[i].ContinentWidth && result2 >= 0 && result2 < BundleOffer.Current.Continents[i].ContinentHeight)
 				{
-					MainScene.nwd(BundleOffer.Current.Continents[i], new Vector2(result, result2));
+					MainScene.CenterOn(BundleOffer.Current.Continents[i], new Vector2(result, result2));
 					return;
 				}
 			}

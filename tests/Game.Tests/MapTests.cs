@@ -256,7 +256,7 @@ public class MapTests
         refused.CloseDialog();
         dialog.DialogObject.GetChild<UIInput>("Input_LocationX").value = "10";
         UICamera.Notify(dialog.DialogObject.GetChild("Button_Apply"), "OnClick", null);
-        Assert.Equal(new Vector2(10f, 3f), ServiceHub.Scene.MainScene.nwd());
+        Assert.Equal(new Vector2(10f, 3f), ServiceHub.Scene.MainScene.GetWorldPoint());
         dialog.CloseDialog();
     }
 

@@ -28,13 +28,13 @@ namespace ServiceHub.Scene
         /// <summary>The world point at the centre of the map view.</summary>
         private static Vector2 s_worldPoint;
 
-        public static Vector2 nwd()
+        public static Vector2 GetWorldPoint()
         {
             return s_worldPoint;
         }
 
         /// <summary>Centres the map view on the continent's map position.</summary>
-        public static void nwd(Continent continent, Vector2 mapPosition)
+        public static void CenterOn(Continent continent, Vector2 mapPosition)
         {
             s_worldPoint = continent.GetWorldPosition(mapPosition);
             if (s_current != null)
@@ -46,20 +46,20 @@ namespace ServiceHub.Scene
 
         public static void JumpTo(Continent continent, Vector2 mapPosition)
         {
-            nwd(continent, mapPosition);
+            CenterOn(continent, mapPosition);
         }
 
         /// <summary>Centres the map view on the map position and selects what stands there.</summary>
         public static void FocusToMapPoint(Continent continent, Vector2 mapPosition)
         {
-            nwd(continent, mapPosition);
+            CenterOn(continent, mapPosition);
             MapViewManager.Instance.SelectCellAt(s_worldPoint);
         }
 
         /// <summary>Centres the map view on the region that holds the map position.</summary>
         public static void FocusToRegion(Continent continent, Vector2 mapPosition)
         {
-            nwd(continent, (Vector2)continent.GetBlockRectangle((int)mapPosition.x, (int)mapPosition.y).CenterF);
+            CenterOn(continent, (Vector2)continent.GetBlockRectangle((int)mapPosition.x, (int)mapPosition.y).CenterF);
         }
 
         protected internal override void _Load()
@@ -82,7 +82,7 @@ namespace ServiceHub.Scene
             UpdateManager.RegisterCallback(armies, UpdateManager.UpdateGroup.eGUI);
             s_current = this;
             MapViewManager.Instance.AddMapCellsListener(OnMapCellsChanged);
-            nwd(PlayerState.Current.MainCity.Continent, new Vector2(PlayerState.Current.MainCity.X, PlayerState.Current.MainCity.Y));
+            CenterOn(PlayerState.Current.MainCity.Continent, new Vector2(PlayerState.Current.MainCity.X, PlayerState.Current.MainCity.Y));
             hud.GetEventListener("Army").onClick = sender =>
             {
                 if (PlayerState.Current.Report.Armies.Count > 0)
@@ -153,11 +153,11 @@ namespace ServiceHub.Scene
                 string emblemKey = "CoA_" + PlayerState.Current.coy;
                 PlayerState.Current.CoA = PlayerPrefs.GetInt(emblemKey, PlayerState.Current.CoA);
                 EmblemPreview emblem = new EmblemPreview(hud.GetChild("Emblem"));
-                emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
+                emblem.Show(CoatOfArms.Unpack(PlayerState.Current.CoA));
                 UIEventListener.Get(hud.GetChild("Emblem")).onClick = sender => EmblemPickerDialog.Open(PlayerState.Current.CoA).OnDialogClosed += dialog =>
                 {
                     PlayerState.Current.CoA = ((EmblemPickerDialog)dialog).GetConfirmedEmblem().Pack();
-                    emblem.dvh(CoatOfArms.Unpack(PlayerState.Current.CoA));
+                    emblem.Show(CoatOfArms.Unpack(PlayerState.Current.CoA));
                     PlayerPrefs.SetInt(emblemKey, PlayerState.Current.CoA);
                     PlayerPrefs.Save();
                 };
@@ -202,7 +202,7 @@ namespace ServiceHub.Scene
         private void OnMapDrag(GameObject target, Vector2 delta)
         {
             Continent continent = BundleOffer.Current.GetContinentAt((int)s_worldPoint.x, (int)s_worldPoint.y) ?? PlayerState.Current.MainCity.Continent;
-            nwd(continent, continent.GetMapPosition(s_worldPoint - delta * (1f / CellPixels)));
+            CenterOn(continent, continent.GetMapPosition(s_worldPoint - delta * (1f / CellPixels)));
         }
 
         private void OnMapCellsChanged(object sender, Mineria.Data.CollectionChangedEventArgs e)

@@ -42,7 +42,7 @@ namespace ServiceHub.Scene
                     view.name = "Army " + id;
                     UIEventListener.Get(view).onClick = clicked => ArmyActionDialog.OpenForArmy(new Rect(Screen.width / 2f, Screen.height / 2f, 0f, 0f), PlayerState.Current.Report.Armies.FirstOrDefault(each => each.ArmyID == id));
                 }
-                Vector2 offset = (army.CurrentDisplayLocation - MainScene.nwd()) * cellPixels;
+                Vector2 offset = (army.CurrentDisplayLocation - MainScene.GetWorldPoint()) * cellPixels;
                 view.transform.localPosition = new Vector3(offset.x, offset.y, 0f);
                 view.GetChild<UILabel>("Label").text = string.Format("{0} {1} {2} {3}", army.Name, army.State, Mathf.CeilToInt(army.RemainingTime), army.Crystal);
             }
