@@ -12,7 +12,7 @@ public sealed class EmblemPreview
         this.root = root;
     }
 
-    public void dvh(CoatOfArms coatOfArms)
+    public void Show(CoatOfArms coatOfArms)
     {
         UISprite shape = root.GetChild<UISprite>("Shape");
         shape.spriteName = coatOfArms.Shape;

@@ -165,7 +165,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			// The rank background appears only for #1 through #99, that is Index 0 to 98.
 			_bgLabelRank.enabled = Index < 99;
 			_labelToSetGuildJoinRequirement.text = norestGuildInfo.GuildStatsValue.ToString("F0");
-			_rankTexture.dvh(CoatOfArms.Unpack(norestGuildInfo.CoA));
+			_rankTexture.Show(CoatOfArms.Unpack(norestGuildInfo.CoA));
 			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), norestGuildInfo.Name, norestGuildInfo.ShortCode);
 			_labelToSetLeaderInfo.text = TimeFormatter.fxj(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { norestGuildInfo.Leader, norestGuildInfo.MemberCount, norestGuildInfo.Continent.GuildMaxSize, norestGuildInfo.GiftLevel });
 			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);

@@ -344,7 +344,7 @@ public sealed partial class MapCellDialog : Mineria.GUI.UIDialog, IUpdatable {
             guildLabel.text = continent.Ruler.Guild.Name;
             guildLabel.color = UnityEngine.Color.white;
             EmblemPreview emblem = new EmblemPreview(MineriaExtensions.GetChild(row, MessageFactory.LookupString(1648896598)));
-            emblem.dvh(CoatOfArms.Unpack(continent.Ruler.Guild.CoA));
+            emblem.Show(CoatOfArms.Unpack(continent.Ruler.Guild.CoA));
             MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648935721), MessageFactory.LookupString(1648890905)}).text = TimeFormatter.Format(ServerClock.Now() - continent.Season.StartTime);
             // One block of the prefab stays unused, so the row is 64 shorter.
             widget.height -= 64;
@@ -719,7 +719,7 @@ public sealed partial class MapCellDialog : Mineria.GUI.UIDialog, IUpdatable {
             guildLabel.text = data.Lord.GuildInfo.Name;
             guildLabel.color = UnityEngine.Color.white;
             EmblemPreview emblem = new EmblemPreview(MineriaExtensions.GetChild(row, MessageFactory.LookupString(1648896598)));
-            emblem.dvh(CoatOfArms.Unpack(data.Lord.GuildInfo.CoA));
+            emblem.Show(CoatOfArms.Unpack(data.Lord.GuildInfo.CoA));
         } else {
             UILabel noGuildLabel = MineriaExtensions.GetChild<UILabel>(row, new object[]{MessageFactory.LookupString(1648896598), MessageFactory.LookupString(1648890905)});
             noGuildLabel.text = Localization.Get(MessageFactory.LookupString(1648937342));

@@ -98,7 +98,7 @@ int i;for(i=0;i<DailyDeals.Current.SymbolsArray.Length;i++){if(DailyDeals.Curren
 }
 }
 symbolTick.transform.localPosition=position;
-preview.dvh(editingEmblem);
+preview.Show(editingEmblem);
 }
 new public static EmblemPickerDialog Open(int a){
 return Mineria.GUI.UIDialog.CreateDialog<EmblemPickerDialog>(DialogHelper.GetRootObject(),"UIDialogQiShare",a);

@@ -23,7 +23,7 @@ namespace ServiceHub.View
 
         public void SetCoa(CoatOfArms coa)
         {
-            new EmblemPreview(view).dvh(coa);
+            new EmblemPreview(view).Show(coa);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace ServiceHub.View
 
         public void SetProgress(CoatOfArms coa)
         {
-            new EmblemPreview(view.GetChild("Emblem")).dvh(coa);
+            new EmblemPreview(view.GetChild("Emblem")).Show(coa);
         }
 
         public UISpriteArray GetSpriteView()
