@@ -14,7 +14,7 @@ public sealed class BuildRequest : BaseRequest
     [Column("C")]
     public long Value;
 
-    public void mpv(long value)
+    public void SetValue(long value)
     {
         Value = value;
     }

@@ -1485,7 +1485,7 @@ public sealed partial class ReferralInfoDialog : fn
 		context.target = ItemListDialog3.Open((RewardKind)null);
 		var command = new bkh();
 		var request = new BuildRequest();
-		request.mpv(PlayerState.Current.Continent.cco.eyt);
+		request.SetValue(PlayerState.Current.Continent.cco.eyt);
 		command.Send(request).SetCallback(context.eov);
 	}
 

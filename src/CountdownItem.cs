@@ -356,7 +356,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             var command = new bai(); 
             
             var request = new BuildRequest(); 
-            request.mpv(PlayerState.Current.NotificationSetting); 
+            request.SetValue(PlayerState.Current.NotificationSetting); 
             command.Send(request); 
         }
 
@@ -656,7 +656,7 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     var command = new bju();
                     // 패킷에 보낼 객체
                     var request = new BuildRequest();
-                    request.mpv(this.model.gkc);
+                    request.SetValue(this.model.gkc);
 
                     // 패킷 요청
                     command.Send(request)
