@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The players of the player's continent, one row each, as the server lists them; a tap on a row goes to
-/// the handler given to mrh, and marks that player the only one selected when the list is selectable.
+/// the handler given to AddSelectedHandler, and marks that player the only one selected when the list is selectable.
 /// </summary>
 public sealed class ButtonControl : UIControl
 {
@@ -22,7 +22,7 @@ public sealed class ButtonControl : UIControl
         new ContinentInfoRequest().Send(new AlphaRecord { Key = PlayerState.Current.Continent.Code }).SetCallback(OnPlayersReceived);
     }
 
-    public void mrh(Callback<ListItemContext> handler)
+    public void AddSelectedHandler(Callback<ListItemContext> handler)
     {
         onSelected += handler;
     }

@@ -115,7 +115,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
     private void ShowButtonControl()
     {
         ButtonControl buttonControl = new ButtonControl(m_mapPanel, true);
-        buttonControl.mrh(new Callback<ListItemContext>(OnItemSelected));
+        buttonControl.AddSelectedHandler(new Callback<ListItemContext>(OnItemSelected));
         ShowControl(buttonControl);
     }
 
