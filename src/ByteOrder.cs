@@ -4,7 +4,7 @@
 public static class ByteOrder
 {
     /// <summary>The big-endian number read as this machine's int.</summary>
-    public static int cfk(int value)
+    public static int FromBigEndian(int value)
     {
         return System.BitConverter.IsLittleEndian ? System.Buffers.Binary.BinaryPrimitives.ReverseEndianness(value) : value;
     }

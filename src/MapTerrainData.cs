@@ -39,7 +39,7 @@ public sealed class MapTerrainData
     /// </summary>
     private static MapTerrainData Load()
     {
-        // Layout: two 4-byte header ints, each passed through ByteOrder.cfk, then Width rows of
+        // Layout: two 4-byte header ints, each passed through ByteOrder.FromBigEndian, then Width rows of
         // Height bytes. A truncated stream gives short rows rather than an exception.
         MapTerrainData data;
         int column;
@@ -49,8 +49,8 @@ public sealed class MapTerrainData
         CompressionStream inflater = new CompressionStream(stream, CompressionMode.Decompress);
         reader = new BinaryReader(inflater);
         data = new MapTerrainData();
-        data.Width = ByteOrder.cfk(BitConverter.ToInt32(reader.ReadBytes(4), 0));
-        data.Height = ByteOrder.cfk(BitConverter.ToInt32(reader.ReadBytes(4), 0));
+        data.Width = ByteOrder.FromBigEndian(BitConverter.ToInt32(reader.ReadBytes(4), 0));
+        data.Height = ByteOrder.FromBigEndian(BitConverter.ToInt32(reader.ReadBytes(4), 0));
         data.Tiles = new byte[data.Width][];
         for (column = 0; column < data.Width; column++)
         {
