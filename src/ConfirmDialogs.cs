@@ -5,7 +5,7 @@ using System;
 /// </summary>
 public static class ConfirmDialogs
 {
-    public static void iaz(string title, string message, string buttonKey, Action confirmed)
+    public static void Show(string title, string message, string buttonKey, Action confirmed)
     {
         ConfirmDialog.Show(title, message, buttonKey, 0).OnConfirm(confirmed);
     }

@@ -358,14 +358,14 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 // For type 8 targets, a confirmation runs first and RecallArmy is called only
                 // after it is accepted.
                 if(targetCell.Type == 8) {
-                    ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
+                    ConfirmDialogs.Show(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
                 }else {
                     RaidWithArmy();
                 }
             }else if(targetCell.IsResource && !targetCell.HasOwner) {
                 ScoutWithArmy();
             }else if(targetCell.Type == 1) {
-                ConfirmDialogs.iaz(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMove);
+                ConfirmDialogs.Show(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMove);
             }else {
                 MoveArmy();
             }
@@ -383,14 +383,14 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     // For type 8 targets, a confirmation runs first and SendAttack is called only
                     // after it is accepted.
                     if(targetCell.Type == 8) {
-                        ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
+                        ConfirmDialogs.Show(targetCell.Info.Name, TimeFormatter.fxj(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
                     }else {
                         SendGarrison();
                     }
                 }else if(targetCell.IsResource && !targetCell.HasOwner) {
                     SendGather();
                 }else if(targetCell.Type == 1) {
-                    ConfirmDialogs.iaz(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMarch);
+                    ConfirmDialogs.Show(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMarch);
                 }else {
                     SendMarch();
                 }
