@@ -17,7 +17,7 @@ public sealed class CityActionDialog : ButtonDialog {
     void OpenCity() {
         // Open the user's main city
         CloseDialog();
-        ContinentData.gdb(targetPlayer);
+        ContinentData.ShowMainCity(targetPlayer);
     }
     void ShowDetails() {
         // Open the lord details of the target

@@ -64,7 +64,7 @@ public sealed class ContinentData : ObservableEntity
     /// <summary>
     /// Shows that player's main city on the map.
     /// </summary>
-    public static void gdb(PlayerState user)
+    public static void ShowMainCity(PlayerState user)
     {
         ServiceHub.Scene.MainScene.JumpTo(user.Continent, new UnityEngine.Vector2(user.MainCity.X, user.MainCity.Y));
     }
@@ -111,7 +111,7 @@ public sealed class ContinentData : ObservableEntity
     /// <summary>Plots the guild registered, by their region's ComplexMapCellID: 1 for a registered plot.</summary>
     public System.Collections.Generic.Dictionary<string, int> Plots = new System.Collections.Generic.Dictionary<string, int>();
 
-    public int ovt(string complexMapCellId)
+    public int GetPlot(string complexMapCellId)
     {
         return Plots.TryGetValue(complexMapCellId, out int plot) ? plot : 0;
     }

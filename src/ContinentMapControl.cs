@@ -651,9 +651,9 @@ public sealed partial class ContinentMapControl : UIControl
 			{
 				MapMarker lMapObject = null;
 
-				// A yellow border marks cells where ovt returns 1 and the player's guild does not
+				// A yellow border marks cells where GetPlot returns 1 and the player's guild does not
 				// pass both cox and cow. When it is drawn, the contested border is skipped.
-				if ( PlayerState.Current.CurrentGuild != null && PlayerState.Current.CurrentGuild.ovt(aCell.ComplexMapCellID) == 1)
+				if ( PlayerState.Current.CurrentGuild != null && PlayerState.Current.CurrentGuild.GetPlot(aCell.ComplexMapCellID) == 1)
                 {
 					if ( !aCell.cox( PlayerState.Current.GuildInfo ) || !aCell.cow( PlayerState.Current.GuildInfo ) )
 					{
@@ -946,7 +946,7 @@ public sealed partial class ContinentMapControl : UIControl
 		lContext.ContinentName = aContinentName;
 		lContext.Owner = this;
 
-		new MailRequest().Send( new GammaRecord() { cem = lContext.ContinentName } ).SetCallback( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.dre ) );
+		new MailRequest().Send( new GammaRecord() { cem = lContext.ContinentName } ).SetCallback( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.OnRegionsReceived ) );
 	}
 
 	private void DrawGuildBorders( Color aGuildColour, Color aEnemyColour )
