@@ -5,20 +5,20 @@ public sealed partial class BattleResultDialog
     private sealed partial class CellSelection
     {
         /// <summary>A tap on the cell's coordinates closes the dialogs and shows the cell on the map.</summary>
-        internal void eef(GameObject sender)
+        internal void OnCellClick(GameObject sender)
         {
             Mineria.GUI.UIDialog.CloseAll();
             ServiceHub.Scene.MainScene.FocusToMapPoint(Cell.Continent, Cell.MapLocation);
         }
 
-        internal void eeg(GameObject sender)
+        internal void OnOtherCellClick(GameObject sender)
         {
             Mineria.GUI.UIDialog.CloseAll();
             ServiceHub.Scene.MainScene.FocusToMapPoint(OtherCell.Continent, OtherCell.MapLocation);
         }
 
         /// <summary>A tap on the owner's portrait shows the lord.</summary>
-        internal void eeh(GameObject sender)
+        internal void OnLordClick(GameObject sender)
         {
             LordInfoViewer.gme(Cell.Lord);
         }

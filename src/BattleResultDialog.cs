@@ -156,18 +156,18 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		UnityEngine.GameObject entry = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648946527), parent);
 		UILabel coordsLabel = entry.GetChild<UILabel>(MessageFactory.LookupString(1648938410));
 		coordsLabel.text = MessageFactory.LookupString(1648946528) + selection.Cell.Coords + MessageFactory.LookupString(1648946453);
-		MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.eef;
+		MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.OnCellClick;
 		if (selection.OtherCell != null) {
 			entry.GetChild(MessageFactory.LookupString(1648938306)).SetActive(true);
 			coordsLabel = entry.GetChild<UILabel>(MessageFactory.LookupString(1648946432));
 			coordsLabel.text = Localization.Get(MessageFactory.LookupString(1648946482)) + MessageFactory.LookupString(1648946468) + selection.OtherCell.Coords + MessageFactory.LookupString(1648946453);
-			MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.eeg;
+			MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.OnOtherCellClick;
 		}
 		LordEntryView lordView = new LordEntryView(entry.GetChild(MessageFactory.LookupString(1648894841)));
 		lordView.SetLord(selection.Cell.Lord);
 		if (selection.Cell.HasOwner) {
 			entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Lord.PortraitPrefab;
-			MineriaExtensions.GetEventListener(entry, MessageFactory.LookupString(1648894827)).onClick = selection.eeh;
+			MineriaExtensions.GetEventListener(entry, MessageFactory.LookupString(1648894827)).onClick = selection.OnLordClick;
 		}else {
 			if (!(string.IsNullOrEmpty(selection.Cell.Info.npcIcon))) {
 				entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Info.npcIcon;
