@@ -8,5 +8,5 @@ public sealed class AccountInfo
 
     /// <summary>The page where this client's newer build is downloaded.</summary>
     [Column("A")]
-    public string fmg;
+    public string DownloadUrl;
 }

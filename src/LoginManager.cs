@@ -541,7 +541,7 @@ public sealed class LoginManager : DisposableObject
 	{
 		if (AccountInfo.Current != null)
 		{
-			Application.OpenURL(AccountInfo.Current.fmg);
+			Application.OpenURL(AccountInfo.Current.DownloadUrl);
 		}
 	}
 
