@@ -193,19 +193,19 @@ public sealed class EventStatCache {
         // A null list keeps the current events. A non-null list, even an empty one, replaces them
         // all. Null entries are skipped and a duplicate id keeps the last entry. The same rules
         // apply to the stats below.
-        if ((response.gpi != null)) {
+        if ((response.Events != null)) {
             lock (events) {
                 events.Clear();
-                foreach (TimedEventInfo timedEvent in response.gpi) {
+                foreach (TimedEventInfo timedEvent in response.Events) {
                     if (timedEvent != null) events[timedEvent.Id] = timedEvent;
                 }
                 eventsSnapshot = null;
             }
         }
-        if ((response.gpj != null)) {
+        if ((response.Stats != null)) {
             lock (stats) {
                 stats.Clear();
-                foreach (StatEntry stat in response.gpj) {
+                foreach (StatEntry stat in response.Stats) {
                     if (stat != null) stats[stat.hpq] = stat;
                 }
                 statsSnapshot = null;

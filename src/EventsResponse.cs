@@ -6,10 +6,10 @@ using Mineria.Network;
 public sealed class EventsResponse : BaseResponse
 {
     [Column("A")]
-    public TimedEventInfo[] gpi;
+    public TimedEventInfo[] Events;
 
     [Column("B")]
-    public StatEntry[] gpj;
+    public StatEntry[] Stats;
 
     /// <summary>The entries of the group asked for (EventsCommand).</summary>
     [Column("C")]

@@ -11,8 +11,8 @@ public sealed partial class GroupPickerDialog
         {
             if (!BaseResponse.SUCCESS(response))
                 return;
-            if (response.gpi != null)
-                foreach (TimedEventInfo timedEvent in response.gpi)
+            if (response.Events != null)
+                foreach (TimedEventInfo timedEvent in response.Events)
                     EventStatCache.Instance.SetEvent(timedEvent);
             if (dialog.IsDisposed)
                 return;

@@ -393,7 +393,7 @@ public sealed class EventsDialog
         if(IsDisposed == true)
             return;
 
-        _ReInititializeData(response.gpi, response.gpj);
+        _ReInititializeData(response.Events, response.Stats);
     }
 
     private void _OnGuildEditContinue()

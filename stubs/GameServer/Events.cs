@@ -20,8 +20,8 @@ namespace GameServer
             }
             if (id == 1301)
             {
-                reply.gpi = world.Events.Select(Info).ToArray();
-                reply.gpj = world.Events.Select(each => new StatEntry { hpq = each.Id, RankingUploadCost = each.Points }).ToArray();
+                reply.Events = world.Events.Select(Info).ToArray();
+                reply.Stats = world.Events.Select(each => new StatEntry { hpq = each.Id, RankingUploadCost = each.Points }).ToArray();
             }
             else if (id == 1300 && found != null)
             {
@@ -31,7 +31,7 @@ namespace GameServer
                     Lord lord = world.Lords.Find(each => each.PlayerId == request.TargetId);
                     found.Standings.Add(new Standing { Id = request.TargetId, Name = guild != null ? guild.Name : lord != null ? lord.Name : world.Account.Name, IsGuild = guild != null });
                 }
-                reply.gpi = new[] { Info(found) };
+                reply.Events = new[] { Info(found) };
                 reply.Entries = found.Standings.OrderByDescending(standing => standing.Score).Select(Entry).ToArray();
             }
             return None;
