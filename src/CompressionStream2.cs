@@ -81,7 +81,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 	// Gets the flush mode used by this stream
 	public PresetDictionary GetFlushMode()
 	{
-		return Core.cil;
+		return Core.presetDictionary;
 	}
 
 	// Sets the flush mode used by this stream
@@ -91,7 +91,7 @@ public sealed class CompressionStream2 : System.IO.Stream
 		{
 			throw new System.ObjectDisposedException("DeflateStream");
 		}
-		Core.cil = value;
+		Core.presetDictionary = value;
 	}
 
 	// Gets the number of bytes read

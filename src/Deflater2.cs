@@ -18,7 +18,7 @@ internal sealed class Deflater2
     internal Stream baseStream;
     internal StreamMode streamMode = StreamMode.Undefined;
     internal DataSource settings = DataSource.None;
-    internal PresetDictionary cil;
+    internal PresetDictionary presetDictionary;
     internal int bufferSize = 16384;
     internal byte[] workingBuffer;
     private readonly bool compress;
@@ -47,7 +47,7 @@ internal sealed class Deflater2
         streamMode = mode;
         workingBuffer = new byte[bufferSize];
         codec.inputBuffer = workingBuffer;
-        codec.presetDictionary = cil;
+        codec.presetDictionary = presetDictionary;
         bool header = flavor == StreamFlavor.Zlib;
         if (compress)
             codec.BeginWithCompressionLevelAndHeader(level, header);
