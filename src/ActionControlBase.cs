@@ -19,7 +19,7 @@ public abstract class ActionControlBase : UIControl
         Refresh();
     }
 
-    protected DialogContext DialogManager { get { return context; } }
+    protected DialogContext Menu { get { return context; } }
 
     protected Building GetBuilding() { return context.Building; }
 

@@ -1067,7 +1067,7 @@ public sealed class RepairDefenseTask : ActionControlBase
 
 	protected override void Execute()
 	{
-		DialogManager.Attach(BuildingDialog.CreateRepairAllDialog(this.GetCity(), DialogManager.LightDismissLayer));
+		Menu.Attach(BuildingDialog.CreateRepairAllDialog(this.GetCity(), Menu.LightDismissLayer));
 	}
 }
 

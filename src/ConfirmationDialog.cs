@@ -11,6 +11,6 @@ public sealed class ConfirmationDialog : ActionControlBase
     /// </summary>
     protected override void Execute()
     {
-        DialogManager.Attach(BuildingDialog.CreateInfoDialog(this.GetCity(), this.GetBuilding(), DialogManager.LightDismissLayer));
+        Menu.Attach(BuildingDialog.CreateInfoDialog(this.GetCity(), this.GetBuilding(), Menu.LightDismissLayer));
     }
 }
