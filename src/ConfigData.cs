@@ -519,7 +519,7 @@ public sealed class ConfigData
 	public int WeekLengthSeconds = 604800;
 
 	[Column("EP")]
-	public int ReferralRetryLimit = 30;
+	public int ConnectionRetryLimit = 30;
 
 	[Column("EQ")]
 	public int ReferralMinRank = 1;
@@ -1019,7 +1019,7 @@ public sealed class ConfigData
 			// the multiplier is tunable.
 			CoordinateHelper.CellWorldSize = 0.15f * ConfigData.instance.ResourceMultiplier;
 			Mineria.HumanInput.TouchGestureListener.IdleThreshold = ConfigData.instance.IdleTimeoutSeconds;
-			PropertyChange.RetryLimit = ConfigData.instance.ReferralRetryLimit;
+			PropertyChange.RetryLimit = ConfigData.instance.ConnectionRetryLimit;
 			PropertyChange.PollIntervalSeconds = ConfigData.instance.PollIntervalSeconds;
 			PropertyChange.ReconnectDelaySeconds = ConfigData.instance.ReconnectDelaySeconds;
 			PropertyChange.WorldChatCooldown = ConfigData.instance.WorldChatCooldown;
