@@ -78,7 +78,7 @@ public sealed partial class ArmyActionDialog : ButtonDialog
     {
         if (!MapViewManager.Instance.IsArmyUnderAttack(army))
         {
-            CommandBase<BattleRequestPayload, BattleResponsePayload> command = new AttackRequestBuilder().Send(new BattleRequestPayload(){ChannelId = PlayerState.Current.MainCity.Continent.Number, PlayerX = (int)PlayerState.Current.MainCity.X, PlayerY = (int)PlayerState.Current.MainCity.Y, ArmyId = long.Parse(army.ArmyID)});
+            CommandBase<BattleRequestPayload, BattleResponsePayload> command = new AttackRequestBuilder().Send(new BattleRequestPayload(){ChannelId = PlayerState.Current.MainCity.Continent.Number, PlayerX = PlayerState.Current.MainCity.X, PlayerY = PlayerState.Current.MainCity.Y, ArmyId = long.Parse(army.ArmyID)});
             // The delegate is combined with any callback already set, rather than replacing it.
             command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(this.OnAttackResponse));
         }

@@ -336,7 +336,7 @@ public sealed class Building : ObservableEntity
 	public long MaxLevel { get { return Parent.GetBuilding(BuildingTypeId); } }
 
 	[Exposed]
-	public BuildingDefinition NextLevelInfo { get { return Parent.GetBuilding(BuildingTypeId, Math.Min(Level + 1, (long)Parent.GetBuilding(BuildingTypeId))); } }
+	public BuildingDefinition NextLevelInfo { get { return Parent.GetBuilding(BuildingTypeId, Math.Min(Level + 1, Parent.GetBuilding(BuildingTypeId))); } }
 
 	[Exposed]
 	public Rectangle BoundingBox
@@ -1682,10 +1682,10 @@ public sealed class Building : ObservableEntity
 				// Healing uses ResearchDiscountRate and DodgeRate, the same ratios
 				// TroopResourceCostRatio and TroopTimeCostRatio apply to type 17.
 				Cost cost = t.Cost.ScaleBy(ConfigData.Current.ResearchDiscountRate, ConfigData.Current.DodgeRate);
-				var cCost = (long)(troop.Amount * cost.costMetal);
-				var mCost = (long)(troop.Amount * cost.costMineral);
-				var gCost = (long)(troop.Amount * cost.costEnergy);
-				var tCost = (long)(troop.Amount * cost.costTime);
+				var cCost = troop.Amount * cost.costMetal;
+				var mCost = troop.Amount * cost.costMineral;
+				var gCost = troop.Amount * cost.costEnergy;
+				var tCost = troop.Amount * cost.costTime;
 				if (UpdateEnergy(now) >= GetEnergyCost(tCost) || !HasEnergyCap)
 				{
 					if (Parent.CrystalAvailable >= cCost && Parent.MithrilAvailable >= mCost && Parent.GoldAvailable >= gCost)

@@ -891,7 +891,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			generateValue(
 				container,
 				healthString,
-				(float)(next.Model.Health - current.Model.Health),
+				next.Model.Health - current.Model.Health,
 				bld_data.Health / current.Model.Health,
 				null,
 				null);
@@ -1023,7 +1023,7 @@ public sealed partial class BuildingDialog : UIDialog {
 					generateValue(
 						container,
 						energyString,
-						(float)((next.EnergyPoint - current.EnergyPoint) / GameConstants.TimeToEnergyRatio),
+						(next.EnergyPoint - current.EnergyPoint) / GameConstants.TimeToEnergyRatio,
 						(float)bld_data.Energy / (float)current.EnergyPoint,
 						null,
 						null);
@@ -1141,7 +1141,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			todos.Add(generateValue(
 				MineriaExtensions.GetChild(DialogObject, MessageFactory.LookupString(1648947209)),
 				healthString,
-				(float)(next_asset.Model.Health - cur_asset.Model.Health),
+				next_asset.Model.Health - cur_asset.Model.Health,
 				bld_data.Health / cur_asset.Model.Health,
 				null,
 				null));
@@ -1357,7 +1357,7 @@ public sealed partial class BuildingDialog : UIDialog {
 				todos.Add(generateValue(
 					MineriaExtensions.GetChild(container, MessageFactory.LookupString(1648947252)),
 					energyString,
-					(float)((next_asset.EnergyPoint - cur_asset.EnergyPoint) / GameConstants.TimeToEnergyRatio),
+					(next_asset.EnergyPoint - cur_asset.EnergyPoint) / GameConstants.TimeToEnergyRatio,
 					(float)bld_data.Energy / (float)cur_asset.EnergyPoint,
 					null,
 					null));

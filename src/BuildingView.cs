@@ -721,7 +721,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (healthBar == null)
         {
             // The new bar is assigned first so ReleaseExcept keeps it and drops the others.
-            this.ReleaseExcept(this.healthBar = new HealthBar(view, (int)building.Info.Model.TileSize));
+            this.ReleaseExcept(this.healthBar = new HealthBar(view, building.Info.Model.TileSize));
         }
         healthBar.pmp().Value = building.Health / building.Info.Model.Health;
     }
