@@ -621,7 +621,7 @@ public sealed class Building : ObservableEntity
 	/// repair, and -1 is pending.
 	/// </summary>
 	[Exposed]
-	public bool IsUpgrading { get { return State == 0 && UpgradeReady > ServerClock.GetNow(); } }
+	public bool IsUpgrading { get { return State == Structure.StructureState.Upgrading && UpgradeReady > ServerClock.GetNow(); } }
 
 	[Exposed]
 	public bool IsPending { get { return State == -1; } }
@@ -806,7 +806,7 @@ public sealed class Building : ObservableEntity
 
 	public void SpeedUpUpgradeWithGems(PlayerState user, DateTime now)
 	{
-		if (State == 0 || State == 2)
+		if (State == Structure.StructureState.Upgrading || State == 2)
 		{
 			if (UpgradeReady > now)
 			{
@@ -834,7 +834,7 @@ public sealed class Building : ObservableEntity
 
 	public void HealWithGems(PlayerState user, DateTime now)
 	{
-		if (State == 1 && Health < Info.Model.Health)
+		if (State == Structure.StructureState.Complete && Health < Info.Model.Health)
 		{
 			var item = GetHealCost();
 			var cost = (long)Math.Ceiling(item.GetGemCost(Parent));
@@ -875,7 +875,7 @@ public sealed class Building : ObservableEntity
 	public bool TryUpgrade(PlayerState user, DateTime now)
 	{
 		var checkResourceFailed = false;
-		if (State != 0 && Level < Parent.GetBuilding(BuildingTypeId))
+		if (State != Structure.StructureState.Upgrading && Level < Parent.GetBuilding(BuildingTypeId))
 		{
 			var nextLevel = NextLevelInfo;
 			if (Parent.HasResource(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel))
@@ -936,7 +936,7 @@ public sealed class Building : ObservableEntity
 
 	public void TryRepairDefense(PlayerState user, DateTime now, bool showMessage)
 	{
-		if (State == 1 && Info.IsDefense && Health < Info.Model.Health)
+		if (State == Structure.StructureState.Complete && Info.IsDefense && Health < Info.Model.Health)
 		{
 			var item = GetHealCost();
 			if (Parent.CrystalAvailable >= item.costMetal && Parent.MithrilAvailable >= item.costMineral && Parent.GoldAvailable >= item.costEnergy)
@@ -971,7 +971,7 @@ public sealed class Building : ObservableEntity
 	public bool TryBuildOrUpgrade(PlayerState user, DateTime now, bool checkOnly)
 	{
 		var checkResourceFailed = false;
-		if (State != 0 && Level < Parent.GetBuilding(BuildingTypeId))
+		if (State != Structure.StructureState.Upgrading && Level < Parent.GetBuilding(BuildingTypeId))
 		{
 			var nextLevel = NextLevelInfo;
 			if (Parent.HasResource(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel))
@@ -1066,7 +1066,7 @@ public sealed class Building : ObservableEntity
 	public bool TryDemolishNow(DateTime now)
 	{
 		var flag = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 			if (BuildingTypeId != 0 && BuildingTypeId != 9 && BuildingTypeId != 56)
 			{
 				UserBatchCommand.Execute(230, new BattleReport
@@ -1097,7 +1097,7 @@ public sealed class Building : ObservableEntity
 	public bool TryScheduleDemolition(DateTime now)
 	{
 		var flag = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 			if (BuildingTypeId != 0 && BuildingTypeId != 9 && BuildingTypeId != 56)
 			{
 				UserBatchCommand.Execute(206, new BattleReport
@@ -1123,7 +1123,7 @@ public sealed class Building : ObservableEntity
 
 	public void StartTechnologyUpgrade(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = user.Technologies[id];
 			if (t.State == 0)
@@ -1173,7 +1173,7 @@ public sealed class Building : ObservableEntity
 
 	public void ReduceUpgradeTime(PlayerState user, int id, int count, DateTime now)
 	{
-		if (State == 0 || State == 2)
+		if (State == Structure.StructureState.Upgrading || State == 2)
 		{
 			if (UpgradeReady > now)
 			{
@@ -1225,7 +1225,7 @@ public sealed class Building : ObservableEntity
 
 	public void StartTechnology(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			// Only one research may run at a time.
 			if (BuildingState.AreAllResearchIdle(user.Technologies))
@@ -1281,7 +1281,7 @@ public sealed class Building : ObservableEntity
 
 	public void RequestTechnologyHelp(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = user.Technologies[id];
 			if (t.State == 1)
@@ -1305,7 +1305,7 @@ public sealed class Building : ObservableEntity
 
 	public void FinishTechnologyWithGems(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = PlayerState.Current.Technologies[id];
 			if (t.State == 1)
@@ -1334,7 +1334,7 @@ public sealed class Building : ObservableEntity
 
 	public void ReduceTechnologyTime(PlayerState user, int techId, int itemId, int amount, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = PlayerState.Current.Technologies[techId];
 			if (t.State == 1)
@@ -1381,7 +1381,7 @@ public sealed class Building : ObservableEntity
 	public bool UpdateState(DateTime now)
 	{
 		var checkInventoryFailed = false;
-		if (State == 0)
+		if (State == Structure.StructureState.Upgrading)
 		{
 			if (UpgradeReady < now)
 			{
@@ -1551,7 +1551,7 @@ public sealed class Building : ObservableEntity
 				}
 			}
 			UpdateBoostStatus(now);
-			if (State == 1)
+			if (State == Structure.StructureState.Complete)
 			{
 				switch (BuildingTypeId)
 				{
@@ -1672,7 +1672,7 @@ public sealed class Building : ObservableEntity
 	public bool QueueHealingTroops(Troop troop, DateTime now)
 	{
 		var succeeded = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = Parent.GetTroop(troop.Type, 0);
 			var space = TotalTroopsSpaceInTraining;
@@ -1802,7 +1802,7 @@ public sealed class Building : ObservableEntity
 	public bool QueueTroopTraining(Troop troop, DateTime now)
 	{
 		var succeeded = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			if (Parent.AvailableTroopCapacity > 0)
 			{
@@ -1969,7 +1969,7 @@ public sealed class Building : ObservableEntity
 
 	public void ActivateTroopBoost(PlayerState user, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			if (Parent.BarrackBoostCost <= user.Gem)
 			{
@@ -1992,7 +1992,7 @@ public sealed class Building : ObservableEntity
 
 	public void ReduceTroopTrainingTime(PlayerState user, int id, int count, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			if (TotalTroopsInTraining > 0)
 			{

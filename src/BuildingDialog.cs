@@ -207,7 +207,7 @@ public sealed partial class BuildingDialog : UIDialog {
 					// Only defences in state 1 with health below their maximum are counted. Two
 					// damaged defences of one type at 30/100 and 50/100 give 80/200 and a count of
 					// 2 for that type.
-					if (b.State == 1L && b.Info.IsDefense && b.Health < b.Info.Model.Health) {
+					if (b.State == Structure.StructureState.Complete && b.Info.IsDefense && b.Health < b.Info.Model.Health) {
 						tHp += b.Health;
 						tMaxHp += b.Info.Model.Health;
 						Cost cost = b.GetHealCost();

@@ -145,7 +145,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
                 // the dialog reopens itself.
                 if (tapped.BuildingTypeId == 10)
                     menu.Attach(ResearchBadgesDialog.ShowFor(tapped));
-                else if (tapped.State == 1 && (tapped.BuildingTypeId == 7 || tapped.BuildingTypeId == 8 || tapped.BuildingTypeId == 17))
+                else if (tapped.State == Structure.StructureState.Complete && (tapped.BuildingTypeId == 7 || tapped.BuildingTypeId == 8 || tapped.BuildingTypeId == 17))
                     menu.Attach(TroopTrainingDialog.Show(city, tapped));
             };
             GameObject label = new GameObject("Label", typeof(UILabel));

@@ -398,7 +398,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                 construction = null;
             }
             // A scaffold exists only in state 0 or 2, and only for kpk 2, 4, 6, 8 or 10.
-            if (building.State == 0L || building.State == 2L)
+            if (building.State == Structure.StructureState.Upgrading || building.State == 2L)
             {
                 switch (building.Info.Model.TileSize)
                 {
@@ -746,7 +746,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     if (progressWidget == null)
                     {
                         string text;
-                        if (building.State == 0L)
+                        if (building.State == Structure.StructureState.Upgrading)
                         {
                             text = MessageFactory.LookupString(1648959684);
                         }
@@ -916,7 +916,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.None2.Own && prefabLoader != null)
         {
             string prefab;
-            if (building.State == 1L && building.Health < building.Info.Model.Health)
+            if (building.State == Structure.StructureState.Complete && building.Health < building.Info.Model.Health)
             {
                 prefab = MessageFactory.LookupString(1648959595);
                 // Comparing the prefab name skips rebuilding the button when it is already shown.
@@ -946,7 +946,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     }
     private void UpdateHealButton()
     {
-        if (building.State == 1L && building.BuildingTypeId == 17L && prefabLoader != null)
+        if (building.State == Structure.StructureState.Complete && building.BuildingTypeId == 17L && prefabLoader != null)
         {
             string prefab;
             // The heal button appears only while wounded troops exist and the building is idle.

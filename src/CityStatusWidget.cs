@@ -40,7 +40,7 @@ public sealed class CityStatusWidget : ActionControlBase
         bool isActive = false;
         // Active requires a building, a Normal or Boosted slot, State 1, and one of the six kinds
         // handled above.
-        if (GetBuilding() != null && (GetCity().ijo == SlotInfo.None2.Own) && GetBuilding().State == 1L)
+        if (GetBuilding() != null && (GetCity().ijo == SlotInfo.None2.Own) && GetBuilding().State == Structure.StructureState.Complete)
         {
             isActive = GetBuilding().BuildingTypeId == 1L || GetBuilding().BuildingTypeId == 2L || GetBuilding().BuildingTypeId == 58L || GetBuilding().BuildingTypeId == 59L || GetBuilding().BuildingTypeId == 61L || GetBuilding().BuildingTypeId == 0L;
         }
