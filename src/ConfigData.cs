@@ -1062,7 +1062,7 @@ public sealed class RepairDefenseTask : ActionControlBase
 	{
 		// The prompt is offered only for an existing defence building in state 1, while GetCity().ijo
 		// is 0, and with health below its maximum.
-		return (this.GetBuilding() != null && this.GetBuilding().State == Structure.StructureState.Complete && this.GetBuilding().Info.IsDefense && (int)this.GetCity().ijo == 0 && this.GetBuilding().Health < this.GetBuilding().Info.Model.Health);
+		return (this.GetBuilding() != null && this.GetBuilding().State == Structure.StructureState.Complete && this.GetBuilding().Info.IsDefense && this.GetCity().ijo == SlotInfo.None2.Own && this.GetBuilding().Health < this.GetBuilding().Info.Model.Health);
 	}
 
 	protected override void Execute()
