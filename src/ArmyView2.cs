@@ -1135,7 +1135,7 @@ public sealed partial class ArmyView2 : DisposableObject, IPlacement
             //Atualiza a Animacao dependendo da acao
             _animator.SetInteger(MessageFactory.LookupString(1648895502), (int)_modelInfo.Action);
             // Idle units freeze their animation while the paused flag is set.
-            if ((int)_modelInfo.Action == 0 && _isEnemySelected)
+            if (_modelInfo.Action == UnitAction.Idle && _isEnemySelected)
             {
                 _animator.enabled = false;
             }
