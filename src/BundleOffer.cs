@@ -93,7 +93,7 @@ public sealed class BundleOffer
         get { return (Default ?? Continents[0]).ContinentHeight / (Default ?? Continents[0]).SectionHeight; }
     }
 
-    public Continent kys(int x, int y)
+    public Continent FindContinentAt(int x, int y)
     {
         return GetContinentAt(x, y);
     }

@@ -918,7 +918,7 @@ public sealed partial class ContinentMapControl : UIControl
 			Vector2 lWorldMapPoint = ServiceHub.Scene.MainScene.GetWorldPoint();
 			// The player marker is added only when the camera's world point lies on this
 			// continent.
-			Continent kingdom = BundleOffer.Current.kys( ( int )lWorldMapPoint.x, ( int )lWorldMapPoint.y );
+			Continent kingdom = BundleOffer.Current.FindContinentAt( ( int )lWorldMapPoint.x, ( int )lWorldMapPoint.y );
 			if ( kingdom != null && kingdom.Code == this.mContinent.Code )
 			{
 				// Player look-atee point
