@@ -180,18 +180,15 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	}
 
 	private UnityEngine.GameObject CreateEmptyEntry(UnityEngine.GameObject parent) {
-		UnityEngine.GameObject entry = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648946310), parent);
-		return entry;
+		return PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648946310), parent);
 	}
 
 	private UnityEngine.GameObject CreateTroopsSection(UnityEngine.GameObject parent, ServiceHub.Model.Troop[] troops, IGridSource gridSource, bool showRevive) {
-		UnityEngine.GameObject section = this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946346)), DialogHelper.GetOrangeColor(), Localization.Get(MessageFactory.LookupString(1648946247)), showRevive, false);
-		return section;
+		return this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946346)), DialogHelper.GetOrangeColor(), Localization.Get(MessageFactory.LookupString(1648946247)), showRevive, false);
 	}
 
 	private UnityEngine.GameObject CreateExtraTroopsSection(UnityEngine.GameObject parent, ServiceHub.Model.Troop[] troops, IGridSource gridSource) {
-		UnityEngine.GameObject section = this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946277)), DialogHelper.GetAmberColor(), Localization.Get(MessageFactory.LookupString(1648946177)), false, true);
-		return section;
+		return this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946277)), DialogHelper.GetAmberColor(), Localization.Get(MessageFactory.LookupString(1648946177)), false, true);
 	}
 
 	private void OnReviveClicked(UnityEngine.GameObject sender) {
@@ -489,8 +486,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	}
 
 	private bool HasHero(fs hero) {
-		bool result = ( (hero != null) && (hero.cux != null) );
-		return result;
+		return ( (hero != null) && (hero.cux != null) );
 	}
 
 	private void _InitializeDialog(BattleReport2 battleReport, BattleContext battleContext, string viewerLordId) {
@@ -624,8 +620,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 
 	public static BattleResultDialog ShowBattleResult(BattleReport2 report, BattleContext context, string lordId) {
 		ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
-		BattleResultDialog dialog = BattleResultDialog.ShowBattleResultIn(host, report, context, lordId);
-		return dialog;
+		return BattleResultDialog.ShowBattleResultIn(host, report, context, lordId);
 	}
 	public static BattleResultDialog ShowBattleResultIn(Mineria.GUI.IHostingDialog host, BattleReport2 report, BattleContext context, string lordId) {
 		if (host == null) {
