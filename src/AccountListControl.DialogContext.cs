@@ -11,12 +11,12 @@ public sealed partial class AccountListControl
             if (dialog.SelectedIndex < 0)
                 return;
             SelectionContext selection = new SelectionContext { account = Account.GetCurrent(), selectedCandidates = candidateSet, parent = this };
-            new CreateAccountCommand().fob(new MoveRequest
+            new CreateAccountCommand().Send(new MoveRequest
             {
-                Kingdom = selection.selectedCandidates.candidates[dialog.SelectedIndex].cce,
+                Kingdom = selection.selectedCandidates.candidates[dialog.SelectedIndex].Code,
                 DeviceId = ScreenInfo.GetDeviceId(),
                 mpo = DeviceInfo.Capture()
-            }).foa((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
+            }).SetCallback((response, connection) => ConfirmActionDialog._onDisbandResponse(selection.account, response));
         }
     }
 }

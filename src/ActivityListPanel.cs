@@ -35,7 +35,7 @@ public sealed class ActivityListPanel : DisposableObject
         e.width = b;
         otherPlayerRow = new BadgeRow(e, TimeFormatter.Format(MessageFactory.LookupString(1648939783), new object[] { Localization.Get(MessageFactory.LookupString(1648896768)), Localization.Get(MessageFactory.LookupString(1648901323)) }), MessageFactory.LookupString(1648915951), this);
         // The response handler refreshes the rows and lays them out again when the data arrives.
-        new RequestSender().fob(new BaseRequest()).foa(OnListsReceived);
+        new RequestSender().Send(new BaseRequest()).SetCallback(OnListsReceived);
         this.LayoutRows();
     }
 
@@ -77,7 +77,7 @@ public sealed class ActivityListPanel : DisposableObject
         b.transform.localPosition = new Vector3(this.width / -2 + 40, a + 60, 0f);
         // Depth sorting and the scroll reset run after repositioning, so the rows draw in order
         // and the view restarts inside its bounds.
-        DepthSorter.gko(this.GetRoot());
+        DepthSorter.UpdateDepths(this.GetRoot());
         this.ResetScroll();
     }
 

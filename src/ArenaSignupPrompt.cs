@@ -6,14 +6,14 @@ public static class ArenaSignupPrompt
 {
     public static ConfirmDialog2 Show()
     {
-        ConfirmDialog2 prompt = ConfirmDialog2.dfl(Localization.Get("mainmenu_soloarenasignup"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"));
-        prompt.dfl(button =>
+        ConfirmDialog2 prompt = ConfirmDialog2.Open(Localization.Get("mainmenu_soloarenasignup"), Localization.Get("DailyPvx_SoloCanSignupForDailyBattle"));
+        prompt.SetCallback(button =>
         {
             if (button != 0)
                 return;
             PlayerState player = PlayerState.Current;
             string id = player.GuildInfo == null && player.IsArenaSignupEnabled ? player.PlayerId : player.CurrentGuild.gid.ToString();
-            new TroopTable().fob(new EventsRequest { TargetId = id }).foa((reply, change) =>
+            new TroopTable().Send(new EventsRequest { TargetId = id }).SetCallback((reply, change) =>
             {
                 if (!BaseResponse.SUCCESS(reply) && reply != null)
                     MessageBox2.ShowBriefly((ServerErrorCode)reply.Error.Id);

@@ -78,9 +78,9 @@ public sealed partial class ArmyActionDialog : ButtonDialog
     {
         if (!MapViewManager.Instance.IsArmyUnderAttack(army))
         {
-            CommandBase<BattleRequestPayload, BattleResponsePayload> command = new AttackRequestBuilder().fob(new BattleRequestPayload(){ChannelId = PlayerState.Current.MainCity.Continent.cch, PlayerX = (int)PlayerState.Current.MainCity.X, PlayerY = (int)PlayerState.Current.MainCity.Y, ArmyId = long.Parse(army.ArmyID)});
+            CommandBase<BattleRequestPayload, BattleResponsePayload> command = new AttackRequestBuilder().Send(new BattleRequestPayload(){ChannelId = PlayerState.Current.MainCity.Continent.Number, PlayerX = PlayerState.Current.MainCity.X, PlayerY = PlayerState.Current.MainCity.Y, ArmyId = long.Parse(army.ArmyID)});
             // The delegate is combined with any callback already set, rather than replacing it.
-            command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(this.OnAttackResponse));
+            command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(this.OnAttackResponse));
         }
         else
         {
@@ -129,8 +129,8 @@ public sealed partial class ArmyActionDialog : ButtonDialog
             buttons[1] = this.CreateActionButton(DialogObject, army, ArmyActionDialog.ArmyAction.ForceAssist).GetComponent<UIWidget>();
             buttons[2] = this.CreateActionButton(DialogObject, army, ArmyActionDialog.ArmyAction.Locate).GetComponent<UIWidget>();
         }
-        this.lpb(Localization.Get(MessageFactory.LookupString(1648944804)));
-        this.lpb(area, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
+        this.SetTitle(Localization.Get(MessageFactory.LookupString(1648944804)));
+        this.PlaceButtons(area, buttons, 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.Vertical);
     }
     public static ArmyActionDialog OpenForArmy(UnityEngine.Rect area, ServiceHub.Model.Army army)
     {

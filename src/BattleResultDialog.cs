@@ -101,7 +101,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			widget.topAnchor.Set(1f, (float)offset);
 			widget.bottomAnchor.target = column.transform;
 			widget.bottomAnchor.Set(1f, (float)(offset - widget.height));
-			DepthSorter.gko(widget.gameObject);
+			DepthSorter.UpdateDepths(widget.gameObject);
 			offset -= widget.height;
 		}
 		// offset is the negative sum of the heights. Heights 250 and 160 give offset -410, and the
@@ -158,18 +158,18 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		UnityEngine.GameObject entry = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648946527), parent);
 		UILabel coordsLabel = entry.GetChild<UILabel>(MessageFactory.LookupString(1648938410));
 		coordsLabel.text = MessageFactory.LookupString(1648946528) + selection.Cell.Coords + MessageFactory.LookupString(1648946453);
-		MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.eef;
+		MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.OnCellClick;
 		if (selection.OtherCell != null) {
 			entry.GetChild(MessageFactory.LookupString(1648938306)).SetActive(true);
 			coordsLabel = entry.GetChild<UILabel>(MessageFactory.LookupString(1648946432));
 			coordsLabel.text = Localization.Get(MessageFactory.LookupString(1648946482)) + MessageFactory.LookupString(1648946468) + selection.OtherCell.Coords + MessageFactory.LookupString(1648946453);
-			MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.eeg;
+			MineriaExtensions.GetEventListener(coordsLabel, MessageFactory.LookupString(1648886657)).onClick = selection.OnOtherCellClick;
 		}
 		LordEntryView lordView = new LordEntryView(entry.GetChild(MessageFactory.LookupString(1648894841)));
 		lordView.SetLord(selection.Cell.Lord);
 		if (selection.Cell.HasOwner) {
 			entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Lord.PortraitPrefab;
-			MineriaExtensions.GetEventListener(entry, MessageFactory.LookupString(1648894827)).onClick = selection.eeh;
+			MineriaExtensions.GetEventListener(entry, MessageFactory.LookupString(1648894827)).onClick = selection.OnLordClick;
 		}else {
 			if (!(string.IsNullOrEmpty(selection.Cell.Info.npcIcon))) {
 				entry.GetChild<Mineria.GUI.UIPrefabLoader>(MessageFactory.LookupString(1648894827)).Prefab = selection.Cell.Info.npcIcon;
@@ -182,18 +182,15 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	}
 
 	private UnityEngine.GameObject CreateEmptyEntry(UnityEngine.GameObject parent) {
-		UnityEngine.GameObject entry = PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648946310), parent);
-		return entry;
+		return PrefabUtils.AddPrefabChild(MessageFactory.LookupString(1648946310), parent);
 	}
 
 	private UnityEngine.GameObject CreateTroopsSection(UnityEngine.GameObject parent, ServiceHub.Model.Troop[] troops, IGridSource gridSource, bool showRevive) {
-		UnityEngine.GameObject section = this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946346)), DialogHelper.GetOrangeColor(), Localization.Get(MessageFactory.LookupString(1648946247)), showRevive, false);
-		return section;
+		return this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946346)), DialogHelper.GetOrangeColor(), Localization.Get(MessageFactory.LookupString(1648946247)), showRevive, false);
 	}
 
 	private UnityEngine.GameObject CreateExtraTroopsSection(UnityEngine.GameObject parent, ServiceHub.Model.Troop[] troops, IGridSource gridSource) {
-		UnityEngine.GameObject section = this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946277)), DialogHelper.GetAmberColor(), Localization.Get(MessageFactory.LookupString(1648946177)), false, true);
-		return section;
+		return this.CreateTroopsSection(parent, troops, gridSource, Localization.Get(MessageFactory.LookupString(1648946277)), DialogHelper.GetAmberColor(), Localization.Get(MessageFactory.LookupString(1648946177)), false, true);
 	}
 
 	private void OnReviveClicked(UnityEngine.GameObject sender) {
@@ -274,8 +271,8 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		if (bonuses != null && this.HasAnyBonus(bonusIds, bonuses)) {
 			int y = -88;
 			for (int i = 0; i < bonusIds.Length; i++) {
-				float value = BonusCalculator.pef(bonusIds[i], bonuses);
-				float otherValue = BonusCalculator.pef(bonusIds[i], otherBonuses);
+				float value = BonusCalculator.ReadFraction(bonusIds[i], bonuses);
+				float otherValue = BonusCalculator.ReadFraction(bonusIds[i], otherBonuses);
 				// Negatives are clamped to 0 both for display and for the comparison. A row
 				// appears only if at least one side is positive.
 				if (value < 0f) {
@@ -286,7 +283,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 				}
 				if (value > 0f || otherValue > 0f) {
 					UnityEngine.GameObject row = this.CreateBonusRow(section);
-					row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.peh(bonusIds[i]).Name);
+					row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.FindById(bonusIds[i]).Name);
 					UILabel valueLabel = row.GetChild<UILabel>(MessageFactory.LookupString(1648895112));
 					valueLabel.gameObject.SetActive(true);
 					// Values are fractions and are shown multiplied by 100, so 0.15 is formatted
@@ -317,10 +314,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 			// Extra ids are listed only for this side, only when positive, and never compared.
 			if (extraBonusIds != null) {
 				for (int i = 0; i < extraBonusIds.Length; i++) {
-					float value = BonusCalculator.pef(extraBonusIds[i], bonuses);
+					float value = BonusCalculator.ReadFraction(extraBonusIds[i], bonuses);
 					if (value > 0f) {
 						UnityEngine.GameObject row = this.CreateBonusRow(section);
-						row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.peh(extraBonusIds[i]).Name);
+						row.GetChild<UILabel>(MessageFactory.LookupString(1648912409)).text = System.String.Format(MessageFactory.LookupString(1648947176), BonusCalculator.FindById(extraBonusIds[i]).Name);
 						UILabel valueLabel = row.GetChild<UILabel>(MessageFactory.LookupString(1648895112));
 						valueLabel.gameObject.SetActive(true);
 						valueLabel.text = System.String.Format(MessageFactory.LookupString(1648943992), (value * 100f));
@@ -451,7 +448,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	private bool HasAnyBonus(int[] bonusIds, int[] bonuses) {
 		bool found = false;
 		for (int i = 0; i < bonusIds.Length && !found; i++) {
-			found = BonusCalculator.pef(bonusIds[i], bonuses) > 0f;
+			found = BonusCalculator.ReadFraction(bonusIds[i], bonuses) > 0f;
 		}
 		return found;
 	}
@@ -491,8 +488,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	}
 
 	private bool HasHero(ReportHero hero) {
-		bool result = ( (hero != null) && (hero.cux != null) );
-		return result;
+		return ( (hero != null) && (hero.cux != null) );
 	}
 
 	private void _InitializeDialog(BattleReport2 battleReport, BattleContext battleContext, string viewerLordId) {
@@ -520,7 +516,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		// An empty cell id falls back to the id of cell 0,0 on the current continent. Both
 		// location cells use position 0,1 and jkd as the lord.
 		if (string.IsNullOrEmpty(this.report.jko)) {
-			targetCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.cce, 0, 0);
+			targetCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.Code, 0, 0);
 		}else {
 			targetCellId = this.report.jko;
 		}
@@ -530,7 +526,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		int originY = 1;
 		System.String originCellId;
 		if (string.IsNullOrEmpty(this.report.jkx)) {
-			originCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.cce, 0, 0);
+			originCellId = ServiceHub.Model.MapCell.CreateMapCellID(Continent.Current.Code, 0, 0);
 		}else {
 			originCellId = this.report.jkx;
 		}
@@ -539,10 +535,10 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		// Entries are created in left/right pairs. CreateEmptyEntry fills the side that has
 		// nothing to show so the pairs keep their index alignment.
 		this.MatchHeights(this.CreateLocationEntry(this.leftColumn, originCell, targetCell), this.CreateLocationEntry(this.rightColumn, this.report.jka, (ServiceHub.Model.MapCell)null));
-		// When pec holds for the viewer, jkm is shown as-is on the left and the right merges jkn
+		// When IsAttacker holds for the viewer, jkm is shown as-is on the left and the right merges jkn
 		// with jkw. Otherwise the merge is on the left. The extra-troops row appears only on the
 		// unmerged side, with an empty filler opposite.
-		if (this.report.pec(this.lordId)) {
+		if (this.report.IsAttacker(this.lordId)) {
 			System.Collections.Generic.List<ServiceHub.Model.Troop> rightTroops = new System.Collections.Generic.List<ServiceHub.Model.Troop>();
 			// If jkn is null the list stays empty, and the section shows its empty text.
 			if (this.report.jkn != null) {
@@ -574,24 +570,24 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 		// The right side of this row prefers a hero, then building losses, then an empty hero
 		// section. This keeps a pair even when only the left side has content.
 		if (this.HasHero(this.report.jla) || this.HasHero(this.report.jlb) || this.HasFlaggedBuildings(this.report.jkt)) {
-			UnityEngine.GameObject leftEntry = this.CreateHeroSection(this.leftColumn, this.report.jla, leftSource, this.report.pec(this.lordId));
+			UnityEngine.GameObject leftEntry = this.CreateHeroSection(this.leftColumn, this.report.jla, leftSource, this.report.IsAttacker(this.lordId));
 			UnityEngine.GameObject rightEntry;
 			if (this.HasHero(this.report.jlb)) {
-				// Experience is shown on the left when pec holds and on the right when it does
+				// Experience is shown on the left when IsAttacker holds and on the right when it does
 				// not.
-				rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.pec(this.lordId))));
+				rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.IsAttacker(this.lordId))));
 			}else {
 				if (this.HasFlaggedBuildings(this.report.jkt)) {
 					rightEntry = this.CreateBuildingLossesSection(this.rightColumn, this.report.jkt);
 				}else {
-					rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.pec(this.lordId))));
+					rightEntry = this.CreateHeroSection(this.rightColumn, this.report.jlb, rightSource, (!(this.report.IsAttacker(this.lordId))));
 				}
 			}
 			this.MatchHeights(leftEntry, rightEntry);
 		}
-		if (this.report.pec(this.lordId)) {
+		if (this.report.IsAttacker(this.lordId)) {
 			// Only the right column lists ModifierIds. The compare markers go on the left column
-			// when pec holds and on the right when it does not.
+			// when IsAttacker holds and on the right when it does not.
 			this.MatchHeights(this.CreateBonusSection(this.leftColumn, StatLabelIds, (int[])null, this.report.jkr, this.report.jks, true), this.CreateBonusSection(this.rightColumn, StatLabelIds, ModifierIds, this.report.jks, this.report.jkr, false));
 		}else {
 			this.MatchHeights(this.CreateBonusSection(this.leftColumn, StatLabelIds, (int[])null, this.report.jkr, this.report.jks, false), this.CreateBonusSection(this.rightColumn, StatLabelIds, ModifierIds, this.report.jks, this.report.jkr, true));
@@ -601,9 +597,9 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 	}
 
 	private void RefreshSummary() {
-		_host.Title = BattleReport2.jlh(this.report.jlg(this.lordId));
-		_host.TitleColor = BattleReport2.pee(this.report.jlg(this.lordId));
-		if (this.report.pec(this.lordId)) {
+		_host.Title = BattleReport2.GetOutcomeText(this.report.GetOutcome(this.lordId));
+		_host.TitleColor = BattleReport2.GetOutcomeColor(this.report.GetOutcome(this.lordId));
+		if (this.report.IsAttacker(this.lordId)) {
 			this.SetSummary(this.report.jkg, this.report.jkh, this.report.jki, this.report.jkc, (long)this.report.jky, (long)this.report.jld);
 		}else {
 			// The other side's view negates the three values, uses jkj instead of jkc, shows no
@@ -626,8 +622,7 @@ public sealed partial class BattleResultDialog  : Mineria.GUI.UIDialog, Mineria.
 
 	public static BattleResultDialog ShowBattleResult(BattleReport2 report, BattleContext context, string lordId) {
 		ServiceHub.GUI.Dialog.FullScreenDialog host = ServiceHub.GUI.Dialog.FullScreenDialog.ShowRed();
-		BattleResultDialog dialog = BattleResultDialog.ShowBattleResultIn(host, report, context, lordId);
-		return dialog;
+		return BattleResultDialog.ShowBattleResultIn(host, report, context, lordId);
 	}
 	public static BattleResultDialog ShowBattleResultIn(Mineria.GUI.IHostingDialog host, BattleReport2 report, BattleContext context, string lordId) {
 		if (host == null) {

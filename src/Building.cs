@@ -336,7 +336,7 @@ public sealed class Building : ObservableEntity
 	public long MaxLevel { get { return Parent.GetBuilding(BuildingTypeId); } }
 
 	[Exposed]
-	public BuildingDefinition NextLevelInfo { get { return Parent.GetBuilding(BuildingTypeId, Math.Min(Level + 1, (long)Parent.GetBuilding(BuildingTypeId))); } }
+	public BuildingDefinition NextLevelInfo { get { return Parent.GetBuilding(BuildingTypeId, Math.Min(Level + 1, Parent.GetBuilding(BuildingTypeId))); } }
 
 	[Exposed]
 	public Rectangle BoundingBox
@@ -621,7 +621,7 @@ public sealed class Building : ObservableEntity
 	/// repair, and -1 is pending.
 	/// </summary>
 	[Exposed]
-	public bool IsUpgrading { get { return State == 0 && UpgradeReady > ServerClock.GetNow(); } }
+	public bool IsUpgrading { get { return State == Structure.StructureState.Upgrading && UpgradeReady > ServerClock.GetNow(); } }
 
 	[Exposed]
 	public bool IsPending { get { return State == -1; } }
@@ -806,7 +806,7 @@ public sealed class Building : ObservableEntity
 
 	public void SpeedUpUpgradeWithGems(PlayerState user, DateTime now)
 	{
-		if (State == 0 || State == 2)
+		if (State == Structure.StructureState.Upgrading || State == 2)
 		{
 			if (UpgradeReady > now)
 			{
@@ -834,7 +834,7 @@ public sealed class Building : ObservableEntity
 
 	public void HealWithGems(PlayerState user, DateTime now)
 	{
-		if (State == 1 && Health < Info.Model.Health)
+		if (State == Structure.StructureState.Complete && Health < Info.Model.Health)
 		{
 			var item = GetHealCost();
 			var cost = (long)Math.Ceiling(item.GetGemCost(Parent));
@@ -875,7 +875,7 @@ public sealed class Building : ObservableEntity
 	public bool TryUpgrade(PlayerState user, DateTime now)
 	{
 		var checkResourceFailed = false;
-		if (State != 0 && Level < Parent.GetBuilding(BuildingTypeId))
+		if (State != Structure.StructureState.Upgrading && Level < Parent.GetBuilding(BuildingTypeId))
 		{
 			var nextLevel = NextLevelInfo;
 			if (Parent.HasResource(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel))
@@ -936,7 +936,7 @@ public sealed class Building : ObservableEntity
 
 	public void TryRepairDefense(PlayerState user, DateTime now, bool showMessage)
 	{
-		if (State == 1 && Info.IsDefense && Health < Info.Model.Health)
+		if (State == Structure.StructureState.Complete && Info.IsDefense && Health < Info.Model.Health)
 		{
 			var item = GetHealCost();
 			if (Parent.CrystalAvailable >= item.costMetal && Parent.MithrilAvailable >= item.costMineral && Parent.GoldAvailable >= item.costEnergy)
@@ -971,7 +971,7 @@ public sealed class Building : ObservableEntity
 	public bool TryBuildOrUpgrade(PlayerState user, DateTime now, bool checkOnly)
 	{
 		var checkResourceFailed = false;
-		if (State != 0 && Level < Parent.GetBuilding(BuildingTypeId))
+		if (State != Structure.StructureState.Upgrading && Level < Parent.GetBuilding(BuildingTypeId))
 		{
 			var nextLevel = NextLevelInfo;
 			if (Parent.HasResource(nextLevel.Cost.unlockType, nextLevel.Cost.unlockLevel))
@@ -1066,7 +1066,7 @@ public sealed class Building : ObservableEntity
 	public bool TryDemolishNow(DateTime now)
 	{
 		var flag = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 			if (BuildingTypeId != 0 && BuildingTypeId != 9 && BuildingTypeId != 56)
 			{
 				UserBatchCommand.Execute(230, new BattleReport
@@ -1097,7 +1097,7 @@ public sealed class Building : ObservableEntity
 	public bool TryScheduleDemolition(DateTime now)
 	{
 		var flag = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 			if (BuildingTypeId != 0 && BuildingTypeId != 9 && BuildingTypeId != 56)
 			{
 				UserBatchCommand.Execute(206, new BattleReport
@@ -1123,7 +1123,7 @@ public sealed class Building : ObservableEntity
 
 	public void StartTechnologyUpgrade(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = user.Technologies[id];
 			if (t.State == 0)
@@ -1173,7 +1173,7 @@ public sealed class Building : ObservableEntity
 
 	public void ReduceUpgradeTime(PlayerState user, int id, int count, DateTime now)
 	{
-		if (State == 0 || State == 2)
+		if (State == Structure.StructureState.Upgrading || State == 2)
 		{
 			if (UpgradeReady > now)
 			{
@@ -1225,7 +1225,7 @@ public sealed class Building : ObservableEntity
 
 	public void StartTechnology(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			// Only one research may run at a time.
 			if (BuildingState.AreAllResearchIdle(user.Technologies))
@@ -1281,7 +1281,7 @@ public sealed class Building : ObservableEntity
 
 	public void RequestTechnologyHelp(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = user.Technologies[id];
 			if (t.State == 1)
@@ -1305,7 +1305,7 @@ public sealed class Building : ObservableEntity
 
 	public void FinishTechnologyWithGems(PlayerState user, int id, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = PlayerState.Current.Technologies[id];
 			if (t.State == 1)
@@ -1334,7 +1334,7 @@ public sealed class Building : ObservableEntity
 
 	public void ReduceTechnologyTime(PlayerState user, int techId, int itemId, int amount, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = PlayerState.Current.Technologies[techId];
 			if (t.State == 1)
@@ -1381,7 +1381,7 @@ public sealed class Building : ObservableEntity
 	public bool UpdateState(DateTime now)
 	{
 		var checkInventoryFailed = false;
-		if (State == 0)
+		if (State == Structure.StructureState.Upgrading)
 		{
 			if (UpgradeReady < now)
 			{
@@ -1551,7 +1551,7 @@ public sealed class Building : ObservableEntity
 				}
 			}
 			UpdateBoostStatus(now);
-			if (State == 1)
+			if (State == Structure.StructureState.Complete)
 			{
 				switch (BuildingTypeId)
 				{
@@ -1654,9 +1654,9 @@ public sealed class Building : ObservableEntity
 					}, now);
 					break;
 				case SlotInfo.CityMode.War:
-					new ProduceResourcesQuery().fob(new GammaRecord
+					new ProduceResourcesQuery().Send(new GammaRecord
 					{
-						StageId = Parent.Continent.cch,
+						StageId = Parent.Continent.Number,
 						X = (int)Parent.WorldX,
 						Y = (int)Parent.WorldY,
 						Amount = (int)amount
@@ -1672,7 +1672,7 @@ public sealed class Building : ObservableEntity
 	public bool QueueHealingTroops(Troop troop, DateTime now)
 	{
 		var succeeded = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			var t = Parent.GetTroop(troop.Type, 0);
 			var space = TotalTroopsSpaceInTraining;
@@ -1682,10 +1682,10 @@ public sealed class Building : ObservableEntity
 				// Healing uses ResearchDiscountRate and DodgeRate, the same ratios
 				// TroopResourceCostRatio and TroopTimeCostRatio apply to type 17.
 				Cost cost = t.Cost.ScaleBy(ConfigData.Current.ResearchDiscountRate, ConfigData.Current.DodgeRate);
-				var cCost = (long)(troop.Amount * cost.costMetal);
-				var mCost = (long)(troop.Amount * cost.costMineral);
-				var gCost = (long)(troop.Amount * cost.costEnergy);
-				var tCost = (long)(troop.Amount * cost.costTime);
+				var cCost = troop.Amount * cost.costMetal;
+				var mCost = troop.Amount * cost.costMineral;
+				var gCost = troop.Amount * cost.costEnergy;
+				var tCost = troop.Amount * cost.costTime;
 				if (UpdateEnergy(now) >= GetEnergyCost(tCost) || !HasEnergyCap)
 				{
 					if (Parent.CrystalAvailable >= cCost && Parent.MithrilAvailable >= mCost && Parent.GoldAvailable >= gCost)
@@ -1802,7 +1802,7 @@ public sealed class Building : ObservableEntity
 	public bool QueueTroopTraining(Troop troop, DateTime now)
 	{
 		var succeeded = false;
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			if (Parent.AvailableTroopCapacity > 0)
 			{
@@ -1969,7 +1969,7 @@ public sealed class Building : ObservableEntity
 
 	public void ActivateTroopBoost(PlayerState user, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			if (Parent.BarrackBoostCost <= user.Gem)
 			{
@@ -1992,7 +1992,7 @@ public sealed class Building : ObservableEntity
 
 	public void ReduceTroopTrainingTime(PlayerState user, int id, int count, DateTime now)
 	{
-		if (State == 1)
+		if (State == Structure.StructureState.Complete)
 		{
 			if (TotalTroopsInTraining > 0)
 			{
@@ -2207,7 +2207,7 @@ public sealed class Building : ObservableEntity
 					var costAmount = SeasonData.Current.GetAlmightyCostAmount(BuildingTypeId, AlmightyLevel);
 					if (PlayerState.Current.GetItemCount(257) >= costAmount)
 					{
-						var command = new StatusQuery().fob(new StatusRequest
+						var command = new StatusQuery().Send(new StatusRequest
 						{
 							BuildingId = BuildingId,
 							CurrentLevel = AlmightyLevel
@@ -2215,7 +2215,7 @@ public sealed class Building : ObservableEntity
 						// Appends to the existing callback. Item amounts from the reply are
 						// applied even on failure, the level rises only on retval 0, and errors
 						// show only when arg2 is set.
-						command.foa(command.fnz() + new CommandBase<StatusRequest, Item2>.Callback(delegate(Item2 sc, PropertyChange arg2)
+						command.SetCallback(command.GetCallback() + new CommandBase<StatusRequest, Item2>.Callback(delegate(Item2 sc, PropertyChange arg2)
 						{
 							if (sc.amount != null)
 								for (var i = 0; i < sc.amount.Length; ++i)
@@ -2234,8 +2234,8 @@ public sealed class Building : ObservableEntity
 					}
 					else
 					{
-						var prompt = ConfirmDialog2.dfl(Localization.Get("LB_PROMPT_NOT_ENOUGH_ITEM"), string.Format(Localization.Get("LB_PROMPT_ITEM_NOT_ENOUGH"), PlayerStats.Current.GetItem(257).Name));
-						prompt.dfl(delegate
+						var prompt = ConfirmDialog2.Open(Localization.Get("LB_PROMPT_NOT_ENOUGH_ITEM"), string.Format(Localization.Get("LB_PROMPT_ITEM_NOT_ENOUGH"), PlayerStats.Current.GetItem(257).Name));
+						prompt.SetCallback(delegate
 						{
 							// After buying in the shop, the upgrade is retried.
 							BuildingSystemView.instance.onEnterShopBuy(257, 0, delegate() { TryUpgradeAlmighty(next); });

@@ -62,7 +62,7 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
             Vector2 position = (Vector2)unit.Position;
             GameObject walker = new GameObject("Walker", typeof(UILabel));
             walker.transform.SetParent(walkerRoot.transform, false);
-            walker.transform.localPosition = new Vector3(position.x, 0f, position.y) * CoordinateHelper.iac;
+            walker.transform.localPosition = new Vector3(position.x, 0f, position.y) * CoordinateHelper.CellWorldSize;
             walker.GetComponent<UILabel>().text = position.x.ToString("0.0") + "," + position.y.ToString("0.0");
         }
     }
@@ -136,17 +136,17 @@ public sealed class BuildingSystemView : DisposableObject, IUpdatable
         {
             GameObject place = new GameObject("Building" + building.BuildingId, typeof(UIWidget));
             place.transform.SetParent(root.transform, false);
-            place.transform.localPosition = new Vector3(building.X, 0f, building.Y) * CoordinateHelper.iac;
+            place.transform.localPosition = new Vector3(building.X, 0f, building.Y) * CoordinateHelper.CellWorldSize;
             Building tapped = building;
             UIEventListener.Get(place).onClick = sender =>
             {
-                DialogContext menu = DialogContext.cng(city, tapped, true);
+                DialogContext menu = DialogContext.Open(city, tapped, true);
                 // The lab opens its research with the menu, and a finished training building its training dialog, as
                 // the dialog reopens itself.
                 if (tapped.BuildingTypeId == 10)
-                    menu.cng(ResearchBadgesDialog.ShowFor(tapped));
-                else if (tapped.State == 1 && (tapped.BuildingTypeId == 7 || tapped.BuildingTypeId == 8 || tapped.BuildingTypeId == 17))
-                    menu.cng(TroopTrainingDialog.Show(city, tapped));
+                    menu.Attach(ResearchBadgesDialog.ShowFor(tapped));
+                else if (tapped.State == Structure.StructureState.Complete && (tapped.BuildingTypeId == 7 || tapped.BuildingTypeId == 8 || tapped.BuildingTypeId == 17))
+                    menu.Attach(TroopTrainingDialog.Show(city, tapped));
             };
             GameObject label = new GameObject("Label", typeof(UILabel));
             label.transform.SetParent(place.transform, false);

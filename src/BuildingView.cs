@@ -398,7 +398,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                 construction = null;
             }
             // A scaffold exists only in state 0 or 2, and only for kpk 2, 4, 6, 8 or 10.
-            if (building.State == 0L || building.State == 2L)
+            if (building.State == Structure.StructureState.Upgrading || building.State == 2L)
             {
                 switch (building.Info.Model.TileSize)
                 {
@@ -469,12 +469,12 @@ public sealed class BuildingView : DisposableObject, IUpdatable
             if (boostEffect == null)
             {
                 // The effect is first offset by the tile position under the container, for example
-                // X 3 with iac 2 gives +6 on x. It is then parented to the view; the world pose is
+                // X 3 with CellWorldSize 2 gives +6 on x. It is then parented to the view; the world pose is
                 // kept, so it follows the view from then on. It is created only once while the
                 // boost lasts.
                 this.boostEffect = PrefabUtils.LoadInstance(MessageFactory.LookupString(1648959819));
                 boostEffect.transform.parent = container;
-                this.boostEffect.transform.localPosition += new UnityEngine.Vector3((float)building.X * CoordinateHelper.iac, 0f, (float)building.Y * CoordinateHelper.iac);
+                this.boostEffect.transform.localPosition += new UnityEngine.Vector3((float)building.X * CoordinateHelper.CellWorldSize, 0f, (float)building.Y * CoordinateHelper.CellWorldSize);
                 this.boostEffect.transform.parent = view.transform;
                 return;
             }
@@ -560,8 +560,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     private void UpdatePositions(bool autoMove)
     {
         UnityEngine.Vector3 vector;
-        float num = (float)building.X * CoordinateHelper.iac;
-        float num2 = (float)building.Y * CoordinateHelper.iac;
+        float num = (float)building.X * CoordinateHelper.CellWorldSize;
+        float num2 = (float)building.Y * CoordinateHelper.CellWorldSize;
         if (construction != null)
         {
             vector = construction.transform.localPosition;
@@ -602,9 +602,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         {
             vector = placementPreview.GetPreview().transform.localPosition;
             // This centres the preview on a footprint of kpk + 1 cells. For example, with kpk 4
-            // and iac 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
+            // and CellWorldSize 1 the offset is 2.5 on x and z. The preview is then pulled 5 units back
             // along its own forward axis.
-            placementPreview.GetPreview().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.iac / 2f);
+            placementPreview.GetPreview().transform.localPosition = new UnityEngine.Vector3(num + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.CellWorldSize / 2f, 0f, num2 + (float)(building.Info.Model.TileSize + 1) * CoordinateHelper.CellWorldSize / 2f);
             this.placementPreview.GetPreview().transform.localPosition -= placementPreview.GetPreview().transform.forward * 5f;
             if (autoMove)
             {
@@ -614,9 +614,9 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (progressWidget != null)
         {
             vector = progressWidget.GetWidget().transform.localPosition;
-            // Progress widget offset is (kpk + 0.5) * iac / 2. For example, kpk 4 and iac 1 gives
+            // Progress widget offset is (kpk + 0.5) * CellWorldSize / 2. For example, kpk 4 and CellWorldSize 1 gives
             // 2.25 on x and z.
-            progressWidget.GetWidget().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.iac / 2f);
+            progressWidget.GetWidget().transform.localPosition = new UnityEngine.Vector3(num + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.CellWorldSize / 2f, 0f, num2 + (building.Info.Model.TileSize + 0.5f) * CoordinateHelper.CellWorldSize / 2f);
             this.progressWidget.GetWidget().transform.localPosition -= progressWidget.GetWidget().transform.forward * 5f;
             // This uses the same level 12 threshold as the level label choice for bum 10.
             if (building.BuildingTypeId == 10L && building.Level < 12L)
@@ -721,7 +721,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (healthBar == null)
         {
             // The new bar is assigned first so ReleaseExcept keeps it and drops the others.
-            this.ReleaseExcept(this.healthBar = new HealthBar(view, (int)building.Info.Model.TileSize));
+            this.ReleaseExcept(this.healthBar = new HealthBar(view, building.Info.Model.TileSize));
         }
         healthBar.GetSlider().Value = building.Health / building.Info.Model.Health;
     }
@@ -746,7 +746,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
                     if (progressWidget == null)
                     {
                         string text;
-                        if (building.State == 0L)
+                        if (building.State == Structure.StructureState.Upgrading)
                         {
                             text = MessageFactory.LookupString(1648959684);
                         }
@@ -916,7 +916,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
         if (building.Info.IsDefense && slotInfo.ijo == SlotInfo.CityMode.Own && prefabLoader != null)
         {
             string prefab;
-            if (building.State == 1L && building.Health < building.Info.Model.Health)
+            if (building.State == Structure.StructureState.Complete && building.Health < building.Info.Model.Health)
             {
                 prefab = MessageFactory.LookupString(1648959595);
                 // Comparing the prefab name skips rebuilding the button when it is already shown.
@@ -946,7 +946,7 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     }
     private void UpdateHealButton()
     {
-        if (building.State == 1L && building.BuildingTypeId == 17L && prefabLoader != null)
+        if (building.State == Structure.StructureState.Complete && building.BuildingTypeId == 17L && prefabLoader != null)
         {
             string prefab;
             // The heal button appears only while wounded troops exist and the building is idle.
@@ -1581,8 +1581,8 @@ public sealed class BuildingView : DisposableObject, IUpdatable
     private void OnRepairClicked(object sender, EventArgs e)
     {
         UIDialog.ClearLightDismissDialogs();
-        DialogContext dialog = DialogContext.cng(slotInfo, building, false);
-        dialog.cng(BuildingDialog.CreateRepairDialog(slotInfo, building, dialog.LightDismissLayer));
+        DialogContext dialog = DialogContext.Open(slotInfo, building, false);
+        dialog.Attach(BuildingDialog.CreateRepairDialog(slotInfo, building, dialog.LightDismissLayer));
     }
     private void OnHealClicked(object sender, EventArgs e)
     {

@@ -12,14 +12,14 @@ public sealed partial class CityRelocateDialog
         {
             CityRelocateCallbackContext pending = new CityRelocateCallbackContext { context = this, target = Account.GetCurrent() };
             ServiceHub.Model.MapCell cell = owner.mapCell.MapCellPlaceHolder;
-            new CityStatusMessage().fob(new GammaRecord { ContinentName = cell.Continent.cce, cen = cell.X, ceo = cell.Y }).foa((reply, change) =>
+            new CityStatusMessage().Send(new GammaRecord { ContinentName = cell.Continent.Code, cen = cell.X, ceo = cell.Y }).SetCallback((reply, change) =>
             {
                 pending.target.CloseDialog();
                 if (BaseResponse.SUCCESS(reply))
                 {
                     PlayerState.Current.Gem -= pending.context.cost;
                     MapViewManager.Instance.RefreshContinentStates();
-                    ServiceHub.Scene.MainScene.nwd(cell.Continent, cell.Center);
+                    ServiceHub.Scene.MainScene.CenterOn(cell.Continent, cell.Center);
                 }
                 else
                 {

@@ -519,7 +519,7 @@ public sealed class ConfigData
 	public int WeekLengthSeconds = 604800;
 
 	[Column("EP")]
-	public int ReferralRetryLimit = 30;
+	public int ConnectionRetryLimit = 30;
 
 	[Column("EQ")]
 	public int ReferralMinRank = 1;
@@ -1017,12 +1017,12 @@ public sealed class ConfigData
 		{
 			// The default ResourceMultiplier of 1 gives 0.15; the base factor stays fixed and only
 			// the multiplier is tunable.
-			CoordinateHelper.iac = 0.15f * ConfigData.instance.ResourceMultiplier;
+			CoordinateHelper.CellWorldSize = 0.15f * ConfigData.instance.ResourceMultiplier;
 			Mineria.HumanInput.TouchGestureListener.IdleThreshold = ConfigData.instance.IdleTimeoutSeconds;
-			PropertyChange.kjt = ConfigData.instance.ReferralRetryLimit;
-			PropertyChange.kju = ConfigData.instance.PollIntervalSeconds;
-			PropertyChange.kjv = ConfigData.instance.ReconnectDelaySeconds;
-			PropertyChange.kjw = ConfigData.instance.WorldChatCooldown;
+			PropertyChange.RetryLimit = ConfigData.instance.ConnectionRetryLimit;
+			PropertyChange.PollIntervalSeconds = ConfigData.instance.PollIntervalSeconds;
+			PropertyChange.ReconnectDelaySeconds = ConfigData.instance.ReconnectDelaySeconds;
+			PropertyChange.WorldChatCooldown = ConfigData.instance.WorldChatCooldown;
 			ClientSettings.Save();
 		}
 	}
@@ -1047,7 +1047,7 @@ public sealed class GuildRequestHandler : CommandBase<Mineria.Network.BaseReques
 {
 	public GuildRequestHandler() : base(0, MessageFactory.LookupString(1648956513))
 	{
-		this.fnx(false);
+		this.SetAutoRetry(false);
 		this.SetBlocking(true);
 	}
 }
@@ -1058,16 +1058,16 @@ public sealed class RepairDefenseTask : ActionControlBase
 	{
 	}
 
-	protected override bool __n7140236648578439ca8302fe()
+	protected override bool IsAvailable()
 	{
-		// The prompt is offered only for an existing defence building in state 1, while gzy().ijo
+		// The prompt is offered only for an existing defence building in state 1, while GetCity().ijo
 		// is 0, and with health below its maximum.
-		return (this.oxn() != null && this.oxn().State == 1L && this.oxn().Info.IsDefense && (int)this.gzy().ijo == 0 && this.oxn().Health < this.oxn().Info.Model.Health);
+		return (this.GetBuilding() != null && this.GetBuilding().State == Structure.StructureState.Complete && this.GetBuilding().Info.IsDefense && this.GetCity().ijo == SlotInfo.CityMode.Own && this.GetBuilding().Health < this.GetBuilding().Info.Model.Health);
 	}
 
-	protected override void __n089e137d8473cf24c73e4bb5()
+	protected override void Execute()
 	{
-		DialogManager.cng(BuildingDialog.CreateRepairAllDialog(this.gzy(), DialogManager.LightDismissLayer));
+		Menu.Attach(BuildingDialog.CreateRepairAllDialog(this.GetCity(), Menu.LightDismissLayer));
 	}
 }
 
@@ -1151,18 +1151,18 @@ public sealed partial class GuildSelectionControl : UIControl
 		{
 			case GuildListMode.Member:
 				this.headerLabel.text = Localization.Get(MessageFactory.LookupString(1648897626));
-				new GuildInfoRequest().fob(new AlphaRecord()
+				new GuildInfoRequest().Send(new AlphaRecord()
 				{
-					kiy = PlayerState.Current.GuildInfo.GuildID
-				}).foa(this.OnMembersReceived);
+					Key = PlayerState.Current.GuildInfo.GuildID
+				}).SetCallback(this.OnMembersReceived);
 
 				break;
 			case GuildListMode.Application:
 				this.headerLabel.text = Localization.Get(MessageFactory.LookupString(1648897653));
-				new GuildMemberRequest2().fob(new AlphaRecord()
+				new GuildMemberRequest2().Send(new AlphaRecord()
 				{
-					kiy = PlayerState.Current.GuildInfo.GuildID
-				}).foa(this.OnApplicationsReceived);
+					Key = PlayerState.Current.GuildInfo.GuildID
+				}).SetCallback(this.OnApplicationsReceived);
 
 				break;
 		}
@@ -1363,7 +1363,7 @@ internal sealed partial class ReferralRewardsControl : UIControl
 
 	private void RequestReferrals()
 	{
-		new ReferredPlayersCommand().fob(new BuildRequest()).foa(this.OnReferralsReceived);
+		new ReferredPlayersCommand().Send(new BuildRequest()).SetCallback(this.OnReferralsReceived);
 	}
 
 	protected override void _DisposeInternal()
@@ -1485,8 +1485,8 @@ public sealed partial class ReferralInfoDialog : TitledConfirmDialog
 		context.target = ItemListDialog3.Open((RewardKind)null);
 		var command = new ClaimContinentRewardCommand();
 		var request = new BuildRequest();
-		request.mpv(PlayerState.Current.Continent.cco.eyt);
-		command.fob(request).foa(context.OnClaimReply);
+		request.SetValue(PlayerState.Current.Continent.cco.eyt);
+		command.Send(request).SetCallback(context.OnClaimReply);
 	}
 
 	private sealed partial class ClickContext
@@ -1501,7 +1501,7 @@ public sealed partial class ListPickerDialog : ButtonDialog
 	{
 		this._backgroundMode = UIDialog.BackgroundMode.LightDismiss;
 		this._fullScreenEffect = UIDialog.FullScreenEffect.Disabled;
-		this.lpb(Localization.Get(MessageFactory.LookupString(1648886014)));
+		this.SetTitle(Localization.Get(MessageFactory.LookupString(1648886014)));
 		var entries = new List<ButtonDialog.ButtonEntry>();
 
 		// At most five locations become buttons; the rest are ignored. An empty list gives a
@@ -1514,13 +1514,13 @@ public sealed partial class ListPickerDialog : ButtonDialog
 			context.item = locations[i];
 			entries.Add(new ButtonDialog.ButtonEntry
 			{
-				lpi = MessageFactory.LookupString(1648919238),
-				lpk = context.JumpToLocation,
-				lpl = context.LabelButton
+				TextKey = MessageFactory.LookupString(1648919238),
+				Clicked = context.JumpToLocation,
+				Setup = context.LabelButton
 			});
 		}
 
-		this.lpb(area, ButtonDialog.lpb(this.DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.TopCenter);
+		this.PlaceButtons(area, ButtonDialog.CreateButtons(this.DialogObject, entries.ToArray()), 16f, 12f, 20f, 6f, ButtonDialog.ButtonLayout.TopCenter);
 	}
 
 	public static ListPickerDialog Show(Rect area, List<MapLocationLink> locations)

@@ -18,12 +18,12 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 		var buttons = new ButtonDialog.ButtonEntry[]{
 			new ButtonDialog.ButtonEntry()
 			{
-				lpi = "Dialog/Hostility/Item/ButtonImageBordered",
-				lpk = _disbandTroops
+				TextKey = "Dialog/Hostility/Item/ButtonImageBordered",
+				Clicked = _disbandTroops
 			},
 		};
-		lpb(Localization.Get("Military_Lord_Title"));
-		lpb(bounds, ButtonDialog.lpb(DialogObject, buttons), 16.0f, 12.0f, 20.0f, 6.0f, ButtonDialog.ButtonLayout.Above);
+		SetTitle(Localization.Get("Military_Lord_Title"));
+		PlaceButtons(bounds, ButtonDialog.CreateButtons(DialogObject, buttons), 16.0f, 12.0f, 20.0f, 6.0f, ButtonDialog.ButtonLayout.Above);
 	}
 
 	// Asks for confirmation before sending the request
@@ -31,7 +31,7 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 	{
 		// The method group resolves to the int overload by signature: the button calls the
 		// parameterless one, and the confirmation calls back with the chosen index.
-		ConfirmDialog2.dfl(Localization.Get("Army_Disband_Confirmation"), Localization.Get("Disband_Troops_Warning")).dfl(_disbandTroops);
+		ConfirmDialog2.Open(Localization.Get("Army_Disband_Confirmation"), Localization.Get("Disband_Troops_Warning")).SetCallback(_disbandTroops);
 	}
 
 	// Factory method for building the dialog
@@ -49,14 +49,14 @@ public sealed partial class ConfirmActionDialog : ButtonDialog
 			// Read before sending so the response is handled with the account that was active when
 			// the request went out.
 			var account = Account.GetCurrent();
-			var handler = new ProfileQuery().fob(new MoveRequest
+			var handler = new ProfileQuery().Send(new MoveRequest
 			{
 				PlayerId = _data.PlayerId,
 				DeviceId = ScreenInfo.GetDeviceId(),
 				mpo = DeviceInfo.Capture()
 			});
 			// The callback is combined with those already registered rather than replacing them.
-			handler.foa(handler.fnz() + new CommandBase<MoveRequest, MoveResponse>.Callback((response, connection) =>
+			handler.SetCallback(handler.GetCallback() + new CommandBase<MoveRequest, MoveResponse>.Callback((response, connection) =>
 			{
 				_onDisbandResponse(account, response);
 			}));

@@ -21,7 +21,7 @@ public sealed class ContinentData : ObservableEntity
     public Continent Continent
     {
         get { return continent; }
-        set { continent = value != null && PlayerState.Current != null && value.cdg(PlayerState.Current.Continent) ? PlayerState.Current.Continent : value; }
+        set { continent = value != null && PlayerState.Current != null && value.IsSame(PlayerState.Current.Continent) ? PlayerState.Current.Continent : value; }
     }
     /// <summary>The guild's arena signup and faction selection, open until their ends.</summary>
     public bool IsArenaSignupEnabled, IsArenaSignedUp, IsArenaFactionSelectionEnabled;
@@ -64,7 +64,7 @@ public sealed class ContinentData : ObservableEntity
     /// <summary>
     /// Shows that player's main city on the map.
     /// </summary>
-    public static void gdb(PlayerState user)
+    public static void ShowMainCity(PlayerState user)
     {
         ServiceHub.Scene.MainScene.JumpTo(user.Continent, new UnityEngine.Vector2(user.MainCity.X, user.MainCity.Y));
     }
@@ -88,7 +88,7 @@ public sealed class ContinentData : ObservableEntity
     // A reply with the guild makes the player its member; a refusal shows the server's reason.
     private static void Send(ContinentData guild, int type, CommandBase<AlphaRecord, BetaRecord>.Callback done)
     {
-        new GuildMemberRequest().fob(new AlphaRecord { kiy = guild.gid.ToString(), Type = type }).foa((reply, connection) =>
+        new GuildMemberRequest().Send(new AlphaRecord { Key = guild.gid.ToString(), Type = type }).SetCallback((reply, connection) =>
         {
             if (BaseResponse.SUCCESS(reply))
             {
@@ -111,7 +111,7 @@ public sealed class ContinentData : ObservableEntity
     /// <summary>Plots the guild registered, by their region's ComplexMapCellID: 1 for a registered plot.</summary>
     public System.Collections.Generic.Dictionary<string, int> Plots = new System.Collections.Generic.Dictionary<string, int>();
 
-    public int ovt(string complexMapCellId)
+    public int GetPlot(string complexMapCellId)
     {
         return Plots.TryGetValue(complexMapCellId, out int plot) ? plot : 0;
     }

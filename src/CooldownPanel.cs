@@ -54,8 +54,8 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
 
         // The sync cooldown comes back later in OnCooldownResponse; until then requestSyncTime is
         // zero and sync stays enabled.
-        CommandBase<MoveRequest, MoveResponse> command = new CooldownQueryCommand().fob(new MoveRequest { UserId = PlayerState.Current.lid });
-        command.foa(OnCooldownResponse);
+        CommandBase<MoveRequest, MoveResponse> command = new CooldownQueryCommand().Send(new MoveRequest { UserId = PlayerState.Current.lid });
+        command.SetCallback(OnCooldownResponse);
 
         // Fills the labels at once, before any per-second tick.
         OnUpdate();
@@ -170,9 +170,9 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
     {
         // Needs a non-empty value that the validator marked Valid.
         if (!string.IsNullOrEmpty(confirmInput.GetInput().value) && confirmInput.GetState() == UIConfirmInput.InputState.Valid)
-            ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648918252)),
+            ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648918252)),
                 string.Format(Localization.Get(MessageFactory.LookupString(1648918152)), confirmInput.GetInput().value))
-                .dfl(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
+                .SetCallback(new ConfirmDialog2.ButtonCallback(OnGenerateConfirmed));
         else
             MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
@@ -180,9 +180,9 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
     void OnSyncClick(GameObject go)
     {
         if (!string.IsNullOrEmpty(confirmInput.GetInput().value) && confirmInput.GetState() == UIConfirmInput.InputState.Valid)
-            ConfirmDialog2.dfl(Localization.Get(MessageFactory.LookupString(1648886914)),
+            ConfirmDialog2.Open(Localization.Get(MessageFactory.LookupString(1648886914)),
                 string.Format(Localization.Get(MessageFactory.LookupString(1648886974)), confirmInput.GetInput().value))
-                .dfl(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
+                .SetCallback(new ConfirmDialog2.ButtonCallback(OnSyncConfirmed));
         else
             MessageBox2.ShowBriefly(Localization.Get(MessageFactory.LookupString(1648887257)));
     }
@@ -209,11 +209,11 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
         // Only response 0 goes on; any other value drops the request.
         if (response == 0)
         {
-            CommandBase<MoveRequest, MoveResponse> command = new IssueCodeCommand().fob(new MoveRequest
+            CommandBase<MoveRequest, MoveResponse> command = new IssueCodeCommand().Send(new MoveRequest
             {
                 Address = confirmInput.GetInput().value.Trim().ToLower()
             });
-            command.foa(OnIssueResponse);
+            command.SetCallback(OnIssueResponse);
             // A 120000 ms (2 minute) cooldown starts as the request is sent, before the server
             // answers; OnIssueResponse lifts it on failure.
             SetCooldownEnd(DateTime.UtcNow.AddMilliseconds(120000));
@@ -228,14 +228,14 @@ public sealed partial class CooldownPanel : UIControl, IUpdatable
             // The state object holds the account current at send time for the response handler.
             RequestState state = new RequestState();
             state.session = Account.GetCurrent();
-            CommandBase<MoveRequest, MoveResponse> command = new SyncCommand().fob(new MoveRequest
+            CommandBase<MoveRequest, MoveResponse> command = new SyncCommand().Send(new MoveRequest
             {
                 UserId = PlayerState.Current.lid,
                 Address = confirmInput.GetInput().value.Trim().ToLower(),
                 Password = passwordInput.value,
                 Device = DeviceInfo.Capture()
             });
-            command.foa(state.OnSyncResponse);
+            command.SetCallback(state.OnSyncResponse);
         }
     }
 

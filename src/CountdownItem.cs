@@ -356,8 +356,8 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
             var command = new SaveNotificationSettingsCommand(); 
             
             var request = new BuildRequest(); 
-            request.mpv(PlayerState.Current.NotificationSetting); 
-            command.fob(request); 
+            request.SetValue(PlayerState.Current.NotificationSetting); 
+            command.Send(request); 
         }
 
         /// <summary>
@@ -438,11 +438,11 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
         var command = new RankingCommand();
         
         var request = new AlphaRecord();
-        request.kiy = rankingName; 
-        request.kjc(rankingType); 
+        request.Key = rankingName; 
+        request.SetRanking(rankingType); 
         // 패킷 요청 및 콜백 함수
-        command.fob(request)
-                .foa(this.OnRankingsReceived);
+        command.Send(request)
+                .SetCallback(this.OnRankingsReceived);
     }
 
     /// <summary>
@@ -656,11 +656,11 @@ public sealed class CountdownItem : UIControl, IComparable<CountdownItem> {
                     var command = new ClaimReferralRewardCommand();
                     // 패킷에 보낼 객체
                     var request = new BuildRequest();
-                    request.mpv(this.model.gkc);
+                    request.SetValue(this.model.gkc);
 
                     // 패킷 요청
-                    command.fob(request)
-                        .foa(context.OnClaimReply);
+                    command.Send(request)
+                        .SetCallback(context.OnClaimReply);
                 }
                 else {
                     AudioManager.PlaySound(MessageFactory.LookupString(1648941749));

@@ -7,7 +7,7 @@ using ServiceHub.Model;
 /// </summary>
 public static class DevelopmentBooks
 {
-    public static ItemListDialog2 Open(IHostingDialog host, LordInfo lord, DialogType.avu view)
+    public static ItemListDialog2 Open(IHostingDialog host, LordInfo lord, DialogType.ViewMode view)
     {
         return ItemListDialog2.Open(host, 9, -1, lord, view);
     }

@@ -7,6 +7,6 @@ public static class GuildApplicantProfile
 {
     public static void Open(Rect area, PlayerState applicant, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
     {
-        ArenaMessageBuilder.jbq(guildDialog == null ? null : guildDialog.Host, applicant);
+        ArenaMessageBuilder.Open(guildDialog == null ? null : guildDialog.Host, applicant);
     }
 }

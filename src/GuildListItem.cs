@@ -165,15 +165,15 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 			// The rank background appears only for #1 through #99, that is Index 0 to 98.
 			_bgLabelRank.enabled = Index < 99;
 			_labelToSetGuildJoinRequirement.text = guild.GuildStatsValue.ToString("F0");
-			_rankTexture.dvh(CoatOfArms.Unpack(guild.CoA));
+			_rankTexture.Show(CoatOfArms.Unpack(guild.CoA));
 			_labelToSetGuildInfo.text = string.Format(Localization.Get("S_24_004_005"), guild.Name, guild.ShortCode);
 			_labelToSetLeaderInfo.text = TimeFormatter.Format(ConfigData.Current.GuildGiftDisabled ? "S_24_004_001" : "S_24_004_003", new object[] { guild.Leader, guild.MemberCount, guild.Continent.GuildMaxSize, guild.GiftLevel });
 			MineriaExtensions.GetChild(_entryConditionObject, "Label_Password").SetActive(value: false);
 			MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: false);
-			// A reference comparison. Guilds on another continent get its cch as a prefix.
+			// A reference comparison. Guilds on another continent get its Number as a prefix.
 			if ((object)guild.Continent != (object)PlayerState.Current.Continent)
 			{
-				_labelToSetGuildInfo.text = $"[{guild.Continent.cch}] {_labelToSetGuildInfo.text}";
+				_labelToSetGuildInfo.text = $"[{guild.Continent.Number}] {_labelToSetGuildInfo.text}";
 			}
 			// Both entry markers are hidden above, then at most one is shown according to gcx.
 			string entryCondition = guild.gcx;
@@ -199,7 +199,7 @@ public sealed class GuildListItem : UIControl, IVirtualizedListItem
 				MineriaExtensions.GetChild(_entryConditionObject, "LabelRankSetBg").SetActive(value: true);
 				MineriaExtensions.GetChild<UISprite>(_entryConditionObject, "LabelRankSetBg").spriteName = ConfigData.Current.ShopKey;
 			}
-			DepthSorter.gko(MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)));
+			DepthSorter.UpdateDepths(MineriaExtensions.GetChild(UIObject, MessageFactory.LookupString(1648896041)));
 			break;
 		}
 		if (selected)

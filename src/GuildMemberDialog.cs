@@ -64,11 +64,11 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
   void _ChangeRank( int newRank ) {
     // Computed before sending and handed to the reply handler.
     bool isPromotion = newRank > _GuildMemberData.GuildRank;
-    new GuildMemberChangeRankRequest().fob( new AlphaRecord() {
+    new GuildMemberChangeRankRequest().Send( new AlphaRecord() {
       gid = _PrevDialog.Data.gid,
       lordId = _GuildMemberData.lord,
       gRank = newRank
-    } ).foa( ( res_, f ) => _OnChangeRankReply( newRank, isPromotion, res_, f ) );
+    } ).SetCallback( ( res_, f ) => _OnChangeRankReply( newRank, isPromotion, res_, f ) );
   }
 
   void _OnKickMember() {
@@ -77,8 +77,8 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( _LocalGuildMemberData != null
       && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionKickMember )
       && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
-      ConfirmDialog2.dfl( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
-        .dfl( _ConfirmKickMember );
+      ConfirmDialog2.Open( Localization.Get( "GUI_WINDOW_TITLE_KICK_USER" ), string.Format( Localization.Get( "GUI_WINDOW_BODY_KICK_USER" ), _GuildMemberData.Name ) )
+        .SetCallback( _ConfirmKickMember );
     } else {
       MessageBox2.ShowBriefly( ServerErrorCode.ERROR_GUILD_NO_PERMISSION );
     }
@@ -88,8 +88,8 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( res == 0 ) {
       // A frozen guild asks for a second confirmation before the kick request is sent.
       if ( _PrevDialog.Data.IsGuildFrozen ) {
-        ConfirmDialog2.dfl( Localization.Get( MessageFactory.LookupString( 1648888176 ) ), Localization.Get( MessageFactory.LookupString( 1648924421 ) ) )
-          .dfl( _ConfirmCancelJoin );
+        ConfirmDialog2.Open( Localization.Get( MessageFactory.LookupString( 1648888176 ) ), Localization.Get( MessageFactory.LookupString( 1648924421 ) ) )
+          .SetCallback( _ConfirmCancelJoin );
       } else {
         OnCancelJoinReply2();
       }
@@ -107,9 +107,9 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
     if ( PlayerState.Current.IsGiftPassEnabled ) {
       // The account is captured at send time and passed to the reply handler.
       Account giftPass = Account.GetCurrent();
-      new GiftPassRequest().fob( new BuildRequest() {
+      new GiftPassRequest().Send( new BuildRequest() {
         lordId = _GuildMemberData.lord
-      } ).foa( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
+      } ).SetCallback( ( res_, f ) => _OnGiftPassReply( giftPass, res_, f ) );
     } else {
       MessageBox2.ShowBriefly( ServerErrorCode.ERROR_USER_GIFT_PASS_DISABLED );
     }
@@ -125,10 +125,10 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
 
 
   void OnCancelJoinReply2() {
-    new GuildMemberKickRequest().fob( new AlphaRecord() {
+    new GuildMemberKickRequest().Send( new AlphaRecord() {
       gid = _PrevDialog.Data.gid,
       lordId = _GuildMemberData.lord
-    } ).foa( _OnKickMemberReply );
+    } ).SetCallback( _OnKickMemberReply );
   }
   protected void _InitializeDialog( UnityEngine.Rect position, ListEntry data, GuildDialog prevdialog ) {
     _backgroundMode = BackgroundMode.LightDismiss;
@@ -145,16 +145,16 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
       }
     }
 
-    lpb( _GuildMemberData.Name );
+    SetTitle( _GuildMemberData.Name );
 
     var buttons = new List<ButtonEntry>();
     if ( _LocalGuildMemberData != null && !ConfigData.Current.GuildGiftDisabled ) {
       buttons.AddRange( new ButtonEntry[] {
-        new ButtonEntry { lpi = MessageFactory.LookupString( 1648924602 ), lpk = _OnClickGiftPass }
+        new ButtonEntry { TextKey = MessageFactory.LookupString( 1648924602 ), Clicked = _OnClickGiftPass }
       } );
     }
-    buttons.AddRange( new ButtonEntry[] {        new ButtonEntry { lpi = "GUI_BTN_VIEW_LORD", lpk = _OnClickVisit },new ButtonEntry { 
-        lpi = "GUI_BTN_SEND_MESSAGE", lpk = _OnClickMessage
+    buttons.AddRange( new ButtonEntry[] {        new ButtonEntry { TextKey = "GUI_BTN_VIEW_LORD", Clicked = _OnClickVisit },new ButtonEntry { 
+        TextKey = "GUI_BTN_SEND_MESSAGE", Clicked = _OnClickMessage
       }
     } );
 
@@ -163,22 +163,22 @@ public sealed partial class GuildMemberDialog : ButtonDialog {
         && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionManageMember )
         && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
         buttons.Add( new ButtonEntry {
-          lpi = "GUI_BTN_CHANGE_RANK",
-          lpk = _OnClickChangeRank
+          TextKey = "GUI_BTN_CHANGE_RANK",
+          Clicked = _OnClickChangeRank
         } );
       }
       if ( _LocalGuildMemberData != null
         && PlayerState.Current.HasPermission( _PrevDialog.Data, PermissionKickMember )
         && _LocalGuildMemberData.GuildRank > _GuildMemberData.GuildRank ) {
         buttons.Add( new ButtonEntry {
-          lpi = "GUI_BTN_KICK_MEMBER", lpk = _OnKickMember
+          TextKey = "GUI_BTN_KICK_MEMBER", Clicked = _OnKickMember
         } );
       }
     }
 
     // Resulting button order is gift, view, message, change rank, kick; each appears only when its
     // condition holds.
-    lpb( position, lpb( DialogObject, buttons.ToArray() ), 18f, 12f, 20f, 6f, ButtonLayout.Vertical );
+    PlaceButtons( position, CreateButtons( DialogObject, buttons.ToArray() ), 18f, 12f, 20f, 6f, ButtonLayout.Vertical );
   }
 
   public static GuildMemberDialog Create( UnityEngine.Rect position, ListEntry data, GuildDialog prevdialog ) {

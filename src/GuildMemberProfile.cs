@@ -7,6 +7,6 @@ public static class GuildMemberProfile
 {
     public static void Open(Rect area, PlayerState member, ServiceHub.GUI.Dialog.GuildDialog guildDialog)
     {
-        ArenaMessageBuilder.jbq(guildDialog == null ? null : guildDialog.Host, member);
+        ArenaMessageBuilder.Open(guildDialog == null ? null : guildDialog.Host, member);
     }
 }

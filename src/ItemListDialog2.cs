@@ -51,7 +51,7 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 				}
 				// && binds tighter than ||: shop items are always listed, and other items only
 				// when the view is not Default and the player owns at least one.
-				if (entry.IsShopItem || _args.View != DialogType.avu.Default && PlayerState.Current.GetItemCount(entry.ItemId) > 0)
+				if (entry.IsShopItem || _args.View != DialogType.ViewMode.Default && PlayerState.Current.GetItemCount(entry.ItemId) > 0)
 				{
 					_items.Add(entry);
 				}
@@ -88,7 +88,7 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 	// Handles the on-click event on a button within the user interface
 	private void _openCostsDialog(ItemGridBadge button, UnityEngine.Rect source)
 	{
-		var dialog = DialogType.kby(source, button.GetItemInfo(), _args.Lord, _args.View);
+		var dialog = DialogType.Open(source, button.GetItemInfo(), _args.Lord, _args.View);
 		dialog.OnDialogClosed += _dialog_OnDialogClosed;
 	}
 
@@ -148,7 +148,7 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 	}
 
 	// Opens the item list dialog
-	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog host, int itemType, int itemSubType, ServiceHub.Model.LordInfo lord, DialogType.avu initialView)
+	public static ItemListDialog2 Open(Mineria.GUI.IHostingDialog host, int itemType, int itemSubType, ServiceHub.Model.LordInfo lord, DialogType.ViewMode initialView)
 	{
 		var dialog = Mineria.GUI.UIDialog.CreateDialog<ItemListDialog2>(host, "Dialog/Resource/InventorySelector", new ItemListDialog2.ItemListArgs
 		{
@@ -179,7 +179,7 @@ public sealed class ItemListDialog2 : BadgeGridDialog
 	{
 		public int ItemType;
 		public int SubType;
-		public DialogType.avu View;
+		public DialogType.ViewMode View;
 		public ServiceHub.Model.LordInfo Lord;
 	}
 

@@ -172,8 +172,8 @@ public sealed class EventsDialog
         // Fetches fresh data even when cached data was passed in. _OnResponse merges the reply
         // into this dialog.
         new RequestBuilder()
-            .fob(new EventsRequest())
-            .foa(_OnResponse);
+            .Send(new EventsRequest())
+            .SetCallback(_OnResponse);
         // Fills the countdowns now instead of waiting for the first update tick.
         OnUpdate();
 
@@ -267,7 +267,7 @@ public sealed class EventsDialog
                 _guildEditDialog = new GuildWarningPanel(_parentPanel,
                     _OnGuildEditReturn,
                     _OnGuildEditContinue);
-                DepthSorter.gko(_guildEditDialog.UIObject);
+                DepthSorter.UpdateDepths(_guildEditDialog.UIObject);
                 MessageBox2.ShowBriefly(
                     Localization.Get(
                         "You must have a Guild to view Guild Power details!"));
@@ -305,7 +305,7 @@ public sealed class EventsDialog
             }
 
             _host.Dialog.AdjustPanelDepth(_peerStatsPanel.UIObject);
-            DepthSorter.gko(_peerStatsPanel.UIObject);
+            DepthSorter.UpdateDepths(_peerStatsPanel.UIObject);
         }
     }
 
@@ -336,8 +336,8 @@ public sealed class EventsDialog
         {
             var user = Account.GetCurrent();
             new RequestBuilder()
-                .fob(new EventsRequest())
-                .foa((response, change) =>
+                .Send(new EventsRequest())
+                .SetCallback((response, change) =>
                     CreateInHost(host,
                         EventStatCache.Instance.Events,
                         EventStatCache.Instance.Stats,
@@ -393,7 +393,7 @@ public sealed class EventsDialog
         if(IsDisposed == true)
             return;
 
-        _MergeData(response.gpi, response.gpj);
+        _MergeData(response.Events, response.Stats);
     }
 
     private void _OnGuildEditContinue()

@@ -61,12 +61,12 @@ public sealed class LoginManager : DisposableObject
 		this.createAccount = createNewAccount;
 		// The two candidates are registered with the last successful one first, then selected
 		// before the session request goes out.
-		PropertyChange.kky(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
+		PropertyChange.Register(MessageFactory.LookupString(1648953147), this.OrderByPreference(MessageFactory.LookupString(1648953147), new string[]
 		{
 			ServerAddress.GetPrimary(),
 			ServerAddress.GetBackup()
 		}));
-		PropertyChange.pgx(MessageFactory.LookupString(1648953147));
+		PropertyChange.SetCurrent(MessageFactory.LookupString(1648953147));
 		this.RequestSession();
 	}
 
@@ -131,9 +131,9 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
 		// Cached versions are sent only when ClientSettings.IsVersionValid is true and the table exists;
 		// otherwise null.
-		request.DataPartF = (ClientSettings.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.kxt : null;
+		request.DataPartF = (ClientSettings.IsVersionValid && BundleOffer.Current != null) ? BundleOffer.Current.Version : null;
 		request.DataPartO = (ClientSettings.IsVersionValid && AchievementList.Current != null) ? AchievementList.Current.languageCode : null;
-		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
+		command.Send(request).SetCallback(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnSessionReceived));
 	}
 
 	private void ApplyContinentPreferences()
@@ -148,19 +148,19 @@ public sealed class LoginManager : DisposableObject
 			{
 				if (continent != null && !continent.IsSystem)
 				{
-					PropertyChange.kky(continent.cce, this.OrderByPreference(continent.cce, continent.ccg, continent.ccf));
+					PropertyChange.Register(continent.Code, this.OrderByPreference(continent.Code, continent.Address, continent.OtherAddresses));
 				}
 			}
 		}
 		if (PlayerState.Current != null && PlayerState.Current.Continent != null && !PlayerState.Current.Continent.IsTutorial)
 		{
-			PropertyChange.pgx(PlayerState.Current.Continent.cce);
+			PropertyChange.SetCurrent(PlayerState.Current.Continent.Code);
 		}
 		else
 		{
 			// BundleOffer.Current.Default must be non-null here. SelectDefaultContinent assigns it
 			// only when PlayerState.Current is null.
-			PropertyChange.pgx(BundleOffer.Current.Default.cce);
+			PropertyChange.SetCurrent(BundleOffer.Current.Default.Code);
 		}
 	}
 
@@ -173,7 +173,7 @@ public sealed class LoginManager : DisposableObject
 		if (PlayerState.Current == null)
 		{
 			// Only a client with no player state picks the default continent, using ClientSettings.SuggestedContinent.
-			BundleOffer.Current.Default = BundleOffer.Current.kyt(ClientSettings.SuggestedContinent);
+			BundleOffer.Current.Default = BundleOffer.Current.FindByCode(ClientSettings.SuggestedContinent);
 		}
 		this.InitializeSession();
 	}
@@ -199,18 +199,18 @@ public sealed class LoginManager : DisposableObject
 		}
 		// Continent preferences are applied before the notification handlers are registered, and
 		// both happen before game data is requested.
-		PropertyChange.kla(true);
+		PropertyChange.SetKeepOpen(true);
 		this.ApplyContinentPreferences();
-		PropertyChange.pgp().kky(-4, CreateBattleSceneNotifier);
-		PropertyChange.pgp().kky(-3, CreatePanelSyncHandler);
-		PropertyChange.pgp().kky(-1, CreateSplashRedirect);
-		PropertyChange.pgp().kky(700, CreateHandler700);
-		PropertyChange.pgp().kky(701, CreateHandler701);
-		PropertyChange.pgp().kky(702, CreateHandler702);
-		PropertyChange.pgp().kky(703, CreateHandler703);
-		PropertyChange.pgp().kky(704, CreateHandler704);
-		PropertyChange.pgp().kky(705, CreateHandler705);
-		PropertyChange.pgp().kky(706, CreateHandler706);
+		PropertyChange.GetCurrent().RegisterHandler(-4, CreateBattleSceneNotifier);
+		PropertyChange.GetCurrent().RegisterHandler(-3, CreatePanelSyncHandler);
+		PropertyChange.GetCurrent().RegisterHandler(-1, CreateSplashRedirect);
+		PropertyChange.GetCurrent().RegisterHandler(700, CreateHandler700);
+		PropertyChange.GetCurrent().RegisterHandler(701, CreateHandler701);
+		PropertyChange.GetCurrent().RegisterHandler(702, CreateHandler702);
+		PropertyChange.GetCurrent().RegisterHandler(703, CreateHandler703);
+		PropertyChange.GetCurrent().RegisterHandler(704, CreateHandler704);
+		PropertyChange.GetCurrent().RegisterHandler(705, CreateHandler705);
+		PropertyChange.GetCurrent().RegisterHandler(706, CreateHandler706);
 		this.progressEvent.Invoke(0.4f, 0.5f);
 		// The game data request is deferred twice, through NextFrame.Run and then AfterReplies.Run.
 		NextFrame.Run(new Action(this.ScheduleGameDataRequest));
@@ -223,13 +223,13 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new StartTutorialCommand().fob(new MoveRequest
+		new StartTutorialCommand().Send(new MoveRequest
 		{
 			mpm = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
 			DeviceId = ScreenInfo.GetDeviceId(),
 			AdvertisingId = ScreenInfo.GetAdvertisingId(),
 			mpo = DeviceInfo.Capture()
-		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
+		}).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnTutorialSession));
 	}
 
 	private void RequestNewAccount()
@@ -239,7 +239,7 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new CreateAccountCommand().fob(new MoveRequest
+		new CreateAccountCommand().Send(new MoveRequest
 		{
 			Kingdom = ClientSettings.SuggestedContinent,
 			DeviceId = ScreenInfo.GetDeviceId(),
@@ -248,7 +248,7 @@ public sealed class LoginManager : DisposableObject
 			mpo = DeviceInfo.Capture(),
 			mpl = PlayerPrefs.GetInt(MessageFactory.LookupString(1648918280), 0),
 			PushToken = ScreenInfo.GetPushToken()
-		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
+		}).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnAccountCreated));
 	}
 
 	private void RequestLogin()
@@ -258,14 +258,14 @@ public sealed class LoginManager : DisposableObject
 			return;
 		}
 		this.progressEvent.Invoke(0.7f, 1f);
-		new LoginCommand().fob(new MoveRequest
+		new LoginCommand().Send(new MoveRequest
 		{
 			PlayerId = PlayerState.Current.PlayerId,
 			DeviceId = ScreenInfo.GetDeviceId(),
 			AdvertisingId = ScreenInfo.GetAdvertisingId(),
 			mpo = DeviceInfo.Capture(),
 			PushToken = ScreenInfo.GetPushToken()
-		}).foa(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
+		}).SetCallback(new CommandBase<MoveRequest, MoveResponse>.Callback(this.OnLoggedIn));
 	}
 
 	/// <summary>
@@ -298,7 +298,7 @@ public sealed class LoginManager : DisposableObject
 		// remembered as last used.
 		if (response != null && response.Error == null && response.Account != null)
 		{
-			this.SaveLastUsed(connection.klb(), connection.kky());
+			this.SaveLastUsed(connection.GetName(), connection.GetAddress());
 			AccountInfo.Current = response.Account;
 			AchievementList.Current = response.Achievements;
 			// ClientSettings.SuggestedContinent and ClientSettings.SuggestedFaction are filled only from the first session response that arrives while
@@ -311,18 +311,18 @@ public sealed class LoginManager : DisposableObject
 			if (response.Shop != null && response.Bundles != null)
 			{
 				BundleOffer.Current = response.Bundles;
-				BundleOffer.Current.kyt();
+				BundleOffer.Current.BuildIndex();
 				this.SelectDefaultContinent();
 			}
 			else
 			{
 				// Without Shop data the chain stops here. The dialog button calls
 				// OpenDownloadPage.
-				ConfirmDialog2 content = ConfirmDialog2.dfl(Localization.Get("service.ongfd"), ServerErrorText.Get(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
-				content.dfl(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
+				ConfirmDialog2 content = ConfirmDialog2.Open(Localization.Get("service.ongfd"), ServerErrorText.Get(ServerErrorCode.ERROR_LOGIN_INVALID_VERSION), Localization.Get("lobbymain.Leaderboard.op"));
+				content.SetCallback(new ConfirmDialog2.ButtonCallback(LoginManager.OpenDownloadPage));
 			}
 		}
-		else if (connection.pgj() != WebSocketSharp.WebSocketState.Open)
+		else if (connection.GetState() != WebSocketSharp.WebSocketState.Open)
 		{
 			// A closed socket shows the splash message instead of an error box.
 			SplashRedirect.ShowSplashMessage();
@@ -430,7 +430,7 @@ public sealed class LoginManager : DisposableObject
 			{
 				PlayerState.Current = response.Player;
 				ClientSettings.DeviceKey = response.DeviceKey;
-				PropertyChange.pgp().kkz(response.DeviceKey);
+				PropertyChange.GetCurrent().SetDeviceKey(response.DeviceKey);
 				ServiceHub.Scene.SplashScene.pon();
 			}
 		}
@@ -463,11 +463,11 @@ public sealed class LoginManager : DisposableObject
 				TutorialProgress.Finish(0);
 				PlayerPrefs.SetInt(MessageFactory.LookupString(1648918280), 1);
 				ClientSettings.DeviceKey = response.DeviceKey;
-				PropertyChange.pgp().kkz(response.DeviceKey);
+				PropertyChange.GetCurrent().SetDeviceKey(response.DeviceKey);
 				// The refresh runs 0.1 s later rather than inside this callback.
 				Mineria.Utils.UpdateManager.BeginInvoke(new Action(LoginManager.RefreshPlayerData), 0.1f);
 				AnalyticsTracker.GetInstance().TrackSessionDuration();
-				Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
+				Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.PingAddress));
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				// The tutorial-completion event always reports the platform as "ios".
 				dictionary.Add("platform", "ios");
@@ -506,9 +506,9 @@ public sealed class LoginManager : DisposableObject
 				{
 					PlayerState.Current.Report.OwnedArmiesArray = response.Armies;
 					PlayerState.Current.Report.ReloadArmies();
-					PropertyChange.pgp().kkz(ClientSettings.DeviceKey);
+					PropertyChange.GetCurrent().SetDeviceKey(ClientSettings.DeviceKey);
 					HelpSystem.ResetHelpCount();
-					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.ccu));
+					Mineria.Utils.UpdateManager.BeginCoroutine(this.RequestContinentUrl(PlayerState.Current.Continent.PingAddress));
 					this.sessionEvent.Invoke(true);
 				}
 				else
@@ -541,7 +541,7 @@ public sealed class LoginManager : DisposableObject
 	{
 		if (AccountInfo.Current != null)
 		{
-			Application.OpenURL(AccountInfo.Current.fmg);
+			Application.OpenURL(AccountInfo.Current.DownloadUrl);
 		}
 	}
 
@@ -563,7 +563,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartAE = Application.identifier;
 		request.DataPartD = (PlayerState.Current != null && !PlayerState.Current.Continent.IsTutorial) ? PlayerState.Current.PlayerId : null;
 		request.DataPartC = Mineria.GUI.LocalizationLanguage.CurrentLanguage;
-		request.DataPartE = Continent.Current.cce;
+		request.DataPartE = Continent.Current.Code;
 		bool versionValid = ClientSettings.IsVersionValid;
 		request.DataPartN = (versionValid && GiftTable.Current != null) ? GiftTable.Current.Version : null;
 		request.DataPartG = (versionValid && ChestList.Current != null) ? ChestList.Current.ljp : null;
@@ -587,7 +587,7 @@ public sealed class LoginManager : DisposableObject
 		request.DataPartAC = (versionValid && Rankings.Current != null) ? Rankings.Current.kxo : null;
 		request.DataPartAF = (versionValid && SeasonData.Current != null) ? SeasonData.Current.goz : null;
 		request.DataPartAG = (versionValid && Mailbox.Current != null) ? Mailbox.Current.hzt : null;
-		command.fob(request).foa(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnGameDataReceived));
+		command.Send(request).SetCallback(new CommandBase<BulkDataRequest, SessionResponse>.Callback(this.OnGameDataReceived));
 	}
 
 	private static void RefreshPlayerData()
@@ -607,7 +607,7 @@ public sealed class LoginManager : DisposableObject
 		{
 			// Every table is replaced, including Maintenance.Current, which Hero's level and
 			// energy values read.
-			this.SaveLastUsed(connection.klb(), connection.kky());
+			this.SaveLastUsed(connection.GetName(), connection.GetAddress());
 			GiftTable.Current = response.Gifts;
 			ChestList.Current = response.Chests;
 			SeasonPass.Current = response.Season;

@@ -16,8 +16,8 @@ public static class MaintenanceNoticePopup
         notice = PrefabUtils.AddPrefabChild("Dialog/" + NoticeName, root);
         notice.name = NoticeName;
         notice.transform.localPosition = position;
-        MaintenanceInfo maintenance = GiftTable.FindMaintenance(continent.cce);
-        MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.cce;
+        MaintenanceInfo maintenance = GiftTable.FindMaintenance(continent.Code);
+        MineriaExtensions.GetChild<UILabel>(notice, "Continent").text = continent.Code;
         MineriaExtensions.GetChild<UILabel>(notice, "Time").text = maintenance == null ? string.Empty : TimeFormatter.Format(maintenance.StartTime - ServerClock.GetTime());
         if (dismissable)
         {

@@ -39,7 +39,7 @@ public sealed class MapTerrainData
     /// </summary>
     private static MapTerrainData Load()
     {
-        // Layout: two 4-byte header ints, each passed through ByteOrder.cfk, then Width rows of
+        // Layout: two 4-byte header ints, each passed through ByteOrder.FromBigEndian, then Width rows of
         // Height bytes. A truncated stream gives short rows rather than an exception.
         MapTerrainData data;
         int column;
@@ -49,8 +49,8 @@ public sealed class MapTerrainData
         CompressionStream inflater = new CompressionStream(stream, CompressionMode.Decompress);
         reader = new BinaryReader(inflater);
         data = new MapTerrainData();
-        data.Width = ByteOrder.cfk(BitConverter.ToInt32(reader.ReadBytes(4), 0));
-        data.Height = ByteOrder.cfk(BitConverter.ToInt32(reader.ReadBytes(4), 0));
+        data.Width = ByteOrder.FromBigEndian(BitConverter.ToInt32(reader.ReadBytes(4), 0));
+        data.Height = ByteOrder.FromBigEndian(BitConverter.ToInt32(reader.ReadBytes(4), 0));
         data.Tiles = new byte[data.Width][];
         for (column = 0; column < data.Width; column++)
         {
@@ -112,7 +112,7 @@ public sealed class MapTerrainData
                     {
                         cellX = block.bve * 32 + row;
                         cellY = block.bvf * 32 + column;
-                        if (!block.Parent.oke(cellX, cellY))
+                        if (!block.Parent.HasLandmark(cellX, cellY))
                         {
                             objectData = SeasonPass.Current.GetObjectForTile(tile);
                             // Type 2 objects are skipped entirely when cco has NoLake set.
@@ -121,11 +121,11 @@ public sealed class MapTerrainData
                                 continue;
                             }
 
-                            // Type 2 is also dropped where cdf(cellX, cellY, 10) holds. Other
+                            // Type 2 is also dropped where IsNearEdge(cellX, cellY, 10) holds. Other
                             // types are unaffected.
-                            if (!block.Parent.cdf(cellX, cellY, 10) || objectData.typeId != 2)
+                            if (!block.Parent.IsNearEdge(cellX, cellY, 10) || objectData.typeId != 2)
                             {
-                                cell = MapCell.Create(objectData.typeId, cellX, cellY, objectData.tier, block.Parent.cce);
+                                cell = MapCell.Create(objectData.typeId, cellX, cellY, objectData.tier, block.Parent.Code);
                                 cell.MapCellID = cell.MapCellID + MessageFactory.LookupString(1648981246);
                                 cells.Add(cell);
                             }

@@ -34,7 +34,7 @@ public sealed class MarchTargetPanel : UIControl
 		_Initialize();
 	}
 	/// <summary>
-	/// The &amp;&amp; binds tighter than ||. A target is reachable when cdg accepts the source
+	/// The &amp;&amp; binds tighter than ||. A target is reachable when IsSame accepts the source
 	/// continent, or when this continent is open for war and cross-kingdom operation is enabled.
 	/// </summary>
 	public bool CanReachTarget()
@@ -44,11 +44,11 @@ public sealed class MarchTargetPanel : UIControl
 		{
 			if (kingdom != null)
 			{
-				isClickable = (armyPlace.Continent.cdg(kingdom.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
+				isClickable = (armyPlace.Continent.IsSame(kingdom.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
 			}
 			else if (army != null)
 			{
-				isClickable = (armyPlace.Continent.cdg(army.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
+				isClickable = (armyPlace.Continent.IsSame(army.Continent) || armyPlace.Continent.IsCurrentlyOpenForWar && ConfigData.Current.CrossKingdomArmyOperationEnabled);
 			}
 		}
 		return isClickable;
@@ -101,11 +101,11 @@ public sealed class MarchTargetPanel : UIControl
 			{
 				if (kingdom != null)
 				{
-					distance = (float)DimensionHelper.ddx((PointF)armyPlace.CenterMapLocation, (PointF)kingdom.MapLocation);
+					distance = (float)DimensionHelper.Distance((PointF)armyPlace.CenterMapLocation, (PointF)kingdom.MapLocation);
 				}
 				else if (army != null)
 				{
-					distance = (float)DimensionHelper.ddx((PointF)armyPlace.CenterMapLocation, (PointF)army.CurrentDisplayLocation);
+					distance = (float)DimensionHelper.Distance((PointF)armyPlace.CenterMapLocation, (PointF)army.CurrentDisplayLocation);
 					// A type-8 place less than one unit from the army snaps to zero distance.
 					if (armyPlace.Type == 8 && distance < 1f)
 					{
@@ -116,7 +116,7 @@ public sealed class MarchTargetPanel : UIControl
 		}
 		else
 		{
-			distance = (float)DimensionHelper.ddx(new PointF(0f, 0f), new PointF((float)BundleOffer.Current.kxw, (float)BundleOffer.Current.kxx));
+			distance = (float)DimensionHelper.Distance(new PointF(0f, 0f), new PointF((float)BundleOffer.Current.kxw, (float)BundleOffer.Current.kxx));
 		}
 		return distance;
 	}

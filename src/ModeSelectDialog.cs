@@ -115,7 +115,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
     private void ShowButtonControl()
     {
         ButtonControl buttonControl = new ButtonControl(m_mapPanel, true);
-        buttonControl.mrh(new Callback<ListItemContext>(OnItemSelected));
+        buttonControl.AddSelectedHandler(new Callback<ListItemContext>(OnItemSelected));
         ShowControl(buttonControl);
     }
 
@@ -153,7 +153,7 @@ public sealed class ModeSelectDialog : UIDialog, IHostedDialog, IHostedDialogBac
             }
 
             _host.Dialog.AdjustPanelDepth(m_currentControl.UIObject);
-            DepthSorter.gko(m_currentControl.UIObject);
+            DepthSorter.UpdateDepths(m_currentControl.UIObject);
         }
     }
 

@@ -39,7 +39,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// <summary>A troop kind at a level, from the troop table.</summary>
     public GridCell GetCell(int type, int level)
     {
-        return CurrencyList.Current.eex(type, level);
+        return CurrencyList.Current.GetTroop(type, level);
     }
 
     public ServiceHub.Model.Troop[] GetTierTroops(int tier)
@@ -92,7 +92,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     public int GetFunctionOpenTotalValue(int function) { int total = 0; foreach (ServiceHub.Model.Item item in GetItemsByType(function)) total += item.Amount; return total; }
 
     /// <summary>Whether the player may act on the continent: the main city's own, or one open for war.</summary>
-    public bool WhetherOpen(Continent continent) { return continent.cdg(MainCity.Continent) || continent.IsCurrentlyOpenForWar; }
+    public bool WhetherOpen(Continent continent) { return continent.IsSame(MainCity.Continent) || continent.IsCurrentlyOpenForWar; }
 
     [Column("Q")]
     public QuestList Quests;
@@ -202,7 +202,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
 
     private Continent ListedContinent()
     {
-        return BundleOffer.Current == null ? null : BundleOffer.Current.kyt(Continent.cce);
+        return BundleOffer.Current == null ? null : BundleOffer.Current.FindByCode(Continent.Code);
     }
 
     /// <summary>Whether the player's rank in that guild allows the action (a bit of its RankPermissions).</summary>
@@ -244,7 +244,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     {
         LoginCommand query = new LoginCommand();
         query.SetBlocking(false);
-        query.fob(new MoveRequest { PlayerId = PlayerId, mpl = part }).foa((reply, connection) =>
+        query.Send(new MoveRequest { PlayerId = PlayerId, mpl = part }).SetCallback((reply, connection) =>
         {
             bool received = BaseResponse.SUCCESS(reply) && reply.Player != null;
             if (received)
@@ -357,7 +357,7 @@ public sealed class PlayerState : Mineria.Data.ObservableEntity, IGridSource
     /// </summary>
     public TimeSpan GetMarchTime(LocatedPointF to, LocatedPointF from, bool attack)
     {
-        return TimeSpan.FromSeconds(DimensionHelper.ddx(to, from) * ConfigData.Current.MarchTimeTable[0][1]);
+        return TimeSpan.FromSeconds(DimensionHelper.Distance(to, from) * ConfigData.Current.MarchTimeTable[0][1]);
     }
 
     /// <summary>Whether the player sees the lord's armies' exact counts: the player's own.</summary>

@@ -44,12 +44,12 @@ public sealed class PlayerStatsControl : UIControl
 
     void RequestLordInfo()
     {
-        new BuildingTable2().fob(
+        new BuildingTable2().Send(
             new BuildRequest()
             {
                 UserId = m_dialog.GetOwner().UserID
             })
-            .foa(OnLordInfoResponse);
+            .SetCallback(OnLordInfoResponse);
     }
 
     #region Attributes
@@ -144,7 +144,7 @@ public sealed class PlayerStatsControl : UIControl
             MineriaExtensions_UIPanel.Pattern_Label).text = Localization.Get(Desc_ID.Dialog_Friend);
 
         // Layout is redone after both the rows and the title have changed.
-        DepthSorter.gko(UIObject);
+        DepthSorter.UpdateDepths(UIObject);
     }
 
     void OnLordInfoResponse(BuildResponse response, PropertyChange change)

@@ -6,6 +6,6 @@ public sealed class SessionCommand : CommandBase<BulkDataRequest, SessionRespons
 {
     public SessionCommand() : base(100, "ya")
     {
-        fnx(false);
+        SetAutoRetry(false);
     }
 }

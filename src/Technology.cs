@@ -82,7 +82,7 @@ public sealed class Technology {
     [Exposed]
     public float BonusValue {
         // For example, dwv 1500 and jmp 500 give 2.0.
-        get { return (Level.dwv + (BonusCalculator.peh(TypeId).jmp)) / 1000f; }
+        get { return (Level.dwv + (BonusCalculator.FindById(TypeId).jmp)) / 1000f; }
     }
     /// <summary>
     /// Gets the icon link for the target buff.
@@ -129,7 +129,7 @@ public sealed class Technology {
                 gain -= NotificationList.Current.GetTechnology(GroupId, CurrentLevel - 1).BonusValue;
             }
             return String.Format(Localization.Get(DescriptionKey),
-            BonusCalculator.peh(TypeId).Name, BonusValue, gain);
+            BonusCalculator.FindById(TypeId).Name, BonusValue, gain);
         }
     }
     /// <summary>
@@ -150,9 +150,9 @@ public sealed class Technology {
             // scans again.
             if (CurrencyList.Current != null && CurrencyList.Current.eev != null) {
                 for (int b = 0; b < CurrencyList.Current.eev.Length; b++) {
-                    GridCell cell = CurrencyList.Current.eex(b, 1);
+                    GridCell cell = CurrencyList.Current.GetTroop(b, 1);
                     if (cell != null && cell.ize == TypeId) {
-                        troop = CurrencyList.Current.eex(cell.TypeId, (Level.dwv / 1000));
+                        troop = CurrencyList.Current.GetTroop(cell.TypeId, (Level.dwv / 1000));
                         break;
                     }
                 }

@@ -102,7 +102,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             }
 
             unitCountLabel.text = string.Format(MessageFactory.LookupString(1648892893), Troop.CalculateUnitSpace(troops, PlayerState.Current), PlayerState.Current.MainCity.MaxArmySize);
-            DepthSorter.gko(unitCountObject);
+            DepthSorter.UpdateDepths(unitCountObject);
         }
     }
 
@@ -128,11 +128,11 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         if(IsGuildTemple()) {
             guildContainer.gameObject.SetActive(true);
             guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.Format(MessageFactory.LookupString(1648928326), targetCell.Name);
-            new UnitTable().fob(new GammaRecord {
-                ContinentName = targetCell.Continent.cce,
+            new UnitTable().Send(new GammaRecord {
+                ContinentName = targetCell.Continent.Code,
                 cen = targetCell.X,
                 ceo = targetCell.Y
-            }).foa(OnTempleTroopsLoaded);
+            }).SetCallback(OnTempleTroopsLoaded);
         }else {
             guildContainer.gameObject.SetActive(false);
         }
@@ -227,7 +227,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             DialogObject.GetChild(MessageFactory.LookupString(1648951185), MessageFactory.LookupString(1648886201)).transform.localPosition = new Vector3(0, 0, 0);
         }
 
-        var bonus = BonusCalculator.pef(19, PlayerState.Current.Bonus);
+        var bonus = BonusCalculator.ReadFraction(19, PlayerState.Current.Bonus);
 
         if(bonus > 0f) {
             var seconds = GetTravelSeconds();
@@ -358,14 +358,14 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                 // For type 8 targets, a confirmation runs first and RecallArmy is called only
                 // after it is accepted.
                 if(targetCell.Type == 8) {
-                    ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
+                    ConfirmDialogs.Show(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmRecall);
                 }else {
                     RaidWithArmy();
                 }
             }else if(targetCell.IsResource && !targetCell.HasOwner) {
                 ScoutWithArmy();
             }else if(targetCell.Type == 1) {
-                ConfirmDialogs.iaz(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMove);
+                ConfirmDialogs.Show(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMove);
             }else {
                 MoveArmy();
             }
@@ -383,14 +383,14 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
                     // For type 8 targets, a confirmation runs first and SendAttack is called only
                     // after it is accepted.
                     if(targetCell.Type == 8) {
-                        ConfirmDialogs.iaz(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
+                        ConfirmDialogs.Show(targetCell.Info.Name, TimeFormatter.Format(MessageFactory.LookupString(1648929124), targetCell.Info.Name), MessageFactory.LookupString(1648929031), ConfirmAttack);
                     }else {
                         SendGarrison();
                     }
                 }else if(targetCell.IsResource && !targetCell.HasOwner) {
                     SendGather();
                 }else if(targetCell.Type == 1) {
-                    ConfirmDialogs.iaz(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMarch);
+                    ConfirmDialogs.Show(Localization.Get(MessageFactory.LookupString(1648888176)), Localization.Get(MessageFactory.LookupString(1648929070)), MessageFactory.LookupString(1648928971), ConfirmMarch);
                 }else {
                     SendMarch();
                 }
@@ -458,15 +458,15 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // Paired with Army.ClearNextArmySendingTime in the reply handler.
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, state.cell.CenterMapLocation);
-        new MarchClient().fob(new BattleRequestPayload {
-            lao = state.cell.Continent.cce,
-            laj = state.cell.X,
-            lak = state.cell.Y,
+        new MarchClient().Send(new BattleRequestPayload {
+            ContinentCode = state.cell.Continent.Code,
+            TargetX = state.cell.X,
+            TargetY = state.cell.Y,
             lal = state.troops,
             lar = state.hero,
-            lam = Army.GetRandomName(),
-            laq = state.isPriority ? 2 : 0
-        }).foa(state.OnReply);
+            ArmyName = Army.GetRandomName(),
+            MarchType = state.isPriority ? 2 : 0
+        }).SetCallback(state.OnReply);
     }
 
     private void SendAttack() {
@@ -475,17 +475,17 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
-        var command = new AttackMarchClient().fob(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
-            laj = targetCell.X,
-            lak = targetCell.Y,
+        var command = new AttackMarchClient().Send(new BattleRequestPayload {
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
             lal = state.troops,
             lar = hero,
-            lam = Army.GetRandomName()
+            ArmyName = Army.GetRandomName()
         });
         // The state's handler is combined with the command's existing callback, so both run when
         // the reply arrives.
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -495,15 +495,15 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
-        var command = new GatherMarchClient().fob(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
-            laj = targetCell.X,
-            lak = targetCell.Y,
+        var command = new GatherMarchClient().Send(new BattleRequestPayload {
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
             lal = state.troops,
             lar = hero,
-            lam = Army.GetRandomName()
+            ArmyName = Army.GetRandomName()
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -513,16 +513,16 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         Army.SetNextArmySendingTime();
         AddRouteMarkers(PlayerState.Current.MainCity.MapLocation, targetCell.CenterMapLocation);
         var hero = SplitHero(selectedTroops, out state.troops);
-        var command = new TaskRequestHandler().fob(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
-            laj = targetCell.X,
-            lak = targetCell.Y,
+        var command = new TaskRequestHandler().Send(new BattleRequestPayload {
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
             lal = state.troops,
             lar = hero,
-            lam = Army.GetRandomName(),
-            laq = isRally ? 1 : 0
+            ArmyName = Army.GetRandomName(),
+            MarchType = isRally ? 1 : 0
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.HandleMarchResponse));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.HandleMarchResponse));
         CloseDialog();
     }
 
@@ -539,13 +539,13 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.army = army;
         state.startPosition = state.army.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, state.cell.CenterMapLocation);
-        new ArmyMarchClient().fob(new BattleRequestPayload {
-            lan = state.army.ArmyID,
-            lao = state.cell.Continent.cce,
-            laj = state.cell.X,
-            lak = state.cell.Y,
-            laq = state.isPriority ? 2 : 0
-        }).foa(state.OnReply);
+        new ArmyMarchClient().Send(new BattleRequestPayload {
+            SourceArmyId = state.army.ArmyID,
+            ContinentCode = state.cell.Continent.Code,
+            TargetX = state.cell.X,
+            TargetY = state.cell.Y,
+            MarchType = state.isPriority ? 2 : 0
+        }).SetCallback(state.OnReply);
     }
 
     private void RecallArmy() {
@@ -553,12 +553,12 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.dialog = this;
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
-        new Request514Handler().fob(new BattleRequestPayload {
-            lan = sourceArmy.ArmyID,
-            lao = targetCell.Continent.cce,
-            laj = targetCell.X,
-            lak = targetCell.Y
-        }).foa(state.OnReply);
+        new Request514Handler().Send(new BattleRequestPayload {
+            SourceArmyId = sourceArmy.ArmyID,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y
+        }).SetCallback(state.OnReply);
         CloseDialog();
     }
 
@@ -567,12 +567,12 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.dialog = this;
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
-        new ActionRequest().fob(new BattleRequestPayload {
-            lan = sourceArmy.ArmyID,
-            lao = targetCell.Continent.cce,
-            laj = targetCell.X,
-            lak = targetCell.Y
-        }).foa(state.OnReply);
+        new ActionRequest().Send(new BattleRequestPayload {
+            SourceArmyId = sourceArmy.ArmyID,
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y
+        }).SetCallback(state.OnReply);
         CloseDialog();
     }
 
@@ -581,14 +581,14 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         state.dialog = this;
         state.startPosition = sourceArmy.CurrentDisplayLocation;
         AddRouteMarkers(state.startPosition, targetCell.CenterMapLocation);
-        var command = new AttackRequestBuilder().fob(new BattleRequestPayload {
-            lao = targetCell.Continent.cce,
-            laj = targetCell.X,
-            lak = targetCell.Y,
-            lan = sourceArmy.ArmyID,
-            laq = isRally ? 1 : 0
+        var command = new AttackRequestBuilder().Send(new BattleRequestPayload {
+            ContinentCode = targetCell.Continent.Code,
+            TargetX = targetCell.X,
+            TargetY = targetCell.Y,
+            SourceArmyId = sourceArmy.ArmyID,
+            MarchType = isRally ? 1 : 0
         });
-        command.foa(command.fnz() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
+        command.SetCallback(command.GetCallback() + new CommandBase<BattleRequestPayload, BattleResponsePayload>.Callback(state.OnReply));
         CloseDialog();
     }
 
@@ -647,7 +647,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
         // it grows. Example: a screen height of 1080 and a height of 720 give y = -540 + 280 + 360
         // = 100.
         DialogObject.transform.localPosition = new Vector3(0, ScreenInfo.GetSize().y / -2 + 280 + background.height / 2, DialogObject.transform.localPosition.z);
-        DepthSorter.gko(DialogObject);
+        DepthSorter.UpdateDepths(DialogObject);
     }
 
     private void UpdateFormationButtons() {
@@ -734,7 +734,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             guildContainer.GetChild(MessageFactory.LookupString(1648896786)).SetActive(false);
             // Remains 0 until this reply arrives, so cap checks made earlier count only the
             // selected troops.
-            templeTroopCount = result.dxd;
+            templeTroopCount = result.Value;
             UpdateTempleCapacity();
         }
     }

@@ -20,8 +20,8 @@ namespace GameServer
             }
             if (id == 1301)
             {
-                reply.gpi = world.Events.Select(Info).ToArray();
-                reply.gpj = world.Events.Select(each => new StatEntry { hpq = each.Id, RankingUploadCost = each.Points }).ToArray();
+                reply.Events = world.Events.Select(Info).ToArray();
+                reply.Stats = world.Events.Select(each => new StatEntry { hpq = each.Id, RankingUploadCost = each.Points }).ToArray();
             }
             else if (id == 1300 && found != null)
             {
@@ -31,7 +31,7 @@ namespace GameServer
                     Lord lord = world.Lords.Find(each => each.PlayerId == request.TargetId);
                     found.Standings.Add(new Standing { Id = request.TargetId, Name = guild != null ? guild.Name : lord != null ? lord.Name : world.Account.Name, IsGuild = guild != null });
                 }
-                reply.gpi = new[] { Info(found) };
+                reply.Events = new[] { Info(found) };
                 reply.Entries = found.Standings.OrderByDescending(standing => standing.Score).Select(Entry).ToArray();
             }
             return None;
@@ -128,11 +128,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The ranking of the event kiy names (RankingCommand): who joined its group, with their points.
+        /// The ranking of the event Key names (RankingCommand): who joined its group, with their points.
         /// </summary>
         private int[] Ranking(AlphaRecord request, BetaRecord reply)
         {
-            Event found = world.Events.Find(each => each.Id == request.kiy);
+            Event found = world.Events.Find(each => each.Id == request.Key);
             if (found == null)
             {
                 return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);
@@ -147,11 +147,11 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The members (966) or the applicants (967) of the guild kiy names, as players.
+        /// The members (966) or the applicants (967) of the guild Key names, as players.
         /// </summary>
         private int[] GuildPlayers(int id, AlphaRecord request, BetaRecord reply)
         {
-            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.kiy);
+            Guild guild = AllGuilds.FirstOrDefault(each => each.Id.ToString() == request.Key);
             if (guild == null)
             {
                 return Fail(reply, ServerErrorCode.ERROR_UNKNOWN);

@@ -61,7 +61,7 @@ namespace GameServer
                         }
                         else
                         {
-                            account.Player = new PlayerState { Continent = new global::Continent { cce = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
+                            account.Player = new PlayerState { Continent = new global::Continent { Code = "tutorial", IsSystem = true, IsTutorial = true }, MainCity = new SlotInfo() };
                             return None;
                         }
                     }
@@ -100,22 +100,22 @@ namespace GameServer
                 case BattleRequestPayload march:
                     if (id == 519)
                     {
-                        city.TierTroops[march.lap] = march.lal;
+                        city.TierTroops[march.BarracksTier] = march.lal;
                         return None;
                     }
-                    if (march.lao == null && march.ArmyId != 0)
+                    if (march.ContinentCode == null && march.ArmyId != 0)
                     {
                         return Combat(march.ArmyId, (BattleResponsePayload)response);
                     }
-                    if (march.lao == null)
+                    if (march.ContinentCode == null)
                     {
                         return None;
                     }
-                    if (march.lao != world.Continent.Name || march.laj < 0 || march.lak < 0 || march.laj >= world.Continent.Width || march.lak >= world.Continent.Height)
+                    if (march.ContinentCode != world.Continent.Name || march.TargetX < 0 || march.TargetY < 0 || march.TargetX >= world.Continent.Width || march.TargetY >= world.Continent.Height)
                     {
                         return Fail(response, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
                     }
-                    Army army = world.Armies.Find(moving => moving.Id.ToString() == march.lan);
+                    Army army = world.Armies.Find(moving => moving.Id.ToString() == march.SourceArmyId);
                     if (army == null)
                     {
                         army = Depart(id, march, (BattleResponsePayload)response);
@@ -137,9 +137,9 @@ namespace GameServer
                         army.Kind = ArmyState.Reinforcing;
                         army.State = id == 509 ? ArmyState.Scouting : ArmyState.Marching;
                     }
-                    double seconds = MarchSeconds(army.X, army.Y, march.laj, march.lak);
-                    army.X = march.laj;
-                    army.Y = march.lak;
+                    double seconds = MarchSeconds(army.X, army.Y, march.TargetX, march.TargetY);
+                    army.X = march.TargetX;
+                    army.Y = march.TargetY;
                     army.Arrives = DateTime.UtcNow.AddSeconds(seconds);
                     ((BattleResponsePayload)response).Army = ArmyOf(army);
                     return new[] { 701 };
@@ -189,7 +189,7 @@ namespace GameServer
                     if (id == 412)
                     {
                         Cell cell = place.ContinentName == world.Continent.Name ? world.GetCell(place.cen, place.ceo) : null;
-                        found.dxd = cell == null ? 0 : cell.Troops;
+                        found.Value = cell == null ? 0 : cell.Troops;
                     }
                     else if (id == 423)
                     {
@@ -205,12 +205,12 @@ namespace GameServer
                     }
                     else if (id == 406)
                     {
-                        found.dxd = city.Items.Sum(item => item.Amount);
+                        found.Value = city.Items.Sum(item => item.Amount);
                     }
                     else if (id == 420)
                     {
                         Lord lord = world.Lords.Find(each => each.Lid == place.Lord);
-                        found.dxd = lord == null ? 0 : lord.Power;
+                        found.Value = lord == null ? 0 : lord.Power;
                     }
                     else if (place.Amount > 0)
                     {
@@ -220,7 +220,7 @@ namespace GameServer
                     else
                     {
                         Cell cell = world.GetCell(place.X, place.Y);
-                        found.dxd = cell == null ? 0 : cell.Level;
+                        found.Value = cell == null ? 0 : cell.Level;
                     }
                     return None;
                 case AlphaRecord guild:
@@ -253,7 +253,7 @@ namespace GameServer
                     {
                         return BuyItem(guild.Type, response);
                     }
-                    if (!string.IsNullOrEmpty(guild.kiy) && guild.kiy != world.Guild.Id.ToString())
+                    if (!string.IsNullOrEmpty(guild.Key) && guild.Key != world.Guild.Id.ToString())
                     {
                         return Fail(response, ServerErrorCode.ERROR_UNKNOWN);
                     }
@@ -341,7 +341,7 @@ namespace GameServer
         {
             DateTime now = DateTime.UtcNow;
             bool signedIn = kingdom == world.Continent;
-            return new global::Continent { cce = kingdom.Name, Name = kingdom.Name, ccg = address, ccf = new string[0], IsUnderMaintenance = signedIn && world.IsUnderMaintenance(now), IsNearMaintenance = signedIn && world.IsNearMaintenance(now), IsReady = kingdom.City != null, cch = kingdom.Id, ContinentWidth = kingdom.Width, ContinentHeight = kingdom.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
+            return new global::Continent { Code = kingdom.Name, Name = kingdom.Name, Address = address, OtherAddresses = new string[0], IsUnderMaintenance = signedIn && world.IsUnderMaintenance(now), IsNearMaintenance = signedIn && world.IsNearMaintenance(now), IsReady = kingdom.City != null, Number = kingdom.Id, ContinentWidth = kingdom.Width, ContinentHeight = kingdom.Height, SectionWidth = world.Tables["SectionSize"], SectionHeight = world.Tables["SectionSize"] };
         }
 
         /// <summary>An account as the account list shows it: its player and kingdom.</summary>

@@ -153,12 +153,12 @@ public class EventsTests
         {
             TestHost.Connect("events-arena", port);
             // Signed in as the login chain does, so that the server's push 704 reaches this connection.
-            PropertyChange.pgp().kky(704, () => new Push704Handler());
+            PropertyChange.GetCurrent().RegisterHandler(704, () => new Push704Handler());
             PlayerState.Current = null;
-            new LoginCommand().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) =>
+            new LoginCommand().Send(new MoveRequest { PlayerId = "p1" }).SetCallback((reply, connection) =>
             {
                 PlayerState.Current = reply.Player;
-                PropertyChange.pgp().kkz(reply.DeviceKey);
+                PropertyChange.GetCurrent().SetDeviceKey(reply.DeviceKey);
             });
             TestHost.RunFramesUntil(() => PlayerState.Current != null);
             GameObject buttonObject = PrefabUtils.LoadInstance("Arena");

@@ -30,9 +30,9 @@ public class LoginTests
             Assert.Equal(false, Login(true));
             Assert.Equal("p1", PlayerState.Current.PlayerId);
             Assert.Equal(world.Account.DeviceKey, ClientSettings.DeviceKey);
-            Assert.Equal("k1", Continent.Current.cce);
+            Assert.Equal("k1", Continent.Current.Code);
             Assert.Equal("ws://127.0.0.1:" + port + "/", PlayerPrefs.GetString(MessageFactory.LookupString(1648953133) + "k1"));
-            string[] versions = { GiftTable.Current.Version, ChestList.Current.ljp, SeasonPass.Current.fgd, CurrencyList.Current.eeu, EventSchedule.Current.mfn, RewardTable.Current.lhf, PlayerStats.Current.dcv, MatchHistory.Current.itc, FriendList.Current.jck, NotificationList.Current.chq, GuildData.Current.gml, Leaderboard.Current.knk, ConfigData.Current.ServerUrl, Promotions.Current.dfs, DailyDeals.Current.ket, WeeklyDeals.Current.kfd, TournamentData.Current.iyk, Banners.Current.fcy, Maintenance.Current.ghh, Rankings.Current.kxo, SeasonData.Current.goz, Mailbox.Current.hzt, BundleOffer.Current.kxt };
+            string[] versions = { GiftTable.Current.Version, ChestList.Current.ljp, SeasonPass.Current.fgd, CurrencyList.Current.eeu, EventSchedule.Current.mfn, RewardTable.Current.lhf, PlayerStats.Current.dcv, MatchHistory.Current.itc, FriendList.Current.jck, NotificationList.Current.chq, GuildData.Current.gml, Leaderboard.Current.knk, ConfigData.Current.ServerUrl, Promotions.Current.dfs, DailyDeals.Current.ket, WeeklyDeals.Current.kfd, TournamentData.Current.iyk, Banners.Current.fcy, Maintenance.Current.ghh, Rankings.Current.kxo, SeasonData.Current.goz, Mailbox.Current.hzt, BundleOffer.Current.Version };
             Assert.All(versions, version => Assert.Equal(world.TableVersion, version));
         });
     }
@@ -140,13 +140,13 @@ public class LoginTests
         }
         finally
         {
-            PropertyChange.kla(false);
+            PropertyChange.SetKeepOpen(false);
             server.Stop();
             // The next test starts when the connections to this server are closed.
             foreach (string name in new[] { MessageFactory.LookupString(1648953147), world.Continent.Name })
             {
-                PropertyChange.pgx(name);
-                TestHost.RunFramesUntil(() => PropertyChange.pgp().pgj() == WebSocketSharp.WebSocketState.Closed);
+                PropertyChange.SetCurrent(name);
+                TestHost.RunFramesUntil(() => PropertyChange.GetCurrent().GetState() == WebSocketSharp.WebSocketState.Closed);
             }
         }
     }

@@ -27,8 +27,8 @@ public static class TestHost
     {
         if (DialogHelper.GetRootObject() == null)
             DialogHelper.SetRootObject(new GameObject("UI Root", typeof(UIRoot)));
-        PropertyChange.kky(name, new[] { "ws://127.0.0.1:" + port + "/" });
-        PropertyChange.pgx(name);
+        PropertyChange.Register(name, new[] { "ws://127.0.0.1:" + port + "/" });
+        PropertyChange.SetCurrent(name);
         // Replies are delivered through UpdateManager, whose frame hook is made here, on the test's thread.
         UpdateManager.BeginInvoke(() => { });
     }
@@ -37,7 +37,7 @@ public static class TestHost
     public static PlayerState Login()
     {
         PlayerState player = null;
-        new LoginCommand().fob(new MoveRequest { PlayerId = "p1" }).foa((reply, connection) => player = reply.Player);
+        new LoginCommand().Send(new MoveRequest { PlayerId = "p1" }).SetCallback((reply, connection) => player = reply.Player);
         RunFramesUntil(() => player != null);
         return player;
     }
@@ -85,7 +85,7 @@ public static class TestHost
     {
         Connect("k1", port);
         SessionResponse data = null;
-        new GameDataCommand().fob(new BulkDataRequest()).foa((reply, change) => data = reply);
+        new GameDataCommand().Send(new BulkDataRequest()).SetCallback((reply, change) => data = reply);
         RunFramesUntil(() => data != null);
         CurrencyList.Current = data.Currencies;
         ChestList.Current = data.Chests;
@@ -94,7 +94,7 @@ public static class TestHost
         SeasonPass.Current = data.Season;
         RewardTable.Current = data.Rewards;
         PlayerStats.Current = data.Stats;
-        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { cce = "k1", cch = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
+        BundleOffer.Current = new BundleOffer { Continents = new[] { new Continent { Code = "k1", Number = 1, ContinentWidth = 64, ContinentHeight = 64, SectionWidth = 8, SectionHeight = 8 } }, LoadingSectionWidth = 64, LoadingSectionHeight = 64 };
         PlayerState.Current = Login();
         scene._Load();
         return DialogHelper.GetRootObject().GetChild("MainHUD(Clone)");
