@@ -133,7 +133,7 @@ public sealed class BuildingState : ObservableEntity
                 Technology next = NextLevelInfo;
                 if (next != null)
                 {
-                    locked = next.IsDisabled || next.IsSecret || next.IsUsableIn(PlayerState.Current.Continent) || !AreRequirementsMet(PlayerState.Current.Technologies, next.Prerequisites);
+                    locked = next.IsDisabled || next.IsSecret || next.IsBlockedIn(PlayerState.Current.Continent) || !AreRequirementsMet(PlayerState.Current.Technologies, next.Prerequisites);
                 }
             }
             return locked;

@@ -58,23 +58,23 @@ public sealed class Technology {
     [Exposed]
     public bool IsFactionWarTechnology { get { return ((Flags & 4) > 0); } }
     /// <summary>
-    /// Determines if the technology can be used on the target continent.
+    /// Determines if the faction war blocks the technology on the target continent.
     /// </summary>
     [Exposed]
-    public bool IsUsableIn(Continent continent) {
+    public bool IsBlockedIn(Continent continent) {
         // True only for a faction-war technology on a continent with CheckFactionWarTechnology,
         // and only when PlayerState.Current.Continent's eyl is NoCheckTechLevel or
         // CheckEquivalentTechLevel.
-        bool usable = false;
+        bool blocked = false;
         if (IsFactionWarTechnology && continent.cco.CheckFactionWarTechnology) {
             switch (PlayerState.Current.Continent.cco.eyl) {
             case Server.Continent.NoCheckTechLevel:
             case Server.Continent.CheckEquivalentTechLevel:
-                usable = true;
+                blocked = true;
                 break;
             }
         }
-        return usable;
+        return blocked;
     }
     /// <summary>
     /// The bonus value of the current technology.

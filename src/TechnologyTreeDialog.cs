@@ -594,7 +594,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 			{
 				// The checks run in order: level, then continent, then IsUpgradable. The first
 				// failure shows its server error code and sends no request.
-				if( !next.IsUsableIn( PlayerState.Current.Continent ) )
+				if( !next.IsBlockedIn( PlayerState.Current.Continent ) )
 				{
 					if( selectedNode.GetTechnology().IsUpgradable )
 					{
@@ -620,7 +620,7 @@ public sealed partial class TechnologyTreeDialog : UIDialog, IHostedDialog, IHos
 
 				if( next != null )
 				{
-					if( !next.IsUsableIn( PlayerState.Current.Continent ) )
+					if( !next.IsBlockedIn( PlayerState.Current.Continent ) )
 					{
 						if( building.Parent.HasResource( next.Requirements.unlockType, next.Requirements.unlockLevel ) && BuildingState.AreRequirementsMet( PlayerState.Current.Technologies, next.Prerequisites ) ) { building.StartTechnology( PlayerState.Current, selectedNode.GetTechnology().TypeId, ServerClock.GetTime() ); }
 						else { MessageBox2.ShowBriefly( ServerErrorCode.ERROR_BUILDING_DEPENDENCY_MISSING ); }
