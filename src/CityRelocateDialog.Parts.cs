@@ -12,7 +12,7 @@ public sealed partial class CityRelocateDialog
         {
             CityRelocateCallbackContext pending = new CityRelocateCallbackContext { context = this, target = Account.GetCurrent() };
             ServiceHub.Model.MapCell cell = owner.mapCell.MapCellPlaceHolder;
-            new CityStatusMessage().Send(new GammaRecord { ContinentName = cell.Continent.Code, cen = cell.X, ceo = cell.Y }).SetCallback((reply, change) =>
+            new CityStatusMessage().Send(new GammaRecord { ContinentCode = cell.Continent.Code, cen = cell.X, ceo = cell.Y }).SetCallback((reply, change) =>
             {
                 pending.target.CloseDialog();
                 if (BaseResponse.SUCCESS(reply))

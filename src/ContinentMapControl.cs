@@ -962,7 +962,7 @@ public sealed partial class ContinentMapControl : UIControl
 		lContext.ContinentName = aContinentName;
 		lContext.Owner = this;
 
-		new MailRequest().Send( new GammaRecord() { ContinentName = lContext.ContinentName } ).SetCallback( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.OnRegionsReceived ) );
+		new MailRequest().Send( new GammaRecord() { ContinentCode = lContext.ContinentName } ).SetCallback( new CommandBase<GammaRecord, DeltaRecord>.Callback( lContext.OnRegionsReceived ) );
 	}
 
 	private void DrawGuildBorders( Color aGuildColour, Color aEnemyColour )

@@ -6,7 +6,7 @@ using Mineria.Network;
 public sealed class GammaRecord : BaseRequest
 {
     [Column("A")]
-    public string ContinentName;
+    public string ContinentCode;
 
     [Column("B")]
     public int cen;

@@ -13,7 +13,7 @@ public sealed partial class ItemApplyDialog
         {
             ItemSelectionState state = new ItemSelectionState { item = item, parentContext = this, itemControl = Account.GetCurrent() };
             MapEntity target = owner.GetTarget();
-            new InventoryRequest().Send(new GammaRecord { cen = item.Type, Amount = 1, ContinentName = target.Continent.Code, X = target.X, Y = target.Y }).SetCallback((reply, connection) =>
+            new InventoryRequest().Send(new GammaRecord { cen = item.Type, Amount = 1, ContinentCode = target.Continent.Code, X = target.X, Y = target.Y }).SetCallback((reply, connection) =>
             {
                 state.itemControl.CloseDialog();
                 if (!BaseResponse.SUCCESS(reply))

@@ -1,5 +1,5 @@
 /// <summary>
-/// Creates instances of the <see cref="bef" /> class
+/// Creates instances of the <see cref="ItemListRow" /> class
 /// </summary>
 public sealed class ItemListFactory : Mineria.GUI.IVirtualizedItemFactory2
 {

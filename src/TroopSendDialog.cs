@@ -129,7 +129,7 @@ public sealed partial class TroopSendDialog : UIDialog, ILongSource {
             guildContainer.gameObject.SetActive(true);
             guildContainer.GetChild<UILabel>(MessageFactory.LookupString(1648886201)).text = TimeFormatter.Format(MessageFactory.LookupString(1648928326), targetCell.Name);
             new UnitTable().Send(new GammaRecord {
-                ContinentName = targetCell.Continent.Code,
+                ContinentCode = targetCell.Continent.Code,
                 cen = targetCell.X,
                 ceo = targetCell.Y
             }).SetCallback(OnTempleTroopsLoaded);

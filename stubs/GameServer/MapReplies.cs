@@ -103,7 +103,7 @@ namespace GameServer
         private int[] Relocate(GammaRecord place, DeltaRecord reply)
         {
             City city = world.City;
-            if (place.ContinentName != world.Continent.Name || place.cen < 0 || place.ceo < 0 || place.cen >= world.Continent.Width || place.ceo >= world.Continent.Height || world.GetCell(place.cen, place.ceo) != null)
+            if (place.ContinentCode != world.Continent.Name || place.cen < 0 || place.ceo < 0 || place.cen >= world.Continent.Width || place.ceo >= world.Continent.Height || world.GetCell(place.cen, place.ceo) != null)
                 return Fail(reply, ServerErrorCode.ERROR_INVALID_TROOP_OPERATION_TARGET);
             if (city.Gems < world.Tables["RelocateGems"])
                 return Fail(reply, ServerErrorCode.ERROR_NOT_ENOUGH_GEM);

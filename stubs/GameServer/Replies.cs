@@ -188,7 +188,7 @@ namespace GameServer
                     DeltaRecord found = (DeltaRecord)response;
                     if (id == 412)
                     {
-                        Cell cell = place.ContinentName == world.Continent.Name ? world.GetCell(place.cen, place.ceo) : null;
+                        Cell cell = place.ContinentCode == world.Continent.Name ? world.GetCell(place.cen, place.ceo) : null;
                         found.Value = cell == null ? 0 : cell.Troops;
                     }
                     else if (id == 423)
@@ -197,7 +197,7 @@ namespace GameServer
                     }
                     else if (id == 410)
                     {
-                        return Sections(place.ContinentName, found);
+                        return Sections(place.ContinentCode, found);
                     }
                     else if (id == 406 && place.Amount > 0)
                     {

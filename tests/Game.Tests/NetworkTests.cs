@@ -21,8 +21,8 @@ public class NetworkTests
             TestHost.Connect("server-test", port);
             long? guarded = null, empty = null;
             // The stand-in's world has 1200 troops at 8,8 of continent k1 and none at 4,5.
-            new UnitTable().Send(new GammaRecord { ContinentName = "k1", cen = 8, ceo = 8 }).SetCallback((reply, connection) => guarded = reply.Value);
-            new UnitTable().Send(new GammaRecord { ContinentName = "k1", cen = 4, ceo = 5 }).SetCallback((reply, connection) => empty = reply.Value);
+            new UnitTable().Send(new GammaRecord { ContinentCode = "k1", cen = 8, ceo = 8 }).SetCallback((reply, connection) => guarded = reply.Value);
+            new UnitTable().Send(new GammaRecord { ContinentCode = "k1", cen = 4, ceo = 5 }).SetCallback((reply, connection) => empty = reply.Value);
             TestHost.RunFramesUntil(() => guarded != null && empty != null);
             Assert.Equal(1200L, guarded);
             Assert.Equal(0L, empty);
