@@ -72,7 +72,7 @@ public class LoginTests
     public void TheAccountPanelsGenerateButtonAsksForACodeFirst()
     {
         int port = TestHost.FreePort();
-        GameServer.Server server = GameServer.Program.Start(port);
+        GameServer.Server gameServer = GameServer.Program.Start(port);
         ServiceHub.Scene.MainScene scene = new ServiceHub.Scene.MainScene();
         try
         {
@@ -86,7 +86,7 @@ public class LoginTests
             Mineria.GUI.UIDialog.CloseAll();
             scene.Dispose();
             MapViewManager.ResetInstance();
-            server.Stop();
+            gameServer.Stop();
         }
     }
 
