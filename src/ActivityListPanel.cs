@@ -121,8 +121,9 @@ public sealed class ActivityListPanel : DisposableObject
 
     private void OnListsReceived(ListsResponse a, PropertyChange b)
     {
-        // A failed response leaves the rows and layout unchanged.
-        if (BaseResponse.SUCCESS(a))
+        // A failed response, or one that arrives after the panel is disposed, leaves the rows and
+        // layout unchanged.
+        if (BaseResponse.SUCCESS(a) && !this.IsDisposed)
             {
                 this.itemRow.Refresh(a.Items);
                 this.otherItemRow.Refresh(a.OtherItems);

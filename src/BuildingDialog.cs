@@ -114,8 +114,9 @@ public sealed partial class BuildingDialog : UIDialog {
 
 	private void PlayerData_px_PropertyChanged(object sender, PropertyChangedEventArgs e) {
 		// Events can still arrive after disposal; the guard keeps them away from destroyed
-		// widgets. Only the listed property name triggers a refresh.
-		if (!_isDisposed) {
+		// widgets. RepairAll has no building, so no building rows to refresh. Only the listed
+		// property name triggers a refresh.
+		if (!_isDisposed && bld_data != null) {
 			var propChangedArgs = new PropertyNameCollection(e);
 
 			if (propChangedArgs.Contains(new object[] { MessageFactory.LookupString(1648947321) })) {
@@ -847,7 +848,7 @@ public sealed partial class BuildingDialog : UIDialog {
 			resources.SetActive(false);
 			UILabel requirementLabel = MineriaExtensions.GetChild<UILabel>(requirement, MessageFactory.LookupString(1648891560));
 			requirementLabel.gameObject.SetActive(true);
-			requirementLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648948842)), al_data.GetBuilding(upgradeCost.unlockType, upgradeCost.unlockLevel).Name, upgradeCost.unlockLevel);
+			requirementLabel.text = string.Format(Localization.Get(MessageFactory.LookupString(1648948842)), al_data.GetBuilding(upgradeCost.unlockType, upgradeCost.unlockLevel)?.Name, upgradeCost.unlockLevel);
 			// -1 replaces the text set just above with a generic one, plus a city-level row and
 			// its info button.
 			if (upgradeCost.unlockType == -1L) {

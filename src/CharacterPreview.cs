@@ -30,7 +30,7 @@ public sealed class CharacterPreview : DisposableObject {
             // Sizes other than 8, 6 and 4 keep the prefab camera's orthographic size.
             switch (definition.Model.TileSize) {
                 case 8:
-                    this._cam.orthographicSize = 0.8f;
+                    this._cam.orthographicSize = 1.0f;
                     break;
                 case 6:
                     this._cam.orthographicSize = 0.8f;

@@ -296,7 +296,7 @@ public sealed class StoreProduct
 	{
 		get
 		{
-			return (Flags & 0x200) > 0;
+			return (Flags & 0x400) > 0;
 		}
 	}
 

@@ -87,6 +87,7 @@ public sealed class TroopSelectionPanel : Mineria.GUI.UIControl
                 }
 
                 TweenPosition.Begin(this.selectionMarker, 0.15f, cv.UIObject.transform.localPosition);
+                this.selectionChanged.Invoke(this, null);
             };
 
             cv.SetWidth(this.itemSize);
@@ -214,6 +215,7 @@ public sealed class TroopSelectionPanel : Mineria.GUI.UIControl
             {
                 this.selectedTroop = this.troopItems[i].GetTroop();
                 TweenPosition.Begin(this.selectionMarker, 0.15f, this.troopItems[i].UIObject.transform.localPosition);
+                this.selectionChanged.Invoke(this, null);
             }
         }
     }

@@ -226,11 +226,11 @@ public sealed partial class UnitDetailDialog : Mineria.GUI.UIDialog, Mineria.GUI
             building = ChestList.Current.GetBuilding((long)j, 1L);
             if (building != null)
             {
-                if (m_unit.Stats.DefaultAttackInfo.Power < m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Model.DefaultAttackInfo.Power > building.Model.GetPowerAgainst(m_unit.TypeId))
+                if (m_unit.Stats.DefaultAttackInfo.Power < m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Model.DefaultAttackInfo.Power > building.Model.GetPowerAgainst(StatHelper.GetTargetType(m_unit.TypeId)))
                 {
                     strongAgainst.Add(building.Name);
                 }
-                else if (m_unit.Stats.DefaultAttackInfo.Power > m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Model.DefaultAttackInfo.Power < building.Model.GetPowerAgainst(m_unit.TypeId))
+                else if (m_unit.Stats.DefaultAttackInfo.Power > m_unit.Stats.GetPowerAgainst(building.TargetType) || building.Model.DefaultAttackInfo.Power < building.Model.GetPowerAgainst(StatHelper.GetTargetType(m_unit.TypeId)))
                 {
                     weakAgainst.Add(building.Name);
                 }

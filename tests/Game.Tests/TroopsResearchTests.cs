@@ -258,6 +258,13 @@ public class TroopsResearchTests
             UnitDetailDialog dialog = (UnitDetailDialog)Mineria.GUI.UIDialog.GetFirstDialogOfType(typeof(UnitDetailDialog));
             // The city's first troops are level 1: 100 health, as BattleContext.Deploy fields them.
             Assert.StartsWith("100", dialog.DialogObject.GetChild<UILabel>(Hidden(1648894796), Hidden(1648945608), Hidden(1648969235), Hidden(1648947209), Hidden(1648895549)).text);
+
+            // A tower that hits troops at its full power is no stronger against troop kind 2 than
+            // against any troop.
+            Mineria.GUI.UIDialog.CloseAll();
+            ChestList.Current.GetBuilding(12, 1).Model.DefaultAttackInfo.Power = (Mineria.Data.Fix64)10L;
+            dialog = UnitDetailDialog.OpenFullScreen(PlayerState.Current.GetCell(2, 1));
+            Assert.DoesNotContain("tower", dialog.DialogObject.GetChild<UILabel>(Hidden(1648894796), Hidden(1648945608), Hidden(1648969235), Hidden(1648970197), Hidden(1648894722), Hidden(1648918057)).text);
         }
         finally
         {
