@@ -90,7 +90,7 @@ public sealed class BundleOffer
 
     public int DefaultContinentSectionHeight
     {
-        get { return (Default ?? Continents[0]).ContinentHeight / (Default ?? Continents[0]).SectionHeight; }
+        get { return (Default ?? Continents[0]).ContinentSectionHeight; }
     }
 
     public Continent FindContinentAt(int x, int y)

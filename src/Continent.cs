@@ -135,7 +135,7 @@ public sealed class Continent
     /// <summary>The regions that can be viewed, in regions.</summary>
     public Mineria.Data.Rectangle GetViewSectionRectangle()
     {
-        return new Mineria.Data.Rectangle(0, 0, ContinentWidth / SectionWidth, ContinentHeight / SectionHeight);
+        return new Mineria.Data.Rectangle(0, 0, ContinentSectionWidth, ContinentSectionHeight);
     }
 
     /// <summary>Whether a faction wall runs through the map position (the edges that the map draws as walls).</summary>
@@ -199,6 +199,12 @@ public sealed class Continent
     public int ContinentSectionWidth
     {
         get { return ContinentWidth / SectionWidth; }
+    }
+
+    /// <summary>How many regions the continent has down.</summary>
+    public int ContinentSectionHeight
+    {
+        get { return ContinentHeight / SectionHeight; }
     }
 
     /// <summary>The continent's place in the grid of continents.</summary>

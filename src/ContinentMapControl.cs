@@ -125,7 +125,7 @@ public sealed partial class ContinentMapControl : UIControl
 	}
 	public int GetHeightInSections()
 	{
-		return this.GetContinent().ContinentHeight / this.GetContinent().SectionHeight;
+		return this.GetContinent().ContinentSectionHeight;
 	}
 	public float GetMapPixelWidth()
 	{
